@@ -1,0 +1,11 @@
+using System;
+
+internal static class ActionHelpers
+{
+  public static void InvokeThenNotify(Action<int> resourceLoadAction, Action finishLoadAction)
+  {
+    finishLoadAction();
+
+    resourceLoadAction(47);
+  }
+}

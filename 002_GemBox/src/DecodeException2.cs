@@ -1,0 +1,8 @@
+using System;
+
+internal sealed class DecodeException2 : Exception
+{
+	public DecodeException2(string a) : base(a)
+	{
+	}
+}

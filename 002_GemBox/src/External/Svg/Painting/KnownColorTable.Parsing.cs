@@ -1,0 +1,221 @@
+namespace External.Svg.Painting
+{
+    /// <summary>
+    /// Lookup table for the standard web color names and the usual system color names used when
+    /// drawing vector graphics in documents. Several names share a value on purpose: "aqua" and
+    /// "cyan", and "fuchsia" and "magenta", give the same color, and the gray names are the only
+    /// spellings accepted.
+    /// </summary>
+    internal static class KnownColorTable
+    {
+        /// <summary>
+        /// Maps a color name, in any letter case, to a Brush4 and reports whether the name was
+        /// known. The first constructor argument is 255 for every opaque entry and 0 only for
+        /// "transparent", which places alpha first. For example, "red" gives alpha 255, red 255,
+        /// green 0, blue 0. Surrounding whitespace is not trimmed, so " red" is not found.
+        /// </summary>
+        public static bool TryParse(string colorName, out Brush4 color)
+        {
+            // Lowering with the invariant culture makes the lookup ignore letter case the same way
+            // on every machine, so "AliceBlue" and "ALICEBLUE" both match "aliceblue". A
+            // culture-sensitive lowercase could turn some letters into characters that no arm
+            // matches. A null colorName throws here rather than returning false, so callers must
+            // pass a non-null name.
+            string name = colorName.ToLowerInvariant();
+            // The switch tests arms in order. The literal names are checked first, and the guarded
+            // arms are each checked by comparing against a resolved string. A guarded arm whose
+            // string matches an earlier literal name is never reached. If two guarded strings are
+            // equal, the first one wins.
+            color = name switch
+            {
+                "antiquewhite" => new Brush4(255, 250, 235, 215),
+                "aliceblue" => new Brush4(255, 240, 248, 255),
+                "azure" => new Brush4(255, 240, 255, 255),
+                "aqua" => new Brush4(255, 0, 255, 255),
+                "aquamarine" => new Brush4(255, 127, 255, 212),
+                "beige" => new Brush4(255, 245, 245, 220),
+                "bisque" => new Brush4(255, 255, 228, 196),
+                "black" => new Brush4(255, 0, 0, 0),
+                "blanchedalmond" => new Brush4(255, 255, 235, 205),
+                "blue" => new Brush4(255, 0, 0, 255),
+                "blueviolet" => new Brush4(255, 138, 43, 226),
+                "brown" => new Brush4(255, 165, 42, 42),
+                "burlywood" => new Brush4(255, 222, 184, 135),
+                "cadetblue" => new Brush4(255, 95, 158, 160),
+                "chartreuse" => new Brush4(255, 127, 255, 0),
+                "chocolate" => new Brush4(255, 210, 105, 30),
+                "coral" => new Brush4(255, 255, 127, 80),
+                "cornflowerblue" => new Brush4(255, 100, 149, 237),
+                "cornsilk" => new Brush4(255, 255, 248, 220),
+                "crimson" => new Brush4(255, 220, 20, 60),
+                "cyan" => new Brush4(255, 0, 255, 255),
+                "darkblue" => new Brush4(255, 0, 0, 139),
+                "darkcyan" => new Brush4(255, 0, 139, 139),
+                "darkgoldenrod" => new Brush4(255, 184, 134, 11),
+                "darkgray" => new Brush4(255, 169, 169, 169),
+                "darkgreen" => new Brush4(255, 0, 100, 0),
+                "darkkhaki" => new Brush4(255, 189, 183, 107),
+                "darkmagenta" => new Brush4(255, 139, 0, 139),
+                "darkolivegreen" => new Brush4(255, 85, 107, 47),
+                "darkorange" => new Brush4(255, 255, 140, 0),
+                "darkorchid" => new Brush4(255, 153, 50, 204),
+                "darkred" => new Brush4(255, 139, 0, 0),
+                "darksalmon" => new Brush4(255, 233, 150, 122),
+                "darkseagreen" => new Brush4(255, 143, 188, 143),
+                "darkslateblue" => new Brush4(255, 72, 61, 139),
+                "darkslategray" => new Brush4(255, 47, 79, 79),
+                "darkturquoise" => new Brush4(255, 0, 206, 209),
+                "darkviolet" => new Brush4(255, 148, 0, 211),
+                "deeppink" => new Brush4(255, 255, 20, 147),
+                "deepskyblue" => new Brush4(255, 0, 191, 255),
+                "dimgray" => new Brush4(255, 105, 105, 105),
+                "dodgerblue" => new Brush4(255, 30, 144, 255),
+                "firebrick" => new Brush4(255, 178, 34, 34),
+                "floralwhite" => new Brush4(255, 255, 250, 240),
+                "forestgreen" => new Brush4(255, 34, 139, 34),
+                "fuchsia" => new Brush4(255, 255, 0, 255),
+                "gainsboro" => new Brush4(255, 220, 220, 220),
+                "ghostwhite" => new Brush4(255, 248, 248, 255),
+                "gold" => new Brush4(255, 255, 215, 0),
+                "goldenrod" => new Brush4(255, 218, 165, 32),
+                "gray" => new Brush4(255, 128, 128, 128),
+                "green" => new Brush4(255, 0, 128, 0),
+                "greenyellow" => new Brush4(255, 173, 255, 47),
+                "honeydew" => new Brush4(255, 240, 255, 240),
+                "hotpink" => new Brush4(255, 255, 105, 180),
+                "indianred" => new Brush4(255, 205, 92, 92),
+                "indigo" => new Brush4(255, 75, 0, 130),
+                "ivory" => new Brush4(255, 255, 255, 240),
+                "khaki" => new Brush4(255, 240, 230, 140),
+                "lavender" => new Brush4(255, 230, 230, 250),
+                "lavenderblush" => new Brush4(255, 255, 240, 245),
+                "lawngreen" => new Brush4(255, 124, 252, 0),
+                "lemonchiffon" => new Brush4(255, 255, 250, 205),
+                "lightblue" => new Brush4(255, 173, 216, 230),
+                "lightcoral" => new Brush4(255, 240, 128, 128),
+                "lightcyan" => new Brush4(255, 224, 255, 255),
+                "lightgoldenrodyellow" => new Brush4(255, 250, 250, 210),
+                "lightgray" => new Brush4(255, 211, 211, 211),
+                "lightgreen" => new Brush4(255, 144, 238, 144),
+                "lightpink" => new Brush4(255, 255, 182, 193),
+                "lightsalmon" => new Brush4(255, 255, 160, 122),
+                "lightseagreen" => new Brush4(255, 32, 178, 170),
+                "lightskyblue" => new Brush4(255, 135, 206, 250),
+                "lightslategray" => new Brush4(255, 119, 136, 153),
+                "lightsteelblue" => new Brush4(255, 176, 196, 222),
+                "lightyellow" => new Brush4(255, 255, 255, 224),
+                "lime" => new Brush4(255, 0, 255, 0),
+                "limegreen" => new Brush4(255, 50, 205, 50),
+                "linen" => new Brush4(255, 250, 240, 230),
+                "magenta" => new Brush4(255, 255, 0, 255),
+                "maroon" => new Brush4(255, 128, 0, 0),
+                "mediumaquamarine" => new Brush4(255, 102, 205, 170),
+                "mediumblue" => new Brush4(255, 0, 0, 205),
+                "mediumorchid" => new Brush4(255, 186, 85, 211),
+                "mediumpurple" => new Brush4(255, 147, 112, 219),
+                "mediumseagreen" => new Brush4(255, 60, 179, 113),
+                "mediumslateblue" => new Brush4(255, 123, 104, 238),
+                "mediumspringgreen" => new Brush4(255, 0, 250, 154),
+                "mediumturquoise" => new Brush4(255, 72, 209, 204),
+                "mediumvioletred" => new Brush4(255, 199, 21, 133),
+                "midnightblue" => new Brush4(255, 25, 25, 112),
+                "mintcream" => new Brush4(255, 245, 255, 250),
+                "mistyrose" => new Brush4(255, 255, 228, 225),
+                "moccasin" => new Brush4(255, 255, 228, 181),
+                "navajowhite" => new Brush4(255, 255, 222, 173),
+                "navy" => new Brush4(255, 0, 0, 128),
+                "oldlace" => new Brush4(255, 253, 245, 230),
+                "olive" => new Brush4(255, 128, 128, 0),
+                "olivedrab" => new Brush4(255, 107, 142, 35),
+                "orange" => new Brush4(255, 255, 165, 0),
+                "orangered" => new Brush4(255, 255, 69, 0),
+                "orchid" => new Brush4(255, 218, 112, 214),
+                "palegoldenrod" => new Brush4(255, 238, 232, 170),
+                "palegreen" => new Brush4(255, 152, 251, 152),
+                "paleturquoise" => new Brush4(255, 175, 238, 238),
+                "palevioletred" => new Brush4(255, 219, 112, 147),
+                "papayawhip" => new Brush4(255, 255, 239, 213),
+                "peachpuff" => new Brush4(255, 255, 218, 185),
+                "peru" => new Brush4(255, 205, 133, 63),
+                "pink" => new Brush4(255, 255, 192, 203),
+                "plum" => new Brush4(255, 221, 160, 221),
+                "powderblue" => new Brush4(255, 176, 224, 230),
+                "purple" => new Brush4(255, 128, 0, 128),
+                "red" => new Brush4(255, 255, 0, 0),
+                "rosybrown" => new Brush4(255, 188, 143, 143),
+                "royalblue" => new Brush4(255, 65, 105, 225),
+                "saddlebrown" => new Brush4(255, 139, 69, 19),
+                "salmon" => new Brush4(255, 250, 128, 114),
+                "sandybrown" => new Brush4(255, 244, 164, 96),
+                "seagreen" => new Brush4(255, 46, 139, 87),
+                "seashell" => new Brush4(255, 255, 245, 238),
+                "sienna" => new Brush4(255, 160, 82, 45),
+                "silver" => new Brush4(255, 192, 192, 192),
+                "skyblue" => new Brush4(255, 135, 206, 235),
+                "slateblue" => new Brush4(255, 106, 90, 205),
+                "slategray" => new Brush4(255, 112, 128, 144),
+                "snow" => new Brush4(255, 255, 250, 250),
+                "springgreen" => new Brush4(255, 0, 255, 127),
+                "steelblue" => new Brush4(255, 70, 130, 180),
+                "tan" => new Brush4(255, 210, 180, 140),
+                "teal" => new Brush4(255, 0, 128, 128),
+                "thistle" => new Brush4(255, 216, 191, 216),
+                "tomato" => new Brush4(255, 255, 99, 71),
+                "turquoise" => new Brush4(255, 64, 224, 208),
+                "violet" => new Brush4(255, 238, 130, 238),
+                "wheat" => new Brush4(255, 245, 222, 179),
+                "white" => new Brush4(255, 255, 255, 255),
+                "whitesmoke" => new Brush4(255, 245, 245, 245),
+                "yellow" => new Brush4(255, 255, 255, 0),
+                "yellowgreen" => new Brush4(255, 154, 205, 50),
+
+                    "activeborder" => new Brush4(255, 212, 208, 200),
+                    "activecaption" => new Brush4(255, 0, 84, 227),
+                    "appworkspace" => new Brush4(255, 128, 128, 128),
+
+                    "graytext" => new Brush4(255, 172, 168, 153),
+
+                    "inactivecaption" => new Brush4(255, 122, 150, 223),
+                    "inactivecaptiontext" => new Brush4(255, 216, 228, 248),
+
+                    "menu" => new Brush4(255, 255, 255, 255),
+                    "menutext" => new Brush4(255, 0, 0, 0),
+                    "scrollbar" => new Brush4(255, 212, 208, 200),
+                    "threedhighlight" => new Brush4(255, 255, 255, 255),
+                    "threedshadow" => new Brush4(255, 160, 160, 160),
+                    "transparent" => new Brush4(0, 255, 255, 255),
+
+                    "window" => new Brush4(255, 255, 255, 255),
+                    "windowtext" => new Brush4(255, 0, 0, 0),
+
+                    _ when name == ResourceStrings.ResolveString(1898342831) => new Brush4(255, 241, 239, 226),
+                    _ when name == ResourceStrings.ResolveString(1898344070) => new Brush4(255, 255, 255, 255),
+                    _ when name == ResourceStrings.ResolveString(1898344230) => new Brush4(255, 51, 153, 255),
+                    _ when name == ResourceStrings.ResolveString(1898344274) => new Brush4(255, 102, 51, 153),
+                    _ when name == ResourceStrings.ResolveString(1898344318) => new Brush4(255, 255, 255, 255),
+                    _ when name == ResourceStrings.ResolveString(1898344294) => new Brush4(255, 255, 255, 255),
+                    _ when name == ResourceStrings.ResolveString(1898344374) => new Brush4(255, 236, 233, 216),
+                    _ when name == ResourceStrings.ResolveString(1898344356) => new Brush4(255, 0, 78, 152),
+                    _ when name == ResourceStrings.ResolveString(1898343512) => new Brush4(255, 240, 240, 240),
+                    _ when name == ResourceStrings.ResolveString(1898343502) => new Brush4(255, 172, 168, 153),
+                    _ when name == ResourceStrings.ResolveString(1898343544) => new Brush4(255, 0, 0, 0),
+                    _ when name == ResourceStrings.ResolveString(1898343572) => new Brush4(255, 0, 0, 0),
+                    _ when name == ResourceStrings.ResolveString(1898343804) => new Brush4(255, 113, 111, 100),
+                    _ when name == ResourceStrings.ResolveString(1898343919) => new Brush4(255, 0, 0, 128),
+                    _ when name == ResourceStrings.ResolveString(1898340894) => new Brush4(255, 0, 0, 0),
+                    _ when name == ResourceStrings.ResolveString(1898341034) => new Brush4(255, 49, 106, 197),
+                    _ when name == ResourceStrings.ResolveString(1898340490) => new Brush4(255, 212, 208, 200),
+                    _ when name == ResourceStrings.ResolveString(1898340703) => new Brush4(255, 255, 255, 225),
+                    _ when name == ResourceStrings.ResolveString(1898342331) => new Brush4(255, 240, 240, 240),
+                    _ when name == ResourceStrings.ResolveString(1898341522) => new Brush4(255, 185, 209, 234),
+                    _ when name == ResourceStrings.ResolveString(1898341558) => new Brush4(255, 215, 228, 242),
+                    _ => Brush4.Empty,
+                };
+            // Success means the result is not empty, so an unknown name comes back as Brush4.Empty
+            // with false. If any table entry ever produced a value that IsEmpty treats as empty,
+            // that known name would also report failure; keep table values distinct from
+            // Brush4.Empty.
+            return !color.IsEmpty();
+        }
+    }
+}

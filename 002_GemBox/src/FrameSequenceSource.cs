@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members; all its behaviour comes from FrameSourceBase.
+/// </summary>
+internal sealed class FrameSequenceSource : FrameSourceBase
+{
+}

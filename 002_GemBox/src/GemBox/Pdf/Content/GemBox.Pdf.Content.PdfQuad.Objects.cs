@@ -1,0 +1,6 @@
+namespace GemBox.Pdf.Content
+{
+	public partial struct PdfQuad
+	{
+	}
+}

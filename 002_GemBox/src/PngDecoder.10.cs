@@ -1,0 +1,37 @@
+internal sealed partial class PngDecoder
+{
+	private sealed partial class Gray8ChannelAdapter : PixelConverter2
+	{
+		static Gray8ChannelAdapter()
+		{
+			Instance = new Gray8ChannelAdapter();
+		}
+
+		public Gray8ChannelAdapter()
+		{
+		}
+
+		public override int GetRowSize(int width)
+		{
+			return 1 + 8 * width;
+		}
+
+		public override void Decode(byte[] data, int offset, int width, int height)
+		{
+			int row = 0;
+			int source = offset;
+			int target = offset;
+			for (; row < height; row++) {
+				data[target++] = data[source++];
+				for (int x = 0; x < width; x++) {
+					data[target] = data[source];
+					data[target + 1] = data[source + 2];
+					data[target + 2] = data[source + 4];
+					data[target + 3] = data[source + 6];
+					source += 8;
+					target += 4;
+				}
+			}
+		}
+	}
+}

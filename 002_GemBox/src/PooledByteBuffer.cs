@@ -1,0 +1,306 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// One reusable buffer per thread; position and length are cursors over it, and no read or write
+/// checks them against each other or against the array bounds.
+/// </summary>
+internal sealed class PooledByteBuffer : IDisposable
+{
+	public static PooledByteBuffer GetInstance()
+	{
+		// The holder is thread-static, so each thread lazily gets its own instance and callers on
+		// different threads never share one.
+		ThreadHolder holder = PooledByteBuffer.threadHolder;
+		if (holder == null)
+		{
+			ThreadHolder created = new ThreadHolder
+			{
+				Instance = new PooledByteBuffer()
+			};
+			holder = created;
+			PooledByteBuffer.threadHolder = created;
+		}
+		return holder.Instance;
+	}
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private byte[] buffer;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private int position;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private int length;
+
+	[ThreadStatic, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private static PooledByteBuffer.ThreadHolder threadHolder;
+
+	private PooledByteBuffer()
+	{
+		this.buffer = new byte[4096];
+	}
+
+	private PooledByteBuffer(int capacity)
+	{
+		this.buffer = new byte[capacity];
+	}
+
+	/// <summary>
+	/// Disposing does nothing, because the instance stays cached for its thread and is reused by
+	/// the next caller there.
+	/// </summary>
+	public void Dispose()
+	{
+	}
+
+	public int GetPosition()
+	{
+		return this.position;
+	}
+
+	public void SetPosition(int a)
+	{
+		this.position = a;
+	}
+
+	public int GetLength()
+	{
+		return this.length;
+	}
+
+	public void SetLength(int a)
+	{
+		// Growth doubles from the current size until it covers the request, e.g. 4096 asked for
+		// 10000 becomes 16384. The first length bytes are copied across, so existing data
+		// survives.
+		if (this.buffer.Length < a)
+		{
+			int i;
+			for (i = this.buffer.Length; i < a; i <<= 1)
+			{
+			}
+			byte[] array = new byte[i];
+			Buffer.BlockCopy(this.buffer, 0, array, 0, this.length);
+			this.buffer = array;
+		}
+		this.length = a;
+	}
+
+	public void EnsureCapacity(int a)
+	{
+		if (this.buffer.Length < a)
+		{
+			int i;
+			// Rounds the request up to a multiple of four, e.g. 4097 becomes 4100. The old
+			// contents are discarded, not copied.
+			for (i = a; (i & 3) != 0; i++)
+			{
+			}
+			this.buffer = new byte[i];
+		}
+	}
+
+	public void Reset()
+	{
+		this.position = 0;
+		this.length = 0;
+	}
+
+	public void ResetToDefault()
+	{
+		this.position = 0;
+		this.length = 0;
+		this.buffer = new byte[4096];
+	}
+
+	public byte ReadByte()
+	{
+		return this.buffer[this.position++];
+	}
+
+	public void WriteByte(byte a)
+	{
+		this.buffer[this.position++] = a;
+	}
+
+	/// <summary>
+	/// All multi-byte reads and writes are big-endian and advance position by the width.
+	/// </summary>
+	public int ReadInt16()
+	{
+		int num = ((int)this.buffer[this.position] << 8 | (int)this.buffer[this.position + 1]);
+		this.position += 2;
+		return num;
+	}
+
+	public void WriteInt16(int a)
+	{
+		this.buffer[this.position] = (byte)(a >> 8);
+		this.buffer[this.position + 1] = (byte)a;
+		this.position += 2;
+	}
+
+	public int ReadInt24()
+	{
+		int num = ((int)this.buffer[this.position] << 16 | (int)this.buffer[this.position + 1] << 8 | (int)this.buffer[this.position + 2]);
+		this.position += 3;
+		return num;
+	}
+
+	public void WriteInt24(int a)
+	{
+		this.buffer[this.position] = (byte)(a >> 16);
+		this.buffer[this.position + 1] = (byte)(a >> 8);
+		this.buffer[this.position + 2] = (byte)a;
+		this.position += 3;
+	}
+
+	public int ReadInt32()
+	{
+		int num = (int)this.buffer[this.position] << 24 | (int)this.buffer[this.position + 1] << 16 | (int)this.buffer[this.position + 2] << 8 | (int)this.buffer[this.position + 3];
+		this.position += 4;
+		return num;
+	}
+
+	public void WriteInt32(int a)
+	{
+		this.buffer[this.position] = (byte)(a >> 24);
+		this.buffer[this.position + 1] = (byte)(a >> 16);
+		this.buffer[this.position + 2] = (byte)(a >> 8);
+		this.buffer[this.position + 3] = (byte)a;
+		this.position += 4;
+	}
+
+	public long ReadInt64()
+	{
+		// The low word is cast through uint so its sign bit is not extended into the high 32 bits.
+		long num = (long)((int)this.buffer[this.position] << 24 | (int)this.buffer[this.position + 1] << 16 | (int)this.buffer[this.position + 2] << 8 | (int)this.buffer[this.position + 3]) << 32 | (uint)((int)this.buffer[this.position + 4] << 24 | (int)this.buffer[this.position + 5] << 16 | (int)this.buffer[this.position + 6] << 8 | (int)this.buffer[this.position + 7]);
+		this.position += 8;
+		return num;
+	}
+
+	public void WriteInt64(long a)
+	{
+		this.buffer[this.position] = (byte)(a >> 56);
+		this.buffer[this.position + 1] = (byte)(a >> 48);
+		this.buffer[this.position + 2] = (byte)(a >> 40);
+		this.buffer[this.position + 3] = (byte)(a >> 32);
+		this.buffer[this.position + 4] = (byte)(a >> 24);
+		this.buffer[this.position + 5] = (byte)(a >> 16);
+		this.buffer[this.position + 6] = (byte)(a >> 8);
+		this.buffer[this.position + 7] = (byte)a;
+		this.position += 8;
+	}
+
+	public void ReadBytes(byte[] a, int b, int c)
+	{
+		Buffer.BlockCopy(this.buffer, this.position, a, b, c);
+		this.position += c;
+	}
+
+	public void WriteBytes(byte[] a, int b, int c)
+	{
+		Buffer.BlockCopy(a, b, this.buffer, this.position, c);
+		this.position += c;
+	}
+
+	public void WriteToStream(Stream a, int b)
+	{
+		a.Write(this.buffer, this.position, b);
+		this.position += b;
+	}
+
+	public int ReadFromStream(Stream a, int b)
+	{
+		int num = a.Read(this.buffer, this.position, b);
+		this.position += num;
+		return num;
+	}
+
+	/// <summary>
+	/// Reads the trailing 0 to 3 bytes after offset a as one big-endian value and reports the count
+	/// in b. It returns -1 when four or more bytes remain.
+	/// </summary>
+	public int ReadRemainder(int a, out int b)
+	{
+		b = this.length - a;
+		switch (b)
+		{
+			case 0:
+			    return 0;
+			
+			case 1:
+			    return this.ReadByte();
+			
+			case 2:
+			    return this.ReadInt16();
+			
+			case 3:
+			    return this.ReadInt24();
+			
+			default:
+			    return -1;
+		}
+	}
+
+	/// <summary>
+	/// Rounds length up to the next multiple of four and writes zeros at position. With length 10
+	/// it pads to 12, writes two zero bytes and returns 2.
+	/// </summary>
+	public int PadToAlignment()
+	{
+		int num = this.length + 3 & -4;
+		int num2 = num - this.length;
+		if (num2 > 0)
+		{
+			this.SetLength(num);
+			switch (num2)
+			{
+				case 1:
+				    this.WriteByte(0);
+				    break;
+				
+				case 2:
+				    this.WriteInt16(0);
+				    break;
+				
+				case 3:
+				    this.WriteInt24(0);
+				    break;
+			}
+		}
+		return num2;
+	}
+
+	/// <summary>
+	/// Sums big-endian 32-bit words from position to length, wrapping on overflow, so callers must
+	/// keep length a multiple of four. With a set, the word at offset 8 is subtracted so that field
+	/// does not count toward the sum.
+	/// </summary>
+	public int ComputeChecksum(bool a)
+	{
+		int num = 0;
+		while (this.position < this.length)
+		{
+			num += this.ReadInt32();
+		}
+		if (a)
+		{
+			this.position = 8;
+			num -= this.ReadInt32();
+		}
+		return num;
+	}
+
+	public override string ToString()
+	{
+		return string.Format(null, ResourceStrings.ResolveString(1898185698), this.GetPosition(), this.GetLength());
+	}
+
+	private sealed class ThreadHolder
+	{
+		public PooledByteBuffer Instance;
+	}
+}

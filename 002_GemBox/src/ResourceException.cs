@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// Raised for resource problems, carrying only a message.
+/// </summary>
+sealed class ResourceException : Exception
+{
+    internal ResourceException(string a)
+        : base(a) { }
+}

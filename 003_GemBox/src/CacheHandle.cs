@@ -1,0 +1,10 @@
+using System;
+
+internal abstract partial class CacheHandle
+:
+    IHandle,
+    IStatus,
+    IDisposable,
+    IHoldable
+{
+}

@@ -1,0 +1,4 @@
+internal interface ChartOptionsProvider
+{
+    string ExtractText(GemBox.Spreadsheet.Drawing.Content content);
+}

@@ -1,0 +1,10 @@
+internal sealed class EmptyContentNode : StyleBase
+{
+	/// <summary>
+	/// Built on the default style from StyleFactory.
+	/// </summary>
+	public EmptyContentNode()
+		: base(StyleFactory.CreateDefault())
+	{
+	}
+}

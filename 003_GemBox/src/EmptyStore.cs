@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to its base type.
+/// </summary>
+sealed class EmptyStore: FlagHolder
+{
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// An exception that carries only a message.
+/// </summary>
+internal class ExpressionException : Exception
+{
+	public ExpressionException(string message) : base(message)
+	{
+	}
+}

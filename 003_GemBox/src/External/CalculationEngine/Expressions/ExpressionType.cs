@@ -1,0 +1,18 @@
+#pragma warning disable
+
+namespace External.CalculationEngine.Expressions
+{
+	/// <summary>
+	/// Values follow declaration order from 0, so reordering changes them.
+	/// </summary>
+	internal enum ExpressionType
+	{
+		Literal,
+		Unary,
+		Binary,
+		Group,
+		Array,
+		Function,
+		Reference
+	}
+}

@@ -1,0 +1,15 @@
+internal sealed class FnvHasher {
+	/// <summary>
+	/// 32-bit FNV-1a over UTF-16 code units; null gives 0 and an empty string gives the offset
+	/// basis 2166136261.
+	/// </summary>
+	internal static uint ComputeFnvHash(string a) {
+		uint hash = default;
+		if (a != null) {
+			hash = 2166136261u;
+			for (int i = 0; i < a.Length; i++)
+				hash = (a[i] ^ hash) * 16777619u;
+		}
+		return hash;
+	}
+}

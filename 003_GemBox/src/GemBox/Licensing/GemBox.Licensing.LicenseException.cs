@@ -1,0 +1,11 @@
+using System;
+
+namespace GemBox.Licensing;
+
+internal class LicenseException : Exception
+{
+  internal LicenseException(string message)
+    : base(message)
+  {
+  }
+}

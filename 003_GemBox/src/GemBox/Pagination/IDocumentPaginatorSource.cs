@@ -1,0 +1,6 @@
+namespace GemBox.Pagination;
+
+internal interface IDocumentPaginatorSource
+{
+    IDocumentPaginator GetDocumentPaginator();
+}

@@ -1,0 +1,18 @@
+namespace GemBox.Pdf.Annotations;
+
+internal enum PdfTextPlacement
+{
+    TextOnly,
+
+    IconOnly,
+
+    TextBelowIcon,
+
+    TextAboveIcon,
+
+    TextRightOfIcon,
+
+    TextLeftOfIcon,
+
+    TextOverIcon
+}

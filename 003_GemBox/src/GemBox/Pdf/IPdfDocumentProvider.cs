@@ -1,0 +1,6 @@
+namespace GemBox.Pdf;
+
+internal interface IPdfDocumentProvider
+{
+    PdfDocument Document { get; }
+}

@@ -1,0 +1,11 @@
+namespace GemBox.Pdf;
+
+internal enum ImageSaveFormat
+{
+    Bmp,
+    Gif,
+    Jpeg,
+    Png,
+    Tiff,
+    Wmp,
+}

@@ -1,0 +1,7 @@
+namespace GemBox.Pdf;
+
+internal enum PdfOutputDeviceType
+{
+    Screen,
+    Printer
+}

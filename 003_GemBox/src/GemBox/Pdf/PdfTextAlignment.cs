@@ -1,0 +1,9 @@
+namespace GemBox.Pdf;
+
+internal enum PdfTextAlignment
+{
+    Left,
+    Right,
+    Center,
+    Justify
+}

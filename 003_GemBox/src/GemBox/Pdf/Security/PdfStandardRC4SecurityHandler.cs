@@ -1,0 +1,65 @@
+namespace GemBox.Pdf.Security;
+
+using System.Security.Cryptography;
+using GemBox.Cryptography;
+using GemBox.Pdf.Filters;
+using GemBox.Pdf.Objects;
+
+internal sealed class PdfStandardRC4SecurityHandler : PdfStandardSecurityHandler
+{
+	private readonly RC4 rc4;
+
+	public PdfStandardRC4SecurityHandler(PdfPasswordEncryption encryption, byte[] fileEncryptionKey, MD5 md5, RC4 rc4) : base(encryption, fileEncryptionKey, md5)
+	{
+		this.rc4 = rc4;
+	}
+
+	protected internal override byte[] DecryptString(PdfIndirectObjectIdentifier id, byte[] bytes, int index, int count, out int outIndex, out int outCount)
+	{
+		rc4.Key = ComputeObjectEncryptionKey(id);
+		// RC4 decryption overwrites the input bytes in place and returns the same array and range.
+		rc4.Transform(bytes, index, count);
+		outIndex = index;
+		outCount = count;
+
+		return bytes;
+	}
+
+	protected internal override byte[] EncryptString(PdfIndirectObjectIdentifier id, byte[] bytes, int index, int count, out int outIndex, out int outCount)
+	{
+		rc4.Key = ComputeObjectEncryptionKey(id);
+
+		EnsureBufferSize(count);
+		// Encryption writes into the shared buffer instead of the caller's bytes, so the returned
+		// array is reused by the next call.
+		rc4.Transform(bytes, index, buffer, 0, count);
+
+		outIndex = 0;
+		outCount = count;
+		return buffer;
+	}
+
+	protected internal override byte[] DecryptStream(PdfIndirectObjectIdentifier id, PdfCryptFilter? cryptFilter, byte[] bytes, int index, int count, out int outIndex, out int outCount)
+	{
+		// A crypt filter switches to the file key; without one, the key is derived for each
+		// object.
+		rc4.Key = cryptFilter is null ? ComputeObjectEncryptionKey(id) : fileEncryptionKey;
+		rc4.Transform(bytes, index, count);
+		outIndex = index;
+		outCount = count;
+
+		return bytes;
+	}
+
+	protected internal override byte[] EncryptStream(PdfIndirectObjectIdentifier id, PdfCryptFilter? cryptFilter, byte[] bytes, int index, int count, out int outIndex, out int outCount)
+	{
+		rc4.Key = cryptFilter is null ? ComputeObjectEncryptionKey(id) : fileEncryptionKey;
+
+		EnsureBufferSize(count);
+		rc4.Transform(bytes, index, buffer, 0, count);
+
+		outIndex = 0;
+		outCount = count;
+		return buffer;
+	}
+}

@@ -1,0 +1,7 @@
+namespace GemBox.Spreadsheet
+{
+	/// <summary>
+	/// A delegate allowing applications to convert a string to an object.
+	/// </summary>
+	internal delegate object StringToObjectDelegate(string value);
+}

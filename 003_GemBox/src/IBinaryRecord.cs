@@ -1,0 +1,18 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// A record that can measure, read and write itself. GetByteLength must match the number of bytes
+/// WriteTo emits.
+/// </summary>
+internal interface IBinaryRecord
+{
+    #region Methods
+
+    Int32 GetByteLength();
+    void ReadFrom(BinaryReader p0);
+    void WriteTo(BinaryWriter p0);
+    String GetTypeName();
+
+    #endregion
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The single member returns an IAxisSettings.
+/// </summary>
+internal interface IDocumentPart
+{
+    IAxisSettings GetHelper();
+}

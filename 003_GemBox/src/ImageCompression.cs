@@ -1,0 +1,8 @@
+/// <summary>
+/// NoCompression is zero and is therefore the default value.
+/// </summary>
+internal enum ImageCompression
+{
+  NoCompression,
+  WebpLosslessCompression,
+}

@@ -1,0 +1,79 @@
+internal sealed class PrefixSumTable
+{
+	/// <summary>
+	/// Every per-entry array gets length e, and each owner starts at -1 so an entry begins with no
+	/// owner.
+	/// </summary>
+	public PrefixSumTable(int a, int b, int c, int d, int e) 
+	{
+		this.FirstValue = a;
+		this.SecondValue = b;
+		this.ThirdValue = c;
+		this.FourthValue = d;
+		this.Keys = new int[e];
+		this.Values = new int[e];
+		this.Weights = new int[e];
+		this.Buckets = new int[e][];
+		this.Owners = new int[e];
+		for (int i = e - 1; i >= 0; i--)
+		{
+			this.Owners[i] = -1;
+		}
+	}
+	/// <summary>
+	/// CumulativeWeight is recomputed as the sum of weights 0..a, not of all entries; e.g. weights
+	/// {2,3,5} with a = 1 gives 5. Indices past a are ignored.
+	/// </summary>
+	public void SetWeight(int a, int b) 
+	{
+		this.Weights[a] = b;
+		this.CumulativeWeight = 0;
+		for (int k = 0; k <= a; k++)
+		{
+			this.CumulativeWeight += this.Weights[k];
+		}
+	}
+	/// <summary>
+	/// Total is printed but never set here, so it shows whatever callers assigned.
+	/// </summary>
+	public override string ToString() 
+	{
+		string text = StringTable.GetLabel(-535679623);
+		text = text + FirstValue.ToString() + StringTable.GetLabel(-535625524) + SecondValue.ToString();
+		text = text + StringTable.GetLabel(-535625524) + ThirdValue.ToString() + StringTable.GetLabel(-535625524) + FourthValue.ToString();
+		text = text + StringTable.GetLabel(-535679648) + Total.ToString() + StringTable.GetLabel(-535679847);
+		if (Values != null) 
+		{
+			for (int i = 0; i < Values.Length; i++)
+			{
+				text = text + StringTable.GetLabel(-535679868) + i.ToString() + StringTable.GetLabel(-535679810) + Keys[i].ToString();
+				text = text + StringTable.GetLabel(-535679827) + Values[i].ToString();
+				text = text + StringTable.GetLabel(-535679782) + Weights[i].ToString() + StringTable.GetLabel(-535679785);
+				text = text + Owners[i].ToString();
+				if (Buckets != null && Buckets[i] != null) 
+				{
+					text += StringTable.GetLabel(-535621294);
+					for (int j = 0; j < Buckets[i].Length; j++)
+					{
+						text = text + Buckets[i][j].ToString() + StringTable.GetLabel(-535622646);
+					}
+					text += StringTable.GetLabel(-535679801);
+				}
+				text += StringTable.GetLabel(-535622479);
+			}
+		}
+		text = text + StringTable.GetLabel(-535679745) + CumulativeWeight.ToString();
+		return text;
+	}
+	public int FirstValue;
+	public int SecondValue;
+	public int ThirdValue;
+	public int FourthValue;
+	public int Total;
+	public int[] Values;
+	public int[] Keys;
+	public int[] Weights;
+	public int CumulativeWeight;
+	public int[][] Buckets;
+	public int[] Owners;
+}

@@ -1,0 +1,6 @@
+internal interface ReadJob
+{
+    void ApplyStyle(
+        ParseRequest request
+    );
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Common base for every table a registry factory can produce.
+/// </summary>
+internal abstract class TableBase
+{
+    protected TableBase()
+    {
+    }
+}

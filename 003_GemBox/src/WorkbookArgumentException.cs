@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+internal sealed class WorkbookArgumentException : ArgumentException
+{
+	public WorkbookArgumentException(string? message) : base(message)
+	{
+	}
+}

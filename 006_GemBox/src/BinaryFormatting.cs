@@ -1,0 +1,28 @@
+using System;
+
+internal static class BinaryFormatting
+{
+	/// <summary>
+	/// Pads with '0' on the right up to arrayLength; longer strings are left as is. Example: 5 with
+	/// length 4 gives "1010".
+	/// </summary>
+	public static string ToBitString(int value, int arrayLength)
+	{
+		string text = Convert.ToString(value, 2);
+		if (text.Length < arrayLength)
+		{
+			text += new string('0', arrayLength - text.Length);
+		}
+		return text;
+	}
+
+	public static string ToBitString(byte value, int arrayLength)
+	{
+		string text = Convert.ToString(value, 2);
+		if (text.Length < arrayLength)
+		{
+			text += new string('0', arrayLength - text.Length);
+		}
+		return text;
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+
+#pragma warning disable 1591
+
+internal static class ContentDispositionExtensions
+{
+    /// <summary>
+    /// Unknown maps to null; the other members are written as lower-case enum names.
+    /// </summary>
+    public static string ToDispositionValue(this ImageDataSource a)
+    {
+        if (a == ImageDataSource.Unknown) return null;
+
+        return a.ToString().ToLowerInvariant();
+    }
+
+    public static ImageDataSource ParseDispositionValue(this string a)
+    {
+        // Matching ignores case; null or unrecognised text gives Unknown.
+        switch (a?.ToLowerInvariant())
+        {
+            case "attachment": return ImageDataSource.Attachment;
+            case "inline": return ImageDataSource.Inline;
+        }
+
+        return ImageDataSource.Unknown;
+    }
+}

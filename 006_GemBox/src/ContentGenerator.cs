@@ -1,0 +1,4 @@
+/// <summary>
+/// This delegate turns a DeferredContent into its byte array.
+/// </summary>
+internal delegate byte[] ContentGenerator(DeferredContent content);

@@ -1,0 +1,5 @@
+internal sealed partial class ContentWrapper : bvk {
+	public ContentWrapper(bl content) {
+		ailw = content;
+	}
+}

@@ -1,0 +1,5 @@
+internal sealed partial class DocumentBinding : fqp<auf> {
+	internal DocumentBinding(daw source) {
+		afet = source;
+	}
+}

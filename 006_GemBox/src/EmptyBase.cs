@@ -1,0 +1,4 @@
+internal sealed class EmptyBase : cfy<EmptyBase> {
+	public EmptyBase() {
+	}
+}

@@ -1,0 +1,5 @@
+internal sealed partial class FieldCode : ListBase {
+	internal FieldCode(global::System.String code) {
+		ajit = code;
+	}
+}

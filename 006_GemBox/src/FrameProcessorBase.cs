@@ -1,0 +1,5 @@
+using System;
+
+internal abstract partial class FrameProcessorBase : IFrameProcessor, IFrameSink, IDisposable, IAsyncFrameSource
+{
+}

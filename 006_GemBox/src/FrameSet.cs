@@ -1,0 +1,4 @@
+internal sealed class FrameSet : cfy<FrameSet> {
+	public FrameSet() {
+	}
+}

@@ -1,0 +1,11 @@
+using GemBox.Document.Drawing;
+
+namespace GemBox.Document
+{
+    /// <summary>
+    /// Declares the list style type; no members are added beyond its bases.
+    /// </summary>
+    public sealed class ListStyle : Style, IStyleContainer
+    {
+    }
+}

@@ -1,0 +1,24 @@
+/// <summary>
+/// Unicode grapheme cluster break properties.
+/// </summary>
+internal enum GraphemeBreakProperty
+{
+    /// <summary>
+    /// Any is 0, the default; HangulLeadVowel and HangulLeadVowelTail are the LV and LVT classes.
+    /// </summary>
+    Any = 0,
+    CarriageReturn = 1,
+    LineFeed = 2,
+    Control = 3,
+    Extend = 4,
+    RegionalIndicator = 5,
+    Prepend = 6,
+    SpacingMark = 7,
+    HangulLead = 8,
+    HangulVowel = 9,
+    HangulTail = 10,
+    HangulLeadVowel = 11,
+    HangulLeadVowelTail = 12,
+    ExtendedPictographic = 13,
+    ZeroWidthJoiner = 14
+}

@@ -1,0 +1,7 @@
+internal interface IToggleable
+{
+	/// <summary>
+	/// This is a single query: implementers report whether they are currently active.
+	/// </summary>
+	bool IsActive();
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// ICC element signatures.
+/// </summary>
+internal enum IccTagSignature : uint
+{
+    /// <summary>
+    /// Each value packs a four-byte signature into one unsigned 32-bit integer.
+    /// </summary>
+    CurveSet = 1835428980u,
+    Matrix = 1835103334u,
+    Clut = 1668052340u,
+    BAcs = 1648444243u,
+    EAcs = 1698775891u
+}

@@ -1,0 +1,4 @@
+internal sealed class ListDefaults : ListBase {
+	public ListDefaults() {
+	}
+}

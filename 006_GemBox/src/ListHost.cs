@@ -1,0 +1,4 @@
+internal class ListHost : akx {
+	public ListHost() {
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives a message.
+/// </summary>
+internal delegate void MessageHandler(string message);

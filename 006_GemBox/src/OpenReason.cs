@@ -1,0 +1,8 @@
+internal enum OpenReason
+{
+	/// <summary>
+	/// DocOpen is 0, so it is the default reason.
+	/// </summary>
+	DocOpen,
+	EFOpen
+}

@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+
+#nullable disable
+internal static class ReportExtensions
+{
+  /// <summary>
+  /// T needs a public parameterless constructor for Activator.CreateInstance.
+  /// </summary>
+  public static T ReadRecord<T>(this BinaryReader reader) where T : IBinaryRecord
+  {
+    T obj = Activator.CreateInstance<T>();
+    obj.Load(reader);
+    return obj;
+  }
+
+  /// <summary>
+  /// Zero and negative sizes are ignored. Skipping needs a seekable stream.
+  /// </summary>
+  public static void SkipBytes(this BinaryReader reader, int size)
+  {
+    if (size <= 0)
+      return;
+    reader.BaseStream.Seek((long) size, SeekOrigin.Current);
+  }
+}

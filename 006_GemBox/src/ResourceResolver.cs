@@ -1,0 +1,9 @@
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Resolves a font by its name into a StreamSource2.
+/// </summary>
+internal interface ResourceResolver
+{
+	StreamSource2 ResolveFont(string fontName);
+}

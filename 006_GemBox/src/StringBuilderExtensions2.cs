@@ -1,0 +1,50 @@
+internal static class StringBuilderExtensions2 {
+
+	// Methods.
+	public static string ToStringAndClear(this System.Text.StringBuilder asb) {
+		string text = asb.ToString();
+		asb.Length = 0;
+		return text;
+	}
+	/// <summary>
+	/// Reverses length chars in place from startIndex; with an odd length the middle char stays
+	/// put, e.g. length 5 swaps 2 pairs.
+	/// </summary>
+	public static void Reverse(this System.Text.StringBuilder asb, int startIndex, int length) {
+		int i = 0;
+		int count = length / 2;
+		int lastCharIndex = startIndex + length - 1;
+		for (; i < count; i++) {
+			int index = startIndex + i;
+			int rotatedIndex = lastCharIndex - i;
+
+			char swapCharTemp = asb[index];
+			asb[index] = asb[rotatedIndex];
+			asb[rotatedIndex] = swapCharTemp;
+		}
+	}
+
+	// Reads the code point at the specified index, which may be represented by a surrogate pair.
+	public static int ReadCodePoint(this System.Text.StringBuilder asb, int index) {
+		return ReadCodePoint(asb, ref index);
+	}
+
+	// Reads the code point at the specified index; for a surrogate pair the index is moved to the low surrogate.
+	public static int ReadCodePoint(this System.Text.StringBuilder asb, ref int index) {
+		char c = asb[index];
+
+		// A lone high surrogate or one at the end of the buffer is returned as a single char
+		// value.
+		if (char.IsHighSurrogate((char) c) && (index + 1) < asb.Length && char.IsLowSurrogate(asb[index + 1])) {
+			char highChar = (char) c;
+
+			// The pre-increment leaves the index on the low surrogate, so the caller's next step
+			// passes the pair.
+			int unicodeLikeChar = char.ConvertToUtf32((char) highChar, (char) asb[++index]);
+			return unicodeLikeChar;
+		}
+		else {
+			return c;
+		}
+	}
+}

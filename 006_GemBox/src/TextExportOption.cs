@@ -1,0 +1,7 @@
+internal enum TextExportOption
+{
+	WriteFullTxtDocument = 0,
+	WritePartialTxtDocument,
+	WritePartialTxtDocumentWriteFields,
+	InsertSpecialFindCharacters
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Exception type carrying a source string and no inner exception.
+/// </summary>
+internal sealed class TextNode : DocumentException
+{
+    internal TextNode(string source) : base(source, null)
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// Carries only a message; thrown for validation failures.
+/// </summary>
+internal class ValidationException2 : Exception
+{
+    public ValidationException2(string a)
+        : base(a)
+    {
+    }
+}

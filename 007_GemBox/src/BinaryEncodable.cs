@@ -1,0 +1,8 @@
+internal abstract class BinaryEncodable
+{
+	public abstract byte[] GetEncoded();
+
+	protected BinaryEncodable()
+	{
+	}
+}

@@ -1,0 +1,50 @@
+using System.Text;
+
+internal static class StringBuilderExtensions2
+{
+    public static string ToStringAndClear(this StringBuilder builder)
+    {
+        string result = builder.ToString();
+        builder.Length = 0;
+        return result;
+    }
+
+    public static void ReverseRange(this StringBuilder builder, int start, int length)
+    {
+        // For an odd length, the middle character stays in place.
+        int num2 = length / 2;
+        int num3 = start + length - 1;
+        for (int i = 0; i < num2; i++)
+        {
+            int num4 = start + i;
+            int num5 = num3 - i;
+            char value = builder[num4];
+            builder[num4] = builder[num5];
+            builder[num5] = value;
+        }
+    }
+
+    public static int GetCodePointAt(this StringBuilder builder, int index)
+    {
+        return GetCodePointAt(builder, ref index);
+    }
+
+    /// <summary>
+    /// Advances index to the low surrogate when it reads a pair, so the caller's next index is past
+    /// the whole code point.
+    /// </summary>
+    public static int GetCodePointAt(this StringBuilder builder, ref int index)
+    {
+        char c = builder[index];
+        // A lone high surrogate, or one at the end of the builder, is returned as its own code
+        // unit.
+        if (!char.IsHighSurrogate(c) || index + 1 >= builder.Length || !char.IsLowSurrogate(builder[index + 1]))
+        {
+            return c;
+        }
+        char highSurrogate = c;
+        StringBuilder stringBuilder = builder;
+        char lowSurrogate = stringBuilder[++index];
+        return char.ConvertToUtf32(highSurrogate, lowSurrogate);
+    }
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Declares no members; being static, it can never be instantiated or subclassed.
+/// </summary>
+internal static class ValueHelpers {
+}

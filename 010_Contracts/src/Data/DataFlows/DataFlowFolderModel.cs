@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Contracts.Data.DataFlows
+{
+    public class DataFlowFolderModel
+    {
+        public string Name { get; set; }
+
+        public List<ExternalAttribute> Attributes { get; set; }
+    }
+}

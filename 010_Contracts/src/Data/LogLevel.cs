@@ -1,0 +1,7 @@
+using System.Reflection;
+
+namespace Contracts.Data
+{
+    [Obfuscation(Exclude = true)]
+    public enum LogLevel { General, Debug, Error, Warning };
+}

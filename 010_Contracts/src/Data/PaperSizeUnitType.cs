@@ -1,0 +1,12 @@
+namespace Contracts.Data
+{
+    public enum PaperSizeUnitType
+    {
+        /// <summary>
+        /// Units for paper size values.
+        /// </summary>
+        MM,
+        Inches,
+        Pixels
+    }
+}

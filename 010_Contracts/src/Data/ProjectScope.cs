@@ -1,0 +1,12 @@
+namespace Contracts.Data
+{
+    public enum ProjectScope
+    {
+        /// <summary>
+        /// How far a search or setting reaches across projects.
+        /// </summary>
+        Current,
+        CurrentAndChildren,
+        SystemWide,
+    }
+}

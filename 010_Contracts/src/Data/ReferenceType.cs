@@ -1,0 +1,10 @@
+namespace Contracts.Data
+{
+    public enum ReferenceType
+    {
+        /// <summary>
+        /// Raster image is the only reference type.
+        /// </summary>
+        RasterImage,
+    }
+}

@@ -1,0 +1,15 @@
+using System.Reflection;
+
+namespace Contracts.Data
+{
+    [Obfuscation(Exclude = true, ApplyToMembers = true)]
+    public enum ServerTaskLogLevel
+    {
+        /// <summary>
+        /// Order differs from LogLevel, and there is no Debug member.
+        /// </summary>
+        General,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+using Contracts.Data.Auth;
+
+namespace Contracts.Events.Auth
+{
+    public class DeleteAuthClientEventData : EventData
+    {
+        /// <summary>
+        /// A string id, not an EntityID like most requests here.
+        /// </summary>
+        [DataMember]
+        public string auth_client_id;
+    }
+}

@@ -1,0 +1,26 @@
+using Contracts.Data;
+using System.Reflection;
+using System.Runtime.Serialization;
+
+namespace Contracts.Events.DataFlows
+{
+	/// <summary>
+	/// Member names must stay as they are, because the wire format is keyed on them.
+	/// </summary>
+	[Obfuscation(Exclude = true, ApplyToMembers = true)]
+	[DataContract]
+	public class SetDataFlowConfigurationInstanceIsActiveEventData : EventData
+	{
+		/// <summary>
+		/// the new dataflow configuration data
+		/// </summary>
+		[DataMember]
+		public EntityID DataflowConfigurationInstanceID { get; set; }
+
+		/// <summary>
+		/// The requested active state, applied to the configuration instance named above.
+		/// </summary>
+		[DataMember]
+		public bool IsActive { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+using Contracts.Data;
+
+namespace Contracts.Events.WebFileServer
+{
+    /// <summary>
+    /// Has no fields. The event type alone asks for the restart.
+    /// </summary>
+    public class RestartWebServerEventData : EventData
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Contracts.Data;
+
+namespace Contracts.ServiceContracts
+{
+    public interface ICompanyEntityService
+    {
+        List<CompanyInfo> GetAllCompanies();
+    }
+}

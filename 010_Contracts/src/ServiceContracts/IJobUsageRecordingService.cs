@@ -1,0 +1,8 @@
+namespace Contracts.ServiceContracts
+{
+    public interface IJobUsageRecordingService
+    {
+        void StartJobUsageRecording();
+        void StopJobUsageRecording();
+    }
+}

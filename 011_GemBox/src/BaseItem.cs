@@ -1,0 +1,9 @@
+internal sealed class BaseItem : ReadableBase<BaseItem>
+{
+    /// <summary>
+    /// Adds no data of its own.
+    /// </summary>
+    public BaseItem()
+    {
+    }
+}

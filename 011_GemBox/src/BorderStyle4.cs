@@ -1,0 +1,21 @@
+/// <summary>
+/// Empty is zero and distinct from None, which is 1.
+/// </summary>
+internal enum BorderStyle4 : int
+{
+    Empty = 0,
+    None = 1,
+    Single = 2,
+    Dot = 3,
+    DashSmallGap = 4,
+    DashLargeGap = 5,
+    DashDot = 6,
+    DashDotDot = 7,
+    Double = 8,
+    ThinThickSmallGap = 9,
+    ThickThinSmallGap = 10,
+    ThinThickMediumGap = 11,
+    ThickThinMediumGap = 12,
+    ThinThickLargeGap = 13,
+    ThickThinLargeGap = 14,
+}

@@ -1,0 +1,1 @@
+internal delegate void ChangeCallback(ChangeInfo sender);

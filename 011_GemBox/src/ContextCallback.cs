@@ -1,0 +1,4 @@
+/// <summary>
+/// Returns nothing, so any result must be recorded on the blob it receives.
+/// </summary>
+internal delegate void ContextCallback(BlobBase blob);

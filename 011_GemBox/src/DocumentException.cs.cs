@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Base exception for document-level failures.
+/// </summary>
+internal class DocumentException : Exception
+{
+    public DocumentException(string message)
+      : base(message)
+    { }
+}

@@ -1,0 +1,7 @@
+internal sealed partial class ElementCollection : cir<cxl>
+{
+    internal ElementCollection(mu owner)
+    {
+        this.owner = owner;
+    }
+}

@@ -1,0 +1,9 @@
+internal sealed class EmptyRecord : ReadableBase<EmptyRecord>
+{
+    /// <summary>
+    /// Holds no data.
+    /// </summary>
+    public EmptyRecord()
+    {
+    }
+}

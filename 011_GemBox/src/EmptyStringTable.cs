@@ -1,0 +1,9 @@
+internal sealed class EmptyStringTable : StringTable
+{
+    /// <summary>
+    /// Adds nothing to the shared table of names.
+    /// </summary>
+    public EmptyStringTable()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// A colour filter built from the deuteranopia matrix.
+/// </summary>
+internal sealed class DefaultStore : MatrixEffect
+{
+    public DefaultStore() : base(ColorMatrices.GetDeuteranopia())
+    {
+    }
+}

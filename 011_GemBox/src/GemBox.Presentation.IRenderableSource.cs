@@ -1,0 +1,4 @@
+internal interface IRenderableSource
+{
+    FormatCache GetRenderer();
+}

@@ -1,0 +1,7 @@
+using System;
+
+internal interface IResourceCache
+{
+    IExternalResource ResolveResource(Uri uri, string name);
+    void ReleaseResource(IExternalResource resource);
+}

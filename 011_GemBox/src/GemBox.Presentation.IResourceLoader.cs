@@ -1,0 +1,6 @@
+using System.IO;
+
+internal interface IResourceLoader
+{
+    Stream OpenStream(string path, string name);
+}

@@ -1,0 +1,35 @@
+/// <summary>
+/// Any is 0, so default(GraphemeBreakType) classifies as Any rather than as a specific break.
+/// </summary>
+internal enum GraphemeBreakType : int
+{
+    Any = 0,
+
+    CarriageReturn = 1,
+
+    LineFeed = 2,
+
+    Control = 3,
+
+    Extend = 4,
+
+    RegionalIndicator = 5,
+
+    Prepend = 6,
+
+    SpacingMark = 7,
+
+    HangulLead = 8,
+
+    HangulVowel = 9,
+
+    HangulTail = 10,
+
+    HangulLeadVowel = 11,
+
+    HangulLeadVowelTail = 12,
+
+    ExtendedPictographic = 13,
+
+    ZeroWidthJoiner = 14,
+}

@@ -1,0 +1,7 @@
+#nullable disable
+
+
+interface IConditionalCheck
+{
+	bool IsSatisfied();
+}

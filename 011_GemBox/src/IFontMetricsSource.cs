@@ -1,0 +1,4 @@
+internal interface IFontMetricsSource
+{
+    FontMetrics3 GetMetrics();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Provides the font program data.
+/// </summary>
+internal interface IFontSource
+{
+    FontProgram2 GetFontData();
+}

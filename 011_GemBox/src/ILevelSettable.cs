@@ -1,0 +1,4 @@
+internal interface ILevelSettable
+{
+    void SetLevel(int level);
+}

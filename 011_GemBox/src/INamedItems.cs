@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+internal interface INamedItems : IFontCollection
+{
+    IEnumerable<string> GetNames();
+}

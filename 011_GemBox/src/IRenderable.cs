@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that can draw itself.
+/// </summary>
+internal interface IRenderable : ICursorState
+{
+    void Render();
+}

@@ -1,0 +1,9 @@
+#nullable disable
+
+interface IValueProvider
+{
+	/// <summary>
+	/// A generic method, so the caller picks T on each call.
+	/// </summary>
+	T Get<T>();
+}

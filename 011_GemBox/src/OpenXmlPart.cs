@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+/// <summary>
+/// A named run of sibling nodes from start to end, both included.
+/// </summary>
+internal sealed class NodeRange : Element8
+{
+	private readonly string name;
+	private readonly Element6 startNode;
+	private readonly Element6 endNode;
+
+	public NodeRange(Element6 startNode, Element6 endNode, string name)
+	{
+		this.startNode = startNode;
+		this.endNode = endNode;
+		this.name = name;
+	}
+
+	internal string GetName() => this.name;
+	internal Element6 GetStartNode() => this.startNode;
+	internal Element6 GetEndNode() => this.endNode;
+
+	public Bounds4 GetBounds() => Bounds4.Combine(this.EnumerateNodes().OfType<ShapeElement>().Select(shape => shape.GetBounds()));
+
+	private IEnumerable<CloneResult> EnumerateNodes()
+	{
+		// When start and end are the same node it is yielded twice; bounds combining is
+		// unaffected.
+		yield return this.GetStartNode();
+
+		// If the end is never reached among the siblings the walk stops at the last sibling, yet
+		// the end node is still yielded.
+		for (var node = this.GetStartNode().GetNextSibling(); node != this.GetEndNode(); node = node.GetNextSibling())
+		{
+			if (node == null)
+				break;
+
+			yield return node;
+		}
+
+		yield return this.GetEndNode();
+	}
+
+	public override string ToString() => this.GetName();
+}
+
+/// <summary>
+/// Row and column are stored as short, so positions above 32767 cannot be represented.
+/// </summary>
+internal readonly struct CellPosition
+{
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private readonly short row;
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private readonly short column;
+
+	public CellPosition(short row, short column)
+	{
+		this.row = row;
+		this.column = column;
+	}
+
+	public short GetRow() => this.row;
+	public short GetColumn() => this.column;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Order in which pages are laid out. None is 0.
+/// </summary>
+internal enum PageOrder
+{
+    None = 0,
+    DownThenOver = 1,
+    OverThenDown = 2,
+}

@@ -1,0 +1,15 @@
+using SkiaSharp;
+
+internal enum RecordKind
+{
+    /// <summary>
+    /// The member suffix is a sequence number, and the value is the bit count itself, e.g. _3 is 8.
+    /// </summary>
+    BI_BITCOUNT_0 = 0,
+    BI_BITCOUNT_1 = 1,
+    BI_BITCOUNT_2 = 4,
+    BI_BITCOUNT_3 = 8,
+    BI_BITCOUNT_4 = 16,
+    BI_BITCOUNT_5 = 24,
+    BI_BITCOUNT_6 = 32
+}

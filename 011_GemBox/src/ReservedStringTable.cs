@@ -1,0 +1,9 @@
+internal sealed class ReservedStringTable : StringTable
+{
+    /// <summary>
+    /// Adds nothing of its own.
+    /// </summary>
+    public ReservedStringTable()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Backed by long; only the POSIX style, 0, is defined.
+/// </summary>
+internal enum UrlPathStyle : long
+{
+    kCFURLPOSIXPathStyle = 0,
+}

@@ -1,0 +1,6 @@
+internal enum ColorMode
+{
+    Luminance = 0,
+    Saturation = 1,
+    MaxChroma = 2,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Component created with no parent.
+/// </summary>
+internal sealed class DefaultFrame : ComponentBase
+{
+	public DefaultFrame() : base(null!)
+	{
+	}
+}

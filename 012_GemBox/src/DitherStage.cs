@@ -1,0 +1,18 @@
+#nullable disable
+
+internal sealed partial class DitherStage<IMapping> : QuantizerBase<IMapping> where IMapping : unmanaged, IElement<IMapping> {
+	public DitherStage(RenderContext source, dum factory, BufferDescriptor<IMapping> pixels, Placement depth) : base(source, pixels, depth) {
+		// The size from the factory becomes an odd width, e.g. 2 gives 5.
+		var order = factory.ajbo() * 2 + 1;
+
+		advd = cdw.xwq(order, factory.ajbn());
+	}
+
+	public float[] GetErrorTable() => advd;
+
+	protected override void ApplyStage(CommandList<IMapping> commands) {
+		// A fresh converter is built for each batch and disposed once the batch is done.
+		using var pixelConverter = new aqp<IMapping>(Context, GetErrorTable(), false, PixelSource, GetContext());
+		pixelConverter.adig(commands);
+	}
+}

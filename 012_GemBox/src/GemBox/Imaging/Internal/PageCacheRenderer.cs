@@ -1,0 +1,45 @@
+namespace GemBox.Imaging.Internal
+{
+    internal sealed partial class PageCacheRenderer<IMapping> : QuantizerBase<IMapping> where IMapping : unmanaged, IElement<IMapping>
+    {
+        /// <summary>
+        /// Read once in the constructor from the shader source; decides whether every begin pass
+        /// overlays a fade after clearing.
+        /// </summary>
+        private readonly bool _fadeOnBegin;
+
+        public PageCacheRenderer(RenderContext context, ShaderSource source, BufferDescriptor<IMapping> descriptor, Placement placement) : base(context, descriptor, placement)
+        {
+            _sourceOffset = source.mcs().agfn();
+            _sourceSize = source.mcs().agfo();
+            _fadeOnBegin = source.mct();
+        }
+
+        /// <summary>
+        /// Order matters: the buffer is cleared first, the optional fade is drawn over the cleared
+        /// pixels, and only then does the base begin run.
+        /// </summary>
+        protected override void OnBegin()
+        {
+            // The clear command is disposed right after it runs, before the fade touches the same
+            // pixel source.
+            using (IRenderScope<IMapping> clearCommand = new BufferClearCommand<IMapping>(Context, PixelSource, GetContext()))
+                clearCommand.__n62a0d594c6e23e0b1139dc59();
+
+            if (_fadeOnBegin)
+            {
+                DebugDraw.afbx(new FadeParameters(1f), Context, PixelSource, GetContext());
+            }
+
+            base.OnBegin();
+        }
+
+        protected override void Draw(CommandList<IMapping> commands)
+        {
+            // Each draw call builds a new batch from the cached offset and size and disposes it
+            // once the commands are drawn.
+            using (var drawBatch = new DrawBatch<IMapping>(Context, in _sourceOffset, in _sourceSize, true, PixelSource, GetContext()))
+                drawBatch.adig(commands);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace GemBox.Imaging.Internal
+{
+    /// <summary>
+    /// Carries no state or behavior of its own; derived renderers supply everything.
+    /// </summary>
+    internal abstract class RendererBase<IMapping> where IMapping : unmanaged, IElement<IMapping>
+    {
+        protected RendererBase()
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+internal sealed class GrayscaleBuffer<IMapping> : StripWriter<IMapping> where IMapping : unmanaged, IElement<IMapping>
+{
+    public GrayscaleBuffer(CommandList<IMapping> commands, MemoryAllocatorBase allocator, RenderContext context, TagDirectory tags) : base(commands, allocator, context, tags)
+    {
+        descriptor = new BufferDescriptor<IMapping>(context, new ExportSettings(), new CommandList<IMapping>[] { commands.Clone() });
+        // Preset 08 is applied to every element of descriptor once, at construction.
+        ElementVisitor.ForEachElement<IMapping>(descriptor, element => ElementStyler.ApplyPreset(element, StandardPresets.GetPreset08()));
+    }
+    public override int LayerOrder()
+    {
+        return 1;
+    }
+    protected override void ReleaseResources(bool disposing)
+    {
+        // Null-conditional calls let this run when any buffer was never created.
+        descriptor?.Dispose();
+        auxiliaryBuffer?.Dispose();
+        scratchBuffer?.Dispose();
+    }
+}

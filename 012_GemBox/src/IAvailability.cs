@@ -1,0 +1,4 @@
+internal interface IAvailability
+{
+    bool IsAvailable();
+}

@@ -1,0 +1,4 @@
+internal interface IColorConverter : IArgumentSet
+{
+    Placement2 ConvertColor(float value);
+}

@@ -1,0 +1,4 @@
+internal interface IGlyphProvider
+{
+    IPropertyBag GetSource();
+}

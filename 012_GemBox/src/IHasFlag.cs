@@ -1,0 +1,7 @@
+/// <summary>
+/// Exposes a single boolean state through the IsEnabled method.
+/// </summary>
+internal interface IHasFlag
+{
+    bool IsEnabled();
+}

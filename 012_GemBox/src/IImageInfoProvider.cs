@@ -1,0 +1,4 @@
+internal interface IImageInfoProvider
+{
+    RenderContext GetInfo();
+}

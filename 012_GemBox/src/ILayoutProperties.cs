@@ -1,0 +1,9 @@
+/// <summary>
+/// A null return means that property has no value.
+/// </summary>
+internal interface ILayoutProperties
+{
+    EncodingStyle? GetLayoutBox();
+    LayoutSpacing? GetLayoutSpacing();
+    SampleSize? GetSampleSize();
+}

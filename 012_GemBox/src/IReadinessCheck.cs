@@ -1,0 +1,7 @@
+/// <summary>
+/// The only member is IsReady, so any type can report readiness through it.
+/// </summary>
+internal interface IReadinessCheck
+{
+    bool IsReady();
+}

@@ -1,0 +1,5 @@
+internal interface IScalarSource
+{
+    float GetScalar();
+    float ApplyScale(float value);
+}

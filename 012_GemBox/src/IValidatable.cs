@@ -1,0 +1,4 @@
+internal interface IValidatable
+{
+    bool IsValid();
+}

@@ -1,0 +1,4 @@
+internal interface IValueTransform<T> where T : ICopyable
+{
+    T Transform(T value);
+}

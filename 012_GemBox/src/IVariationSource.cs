@@ -1,0 +1,5 @@
+internal interface IVariationSource
+{
+    bool IsEnabled();
+    SearchScope GetScope();
+}

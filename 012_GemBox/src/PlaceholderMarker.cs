@@ -1,0 +1,6 @@
+/// <summary>
+/// Holds no state or members.
+/// </summary>
+internal sealed class PlaceholderMarker
+{
+}

@@ -1,0 +1,5 @@
+internal enum RunKind
+{
+    Glyphs = 0,
+    EmbeddedObject = 1,
+}

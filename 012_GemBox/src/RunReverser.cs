@@ -1,0 +1,42 @@
+using System;
+using System.Text.RegularExpressions;
+
+internal static class RunReverser
+{
+	/// <summary>
+	/// Matches one combining mark, optionally followed by a modifier letter, only when another
+	/// character follows; the match reverses those two characters.
+	/// </summary>
+	static readonly Regex runPattern = new Regex(@"\p{M}\p{Lm}?(?=[^\p{M}\p{Lm}])", RegexOptions.Compiled | RegexOptions.CultureInvariant);
+
+	public static string ReverseRuns(string a)
+	{
+		return runPattern.Replace(a, Reverse);
+
+		static string Reverse(
+			Match match)
+		{
+			var charArray = match.Value.ToCharArray();
+			Array.Reverse(charArray);
+			return new string(charArray);
+		}
+	}
+
+	public static bool StartsWithStrongRun(string a)
+	{
+		var startCharIndex = 0;
+		while (startCharIndex < a.Length && char.IsWhiteSpace(a[startCharIndex]))
+		{
+			startCharIndex++;
+		}
+
+		if (startCharIndex == a.Length)
+		{
+			return false;
+		}
+
+		// Tests only the first non-whitespace character; the lookahead needs a following
+		// character, so this single-character test never matches.
+		return runPattern.IsMatch(a.Substring(startCharIndex, 1));
+	}
+}

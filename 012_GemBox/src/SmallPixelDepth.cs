@@ -1,0 +1,5 @@
+internal enum SmallPixelDepth : short
+{
+    Pixel24 = 24,
+    Pixel32 = 32,
+}

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+/// <summary>
+/// Wraps a sequence so each element is disposed once the enumerator moves past it, is reset, or is
+/// itself disposed.
+/// </summary>
+internal struct DisposingEnumerable<IMapping> : System.Collections.Generic.IEnumerable<IMapping>, System.Collections.IEnumerable where IMapping : System.IDisposable
+{
+[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+private readonly System.Collections.Generic.IEnumerable<IMapping> source;
+public DisposingEnumerable(System.Collections.Generic.IEnumerable<IMapping> a)
+{
+source = a;
+}
+public System.Collections.Generic.IEnumerator<IMapping> GetEnumerator()
+{
+return new DisposingEnumerable<IMapping>.DisposingEnumerator(source.GetEnumerator());
+}
+System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+{
+return new DisposingEnumerable<IMapping>.DisposingEnumerator(source.GetEnumerator());
+}
+private struct DisposingEnumerator : System.Collections.Generic.IEnumerator<IMapping>, System.Collections.IEnumerator, System.IDisposable
+{
+[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+private readonly System.Collections.Generic.IEnumerator<IMapping> inner;
+public DisposingEnumerator(System.Collections.Generic.IEnumerator<IMapping> a)
+{
+inner = a;
+}
+public object Current
+{
+get
+{
+return inner.Current;
+}
+}
+IMapping System.Collections.Generic.IEnumerator<IMapping>.Current
+{
+get
+{
+return inner.Current;
+}
+}
+public void Dispose()
+{
+// Disposes the current element as well, so stopping a loop early still releases the last item
+// handed out.
+IMapping a = inner.Current;
+if (a == null)
+{
+}
+else
+{
+a.Dispose();
+}
+inner.Dispose();
+}
+public bool MoveNext()
+{
+// The element just visited is disposed before advancing, so a caller must not keep a reference to
+// Current after calling MoveNext.
+IMapping a = inner.Current;
+if (a == null)
+{
+}
+else
+{
+a.Dispose();
+}
+return inner.MoveNext();
+}
+public void Reset()
+{
+IMapping a = inner.Current;
+if (a == null)
+{
+}
+else
+{
+a.Dispose();
+}
+inner.Reset();
+}
+}
+}
