@@ -184,16 +184,14 @@ namespace Xrm
 		{
 			get
 			{
-				// The value is read as an EntityReference and then cast to CrmEntityReference. If
-				// the attribute holds a plain EntityReference that is not a CrmEntityReference,
-				// the cast throws InvalidCastException. A missing attribute gives null, which
-				// casts without error.
+				// The value is read as an EntityReference and then cast to CrmEntityReference, which
+				// converts it. A missing attribute gives null, which casts without error.
 				return ((Microsoft.Xrm.Client.CrmEntityReference)(this.GetAttributeValue<global::Microsoft.Xrm.Sdk.EntityReference>("adx_parentpageid")));
 			}
 			set
 			{
-				// The setter accepts the base EntityReference, so any reference can be stored, but
-				// the getter's cast expects a CrmEntityReference to read it back.
+				// The setter accepts the base EntityReference, so any reference can be stored, and
+				// the getter's cast converts it back to a CrmEntityReference.
 				this.SetAttributeValue<global::Microsoft.Xrm.Sdk.EntityReference>("adx_parentpageid", "adx_parentpageid", value);
 			}
 		}

@@ -12,10 +12,6 @@ using Microsoft.Xrm.Sdk.Client;
 using Microsoft.Xrm.Sdk.Messages;
 using Microsoft.Xrm.Sdk.Query;
 using Microsoft.Xrm.Client;
-using Microsoft.Xrm.Client.Collections;
-using Microsoft.Xrm.Client.Diagnostics;
-using Microsoft.Xrm.Client.Linq;
-using Microsoft.Xrm.Client.Services;
 using Microsoft.Xrm.Client.Metadata;
 
 
