@@ -16,7 +16,7 @@ if ! dotnet build Enterprise.sln -nologo -v q -clp:ErrorsOnly >"$out/build.log" 
 fi
 runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe 2>/dev/null | head -1)
 passed=0; failed=0
-for proj in tests/*/*.csproj; do
+for proj in $(grep -o 'tests[\\/][^"]*\.csproj' Enterprise.sln | tr '\\' /); do
   name=$(basename "$proj" .csproj)
   tfm=$(sed -n 's:.*<TargetFramework>\(.*\)</TargetFramework>.*:\1:p' "$proj")
   xml="$out/$name.xml"

@@ -313,7 +313,7 @@ namespace ConnectorMYOB
                 };
             // The run-as user is referenced only, not created, and is recorded as the creator of
             // every imported task.
-            var task_user_id = task_user.IdentifyByEntityID(_connector_instance.run_as_user_id);
+            task_user.IdentifyByEntityID(_connector_instance.run_as_user_id);
             var task_list = new List<Task>();
 
 
@@ -348,7 +348,7 @@ namespace ConnectorMYOB
                     CreateAttrib("Project MYOB Company File ID", company_file.Id.ToString())
                 });
 
-            var project_id = project.IdentifyByAttribute(ResolveMappedAttrib(project, "Project MYOB Company File ID"));
+            project.IdentifyByAttribute(ResolveMappedAttrib(project, "Project MYOB Company File ID"));
             _import_model.Projects.Add(project);
             #endregion
         }
@@ -432,7 +432,7 @@ namespace ConnectorMYOB
                 };
                 // The state is matched to an existing "Not Started" Generic state by name and
                 // type, never created.
-                var task_state_id = job_state.IdentifyByProperty("Name|TaskTypeName");
+                job_state.IdentifyByProperty("Name|TaskTypeName");
 
                 //create and add member jobs to the task list
                 var task = new Task
@@ -454,7 +454,7 @@ namespace ConnectorMYOB
                 };
                 // Identity is the job UID attribute, so later runs update the same task instead of
                 // adding one.
-                var task_id = task.IdentifyByAttribute(ResolveMappedAttrib(task, "Task MYOB Job ID"));
+                task.IdentifyByAttribute(ResolveMappedAttrib(task, "Task MYOB Job ID"));
                 // A null description is replaced with an empty string after the task is built.
                 if (task.Description == null)
                 {
@@ -571,7 +571,7 @@ namespace ConnectorMYOB
             };
             // Matched on the card UID, so a company card imported as both company and contact
             // shares one UID across the two entities.
-            var id = model.IdentifyByAttribute(ResolveMappedAttrib(model, "Contact MYOB Card ID"));
+            model.IdentifyByAttribute(ResolveMappedAttrib(model, "Contact MYOB Card ID"));
             if (company != null)
             {
                 // The contact is added both to the company's staff and to the root list.
@@ -651,7 +651,7 @@ namespace ConnectorMYOB
                     CreateAttrib("Company Contact Name", contactName)
                 })
             };
-            var id = model.IdentifyByAttribute(ResolveMappedAttrib(model, "Company MYOB Card ID"));
+            model.IdentifyByAttribute(ResolveMappedAttrib(model, "Company MYOB Card ID"));
             _import_model.Companies.Add(model);
             return model;
         }

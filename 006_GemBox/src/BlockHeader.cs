@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 /// Pack = 1 makes the header exactly 7 bytes: two ushorts then three bytes, in the machine's byte
 /// order.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Pack = 1)]
+[StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 1)]
 internal readonly struct BlockHeader
 {
 	#region Fields

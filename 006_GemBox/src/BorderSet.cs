@@ -36,7 +36,7 @@ internal class BorderSet : BorderLineSet
         diagonalUp = value;
     }
 
-    protected override System.Collections.Generic.IEnumerable<BorderSide3> GetSides()
+    protected override System.Collections.Generic.IEnumerable<BorderSide3> EnumerateSides()
     {
         return sides;
     }

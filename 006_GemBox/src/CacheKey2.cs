@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-internal sealed class CacheKey2 : Fill
+internal sealed partial class CacheKey2 : Fill
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly Canvas3 canvas;

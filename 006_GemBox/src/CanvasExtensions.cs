@@ -1,6 +1,6 @@
 using System;
 
-internal static class CanvasExtensions
+internal static partial class CanvasExtensions
 {
 	public static Canvas2 PadTo(this Canvas2 canvas, int width, int height)
 	{

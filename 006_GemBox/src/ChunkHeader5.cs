@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 /// Pack = 1 with sequential layout makes the struct exactly 1 + 1 + 2 + 1 = 5 bytes, matching
 /// ReadInt32. The field order is the byte order written, and the ushort is in machine byte order.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Pack = 1)]
+[StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 1)]
 internal readonly struct ChunkHeader5 : IStreamReader2
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -134,7 +134,7 @@ internal static class HalfFloatConverter
     /// All three fields overlay offset 0, so writing one and reading another reinterprets the same
     /// 32 bits without any numeric conversion.
     /// </summary>
-    [StructLayout(LayoutKind.Explicit)]
+    [StructLayout(System.Runtime.InteropServices.LayoutKind.Explicit)]
     private struct FloatBits
     {
         [FieldOffset(0),

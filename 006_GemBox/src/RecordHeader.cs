@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 /// Pack = 1 leaves no padding: kind(2), offset(4), length(4), rowCount(2), columnCount(2) make 14
 /// bytes.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Pack = 1)]
+[StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 1)]
 internal readonly struct RecordHeader
 {
 	#region Fields

@@ -89,7 +89,7 @@ internal sealed class TableBorders : BorderLineSet
         spacing = value;
     }
 
-    protected override IEnumerable<BorderSide3> GetSides()
+    protected override IEnumerable<BorderSide3> EnumerateSides()
     {
         return sides;
     }

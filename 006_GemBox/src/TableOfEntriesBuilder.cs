@@ -6,7 +6,7 @@ using GemBox.Document;
 using GemBox.Document.StyleImplementation;
 using GemBox.Document.Tables;
 
-internal sealed class TableOfEntriesBuilder
+internal sealed partial class TableOfEntriesBuilder
 {
 	private readonly DocumentModel Document;
 

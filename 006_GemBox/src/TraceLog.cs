@@ -3,7 +3,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
-internal sealed class TraceLog
+internal sealed partial class TraceLog
 {
     private static bool traceEnabled;
 

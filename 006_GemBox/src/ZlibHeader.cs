@@ -35,9 +35,8 @@ internal struct ZlibHeader
         this.SetHasDictionary(dictionary);
         this.SetCompressionLevel(compressionLevel);
         // FCHECK makes CMF*256+FLG a multiple of 31. For example, 0x78*256+0x80 = 30848, and 30848
-        // mod 31 = 3, so FCHECK = 28 and FLG = 0x9C. When the sum is already a multiple, this
-        // writes 31, which masks to 31 instead of 0 and leaves the header invalid.
-        this.SetFcheck(31 - (this.cmf * 256 + this.flg) % 31);
+        // mod 31 = 3, so FCHECK = 28 and FLG = 0x9C. When the sum is already a multiple, FCHECK is 0.
+        this.SetFcheck((31 - (this.cmf * 256 + this.flg) % 31) % 31);
     }
 
     public byte GetCmf()

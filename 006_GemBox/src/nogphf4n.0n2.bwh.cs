@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
-[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+[StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = CharSet.Auto)]
 internal static class ArrayStringHelpers
 {
 	/// <summary>

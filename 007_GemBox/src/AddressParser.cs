@@ -26,7 +26,7 @@ static class AddressParser
 		MimeTokens.SkipCFWS(reader, true);
 		if (reader.GetSecondaryCode() == '<')
 		{
-			reader.Skip();
+			reader.Advance();
 			MimeTokens.SkipCFWS(reader, true);
 		}
 		else if (strict)
@@ -59,7 +59,7 @@ static class AddressParser
 			throw new FormatException(StringPool.GetString(-1530331302));
 		// The '@' is only peeked above, so it is consumed here, after the local part has been kept
 		// or discarded.
-		reader.Skip();
+		reader.Advance();
 
 		MimeTokens.SkipCFWS(reader, true);
 
@@ -75,7 +75,7 @@ static class AddressParser
 
 		//teardown.
 		if (reader.GetSecondaryCode() == '>')
-			reader.Skip();
+			reader.Advance();
 		else if (strict)
 			throw new FormatException(StringPool.GetString(-1530331207));
 
@@ -122,7 +122,7 @@ static class AddressParser
 		MimeTokens.SkipCFWS(reader, true);
 		if (reader.GetSecondaryCode() == '<')
 		{
-			reader.Skip();
+			reader.Advance();
 			MimeTokens.SkipCFWS(reader, true);
 		}
 		else if (strict)
@@ -137,7 +137,7 @@ static class AddressParser
 		if (reader.GetSecondaryCode() == '@')
 		{
 			result.Append('@');
-			reader.Skip();
+			reader.Advance();
 			MimeTokens.SkipCFWS(reader, true);
 
 			if (reader.GetSecondaryCode() == '[')
@@ -148,7 +148,7 @@ static class AddressParser
 
 		//teardown.
 		if (reader.GetSecondaryCode() == '>')
-			reader.Skip();
+			reader.Advance();
 		else if (strict)
 			throw new FormatException(StringPool.GetString(-1530331814));
 
@@ -205,7 +205,7 @@ static class AddressParser
 					if (!isGroupMode)
 						throw new FormatException(StringPool.GetString(-1530331787));
 
-					if (!reader.Skip())
+					if (!reader.Advance())
 						MimeTokens.ThrowEndOfStream();
 					MimeTokens.SkipCFWS(reader, true);
 
@@ -214,7 +214,7 @@ static class AddressParser
 
 					if (reader.GetSecondaryCode() != ';')
 						throw new FormatException(StringPool.GetString(-1530331749));
-					reader.Skip();
+					reader.Advance();
 					return;
 
 				case '<':
@@ -238,7 +238,7 @@ static class AddressParser
 			// Any other character, such as a quote or a dot, becomes part of the phrase, and the
 			// scan goes on.
 			displayNameBuilder.Append((char)reader.GetSecondaryCode());
-			reader.Skip();
+			reader.Advance();
 		}
 	}
 
@@ -279,7 +279,7 @@ static class AddressParser
 			result.Add(ParseMailbox(reader, false));
 			MimeTokens.SkipCFWS(reader, false);
 		}
-		while (reader.GetSecondaryCode() == ',' && reader.Skip());
+		while (reader.GetSecondaryCode() == ',' && reader.Advance());
 	}
 
 	/// <summary>
@@ -302,12 +302,12 @@ static class AddressParser
 			{
 				// try to recover by skipping to the next address
 				while (reader.GetSecondaryCode() != ',')
-					if (!reader.Skip())
+					if (!reader.Advance())
 						return;
 			}
 			MimeTokens.SkipCFWS(reader, false);
 		}
-		while (reader.GetSecondaryCode() == ',' && reader.Skip());
+		while (reader.GetSecondaryCode() == ',' && reader.Advance());
 	}
 
 	public static string MailboxToString(NameValuePair pair)

@@ -25,7 +25,7 @@ internal static class AlgorithmIdentifiers
 		if (keyAlgorithm == null)
 			keyAlgorithm = GetKeyAlgorithm(key);
 
-		string signatureOid = SignatureNames.GetSignatureOid(keyAlgorithm, HashAlgorithms.OidMap.GetOid(hashAlgorithm), parameters);
+		string signatureOid = SignatureNames.GetSignatureOid(keyAlgorithm, HashAlgorithms.OidMap.GetValueByName(hashAlgorithm), parameters);
 		return CreateAlgorithmIdentifier(keyAlgorithm, hashAlgorithm, signatureOid);
 	}
 
@@ -56,7 +56,7 @@ internal static class AlgorithmIdentifiers
 		if (keyAlgorithm == StringPool.GetString(-1530273755))
 		{
 			if (signatureOid == StringPool.GetString(-1530271544))
-				return new AlgorithmIdentifier(new DerObjectIdentifier(signatureOid), CreatePssParameters(HashAlgorithms.OidMap.GetOid(hashAlgorithm), HashAlgorithms.GetHashSize(hashAlgorithm)));
+				return new AlgorithmIdentifier(new DerObjectIdentifier(signatureOid), CreatePssParameters(HashAlgorithms.OidMap.GetValueByName(hashAlgorithm), HashAlgorithms.GetHashSize(hashAlgorithm)));
 			return new AlgorithmIdentifier(new DerObjectIdentifier(signatureOid), DerNull.Instance);
 		}
 
@@ -79,7 +79,7 @@ internal static class AlgorithmIdentifiers
 	public static string GetSignatureName(AlgorithmIdentifier identifier)
 	{
 		if (identifier.Algorithm.Id == StringPool.GetString(-1530271544))
-			return HashAlgorithms.OidMap.GetName(((RsassaPssParameters)identifier.Parameters).HashAlgorithm.Algorithm.Id) + StringPool.GetString(-1530271508);
+			return HashAlgorithms.OidMap.GetNameByValue(((RsassaPssParameters)identifier.Parameters).HashAlgorithm.Algorithm.Id) + StringPool.GetString(-1530271508);
 
 		string name = SignatureNames.OidNames.GetName(identifier.Algorithm.Id);
 		if (name.EndsWith(StringPool.GetString(-1530271495), StringComparison.Ordinal))

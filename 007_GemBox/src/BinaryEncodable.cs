@@ -1,6 +1,6 @@
 internal abstract class BinaryEncodable
 {
-	public abstract byte[] GetEncoded();
+	public abstract byte[] GetEncodedSignature();
 
 	protected BinaryEncodable()
 	{

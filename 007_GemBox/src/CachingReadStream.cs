@@ -30,7 +30,7 @@ internal sealed class CachingReadStream : ExceptionHelper
 	/// <summary>
 	/// Seeking stays possible only while the source stream is open.
 	/// </summary>
-	public override bool CanSeek => !IsRemoteStreamClosed();
+	public override bool CanSeek => !IsDisposed();
 
 	public override long Position
 	{
@@ -80,7 +80,7 @@ internal sealed class CachingReadStream : ExceptionHelper
 				backingStream.Position = backingStream.Length;
 
 				// The copy result marks the cache as complete, so the source is not read again.
-				isBackingStreamFilled = StreamExtensions2.CopyBytesTo(GetSourceStream(), backingStream, futureBytes);
+				isBackingStreamFilled = StreamExtensions2.CopyBytesTo(GetBaseStream(), backingStream, futureBytes);
 
 				backingStream.Position = originalPosition;
 			}
@@ -106,7 +106,7 @@ internal sealed class CachingReadStream : ExceptionHelper
 		backingStream.Position = backingStream.Length;
 
 		// Copies the rest of the source after the bytes already cached.
-		GetSourceStream().CopyTo(backingStream);
+		GetBaseStream().CopyTo(backingStream);
 		isBackingStreamFilled = true;
 
 		backingStream.Position = originalPosition;

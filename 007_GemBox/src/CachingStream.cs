@@ -22,7 +22,7 @@ internal sealed class CachingStream : ExceptionHelper
 
     public override bool CanSeek
     {
-        get { return !IsForwardOnly(); }
+        get { return !IsDisposed(); }
     }
 
     public override long Position
@@ -66,7 +66,7 @@ internal sealed class CachingStream : ExceptionHelper
                 this.Flush();
                 long position = this.cache.Position;
                 this.cache.Position = this.cache.Length;
-                this.isFullyCached = StreamExtensions2.CopyBytesTo(this.GetInnerStream(), this.cache, missing);
+                this.isFullyCached = StreamExtensions2.CopyBytesTo(this.GetBaseStream(), this.cache, missing);
                 this.cache.Position = position;
             }
         }
@@ -104,11 +104,11 @@ internal sealed class CachingStream : ExceptionHelper
         {
             long position = this.cache.Position;
             this.cache.Position = this.flushedLength;
-            this.cache.CopyTo(this.GetInnerStream());
+            this.cache.CopyTo(this.GetBaseStream());
             this.flushedLength = this.cache.Length;
             this.cache.Position = position;
         }
-        this.GetInnerStream().Flush();
+        this.GetBaseStream().Flush();
     }
 
     /// <summary>
@@ -134,7 +134,7 @@ internal sealed class CachingStream : ExceptionHelper
         this.Flush();
         long position = this.cache.Position;
         this.cache.Position = this.cache.Length;
-        this.GetInnerStream().CopyTo(this.cache);
+        this.GetBaseStream().CopyTo(this.cache);
         this.flushedLength = this.cache.Length;
         this.isFullyCached = true;
         this.cache.Position = position;

@@ -69,6 +69,6 @@ internal readonly struct CertExtension
 
         // Uses the preset entry when one exists; otherwise builds an Oid whose friendly name is
         // the identifier itself.
-        return PresetTable.presets.bmw(ObjectId) ?? new Oid(ObjectId, ObjectId);
+        return PresetTable.presets.GetOidByValue(ObjectId) ?? new Oid(ObjectId, ObjectId);
     }
 }

@@ -93,32 +93,32 @@ internal sealed class CertificateCredential : ICertificateSource
 
     internal string KeyValue => _key?.blq().cgp().Value;
 
-    object ICertificateSource.__nea576b658e3274be8f561f88() => _certificateValue;
+    object ICertificateSource.GetCertificate() => _certificateValue;
 
-    object ICertificateSource.__n27e2c702f0bf5a8f22802bb5() => _privateKeyParameters;
+    object ICertificateSource.GetPrivateKey() => _privateKeyParameters;
 
-    X509KeyStorageFlags ICertificateSource.__n5a7d07f43226de30d869101b() => _keyStorageFlags;
+    X509KeyStorageFlags ICertificateSource.GetKeyStorageFlags() => _keyStorageFlags;
 
     /// <summary>
     /// Returns false for every constructed instance, since every constructor sets _isPkcs11 to
     /// true.
     /// </summary>
-    bool ICertificateSource.__n1eb69dcb1272c4849cb6d1ef() => !_isPkcs11;
+    bool ICertificateSource.SupportsSigning() => !_isPkcs11;
 
-    bool ICertificateSource.__n9badbed74c9fa47ebae06e1c() => false;
+    bool ICertificateSource.IsExportable() => false;
 
-    bool ICertificateSource.__nc92b9887171d8fd6c506ef1d() => IsProtected();
+    bool ICertificateSource.IsProtected() => IsProtected();
 
-    bool ICertificateSource.__n95bab5e6968ea053958d5c03() => false;
+    bool ICertificateSource.IsValid() => false;
 
-    bool ICertificateSource.__n5efa81cc7c98ac250e9f84d6() => true;
+    bool ICertificateSource.IsTrusted() => true;
 
-    byte[] ICertificateSource.__n6181d79f49bbaee4c63fa810(byte[] data, string provider, object hashAlgorithm)
+    byte[] ICertificateSource.Sign(byte[] data, string provider, object hashAlgorithm)
     {
         throw new NotSupportedException();
     }
 
-    bool ICertificateSource.__na9bcca6c6d79cfb0d989b19d(byte[] data, byte[] signature, string provider, object hashAlgorithm)
+    bool ICertificateSource.Verify(byte[] data, byte[] signature, string provider, object hashAlgorithm)
     {
         throw new NotSupportedException();
     }

@@ -136,10 +136,10 @@ internal static class CertificateKeyExtensions
                 // With this identifier the known name is passed to the CSP directly, without
                 // cloning the provider.
                 if (tuple.S == "1.3.14.3.2.26")
-                    return csp.SignHash(tuple.Hash, HashAlgorithms.OidMap.GetHashAlgorithmKnownName(tuple.S));
+                    return csp.SignHash(tuple.Hash, HashAlgorithms.OidMap.GetValueByName(tuple.S));
                 else
                     using (var ext = ClonePrivateRSACryptoServiceProvider(csp))
-                        return ext.SignHash(tuple.Hash, HashAlgorithms.OidMap.GetHashAlgorithmKnownName(tuple.S) ?? tuple.S);
+                        return ext.SignHash(tuple.Hash, HashAlgorithms.OidMap.GetValueByName(tuple.S) ?? tuple.S);
             }
 
             var rsa = asymmetricAlgorithm as RSA;
@@ -174,10 +174,10 @@ internal static class CertificateKeyExtensions
             if (csp != null)
             {
                 if (tuple.S == "1.3.14.3.2.26")
-                    return csp.VerifyHash(tuple.Hash, HashAlgorithms.OidMap.GetHashAlgorithmKnownName(tuple.S), tuple.Signature);
+                    return csp.VerifyHash(tuple.Hash, HashAlgorithms.OidMap.GetValueByName(tuple.S), tuple.Signature);
                 else
                     using (var ext = ClonePrivateRSACryptoServiceProvider(csp))
-                        return ext.VerifyHash(tuple.Hash, HashAlgorithms.OidMap.GetHashAlgorithmKnownName(tuple.S) ?? tuple.S, tuple.Signature);
+                        return ext.VerifyHash(tuple.Hash, HashAlgorithms.OidMap.GetValueByName(tuple.S) ?? tuple.S, tuple.Signature);
             }
 
             var rsa = asymmetricAlgorithm as RSA;

@@ -57,14 +57,14 @@ internal sealed class ChainedEnumerator : DisposableBase
         }
     }
 
-    public override bool __nb70fb233afed3fad58c02574()
+    public override bool Advance()
     {
         if (GetSecondaryCode() >= 0)
         {
             int num = GetPrimaryCode();
             SetPrimaryCode(num + 1);
             // The primary code counts calls that were made while the enumerator was still active.
-            if (current.__nb70fb233afed3fad58c02574())
+            if (current.Advance())
             {
                 SetSecondaryCode(current.GetSecondaryCode());
                 return true;

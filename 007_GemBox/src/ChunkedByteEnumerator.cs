@@ -31,14 +31,14 @@ internal sealed class ChunkedByteEnumerator : DisposableBase
 		SetPrimaryCode(-1);
 
 		// Loads the first byte so the current byte is valid right after construction.
-		TryGetNextByte();
+		Advance();
 	}
 
 	#endregion
 
 	#region Methods
 
-	public override bool TryGetNextByte()
+	public override bool Advance()
 	{
 		// A negative current byte means the end was already reached, so every later call returns
 		// false without touching the reader.
@@ -49,7 +49,7 @@ internal sealed class ChunkedByteEnumerator : DisposableBase
 		{
 			// The reader may change chunkSize through the ref argument. A segment with a null
 			// array signals that no chunks remain.
-			currentChunk = chunkReader.MoveNextReset(ref chunkSize);
+			currentChunk = chunkReader.ReadChunk(ref chunkSize);
 			chunkPosition = currentChunk.Offset;
 
 			if (currentChunk.Array == null)
@@ -79,7 +79,7 @@ internal sealed class ChunkedByteEnumerator : DisposableBase
 		{
 			// Drains the remaining bytes so the underlying reader is consumed to its end before
 			// the reference is dropped.
-			while (TryGetNextByte())
+			while (Advance())
 			{
 			}
 

@@ -105,7 +105,7 @@ internal abstract class ChunkedWriteStream : WriteOnlyStream
 
 	protected override void Dispose(bool disposing)
 	{
-		if (disposing && GetSourceStream() != null)
+		if (disposing && GetBaseStream() != null)
 		{
 			// Only a partly filled block is flushed on dispose. A full block was already flushed
 			// when it filled.

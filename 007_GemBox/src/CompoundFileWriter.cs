@@ -23,6 +23,11 @@ internal sealed class CompoundFileWriter : CompoundFileBase
     private ArrayList nodes = new ArrayList();
 
     /// <summary>
+    /// The mini stream: the short streams, written in 64-byte mini sectors.
+    /// </summary>
+    private MemoryStream dns;
+
+    /// <summary>
     /// Initializes a new instance of the <see cref="CompoundFileWriter" /> class.
     /// </summary>
     /// <param name="file">The compound file.</param>
@@ -89,7 +94,7 @@ internal sealed class CompoundFileWriter : CompoundFileBase
     private void Prepare()
     {
         CompoundFileBase.TreeNode rootNode = new CompoundFileBase.TreeNode();
-        rootNode.doc = file.GetRoot();
+        rootNode.part = file.GetRoot();
         rootNode.startSector = -1;
         rootNode.sectorCount = -1;
         // -1 marks an empty child slot; the node's three fields are reused as left, right and
@@ -185,7 +190,7 @@ internal sealed class CompoundFileWriter : CompoundFileBase
     private void AddEntry(VisitContext context)
     {
         CompoundFileBase.TreeNode node = new CompoundFileBase.TreeNode();
-        node.doc = context.GetEntry();
+        node.part = context.GetEntry();
         node.startSector = -1;
         node.sectorCount = -1;
         node.depth = -1;
@@ -225,7 +230,7 @@ internal sealed class CompoundFileWriter : CompoundFileBase
         // before its children.
         CompoundFileBase.TreeNode parent = (CompoundFileBase.TreeNode)context.GetSiblings()[context.GetDepth() - 1];
 
-        InsertNode(ref parent.depth, node.doc.dgc(), index);
+        InsertNode(ref parent.depth, node.part.GetName(), index);
     }
 
     /// <summary>
@@ -292,7 +297,7 @@ internal sealed class CompoundFileWriter : CompoundFileBase
         // The tree is not balanced; names are only placed by comparison, so insertion order shapes
         // its depth.
         CompoundFileBase.TreeNode node = (CompoundFileBase.TreeNode)nodes[slot];
-        if (IsLess(name, node.doc.dgc()))
+        if (IsLess(name, node.part.GetName()))
         {
             InsertNode(ref node.startSector, name, index);
         }
@@ -458,7 +463,7 @@ internal sealed class CompoundFileWriter : CompoundFileBase
     /// <param name="node">The data to write.</param>
     private void WriteDirectoryEntry(BinaryWriter writer, CompoundFileBase.TreeNode node)
     {
-        ContentPartBase entry = node.doc;
+        ContentPartBase entry = node.part;
         CompoundFileBase.EntryType type;
         int start, size;
 
@@ -477,7 +482,7 @@ internal sealed class CompoundFileWriter : CompoundFileBase
         }
         else if (entry is MimePartBase)
         {
-            MimePartBase part = (MimePartBase)node.doc;
+            MimePartBase part = (MimePartBase)node.part;
             type = CompoundFileBase.EntryType.UserStream;
             start = part.ChunkOffset;
             size = part.GetLength();
@@ -487,7 +492,7 @@ internal sealed class CompoundFileWriter : CompoundFileBase
             throw new CompoundFileException(StringPool.GetString(-1530272778));
         }
 
-        string name = entry.dgc();
+        string name = entry.GetName();
 
         foreach (char character in name)
         {
@@ -514,13 +519,13 @@ internal sealed class CompoundFileWriter : CompoundFileBase
         writer.Write(node.startSector);
         writer.Write(node.sectorCount);
         writer.Write(node.depth);
-        writer.Write(entry.dge());
-        writer.Write(entry.dgg());
-        writer.Write(entry.dgi());
-        writer.Write(entry.dgk());
+        writer.Write(entry.GetClassId());
+        writer.Write(entry.GetStateBits());
+        writer.Write(entry.GetCreationTime());
+        writer.Write(entry.GetModifiedTime());
         writer.Write(start);
         writer.Write(size);
-        writer.Write(entry.dgm());
+        writer.Write(entry.GetSizeHigh());
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ internal sealed class ContentEncoder : TransferEncoder
 				outputStream.Write(buffer, 0, count);
 				count = 0;
 			}
-		} while (mimeData.__nb70fb233afed3fad58c02574());
+		} while (mimeData.Advance());
 
 		if (count > 0)
 			outputStream.Write(buffer, 0, count);

@@ -61,7 +61,7 @@ internal sealed class Crc32Stream : UnseekableStreamBase
 
 	public override int ReadByte()
 	{
-		int value = this.GetInnerStream().ReadByte();
+		int value = this.GetBaseStream().ReadByte();
 		// A negative value marks end of stream and must not be folded in.
 		if (value >= 0)
 		{
@@ -79,7 +79,7 @@ internal sealed class Crc32Stream : UnseekableStreamBase
 
 	public override void WriteByte(byte value)
 	{
-		this.GetInnerStream().WriteByte(value);
+		this.GetBaseStream().WriteByte(value);
 		this.crc = Crc32Stream.UpdateCrc(this.crc, (int)value);
 	}
 

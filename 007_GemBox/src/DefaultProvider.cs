@@ -10,7 +10,7 @@ sealed class DefaultProvider : OcspRequestSource
     /// Only the two accepted schemes are sent. Any other scheme, including a null one, throws, and
     /// nothing goes over the network.
     /// </summary>
-    public byte[] Transform(string url, byte[] data)
+    public byte[] SendRequest(string url, byte[] data)
     {
         var scheme = WebRequestHelper.GetScheme(url);
         if (scheme == StringPool.GetString(-1530269295) || scheme == StringPool.GetString(-1530269276))

@@ -49,7 +49,7 @@ internal abstract class DisposableBase : IDisposable
 
 	protected abstract void ReleaseResources();
 
-	public abstract bool CanRead();
+	public abstract bool Advance();
 
 	protected DisposableBase()
 	{

@@ -39,7 +39,7 @@ internal sealed class EightBitEncoder : TransferEncoder
                 i = 0;
             }
         }
-        while (decoder.__nb70fb233afed3fad58c02574());
+        while (decoder.Advance());
 
         if (i > 0)
         {

@@ -99,7 +99,7 @@ internal sealed class QuotedPrintableCodec : TransferEncoder
 			{
 				// "=" followed by CR at the end of input ends decoding. After "=\r", the LF is
 				// dropped on the next pass, so a soft line break produces no output.
-				if (byteIterator.GetSecondaryCode() == 13 && !byteIterator.__nb70fb233afed3fad58c02574())
+				if (byteIterator.GetSecondaryCode() == 13 && !byteIterator.Advance())
 				{
 					break;
 				}
@@ -108,7 +108,7 @@ internal sealed class QuotedPrintableCodec : TransferEncoder
 					int firstHexDigit = byteIterator.GetSecondaryCode();
 					// A '=' with only one byte after it ends decoding, and that byte is not
 					// written.
-					if (!byteIterator.__nb70fb233afed3fad58c02574())
+					if (!byteIterator.Advance())
 					{
 						break;
 					}
@@ -132,7 +132,7 @@ internal sealed class QuotedPrintableCodec : TransferEncoder
 				isSoftLineBreak = false;
 			}
 		}
-		while (byteIterator.__nb70fb233afed3fad58c02574());
+		while (byteIterator.Advance());
 	}
 
 	public override int EncodeCount(DisposableBase byteIterator, Stream target)
@@ -183,7 +183,7 @@ internal sealed class QuotedPrintableCodec : TransferEncoder
 			target.Write(bytes, 0, bytesCount);
 			totalBytesWritten += bytesCount;
 		}
-		while (byteIterator.__nb70fb233afed3fad58c02574());
+		while (byteIterator.Advance());
 		return totalBytesWritten;
 	}
 

@@ -93,7 +93,7 @@ internal static class StreamExtensions4
 	public static void WriteString(this Stream stream, string value)
 	{
 		// Null and "" are both written as length 0, so both read back as "".
-		stream.WriteBytes(string.IsNullOrEmpty(value) ? null : StreamExtensions4.TextEncoding.GetBytes(value));
+		StreamExtensions4.WriteBytes(stream, string.IsNullOrEmpty(value) ? null : StreamExtensions4.TextEncoding.GetBytes(value));
 	}
 
 	public static string ReadString(this Stream stream)

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net.Security;
 using System.Text;
 using System.Threading;
+using GemBox.Email;
 using GemBox.Email.Imap;
 using GemBox.Email.Imap.Protocol;
 
@@ -113,7 +114,7 @@ internal sealed class ImapClient : MailConnection, IImapSession, IChunkReader
     /// The count is passed by reference and lowered by each chunk received, so a negative value
     /// tells the caller the literal is used up.
     /// </summary>
-    ArraySegment<byte> IChunkReader.ReadBytes(ref int byteCount)
+    ArraySegment<byte> IChunkReader.ReadChunk(ref int byteCount)
     {
         if (byteCount < 0)
             return default(ArraySegment<byte>);

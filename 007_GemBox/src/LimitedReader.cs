@@ -47,13 +47,13 @@ internal sealed class LimitedReader : DisposableBase
     }
   }
 
-  public override bool MoveNext()
+  public override bool Advance()
   {
     // Once -1 has been set the reader stays finished and further calls return false.
     if (GetSecondaryCode() >= 0)
     {
       // Running out of source before the limit is an error, not a normal end.
-      if (!reader!.MoveNext())
+      if (!reader!.Advance())
         MimeTokens.ThrowEndOfStream();
 
       var count = GetPrimaryCode();

@@ -30,10 +30,10 @@ sealed class LineTrackingWriter : LineWriterBase, IDisposable
     }
 
     public System.IO.Stream GetBaseStream() => stream;
-    public long GetBytesWritten() => bytesWritten;
+    public long GetPosition() => bytesWritten;
     public void SetPosition(long value) => throw new NotSupportedException();
-    public int GetLineCount() => lineCount;
-    public int GetColumnCount() => columnCount;
+    public int GetLength() => lineCount;
+    public int GetColumn() => columnCount;
 
     public byte GetLastByte() => lastByte;
 

@@ -58,7 +58,7 @@ internal sealed class LineWriter : LineWriterBase, IDisposable
         return lastByte;
     }
 
-    public void WriteCharacter(byte value) {
+    public void WriteByte(byte value) {
         // A new line starts after a line feed, or after a carriage return not followed by a line
         // feed, so CRLF counts as one break.
         if (lastByte == 10 || lastByte == 13 && value != 10)

@@ -52,7 +52,7 @@ internal sealed class ListRangeEnumerator : DisposableBase
 		list = null;
 	}
 
-	public override bool TryGetNextByte()
+	public override bool Advance()
 	{
 		// Once the current byte is -1, further calls neither move the index nor count position.
 		if (GetSecondaryCode() >= 0)

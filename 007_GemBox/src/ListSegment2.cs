@@ -156,10 +156,10 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 		HashCodeBuilder hash = default(HashCodeBuilder);
 		for (int i = 0; i < count; i++)
 		{
-			hash.blj(comparer.GetHashCode(this[i]));
+			hash.Add(comparer.GetHashCode(this[i]));
 		}
 
-		return hash.blk();
+		return hash.ToHashCode();
 	}
 
 	internal void CopyTo(T0[] array, int index)

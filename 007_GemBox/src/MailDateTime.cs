@@ -114,7 +114,7 @@ internal static class MailDateTime
 			}
 			else
 			{
-				scanner.Read();
+				scanner.Advance();
 				MimeTokens.SkipCFWS(scanner, true);
 				return;
 			}
@@ -159,7 +159,7 @@ internal static class MailDateTime
 		{
 			throw new FormatException(StringPool.GetString(-1530332176));
 		}
-		scanner.Read();
+		scanner.Advance();
 
 		MimeTokens.SkipCFWS(scanner, true);
 		MimeTokens.ReadInt(scanner, true, out minutes);
@@ -167,7 +167,7 @@ internal static class MailDateTime
 		MimeTokens.SkipCFWS(scanner, true);
 		if (scanner.GetSecondaryCode() == ':')
 		{
-			scanner.Read();
+			scanner.Advance();
 
 			MimeTokens.SkipCFWS(scanner, true);
 			MimeTokens.ReadInt(scanner, true, out seconds);

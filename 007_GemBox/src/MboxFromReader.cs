@@ -25,6 +25,8 @@ sealed class MboxFromReader : DisposableBase
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 	private bool lineFeed; // Indicates if the last char was LF.
 
+	private const string CarriageReturnNewLine = "\r\n";
+
 
 	public MboxFromReader(DisposableBase textReader, bool onlyHeader)
 	{

@@ -60,11 +60,11 @@ internal static class MimeHeaderCodec
 		TransferEncoder encoding = null;
 
 		if (reader.GetSecondaryCode() == '=')
-			reader.ReadByte();
+			reader.Advance();
 
 		if (reader.GetSecondaryCode() != '?')
 			throw new FormatException(SR.InvalidEncodedWord);
-		if (!reader.ReadByte())
+		if (!reader.Advance())
 			MimeTokens.ThrowEndOfStream();
 
 		MimeTokens.ReadToken(reader, text, TokenKind.EncodedWordParameter, true, true, false);
@@ -74,7 +74,7 @@ internal static class MimeHeaderCodec
 
 		if (reader.GetSecondaryCode() != '?')
 			throw new FormatException(SR.InvalidEncodedWord);
-		if (!reader.ReadByte())
+		if (!reader.Advance())
 			MimeTokens.ThrowEndOfStream();
 
 		switch (reader.GetSecondaryCode())
@@ -91,12 +91,12 @@ internal static class MimeHeaderCodec
 				throw new FormatException(SR.UnknownTransferEncoding);
 		}
 
-		if (!reader.ReadByte())
+		if (!reader.Advance())
 			MimeTokens.ThrowEndOfStream();
 
 		if (reader.GetSecondaryCode() != '?')
 			throw new FormatException(SR.InvalidEncodedWord);
-		if (!reader.ReadByte())
+		if (!reader.Advance())
 			MimeTokens.ThrowEndOfStream();
 
 		var ms = new MemoryStream();
@@ -331,7 +331,7 @@ internal static class MimeHeaderCodec
 
 		if (reader.GetSecondaryCode() != ':')
 			throw new FormatException(SR.InvalidHeaderLine1Char);
-		if (!reader.ReadByte())
+		if (!reader.Advance())
 			MimeTokens.ThrowEndOfStream();
 
 		var name = headerText.ToString();
@@ -363,7 +363,7 @@ internal static class MimeHeaderCodec
 			// points at.
 			bytes.Add((byte)reader.GetSecondaryCode());
 		}
-		while (reader.ReadByte());
+		while (reader.Advance());
 
 		return new Header(id, name, Encoding.UTF8.GetString(bytes.ToArray()));
 	}
@@ -863,7 +863,7 @@ internal static class MimeHeaderCodec
 					break;
 			}
 
-			if (!reader.ReadByte())
+			if (!reader.Advance())
 				break;
 		}
 	}

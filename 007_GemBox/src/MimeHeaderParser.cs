@@ -21,7 +21,7 @@ internal static class MimeHeaderParser
             if (!char.IsWhiteSpace((char)reader.GetSecondaryCode()))
                 return;
 
-            if (!reader.MoveNext())
+            if (!reader.Advance())
                 break;
         }
 
@@ -46,7 +46,7 @@ internal static class MimeHeaderParser
 
                 case '(':
                     builder.Append((char)reader.GetSecondaryCode());
-                    reader.MoveNext();
+                    reader.Advance();
 
                     // The recursive call stops on the inner ')', which is then appended so the
                     // nesting stays balanced.
@@ -63,7 +63,7 @@ internal static class MimeHeaderParser
                     break;
             }
 
-            if (!reader.MoveNext())
+            if (!reader.Advance())
                 break;
         }
     }
@@ -88,13 +88,13 @@ internal static class MimeHeaderParser
                 case '(':
                     // The outer brackets are stepped over, so a nested list arrives as one item
                     // without them.
-                    reader.MoveNext();
+                    reader.Advance();
                     ReadParenthesized(reader, builder);
-                    reader.MoveNext();
+                    reader.Advance();
                     break;
 
                 case ')':
-                    reader.MoveNext();
+                    reader.Advance();
                     return items;
 
                 default:
@@ -252,7 +252,7 @@ internal static class MimeHeaderParser
         // child.
         while (reader.GetSecondaryCode() == '(')
         {
-            reader.MoveNext();
+            reader.Advance();
 
             node.GetChildren().Add(ParseEntity(reader));
             SkipWhitespace(reader, true);
@@ -310,11 +310,11 @@ internal static class MimeHeaderParser
 
         while (reader.GetSecondaryCode() != '(')
         {
-            if (!reader.MoveNext())
+            if (!reader.Advance())
                 MimeTokens.ThrowEndOfStream();
         }
 
-        reader.MoveNext();
+        reader.Advance();
 
         return ParseEntity(reader);
     }

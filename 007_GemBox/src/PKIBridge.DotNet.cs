@@ -267,7 +267,7 @@ internal sealed class BouncyCastleSignatureProvider : CryptoProvider
 			}
 			// The serial is written in lowercase hex with no padding. An OID that is unknown to
 			// the profile uses its dotted value as the friendly name as well.
-			return new CertificateInfo2(new DistinguishedName(certificate.SubjectDN.GetDerEncoded()), new DistinguishedName(certificate.IssuerDN.GetDerEncoded()), certificate.SerialNumber.ToString(16), certificate.NotBefore, certificate.NotAfter, DefaultProfile.Profile.LookupByValue(algorithmOid) ?? new System.Security.Cryptography.Oid(algorithmOid, algorithmOid), extensionList.ToArray(), new Org.BouncyCastle.Asn1.BerOctetString(certificate.GetSignature()).GetEncoded(), certificate.GetEncoded());
+			return new CertificateInfo2(new DistinguishedName(certificate.SubjectDN.GetDerEncoded()), new DistinguishedName(certificate.IssuerDN.GetDerEncoded()), certificate.SerialNumber.ToString(16), certificate.NotBefore, certificate.NotAfter, DefaultProfile.Profile.GetOidByValue(algorithmOid) ?? new System.Security.Cryptography.Oid(algorithmOid, algorithmOid), extensionList.ToArray(), new Org.BouncyCastle.Asn1.BerOctetString(certificate.GetSignature()).GetEncoded(), certificate.GetEncoded());
 		}
 
 		static OperationResult<int> GetKeySizeCore(ICertificateSource source)
@@ -315,7 +315,7 @@ internal sealed class BouncyCastleSignatureProvider : CryptoProvider
 			// A record with no title falls back to a pooled default hash name. An unknown name
 			// fails with the original title in the message.
 			string hashName = record.GetTitle() ?? StringPool.GetString(-1530273551);
-			System.Security.Cryptography.Oid hashOid = HashAlgorithms.OidMap.LookupByName(hashName);
+			System.Security.Cryptography.Oid hashOid = HashAlgorithms.OidMap.GetOidByName(hashName);
 			if (hashOid == null) {
 				return new OperationResult<byte[]>(new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.InvariantCulture, StringPool.GetString(-1530270378), record.GetTitle())));
 			}
@@ -497,7 +497,7 @@ internal sealed class BouncyCastleSignatureProvider : CryptoProvider
 			// The algorithm identifier always carries an explicit NULL parameter. For example, a
 			// 32-byte digest becomes a DigestInfo of AlgorithmIdentifier{oid, NULL} followed by an
 			// OCTET STRING of 32 bytes.
-			Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier algorithm = new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new Org.BouncyCastle.Asn1.DerObjectIdentifier(HashAlgorithms.OidMap.GetOidValue(hashName)), Org.BouncyCastle.Asn1.DerNull.Instance);
+			Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier algorithm = new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new Org.BouncyCastle.Asn1.DerObjectIdentifier(HashAlgorithms.OidMap.GetValueByName(hashName)), Org.BouncyCastle.Asn1.DerNull.Instance);
 			Org.BouncyCastle.Asn1.X509.DigestInfo digestInfo = new Org.BouncyCastle.Asn1.X509.DigestInfo(algorithm, digest);
 			return new OperationResult<byte[]>(digestInfo.GetDerEncoded());
 		}
@@ -640,7 +640,7 @@ internal sealed class BouncyCastleSignatureProvider : CryptoProvider
 			// 64 bits. Any other array is read as an unsigned big-endian value, so 0x80 gives 128
 			// and not -128.
 			Org.BouncyCastle.Math.BigInteger nonceValue = (nonce != null) ? ((nonce.Length != 0) ? new Org.BouncyCastle.Math.BigInteger(1, nonce) : new Org.BouncyCastle.Math.BigInteger(64, new Org.BouncyCastle.Security.SecureRandom())) : null;
-			Org.BouncyCastle.Tsp.TimeStampRequest request = requestGenerator.Generate(HashAlgorithms.OidMap.GetOidValue(hashName), Org.BouncyCastle.Security.DigestUtilities.CalculateDigest(hashName, data), nonceValue);
+			Org.BouncyCastle.Tsp.TimeStampRequest request = requestGenerator.Generate(HashAlgorithms.OidMap.GetValueByName(hashName), Org.BouncyCastle.Security.DigestUtilities.CalculateDigest(hashName, data), nonceValue);
 			Org.BouncyCastle.Tsp.TimeStampResponse response = new Org.BouncyCastle.Tsp.TimeStampResponse(source.RequestTimeStamp(request.GetEncoded()));
 			// Validate checks the response against the request, including the imprint and the
 			// nonce, and throws on a mismatch. This happens before the token is inspected.
@@ -666,7 +666,7 @@ internal sealed class BouncyCastleSignatureProvider : CryptoProvider
 					nonceExtension
 				}
 			}));
-			Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier hashAlgorithm = new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new Org.BouncyCastle.Asn1.DerObjectIdentifier(HashAlgorithms.OidMap.GetOidValue(hashName)), Org.BouncyCastle.Asn1.DerNull.Instance);
+			Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier hashAlgorithm = new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new Org.BouncyCastle.Asn1.DerObjectIdentifier(HashAlgorithms.OidMap.GetValueByName(hashName)), Org.BouncyCastle.Asn1.DerNull.Instance);
 			// The certificate ID hashes the issuer's name and key with hashName. The serial number
 			// comes from the certificate being checked.
 			Org.BouncyCastle.Ocsp.CertificateID certificateId = new Org.BouncyCastle.Ocsp.CertificateID(hashAlgorithm, Pkcs12KeyPair.Wrap(issuer).KeyPair.Value, Pkcs12KeyPair.Wrap(certificate).KeyPair.Value.SerialNumber);
@@ -679,7 +679,7 @@ internal sealed class BouncyCastleSignatureProvider : CryptoProvider
 		static OperationResult<string> GetSignatureAlgorithmOidCore(ICertificateSource source, string hashName)
 		{
 			string keyAlgorithm = AlgorithmIdentifiers.GetAlgorithm(Pkcs12KeyPair.Wrap(source).KeyPair.Value.CertificateStructure.SubjectPublicKeyInfo).Algorithm.Id;
-			string hashOid = HashAlgorithms.OidMap.GetOidValue(hashName);
+			string hashOid = HashAlgorithms.OidMap.GetValueByName(hashName);
 			// The key algorithm OID and the hash OID together select a signature algorithm OID.
 			// Combinations not listed fall through to NotSupported. For the second key algorithm,
 			// only two hashes are mapped.

@@ -25,7 +25,7 @@ internal sealed partial class Pkcs12KeyPair : ICertificateSource, IEquatable<Pkc
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public KeyValuePair<Org.BouncyCastle.Crypto.AsymmetricKeyParameter, Org.BouncyCastle.X509.X509Certificate> KeyPair =>
-        keyPair_ ?? (KeyValuePair<Org.BouncyCastle.Crypto.AsymmetricKeyParameter, Org.BouncyCastle.X509.X509Certificate>) (keyPair_ = GetKeyPair(inst.__nea576b658e3274be8f561f88(), inst.__n27e2c702f0bf5a8f22802bb5(), inst.__n5a7d07f43226de30d869101b()));
+        keyPair_ ?? (KeyValuePair<Org.BouncyCastle.Crypto.AsymmetricKeyParameter, Org.BouncyCastle.X509.X509Certificate>) (keyPair_ = GetKeyPair(inst.GetCertificate(), inst.GetPrivateKey(), inst.GetKeyStorageFlags()));
 
     public Org.BouncyCastle.Crypto.ISigner CreateSigner(bool forSigning, Org.BouncyCastle.Crypto.AsymmetricKeyParameter pubKeyParams, string digest, object param, string algorithm) {
         if (forSigning) {
@@ -42,7 +42,7 @@ internal sealed partial class Pkcs12KeyPair : ICertificateSource, IEquatable<Pkc
             return Org.BouncyCastle.Security.SignerUtilities.InitSigner(algorithm, forSigning, KeyPair.Key, null);
         }
 
-        if (inst.__n9badbed74c9fa47ebae06e1c()) {
+        if (inst.IsExportable()) {
             // The verifier needs a certificate. With none loaded, KeyPair.Value is null and this
             // dereference throws.
             CertificateSigner verifier = new CertificateSigner(this, KeyPair.Value.GetPublicKey(), digest, param, algorithm);
@@ -175,39 +175,39 @@ internal sealed partial class Pkcs12KeyPair : ICertificateSource, IEquatable<Pkc
             return LoadCertificate(fs);
     }
 
-    object ICertificateSource.__nea576b658e3274be8f561f88() => inst.__nea576b658e3274be8f561f88();
+    object ICertificateSource.GetCertificate() => inst.GetCertificate();
 
-    object ICertificateSource.__n27e2c702f0bf5a8f22802bb5() => inst.__n27e2c702f0bf5a8f22802bb5();
+    object ICertificateSource.GetPrivateKey() => inst.GetPrivateKey();
 
     #pragma warning disable CA1062
-    System.Security.Cryptography.X509Certificates.X509KeyStorageFlags ICertificateSource.__n5a7d07f43226de30d869101b() => inst.__n5a7d07f43226de30d869101b();
+    System.Security.Cryptography.X509Certificates.X509KeyStorageFlags ICertificateSource.GetKeyStorageFlags() => inst.GetKeyStorageFlags();
     #pragma warning restore CA1062
 
     [SpecialName]
-    public bool SupportsSigning() => inst.__n1eb69dcb1272c4849cb6d1ef() || KeyPair.Key is KeyParameterBase;
+    public bool SupportsSigning() => inst.SupportsSigning() || KeyPair.Key is KeyParameterBase;
 
-    bool ICertificateSource.__n1eb69dcb1272c4849cb6d1ef() => SupportsSigning();
+    bool ICertificateSource.SupportsSigning() => SupportsSigning();
 
-    bool ICertificateSource.__n9badbed74c9fa47ebae06e1c() => inst.__n9badbed74c9fa47ebae06e1c();
+    bool ICertificateSource.IsExportable() => inst.IsExportable();
 
-    bool ICertificateSource.__nc92b9887171d8fd6c506ef1d() => inst.__nc92b9887171d8fd6c506ef1d();
+    bool ICertificateSource.IsProtected() => inst.IsProtected();
 
-    bool ICertificateSource.__n95bab5e6968ea053958d5c03() => inst.__n95bab5e6968ea053958d5c03();
+    bool ICertificateSource.IsValid() => inst.IsValid();
 
-    bool ICertificateSource.__n5efa81cc7c98ac250e9f84d6() => inst.__n5efa81cc7c98ac250e9f84d6();
+    bool ICertificateSource.IsTrusted() => inst.IsTrusted();
 
-    byte[] ICertificateSource.__n6181d79f49bbaee4c63fa810(byte[] bytes, string signatureAlgorithm, object param) {
+    byte[] ICertificateSource.Sign(byte[] bytes, string signatureAlgorithm, object param) {
         // Signing is delegated to the source when it can sign. Otherwise a platform-bound key
         // derives the signature, and failing both, the call falls back to the source.
-        if (inst.__n1eb69dcb1272c4849cb6d1ef())
-            return inst.__n6181d79f49bbaee4c63fa810(bytes, signatureAlgorithm, param);
+        if (inst.SupportsSigning())
+            return inst.Sign(bytes, signatureAlgorithm, param);
 
         else if (KeyPair.Key is KeyParameterBase keyParam)
             return keyParam.Derive(bytes, signatureAlgorithm, param);
 
         else
-            return inst.__n6181d79f49bbaee4c63fa810(bytes, signatureAlgorithm, param);
+            return inst.Sign(bytes, signatureAlgorithm, param);
     }
 
-    bool ICertificateSource.__na9bcca6c6d79cfb0d989b19d(byte[] ourBytes, byte[] bytes, string digestAlgorithm, object paramPss) => inst.__na9bcca6c6d79cfb0d989b19d(ourBytes, bytes, digestAlgorithm, paramPss);
+    bool ICertificateSource.Verify(byte[] ourBytes, byte[] bytes, string digestAlgorithm, object paramPss) => inst.Verify(ourBytes, bytes, digestAlgorithm, paramPss);
 }

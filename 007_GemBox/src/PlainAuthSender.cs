@@ -6,7 +6,7 @@ internal sealed class PlainAuthSender
     /// </summary>
     public static void SendPlainAuth(string userName, string password, IImapSession session, System.Action<string> send)
     {
-        session.__n3f70d41ed2e0436a2c67333c();
+        session.ReadContinuation();
         System.Text.StringBuilder builder = new System.Text.StringBuilder();
         builder.Append('\0');
         builder.Append(userName);

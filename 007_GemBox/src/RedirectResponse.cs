@@ -50,7 +50,7 @@ internal sealed class RedirectResponse : IScanStep
     /// Determines whether a status code is a redirect request.
     /// </summary>
     /// <returns><c>true</c> if a status code is a redirect request; otherwise <c>false</c>.</returns>
-    bool IScanStep.__n1971de9806a2dc9a7052dd63()
+    bool IScanStep.IsContinuation()
     {
         // Any status from 300 to 399 inclusive counts as a redirect, whether or not a location was
         // given.

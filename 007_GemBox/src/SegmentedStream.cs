@@ -44,7 +44,7 @@ internal sealed class SegmentedStream : FilterStream
 			// count 100 and 30 bytes left, it reads 30, then loads the next segment.
 			var localSize = (int)Math.Min(count, _length);
 			
-			var size = pYd4EOjvMX7QQR08DztuOsTBkox6h().Read(data, offset, localSize);
+			var size = GetBaseStream().Read(data, offset, localSize);
 			
 			if (size == 0)
 			{
@@ -78,7 +78,7 @@ internal sealed class SegmentedStream : FilterStream
 			}
 		}
 
-		var result = pYd4EOjvMX7QQR08DztuOsTBkox6h().ReadByte();
+		var result = GetBaseStream().ReadByte();
 
 		if (result < 0)
 		{
@@ -103,7 +103,7 @@ internal sealed class SegmentedStream : FilterStream
 
 		var positionLength = _positionLengths[_position];
 
-		pYd4EOjvMX7QQR08DztuOsTBkox6h().Position = positionLength.Key;
+		GetBaseStream().Position = positionLength.Key;
 		_length = positionLength.Value;
 
 		return false;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net.Security;
 using System.Text;
+using GemBox.Email;
 using GemBox.Email.Smtp.Protocol;
 
 /// <summary>
@@ -30,7 +31,7 @@ internal sealed class SmtpClientConnection : MailConnection, IImapSession
 		return this.GetHost();
 	}
 
-	string IImapSession.GetProtocolName()
+	string IImapSession.GetServiceName()
 	{
 		return StringPool.GetString(-1530323933);
 	}
@@ -40,7 +41,7 @@ internal sealed class SmtpClientConnection : MailConnection, IImapSession
 		return this.buffer;
 	}
 
-	void IImapSession.SendLine(string line)
+	void IImapSession.SendText(string line)
 	{
 		this.EnsureConnected();
 		// The encoded line must fit the 8192-byte buffer; the same buffer is overwritten on every
@@ -49,7 +50,7 @@ internal sealed class SmtpClientConnection : MailConnection, IImapSession
 		this.SendLine(this.buffer, 0, byteCount, true);
 	}
 
-	string IImapSession.ReadResponse()
+	string IImapSession.ReadContinuation()
 	{
 		return this.ReadResponse();
 	}

@@ -115,7 +115,7 @@ static class StreamExtensions2
 
 		using (var copy = new MemoryStream())
 		{
-			ResourceCache.cqq(stream, copy);
+			stream.CopyTo(copy);
 			return copy.ToArray();
 		}
 	}
@@ -129,8 +129,8 @@ static class StreamExtensions2
 			return StreamExtensions5.GetArraySegment(memoryStream);
 
 		// Unwraps the wrapper so that its inner stream's buffer can be exposed without copying.
-		if (stream is mo wrapper)
-			return ToArraySegment(wrapper.et3EovWMtM3IZcdx());
+		if (stream is DelegatingStream wrapper)
+			return ToArraySegment(wrapper.GetInnerStream());
 
 		return new ArraySegment<byte>(stream.ToByteArray());
 	}

@@ -40,7 +40,7 @@ internal static class StreamExtensions3
 		var pool = GetBufferPool();
 		var buffer = pool.Rent(1);
 		buffer[0] = value;
-		stream.WriteBytes(buffer);
+		StreamExtensions3.WriteBytes(stream, buffer);
 		pool.Return(buffer);
 	}
 
@@ -378,7 +378,7 @@ internal static class StreamExtensions3
 	/// </summary>
 	public static void WriteAsciiString(this Stream stream, string value)
 	{
-		stream.WriteBytes(Array.ConvertAll(value.ToCharArray(), c => Convert.ToByte(c)));
+		StreamExtensions3.WriteBytes(stream, Array.ConvertAll(value.ToCharArray(), c => Convert.ToByte(c)));
 	}
 
 	public static string ReadBytesAsString(this Stream stream, int count)
@@ -410,7 +410,7 @@ internal static class StreamExtensions3
 
 	public static void WriteUtf8String(this Stream stream, string value)
 	{
-		stream.WriteBytes(UTF8.GetBytes(value));
+		StreamExtensions3.WriteBytes(stream, UTF8.GetBytes(value));
 	}
 
 	#endregion

@@ -24,7 +24,7 @@ internal sealed class StringCharReader : DisposableBase
         _name = null;
     }
 
-    public override bool __nb70fb233afed3fad58c02574()
+    public override bool Advance()
     {
         if (GetSecondaryCode() < 0)
         {

@@ -11,6 +11,8 @@ internal sealed class TraceLog
     /// </summary>
     private sealed class TraceWriter : TextWriter
     {
+        public override System.Text.Encoding Encoding => System.Text.Encoding.UTF8;
+
         public override void Close()
         {
             // Closes all registered trace listeners, not only this writer.

@@ -11,6 +11,8 @@ internal sealed class TraceOutput
     /// </summary>
     private sealed class TraceTextWriter : System.IO.TextWriter
     {
+        public override System.Text.Encoding Encoding => System.Text.Encoding.UTF8;
+
         // Closes the trace output.
         public override void Close()
         {

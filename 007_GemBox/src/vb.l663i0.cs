@@ -16,7 +16,7 @@ internal static class MimeHelper
         using (DisposableBase preambleReader = new CommentReader(reader, true, StringPool.GetString(-1530332895) + multipartEntity.Boundary, true))
         using (var memoryStream = new MemoryStream())
         {
-            for (; preambleReader.GetSecondaryCode() >= 0; preambleReader.Consume())
+            for (; preambleReader.GetSecondaryCode() >= 0; preambleReader.Advance())
             {
                 memoryStream.WriteByte((byte)preambleReader.GetSecondaryCode());
             }
@@ -49,7 +49,7 @@ internal static class MimeHelper
                 }
                 // The rest of the part is drained so the outer reader stands just past the
                 // delimiter before its next byte is inspected.
-                while (partReader.Consume())
+                while (partReader.Advance())
                 {
                 }
             }
@@ -88,7 +88,7 @@ internal static class MimeHelper
     private static GemBox.Email.Mime.ContentEntity ParseContent(DisposableBase source, List<GemBox.Email.Mime.Header> headers)
     {
         using var memoryStream = new MemoryStream();
-        for (; source.GetSecondaryCode() >= 0; source.Consume())
+        for (; source.GetSecondaryCode() >= 0; source.Advance())
         {
             memoryStream.WriteByte((byte)source.GetSecondaryCode());
         }
@@ -278,7 +278,7 @@ internal static class MimeHelper
             stringBuilder.Append((char)source.GetSecondaryCode());
         }
         while (
-            source.Consume()
+            source.Advance()
             );
         return stringBuilder.ToString();
     }

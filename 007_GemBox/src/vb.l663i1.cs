@@ -21,20 +21,20 @@ internal sealed class PrefixedStream2 : FilterStream
     {
         if (prefixRead)
         {
-            return GetInnerStream().Read(buffer, offset, count);
+            return GetBaseStream().Read(buffer, offset, count);
         }
         prefixRead = true;
         // The count must be at least 1, because the prefix is stored before the inner stream is
         // read. If the inner stream is at its end, this returns 1.
         buffer[offset] = prefix;
-        return 1 + GetInnerStream().Read(buffer, offset + 1, count - 1);
+        return 1 + GetBaseStream().Read(buffer, offset + 1, count - 1);
     }
 
     public override int ReadByte()
     {
         if (prefixRead)
         {
-            return GetInnerStream().ReadByte();
+            return GetBaseStream().ReadByte();
         }
         prefixRead = true;
         return prefix;

@@ -138,7 +138,6 @@ internal abstract class BinarySequence : ValueBase, IEquatable<BinarySequence>
         return str;
     }
 
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private sealed class ArrayBackedSequence : BinarySequence
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -160,7 +159,6 @@ internal abstract class BinarySequence : ValueBase, IEquatable<BinarySequence>
         private protected override BinarySequence SliceCore(int startIndex, int length) => new SegmentBackedSequence(new ByteSegment(startIndex, startIndex + length, this.data));
     }
 
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private sealed class SegmentBackedSequence : BinarySequence
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -178,7 +176,6 @@ internal abstract class BinarySequence : ValueBase, IEquatable<BinarySequence>
         private protected override BinarySequence SliceCore(int startIndex, int length) => new SegmentBackedSequence(this.value.Slice(startIndex, length));
     }
 
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private class StreamBackedSequence : BinarySequence
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -200,7 +197,6 @@ internal abstract class BinarySequence : ValueBase, IEquatable<BinarySequence>
         private protected sealed override BinarySequence SliceCore(int startIndex, int length) => new StreamBackedSequence(this.slice.Subslice(startIndex, length));
     }
 
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private sealed class HashedStreamSequence : StreamBackedSequence
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -483,7 +483,7 @@ internal sealed class PresentationExporter : PartWriter {
 [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Class, Inherited=false)]
 [ExcludeFromCodeCoverage()]
 [DebuggerNonUserCode()]
-internal sealed class DescriptionAttribute : Attribute {
+internal sealed class CssSelectorAttribute : Attribute {
     
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly string cssSelector;
@@ -491,7 +491,7 @@ internal sealed class DescriptionAttribute : Attribute {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private string patternId;
     
-    public DescriptionAttribute(string cssSelector) {
+    public CssSelectorAttribute(string cssSelector) {
         this.cssSelector = cssSelector;
     }
     

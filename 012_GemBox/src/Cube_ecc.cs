@@ -494,7 +494,7 @@ internal ref struct LineBreakEnumerator
 	#endregion
 }
 
-static class ProcessorExtensions
+static partial class ProcessorExtensions
 {
 	public static Element3 AddProcessor(this Element3 element)
 	{

@@ -1,4 +1,4 @@
-internal static class ProcessorExtensions
+internal static partial class ProcessorExtensions
 {
     /// <summary>
     /// Wraps the options in an EffectProcessor and attaches it to the element.

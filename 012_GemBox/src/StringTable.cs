@@ -1,7 +1,7 @@
 /// <summary>
 /// Shared string constants loaded once from the resources.
 /// </summary>
-internal static class StringTable
+internal static partial class StringTable
 {
 	public static readonly string FirstEntry = StringResources.GetString(1104389435);
 

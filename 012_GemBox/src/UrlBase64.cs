@@ -1,7 +1,6 @@
 using System;
 using System.Net.Sockets;
 using System.Windows;
-using System.Windows.Controls;
 
 internal static class UrlBase64
 {

@@ -28,17 +28,17 @@ internal interface ICertificateSource
 
 	X509KeyStorageFlags GetKeyStorageFlags();
 
-	bool IsMachineKey();
+	bool SupportsSigning();
 
 	bool IsExportable();
 
-	bool IsEnabled();
+	bool IsProtected();
 
 	bool IsValid();
 
 	bool IsTrusted();
 
-	byte[] Encrypt(byte[] P_0, string P_1, object P_2);
+	byte[] Sign(byte[] P_0, string P_1, object P_2);
 
 	bool Verify(byte[] P_0, byte[] P_1, string P_2, object P_3);
 }
@@ -60,11 +60,11 @@ internal enum PropertyKind
 }
 internal interface Freezable
 {
-	bool GetHasValue();
+	bool IsModified();
 
 	void SetValue(object P_0);
 
-	object GetValue();
+	object Clone();
 
 	bool Equals(object P_0);
 
@@ -90,15 +90,15 @@ internal enum CharacterClass
 }
 internal interface IImapSession
 {
-	string GetDisplayName();
+	string GetHost();
 
-	string GetDescription();
+	string GetServiceName();
 
-	void SetText(string P_0);
+	void SendText(string P_0);
 
-	string GetLabel();
+	string ReadContinuation();
 
-	IScanStep GetScanStep();
+	IScanStep ReadStep();
 }
 internal interface FreezableList<T> : ValueHolder<T> where T : Freezable
 {
@@ -116,7 +116,7 @@ internal interface FreezableList<T> : ValueHolder<T> where T : Freezable
 }
 internal interface IScanStep
 {
-	bool IsSatisfied();
+	bool IsContinuation();
 }
 internal enum ConversionMode
 {
@@ -257,7 +257,6 @@ internal interface IFlushable
 {
 	void Flush();
 }
-internal delegate byte[] ContentDelegate(MimePartBase P_0);
 internal enum AddressKind
 {
 	Address,
@@ -272,11 +271,11 @@ internal interface LineWriterBase : IDisposable
 
 	void SetPosition(long P_0);
 
-	int GetInt32();
+	int GetLength();
 
-	int GetInt16();
+	int GetColumn();
 
-	byte ReadByte();
+	byte GetLastByte();
 
 	void WriteByte(byte P_0);
 }
@@ -337,7 +336,7 @@ internal enum OperationStatus
 }
 internal interface OcspRequestSource
 {
-	byte[] ProtectData(string P_0, byte[] P_1);
+	byte[] SendRequest(string P_0, byte[] P_1);
 }
 internal enum LoadOptions
 {
@@ -441,7 +440,7 @@ internal enum DnsMessageType
 }
 internal interface ResourceLoaderBase
 {
-	byte[] ReadBytes(string P_0);
+	byte[] ReadEmbeddedBytes(string P_0);
 }
 internal enum EncodingMode
 {
@@ -455,10 +454,9 @@ internal interface ResourceLoaderBase2
 
 	MemoryStream OpenStream(string P_0, LoadOptions P_1);
 }
-internal delegate void VisitCallback(VisitContext P_0);
 internal interface KeyHandlerBase
 {
-	byte[] ReadBytes(string P_0);
+	byte[] DecodeKey(string P_0);
 }
 internal interface ISequenceEnumerable
 {
@@ -798,28 +796,6 @@ namespace GemBox.Email.Calendar
 		Monthly,
 		Yearly,
 		Unsupported
-	}
-	public interface ICalendarItem
-	{
-		MailAddress Organizer { get; set; }
-
-		string Name { get; set; }
-
-		string Description { get; set; }
-
-		string Location { get; set; }
-
-		IList<string> Categories { get; }
-
-		DateTime Start { get; set; }
-
-		DateTime End { get; set; }
-
-		Frequency Repeat { get; set; }
-
-		DateTime RepeatUntil { get; set; }
-
-		IList<MailAddress> Attendees { get; }
 	}
 	public enum ReminderAction
 	{

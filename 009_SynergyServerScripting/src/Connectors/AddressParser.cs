@@ -78,7 +78,7 @@ namespace SynergyServerScripting.Connectors
                     for (int i = 0; i < current_task; i++)
                     {
                         var local_current_node = start_node;
-                        found_locality_tasks[i] = Task.Run(() => GetLocality(local_current_node, known_localities, cts.Token))
+                        found_locality_tasks[i] = System.Threading.Tasks.Task.Run(() => GetLocality(local_current_node, known_localities, cts.Token))
                                                     .ContinueWith(l =>
                                                     {
                                                         if (l.Result != null)
@@ -89,7 +89,7 @@ namespace SynergyServerScripting.Connectors
                         start_node = start_node.Next;
                     }
                 }
-                Task.WaitAll(found_locality_tasks);
+                System.Threading.Tasks.Task.WaitAll(found_locality_tasks);
                 // Results are read in address order and not in completion order, so the earliest
                 // matching piece wins even when a later piece finished first.
                 var index = Array.FindIndex(found_locality_tasks, t => t.Result != null);

@@ -23,7 +23,7 @@ namespace SynergyServerScripting.Entities
 					file_id, db				};
 				// The parameter types are given explicitly so the lookup still resolves when an
 				// argument is null.
-				global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.CADLayout", "PurgeFileLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params);
+				global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.CADLayout", "PurgeFileLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params);
 			}
 			catch (System.Exception ex)
 			{
@@ -52,7 +52,7 @@ namespace SynergyServerScripting.Entities
 					file_change_id, name, order, inherit_empty, owner_id, db				};
 				// The 'as' cast returns null rather than throwing when the result is of another
 				// type.
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.CADLayout", "CreateLayout", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.String), typeof(System.Int32), typeof(System.Boolean), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params) as global::Contracts.Data.EntityID;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.CADLayout", "CreateLayout", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.String), typeof(System.Int32), typeof(System.Boolean), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params) as global::Contracts.Data.EntityID;;
 			}
 			catch (System.Exception ex)
 			{
@@ -72,7 +72,7 @@ namespace SynergyServerScripting.Entities
 				System.Object[] __params = 
 				{     
 					layout_id, db				};
-				global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.CADLayout", "DeleteLayout", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params);
+				global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.CADLayout", "DeleteLayout", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params);
 			}
 			catch (System.Exception ex)
 			{
@@ -94,7 +94,7 @@ namespace SynergyServerScripting.Entities
 				System.Object[] __params = 
 				{     
 					from_change_id, to_change_id, user_id, db				};
-				global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.CADLayout", "CopyFileChangeLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params);
+				global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.CADLayout", "CopyFileChangeLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params);
 			}
 			catch (System.Exception ex)
 			{
@@ -115,7 +115,7 @@ namespace SynergyServerScripting.Entities
 				System.Object[] __params = 
 				{     
 					layout_id, attribs, db				};
-				global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.CADLayout", "SetLayoutAttributes", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.Collections.Generic.List<global::Contracts.Data.AttributeInfo>), typeof(global::Contracts.Databases.IDatabase) }, __params);
+				global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.CADLayout", "SetLayoutAttributes", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.Collections.Generic.List<global::Contracts.Data.AttributeInfo>), typeof(global::Contracts.Databases.IDatabase) }, __params);
 			}
 			catch (System.Exception ex)
 			{
@@ -139,7 +139,7 @@ namespace SynergyServerScripting.Entities
 				{     
 					file_id, version, include_attribs, db				};
 				// A version of -1 asks for the current version of the file.
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.CADLayout", "GetCADLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.Int32), typeof(System.Boolean), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.CADLayoutInfo>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.CADLayout", "GetCADLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.Int32), typeof(System.Boolean), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.CADLayoutInfo>;;
 			}
 			catch (System.Exception ex)
 			{
@@ -163,7 +163,7 @@ namespace SynergyServerScripting.Entities
 					file_change_id, include_attribs, db				};
 				// This overload takes a file change ID instead of a file ID and version, and the
 				// server tells the two apart by the type list.
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.CADLayout", "GetCADLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.Boolean), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.CADLayoutInfo>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.CADLayout", "GetCADLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.Boolean), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.CADLayoutInfo>;;
 			}
 			catch (System.Exception ex)
 			{
@@ -187,7 +187,7 @@ namespace SynergyServerScripting.Entities
 					change_id, cad_layouts, user_id, db				};
 				// The server removes any existing layouts on the change before creating the ones
 				// given.
-				global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.CADLayout", "SetFileChangeLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.Collections.Generic.List<global::Contracts.Data.CADLayoutInfo>), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params);
+				global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.CADLayout", "SetFileChangeLayouts", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(System.Collections.Generic.List<global::Contracts.Data.CADLayoutInfo>), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params);
 			}
 			catch (System.Exception ex)
 			{

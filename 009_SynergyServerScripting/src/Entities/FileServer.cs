@@ -21,7 +21,7 @@ namespace SynergyServerScripting.Entities
 					file_server_id, db				};
 				// The file server is looked up by an integer ID, unlike the other entities here,
 				// which use EntityID.
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.FileServer", "GetFileServerStatistics", new System.Type[] { typeof(System.Int32), typeof(global::Contracts.Databases.IDatabase) }, __params) as global::Contracts.Data.FileServerStatistics;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.FileServer", "GetFileServerStatistics", new System.Type[] { typeof(System.Int32), typeof(global::Contracts.Databases.IDatabase) }, __params) as global::Contracts.Data.FileServerStatistics;;
 			}
 			catch (System.Exception ex)
 			{
@@ -43,7 +43,7 @@ namespace SynergyServerScripting.Entities
 				{     
 					active_only, db				};
 				// Passing true for active_only limits the list to file servers that are active.
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.FileServer", "GetFileServers", new System.Type[] { typeof(System.Boolean), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.FileServerInfo>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.FileServer", "GetFileServers", new System.Type[] { typeof(System.Boolean), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.FileServerInfo>;;
 			}
 			catch (System.Exception ex)
 			{

@@ -24,7 +24,7 @@ namespace SynergyServerScripting.Entities
 					job_ids, contact_ids, start_date_time_utc, end_date_time_utc, db				};
 				// An empty job or contact list means no filtering on that field, and both date
 				// bounds are inclusive.
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssuedFileRegistry", "GetIssuedFileReportData", new System.Type[] { typeof(System.Collections.Generic.List<global::Contracts.Data.EntityID>), typeof(System.Collections.Generic.List<global::Contracts.Data.EntityID>), typeof(System.DateTime), typeof(System.DateTime), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.Reporting.IssueFileReportData>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssuedFileRegistry", "GetIssuedFileReportData", new System.Type[] { typeof(System.Collections.Generic.List<global::Contracts.Data.EntityID>), typeof(System.Collections.Generic.List<global::Contracts.Data.EntityID>), typeof(System.DateTime), typeof(System.DateTime), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.Reporting.IssueFileReportData>;;
 			}
 			catch (System.Exception ex)
 			{

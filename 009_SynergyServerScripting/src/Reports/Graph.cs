@@ -96,8 +96,8 @@ namespace SynergyServerScripting.Reports
             _graph_data_sets[title] = new double[] { value * 100 };
             _data_set_order.Add(title);
             var item = _graph.GraphPane.AddPieSlice(value, color, 0, label);
-            item.LabelDetail.IsVisible = show_label;
             item.LabelType = PieLabelType.Name_Value_Percent;
+            item.LabelDetail.IsVisible = show_label;
         }
 
         public void AddLine(string title, Color color, double[] points, float float_size=2)

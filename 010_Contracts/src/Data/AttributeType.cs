@@ -47,6 +47,7 @@ namespace Contracts.Data
         /// The last member has the value 10.
         /// </summary>
         [EnumMember]
-        Company
+        Company,
+        Text = String
     }
 }

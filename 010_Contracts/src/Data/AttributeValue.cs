@@ -275,7 +275,7 @@ namespace Contracts.Data
         {
         }
 
-        public AttributeDateValue(DateTime? date_time, bool is_utc_corrected)
+        public AttributeDateValue(DateTime? date_time, bool is_utc_corrected = false)
         {
             _is_utc_corrected = is_utc_corrected;
             DateTime = date_time;

@@ -12,8 +12,8 @@ namespace Contracts.Data
 		public AutoConverter()
 		{
 			// Ids start non-null so callers can read their parts without null checks.
-			source_id = new Contracts.EntityID();
-			target_folder_id = new Contracts.EntityID();
+			source_id = new EntityID();
+			target_folder_id = new EntityID();
 		}
 
 		#region IBaseContract

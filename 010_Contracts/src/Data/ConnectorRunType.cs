@@ -27,6 +27,7 @@ namespace Contracts.Data
         /// <summary>
         /// connection test
         /// </summary>
-        ConnectionTest = 4
+        ConnectionTest = 4,
+        TEST = Manual
     }
 }

@@ -64,7 +64,7 @@ namespace Contracts.Data
     /// <summary>
     /// Record whose composite ids are split into separate long and int columns for database access.
     /// </summary>
-    public class EntityNoteInfo : NoteInfo, Contracts.BaseEFEntity, Contracts.IImportTarget, Contracts.IChangeTrackable
+    public class EntityNoteInfo : NoteInfo, Contracts.Data.BaseEFEntity, Contracts.Data.IImportTarget, Contracts.Data.IChangeTrackable
     {
         public EntityID id
         {
@@ -158,7 +158,7 @@ namespace Contracts.Data
         {
             // The target is fixed by the subclass; setting it elsewhere can disagree with the
             // record type.
-            this.target = Contracts.NoteTarget.Project;
+            this.target = Contracts.Data.NoteTarget.Project;
         }
         public string external_id
         {
@@ -171,7 +171,7 @@ namespace Contracts.Data
     {
         public FolderNoteInfo()
         {
-            this.target = Contracts.NoteTarget.Folder;
+            this.target = Contracts.Data.NoteTarget.Folder;
         }
     }
 
@@ -387,7 +387,7 @@ namespace Contracts.Data
     }
 
     [DataContract, Obfuscation(Exclude = true, ApplyToMembers = true)]
-    public class ProjectInfo : IHasAttributes, IImportTarget, BaseEFEntity, Contracts.IChangeTrackable, ISynergyEntity, ICloneable
+    public class ProjectInfo : IHasAttributes, IImportTarget, BaseEFEntity, Contracts.Data.IChangeTrackable, ISynergyEntity, ICloneable
     {     
         [DataMember]
         [PropertyExpression("Parent", false, ReturnAs = typeof(ProjectInfo))]
@@ -443,7 +443,7 @@ namespace Contracts.Data
         public ProjectInfo()
         {
             this.description = "";
-            this.type = Contracts.ProjectType.Normal;
+            this.type = Contracts.Data.ProjectType.Normal;
         }
 
         #region IHasEntityID
@@ -555,7 +555,7 @@ namespace Contracts.Data
         }
 
         [DataMember]
-        public Contracts.ProjectType type
+        public Contracts.Data.ProjectType type
         {
             get;
             set;

@@ -22,6 +22,8 @@ namespace Contracts.Data
         /// deltas are used for transfer (this is only available when communicating to a delta store)
         /// </summary>
         [EnumMember]
-        Delta = 2
+        Delta = 2,
+        [EnumMember]
+        SingleLocal = 3
     }
 }

@@ -117,6 +117,11 @@ namespace Contracts.Data
         /// Microsoft PowerPoint
         /// </summary>
         [EnumMember]
-        PPTX = 20 // .PPTX
+        PPTX = 20, // .PPTX
+
+        /// <summary>
+        /// 2D drawing: the same as DWG.
+        /// </summary>
+        CAD_2D = DWG
     }
 }

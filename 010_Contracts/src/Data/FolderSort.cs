@@ -10,6 +10,7 @@ namespace Contracts.Data
         /// </summary>
         [EnumMember]None = -1,
         [EnumMember]Ascending,
-        [EnumMember]Descending
+        [EnumMember]Descending,
+        Asc = Ascending
     }
 }

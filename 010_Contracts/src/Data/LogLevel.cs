@@ -3,5 +3,5 @@ using System.Reflection;
 namespace Contracts.Data
 {
     [Obfuscation(Exclude = true)]
-    public enum LogLevel { General, Debug, Error, Warning };
+    public enum LogLevel { General, Debug, Error, Warning, DEBUG = Debug, TESTING = Debug };
 }

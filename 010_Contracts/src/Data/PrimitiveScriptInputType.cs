@@ -19,6 +19,7 @@ namespace Contracts.Data
         [EnumMember]LongString,
         [EnumMember]YesNo,
         [EnumMember]DateRange,
-        [EnumMember]DateRangeWithFuture
+        [EnumMember]DateRangeWithFuture,
+        [EnumMember]Entity
     }
 }

@@ -16,6 +16,7 @@ namespace Contracts.Data
 
         CurrentFolder,
 
-        CurrentFolderRecursive
+        CurrentFolderRecursive,
+        WHOLE_DATABASE = NoLimit
     }
 }

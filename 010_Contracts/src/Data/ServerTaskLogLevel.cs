@@ -10,6 +10,7 @@ namespace Contracts.Data
         /// </summary>
         General,
         Warning,
-        Error
+        Error,
+        Debug
     }
 }

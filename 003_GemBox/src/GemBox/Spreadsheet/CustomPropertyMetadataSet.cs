@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using GemBox.Spreadsheet.OpenXml.Metadata;
 
 namespace GemBox.Spreadsheet
 {

@@ -32,6 +32,22 @@ namespace GemBox.Spreadsheet
         }
 
         /// <summary>
+        /// Converts a length in EMUs to whole pixels.
+        /// </summary>
+        public static int ConvertEmuToPixel(long emu)
+        {
+            return ToPixels(emu, LengthUnit.Emu);
+        }
+
+        /// <summary>
+        /// Converts a length in pixels to EMUs.
+        /// </summary>
+        public static int ConvertPixelToEmu(double pixel)
+        {
+            return (int)Convert(pixel, LengthUnit.Pixel, LengthUnit.Emu);
+        }
+
+        /// <summary>
         /// Converts the value from terms of the given unit to pixels.
         /// </summary>
         /// <param name="value">The value.</param>

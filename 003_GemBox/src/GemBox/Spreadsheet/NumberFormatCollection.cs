@@ -1,5 +1,4 @@
 using System;
-using GemBox.Spreadsheet.PlatformSpecific.Windows;
 
 namespace GemBox.Spreadsheet
 {

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Xml;
+using GemBox.Spreadsheet.OpenXml.Metadata;
 
 namespace GemBox.Spreadsheet
 {

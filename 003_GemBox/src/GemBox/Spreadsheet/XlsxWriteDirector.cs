@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml;
+using GemBox.Spreadsheet.OpenXml.Metadata;
 using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
@@ -1490,7 +1491,7 @@ namespace GemBox.Spreadsheet
 				ExcelCellCollection cells = row.AllocatedCells;
 
 				// Do not include unused columns.
-				int cellsCount = cells.Count;
+				int cellsCount = row.CellCount;
 
 				writer.WriteStartElement("row");
 
@@ -1620,7 +1621,7 @@ namespace GemBox.Spreadsheet
 					if (typeStr != null) writer.WriteAttributeString("t", typeStr);
 				}
 
-				if (formulaString != null) this.WriteFormula(cell.FormulaInternal, writer);
+				if (formulaString != null) this.WriteFormula(formulaString, writer);
 
 				if (strVal != null) writer.WriteElementString("v", strVal);
 
@@ -1778,10 +1779,10 @@ namespace GemBox.Spreadsheet
 		/// </summary>
 		/// <param name="cellFormula">Formula to write.</param>
 		/// <param name="writer">Writer.</param>
-		private void WriteFormula(CellFormula cellFormula, XmlTextWriter writer)
+		private void WriteFormula(string cellFormula, XmlTextWriter writer)
 		{
 			// Drops the leading "=" because the f element stores the formula without it.
-			string formula = cellFormula.Formula.Substring(1);
+			string formula = cellFormula.Substring(1);
 			writer.WriteStartElement("f");
 			writer.WriteAttributeString("ca", "1");
 			writer.WriteString(formula);

@@ -5,7 +5,7 @@ namespace GemBox.Document
     /// <summary>
     /// Declares the list style type; no members are added beyond its bases.
     /// </summary>
-    public sealed class ListStyle : Style, IStyleContainer
+    public sealed partial class ListStyle : Style, IStyleContainer
     {
     }
 }

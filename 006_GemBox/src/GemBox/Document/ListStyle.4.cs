@@ -3,7 +3,7 @@ namespace GemBox.Document
 	/// <summary>
 	/// Represents list style.
 	/// </summary>
-	public sealed class ListStyle : Style, IStyleContent
+	public sealed partial class ListStyle : Style, IStyleContent
 	{
 		/// <summary>
 		/// Holds the owning list style together with its caption offset.

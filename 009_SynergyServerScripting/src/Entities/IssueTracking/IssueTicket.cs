@@ -15,7 +15,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
 				System.Object[] __params = 
 				{     
 					file_id, db, search_parameters				};
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssuesForFile", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssuesForFile", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
 			}
 			catch (System.Exception ex)
 			{
@@ -30,7 +30,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
 				System.Object[] __params = 
 				{     
 					job_id, user_id, db, search_parameters				};
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssuesForJob", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssuesForJob", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
 			}
 			catch (System.Exception ex)
 			{
@@ -45,7 +45,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
 				System.Object[] __params = 
 				{     
 					user_id, db, search_parameters				};
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetAllIssues", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetAllIssues", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
 			}
 			catch (System.Exception ex)
 			{
@@ -64,7 +64,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
 				System.Object[] __params = 
 				{     
 					folder_id, user_id, db, search_parameters, get_all				};
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssuesForFolder", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters), typeof(System.Boolean) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssuesForFolder", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters), typeof(System.Boolean) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
 			}
 			catch (System.Exception ex)
 			{
@@ -79,7 +79,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
 				System.Object[] __params = 
 				{     
 					td_project_id, user_id, db, search_parameters, get_all				};
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssuesForTDProject", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters), typeof(System.Boolean) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssuesForTDProject", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(global::Contracts.Data.IssueTracking.IssueTicketSearchParameters), typeof(System.Boolean) }, __params) as global::Contracts.Data.PagedResults<global::Contracts.Data.IssueTracking.IssueTicket>;;
 			}
 			catch (System.Exception ex)
 			{
@@ -101,7 +101,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
                 {
                     ticket_type_id, db
                 };
-                return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketType", "GetAttributesForIssueType", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.AttributeInfo>; ;
+                return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketType", "GetAttributesForIssueType", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.AttributeInfo>; ;
             }
             catch (System.Exception ex)
             {
@@ -122,7 +122,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
                 {
                     name, db
                 };
-                return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketType", "GetIssueTicketType", new System.Type[] { typeof(string), typeof(global::Contracts.Databases.IDatabase) }, __params) as global::Contracts.Data.IssueTracking.IssueTicketType; ;
+                return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketType", "GetIssueTicketType", new System.Type[] { typeof(string), typeof(global::Contracts.Databases.IDatabase) }, __params) as global::Contracts.Data.IssueTracking.IssueTicketType; ;
             }
             catch (System.Exception ex)
             {
@@ -141,7 +141,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
                 {
                     ticket_id, db, include_details
                 };
-                return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssue", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(bool) }, __params) as global::Contracts.Data.IssueTracking.IssueTicket; ;
+                return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetIssue", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase), typeof(bool) }, __params) as global::Contracts.Data.IssueTracking.IssueTicket; ;
             }
             catch (System.Exception ex)
             {
@@ -163,7 +163,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
                 };
                 // A direct cast is used, so a null or non-bool result throws and is wrapped into
                 // the exception below.
-                return (bool)global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "CanUserAccess", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.IssueTracking.IssueTicket), typeof(bool), typeof(global::Contracts.Databases.IDatabase) }, __params); ;
+                return (bool)global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "CanUserAccess", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Data.IssueTracking.IssueTicket), typeof(bool), typeof(global::Contracts.Databases.IDatabase) }, __params); ;
             }
             catch (System.Exception ex)
             {
@@ -182,7 +182,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
                 {
                     ticket, db
                 };
-                return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetAttributesForIssue", new System.Type[] { typeof(global::Contracts.Data.IssueTracking.IssueTicket), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.AttributeInfo>; ;
+                return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicket", "GetAttributesForIssue", new System.Type[] { typeof(global::Contracts.Data.IssueTracking.IssueTicket), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.AttributeInfo>; ;
             }
             catch (System.Exception ex)
             {

@@ -12,7 +12,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
 				System.Object[] __params = 
 				{     
 					ticket_id, db				};
-				return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketChange", "GetChanges", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.IssueTracking.IssueTicketChange>;;
+				return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketChange", "GetChanges", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.IssueTracking.IssueTicketChange>;;
 			}
 			catch (System.Exception ex)
 			{
@@ -30,7 +30,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
                 System.Object[] __params = 
                 {     
                     db                };
-                return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketChange", "GetAllChanges", new System.Type[] { typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.IssueTracking.IssueTicketChange>;;
+                return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketChange", "GetAllChanges", new System.Type[] { typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.IssueTracking.IssueTicketChange>;;
             }
             catch (System.Exception ex)
             {

@@ -15,7 +15,7 @@ namespace SynergyServerScripting.Entities.IssueTracking
                 {
                     ticket_id, db
                 };
-                return global::Contracts.BusinessLogicRunner.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketComment", "GetCommentsForTicket", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.IssueTracking.IssueTicketComment>; ;
+                return global::SynergyServerScripting.Executor.Run("SynergyServer.Entities.IssueTracking.IssueTicketComment", "GetCommentsForTicket", new System.Type[] { typeof(global::Contracts.Data.EntityID), typeof(global::Contracts.Databases.IDatabase) }, __params) as System.Collections.Generic.List<global::Contracts.Data.IssueTracking.IssueTicketComment>; ;
             }
             catch (System.Exception ex)
             {

@@ -13,6 +13,7 @@ namespace Contracts.Data.DataFlows
         [EnumMember]
         StopOnError,
         [EnumMember]
-        LogAndContinue
+        LogAndContinue,
+        FAIL_WITH_EXCEPTION = StopOnError
     }
 }

@@ -7,6 +7,7 @@ namespace Contracts.Data.ImportModel {
     public enum ImportAction {
         Create,
         Update,
-        OnlySetReferences // Only set references on a Container
+        OnlySetReferences, // Only set references on a Container
+        Edit = Update
     }
 }

@@ -176,7 +176,7 @@ public sealed class OfficeDoc : IDisposable
         doc = create_func(location);
         // An empty file cannot be opened as a document, so a new one is created, saved and
         // reloaded before Open.
-        if (new FileInfo(location).Length == 0)
+        if (new IO.FileInfo(location).Length == 0)
         {// blank file (often cdn copy fails to a different directory if the file is being updated externally causing empty file), create something manually
             if (!doc.CreateFile(location, out string createFileError))
             {

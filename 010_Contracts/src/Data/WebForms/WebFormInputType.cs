@@ -120,7 +120,11 @@ namespace Contracts.Data.WebForms
 		image,
 
 		[DataMember]
-		slider
+		slider,
+		[DataMember]
+		boolean_switch,
+		[DataMember]
+		forms_project_picker
 
 	}
 

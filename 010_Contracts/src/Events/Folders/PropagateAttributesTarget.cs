@@ -12,6 +12,8 @@ namespace Contracts.Events.Folders
 		[EnumMember]
 		AttachedToSource,
 		[EnumMember]
-		SpecificSet
+		SpecificSet,
+		[EnumMember]
+		ProjectAndSubfolders
 	}
 }

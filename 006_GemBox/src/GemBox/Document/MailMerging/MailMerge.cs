@@ -11,7 +11,7 @@ namespace GemBox.Document.MailMerging
     /// <summary>
     /// Implements mail merging operation on document.
     /// </summary>
-    public sealed class MailMerge
+    public sealed partial class MailMerge
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private readonly FieldMergingEventArgs args;

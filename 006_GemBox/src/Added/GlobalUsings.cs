@@ -1,0 +1,2 @@
+// The namespace that files in the global namespace assume (LicenseException and the public types live in GemBox.Document).
+global using GemBox.Document;

@@ -1,0 +1,4 @@
+// Names the files use for types that .NET itself has (the original was built for older targets as well).
+global using HashCodeBuilder = System.HashCode;
+global using ValueMatchEnumerator = System.Text.RegularExpressions.Regex.ValueMatchEnumerator;
+global using ExceptionHelper = FilterStream;
