@@ -34,7 +34,7 @@ internal abstract class FormatHelpers
                     return string.Join(separator, texts);
                 }
 
-                StringBuilder builder = StringBuilderPool.Rent(16);
+                StringBuilder builder = StringBuilderPool.Acquire(16);
                 builder.Append(texts[0]);
 
                 // Starts at 1 and stops before the last item, which is appended after the
@@ -51,7 +51,7 @@ internal abstract class FormatHelpers
                 builder.Append(useAnd.GetValueOrDefault() ? ResourceStrings.ResolveString(1898389220) : ResourceStrings.ResolveString(1898156902));
                 builder.Append(texts[texts.Length - 1]);
 
-                return StringBuilderPool.ToStringAndRelease(builder);
+                return StringBuilderPool.GetStringAndRelease(builder);
         }
     }
 

@@ -1,7 +1,7 @@
 using GemBox.Pdf;
 using GemBox.Pdf.Objects;
 
-internal sealed class ItemCollectionObject : PdfObject {
+internal sealed partial class ItemCollectionObject : PdfObject {
 	/// <summary>
 	/// Typed collection of ItemGroup2 entries, each stored as its dictionary object.
 	/// </summary>

@@ -162,7 +162,7 @@ internal static class StreamExtensions5
 		if (values.Length == 0) return;
 		// The uint values are written in machine byte order, unlike the little-endian writers
 		// above.
-		Span<byte> span = MemoryMarshal.AsBytes<uint>(values);
+		ReadOnlySpan<byte> span = MemoryMarshal.AsBytes<uint>(values);
 		stream.Write(span);
 	}
 }

@@ -51,7 +51,7 @@ internal sealed class UnicodeTrie
 		StreamExtensions2.WriteInt32BigEndian(stream, highStart);
 		StreamExtensions2.WriteInt32BigEndian(stream, (int) errorValue);
 		StreamExtensions2.WriteInt32BigEndian(stream, trieData.Length);
-		using (DeflateStream deflate = new DeflateStream(stream, CompressionLevel.Optimal, true))
+		using (DeflateStream deflate = new DeflateStream(stream, System.IO.Compression.CompressionLevel.Optimal, true))
 		{
 			for (int index = 0; index < trieData.Length; index++)
 			{

@@ -27,7 +27,7 @@ sealed class ZlibWriteStream : Stream
     /// Writes the two-byte zlib header right away, so the target must be writable when this is
     /// constructed.
     /// </summary>
-    public ZlibWriteStream(Stream a, CompressionLevel b, bool c = false)
+    public ZlibWriteStream(Stream a, System.IO.Compression.CompressionLevel b, bool c = false)
     {
         if (a == null)
         {

@@ -50,7 +50,7 @@ internal sealed class EndianWriter : IDisposable
 
     public void WriteSpan(ReadOnlySpan<byte> a)
     {
-        StreamExtensions2.Write(this.GetStream(), a);
+        StreamExtensions2.WriteBytes(this.GetStream(), a);
     }
 
     public void WriteByte2(byte a)
@@ -70,7 +70,7 @@ internal sealed class EndianWriter : IDisposable
         }
 
         // The buffer is shared, so this writer is not reentrant.
-        StreamExtensions2.Write(this.GetStream(), this.buffer.AsSpan(0, 2));
+        StreamExtensions2.WriteBytes(this.GetStream(), this.buffer.AsSpan(0, 2));
     }
 
     public void WriteUInt32(uint a)
@@ -84,12 +84,12 @@ internal sealed class EndianWriter : IDisposable
             BinaryPrimitives.WriteUInt32BigEndian(this.buffer, a);
         }
 
-        StreamExtensions2.Write(this.GetStream(), this.buffer.AsSpan(0, 4));
+        StreamExtensions2.WriteBytes(this.GetStream(), this.buffer.AsSpan(0, 4));
     }
 
     public void WritePadded(Span<byte> a)
     {
-        StreamExtensions2.Write(this.GetStream(), a);
+        StreamExtensions2.WriteBytes(this.GetStream(), a);
 
         // Pads to a 4-byte boundary, for example 5 bytes get 3 zero bytes added.
         if (a.Length % 4 != 0)

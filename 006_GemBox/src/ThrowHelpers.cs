@@ -10,7 +10,7 @@ internal static class ThrowHelpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static void ThrowError(string message)
     {
-        throw new ValidationException2(message);
+        throw new ValidationException(message);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -9,11 +9,14 @@ using System.Windows.Forms;
 using GemBox.Spreadsheet.NumberFormatParser;
 using FontStyle = System.Drawing.FontStyle;
 using GraphicsUnit = System.Drawing.GraphicsUnit;
-using ImageFormat = System.Drawing.Imaging.ImageFormat;
 // ReSharper disable PossibleNullReferenceException
 
 namespace GemBox.Spreadsheet.WinFormsUtilities
 {
+	// Inside the namespace, so that they win over the library's own internal ImageFormat and HatchStyle.
+	using ImageFormat = System.Drawing.Imaging.ImageFormat;
+	using HatchStyle = System.Drawing.Drawing2D.HatchStyle;
+
 	public static class DataGridViewConverter
 	{
 		#region Fields
@@ -168,7 +171,7 @@ namespace GemBox.Spreadsheet.WinFormsUtilities
 		{
 			switch (searchingDirection)
 			{
-				case SearchingDirection.Forward:
+				case SearchingDirection.TopToBottom:
 					// The read enumerator goes over the used range, so the first match gives the
 					// topmost matching row.
 					var enumerator = worksheet.GetUsedCellRange(true).GetReadEnumerator();
@@ -177,7 +180,7 @@ namespace GemBox.Spreadsheet.WinFormsUtilities
 							return enumerator.CurrentRow;
 					break;
 
-				case SearchingDirection.Backward:
+				case SearchingDirection.BottomToTop:
 					// Rows are scanned from the bottom up, so the lowest matching row wins.
 					for (var i = worksheet.Rows.Count; i >= 0; i--)
 						foreach (var cell in worksheet.Rows[i].AllocatedCells)
@@ -491,9 +494,9 @@ namespace GemBox.Spreadsheet.WinFormsUtilities
 					if (cellRange.IsRowColumnOutOfRange(fromCell.Row.Index, fromCell.Column.Index))
 						continue;
 
-					// columnIndex here is relative to the range, while fromCell.Column.Index is
-					// absolute. The two agree only when the range starts at the first column.
-					if (fromCell.Column.Index != columnIndex)
+					// columnIndex here is relative to the range, so the picture's absolute column is
+					// made relative before they are compared.
+					if (fromCell.Column.Index - cellRange.FirstColumnIndex != columnIndex)
 						continue;
 
 					type = null;
@@ -1095,7 +1098,7 @@ namespace GemBox.Spreadsheet.WinFormsUtilities
 			if (ImageFormat.Icon.Equals(imageFormat))
 			{
 				actualImageFormat = ImageFormat.Icon;
-				excelPictureFormat = ExcelPictureFormat.Icon;
+				excelPictureFormat = ExcelPictureFormat.Ico;
 				return true;
 			}
 

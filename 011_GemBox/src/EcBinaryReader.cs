@@ -75,7 +75,7 @@ internal static class EcBinaryReader
     /// </summary>
     public static void WriteString(this Stream stream, string? value)
     {
-        stream.WriteBytes(string.IsNullOrEmpty(value) ? null : encoding.GetBytes(value));
+        WriteBytes(stream, string.IsNullOrEmpty(value) ? null : encoding.GetBytes(value));
     }
 
     public static string? ReadString(this Stream stream)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Contracts;
 using Contracts.DocManagement;
@@ -19,6 +20,16 @@ namespace GemBox.Spreadsheet.Tests
             return wb.Worksheets.Add("T");
         }
 
+        /// <summary>Saves the template as XLSX and loads it back, so the jobs run on a loaded template as in the program.</summary>
+        private static ExcelWorksheet Reload(ref ExcelFile wb)
+        {
+            var stream = new MemoryStream();
+            wb.Save(stream, SaveOptions.XlsxDefault);
+            stream.Position = 0;
+            wb = ExcelFile.Load(stream, LoadOptions.XlsxDefault);
+            return wb.Worksheets[0];
+        }
+
         private static DocTableCellItem Item(string type, string content, string fileName = null) =>
             new DocTableCellItem { Type = type, Content = content, FileName = fileName };
 
@@ -29,6 +40,7 @@ namespace GemBox.Spreadsheet.Tests
             ws.Cells["A1"].Value = "Job [job] for [client]";
             ws.Cells["A2"].Value = "[unknown]";
             var values = new Dictionary<string, string> { ["job"] = "J-7", ["client"] = "ACME" };
+            ws = Reload(ref wb);
 
             Assert.True(ExcelDocManagerHelper.SubstitutePlainTextPlaceholders(wb, values, out var err, false), err);
             Assert.Equal("Job J-7 for ACME", ws.Cells["A1"].Value);
@@ -49,6 +61,7 @@ namespace GemBox.Spreadsheet.Tests
             var table = new DocTable();
             foreach (var r in new[] { new[] { "Item", "Qty" }, new[] { "Bolt", "4" }, new[] { "Nut", "9" } })
                 table.Rows.Add(new DocTableRow { Cells = r.Select(v => new DocTableCell { CellItems = { Item("text/plain", v) } }).ToList() });
+            ws = Reload(ref wb);
 
             Assert.True(ExcelDocManagerHelper.SubstitutePlaceholderAsTables(wb, "items", new List<DocTable> { table }, out var err, null), err);
 
@@ -83,6 +96,7 @@ namespace GemBox.Spreadsheet.Tests
                 ["photo"] = new List<DocTableCellItem> { Item("image/png", png) },
                 ["doc"] = new List<DocTableCellItem> { Item("application/x-msdownload", "http://127.0.0.1/files/a.pdf", "a.pdf") },
             };
+            ws = Reload(ref wb);
 
             Assert.True(ExcelDocManagerHelper.SubstitutePlaceholdersAsFiles(wb, placeholders, out var err, data), err);
 
@@ -102,6 +116,7 @@ namespace GemBox.Spreadsheet.Tests
             var ws = Sheet(out var wb);
             ws.HeadersFooters.DefaultPage.Header.CenterSection.Content = "Report [job]";
             ws.HeadersFooters.DefaultPage.Footer.LeftSection.Content = "Page &P";
+            ws = Reload(ref wb);
             HelperMethods.ReplaceHeaderFooterCellValue(ws, new Dictionary<string, string> { ["job"] = "J-7" });
             Assert.Equal("Report J-7", ws.HeadersFooters.DefaultPage.Header.CenterSection.Content);
             Assert.Equal("Page &P", ws.HeadersFooters.DefaultPage.Footer.LeftSection.Content);
@@ -117,6 +132,29 @@ namespace GemBox.Spreadsheet.Tests
             Assert.True(ExcelDocManagerHelper.SubstitutePlaceholdersAsFiles(wb, placeholders, out var err, null), err);
             Assert.Equal(new object[] { "", "Thanks", "" }, new[] { "A1", "B1", "C1" }.Select(n => ws.Cells[n].Value));
             Assert.Equal(new object[] { "", "", "" }, new[] { "A2", "A3", "A4" }.Select(n => ws.Cells[n].Value));
+        }
+
+        [Fact]
+        public void C7d_another_workbooks_used_range_is_inserted_at_the_tag()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "gbt_c7d");
+            Directory.CreateDirectory(dir);
+            var part = new ExcelFile();
+            var pws = part.Worksheets.Add("P");
+            pws.Cells["B2"].Value = "x1";
+            pws.Cells["C2"].Value = "y1";
+            pws.Cells["B3"].Value = "x2";
+            pws.Cells["C3"].Value = 5;
+            var partPath = Path.Combine(dir, "part.xlsx");
+            part.Save(partPath);
+
+            var ws = Sheet(out var wb);
+            ws.Cells["A1"].Value = "[doc]";
+            ws.Cells["A2"].Value = "after";
+            ws = Reload(ref wb);
+
+            Assert.True(ExcelDocManagerHelper.InsertDocumentIntoDocument(wb, "[doc]", new List<string> { partPath }, out var err), err);
+            Assert.Equal(new object[] { "x1", "y1", "x2", 5, "after" }, new[] { "A1", "B1", "A2", "B2", "A3" }.Select(n => ws.Cells[n].Value));
         }
 
         [Fact]

@@ -441,3 +441,20 @@ namespace GemBox.Pdf.Functions
         unregistered
     }
 }
+
+namespace GemBox.Pdf.Objects
+{
+    // The basic PDF object kinds that PdfBasicObject.ObjectType reports; the members are the ones its callers name.
+    public enum PdfBasicObjectType
+    {
+        Null,
+        Boolean,
+        Number,
+        String,
+        Name,
+        Array,
+        Dictionary,
+        Stream,
+        IndirectObject
+    }
+}

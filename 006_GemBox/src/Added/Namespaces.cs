@@ -16,7 +16,6 @@ namespace GemBox.Document.Infrastructure { }
 namespace GemBox.Binary { }
 namespace GemBox.External.Wmf { }
 namespace GemBox.Pdf.Objects { }
-namespace External.Office.Doc.FieldTable { }
 namespace External.Wmf.Structs { }
 namespace GemBox.DrawingML { }
 namespace GemBox.Document.DrawingML { }

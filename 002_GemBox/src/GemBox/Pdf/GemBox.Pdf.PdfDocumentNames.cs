@@ -5,7 +5,7 @@ namespace GemBox.Pdf;
 /// <summary>
 /// Specifies names associated with a document.
 /// </summary>
-public sealed class PdfDocumentNames : PdfObject
+public sealed partial class PdfDocumentNames : PdfObject
 {
 	/// <summary>
 	/// Name tree whose values are pages; writing a value stores the page's own dictionary, so a

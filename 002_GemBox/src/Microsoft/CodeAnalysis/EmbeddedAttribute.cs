@@ -14,6 +14,6 @@ namespace Microsoft.CodeAnalysis
     /// <summary>
     /// Indicates that code should be compiled into assembly and not shared with other assemblies.
     /// </summary>
-    [global::System.AttributeUsage(global::System.AttributeTargets.Class | global::System.AttributeTargets.Struct | global::System.AttributeTargets.Enum | global::System.AttributeTargets.Delegate, AllowMultiple = false)]
+    [global::System.AttributeUsage(global::System.AttributeTargets.Class | global::System.AttributeTargets.Struct | global::System.AttributeTargets.Enum | global::System.AttributeTargets.Delegate | global::System.AttributeTargets.Interface, AllowMultiple = false)]
     internal sealed class EmbeddedAttribute : global::System.Attribute { }
 }

@@ -193,9 +193,9 @@ namespace GemBox.Spreadsheet
     /// <summary>OOXML patternType names, in <see cref="FillPatternStyle"/> order.</summary>
     internal enum XlsxFillStyle
     {
-        None = 0, Solid = 1, MediumGray = 2, DarkGray = 3, LightGray = 4, DarkHorizontal = 5, DarkVertical = 6, DarkDown = 7, DarkUp = 8,
-        DarkGrid = 9, DarkTrellis = 10, LightHorizontal = 11, LightVertical = 12, LightDown = 13, LightUp = 14, LightGrid = 15, LightTrellis = 16,
-        Gray125 = 17, Gray0625 = 18,
+        none = 0, solid = 1, mediumGray = 2, darkGray = 3, lightGray = 4, darkHorizontal = 5, darkVertical = 6, darkDown = 7, darkUp = 8,
+        darkGrid = 9, darkTrellis = 10, lightHorizontal = 11, lightVertical = 12, lightDown = 13, lightUp = 14, lightGrid = 15, lightTrellis = 16,
+        gray125 = 17, gray0625 = 18,
     }
 
     /// <summary>Palette and date helpers shared with the binary (XLS) format.</summary>
