@@ -1,6 +1,6 @@
 #pragma warning disable
 using System.Collections;
-using External.NPOI.Util;
+using global::NPOI.Util;
 
 internal sealed class BitFieldCache
 {

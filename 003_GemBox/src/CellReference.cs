@@ -1,4 +1,4 @@
-using External.NPOI.SS.UserModel;
+using global::NPOI.SS.UserModel;
 
 /// <summary>
 /// Every member is read-only, so this contract inspects a cell and never changes it.

@@ -107,13 +107,13 @@ internal sealed class CertificateCredential : ICertificateSource
 
     bool ICertificateSource.IsExportable() => false;
 
-    bool ICertificateSource.IsProtected() => IsProtected();
+    bool ICertificateSource.IsEnabled() => IsProtected();
 
     bool ICertificateSource.IsValid() => false;
 
     bool ICertificateSource.IsTrusted() => true;
 
-    byte[] ICertificateSource.Sign(byte[] data, string provider, object hashAlgorithm)
+    byte[] ICertificateSource.Encrypt(byte[] data, string provider, object hashAlgorithm)
     {
         throw new NotSupportedException();
     }

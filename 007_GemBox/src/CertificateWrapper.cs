@@ -175,9 +175,9 @@ internal sealed class CertificateWrapper: ICertificateSource, IEquatable<Certifi
         return source.IsExportable();
     }
 
-    bool ICertificateSource.IsProtected()
+    bool ICertificateSource.IsEnabled()
     {
-        return source.IsProtected();
+        return source.IsEnabled();
     }
 
     bool ICertificateSource.IsValid()
@@ -190,9 +190,9 @@ internal sealed class CertificateWrapper: ICertificateSource, IEquatable<Certifi
         return source.IsTrusted();
     }
 
-    byte[] ICertificateSource.Sign(byte[] data, string hashAlgorithm, object options)
+    byte[] ICertificateSource.Encrypt(byte[] data, string hashAlgorithm, object options)
     {
-        return source.Sign(data, hashAlgorithm, options);
+        return source.Encrypt(data, hashAlgorithm, options);
     }
 
     bool ICertificateSource.Verify(byte[] data, byte[] signature, string hashAlgorithm, object options)

@@ -49,6 +49,72 @@ internal sealed class LookaheadStreamReader : DisposableBase {
 		return false;
 	}
 }
+// Describes the current position of a walk over storage entries.
+internal sealed class VisitContext {
+	private ContentPartBase entry;
+
+	private ContentPartBase parent;
+
+	private int depth;
+
+	private bool continueSiblings;
+
+	private bool descend;
+
+	private bool continueWalk;
+
+	private ArrayList siblings;
+
+	internal VisitContext(ContentPartBase entry, ContentPartBase parent, int depth, bool continueSiblings, bool descend, bool continueWalk, ArrayList siblings) {
+		this.entry = entry;
+		this.parent = parent;
+		this.depth = depth;
+		this.continueSiblings = continueSiblings;
+		this.descend = descend;
+		this.continueWalk = continueWalk;
+		this.siblings = siblings;
+	}
+
+	internal ContentPartBase GetEntry() {
+		return this.entry;
+	}
+
+	internal ContentPartBase GetParent() {
+		return this.parent;
+	}
+
+	internal int GetDepth() {
+		return this.depth;
+	}
+
+	internal bool GetContinueSiblings() {
+		return this.continueSiblings;
+	}
+
+	internal void SetContinueSiblings(bool value) {
+		this.continueSiblings = value;
+	}
+
+	public bool GetDescend() {
+		return this.descend;
+	}
+
+	public void SetDescend(bool value) {
+		this.descend = value;
+	}
+
+	public bool GetContinueWalk() {
+		return this.continueWalk;
+	}
+
+	public void SetContinueWalk(bool value) {
+		this.continueWalk = value;
+	}
+
+	public ArrayList GetSiblings() {
+		return this.siblings;
+	}
+}
 
 // Holds query parameters and formats them as a query string.
 internal sealed class UrlQuery {
@@ -427,6 +493,181 @@ internal sealed class EncodedBinaryReader : BinaryReader {
 		return this.ReadUInt32();
 	}
 }
+// Represents a compound file with a root storage directory.
+internal sealed class CompoundFile : IDisposable {
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private CompoundFileReader reader;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	internal StorageDirectory root;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	internal ushort minorVersion = 62;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	internal ushort majorVersion = 3;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private byte[]? classId;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private byte[]? reservedBytes;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private byte[]? stateBits;
+
+	public CompoundFile() {
+	}
+
+	// Releases resources occupied by this instance.
+	public void Close() {
+		this.Dispose();
+	}
+
+	public void Dispose() {
+		var value = this.reader;
+
+		if(value is not null) {
+			if(value.IsModified) {
+				value.SourceStream.Close();
+			}
+			this.reader = null;
+		}
+	}
+
+	/// <summary>
+	/// Loads compound file from the specified path.
+	/// </summary>
+	/// <param name="path">Path representing a file to load.</param>
+	/// <param name="preserveController"><see langword="true"/> to keep the source open; otherwise, <see langword="false"/>.</param>
+	public void OpenFile(string path, bool preserveController) {
+		var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+
+		try {
+			this.OpenStream(stream, preserveController);
+		}
+		finally {
+			if(preserveController) {
+				if(this.reader is { } value) {
+					value.IsModified = true;
+				}
+			}
+			else {
+				stream.Close();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Tries to load compound file from the specified stream.
+	/// </summary>
+	/// <param name="dataStream">A stream with data to load.</param>
+	/// <param name="preserveController"><see langword="true"/> to keep the source open; otherwise, <see langword="false"/>.</param>
+	/// <returns><see langword="true"/> if compound file is loaded; otherwise, <see langword="false"/>.</returns>
+	public bool TryOpenStream(Stream dataStream, bool preserveController) {
+		if(dataStream is null || dataStream.Length < 512L) {
+			return false;
+		}
+
+		this.Dispose();
+
+		var compoundFile = new CompoundFileReader(this, dataStream);
+
+		if(compoundFile.IsValid) {
+			if(preserveController) {
+				this.reader = compoundFile;
+			}
+			else {
+				this.GetRoot().Flush();
+			}
+		}
+
+		return compoundFile.IsValid;
+	}
+
+	/// <exception cref="CompoundFileException">The stream does not hold a compound file.</exception>
+	public void OpenStream(Stream dataStream, bool preserveController) {
+		if(!this.TryOpenStream(dataStream, preserveController)) {
+			throw new CompoundFileException("There is no support for loading messages from OLE and Microsoft Office Outlook Message File (.msg) files.");
+		}
+	}
+
+	/// <summary>
+	/// Saves compound file to the specified path.
+	/// </summary>
+	/// <param name="path">Path representing a file in which to save.</param>
+	/// <exception cref="ArgumentException"><paramref name="path"/> is a zero-length string.</exception>
+	public void SaveToFile(string path) {
+		var stream = new FileStream(path, FileMode.Create);
+
+		try {
+			this.SaveToStream((Stream)stream);
+		}
+		finally {
+			((IDisposable)stream).Dispose();
+		}
+	}
+
+	/// <summary>
+	/// Saves compound file to the specified stream.
+	/// </summary>
+	/// <param name="dataStream">The stream where to save.</param>
+	/// <exception cref="CompoundFileException"><paramref name="dataStream"/> is <see langword="null" />.</exception>
+	public void SaveToStream(Stream dataStream)
+	{
+		if(dataStream is null) {
+			throw new CompoundFileException("Since message is loaded from different format, it cannot be saved.");
+		}
+
+		new CompoundFileWriter(this, dataStream).Save();
+	}
+
+	/// <summary>
+	/// Gets the root storage directory.
+	/// </summary>
+	public StorageDirectory GetRoot() {
+		if(this.root == null) {
+			this.root = new StorageDirectory(StringPool.GetString(-1530273233));
+		}
+		return this.root;
+	}
+
+	internal byte[] GetClassId() {
+		return CompoundFile.EnsureBytes(this.classId, 16);
+	}
+
+	internal void SetClassId(byte[] value) {
+		CompoundFile.AssignBytes(value, 16, ref this.classId);
+	}
+
+	internal byte[] GetReservedBytes() {
+		return CompoundFile.EnsureBytes(this.reservedBytes, 10);
+	}
+
+	internal void SetReservedBytes(byte[] value) {
+		CompoundFile.AssignBytes(value, 10, ref this.reservedBytes);
+	}
+
+	internal byte[] GetStateBits() {
+		return CompoundFile.EnsureBytes(this.stateBits, 4);
+	}
+
+	internal void SetStateBits(byte[] value) {
+		CompoundFile.AssignBytes(value, 4, ref this.stateBits);
+	}
+
+	internal static byte[] EnsureBytes(byte[]? defaultValue, int length) {
+		return defaultValue ?? new byte[length];
+	}
+
+	internal static void AssignBytes(byte[] inputBuffer, int length, ref byte[]? fieldValue) {
+		if(inputBuffer.Length != length) {
+			throw new CompoundFileException("The source stream does not contain a valid MS Outlook message file.");
+		}
+
+		fieldValue = inputBuffer;
+	}
+}
 
 internal static class StringUtilities {
 	// Gets the list separator that does not clash with the decimal separator.
@@ -638,6 +879,209 @@ internal sealed class SyncLock {
 
 		public void Exit() {
 			this.owner.Release();
+		}
+	}
+}
+// Represents a storage directory that holds streams and nested directories.
+internal sealed class StorageDirectory : ContentPartBase, IEnumerable {
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private ArrayList children = new ArrayList();
+
+	internal StorageDirectory(string name)
+		: base(name)
+	{
+	}
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	public ContentPartBase this[string name] {
+		get {
+			foreach(ContentPartBase child in this.children) {
+				if(child.GetName() == name) {
+					return child;
+				}
+			}
+			return null;
+		}
+		set {
+			for(int i = 0; i < this.children.Count; i++) {
+				if(((ContentPartBase)this.children[i]).GetName() == name) {
+					this.children[i] = value;
+					return;
+				}
+			}
+			this.children.Add(value);
+		}
+	}
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	public ContentPartBase this[int index] {
+		get {
+			return (ContentPartBase)this.children[index];
+		}
+	}
+
+	public void RemoveNamed(string name) {
+		if(!this.TryRemoveChild(name)) {
+			throw new CompoundFileException(StringPool.GetString(-1530273080));
+		}
+	}
+
+	public bool TryRemoveChild(string name) {
+		for(int i = 0; i < this.children.Count; i++) {
+			if(((ContentPartBase)this.children[i]).GetName() == name) {
+				this.RemoveChildAt(i);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public void RemoveChildAt(int index) {
+		this.children.RemoveAt(index);
+	}
+
+	public int GetChildCount() {
+		return this.children.Count;
+	}
+
+	public IEnumerator GetEnumerator() {
+		return this.children.GetEnumerator();
+	}
+
+	public StorageDirectory AddDirectory(string name) {
+		var directory = new StorageDirectory(name);
+		this.children.Add(directory);
+		return directory;
+	}
+
+	public StorageDirectory AddOrReplaceDirectory(string name) {
+		var directory = new StorageDirectory(name);
+		this[name] = directory;
+		return directory;
+	}
+
+	public MimePartBase AddStream(string name, byte[] data) {
+		var stream = new MimePartBase(name, data);
+		this.children.Add(stream);
+		return stream;
+	}
+
+	public MimePartBase AddOrReplaceStream(string name, byte[] data) {
+		var stream = new MimePartBase(name, data);
+		this[name] = stream;
+		return stream;
+	}
+
+	public MimePartBase AddLazyStream(string name, int length, ContentDelegate content) {
+		var stream = new MimePartBase(name, length, content);
+		this.children.Add(stream);
+		return stream;
+	}
+
+	public void Visit(VisitCallback callback) {
+		this.VisitWithState(callback, null);
+	}
+
+	public void VisitWithState(VisitCallback callback, object state) {
+		var stack = new ArrayList();
+		stack.Add(state);
+		stack.Add(null);
+		this.VisitEntries(1, callback, stack);
+	}
+
+	public void WriteTo(StorageDirectory source, bool keepContent) {
+		if(source == null) {
+			throw new CompoundFileException(StringPool.GetString(-1530273056));
+		}
+		source.VisitWithState(new VisitCallback(CopyEntry), this);
+		if(!keepContent) {
+			this.Flush();
+		}
+	}
+
+	public void Flush() {
+		this.Visit(new VisitCallback(MaterializeEntry));
+	}
+
+	internal void AddEntry(ContentPartBase entry) {
+		this.children.Add(entry);
+	}
+
+	internal bool VisitEntries(int depth, VisitCallback callback, ArrayList stack) {
+		foreach(ContentPartBase entry in this) {
+			var context = new VisitContext(entry, this, depth, true, true, true, ArrayList.FixedSize(stack));
+			callback(context);
+			if(!context.GetContinueWalk()) {
+				return false;
+			}
+			if(context.GetDescend()) {
+				var directory = entry as StorageDirectory;
+				if(directory != null) {
+					stack.Add(null);
+					bool result = directory.VisitEntries(depth + 1, callback, stack);
+					stack.RemoveAt(stack.Count - 1);
+					if(!result) {
+						return false;
+					}
+				}
+			}
+			if(!context.GetContinueSiblings()) {
+				break;
+			}
+		}
+		return true;
+	}
+
+	private static void MaterializeEntry(VisitContext context) {
+		var stream = context.GetEntry() as MimePartBase;
+		if(stream != null) {
+			stream.Materialize();
+		}
+	}
+
+	private static void CopyEntry(VisitContext context) {
+		var target = (StorageDirectory)context.GetSiblings()[context.GetDepth() - 1];
+		var stream = context.GetEntry() as MimePartBase;
+		if(stream != null) {
+			var source = new StreamContentSource(stream);
+			target.AddLazyStream(stream.GetName(), stream.GetLength(), new ContentDelegate(source.GetContent));
+			return;
+		}
+		var directory = context.GetEntry() as StorageDirectory;
+		context.GetSiblings()[context.GetDepth()] = target.AddDirectory(directory.GetName());
+	}
+
+	public void SaveToFile(string path) {
+		var stream = new FileStream(path, FileMode.Create);
+		try {
+			this.SaveToStream((Stream)stream);
+		}
+		finally {
+			((IDisposable)stream).Dispose();
+		}
+	}
+
+	public void SaveToStream(Stream stream) {
+		var file = new CompoundFile();
+		try {
+			file.GetRoot().WriteTo(this, true);
+			file.SaveToStream(stream);
+		}
+		finally {
+			((IDisposable)file).Dispose();
+		}
+	}
+
+	// Supplies the data of a stream on demand.
+	private sealed class StreamContentSource {
+		private MimePartBase part;
+
+		public StreamContentSource(MimePartBase part) {
+			this.part = part;
+		}
+
+		public byte[] GetContent(MimePartBase owner) {
+			return this.part.GetData();
 		}
 	}
 }

@@ -54,6 +54,13 @@ internal static class ProtectionTable
         }
     }
 }
+internal sealed class EncodedStream : ExceptionHelper
+{
+    public EncodedStream(Stream stream, bool itemEscapeEncodings)
+    : base(stream, itemEscapeEncodings)
+    {
+    }
+}
 
 internal static class MessagePropertyNames
 {
@@ -306,6 +313,182 @@ internal static class IntParser
         return Int32.TryParse(source.ToString(), style, provider, out result);
     }
 }
+internal abstract class SequenceComparerBase<T> : TrackedObject, IList<T>
+    where T : IEquatable<T>
+{
+    protected abstract Boolean EqualsCore(IList<T> first, IList<T> second);
+
+    protected abstract void HashInto(ref HashCodeBuilder hashCodeBuilder, IList<T> list);
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private IList<T> m_list = empty;
+
+    protected SequenceComparerBase()
+    {
+        m_list = empty;
+    }
+
+    protected SequenceComparerBase(IEnumerable<T> collection)
+    {
+        m_list = new List<T>(collection);
+    }
+
+    /// <summary>
+    /// There is one read-only empty instance per T, shared by every list that has no items.
+    /// GetEditableList copies it before any write.
+    /// </summary>
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private static readonly ReadOnlyCollection<T> empty = new ReadOnlyCollection<T>(Array.Empty<T>());
+
+    /// <summary>
+    /// This is copy on write. A read-only list (the shared empty instance or a frozen snapshot) is
+    /// copied before any edit, so neither is ever changed in place.
+    /// </summary>
+    private IList<T> GetEditableList()
+    {
+        if (m_list.IsReadOnly)
+            m_list = new List<T>(m_list);
+
+        return m_list;
+    }
+
+    public Int32 Count => m_list.Count;
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public Boolean IsReadOnly => IsModified();
+
+    public T this[Int32 index]
+    {
+        get => m_list[index];
+        set => UpdateItemAt(index, value);
+    }
+
+    /// <summary>
+    /// Only another SequenceComparerBase&lt;T&gt; can be equal. Both Equals and GetHashCode are
+    /// sealed, so derived types must keep HashInto consistent with EqualsCore, so that equal
+    /// contents hash equally.
+    /// </summary>
+    public override sealed Boolean Equals(Object comparer)
+    {
+        var listData = comparer as SequenceComparerBase<T>;
+        return listData != null && EqualsList(listData);
+    }
+
+    protected Boolean EqualsList(SequenceComparerBase<T> comparer)
+    {
+        // Here && binds tighter than ||, so comparing an instance with itself never calls
+        // EqualsCore.
+        return ReferenceEquals(this, comparer)
+               || comparer != null && EqualsCore(m_list, comparer.m_list);
+    }
+
+    public override sealed Int32 GetHashCode()
+    {
+        HashCodeBuilder hashCodeBuilder = default;
+
+        HashInto(ref hashCodeBuilder, m_list);
+
+        return hashCodeBuilder.ToHashCode();
+    }
+
+    /// <summary>
+    /// Freezing copies the items into a new array behind a read-only wrapper, so later edits
+    /// through any earlier reference to the old list cannot reach the snapshot. A list that is
+    /// already read-only is kept as it is.
+    /// </summary>
+    protected override void OnSetValue(Object data)
+    {
+        if (!m_list.IsReadOnly)
+            m_list = new ReadOnlyCollection<T>(m_list.ToArray());
+    }
+
+    /// <summary>
+    /// This pads with default(T) until index is in range, then overwrites. With Count 2, SetAt(5,
+    /// x) adds defaults at indices 2 to 5 and then sets index 5 to x.
+    /// </summary>
+    public void SetAt(Int32 index, T value)
+    {
+        while (index >= Count)
+            Add(default);
+
+        this[index] = value;
+    }
+
+    /// <summary>
+    /// A clone always gets its own List, even when the source was read-only, so edits to the clone
+    /// never touch the original.
+    /// </summary>
+    protected override void OnCloned()
+    {
+        m_list = new List<T>(m_list);
+    }
+
+    private void InsertCore(Int32 index, T item)
+    {
+        GetEditableList().Insert(index, item);
+    }
+
+    private void RemoveAtCore(Int32 index)
+    {
+        GetEditableList().RemoveAt(index);
+    }
+
+    private void UpdateItemAt(Int32 index, T item)
+    {
+        GetEditableList()[index] = item;
+    }
+
+    /// <summary>
+    /// Clear swaps in the shared empty instance rather than clearing in place, so a snapshot that
+    /// still holds the old list keeps its items.
+    /// </summary>
+    private void ClearCore()
+    {
+        m_list = empty;
+    }
+
+    public Int32 IndexOf(T item) => m_list.IndexOf(item);
+
+    public void Insert(Int32 index, T item)
+    {
+        InsertCore(index, item);
+    }
+
+    public void RemoveAt(Int32 index)
+    {
+        RemoveAtCore(index);
+    }
+
+    public void Add(T item) => InsertCore(Count, item);
+
+    public void Clear()
+    {
+        ClearCore();
+    }
+
+    public Boolean Contains(T item) => m_list.Contains(item);
+
+    public void CopyTo(T[] array, Int32 arrayIndex) => m_list.CopyTo(array, arrayIndex);
+
+    /// <summary>
+    /// Only the first matching item is removed.
+    /// </summary>
+    public Boolean Remove(T item)
+    {
+        Int32 index = IndexOf(item);
+        if (index >= 0)
+        {
+            RemoveAtCore(index);
+            return true;
+        }
+
+        return false;
+    }
+
+    public IEnumerator<T> GetEnumerator() => m_list.GetEnumerator();
+
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+}
 
 /// <summary>
 /// Every member forwards to the wrapped stream. Dispose(bool) is not overridden, so closing this
@@ -379,6 +562,47 @@ internal sealed class DelegatingStream : Stream
 
     public override void Flush() => GetInnerStream().Flush();
 }
+internal sealed class EwsRequest
+{
+    private SoapBody m_body;
+
+    private SoapHeader m_header;
+
+    private readonly IDictionary<string, string> m_namespaceUriToPrefixMap = new System.Collections.Generic.Dictionary<string, string>();
+
+    public EwsRequest()
+    {
+    }
+
+    public SoapBody GetBody()
+    {
+        return m_body;
+    }
+
+    public void SetBody(SoapBody value)
+    {
+        m_body = value;
+    }
+
+    public SoapHeader GetHeader()
+    {
+        return m_header;
+    }
+
+    public void SetHeader(SoapHeader value)
+    {
+        m_header = value;
+    }
+
+    /// <summary>
+    /// This returns the live map from namespace URI to prefix, so callers add entries to it
+    /// directly.
+    /// </summary>
+    public IDictionary<string, string> GetNamespaces()
+    {
+        return m_namespaceUriToPrefixMap;
+    }
+}
 
 [ExcludeFromCodeCoverage]
 [DebuggerNonUserCode]
@@ -442,4 +666,64 @@ internal sealed class MetadataAttribute : Attribute
         get => m_version;
         set => m_version = value;
     }
+}
+internal class ContentPartBase
+{
+    internal ContentPartBase(string name)
+    {
+        m_name = name;
+    }
+
+    public string GetName() => m_name;
+
+    private string m_name;
+
+    /// <summary>
+    /// A name must be 1 to 31 characters long. The constructor assigns its argument without these
+    /// checks.
+    /// </summary>
+    public void SetName(string name)
+    {
+        if (name == null || name.Length == 0)
+            throw new CompoundFileException(StringPool.GetString(-1530273193));
+
+        if (name.Length > 31)
+            throw new CompoundFileException(StringPool.GetString(-1530273142));
+
+        m_name = name;
+    }
+
+    /// <summary>
+    /// Each getter and setter pair passes the same fixed width: primary key 16, checksum 4, salt 8,
+    /// nonce 8 and tag 4 bytes.
+    /// </summary>
+    internal byte[] GetClassId() => CompoundFile.EnsureBytes(m_primaryKey, 16);
+
+    internal void SetClassId(byte[] value) => CompoundFile.AssignBytes(value, 16, ref m_primaryKey);
+
+    private byte[] m_primaryKey;
+
+    internal byte[] GetStateBits() => CompoundFile.EnsureBytes(m_checksum, 4);
+
+    internal void SetStateBits(byte[] value) => CompoundFile.AssignBytes(value, 4, ref m_checksum);
+
+    private byte[] m_checksum;
+
+    internal byte[] GetCreationTime() => CompoundFile.EnsureBytes(m_salt, 8);
+
+    internal void SetCreationTime(byte[] value) => CompoundFile.AssignBytes(value, 8, ref m_salt);
+
+    private byte[] m_salt;
+
+    internal byte[] GetModifiedTime() => CompoundFile.EnsureBytes(m_nonce, 8);
+
+    internal void SetModifiedTime(byte[] value) => CompoundFile.AssignBytes(value, 8, ref m_nonce);
+
+    private byte[] m_nonce;
+
+    internal byte[] GetSizeHigh() => CompoundFile.EnsureBytes(m_tag, 4);
+
+    internal void SetSizeHigh(byte[] value) => CompoundFile.AssignBytes(value, 4, ref m_tag);
+
+    private byte[] m_tag;
 }

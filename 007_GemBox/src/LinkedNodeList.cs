@@ -203,7 +203,7 @@ internal sealed class LinkedNodeList : ICollection<HeaderItem>
 
 		while (currentItem.GetPrevious() != null)
 		{
-			size += currentItem.GetPrevious().GetSize();
+			size += currentItem.GetPrevious().GetLength();
 			currentItem = currentItem.GetPrevious();
 		}
 

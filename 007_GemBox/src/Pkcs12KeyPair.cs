@@ -190,23 +190,23 @@ internal sealed partial class Pkcs12KeyPair : ICertificateSource, IEquatable<Pkc
 
     bool ICertificateSource.IsExportable() => inst.IsExportable();
 
-    bool ICertificateSource.IsProtected() => inst.IsProtected();
+    bool ICertificateSource.IsEnabled() => inst.IsEnabled();
 
     bool ICertificateSource.IsValid() => inst.IsValid();
 
     bool ICertificateSource.IsTrusted() => inst.IsTrusted();
 
-    byte[] ICertificateSource.Sign(byte[] bytes, string signatureAlgorithm, object param) {
+    byte[] ICertificateSource.Encrypt(byte[] bytes, string signatureAlgorithm, object param) {
         // Signing is delegated to the source when it can sign. Otherwise a platform-bound key
         // derives the signature, and failing both, the call falls back to the source.
         if (inst.SupportsSigning())
-            return inst.Sign(bytes, signatureAlgorithm, param);
+            return inst.Encrypt(bytes, signatureAlgorithm, param);
 
         else if (KeyPair.Key is KeyParameterBase keyParam)
             return keyParam.Derive(bytes, signatureAlgorithm, param);
 
         else
-            return inst.Sign(bytes, signatureAlgorithm, param);
+            return inst.Encrypt(bytes, signatureAlgorithm, param);
     }
 
     bool ICertificateSource.Verify(byte[] ourBytes, byte[] bytes, string digestAlgorithm, object paramPss) => inst.Verify(ourBytes, bytes, digestAlgorithm, paramPss);

@@ -16,12 +16,12 @@ internal sealed class PropertyNode
     /// <summary>
     /// The getter.
     /// </summary>
-    private aau getter;
+    private NullabilityState getter;
 
     /// <summary>
     /// The setter.
     /// </summary>
-    private aau setter;
+    private NullabilityState setter;
 
     /// <summary>
     /// The parent tree node.
@@ -41,7 +41,7 @@ internal sealed class PropertyNode
     /// <param name="setter">The setter.</param>
     /// <param name="parent">The parent tree node.</param>
     /// <param name="children">The child tree nodes.</param>
-    internal PropertyNode(Type targetType, aau getter, aau setter, PropertyNode parent, PropertyNode[] children)
+    internal PropertyNode(Type targetType, NullabilityState getter, NullabilityState setter, PropertyNode parent, PropertyNode[] children)
     {
         this.targetType = targetType;
         // The setters are used so the constructor and later changes share one path.
@@ -66,7 +66,7 @@ internal sealed class PropertyNode
     /// Gets the getter.
     /// </summary>
     /// <returns>The getter.</returns>
-    public aau GetGetter()
+    public NullabilityState GetGetter()
     {
         return getter;
     }
@@ -75,7 +75,7 @@ internal sealed class PropertyNode
     /// Initializes the getter.
     /// </summary>
     /// <param name="value">The getter.</param>
-    internal void SetGetter(aau value)
+    internal void SetGetter(NullabilityState value)
     {
         getter = value;
     }
@@ -84,7 +84,7 @@ internal sealed class PropertyNode
     /// Gets the setter.
     /// </summary>
     /// <returns>The setter.</returns>
-    public aau GetSetter()
+    public NullabilityState GetSetter()
     {
         return setter;
     }
@@ -93,7 +93,7 @@ internal sealed class PropertyNode
     /// Initializes the setter.
     /// </summary>
     /// <param name="value">The setter.</param>
-    internal void SetSetter(aau value)
+    internal void SetSetter(NullabilityState value)
     {
         setter = value;
     }

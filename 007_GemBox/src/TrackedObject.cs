@@ -48,5 +48,9 @@ internal abstract class TrackedObject : Freezable
 		FreezableExtensions.CloneIfFrozen(ref propertyValue);
 	}
 
+	bool Freezable.IsFrozen() => this.IsModified();
+
+	void Freezable.Unfreeze(object owner) => this.SetValue(owner);
+
 	object Freezable.Clone() => this.Clone();
 }

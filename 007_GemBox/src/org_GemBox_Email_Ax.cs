@@ -168,6 +168,223 @@ internal static class SpanParsingExtensions
     }
 }
 
+/// <summary>
+/// Writes text lines with any line over 75 encoded bytes split across several output lines; every
+/// line after the first gets a pooled prefix string.
+/// </summary>
+internal sealed class LineWrapWriter : km
+{
+    private readonly TextWriter writer;
+
+    public LineWrapWriter(TextWriter writer)
+    {
+        this.writer = writer;
+    }
+
+    /// <summary>
+    /// Lengths are measured in bytes of the writer's encoding, not in characters, so a line of
+    /// multi-byte characters splits sooner than its character count suggests.
+    /// </summary>
+    private IList<string> SplitLine(string line)
+    {
+        if (writer.Encoding.GetByteCount(line) <= 75)
+        {
+            return new[] { line };
+        }
+
+        List<string> result = new List<string>();
+        int progress = 0;
+
+        int index;
+        for (index = 0; index < line.Length; index++)
+        {
+            // When the pending piece first goes over 75 bytes, it is emitted without its last
+            // character and the next piece starts at that character, so each emitted piece stays
+            // within the limit and no character is lost or repeated.
+            if (writer.Encoding.GetByteCount(line.Substring(progress, index - progress)) > 75)
+            {
+                result.Add(line.Substring(progress, index - progress - 1));
+                progress = index - 1;
+            }
+        }
+
+        // The remainder after the last split is always added, so the result is never empty.
+        result.Add(line.Substring(progress, index - progress));
+
+        return result;
+    }
+
+    /// <summary>
+    /// The first piece is written as is; the rest carry the prefix, so a reader can join them back
+    /// into the original line.
+    /// </summary>
+    public void WriteWrapped(string line)
+    {
+        IList<string> parts = SplitLine(line);
+        writer.WriteLine(parts.First());
+        foreach (string part in parts.Skip(1))
+        {
+            writer.WriteLine(StringPool.GetString(-1530272190) + part);
+        }
+    }
+}
+
+/// <summary>
+/// Paper dimensions are kept as integers in units of 1/1440 inch; for key 1, 12240 / 1440 = 8.5 and
+/// 15840 / 1440 = 11.
+/// </summary>
+internal static class PaperSizes
+{
+    /// <summary>
+    /// Width is always the shorter side in the table; rotation is applied only when reading values
+    /// out.
+    /// </summary>
+    struct Dimensions
+    {
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private readonly int width;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private readonly int height;
+
+        public Dimensions(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public int GetWidth()
+        {
+            return width;
+        }
+
+        public int GetHeight()
+        {
+            return height;
+        }
+    }
+
+    /// <summary>
+    /// Keys not listed here have no dimensions; check HasNoSize first, because the getters index
+    /// the dictionary and throw KeyNotFoundException on an unknown key.
+    /// </summary>
+    private static readonly Dictionary<int, Dimensions> sizes =
+        new Dictionary<int, Dimensions>()
+        {
+            { 1, new Dimensions(12240, 15840) },
+            { 5, new Dimensions(12240, 20160) },
+            { 7, new Dimensions(10440, 15120) },
+            { 8, new Dimensions(16839, 23814) },
+            { 9, new Dimensions(11907, 16839) },
+            { 11, new Dimensions(8391, 11907) },
+            { 12, new Dimensions(14169, 20013) },
+            { 17, new Dimensions(15840, 24480) },
+            { 27, new Dimensions(6237, 12474) },
+            { 28, new Dimensions(9185, 12984) },
+            { 34, new Dimensions(9974, 14169) },
+            { 66, new Dimensions(23814, 33676) },
+            { 70, new Dimensions(5954, 8391) }
+        };
+
+    public static bool HasNoSize(int paperSize)
+    {
+        return !PaperSizes.sizes.ContainsKey(paperSize);
+    }
+
+    /// <summary>
+    /// Converts with a factor of 1/1440, so key 1 unrotated gives 8.5 along and 11 across.
+    /// </summary>
+    public static double GetInchesAlong(int paperSize, bool rotated)
+    {
+        return PaperSizes.GetAlong(PaperSizes.sizes[paperSize], rotated, factor: 1D / 1440);
+    }
+
+    public static double GetInchesAcross(int paperSize, bool rotated)
+    {
+        return PaperSizes.GetAcross(PaperSizes.sizes[paperSize], rotated, factor: 1D / 1440);
+    }
+
+    /// <summary>
+    /// This one scales by 0.05 rather than 1/1440, so key 1 gives 612 along and 792 across, the
+    /// same scale FindNearestSize takes as input.
+    /// </summary>
+    public static void GetBothInches(int paperSize, bool rotated, out double along, out double across)
+    {
+        PaperSizes.GetBoth(PaperSizes.sizes[paperSize], rotated, factor: 5D / 100, out along, out across);
+    }
+
+    /// <summary>
+    /// Takes sizes on the 0.05 scale (1/20 of the table unit) in either orientation and returns the
+    /// closest key, with the larger of the two side differences on that same scale in difference.
+    /// </summary>
+    public static int FindNearestSize(double width, double height, out double difference)
+    {
+        // Sides are ordered short then long to match the table, so a landscape size finds the same
+        // entry as its portrait form.
+        if (width > height)
+        {
+            StringUtilities.Swap(ref width, ref height);
+        }
+
+        int paperSize;
+
+        double widthDifference, heightDifference;
+
+        // Dividing by 0.05 brings the input to table units; 612 x 792 becomes 12240 x 15840, which
+        // matches key 1 exactly.
+        double scaledWidth = width / 0.05;
+        double scaledHeight = height / 0.05;
+
+        difference = double.MaxValue;
+        paperSize = -1;
+        foreach (KeyValuePair<int, Dimensions> entry in PaperSizes.sizes)
+        {
+            widthDifference = Math.Abs(entry.Value.GetWidth() - scaledWidth);
+            heightDifference = Math.Abs(entry.Value.GetHeight() - scaledHeight);
+
+            // An entry replaces the current best only if both sides are within the best difference
+            // so far; because the start is double.MaxValue, the first entry is always taken unless
+            // an input is NaN, which leaves -1.
+            if (widthDifference <= (difference) && heightDifference <= (difference))
+            {
+                difference = Math.Max(widthDifference, heightDifference);
+                paperSize = entry.Key;
+            }
+
+            // An exact match cannot be beaten, so the scan ends early.
+            if (difference == 0D)
+            {
+                break;
+            }
+        }
+
+        // Converts the difference back to the caller's scale; a 20-unit table difference is
+        // reported as 1.
+        difference *= 0.05;
+
+        return paperSize;
+    }
+
+    static void GetBoth(Dimensions dimensions, bool rotated, double factor, out double along, out double across)
+    {
+        along = GetAlong(dimensions, rotated, factor);
+        across = GetAcross(dimensions, rotated, factor);
+    }
+
+    /// <summary>
+    /// Along is the width unless rotated, across is the other side, so rotation swaps the two.
+    /// </summary>
+    static double GetAlong(Dimensions dimensions, bool rotated, double factor)
+    {
+        return (rotated ? dimensions.GetHeight() : dimensions.GetWidth()) * factor;
+    }
+
+    static double GetAcross(Dimensions dimensions, bool rotated, double factor)
+    {
+        return (rotated ? dimensions.GetWidth() : dimensions.GetHeight()) * factor;
+    }
+}
+
 internal sealed class ByteChunkHolder
 {
     private readonly IList<byte[]> chunks = new List<byte[]>();
@@ -1230,6 +1447,89 @@ internal static class MimeTokens
         if (throwOnEnd)
         {
             MimeTokens.ThrowEndOfStream();
+        }
+    }
+}
+
+internal class CompoundFileBase
+{
+    protected int sectorSize;
+    protected int miniSectorSize;
+    protected int fatSectorCount;
+    protected System.Collections.ArrayList directoryEntries;
+    protected int directoryStart;
+    protected int miniFatStart;
+    protected System.Collections.ArrayList miniStreamEntries;
+    protected System.IO.MemoryStream miniStream;
+    protected int miniFatSectorCount;
+    protected int difatStart;
+    protected int difatSectorCount;
+    protected int firstFatSector;
+    protected int miniFatCount;
+    protected int directoryCount;
+    protected int rootEntry;
+
+    public CompoundFileBase()
+    {
+    }
+
+    protected static readonly byte[] Signature = new byte[] {0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1};
+
+    protected enum EntryType : byte
+    {
+        Empty = 0x00,
+        UserStorage = 0x01,
+        UserStream = 0x02,
+        LockBytes = 0x03,
+        Property = 0x04,
+        RootStorage = 0x05
+    }
+
+    protected enum NodeColor : byte
+    {
+        Red = 0,
+        Black = 1
+    }
+
+    /// <summary>
+    /// Negative values mark sectors that hold no data link, so sector numbers in a chain must be
+    /// zero or more.
+    /// </summary>
+    protected enum SectorMarker
+    {
+        Free = -1,
+        EndOfChain = -2,
+        SAT = -3,
+        MSAT = -4
+    }
+
+    /// <summary>
+    /// Integer division rounded up for positive divisors; CeilDiv(513, 512) is 2, and a divisor of
+    /// zero throws DivideByZeroException.
+    /// </summary>
+    public static int CeilDiv(int value, int divisor)
+    {
+        return (value + divisor - 1)/divisor;
+    }
+
+    /// <summary>
+    /// Bytes needed to fill the value out to a whole number of sectors; PaddingToSector(513, 512)
+    /// is 511, and an exact multiple gives 0.
+    /// </summary>
+    public static int PaddingToSector(int value, int divisor)
+    {
+        return CompoundFileBase.CeilDiv(value, divisor)*divisor - value;
+    }
+
+    protected sealed class TreeNode
+    {
+        public ContentPartBase part;
+        public int startSector;
+        public int sectorCount;
+        public int depth;
+
+        public TreeNode()
+        {
         }
     }
 }

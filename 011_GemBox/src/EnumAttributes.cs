@@ -1,4 +1,4 @@
-// Small attributes the enums and records carry, in the shape their uses show: PDF names (Hash, CMapInfo), CMap orderings and resources, content types, WMF record sizes.
+// Small attributes the enums and records carry, in the shape their uses show: PDF names (Hash, CMapInfo), CMap orderings and resources, content types, WMF record sizes, Unicode bidi names.
 using System;
 
 /// <summary>
@@ -112,4 +112,18 @@ internal sealed class ContentTypeDescriptionAttribute : Attribute
 	public bool ShouldCompress { get; set; }
 
 	public string AlternativeContentType { get; set; }
+}
+
+/// <summary>
+/// The Unicode Bidi_Class long name of a BidiClass member.
+/// </summary>
+[AttributeUsage(AttributeTargets.Field)]
+internal sealed class BidiNameAttribute : Attribute
+{
+	public BidiNameAttribute(string name)
+	{
+		Name = name;
+	}
+
+	public string Name { get; }
 }

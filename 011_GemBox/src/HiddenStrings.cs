@@ -32,3 +32,50 @@ internal static partial class Resources
 {
 	internal static string apvr(int id) => throw StringTable.Missing(id);
 }
+
+internal static class StringDecoder
+{
+	internal static string bfzi(int id) => throw StringTable.Missing(id);
+}
+
+internal static class ResourceStrings
+{
+	internal static string GetString(int id) => throw StringTable.Missing(id);
+	internal static string trt(int id) => throw StringTable.Missing(id);
+	internal static string pcv(int id) => throw StringTable.Missing(id);
+}
+
+internal static class MessageStrings
+{
+	internal static string aiqn(int id) => throw StringTable.Missing(id);
+}
+
+internal static class StringResolver
+{
+	internal static string GetString(int id) => throw StringTable.Missing(id);
+}
+
+internal static class ResourceText
+{
+	internal static string GetString(int id) => throw StringTable.Missing(id);
+}
+
+internal static class NameResolver
+{
+	internal static string oir(int id) => throw StringTable.Missing(id);
+}
+
+internal static class MessageText
+{
+	internal static string Get(int id) => throw StringTable.Missing(id);
+}
+
+internal static class LocalizedStrings
+{
+	internal static string iak(int id) => throw StringTable.Missing(id);
+}
+
+internal static class EncodedStrings
+{
+	internal static string Get(int id) => throw StringTable.Missing(id);
+}

@@ -32,13 +32,13 @@ internal interface ICertificateSource
 
 	bool IsExportable();
 
-	bool IsProtected();
+	bool IsEnabled();
 
 	bool IsValid();
 
 	bool IsTrusted();
 
-	byte[] Sign(byte[] P_0, string P_1, object P_2);
+	byte[] Encrypt(byte[] P_0, string P_1, object P_2);
 
 	bool Verify(byte[] P_0, byte[] P_1, string P_2, object P_3);
 }
@@ -60,9 +60,9 @@ internal enum PropertyKind
 }
 internal interface Freezable
 {
-	bool IsModified();
+	bool IsFrozen();
 
-	void SetValue(object P_0);
+	void Unfreeze(object P_0);
 
 	object Clone();
 
@@ -102,11 +102,11 @@ internal interface IImapSession
 }
 internal interface FreezableList<T> : ValueHolder<T> where T : Freezable
 {
-	IEnumerable<T> GetItems();
+	IEnumerable<T> GetNodes();
 
-	bool HasItems();
+	bool UseFirstValueForParameter();
 
-	ChangeListener<T> GetObserver();
+	ChangeListener<T> GetParent();
 
 	void Update(T P_0);
 
@@ -209,15 +209,15 @@ internal enum ProtectionLevel
 }
 internal interface HeaderItem
 {
-	int GetDepth();
+	int GetLength();
 
-	HeaderItem GetParent();
+	HeaderItem GetPrevious();
 
-	void SetParent(HeaderItem P_0);
+	void SetPrevious(HeaderItem P_0);
 
-	HeaderItem GetFirstChild();
+	HeaderItem GetNext();
 
-	void SetFirstChild(HeaderItem P_0);
+	void SetNext(HeaderItem P_0);
 }
 /// <summary>
 /// Values are the DNS wire type codes and must not be renumbered. Implicit members count up from
@@ -257,6 +257,7 @@ internal interface IFlushable
 {
 	void Flush();
 }
+internal delegate byte[] ContentDelegate(MimePartBase P_0);
 internal enum AddressKind
 {
 	Address,
@@ -374,7 +375,7 @@ internal interface IStructComparer<T0, T1> where T0 : struct where T1 : struct
 }
 internal interface ValueCopier<T> where T : Freezable
 {
-	T Transform(T P_0);
+	T Clone(T P_0);
 }
 /// <summary>
 /// None to Refused take 0 to 5, the DNS response code numbers.
@@ -454,6 +455,7 @@ internal interface ResourceLoaderBase2
 
 	MemoryStream OpenStream(string P_0, LoadOptions P_1);
 }
+internal delegate void VisitCallback(VisitContext P_0);
 internal interface KeyHandlerBase
 {
 	byte[] DecodeKey(string P_0);
@@ -579,7 +581,7 @@ internal enum RecipientKind
 }
 internal interface ChangeListener<T> where T : Freezable
 {
-	void Receive(ValueHolder<T> P_0);
+	void Fixate(ValueHolder<T> P_0);
 }
 internal interface IChunkReader
 {
@@ -611,9 +613,9 @@ internal enum TokenKind
 }
 internal interface ValueHolder<T> where T : Freezable
 {
-	T GetItem();
+	T GetValue();
 
-	void SetItem(T P_0);
+	void SetValue(T P_0);
 }
 internal interface SequenceBase<T> : ISequenceEnumerable
 {

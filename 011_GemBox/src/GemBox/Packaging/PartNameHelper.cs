@@ -47,8 +47,8 @@ namespace GemBox.Packaging {
 		}
 		
 		/// <summary>
-		/// A valid part name is absolute, has no trailing slash, no empty segment and no dot in any
-		/// segment but the last.
+		/// A valid part name is absolute, has no trailing slash, no empty segment and no "." or ".."
+		/// segment.
 		/// </summary>
 		public static bool IsValidPath(string partName) {
 			
@@ -62,7 +62,7 @@ namespace GemBox.Packaging {
 			else if (partName.EndsWith("/", StringComparison.Ordinal))
 				return false;
 			// Is relative path (has elements "." or ".." or "/" or "//")?
-			else if (partName.Split('/').Skip(1).Any(s => String.IsNullOrEmpty(s) || s.Contains(".") || s.EndsWith("/", StringComparison.Ordinal)))
+			else if (partName.Split('/').Skip(1).Any(s => String.IsNullOrEmpty(s) || s == "." || s == ".." || s.EndsWith("/", StringComparison.Ordinal)))
 				return false;
 			
 			return true;
