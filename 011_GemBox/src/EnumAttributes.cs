@@ -1,4 +1,4 @@
-// Small attributes the enums and records carry, in the shape their uses show: PDF names (Hash, CMapInfo), CMap orderings and resources, content types, WMF record sizes, Unicode bidi names.
+// Small attributes the enums and records carry, in the shape their uses show: PDF names (Hash, CMapInfo), CMap orderings and resources, content types, WMF record sizes, Unicode bidi and line-break names, serialized names.
 using System;
 
 /// <summary>
@@ -121,6 +121,48 @@ internal sealed class ContentTypeDescriptionAttribute : Attribute
 internal sealed class BidiNameAttribute : Attribute
 {
 	public BidiNameAttribute(string name)
+	{
+		Name = name;
+	}
+
+	public string Name { get; }
+}
+
+/// <summary>
+/// The character collection (registry-ordering) of a CMap, one for every slot or one per slot; the same shape as CMapOrdering.
+/// </summary>
+[AttributeUsage(AttributeTargets.Field)]
+internal sealed class CidSystemInfoAttribute : Attribute
+{
+	public CidSystemInfoAttribute(params string[] orderings)
+	{
+		Orderings = orderings;
+	}
+
+	public string[] Orderings { get; }
+}
+
+/// <summary>
+/// The exact text a member is serialized as.
+/// </summary>
+[AttributeUsage(AttributeTargets.Field)]
+internal sealed class EnumNameAttribute : Attribute
+{
+	public EnumNameAttribute(string name)
+	{
+		Name = name;
+	}
+
+	public string Name { get; }
+}
+
+/// <summary>
+/// The Unicode Line_Break long name of a line-break class.
+/// </summary>
+[AttributeUsage(AttributeTargets.Field)]
+internal sealed class LineBreakAttribute : Attribute
+{
+	public LineBreakAttribute(string name)
 	{
 		Name = name;
 	}

@@ -207,7 +207,7 @@ namespace GemBox.Spreadsheet.Xlsb
         {
             this.CacheByteIfNecessary();
 
-            var value = BinaryHelpers.ReadBit(this.cachedByte, this.cachedBytePosition);
+            var value = BitOps.IsBitSet(this.cachedByte, this.cachedBytePosition);
 
             this.cachedBytePosition++;
             this.AfterReadingBits();
@@ -225,7 +225,7 @@ namespace GemBox.Spreadsheet.Xlsb
 
             for (int i = 0; i < bitCount; i++)
             {
-                result = BinaryHelpers.SetBit(result, this.ReadBit(), i);
+                result = BitOps.SetBit(result, this.ReadBit(), i);
             }
 
             return result;

@@ -158,7 +158,7 @@ namespace GemBox.Spreadsheet.Xlsb
         {
             // The completed byte is written only once all eight bits are set; fewer bits leave it
             // pending.
-            this.cachedByte = (byte)BinaryHelpers.SetBit(this.cachedByte, value, this.cachedBytePosition);
+            this.cachedByte = (byte)BitOps.SetBit(this.cachedByte, value, this.cachedBytePosition);
 
             this.cachedBytePosition++;
             this.AfterWritingBits();
