@@ -149,6 +149,8 @@ internal sealed class BinaryRecordReader : IDisposable
 		return Encoding.Unicode.GetString(bytes);
 	}
 
+	public string ReadString() => ReadNullableString();
+
 	public string ReadShortString()
 	{
 		ushort length = ReadUInt16();
@@ -190,6 +192,8 @@ internal sealed class BinaryRecordReader : IDisposable
 		}
 		return value;
 	}
+
+	public void SkipBits(int count) => ReadBits(count);
 
 	private void LoadBitBuffer()
 	{

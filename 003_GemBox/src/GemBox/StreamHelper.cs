@@ -39,7 +39,7 @@ namespace GemBox
 			{
 				using (memoryStream = new MemoryStream())
 				{
-					GemBox.IO.StreamUtilities.CopyStream(stream, memoryStream);
+					stream.CopyTo(memoryStream);
 					return memoryStream.ToArray();
 				}
 			}

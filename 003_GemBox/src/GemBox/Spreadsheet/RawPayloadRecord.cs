@@ -1,5 +1,3 @@
-namespace GemBox.Spreadsheet;
-
 /// <summary>
 /// Keeps a record's body as raw bytes so it can be written back exactly as read.
 /// </summary>
@@ -15,6 +13,6 @@ internal abstract class RawPayloadRecord : RecordBase4
 	public RawPayloadRecord(BinaryRecordReader reader)
 	{
 		// Takes every byte left in the record, so this must be the last read made for the record.
-		payload = reader.ReadRemainingBytes();
+		payload = reader.ReadRemaining();
 	}
 }

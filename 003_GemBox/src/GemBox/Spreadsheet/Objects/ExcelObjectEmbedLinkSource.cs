@@ -44,7 +44,7 @@ namespace GemBox.Spreadsheet.Objects
 					this.linkStreamCreated = true;
 					try
 					{
-						this.linkStream = StreamHelper.ReadAll(this.link);
+						this.linkStream = External.IO.StreamUtilities.ReadAll(this.link);
 					}
 					catch (Exception)
 					{

@@ -36,7 +36,7 @@ namespace GemBox.Spreadsheet.Objects
 				{
 					try
 					{
-						this.linkStream = StreamHelper.ReadAll(this.link);
+						this.linkStream = External.IO.StreamUtilities.ReadAll(this.link);
 					}
 					catch (Exception)
 					{
