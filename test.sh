@@ -4,11 +4,9 @@
 set -u
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-if [ -z "${DISPLAY:-}" ] && command -v Xvfb >/dev/null; then
-  Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
-  xvfb_pid=$!
-  export DISPLAY=:97
-  trap 'kill $xvfb_pid 2>/dev/null' EXIT
+if [ -z "${DISPLAY:-}" ] && [ -z "${TEST_SH_XVFB:-}" ] && command -v xvfb-run >/dev/null; then
+  export TEST_SH_XVFB=1
+  exec xvfb-run -a -s "-screen 0 1280x1024x24" "$0" "$@"
 fi
 out=$(mktemp -d)
 if ! dotnet build Enterprise.sln -nologo -v q -clp:ErrorsOnly >"$out/build.log" 2>&1; then

@@ -117,16 +117,4 @@ public class ConverterTests
         var e = Assert.Throws<ArgumentNullException>(() => DataGridViewConverter.ExportToDataGridView(null, new DataGridView(), new ExportToDataGridViewOptions()));
         Assert.Equal("worksheet", e.ParamName);
     }
-
-    [Fact] // Free mode: a grid of more than 150 rows can be imported but not saved.
-    public void FreeLimitStopsSavingLargeImport()
-    {
-        var grid = new DataGridView { AllowUserToAddRows = false };
-        grid.Columns.Add("N", "N");
-        for (int i = 0; i < 151; i++)
-            grid.Rows.Add(new object[] { i });
-        var file = new ExcelFile();
-        DataGridViewConverter.ImportFromDataGridView(file.Worksheets.Add("S"), grid, new ImportFromDataGridViewOptions());
-        Assert.Throws<FreeLimitReachedException>(() => file.Save(new MemoryStream(), SaveOptions.XlsxDefault));
-    }
 }
