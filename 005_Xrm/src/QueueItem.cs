@@ -46,9 +46,8 @@ namespace Xrm
 		{
 			get
 			{
-				// The stored value is fetched as a plain EntityReference and then explicitly cast;
-				// the cast throws InvalidCastException if the stored object is not a
-				// CrmEntityReference. A missing attribute yields null.
+				// The stored value is fetched as a plain EntityReference and then explicitly cast,
+				// which converts it to a CrmEntityReference. A missing attribute yields null.
 				return ((Microsoft.Xrm.Client.CrmEntityReference)(this.GetAttributeValue<Microsoft.Xrm.Sdk.EntityReference>("createdby")));
 			}
 		}

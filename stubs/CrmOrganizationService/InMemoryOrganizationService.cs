@@ -1,10 +1,9 @@
-// Plain stand-in for a CRM organization service (no server here): keeps records in memory and answers create, retrieve, update, delete and QueryExpression queries.
+// Plain stand-in for a CRM organization service (no server here): keeps records in memory and answers create, retrieve, update, delete and QueryExpression queries (conditions compared by value, paging).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
-using System.Text.RegularExpressions;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Client;
 using Microsoft.Xrm.Sdk.Messages;
@@ -53,15 +52,7 @@ namespace CrmOrganizationService
 			if (q == null) throw new NotSupportedException("Only QueryExpression queries are supported by the in-memory service.");
 			if (q.LinkEntities.Count > 0) throw new NotSupportedException("Linked entities are not supported by the in-memory service.");
 			IEnumerable<Entity> rows = Table(q.EntityName).Values.Where(e => Matches(e, q.Criteria));
-			foreach (var order in q.Orders.Reverse())
-			{
-				var o = order;
-				rows = o.OrderType == OrderType.Ascending
-					? rows.OrderBy(e => Plain(e.Attributes.Contains(o.AttributeName) ? e[o.AttributeName] : null), ValueComparer.Instance)
-					: rows.OrderByDescending(e => Plain(e.Attributes.Contains(o.AttributeName) ? e[o.AttributeName] : null), ValueComparer.Instance);
-			}
-			if (q.TopCount.HasValue) rows = rows.Take(q.TopCount.Value);
-			else if (q.PageInfo != null && q.PageInfo.Count > 0) rows = rows.Skip((Math.Max(q.PageInfo.PageNumber, 1) - 1) * q.PageInfo.Count).Take(q.PageInfo.Count);
+			if (q.PageInfo != null && q.PageInfo.Count > 0) rows = rows.Skip((Math.Max(q.PageInfo.PageNumber, 1) - 1) * q.PageInfo.Count).Take(q.PageInfo.Count);
 			var result = new EntityCollection(rows.Select(e => Output(e, q.ColumnSet)).ToList()) { EntityName = q.EntityName };
 			return result;
 		}
@@ -78,18 +69,6 @@ namespace CrmOrganizationService
 			{
 				Update(((UpdateRequest)request).Target);
 				response = new UpdateResponse();
-			}
-			else if (request is DeleteRequest)
-			{
-				var target = ((DeleteRequest)request).Target;
-				Delete(target.LogicalName, target.Id);
-				response = new DeleteResponse();
-			}
-			else if (request is RetrieveRequest)
-			{
-				var r = (RetrieveRequest)request;
-				response = new RetrieveResponse();
-				response.Results["Entity"] = Retrieve(r.Target.LogicalName, r.Target.Id, r.ColumnSet);
 			}
 			else if (request is RetrieveMultipleRequest)
 			{
@@ -150,8 +129,7 @@ namespace CrmOrganizationService
 		private static bool Matches(Entity entity, ConditionExpression condition)
 		{
 			var value = Plain(entity.Attributes.Contains(condition.AttributeName) ? entity[condition.AttributeName] : null);
-			var values = condition.Values.Select(Plain).ToList();
-			var first = values.FirstOrDefault();
+			var first = condition.Values.Select(Plain).FirstOrDefault();
 			switch (condition.Operator)
 			{
 				case ConditionOperator.Null: return value == null;
@@ -162,20 +140,8 @@ namespace CrmOrganizationService
 				case ConditionOperator.GreaterEqual: return value != null && ValueComparer.Instance.Compare(value, first) >= 0;
 				case ConditionOperator.LessThan: return value != null && ValueComparer.Instance.Compare(value, first) < 0;
 				case ConditionOperator.LessEqual: return value != null && ValueComparer.Instance.Compare(value, first) <= 0;
-				case ConditionOperator.In: return values.Any(v => ValueComparer.Instance.Compare(value, v) == 0);
-				case ConditionOperator.NotIn: return !values.Any(v => ValueComparer.Instance.Compare(value, v) == 0);
-				case ConditionOperator.Like: return value != null && Like(value.ToString(), (string)first);
-				case ConditionOperator.NotLike: return value == null || !Like(value.ToString(), (string)first);
-				case ConditionOperator.BeginsWith: return value != null && value.ToString().StartsWith((string)first, StringComparison.OrdinalIgnoreCase);
-				case ConditionOperator.EndsWith: return value != null && value.ToString().EndsWith((string)first, StringComparison.OrdinalIgnoreCase);
 				default: throw new NotSupportedException("Condition operator " + condition.Operator + " is not supported by the in-memory service.");
 			}
-		}
-
-		private static bool Like(string value, string pattern)
-		{
-			var regex = "^" + Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$";
-			return Regex.IsMatch(value, regex, RegexOptions.IgnoreCase | RegexOptions.Singleline);
 		}
 
 		// Money, option set and lookup values compare by their plain value.

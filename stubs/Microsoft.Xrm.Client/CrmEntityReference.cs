@@ -6,10 +6,6 @@ namespace Microsoft.Xrm.Client
 {
 	public sealed class CrmEntityReference
 	{
-		public CrmEntityReference()
-		{
-		}
-
 		public CrmEntityReference(string logicalName, Guid id)
 		{
 			LogicalName = logicalName;

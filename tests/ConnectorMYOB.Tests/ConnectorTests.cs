@@ -54,7 +54,7 @@ namespace ConnectorMYOB.Tests
         }
 
         [Fact] // M2
-        public void DesktopImportMakesContactsCompaniesAndTasks()
+        public void DesktopImportMakesContactsCompaniesAndTasksAndFilters()
         {
             var model = Desktop(ConnectorRunType.Full, "Import Company Contact=1");
             Assert.Equal(new[] { "Acme Pty Ltd", "Old Traders", "Bolts Supply" }, model.Companies.Select(c => c.Name));
@@ -65,12 +65,9 @@ namespace ConnectorMYOB.Tests
             Assert.Equal("Demo MYOB Data", project.Name);
             Assert.Equal(new[] { "Fit-out", "Survey", "Closed job" }, project.Tasks.Select(t => t.Name));
             Assert.Equal(40, project.Tasks[0].Progress);
-        }
 
-        [Fact] // M2 filters: active only and identifiers A or B
-        public void DesktopImportFiltersActiveAndIdentifiers()
-        {
-            var model = Desktop(ConnectorRunType.Full, "Only Import Active Entities=1", "Identifiers To Import=A, B");
+            // The filters: active cards and jobs only, cards with identifier A or B.
+            model = Desktop(ConnectorRunType.Full, "Only Import Active Entities=1", "Identifiers To Import=A, B");
             Assert.Equal(new[] { "Mary Ann Lee", "Sam Worker" }, model.Contacts.Select(c => c.FirstName + " " + c.LastName));
             Assert.Equal("Acme Pty Ltd", model.Companies.Single().Name);
             Assert.Equal(2, model.Projects.Single().Tasks.Count);

@@ -7,7 +7,7 @@ namespace Contracts.Tests
     public class NamingRulesTests
     {
         [Fact]
-        public void C2_ParsesTagsAndRebuildsNameFromComponents()
+        public void C2_ParsesTagsRebuildsNameFromComponentsAndValidatesMasks()
         {
             Assert.Equal(new Dictionary<string, bool> { { "[Project]", false }, { "(Counter:3)", true } },
                 NamingRulesHelper.GetTagParts("[Project]-(Counter:3)-Drawing"));
@@ -23,11 +23,6 @@ namespace Contracts.Tests
             };
             Assert.Equal("P-###plan.dwg", NamingRulesHelper.RebuildNameWithExtFromComponents("plan.dwg", rule, false, placeholders_for_unresolved: true));
             Assert.Equal("P-[Counter:3]plan", NamingRulesHelper.RebuildNameFromComponents("plan", rule, false));
-        }
-
-        [Fact]
-        public void ValueNotMatchingMask_IsRejected()
-        {
             Assert.True(NamingRulesHelper.IsMaskValueValid("LL00", "AB12"));
             Assert.False(NamingRulesHelper.IsMaskValueValid("LL00", "A-12"));
         }

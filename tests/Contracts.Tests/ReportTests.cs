@@ -40,6 +40,10 @@ namespace Contracts.Tests
             Assert.StartsWith("Job" + Environment.NewLine + "\"J, 2\"", gadget.ToCSV());
 
             Assert.Null(EmailTemplateHelper.GetEmailTemplate("NoSuchTemplate"));
+
+            var names = new System.Collections.Generic.List<object> { "item10", "item2", "item1", "box3" };
+            names.Sort(new AlphanumComparatorFast());
+            Assert.Equal(new object[] { "box3", "item1", "item2", "item10" }, names.ToArray());
         }
     }
 }

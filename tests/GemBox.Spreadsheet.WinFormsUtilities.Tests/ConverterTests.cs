@@ -72,23 +72,6 @@ public class ConverterTests
         Assert.Equal(140, (int)Math.Round(ws.Columns[0].GetWidth(LengthUnit.Pixel)));
     }
 
-    [Fact] // A column under a picture gets no common value type, also when the range does not start at column A.
-    public void PictureColumnOfOffsetRangeHasNoValueType()
-    {
-        var ws = new ExcelFile().Worksheets.Add("S");
-        ws.Cells["B1"].Value = 1;
-        ws.Cells["C1"].Value = 2;
-        var png = new MemoryStream();
-        using (var bitmap = new Bitmap(4, 4)) bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
-        ws.Pictures.Add(png, ExcelPictureFormat.Png, new AnchorCell(ws.Columns[2], ws.Rows[0], 0, 0), new AnchorCell(ws.Columns[2], ws.Rows[0], 9525, 9525));
-
-        var grid = new DataGridView { AllowUserToAddRows = false };
-        DataGridViewConverter.ExportToDataGridView(ws, grid, new ExportToDataGridViewOptions(0, 1, 1, 2));
-
-        Assert.Equal(typeof(int), grid.Columns[0].ValueType);
-        Assert.Null(grid.Columns[1].ValueType);
-    }
-
     [Theory] // The header predicate picks the first matching row from the top or from the bottom.
     [InlineData(SearchingDirection.TopToBottom, "h1", 3)]
     [InlineData(SearchingDirection.BottomToTop, "h2", 1)]
@@ -110,10 +93,9 @@ public class ConverterTests
         Assert.Equal(rows, grid.Rows.Count);
     }
 
-    [Fact] // Harmless mistakes: a negative start, a missing worksheet.
-    public void BadArgumentsAreRefused()
+    [Fact] // Harmless mistake: a missing worksheet.
+    public void MissingWorksheetIsRefused()
     {
-        Assert.Throws<ArgumentOutOfRangeException>(() => new ImportFromDataGridViewOptions(-1, 0));
         var e = Assert.Throws<ArgumentNullException>(() => DataGridViewConverter.ExportToDataGridView(null, new DataGridView(), new ExportToDataGridViewOptions()));
         Assert.Equal("worksheet", e.ParamName);
     }

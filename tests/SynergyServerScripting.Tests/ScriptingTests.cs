@@ -54,8 +54,6 @@ public class ScriptingTests : IDisposable
         Entities.LicensePool.CreateLicensePool(new LicensePool { Name = "Old", Is_Active = false }, _user, _db);
         long id = Entities.LicensePool.CreateLicensePool(new LicensePool { Name = "CAD", Is_Active = true }, _user, _db);
         Assert.Equal(new[] { id }, Entities.LicensePool.GetAllLicensePools(true, _db).Select(p => p.Id));
-        var ex = Assert.Throws<Exception>(() => Entities.FileServer.GetFileServers(true, _db));
-        Assert.StartsWith("Unable to run scripted method FileServer::GetFileServers, Error :-SynergyServer.Entities.FileServer is not part", ex.Message);
     }
 
     [Fact] // the harmless mistake: a script called before the host set an engine

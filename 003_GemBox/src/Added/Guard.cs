@@ -13,11 +13,7 @@ internal static class Guard
 
 	public static void ThrowIfNull<T>(T value, string paramName) => NotNull(value, paramName);
 
-	public static void ArgNotNull<T>(T value, string paramName) => NotNull(value, paramName);
-
 	public static void rpz<T>(T value, string paramName) => NotNull(value, paramName);
-
-	public static void rpy<T>(T value, string paramName) => NotNull(value, paramName);
 
 	public static void IsTrue(bool condition, string paramName, string message)
 	{
@@ -25,11 +21,7 @@ internal static class Guard
 			throw new ArgumentException(message, paramName);
 	}
 
-	public static void Arg(bool condition, string paramName, string message) => IsTrue(condition, paramName, message);
-
 	public static void rqg(bool condition, string paramName, string message) => IsTrue(condition, paramName, message);
-
-	public static void rqh(bool condition, string paramName, string message) => IsTrue(!condition, paramName, message);
 
 	public static void AtLeast<T>(T value, T min, string paramName) where T : IComparable<T>
 	{
@@ -37,21 +29,9 @@ internal static class Guard
 			throw new ArgumentOutOfRangeException(paramName, value, null);
 	}
 
-	public static void NotLess<T>(T value, T min, string paramName) where T : IComparable<T> => AtLeast(value, min, paramName);
-
-	public static void CheckMinimum<T>(T value, T min, string paramName) where T : IComparable<T> => AtLeast(value, min, paramName);
-
-	public static void MustBeGreaterThanOrEqualTo<T>(T value, T min, string paramName) where T : IComparable<T> => AtLeast(value, min, paramName);
-
 	public static void ThrowIfGreaterThan<T>(T value, T max, string paramName) where T : IComparable<T>
 	{
 		if (value.CompareTo(max) > 0)
-			throw new ArgumentOutOfRangeException(paramName, value, null);
-	}
-
-	public static void MustBeLessThan<T>(T value, T max, string paramName) where T : IComparable<T>
-	{
-		if (value.CompareTo(max) >= 0)
 			throw new ArgumentOutOfRangeException(paramName, value, null);
 	}
 

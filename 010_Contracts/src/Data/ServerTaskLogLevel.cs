@@ -6,7 +6,7 @@ namespace Contracts.Data
     public enum ServerTaskLogLevel
     {
         /// <summary>
-        /// Order differs from LogLevel, and there is no Debug member.
+        /// Order differs from LogLevel.
         /// </summary>
         General,
         Warning,

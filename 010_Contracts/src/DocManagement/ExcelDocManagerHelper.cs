@@ -498,7 +498,7 @@ namespace Contracts.DocManagement
 
             // "[if.down" only carries the search direction. It is rewritten to "[if" and joined
             // with the end cell's text, so the engine sees one ordinary if/endif expression.
-            var input_expression = System.Text.RegularExpressions.Regex.Replace(start_cell.Value.ToString().Trim(), @"^\[if\.down", "[if", System.Text.RegularExpressions.RegexOptions.IgnoreCase) + end_cell.Value.ToString().Trim();
+            var input_expression = System.Text.RegularExpressions.Regex.Replace(start_cell.Value.ToString().Trim(), @"\[if\.down", "[if", System.Text.RegularExpressions.RegexOptions.IgnoreCase) + end_cell.Value.ToString().Trim();
 
             // The marker cells are cleared whether the condition is true or false.
             start_cell.Value = "";

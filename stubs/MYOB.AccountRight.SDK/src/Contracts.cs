@@ -21,7 +21,5 @@ namespace MYOB.AccountRight.SDK.Contracts
     public class OAuthTokens
     {
         [JsonProperty("access_token")] public string AccessToken { get; set; }
-        [JsonProperty("refresh_token")] public string RefreshToken { get; set; }
-        [JsonProperty("expires_in")] public int ExpiresIn { get; set; }
     }
 }

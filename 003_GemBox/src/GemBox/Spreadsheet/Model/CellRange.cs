@@ -181,7 +181,6 @@ namespace GemBox.Spreadsheet
         public ExcelCell Current { get; private set; }
         object IEnumerator.Current => Current;
         public int CurrentRow => Current.Row.Index;
-        public int CurrentColumn => Current.ColumnIndex;
 
         public bool MoveNext()
         {

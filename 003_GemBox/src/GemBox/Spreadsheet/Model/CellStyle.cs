@@ -26,7 +26,6 @@ namespace GemBox.Spreadsheet
             Element = element;
             Font = new ExcelFont(this);
             FillPattern = new ExcelFillPattern(this);
-            Borders = new CellBorders(this);
         }
 
         internal CellStyleData Element { get; }
@@ -39,7 +38,6 @@ namespace GemBox.Spreadsheet
 
         public ExcelFont Font { get; }
         public ExcelFillPattern FillPattern { get; }
-        public CellBorders Borders { get; }
 
         public HorizontalAlignmentStyle HorizontalAlignment { get => Element.HorizontalAlignment; set => Element.HorizontalAlignment = value; }
         public VerticalAlignmentStyle VerticalAlignment { get => Element.VerticalAlignment; set => Element.VerticalAlignment = value; }
@@ -154,59 +152,10 @@ namespace GemBox.Spreadsheet
         }
     }
 
-    /// <summary>One border of a cell; both diagonals share one line (index 4) and differ by the used flags.</summary>
-    public sealed class CellBorder
+    /// <summary>The flag of one border in CellStyleData.BordersUsed, as the XLSX reader and writer set and test it.</summary>
+    internal static class CellBorder
     {
-        private readonly CellStyleData data;
-        private readonly IndividualBorder border;
-
-        internal CellBorder(CellStyleData data, IndividualBorder border) { this.data = data; this.border = border; }
-
-        private int Index => Math.Min((int)border, 4);
-
-        public LineStyle LineStyle
-        {
-            get => (data.BordersUsed & MultipleFromIndividualBorder(border)) != 0 ? data.BorderStyle[Index] : LineStyle.None;
-            set
-            {
-                data.BorderStyle[Index] = value;
-                if (value == LineStyle.None)
-                    data.BordersUsed &= ~MultipleFromIndividualBorder(border);
-                else
-                    data.BordersUsed |= MultipleFromIndividualBorder(border);
-            }
-        }
-
-        public Color LineColor { get => data.BorderColor[Index]; set => data.BorderColor[Index] = value; }
-
-        public void SetBorder(Color lineColor, LineStyle lineStyle) { LineColor = lineColor; LineStyle = lineStyle; }
-
         internal static MultipleBorders MultipleFromIndividualBorder(IndividualBorder border) => (MultipleBorders)(1 << (int)border);
-    }
-
-    /// <summary>The six borders of a cell, by <see cref="IndividualBorder"/>.</summary>
-    public sealed class CellBorders : IEnumerable<CellBorder>
-    {
-        private readonly CellStyle style;
-
-        internal CellBorders(CellStyle style) { this.style = style; }
-
-        public CellBorder this[IndividualBorder border] => new CellBorder(style.Element, border);
-
-        public void SetBorders(MultipleBorders multipleBorders, Color lineColor, LineStyle lineStyle)
-        {
-            for (int i = 0; i < 6; i++)
-                if (((int)multipleBorders & (1 << i)) != 0)
-                    this[(IndividualBorder)i].SetBorder(lineColor, lineStyle);
-        }
-
-        public IEnumerator<CellBorder> GetEnumerator()
-        {
-            for (int i = 0; i < 6; i++)
-                yield return this[(IndividualBorder)i];
-        }
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>Named workbook styles; Normal and Hyperlink are always present.</summary>

@@ -40,10 +40,6 @@ namespace GemBox.Spreadsheet
             set => this.value = value;
         }
 
-        public string StringValue => Value?.ToString();
-
-        public double DoubleValue => Convert.ToDouble(Value, CultureInfo.CurrentCulture);
-
         public CellValueType ValueType
         {
             get

@@ -166,8 +166,6 @@ namespace GemBox.Spreadsheet
             return picture;
         }
 
-        public void Remove(ExcelPicture picture) => pictures.Remove(picture);
-
         internal static ExcelPictureFormat FormatFromPath(string path)
         {
             switch (Path.GetExtension(path).ToLowerInvariant())

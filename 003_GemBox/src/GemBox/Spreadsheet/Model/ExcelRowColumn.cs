@@ -84,8 +84,6 @@ namespace GemBox.Spreadsheet
 
         public bool IsHeightDefault => !height.HasValue;
 
-        public double GetHeight(LengthUnit unit) => LengthUnitConverter.Convert(Height, LengthUnit.Twip, unit);
-
         public void SetHeight(double height, LengthUnit unit) => Height = (int)Math.Round(LengthUnitConverter.Convert(height, unit, LengthUnit.Twip));
 
         /// <summary>Visible height in EMU (0 when hidden).</summary>

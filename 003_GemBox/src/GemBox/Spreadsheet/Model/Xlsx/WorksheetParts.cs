@@ -114,8 +114,6 @@ namespace GemBox.Spreadsheet
             this.firstLimit = firstLimit;
             this.lastLimit = lastLimit;
         }
-
-        public int BreakIndex => breakIndex;
     }
 
     public sealed class PageBreakCollection : IEnumerable<PageBreak>
