@@ -182,7 +182,7 @@ namespace GemBox.Spreadsheet.WinFormsUtilities
 
 				case SearchingDirection.BottomToTop:
 					// Rows are scanned from the bottom up, so the lowest matching row wins.
-					for (var i = worksheet.Rows.Count; i >= 0; i--)
+					for (var i = worksheet.Rows.Count - 1; i >= 0; i--)
 						foreach (var cell in worksheet.Rows[i].AllocatedCells)
 							if (headerRowCellPredicate(cell))
 								return i;

@@ -1,4 +1,4 @@
-// Plain stand-in for a CRM organization service (no server here): keeps records in memory and answers create, retrieve, update, delete and QueryExpression queries (conditions compared by value, paging).
+// Plain stand-in for a CRM organization service (no server here): keeps records in memory and answers create, retrieve, update, delete and QueryExpression queries (conditions compared by value, sort orders, paging).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +52,14 @@ namespace CrmOrganizationService
 			if (q == null) throw new NotSupportedException("Only QueryExpression queries are supported by the in-memory service.");
 			if (q.LinkEntities.Count > 0) throw new NotSupportedException("Linked entities are not supported by the in-memory service.");
 			IEnumerable<Entity> rows = Table(q.EntityName).Values.Where(e => Matches(e, q.Criteria));
+			IOrderedEnumerable<Entity> ordered = null;
+			foreach (var order in q.Orders)
+			{
+				Func<Entity, object> key = e => Plain(e.Attributes.Contains(order.AttributeName) ? e[order.AttributeName] : null);
+				if (order.OrderType == OrderType.Ascending) ordered = ordered == null ? rows.OrderBy(key, ValueComparer.Instance) : ordered.ThenBy(key, ValueComparer.Instance);
+				else ordered = ordered == null ? rows.OrderByDescending(key, ValueComparer.Instance) : ordered.ThenByDescending(key, ValueComparer.Instance);
+			}
+			if (ordered != null) rows = ordered;
 			if (q.PageInfo != null && q.PageInfo.Count > 0) rows = rows.Skip((Math.Max(q.PageInfo.PageNumber, 1) - 1) * q.PageInfo.Count).Take(q.PageInfo.Count);
 			var result = new EntityCollection(rows.Select(e => Output(e, q.ColumnSet)).ToList()) { EntityName = q.EntityName };
 			return result;
@@ -69,6 +77,11 @@ namespace CrmOrganizationService
 			{
 				Update(((UpdateRequest)request).Target);
 				response = new UpdateResponse();
+			}
+			else if (request is DeleteRequest)
+			{
+				Delete(((DeleteRequest)request).Target.LogicalName, ((DeleteRequest)request).Target.Id);
+				response = new DeleteResponse();
 			}
 			else if (request is RetrieveMultipleRequest)
 			{

@@ -112,14 +112,10 @@ namespace ZetaLongPaths
             if ((access & (Native.FileAccess.GenericRead | Native.FileAccess.GenericAll)) != 0) io_access |= System.IO.FileAccess.Read;
             if ((access & (Native.FileAccess.GenericWrite | Native.FileAccess.GenericAll)) != 0) io_access |= System.IO.FileAccess.Write;
             if (io_access == 0) io_access = System.IO.FileAccess.Read;
-            // Mono's FileStream(SafeFileHandle) does not close the handle on Dispose (.NET on Windows does), so the handle
-            // lives until it is garbage collected; the file is therefore opened shared for reading, writing and deleting,
-            // so that a handle still waiting for collection does not lock the file against the next open.
-            var stream = new FileStream(path, (FileMode)disposition, io_access,
-                (System.IO.FileShare)share | System.IO.FileShare.ReadWrite | System.IO.FileShare.Delete, 4096, use_async);
-            // The stream object is dropped without closing its handle, which the caller's FileStream uses from now on.
+            var stream = new FileStream(path, (FileMode)disposition, io_access, (System.IO.FileShare)share, 4096, use_async);
+            // The stream object is dropped without closing its handle; the handle handed over owns it from now on.
             GC.SuppressFinalize(stream);
-            return stream.SafeFileHandle;
+            return new SafeFileHandle(stream.SafeFileHandle.DangerousGetHandle(), true);
         }
     }
 

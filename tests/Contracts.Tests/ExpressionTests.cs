@@ -22,6 +22,9 @@ namespace Contracts.Tests
             Assert.True(engine.IsExpressionTrue("[if name = \"bob\" and !name = \"Al\"][endif]", Vars));
             Assert.False(engine.IsExpressionTrue("[if name = \"Al\" or name = \"Ann\"][endif]", Vars));
             Assert.Equal("[nobody]", engine.ProcessInputForVariables("[nobody]", Vars));
+            const string ElseIf = "[if count = \"3\"]three[elseif count = \"4\"]four[elseif count = \"5\"]five[else]other[endif]";
+            foreach (var (count, expected) in new[] { ("4", "four"), ("5", "five"), ("9", "other") })
+                Assert.Equal(expected, engine.ProcessInputForVariables(ElseIf, new Dictionary<string, object> { { "count", count } }));
         }
 
         [Fact]

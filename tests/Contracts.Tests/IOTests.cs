@@ -17,6 +17,9 @@ namespace Contracts.Tests
 
             Assert.True(file.Length > 260);
             Assert.Equal(new byte[] { 1, 2, 3 }, IO.File.ReadAllBytes(file));
+            using (IO.File.Open(file, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.None))
+                Assert.ThrowsAny<System.Exception>(() => IO.File.Open(file, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read));
+            using (IO.File.Open(file, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.None)) { }
             Assert.Equal(new[] { "a.txt", "c.txt" }, IO.Directory.GetFiles(root, "*.txt").Select(IO.Path.GetFileName).OrderBy(n => n));
             IO.Directory.Delete(IO.Path.Combine(TempPathHelper.Instance.TempPath, "io"), true);
             Assert.False(IO.File.Exists(file));

@@ -40,6 +40,9 @@ namespace Contracts.Tests
             Assert.StartsWith("Job" + Environment.NewLine + "\"J, 2\"", gadget.ToCSV());
 
             Assert.Null(EmailTemplateHelper.GetEmailTemplate("NoSuchTemplate"));
+            var stock = EmailTemplateHelper.GetEmailTemplate("NewFile");
+            Assert.Equal(EmailTemplateCategory.File, stock.category);
+            Assert.Contains("The name of a file being added out: {FileName}", stock.data);
 
             var names = new System.Collections.Generic.List<object> { "item10", "item2", "item1", "box3" };
             names.Sort(new AlphanumComparatorFast());

@@ -66,7 +66,10 @@ namespace GemBox.Spreadsheet.Tests
             for (int i = 1; i <= 6; i++)
                 wb.Worksheets.Add("S" + i).Cells["A1"].Value = i;
 
-            var ex = Assert.Throws<FreeLimitReachedException>(() => wb.Save(new MemoryStream(), SaveOptions.XlsxDefault));
+            string path = Path.Combine(Path.GetTempPath(), "six-sheets.xlsx");
+            File.Delete(path);
+            var ex = Assert.Throws<FreeLimitReachedException>(() => wb.Save(path));
+            Assert.False(File.Exists(path));
             Assert.Contains("5 worksheets", ex.Message);
         }
     

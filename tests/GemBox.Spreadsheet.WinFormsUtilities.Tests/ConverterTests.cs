@@ -91,6 +91,7 @@ public class ConverterTests
 
         Assert.Equal(header, grid.Columns[0].HeaderText);
         Assert.Equal(rows, grid.Rows.Count);
+        Assert.Equal(values.Length, ws.Rows.Count);
     }
 
     [Fact] // Harmless mistake: a missing worksheet.

@@ -62,6 +62,11 @@ public class XrmTests
 		context.SaveChanges();
 		var names = new XrmServiceContext(service).InvoiceSet.Where(i => i.DiscountAmount > 10m && i.PaymentTermsCode == 2).Select(i => i.Name).ToList();
 		Assert.Equal(new[] { "B" }, names);
+		var read = new XrmServiceContext(service);
+		Assert.Equal(new[] { "B", "A" }, read.InvoiceSet.OrderByDescending(i => i.DiscountAmount).Select(i => i.Name).ToList());
+		read.DeleteObject(read.InvoiceSet.Where(i => i.Name == "A").Single());
+		read.SaveChanges();
+		Assert.Equal(new[] { "B" }, new XrmServiceContext(service).InvoiceSet.Select(i => i.Name).ToList());
 	}
 
 	[Fact] // X3

@@ -421,7 +421,14 @@ namespace Contracts.Expressions
       string if_command = command.Substring(7);
 
       BooleanClause if_clause = TokenizeAndParseComparison(if_command, command, parameters);
-      Clause else_if_clause = Parse(tokens, parameters);
+      Clauses.Clauses else_if_clause = new Clauses.Clauses(parameters);
+      while (tokens.Count > 0 && !(tokens.Peek() is CommandToken && (tokens.Peek().token.StartsWith("else") || tokens.Peek().token.StartsWith("endif"))))
+      {
+        if (tokens.Peek() is LiteralToken)
+          else_if_clause.clauses.Add(new LiteralClause(tokens.Dequeue().token, parameters));
+        else
+          else_if_clause.clauses.Add(Parse((CommandToken)tokens.Peek(), tokens, parameters));
+      }
 
       return new Tuple<BooleanClause, Clause>(if_clause, else_if_clause);
     }

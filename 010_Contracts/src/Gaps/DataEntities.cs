@@ -191,7 +191,64 @@ namespace Contracts.Data
         [DataMember] public string digest;
         public EmailTemplate() { }
         public EmailTemplate(EmailTemplateCategory category, string name, string subject, string data, string digest) { this.category = category; this.name = name; this.subject = subject; this.data = data; this.digest = digest; }
-        public static class StockTemplates { }
+        /// <summary>
+        /// The stock templates, one per name that EmailTemplateVariables registers. No file holds their wording, so each
+        /// is made of what EmailTemplateVariables holds for it: its name as the subject, and a body line per variable
+        /// (description, then the {Name} placeholder); the category is the one its variables' entity implies.
+        /// </summary>
+        public static class StockTemplates
+        {
+            public static EmailTemplate EntityRequested => Stock(nameof(EntityRequested), EmailTemplateCategory.General);
+            public static EmailTemplate Digest => Stock(nameof(Digest), EmailTemplateCategory.General);
+            public static EmailTemplate FileCheckoutCancelled => Stock(nameof(FileCheckoutCancelled), EmailTemplateCategory.File);
+            public static EmailTemplate FilesCheckedIn => Stock(nameof(FilesCheckedIn), EmailTemplateCategory.File);
+            public static EmailTemplate NewFiles => Stock(nameof(NewFiles), EmailTemplateCategory.File);
+            public static EmailTemplate NewFile => Stock(nameof(NewFile), EmailTemplateCategory.File);
+            public static EmailTemplate FileCopied => Stock(nameof(FileCopied), EmailTemplateCategory.File);
+            public static EmailTemplate FileMoved => Stock(nameof(FileMoved), EmailTemplateCategory.File);
+            public static EmailTemplate FileCheckedOut => Stock(nameof(FileCheckedOut), EmailTemplateCategory.File);
+            public static EmailTemplate FileChangeUserNotification => Stock(nameof(FileChangeUserNotification), EmailTemplateCategory.File);
+            public static EmailTemplate PublishedFileDownloaded => Stock(nameof(PublishedFileDownloaded), EmailTemplateCategory.File);
+            public static EmailTemplate PublishedFile => Stock(nameof(PublishedFile), EmailTemplateCategory.File);
+            public static EmailTemplate PublishedFileWithPassword => Stock(nameof(PublishedFileWithPassword), EmailTemplateCategory.File);
+            public static EmailTemplate FolderCheckoutCancelled => Stock(nameof(FolderCheckoutCancelled), EmailTemplateCategory.Folder);
+            public static EmailTemplate FolderCheckedOut => Stock(nameof(FolderCheckedOut), EmailTemplateCategory.Folder);
+            public static EmailTemplate FolderCheckedIn => Stock(nameof(FolderCheckedIn), EmailTemplateCategory.Folder);
+            public static EmailTemplate NewFolder => Stock(nameof(NewFolder), EmailTemplateCategory.Folder);
+            public static EmailTemplate FolderChangeUserNotification => Stock(nameof(FolderChangeUserNotification), EmailTemplateCategory.Folder);
+            public static EmailTemplate WebFileDropInvitation => Stock(nameof(WebFileDropInvitation), EmailTemplateCategory.Folder);
+            public static EmailTemplate WebFileDropNotification => Stock(nameof(WebFileDropNotification), EmailTemplateCategory.Folder);
+            public static EmailTemplate TDModelCheckedIn => Stock(nameof(TDModelCheckedIn), EmailTemplateCategory.TDProject);
+            public static EmailTemplate TDModelCreated => Stock(nameof(TDModelCreated), EmailTemplateCategory.TDProject);
+            public static EmailTemplate TDModelCheckedOut => Stock(nameof(TDModelCheckedOut), EmailTemplateCategory.TDProject);
+            public static EmailTemplate TDModelChangeUserNotification => Stock(nameof(TDModelChangeUserNotification), EmailTemplateCategory.TDProject);
+            public static EmailTemplate NewNote => Stock(nameof(NewNote), EmailTemplateCategory.Note);
+            public static EmailTemplate NewForumPost => Stock(nameof(NewForumPost), EmailTemplateCategory.Forum);
+            public static EmailTemplate ForumTopicNotification => Stock(nameof(ForumTopicNotification), EmailTemplateCategory.Forum);
+            public static EmailTemplate TaskChangeUserNotification => Stock(nameof(TaskChangeUserNotification), EmailTemplateCategory.Task);
+            public static EmailTemplate DependentTaskItemClosed => Stock(nameof(DependentTaskItemClosed), EmailTemplateCategory.Task);
+            public static EmailTemplate TaskDueToStart => Stock(nameof(TaskDueToStart), EmailTemplateCategory.Task);
+            public static EmailTemplate TaskItemReminderDueDateFuture => Stock(nameof(TaskItemReminderDueDateFuture), EmailTemplateCategory.Task);
+            public static EmailTemplate TaskItemReminderDueDatePast => Stock(nameof(TaskItemReminderDueDatePast), EmailTemplateCategory.Task);
+            public static EmailTemplate TaskItemReminderStartDatePast => Stock(nameof(TaskItemReminderStartDatePast), EmailTemplateCategory.Task);
+            public static EmailTemplate TaskItemReminderStartDateFuture => Stock(nameof(TaskItemReminderStartDateFuture), EmailTemplateCategory.Task);
+            public static EmailTemplate NewTaskItemCreated => Stock(nameof(NewTaskItemCreated), EmailTemplateCategory.Task);
+            public static EmailTemplate TaskItemUpdated => Stock(nameof(TaskItemUpdated), EmailTemplateCategory.Task);
+            public static EmailTemplate IssuedFiles => Stock(nameof(IssuedFiles), EmailTemplateCategory.Issue);
+            public static EmailTemplate Transmittal => Stock(nameof(Transmittal), EmailTemplateCategory.Issue);
+            public static EmailTemplate TransmittalInternally => Stock(nameof(TransmittalInternally), EmailTemplateCategory.Issue);
+            public static EmailTemplate TransmittalNotification => Stock(nameof(TransmittalNotification), EmailTemplateCategory.Issue);
+            public static EmailTemplate TransmittalReceipt => Stock(nameof(TransmittalReceipt), EmailTemplateCategory.Issue);
+            public static EmailTemplate TransmittalReceiptManual => Stock(nameof(TransmittalReceiptManual), EmailTemplateCategory.Issue);
+            public static EmailTemplate NewUser => Stock(nameof(NewUser), EmailTemplateCategory.User);
+            public static EmailTemplate AssignedWorkflow => Stock(nameof(AssignedWorkflow), EmailTemplateCategory.Workflow);
+            public static EmailTemplate CollaboratorCreated => Stock(nameof(CollaboratorCreated), EmailTemplateCategory.Collaborator);
+            public static EmailTemplate CollaboratorJobAccessGranted => Stock(nameof(CollaboratorJobAccessGranted), EmailTemplateCategory.Collaborator);
+
+            private static EmailTemplate Stock(string name, EmailTemplateCategory category) =>
+                new EmailTemplate(category, name, name, string.Join(Environment.NewLine, EmailTemplateVariables.GetVariables(name)
+                    .Select(v => v.description + ": " + (v.name.StartsWith("{") ? v.name : "{" + v.name + "}"))), null);
+        }
     }
     /// <summary>What a report is built with: the application that made it and the file options.</summary>
     [DataContract]

@@ -254,7 +254,7 @@ namespace Contracts.IO
 
 				// The FileStream takes ownership of the handle, so disposing the stream closes the
 				// file.
-				return new FileStream(file_handle, System.IO.FileAccess.ReadWrite);
+				return new HandleFileStream(file_handle, System.IO.FileAccess.ReadWrite);
 			}
 			catch(Exception e)
 			{
@@ -950,7 +950,7 @@ namespace Contracts.IO
 				// the Win32 bit values.
 				var file_handle = ZlpIOHelper.CreateFileHandle(path, disposition, ToZLPFileAccess(access), (ZetaLongPaths.Native.FileShare)share, false);
 
-				var file_stream = new FileStream(file_handle, access);
+				var file_stream = new HandleFileStream(file_handle, access);
 
 				if(mode == System.IO.FileMode.Append)
 				{
@@ -1050,6 +1050,27 @@ namespace Contracts.IO
 		    return sha.ComputeHash(stream);
 		}
 	}
+
+		/// <summary>
+		/// A FileStream that closes the handle it was built from when it is disposed, as .NET's does; Mono's
+		/// FileStream(SafeFileHandle) leaves the handle open.
+		/// </summary>
+		private sealed class HandleFileStream : FileStream
+		{
+			private readonly Microsoft.Win32.SafeHandles.SafeFileHandle handle;
+
+			public HandleFileStream(Microsoft.Win32.SafeHandles.SafeFileHandle handle, System.IO.FileAccess access) : base(handle, access)
+			{
+				this.handle = handle;
+			}
+
+			protected override void Dispose(bool disposing)
+			{
+				base.Dispose(disposing);
+				if(disposing)
+					handle.Dispose();
+			}
+		}
 	}
 
 }

@@ -69,8 +69,10 @@ namespace GemBox.Spreadsheet
 
         public void Save(string path, SaveOptions options)
         {
-            using (var stream = File.Create(path))
-                Save(stream, options);
+            // Written to memory first, so that a refused save (free limit, bad data) leaves no file behind.
+            var stream = new MemoryStream();
+            Save(stream, options);
+            File.WriteAllBytes(path, stream.ToArray());
         }
 
         public void Save(Stream stream, SaveOptions options)
