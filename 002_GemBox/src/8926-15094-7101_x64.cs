@@ -1,30 +1,3 @@
-internal static class StatusLabels
-{
-public static readonly System.Collections.Generic.IDictionary<ApprovalState, StatusLabels.LabelPair> LabelsByStatus = new System.Collections.Generic.Dictionary<ApprovalState, StatusLabels.LabelPair>
-{
-{ ApprovalState.Approved, new StatusLabels.LabelPair(ResourceStrings.ResolveString(1898325804), ResourceStrings.ResolveString(1898325883)) },
-{ ApprovalState.Created, new StatusLabels.LabelPair(ResourceStrings.ResolveString(1898325912), ResourceStrings.ResolveString(1898325927)) },
-{ ApprovalState.CreatedAndApproved, new StatusLabels.LabelPair(ResourceStrings.ResolveString(1898325963), ResourceStrings.ResolveString(1898325008)) }
-};
-internal sealed class LabelPair
-{
-private readonly string title;
-private readonly string description;
-public LabelPair(string title, string description)
-{
-this.title = title;
-this.description = description;
-}
-public string GetTitle()
-{
-return title;
-}
-public string GetDescription()
-{
-return description;
-}
-}
-}
 internal sealed class ItemGroup
 {
 private readonly PdfEncodingEntry group;
@@ -540,21 +513,6 @@ writer.SetLineJoin(((GemBox.Pdf.Objects.PdfInteger)(object)operands[0]).Value);
 public NamedReference GetObject(PdfOperandList operands)
 {
 return OperatorDispatch.ValidateNumberOperand(this, operands);
-}
-}
-internal static class ArraySegmentExtensions
-{
-public static T[] ToArray<T>(this System.ArraySegment<T> segment)
-{
-// Returns the shared empty array when the segment has no elements, including a default segment
-// with a null array.
-if (segment.Count == 0)
-{
-return System.Array.Empty<T>();
-}
-T[] result = new T[segment.Count];
-System.Array.Copy(segment.Array, segment.Offset, result, 0, segment.Count);
-return result;
 }
 }
 internal abstract class TypedValue<T0> : BaseValue, IValueContainer<T0>, Cloneable, CloneableBase2<Cloneable>

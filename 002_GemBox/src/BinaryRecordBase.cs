@@ -637,29 +637,6 @@ internal abstract class BinaryRecordBase
 	}
 }
 
-internal static class MathHelpers
-{
-	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public static float Power(float @base, float power)
-	{
-#if NET6_0_OR_GREATER
-		return MathF.Pow(@base, power);
-#else
-		return (float) Math.Pow(@base, power);
-#endif
-	}
-
-	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public static float Root(float @base, float root)
-	{
-#if NET6_0_OR_GREATER
-		return MathF.Pow(@base, 1 / root);
-#else
-		return (float) Math.Pow(@base, 1 / root);
-#endif
-	}
-}
-
 #nullable disable
 
 internal sealed class DefaultContext2 : DocumentBase
@@ -733,32 +710,7 @@ internal static class TypeActivator
 		return list.Single(static custom => custom.IsValid());
 	}
 }
-
 #nullable enable
-
-internal sealed class PoolWrapper<T> : ArrayPool<T>
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly ArrayPool<T>? innerPool;
-
-	public PoolWrapper(ArrayPool<T>? pool = null)
-	{
-		innerPool = pool;
-	}
-
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	public static readonly ArrayPool<T> Instance =
-		new PoolWrapper<T>(null);
-
-	public override T[] Rent(int minimumLength)
-	{
-		return innerPool?.Rent(minimumLength) ?? (new T[minimumLength]);
-	}
-
-	public override void Return(T[] array, bool clearArray = false)
-	{
-	}
-}
 
 internal sealed class PdfBooleanArray : PdfCollection<bool>
 {

@@ -11,7 +11,7 @@ using System.Runtime.CompilerServices;
 internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDisposable
 {
     /// <summary>
-    /// True when this instance owns Segment2.Array and must give it back to the pool on Resize or
+    /// True when this instance owns Segment.Array and must give it back to the pool on Resize or
     /// Dispose.
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -31,7 +31,7 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
     private BufferFactory(ArrayPool<T> arrayPool, ArraySegment<T> buffer, bool returnToArrayPool = false)
     {
         this.returnToPool = returnToArrayPool;
-        this.Segment2 = buffer;
+        this.Segment = buffer;
         this.pool = arrayPool;
     }
 
@@ -48,7 +48,7 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
     }
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    public ArraySegment<T> Segment2
+    public ArraySegment<T> Segment
     {
         get => this.segment;
         private set => segment = value;
@@ -142,11 +142,11 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
     /// </summary>
     private void ReturnArray()
     {
-        // After this call the old array may be handed out again, so Segment2 must be replaced
+        // After this call the old array may be handed out again, so Segment must be replaced
         // before it is used.
         if (this.returnToPool)
         {
-            this.GetPool().Return(Segment2.Array!);
+            this.GetPool().Return(Segment.Array!);
         }
     }
 
@@ -160,33 +160,33 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
     public void Resize(int newSize, bool copyContent = false)
     {
         // If the new size doesn't vary from the current one . . .
-        if (newSize == Segment2.Count)
+        if (newSize == Segment.Count)
         {
             // . . . don't do anything.
             return;
         }
 
         // If the new size is less than the current one . . .
-        if (newSize < Segment2.Count)
+        if (newSize < Segment.Count)
         {
             // . . . make do with the current array and decrease the segment's count to the specified new size.
-            Segment2 = new ArraySegment<T>(Segment2.Array!, Segment2.Offset, newSize);
+            Segment = new ArraySegment<T>(Segment.Array!, Segment.Offset, newSize);
             // Shrinking keeps the array and offset; items past newSize stay in the array.
             return;
         }
 
         // If the new size fits into the current array . . .
-        if (newSize <= Segment2.Array!.Length)
+        if (newSize <= Segment.Array!.Length)
         {
             // If the contents of the resized instance should be copied . . .
-            if (copyContent && Segment2.Offset > 0)
+            if (copyContent && Segment.Offset > 0)
             {
                 // Move the contents of the segment to the beginning of the array.
-                System.Array.Copy(Segment2.Array, Segment2.Offset, Segment2.Array, 0, Segment2.Count);
+                System.Array.Copy(Segment.Array, Segment.Offset, Segment.Array, 0, Segment.Count);
             }
 
             // Keep the array and set the segment's count to the specified new size.
-            Segment2 = new ArraySegment<T>(Segment2.Array!, 0, newSize);
+            Segment = new ArraySegment<T>(Segment.Array!, 0, newSize);
             // The offset resets to 0 here. Without copyContent the data is not moved: with offset
             // 4, count 4 and Resize(10), the old items remain at indexes 4..7 of the new segment.
             return;
@@ -202,7 +202,7 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
             var newArray = GetPool().Rent(newSize);
 
             // . . . copy the actual content to the beginning of the new array . . .
-            System.Array.Copy(Segment2.Array, Segment2.Offset, newArray, 0, Segment2.Count);
+            System.Array.Copy(Segment.Array, Segment.Offset, newArray, 0, Segment.Count);
 
             // . . . return the old array to the array pool (if desired) . . .
             ReturnArray();
@@ -211,7 +211,7 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
             returnToPool = true;
 
             // . . . and create a new segment around the new array which contains the specified amount of items.
-            Segment2 = new ArraySegment<T>(newArray, 0, newSize);
+            Segment = new ArraySegment<T>(newArray, 0, newSize);
 
             // The new array is always owned from here on. A buffer that only wrapped someone
             // else's array leaves the old array alone but returns the new one.
@@ -225,7 +225,7 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
         returnToPool = true;
 
         // Create a new segment around the new array (including the specified amount of items).
-        Segment2 = new ArraySegment<T>(GetPool().Rent(newSize), 0, newSize);
+        Segment = new ArraySegment<T>(GetPool().Rent(newSize), 0, newSize);
     }
 
     /// <summary>
@@ -236,19 +236,19 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
     public MemoryBuffer<T> Rent2(int? size = null)
     {
         // Create a new buffer.
-        var instance = BufferFactory<T>.Rent3(size ?? Segment2.Count, GetPool(), false);
+        var instance = BufferFactory<T>.Rent3(size ?? Segment.Count, GetPool(), false);
 
         // Get the minimum of the source's length and the clone's length.
-        var count = Math.Min(Segment2.Count, instance.Segment.Count);
+        var count = Math.Min(Segment.Count, instance.Segment.Count);
 
         // Copy the content.
-        System.Array.Copy(Segment2.Array!, Segment2.Offset, instance.Segment.Array!, 0, count);
+        System.Array.Copy(Segment.Array!, Segment.Offset, instance.Segment.Array!, 0, count);
 
         // If the size of the clone is greater than the one of the source . . .
-        if (size > Segment2.Count)
+        if (size > Segment.Count)
         {
             // . . . clear the respective part of the array.
-            Array.Clear(instance.Segment.Array!, Segment2.Count, size.Value - Segment2.Count);
+            Array.Clear(instance.Segment.Array!, Segment.Count, size.Value - Segment.Count);
         }
 
         // Return the instance.
@@ -272,7 +272,7 @@ internal sealed class BufferFactory<T> : MemoryBuffer<T>, PixelBuffer<T>, IDispo
             this.ReturnArray();
 
             // Reset the segment.
-            Segment2 = default;
+            Segment = default;
         }
 
         System.GC.SuppressFinalize(this);

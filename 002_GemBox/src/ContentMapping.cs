@@ -24,7 +24,7 @@ internal sealed class ContentMapping : CloneableBase {
     /// <summary>
     /// Cloning is shallow: the new instance shares the source object reference.
     /// </summary>
-    public CloneableBase __nb2332646ceda3a97f383f964() {
+    public CloneableBase Clone() {
         return new ContentMapping(this);
     }
 }

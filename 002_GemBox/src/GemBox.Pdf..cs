@@ -243,35 +243,6 @@ internal abstract class StructureBase : IBinaryEntry
 	}
 }
 
-internal sealed class Triangle
-{
-	private readonly ushort firstIndex;
-	private readonly ushort secondIndex;
-	private readonly ushort thirdIndex;
-
-	public Triangle(ushort firstIndex, ushort secondIndex, ushort thirdIndex)
-	{
-		this.firstIndex = firstIndex;
-		this.secondIndex = secondIndex;
-		this.thirdIndex = thirdIndex;
-	}
-
-	public ushort GetFirstIndex()
-	{
-		return firstIndex;
-	}
-
-	public ushort GetSecondIndex()
-	{
-		return secondIndex;
-	}
-
-	public ushort GetThirdIndex()
-	{
-		return thirdIndex;
-	}
-}
-
 internal sealed class ClassSet
 {
 	private readonly ushort[] coverage;
@@ -362,23 +333,6 @@ internal sealed class ShadingOwner : IDisposable
 	}
 }
 
-internal static class XmlNameTableExtensions
-{
-	public static XmlNameTable AddAll(this XmlNameTable nameTable, IEnumerable<string> names)
-	{
-		foreach (string name in names)
-		{
-			nameTable.Add(name);
-		}
-		return nameTable;
-	}
-
-	public static IEnumerable<string> GetNames(this Type type, string[] names)
-	{
-		return names;
-	}
-}
-
 internal sealed class SingleFloatType : ArrayValue<float>
 {
 	public SingleFloatType(TagKind tag) : base(tag)
@@ -394,39 +348,6 @@ internal sealed class SingleFloatType : ArrayValue<float>
 	public override Cloneable Clone()
 	{
 		return new SingleFloatType(this);
-	}
-}
-
-internal abstract class PinnedMemoryManager<T> : MemoryManager<T> where T : struct
-{
-	private GCHandle handle;
-
-	protected abstract object GetPinnedObject();
-
-	protected PinnedMemoryManager()
-	{
-	}
-
-	public override unsafe MemoryHandle Pin(int elementIndex = 0)
-	{
-		// One pinned handle is allocated on the first pin and shared by later pins until Unpin
-		// frees it.
-		if (!handle.IsAllocated)
-		{
-			handle = GCHandle.Alloc(GetPinnedObject(), GCHandleType.Pinned);
-		}
-		// The pointer is offset by whole elements of T, not bytes. Passing this instance as the
-		// pinnable means disposing the returned handle calls Unpin.
-		void* pointer = Unsafe.Add<T>((void*)handle.AddrOfPinnedObject(), elementIndex);
-		return new MemoryHandle(pointer, default(GCHandle), this);
-	}
-
-	public override void Unpin()
-	{
-		if (handle.IsAllocated)
-		{
-			handle.Free();
-		}
 	}
 }
 
@@ -743,45 +664,6 @@ internal sealed class ResourceBinding : OwnedCollection<PageSection>
 	}
 }
 
-internal sealed class ConditionalCache<T>
-{
-	private readonly Func<T> factory;
-	private readonly Func<bool> canCache;
-	private bool hasValue;
-	private T value;
-
-	public ConditionalCache(Func<T> factory, Func<bool> canCache)
-	{
-		this.factory = factory;
-		this.canCache = canCache;
-	}
-
-	/// <summary>
-	/// The factory runs on every call until canCache returns true after a call. From then on, the
-	/// stored result is reused until Reset.
-	/// </summary>
-	public T GetValue()
-	{
-		if (hasValue)
-		{
-			return value;
-		}
-		T result = factory();
-		if (canCache())
-		{
-			hasValue = true;
-			value = result;
-		}
-		return result;
-	}
-
-	public void Reset()
-	{
-		hasValue = false;
-		value = default(T);
-	}
-}
-
 internal sealed class MoveToOperator : IDocumentSource2
 {
 	public MoveToOperator()
@@ -922,27 +804,6 @@ internal sealed class HeaderRecord : StructureBase
 	}
 }
 
-internal struct ScopeGuard<T> : IDisposable
-{
-	private readonly Action<T> action;
-	private readonly T state;
-
-	public ScopeGuard(Action<T> action, T state)
-	{
-		this.action = action;
-		this.state = state;
-	}
-
-	/// <summary>
-	/// Every Dispose call runs the action again with the same state. A default instance has no
-	/// action to run.
-	/// </summary>
-	public void Dispose()
-	{
-		action(state);
-	}
-}
-
 internal sealed class FontSettings
 {
 	private FontEncodingKind encoding;
@@ -1005,48 +866,5 @@ internal sealed class FontSettings
 	public void SetNames(IList<string> value)
 	{
 		names = value;
-	}
-}
-
-internal static class EnumHelpers
-{
-	public static bool HasAllFlags(int value, int flags)
-	{
-		// A flags value of 0 always reports true.
-		return (value & flags) == flags;
-	}
-
-	/// <summary>
-	/// For example, value 0b0110 with flags 0b0010 gives 0b0100 when set is false and 0b0110 when
-	/// set is true.
-	/// </summary>
-	public static int SetFlags(int value, int flags, bool set)
-	{
-		if (!set)
-		{
-			return value & ~flags;
-		}
-		return value | flags;
-	}
-
-	public static TEnum[] GetValues<TEnum>() where TEnum : struct, Enum
-	{
-		return (TEnum[])Enum.GetValues(typeof(TEnum));
-	}
-
-	public static string GetName<TEnum>(this TEnum value) where TEnum : struct, Enum
-	{
-		return Enum.GetName(typeof(TEnum), value);
-	}
-
-	public static string GetDescription<TEnum>(this TEnum value) where TEnum : struct, Enum
-	{
-		return DescriptionCache<TEnum>.Instance.Descriptions[value];
-	}
-
-	private sealed class DescriptionCache<TEnum> where TEnum : struct, Enum
-	{
-		public readonly IDictionary<TEnum, string> Descriptions;
-		public static readonly DescriptionCache<TEnum> Instance = new DescriptionCache<TEnum>();
 	}
 }

@@ -1,7 +1,3 @@
-internal interface IBlockDecoder2 : IValidatable {
-    ValueBase DecodeBlock(int offset, int count, byte[] buffer);
-    ArrayStorage CreateWrapper(object value);
-}
 /// <summary>
 /// Bookmark shares its value with Local, and Url shares its value with Web. ToString may print
 /// either name of a pair, and a switch can hold only one case per value.
@@ -344,58 +340,6 @@ internal enum CidOrdering {
     [CMapResourceAttribute("GemBox.Pdf.Resources.mapping-resources-pdf-master.zip", "pdf2unicode/Adobe-Korea1-UCS2")]
     Adobe_Korea1_UCS2 = 4,
 }
-/// <summary>
-/// Stored in a byte. The 23 members run 0 to 22 without gaps, and each label gives the long class
-/// name.
-/// </summary>
-internal enum BidiClass2 : byte {
-    [FieldLabelAttribute2("Left_To_Right")]
-    L = 0,
-    [FieldLabelAttribute2("Right_To_Left")]
-    R = 1,
-    [FieldLabelAttribute2("Arabic_Letter")]
-    AL = 2,
-    [FieldLabelAttribute2("European_Number")]
-    EN = 3,
-    [FieldLabelAttribute2("European_Separator")]
-    ES = 4,
-    [FieldLabelAttribute2("European_Terminator")]
-    ET = 5,
-    [FieldLabelAttribute2("Arabic_Number")]
-    AN = 6,
-    [FieldLabelAttribute2("Common_Separator")]
-    CS = 7,
-    [FieldLabelAttribute2("Nonspacing_Mark")]
-    NSM = 8,
-    [FieldLabelAttribute2("Boundary_Neutral")]
-    BN = 9,
-    [FieldLabelAttribute2("Paragraph_Separator")]
-    B = 10,
-    [FieldLabelAttribute2("Segment_Separator")]
-    S = 11,
-    [FieldLabelAttribute2("White_Space")]
-    WS = 12,
-    [FieldLabelAttribute2("Other_Neutral")]
-    ON = 13,
-    [FieldLabelAttribute2("Left_To_Right_Embedding")]
-    LRE = 14,
-    [FieldLabelAttribute2("Left_To_Right_Override")]
-    LRO = 15,
-    [FieldLabelAttribute2("Right_To_Left_Embedding")]
-    RLE = 16,
-    [FieldLabelAttribute2("Right_To_Left_Override")]
-    RLO = 17,
-    [FieldLabelAttribute2("Pop_Directional_Format")]
-    PDF = 18,
-    [FieldLabelAttribute2("Left_To_Right_Isolate")]
-    LRI = 19,
-    [FieldLabelAttribute2("Right_To_Left_Isolate")]
-    RLI = 20,
-    [FieldLabelAttribute2("First_Strong_Isolate")]
-    FSI = 21,
-    [FieldLabelAttribute2("Pop_Directional_Isolate")]
-    PDI = 22,
-}
 internal interface IResourceLoader {
     IRemoteResource OpenResource(System.Uri url, ExternalContentKind kind);
     void ReleaseResource(IRemoteResource resource);
@@ -467,22 +411,6 @@ internal enum DctComponent {
     ChrominanceDC = 2,
     ChrominanceAC = 3,
 }
-internal interface TextContent2 {
-    FontFileRef2 CreateHandle();
-}
-internal interface ContentSource : IPageContentProvider {
-    GemBox.Pdf.Objects.PdfBasicContainer GetContainer();
-    void SetContainer(GemBox.Pdf.Objects.PdfBasicContainer container);
-    bool IsEnabled();
-    bool IsHidden();
-    bool IsLocked();
-    bool IsReadOnly();
-    GemBox.Pdf.PdfDocument GetDocument();
-    ContentFlags GetResources();
-    GemBox.Pdf.Content.PdfFormContent GetFormContent();
-    PdfObjectWrapper GetDictionary();
-    void Accept(PdfCatalog catalog);
-}
 /// <summary>
 /// Single bits that combine; for example, HasAlpha | Premultiplied = 6. None is zero.
 /// </summary>
@@ -517,11 +445,6 @@ internal enum TransformMethod {
     UR3 = 4,
     Identity = 5,
 }
-internal interface IImageEncoder {
-    System.Nullable<BitsPerPixel> GetVersion();
-    bool IsValid();
-    AffineMatrix GetSignatureInfo();
-}
 internal enum RegionCombineMode : uint {
     RGN_AND = 1,
     RGN_OR = 2,
@@ -533,10 +456,6 @@ internal enum BracketKind {
     None = 0,
     Open = 1,
     Close = 2,
-}
-internal interface ItemCollection2 : ItemSource {
-    FormattedText2 Format(ShapingContext context, System.Globalization.CultureInfo provider);
-    void Format(ShapingContext context);
 }
 /// <summary>
 /// Line style, end cap, join and pen type share one uint. Style values 0 to 8 sit in the low four
@@ -566,41 +485,13 @@ internal enum PenStyle2 : uint {
     PS_JOIN_MITER = 0x00002000,
     PS_GEOMETRIC = 0x00010000,
 }
-internal interface ProviderBase<out T> : INamedResource where T : class {
-    T Provide();
-}
-internal interface ITableInfo {
-    int GetFirstCount();
-    ColorSpace3 GetFirstPart();
-    ColorSpace3 GetSecondPart();
-    ColorSpace3 GetThirdPart();
-    int GetLength();
-    ImageBuffer<ItemKind> GetItems();
-}
 internal enum PixelLayout : ushort {
     Chunky = 1,
     Planar = 2,
 }
-internal interface IPdfObjectHost {
-    GemBox.Pdf.Objects.PdfBasicCollection Source { get; }
-    bool IsEmpty();
-    IndirectObjectTable Target { get; }
-    bool IsClosed();
-    void Load(System.IO.Stream stream);
-    void Reset();
-}
 internal struct TableConstants {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public static readonly int Sentinel;
-}
-internal interface IFormatContainer : IDrawingMetrics {
-    int GetCapacity();
-    int GetWidth2();
-    bool Contains(int x, int y);
-    Slice GetItemAt(int x, int y);
-}
-internal interface EnumerableBase<T> : IIterable {
-    IIterator<T> GetEnumerator();
 }
 /// <summary>
 /// Values equal the angle in degrees, so (int)Rotate270 is 270. Any other angle, such as 360 or
@@ -622,13 +513,6 @@ internal enum WordBreakMode {
 /// Results go into a span the caller supplies, so one output buffer can serve many calls.
 /// </summary>
 internal delegate void ColorTransform3(System.Span<double> input, System.Span<double> output);
-internal interface ShadingModel {
-    ContextType Blend(in ContextType first, in ContextType second, in ContextType third);
-    void Blend(System.ReadOnlySpan<ContextType> source, System.Span<ContextType> destination, ContextType backdrop, in ContextType state);
-}
-internal interface IReplayable : ImageSource3 {
-    void Apply(DrawingContext3 context, PreciseRect bounds);
-}
 internal enum FontQuality {
     DEFAULT_QUALITY = 0,
     DRAFT_QUALITY = 1,
@@ -651,13 +535,6 @@ internal enum FillKind2 : uint {
 internal interface IFeatureCheck {
     bool Enabled();
 }
-internal interface IContentHost {
-    GemBox.Pdf.Content.PdfMatrix Transform { get; }
-    GemBox.Pdf.PdfRectangle GetBounds();
-    GemBox.Pdf.PdfRectangle GetBoundsFor(BoxKind type);
-    GemBox.Pdf.Content.PdfContent Render(TextAppearance appearance, PdfCatalog parent);
-    PdfCatalog GetGraphicsState();
-}
 internal enum AlphaMode3 {
     Unspecified = 0,
     AssociatedAlpha = 1,
@@ -676,9 +553,6 @@ internal interface CharacterMap2 : System.Collections.Generic.IEnumerable<System
     bool TryGetValue(int key, out int value);
     bool TryGetValue(int first, int second, out int value);
     System.Collections.Generic.IDictionary<int, ushort> Mapping { get; }
-}
-internal interface IImporterOptions {
-    ImportResult Import(ImageCache cache, System.IO.Stream stream, System.Threading.CancellationToken cancellationToken);
 }
 /// <summary>
 /// The two negative members sit outside the join styles. A zeroed value is PostScriptMiterJoin, not
@@ -741,10 +615,6 @@ internal enum OperandKind {
     BooleanOrIntegerOrNumber = Boolean | Integer | Number,
     Any = Boolean | Integer | Number,
 }
-internal interface IIndexedList : IFormatContainer {
-    CodingParameters SetItemAt(int index, CodingParameters value);
-    CodingParameters TryReplaceAt(int index, CodingParameters value);
-}
 /// <summary>
 /// Each value is a whole four-byte chunk tag taken as one uint. The tag must be read in the byte
 /// order these constants use, because the reversed order matches none of them.
@@ -760,9 +630,6 @@ internal enum WebpChunkType : uint {
     AnimationParameter = 0x414E494D,
     Animation = 0x414E4D46,
 }
-internal interface FontRegistry {
-    string TransformText(string text, CachedImage image);
-}
 internal enum GradientStyle {
     [GemBox.Xml.XEnum("")]
     Linear = 0,
@@ -772,9 +639,4 @@ internal enum GradientStyle {
     Rectangular = 2,
     [GemBox.Xml.XEnum("shape")]
     Path = 3,
-}
-internal interface PixelBuffer<T> : System.IDisposable {
-    System.Buffers.ArrayPool<T> GetPool();
-    System.ArraySegment<T> Segment { get; }
-    MemoryBuffer<T> Rent2(System.Nullable<int> size);
 }

@@ -3,17 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-internal sealed class PdfFormatException : ParseFailureException
-{
-	internal PdfFormatException(string message) : base(message)
-	{
-	}
-
-	internal PdfFormatException() : base(ResourceStrings.ResolveString(1898396244))
-	{
-	}
-}
-
 internal sealed class CcittFaxEncoder : fji
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -5,37 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
-
-[ExcludeFromCodeCoverage]
-[DebuggerNonUserCode]
-[AttributeUsage(AttributeTargets.Class | AttributeTargets.Constructor | AttributeTargets.Method, Inherited = false)]
-internal sealed class LookupAttribute : global::System.Attribute
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly global::System.String value;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private global::System.String description;
-	public LookupAttribute(global::System.String value)
-	{
-		this.value = value;
-	}
-	public global::System.String GetValue()
-	{
-		return this.value;
-	}
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	public global::System.String Description
-	{
-		get
-		{
-			return this.description;
-		}
-		set
-		{
-			this.description = value;
-		}
-	}
-}
 internal sealed class PpmImageWriter : RasterIterator
 {
 	private global::System.IO.Stream stream;
@@ -595,30 +564,6 @@ internal class ShaperBase : RenderPipeline
 			}
 		}
 		return false;
-	}
-}
-internal sealed class ResourceEntry
-{
-	private global::System.Int32 index;
-	private global::System.Boolean flagged;
-	public ResourceEntry()
-	{
-	}
-	public global::System.Int32 GetIndex()
-	{
-		return this.index;
-	}
-	public void SetIndex(global::System.Int32 a)
-	{
-		this.index = a;
-	}
-	public global::System.Boolean IsFlagged()
-	{
-		return this.flagged;
-	}
-	public void SetFlagged(global::System.Boolean a)
-	{
-		this.flagged = a;
 	}
 }
 internal abstract class ImageExporter : PdfWriterBase2

@@ -53,43 +53,6 @@ internal static class DecoderFactory2
     }
 }
 
-internal static class CultureComparers
-{
-    /// <summary>
-    /// A null culture falls back to the ordinal comparer. Both branches ignore case.
-    /// </summary>
-    public static System.StringComparer GetComparer(System.Globalization.CultureInfo culture)
-    {
-        if (culture != null)
-        {
-            return System.StringComparer.Create(culture, true);
-        }
-        return System.StringComparer.OrdinalIgnoreCase;
-    }
-}
-
-internal readonly struct IndexedValue<T>
-{
-    private readonly int index;
-    private readonly T value;
-
-    internal IndexedValue(int index, T value)
-    {
-        this.index = index;
-        this.value = value;
-    }
-
-    public int GetIndex()
-    {
-        return index;
-    }
-
-    public T GetValue()
-    {
-        return value;
-    }
-}
-
 internal sealed partial class ScaledPair : Equatable
 {
     private readonly float scale;
@@ -134,42 +97,6 @@ internal sealed partial class ScaledPair : Equatable
             return false;
         }
         return false;
-    }
-}
-
-internal sealed class EmbeddedResource3
-{
-    private readonly string key;
-    private readonly string label;
-    private readonly byte[] data;
-    private readonly ContentDescriptor[] glyphs;
-
-    public EmbeddedResource3(string key, string label, byte[] data, ContentDescriptor[] glyphs)
-    {
-        this.key = key;
-        this.label = label;
-        this.data = data;
-        this.glyphs = glyphs;
-    }
-
-    public string GetKey()
-    {
-        return key;
-    }
-
-    public string GetLabel()
-    {
-        return label;
-    }
-
-    public byte[] GetData()
-    {
-        return data;
-    }
-
-    public ContentDescriptor[] GetGlyphs()
-    {
-        return glyphs;
     }
 }
 

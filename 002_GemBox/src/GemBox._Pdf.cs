@@ -40,13 +40,6 @@ BottomRight = 1,
 TopLeft = 2,
 TopRight = 3,
 }
-internal interface IBlockRenderer : IFontTable, IGlyphMap2
-{
-/// <summary>
-/// The result of the previous block is passed back in, so blocks must be drawn in order.
-/// </summary>
-BlockRenderResult DrawBlock(int index, int x, int y, QuadTreeNode node, int width, int height, BlockRenderResult previous);
-}
 internal enum SectionBreakType : int
 {
 None = 0,
@@ -145,27 +138,11 @@ internal interface IDataCipher
 {
 byte[] ApplyCipher(string key, byte[] data);
 }
-internal interface IDocumentSource2
-{
-PdfOperator GetMetadata();
-CompatibilityLevel GetColorSpace();
-int GetObjectCount();
-NamedReference GetObject(PdfOperandList operands);
-void WriteObject(PdfOperandList operands, IPdfContentWriter writer);
-}
 internal enum CopyDepth : int
 {
 None = 0,
 Shallow = 1,
 Deep = 2,
-}
-/// <summary>
-/// GetBlockSize gives the number of bytes DecodeBlock expects in one span.
-/// </summary>
-internal interface IBlockDecoder
-{
-int GetBlockSize();
-INamedResource DecodeBlock(System.ReadOnlySpan<byte> data);
 }
 /// <summary>
 /// Each member is a single distinct bit (1, 2, 8), so the values can be combined. The enum carries
@@ -237,126 +214,6 @@ internal enum ClipKind : int
 Subject = 0,
 Clip = 1,
 }
-/// <summary>
-/// This writes content-stream operators, following the PDF operator rules. SaveGraphicsState and
-/// RestoreGraphicsState must pair, and BeginText and EndText must pair. A path is built with
-/// MoveTo, LineTo, the curve calls and AppendRectangle, then ended by exactly one painting call or
-/// EndPath.
-/// </summary>
-internal interface IPdfContentWriter : System.IDisposable
-{
-void SetLineWidth(double width);
-void SetLineCap(int cap);
-void SetLineJoin(int join);
-void SetMiterLimit(double limit);
-void SetDashPattern(GemBox.Pdf.Objects.PdfArray dashArray, double dashPhase);
-void SetRenderingIntent(GemBox.Pdf.Objects.PdfName intent);
-void SetFlatness(double flatness);
-void SetGraphicsState(GemBox.Pdf.Objects.PdfName name);
-void SaveGraphicsState();
-void RestoreGraphicsState();
-void ConcatenateMatrix(double a, double b, double c, double d, double e, double f);
-void MoveTo(double x, double y);
-void LineTo(double x, double y);
-void CurveTo(double x1, double y1, double x2, double y2, double x3, double y3);
-/// <summary>
-/// This has the PDF "v" form: the first control point is the current point.
-/// </summary>
-void CurveToV(double x2, double y2, double x3, double y3);
-/// <summary>
-/// This has the PDF "y" form: the second control point coincides with the end point.
-/// </summary>
-void CurveToY(double x1, double y1, double x3, double y3);
-void ClosePath();
-void AppendRectangle(double x, double y, double width, double height);
-void Stroke();
-void CloseAndStroke();
-void FillNonZero();
-void FillNonZeroLegacy();
-void FillEvenOdd();
-void FillAndStroke();
-void FillEvenOddAndStroke();
-void CloseFillAndStroke();
-void CloseFillEvenOddAndStroke();
-void EndPath();
-/// <summary>
-/// As in PDF, the clip takes effect only after the next painting or EndPath call. Call one of those
-/// next, usually EndPath, to clip without drawing.
-/// </summary>
-void ClipNonZero();
-void ClipEvenOdd();
-void BeginText();
-void EndText();
-void SetCharacterSpacing(double spacing);
-void SetWordSpacing(double spacing);
-void SetHorizontalScaling(double scale);
-void SetLeading(double leading);
-void SetFont(GemBox.Pdf.Objects.PdfName font, double size);
-void SetTextRenderingMode(int mode);
-void SetTextRise(double rise);
-void MoveTextPosition(double tx, double ty);
-void MoveTextPositionSetLeading(double tx, double ty);
-void SetTextMatrix(double a, double b, double c, double d, double e, double f);
-void NextLine();
-void ShowText(GemBox.Pdf.Objects.PdfString text);
-void ShowTextNextLine(GemBox.Pdf.Objects.PdfString text);
-void ShowTextNextLineWithSpacing(double wordSpacing, double characterSpacing, GemBox.Pdf.Objects.PdfString text);
-void ShowTextArray(GemBox.Pdf.Objects.PdfArray array);
-void SetGlyphWidth(double wx, double wy);
-void SetGlyphWidthAndBox(double wx, double wy, double llx, double lly, double urx, double ury);
-void SetStrokeColorSpace(GemBox.Pdf.Objects.PdfName name);
-void SetFillColorSpace(GemBox.Pdf.Objects.PdfName name);
-void SetStrokeColor(System.Collections.Generic.IList<double> components);
-void SetStrokePatternColor(System.Collections.Generic.IList<double> components, GemBox.Pdf.Objects.PdfName pattern);
-void SetFillColor(System.Collections.Generic.IList<double> components);
-void SetFillPatternColor(System.Collections.Generic.IList<double> components, GemBox.Pdf.Objects.PdfName pattern);
-void SetGrayStroke(double gray);
-void SetGrayFill(double gray);
-void SetRgbStroke(double red, double green, double blue);
-void SetRgbFill(double red, double green, double blue);
-void SetCmykStroke(double cyan, double magenta, double yellow, double black);
-void SetCmykFill(double cyan, double magenta, double yellow, double black);
-void PaintXObject(GemBox.Pdf.Objects.PdfName name);
-void PaintInlineImage(GemBox.Pdf.Objects.PdfStream image);
-void BeginMarkedContent(GemBox.Pdf.Objects.PdfName tag);
-void BeginMarkedContentSequence(GemBox.Pdf.Objects.PdfName tag);
-void BeginMarkedContentWithProperties(GemBox.Pdf.Objects.PdfName tag, GemBox.Pdf.Objects.PdfBasicObject properties);
-void DrawMarkedContentPoint(GemBox.Pdf.Objects.PdfName tag);
-void DrawMarkedContentPointWithProperties(GemBox.Pdf.Objects.PdfName tag, GemBox.Pdf.Objects.PdfBasicObject properties);
-void EndMarkedContent();
-/// <summary>
-/// Each call must be matched by EndCompatibilitySection.
-/// </summary>
-void BeginCompatibilitySection();
-void EndCompatibilitySection();
-void SubscribeStateChanged(System.EventHandler<ContentEventArgs> handler);
-void UnsubscribeStateChanged(System.EventHandler<ContentEventArgs> handler);
-void SubscribeClosed(System.EventHandler handler);
-void UnsubscribeClosed(System.EventHandler handler);
-void AddResourceReference(TypedValueChain chain, NamedReference reference);
-void RegisterObject(string name, PdfOperandList operands);
-/// <summary>
-/// The type is also IDisposable. Finish is a separate step, and the two are not interchangeable.
-/// </summary>
-void Finish();
-void WriteComment(string comment);
-}
-internal interface IStrokeStyle
-{
-PreciseRect GetFillBrush();
-void SetFillBrush(PreciseRect brush);
-PreciseRect GetLineBrush();
-void SetLineBrush(PreciseRect brush);
-double GetOpacity();
-double GetLineWidth();
-bool HasStyle(FloatingObject item);
-PreciseRect GetStyleBrush(FloatingObject item);
-/// <summary>
-/// The returned style must be independent of this one, so that SetFillBrush or SetLineBrush on the
-/// copy does not change the original.
-/// </summary>
-IStrokeStyle Clone();
-}
 internal enum NumberingFormat : int
 {
 None = 0,
@@ -371,23 +228,6 @@ internal enum LineJoin2 : int
 Square = 0,
 Round = 1,
 Miter = 2,
-}
-internal interface IScalableFontSource : DrawOptions
-{
-GlyphPosition2 Scale(float factor);
-}
-internal interface IFormatState : System.IEquatable<IFormatState>
-{
-/// <summary>
-/// This returns a reference into the state itself. Writing through it changes the value that Equals
-/// compares, so do not mutate a state while it is held as a dictionary or set key.
-/// </summary>
-ref CacheKey GetFlagsRef();
-FontSelectionBase GetPaint();
-void SetPaint(FontSelectionBase paint);
-bool IsLocked();
-void SetLocked(bool locked);
-bool IsHidden();
 }
 /// <summary>
 /// The serialized token comes from the XEnum string, not the member name, and the two differ. Arrow
@@ -487,15 +327,6 @@ Transparency = 37,
 Alpha = 38,
 Luminosity = 39,
 }
-internal interface IDefaultsProvider
-{
-System.Nullable<LengthValue> GetDefaultWidth();
-System.Nullable<ColorMode> GetDefaultHeight();
-/// <summary>
-/// Each getter returns null when no default exists, so callers must handle the absent case.
-/// </summary>
-System.Nullable<SampleFormat> GetDefaultMargin();
-}
 /// <summary>
 /// The value is the bit count, and the name suffix is only an ordinal. For example, BI_BITCOUNT_5
 /// is 24 bits per pixel. Read the number, not the name.
@@ -561,11 +392,6 @@ CourierBoldOblique = 12,
 Symbol = 13,
 [CMapResource("GemBox.Pdf.Resources.Core14_AFMs.zip", "ZapfDingbats.afm")]
 ZapfDingbats = 14,
-}
-internal interface IValueContainer<T> : Cloneable, CloneableBase2<Cloneable>
-{
-T GetValue();
-void SetValue(T value);
 }
 internal enum TabAlignment : int
 {
@@ -672,55 +498,8 @@ WavyDouble = 16,
 [GemBox.Xml.XEnum("words")]
 Words = 17,
 }
-internal interface IPdfGraphicsObject
-{
-GemBox.Pdf.Content.PdfMatrix GetMatrix();
-bool IsClosed();
-void SetClosed(bool closed);
-GemBox.Pdf.Content.PdfPathContent GetPathContent();
-TextAppearance GetPathStyle();
-}
-internal interface IPageContentProvider
-{
-PdfCatalog GetContentStream();
-}
-internal interface IPathBuilder
-{
-void BeginPath();
-void MoveTo(System.Numerics.Vector2 point);
-void LineTo(System.Numerics.Vector2 start, System.Numerics.Vector2 end);
-void CubicTo(System.Numerics.Vector2 control1, System.Numerics.Vector2 control2, System.Numerics.Vector2 end);
-void LineToSmooth(System.Numerics.Vector2 point);
-void CloseFigure();
-void EndPath();
-bool TryGetBounds(in Rect2 rect, in Paint paint);
-void Reset();
-void AddSegment(in Rect2 rect);
-DecorationKind3 ToGeometry();
-void AppendArc(DecorationKind3 kind, System.Numerics.Vector2 center, System.Numerics.Vector2 radius, float angle);
-}
 internal enum CoordinateMode : int
 {
 XY = 0,
 Polar = 1,
-}
-internal interface IDocumentModel
-{
-DocumentInfo GetDocumentInfo();
-int PageCount { get; }
-MetadataBase GetSettings();
-int GetRevision();
-IDocumentModel Clone();
-DoubleSize GetPage(int index);
-EdgeThickness GetPageObject(int index, object key);
-void SetPageProperty(int index, object key, object value);
-ImageMetadataBase ApplyPageStyle(int index, ImageMetadataBase style);
-object GetService(System.Type serviceType);
-}
-internal interface IFillFormatProvider : IItemCollection<FillStyleBase>, IEditable<FillStyleBase>, ISourceResolver
-{
-IItemCollection<GemBox.DrawingML.SolidFillFormatData> GetSolidFill();
-IItemCollection<GemBox.DrawingML.PatternFillFormatData> GetPatternFill();
-IItemCollection<GemBox.DrawingML.GradientFillFormatData> GetGradientFill();
-IItemCollection<GemBox.DrawingML.PictureFillFormatData> GetPictureFill();
 }

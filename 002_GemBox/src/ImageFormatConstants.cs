@@ -24,10 +24,10 @@ internal static class ImageFormatConstants
 	public static readonly Dictionary<ColorType, byte[]> BitDepthsByColorType = new Dictionary<ColorType, byte[]>
 	{
 		[ColorType.Grayscale] = [1, 2, 4, 8, 16],
-		[ColorType.Truecolor] = [8, 16],
-		[ColorType.IndexedColor] = [1, 2, 4, 8],
+		[ColorType.Rgb] = [8, 16],
+		[ColorType.Palette] = [1, 2, 4, 8],
 		[ColorType.GrayscaleWithAlpha] = [8, 16],
-		[ColorType.TruecolorWithAlpha] = [8, 16],
+		[ColorType.RgbWithAlpha] = [8, 16],
 	};
 
 	/// <summary>

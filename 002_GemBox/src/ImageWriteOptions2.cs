@@ -31,7 +31,7 @@ internal class ImageWriteOptions2 : IImageSettings {
         marginLeft = value;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public System.Nullable<double> GetHeight() {
+    public System.Nullable<double> GetMarginTop() {
         return height;
     }
     public void SetHeight(System.Nullable<double> value) {

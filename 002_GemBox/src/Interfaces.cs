@@ -17,26 +17,6 @@ internal interface IPdfObjectSource
 	void Release();
 }
 
-/// <summary>
-/// Select and Apply act on the collection's items through a delegate. Callers should check IsEmpty
-/// before relying on a selected value.
-/// </summary>
-internal interface IItemCollection<T> : IEditable<T> where T : FormatDataOwner
-{
-	IEnumerable<T> GetItems();
-	bool IsEmpty();
-	IItemVisitor<T> GetVisitor();
-	void Apply(T item);
-	TValue Select<TValue>(Func<T, TValue> selector);
-	void Apply<TValue>(Action<T, TValue> action, TValue value);
-}
-
-internal interface IQuadProvider
-{
-	PdfQuad GetQuad();
-	string ToString();
-}
-
 internal interface IGraphicsContext
 {
 	void SetSize(int width, int height);
@@ -89,30 +69,6 @@ internal interface IBinarySerializable
 	void Draw(DrawingContext2 context);
 }
 
-internal interface IItemVisitor<T> where T : FormatDataOwner
-{
-	void Accept(IEditable<T> item);
-}
-
-/// <summary>
-/// The cached flag, the URI and the data are set separately. An implementation decides how they
-/// relate to each other.
-/// </summary>
-internal interface IRemoteResource
-{
-	bool IsCached();
-	void SetCached(bool value);
-	Uri GetUri();
-	void SetUri(Uri value);
-	byte[] GetData();
-	void SetData(byte[] value);
-}
-
-internal interface IEnabledState
-{
-	bool IsEnabled();
-}
-
 internal interface IStyleHolder
 {
 	FunctionEvaluator GetStroke();
@@ -126,17 +82,6 @@ internal interface ITextFormatCollection : IItemCollection<TextFormatData>, IEdi
 	IFillFormatProvider GetTextStyle();
 	ILineFormatSource GetTextRun();
 	IFillFormatProvider GetDefaultTextStyle();
-}
-
-internal interface IFlushable
-{
-	void Flush();
-}
-
-internal interface IRenderable
-{
-	bool IsValid();
-	IColorSpace GetColorSpace();
 }
 
 internal interface IBitStreamReader : IFormatContainer, IDrawingMetrics
@@ -161,18 +106,6 @@ internal interface IByteStream : IValueReader, IBinaryWriter
 	void Write(byte[] buffer, int offset, int count);
 }
 
-internal interface IImageSettings
-{
-	bool IsGrayscale();
-	double? GetMarginLeft();
-	double? GetMarginTop();
-	double DpiX { get; }
-	double DpiY { get; }
-	int GetQuality();
-	bool Dither { get; }
-	bool IsProgressive();
-}
-
 internal interface IContentVisitor
 {
 	void Visit(ImageCache cache);
@@ -189,12 +122,4 @@ internal interface IPdfAConformance
 	Brush4? GetConformanceLevel();
 	bool HasXmp();
 	bool HasEmbeddedFiles();
-}
-
-internal interface IFontDataLoader
-{
-	/// <summary>
-	/// Loads the raw font bytes for the given name.
-	/// </summary>
-	byte[] LoadFontData(string name);
 }

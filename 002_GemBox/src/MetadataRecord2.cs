@@ -54,7 +54,7 @@ internal sealed class MetadataRecord2:CloneableBase
     /// <summary>
     /// Clones through the copy constructor.
     /// </summary>
-    public CloneableBase __nb2332646ceda3a97f383f964()
+    public CloneableBase Clone()
     {
         return new MetadataRecord2(this);}
     #endregion

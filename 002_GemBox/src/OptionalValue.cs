@@ -30,7 +30,7 @@ internal sealed class OptionalValue : CloneableBase
 		this.value = value;
 	}
 
-	public CloneableBase __nb2332646ceda3a97f383f964()
+	public CloneableBase Clone()
 	{
 		return new OptionalValue(this);
 	}

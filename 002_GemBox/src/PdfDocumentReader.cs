@@ -6,7 +6,7 @@ internal sealed partial class PdfDocumentReader : PdfDocumentBase {
         LoadOptions = new GemBox.Pdf.PdfLoadOptions {
             ReadOnly = true
         };
-        StartXrefPattern = RegexFactory.CreateRegex(ResourceStrings.ResolveString(1898149758), System.Text.RegularExpressions.RegexOptions.ExplicitCapture | System.Text.RegularExpressions.RegexOptions.CultureInvariant);
+        StartXrefPattern = RegexFactory.Create(ResourceStrings.ResolveString(1898149758), System.Text.RegularExpressions.RegexOptions.ExplicitCapture | System.Text.RegularExpressions.RegexOptions.CultureInvariant);
     }
     protected override PdfHeader ReadXref() {
         return GetDocumentContext().GetContext().ReadHeader(StartXrefPattern);

@@ -33,7 +33,7 @@ internal abstract class ValueHolder<TValue> : ValueBase
 		return data;
 	}
 
-	public virtual T GetAs<T>()
+	public virtual T ReadValue<T>()
 	{
 		// T must be TValue or derive from it; otherwise this throws InvalidCastException before
 		// the value is cast.

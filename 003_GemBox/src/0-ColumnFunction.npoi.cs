@@ -211,10 +211,3 @@ internal sealed class ColumnFunction : BaseTransformPattern
         return inner.GetCountBase(storageIndex);
     }
 }
-
-[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-[global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-[global::System.AttributeUsage(global::System.AttributeTargets.Method | global::System.AttributeTargets.Property | global::System.AttributeTargets.Parameter, Inherited = false)]
-internal sealed class GeneratedCodeMarkerAttribute : Attribute
-{
-}

@@ -441,33 +441,6 @@ internal sealed class SizeTracker
 	}
 }
 
-internal sealed class UintPair
-{
-	private uint first;
-
-	private uint second;
-
-	public uint GetFirst()
-	{
-		return first;
-	}
-
-	public void SetFirst(uint a)
-	{
-		first = a;
-	}
-
-	public uint GetSecond()
-	{
-		return second;
-	}
-
-	public void SetSecond(uint a)
-	{
-		second = a;
-	}
-}
-
 /// <summary>
 /// Holds either a plain string or rich text runs, and the flag records which. A default instance
 /// counts as plain text with a null string.
@@ -1104,26 +1077,5 @@ internal static class ValidationValueCodec
 				throw new SpreadsheetException(StringTable.GetLabel(-535515610));
 			}
 		}
-	}
-}
-
-internal sealed class RecordPlaceholder : RecordBase4
-{
-	public RecordPlaceholder(BinaryRecordReader a)
-	{
-	}
-
-	public RecordPlaceholder()
-	{
-	}
-
-	[SpecialName]
-	public override int GetRecordId()
-	{
-		return 166;
-	}
-
-	protected override void ProcessRecord(BinaryBitWriter a)
-	{
 	}
 }

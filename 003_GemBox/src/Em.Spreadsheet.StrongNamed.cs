@@ -288,22 +288,6 @@ internal sealed class FourByteRecord : RecordBase5
 		writer.Write(GetFourthByte());
 	}
 }
-internal sealed class PlaceholderRecord4 : RecordBase4
-{
-	public PlaceholderRecord4(BinaryRecordReader reader)
-	{
-	}
-
-	public PlaceholderRecord4()
-	{
-	}
-
-	[global::System.Runtime.CompilerServices.SpecialName]
-	public override int GetRecordId()
-	{
-		return 164;
-	}
-}
 internal abstract class EquatableBase<T> : ValueObject, global::System.IEquatable<T> where T : EquatableBase<T>
 {
 	
@@ -564,61 +548,6 @@ internal sealed class MergedRangeRegistry
 		ranges.Clear();
 	}
 }
-internal readonly struct CoordinateScale
-{
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	public readonly byte firstFlag;
-
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	public readonly byte secondFlag;
-
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	public readonly byte thirdFlag;
-
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	public readonly ushort firstOffset;
-
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	public readonly ushort secondOffset;
-
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	public readonly sbyte firstScale;
-
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	public readonly sbyte secondScale;
-
-	public CoordinateScale(byte firstFlag, byte secondFlag, byte thirdFlag, ushort firstOffset, ushort secondOffset, sbyte firstScale, sbyte secondScale)
-	{
-		this.firstFlag = firstFlag;
-		this.secondFlag = secondFlag;
-		this.thirdFlag = thirdFlag;
-		this.firstOffset = firstOffset;
-		this.secondOffset = secondOffset;
-		this.firstScale = firstScale;
-		this.secondScale = secondScale;
-	}
-
-	
-	public int ScaleFirst(int value)
-	{
-		// The offset is applied before the signed scale. For example, value 5 with offset 3 and
-		// scale -2 gives -16. Large values can overflow int without a check.
-		return (value + firstOffset) * firstScale;
-	}
-
-	
-	public int ScaleSecond(int value)
-	{
-		return (value + secondOffset) * secondScale;
-	}
-}
 internal struct NormalizedName : global::System.IEquatable<NormalizedName>
 {
 	
@@ -831,43 +760,6 @@ internal sealed class DateSerialFunction : TripleArgFunction
 		}
 
 		return 1900 + num;
-	}
-}
-[global::System.AttributeUsage(global::System.AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
-internal sealed class SizeAttribute : global::System.Attribute
-{
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	private int size;
-
-	
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	private bool sizeIsVariable;
-
-	
-	public int Size
-	{
-		get
-		{
-			return size;
-		}
-		set
-		{
-			size = value;
-		}
-	}
-
-	
-	public bool SizeIsVariable
-	{
-		get
-		{
-			return sizeIsVariable;
-		}
-		set
-		{
-			sizeIsVariable = value;
-		}
 	}
 }
 internal abstract class DataConverterBase

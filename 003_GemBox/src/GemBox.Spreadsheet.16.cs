@@ -1,32 +1,3 @@
-internal interface IRichTextRun : beo {
-    RichTextValue GetContent();
-    
-    void SetContent(RichTextValue p0);
-    
-    int GetOffset();
-    
-    void SetOffset(int p0);
-    
-    int GetLength();
-    
-    void SetLength(int p0);
-    
-    int GetSize();
-    
-    void SetSize(int p0);
-    
-    int GetWeight();
-    
-    void SetWeight(int p0);
-    
-    short GetColorIndex();
-    
-    void SetColorIndex(short p0);
-    
-    short GetScript();
-    
-    void SetScript(short p0);
-}
 
 /// <summary>
 /// These are the operand kinds of CFF DICT operators. NumberNumber stands for two numbers, and
@@ -87,22 +58,6 @@ internal enum SortOrder {
     MaxToMin = 0,
     
     MinToMax = 1,
-}
-
-/// <summary>
-/// GetTotalLength returns long because the summed length of all blocks can exceed int.MaxValue even
-/// when every block fits in a Memory&lt;T0&gt;.
-/// </summary>
-internal interface IMemoryBlockList<T0> : System.Collections.Generic.IReadOnlyList<System.Memory<T0>>, System.Collections.Generic.IEnumerable<System.Memory<T0>>, System.Collections.IEnumerable, System.Collections.Generic.IReadOnlyCollection<System.Memory<T0>>
-     where T0 : struct {
-    
-    int GetRowCount();
-    
-    long GetTotalLength();
-    
-    bool IsEmpty();
-    
-    erv<T0> GetSequence();
 }
 
 internal enum ClipKind {
@@ -190,11 +145,6 @@ internal enum FieldFlag : int {
     CommitOnSelChange = 67108864
 }
 
-internal interface Comparer2 {
-    
-    bool Matches(Expression p0);
-}
-
 /// <summary>
 /// Bold and italic can't be set one at a time here. They change together through SetFontStyle or
 /// ResetFontStyle.
@@ -274,14 +224,6 @@ internal enum BrushSpec {
     BestCompression = 9,
 }
 
-internal interface FormatDetector {
-    int GetCount();
-    
-    IStringList Decode(System.ReadOnlySpan<byte> p0);
-}
-
-internal delegate void ChangedEventHandler(object sender, ResourceEventArgs e);
-
 internal enum CalculationErrorMode
 {
     
@@ -358,10 +300,6 @@ internal enum ValueFormat : ushort {
     YAdvanceDevice = 128,
 }
 
-internal interface IRefToken {
-    string ResolveName(IFormulaResolver2 p0);
-}
-
 /// <summary>
 /// The members have no explicit values, so they are numbered 0 to 4 in declaration order. Inserting
 /// or reordering members changes the numbers any stored value refers to.
@@ -413,30 +351,6 @@ internal enum BitmapLayout : ushort {
     Chunky = 1,
     
     Planar = 2,
-}
-
-internal interface ImageSource {
-    object DataKey {
-        get;
-    }
-    
-    ImageCodec GetSource();
-    
-    System.IO.Stream OpenStream();
-    
-    double GetWidth();
-    
-    double GetHeight();
-    
-    double GetScale();
-}
-
-internal interface IPixelSource : IIntegerBuffer {
-    int GetRows();
-    
-    int GetColumns();
-    
-    ColorSpace GetCell(int p0, int p1);
 }
 
 /// <summary>
@@ -1099,20 +1013,6 @@ internal enum BitmapCompression2
     BI_CMYKRLE4 = 13,
 }
 
-internal interface SigningOptions {
-    string GetTitle();
-    
-    string GetAuthor();
-    
-    DocumentPermissions GetCreationDate();
-    
-    ExternalSigner GetLanguage();
-    
-    SignatureFlags GetConformance();
-    
-    System.Nullable<PdfVersion> GetModificationDate();
-}
-
 /// <summary>
 /// These are GDI ExtTextOut option bits. With ETO_GLYPH_INDEX the string holds glyph indices
 /// instead of characters. With ETO_PDY the spacing array holds an x and y pair per character, so it
@@ -1193,46 +1093,6 @@ internal enum BorderSides {
     Cross = 192,
 }
 
-/// <summary>
-/// The labels are the CMap names for each character collection. Unknown carries a null label.
-/// </summary>
-internal enum CidCollection
-{
-    
-    [ValueLabel(null, false)]
-    Unknown = 0,
-    
-    [ValueLabel("Adobe-GB1-UCS2", false)]
-    [dde("GemBox.Pdf.Resources.mapping-resources-pdf-master.zip", "pdf2unicode/Adobe-GB1-UCS2")]
-    Adobe_GB1_UCS2 = 1,
-    
-    [ValueLabel("Adobe-CNS1-UCS2", false)]
-    [dde("GemBox.Pdf.Resources.mapping-resources-pdf-master.zip", "pdf2unicode/Adobe-CNS1-UCS2")]
-    Adobe_CNS1_UCS2 = 2,
-    
-    [ValueLabel("Adobe-Japan1-UCS2", false)]
-    [dde("GemBox.Pdf.Resources.mapping-resources-pdf-master.zip", "pdf2unicode/Adobe-Japan1-UCS2")]
-    Adobe_Japan1_UCS2 = 3,
-    
-    [ValueLabel("Adobe-Korea1-UCS2", false)]
-    [dde("GemBox.Pdf.Resources.mapping-resources-pdf-master.zip", "pdf2unicode/Adobe-Korea1-UCS2")]
-    Adobe_Korea1_UCS2 = 4,
-}
-
-internal interface IResourceLookup {
-    System.Collections.Generic.IEnumerable<TextRun2> GetAll();
-    
-    TextRun2 Get(string name);
-    
-    bool TryGet(string name, out TextRun2 style);
-    
-    System.Collections.Generic.IEnumerable<TextRun2> GetAllForCulture(System.Globalization.CultureInfo culture);
-    
-    TextRun2 GetForCulture(string name, System.Globalization.CultureInfo culture);
-    
-    bool TryGetForCulture(string name, System.Globalization.CultureInfo culture, out TextRun2 style);
-}
-
 internal enum ImageColorType : byte {
     
     BlackAndWhite = 0,
@@ -1272,22 +1132,6 @@ internal enum FloodFillMode2 : uint {
     FLOODFILLBORDER = 0,
     
     FLOODFILLSURFACE = 1,
-}
-
-internal interface IndexList {
-    Expression GetRow(int index);
-    
-    int GetRowCount();
-}
-
-internal interface PivotKey {
-    INodeLink GetStream();
-}
-
-internal interface IFormatSource {
-    System.Nullable<BitDepth2> GetKey();
-    
-    CompressionMode GetFormat();
 }
 
 internal enum PenStyle : uint {

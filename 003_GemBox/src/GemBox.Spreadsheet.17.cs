@@ -59,10 +59,6 @@ internal enum SourceKind
 {
     Procedural = 0, Document = 1, Class = 2, Designer = 3
 }
-interface INativeWrapper
-{
-    Configuration GetConfiguration();
-}
 internal enum ConversionMode
 {
     None = 0, Explicit = 1, Implicit = 2
@@ -70,11 +66,6 @@ internal enum ConversionMode
 enum Visibility
 {
     Visible = 0, Hidden = 1, VeryHidden = 2
-}
-internal interface IElementConverter
-{
-    IAnchoredObject ConvertBorder(BorderSide2 side);
-    ConvertedStroke ConvertStroke(BorderSide2 side);
 }
 enum ImageDataKind : byte
 {
@@ -94,10 +85,6 @@ enum ContentOperator
     /// by token text will miss it.
     /// </summary>
     SetLineWidth = 'w', SetLineCap = 'J', SetLineJoin = 'j', SetMiterLimit = 'M', SetDashPattern = 'd', SetRenderingIntent = 'r' + ('i' << 8), SetFlatness = 'i', SetGraphicsState = 'g' + ('s' << 8), SaveState = 'q', RestoreState = 'Q', ConcatMatrix = 'c' + ('m' << 8), MoveTo = 'm', LineTo = 'l', CurveTo = 'c', CurveToStart = 'v', CurveToEnd = 'y', ClosePath = 'h', AppendRectangle = 'r' + ('e' << 8), StrokePath = 'S', CloseStrokePath = 's', FillPath = 'f', [Obsolete("Use f instead.")] FillPathLegacy = 'F', f_star = 'f' + ('*' << 8), FillAndStrokePath = 'B', B_star = 'B' + ('*' << 8), CloseFillAndStroke = 'b', b_star = 'b' + ('*' << 8), EndPath = 'n', ClipNonZero = 'W', W_star = 'W' + ('*' << 8), BeginText = 'B' + ('T' << 8), EndText = 'E' + ('T' << 8), SetCharSpacing = 'T' + ('c' << 8), SetWordSpacing = 'T' + ('w' << 8), SetHorizontalScale = 'T' + ('z' << 8), SetLeading = 'T' + ('L' << 8), SetFont = 'T' + ('f' << 8), SetTextRenderMode = 'T' + ('r' << 8), SetTextRise = 'T' + ('s' << 8), MoveTextPosition = 'T' + ('d' << 8), MoveTextPositionSetLeading = 'T' + ('D' << 8), SetTextMatrix = 'T' + ('m' << 8), T_star = 'T' + ('*' << 8), ShowText = 'T' + ('j' << 8), _apos = '\'', Quote = '"', ShowTextAdjusted = 'T' + ('J' << 8), SetGlyphWidth = 'd' + ('0' << 8), SetGlyphWidthBounds = 'd' + ('1' << 8), SetStrokeColorSpace = 'C' + ('S' << 8), SetFillColorSpace = 'c' + ('s' << 8), SetStrokeColor = 'S' + ('C' << 8), SetStrokeColorExtended = 'S' + ('C' << 8) + ('N' << 16), SetFillColor = 's' + ('c' << 8), SetFillColorExtended = 's' + ('c' << 8) + ('n' << 16), SetStrokeGray = 'G', SetFillGray = 'g', SetStrokeRgb = 'R' + ('G' << 8), SetFillRgb = 'r' + ('g' << 8), SetStrokeCmyk = 'K', SetFillCmyk = 'k', ShadeFill = 's' + ('h' << 8), BeginInlineImage = 'B' + ('I' << 8), InlineImageData = 'I' + ('D' << 8), EndInlineImage = 'E' + ('I' << 8), PaintXObject = 'D' + ('o' << 8), MarkPoint = 'M' + ('P' << 8), MarkPointProperties = 'D' + ('P' << 8), BeginMarkedContent = 'B' + ('M' << 8) + ('C' << 16), BeginMarkedContentProperties = 'B' + ('D' << 8) + ('C' << 16), EndMarkedContent = 'E' + ('M' << 8) + ('C' << 16), BeginCompatibility = 'B' + ('X' << 8), EndCompatibility = 'E' + ('X' << 8)
-}
-interface ISegmentVisitor
-{
-    void Visit(DocumentDescriptor descriptor);
 }
 enum FeatureFlags
 {
@@ -131,14 +118,6 @@ enum SignatureLevel
     /// </summary>
     None = 0, PAdES_B_B = 1, PAdES_B_T = 2, PAdES_B_LT = 3, PAdES_B_LTA = 4
 }
-interface IPropertyHolder
-{
-    bool IsLocked();
-    void SetLocked(bool value);
-    ImageSize GetBag();
-    FontHandle GetValueSet();
-    VerticalAlignment4 GetOptionSet();
-}
 enum CapKind : byte
 {
     /// <summary>
@@ -153,14 +132,6 @@ internal enum DibColorMode : uint
     /// as a uint.
     /// </summary>
     DIB_RGB_COLORS = 0u, DIB_PAL_COLORS = 1u, DIB_PAL_INDICES = 2u
-}
-interface IContentWriter
-{
-    ContentOperator GetOperator();
-    PdfOperatorCategory GetGlyphSource();
-    int GetOffset();
-    OperatorResult ReadEntry(OperandList operands);
-    void WriteEntry(OperandList operands, OperandWriter writer);
 }
 internal enum ClearMode
 {
@@ -198,13 +169,6 @@ delegate void SpanTransform(ReadOnlySpan<double> source, Span<double> destinatio
 enum OutputTarget
 {
     Screen = 0, Printer = 1
-}
-interface IFillFormats : IDataSeries<FillDescriptor>, FormatTarget<FillDescriptor>, IShapeSource
-{
-    IDataSeries<SolidFillFormatData> GetSolidFill();
-    IDataSeries<PatternFillFormatData> GetPatternFill();
-    IDataSeries<GradientFillFormatData> GetGradientFill();
-    IDataSeries<PictureFillFormatData> GetPictureFill();
 }
 interface ICounterSet
 {
@@ -258,100 +222,6 @@ interface IFontProperties
     short Boldweight { get; set; }
     bool IsBold { get; set; }
 }
-internal interface IHasName : Expression
-{
-    string GetName();
-}
-interface IShapeFormat : IColorProperty, IShapeContainer
-{
-    void SetFillFormat(LineData value);
-    void SetLineFormat(ShapeGeometry2 value);
-    bool GetVisible();
-    void SetVisible(bool value);
-    ColorValue2 GetFillColor();
-    void SetFillColor(ColorValue2 value);
-    double GetOpacity();
-    void SetOpacity(double value);
-    FillRule2 GetGradientStops();
-    void SetGradientStops(FillRule2 value);
-    void SetShadow(ShadowData value);
-    bool GetShadowVisible();
-    void SetShadowVisible(bool value);
-    ColorValue2 GetShadowType();
-    void SetShadowType(ColorValue2 value);
-    double GetShadowBlur();
-    void SetShadowBlur(double value);
-    double GetShadowDistance();
-    void SetShadowDistance(double value);
-    LineCap2 GetGlow();
-    void SetGlow(LineCap2 value);
-    StrokeJoin GetJoin();
-    void SetJoin(StrokeJoin value);
-    double GetLineWidth();
-    void SetLineWidth(double value);
-    FontDescriptor2 GetLineMode();
-    void SetLineMode(FontDescriptor2 value);
-    bool GetDashed();
-    void SetDashed(bool value);
-    void SetReflection(GraphicsState value);
-    bool GetSoftEdge();
-    void SetSoftEdge(bool value);
-    bool GetBevel();
-    void SetBevel(bool value);
-    bool GetCompound();
-    void SetCompound(bool value);
-    ShapeBounds2 Bounds { get; }
-    CellReference2 TryGetScale(out double value);
-    void SetScale(CellReference2 reference, double value);
-    double GetRotation();
-    void SetRotation(double value);
-    double GetOffsetX();
-    void SetOffsetX(double value);
-    double GetOffsetY();
-    void SetOffsetY(double value);
-    double GetInsetLeft();
-    void SetInsetLeft(double value);
-    double GetInsetTop();
-    void SetInsetTop(double value);
-    bool GetWrapText();
-    void SetWrapText(bool value);
-    bool GetAutoFit();
-    void SetAutoFit(bool value);
-    FillRule2 GetTextGradient();
-    void SetTextGradient(FillRule2 value);
-    void SetTextFormat(GraphicsState2 value);
-    MatrixSpec GetAnchor();
-    void SetAnchor(MatrixSpec value);
-    Value2 GetLeftPosition();
-    void SetLeftPosition(Value2 value);
-    Value2 GetTopPosition();
-    void SetTopPosition(Value2 value);
-    bool GetLocked();
-    void SetLocked(bool value);
-    PdfName GetTextBody();
-    void SetTextBody(PdfName value);
-    void SetHyperlink(ExtendedGraphicsState value);
-    bool GetHidden();
-    void SetHidden(bool value);
-    bool GetPrintable();
-    void SetPrintable(bool value);
-    int GetZOrder();
-    void SetZOrder(int value);
-    Value2 GetWidthAnchor();
-    void SetWidthAnchor(Value2 value);
-    Value2 GetHeightAnchor();
-    void SetHeightAnchor(Value2 value);
-    Value2 GetRightAnchor();
-    void SetRightAnchor(Value2 value);
-    Value2 GetBottomAnchor();
-    void SetBottomAnchor(Value2 value);
-    System.Nullable<ColorValue> GetOptionalColor();
-    void SetOptionalColor(System.Nullable<ColorValue> value);
-    double GetCornerRadius();
-    void SetCornerRadius(double value);
-    double GetAspectRatio();
-    void SetAspectRatio(double value);
-}
 enum CellPattern
 {
     /// <summary>
@@ -390,11 +260,6 @@ internal enum FilterType2
 enum BreakOpportunity
 {
     BreakRestrained = 0, BreakPossible = 1, BreakDesired = 2, BreakAlways = 3
-}
-interface ILayoutEngine : IPixelSource, IIntegerBuffer
-{
-    LayoutResult Layout(int start, int count, int flags, ColorSpace colorSpace, LayoutResult result);
-    LayoutResult Relayout(int start, int count, int flags, ColorSpace colorSpace, LayoutResult result);
 }
 internal enum JpegMarker : byte
 {
@@ -676,21 +541,6 @@ internal enum FontFlags
     /// </summary>
     None = 0, FixedPitch = 1, Serif = 2, Symbolic = 4, Script = 8, Nonsymbolic = 32, Italic = 64, AllCap = 65536, SmallCap = 131072, ForceBold = 262144
 }
-interface IBinarySerializable
-{
-    /// <summary>
-    /// Read and Write should handle the same fields in the same order, so that a written object can
-    /// be read back.
-    /// </summary>
-    void Read(BinaryReader reader);
-    void Write(BinaryWriter writer);
-    string GetKey();
-    void WriteTo(SerializationContext context);
-}
-interface IFactory2
-{
-    WorksheetItem Create(ChartContext context, Book book);
-}
 enum StrokeJoin
 {
     Miter = 0, Round = 1, Bevel = 2
@@ -698,16 +548,4 @@ enum StrokeJoin
 enum LineCap
 {
     Polygon = 0, Joined = 1, Butt = 2, Square = 3, Round = 4
-}
-interface ISheetImage
-{
-    void Resize();
-    void Resize(double widthFactor);
-    void Resize(double widthFactor, double heightFactor);
-    IClientAnchor GetPreferredSize();
-    IClientAnchor GetPreferredSize(double widthFactor, double heightFactor);
-    DataRecord GetImageDimension();
-    PictureData PictureData { get; }
-    IClientAnchor ClientAnchor { get; }
-    RowSource Sheet { get; }
 }

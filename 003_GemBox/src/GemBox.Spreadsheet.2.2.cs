@@ -1,28 +1,3 @@
-internal sealed class RecordOne : RecordBase4
-{
-    public RecordOne(BinaryRecordReader a)
-    {
-    }
-
-    public RecordOne()
-    {
-    }
-
-    /// <summary>
-    /// The record id identifies this type on write, and the record carries no payload of its own.
-    /// </summary>
-    public override int GetRecordId() => 278;
-}
-
-internal sealed class RecordTwo : RawPayloadRecord
-{
-    public RecordTwo(BinaryRecordReader a)
-        : base(a)
-    {
-    }
-
-    public override int GetRecordId() => 595;
-}
 
 internal sealed class ScaledRecord : RecordBase4
 {
@@ -296,21 +271,6 @@ internal sealed class ShortValueList : AdvanceWidths
     /// </summary>
     [System.Runtime.CompilerServices.IndexerName("deeu")]
     public int this[int a] => this.values[a];
-}
-
-internal readonly struct TokenEntry
-{
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly ushort Code;
-
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly string Text;
-
-    public TokenEntry(ushort a, string b)
-    {
-        this.Code = a;
-        this.Text = b;
-    }
 }
 
 internal sealed class FloatArrayRecord : AffineMatrix2

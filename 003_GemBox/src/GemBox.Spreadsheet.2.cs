@@ -315,57 +315,6 @@ internal sealed class FunctionDescriptors : dje_zEKLT8L6FUVP7RDLNEX5658AQ83F3FJB
     public FunctionDescriptors() { }
 }
 
-internal sealed class Interner<T> {
-    private readonly System.Collections.Generic.Dictionary<T, T> items = new System.Collections.Generic.Dictionary<T, T>();
-
-    public Interner() { }
-
-    /// <summary>
-    /// Returns the first stored instance equal to the value, so equal values share one instance. A
-    /// new value is stored and returned as is. Equality follows the default comparer of T.
-    /// </summary>
-    public T Intern(T value) {
-        T existing;
-        if (!items.TryGetValue(value, out existing)) {
-            items.Add(value, existing = value);
-        }
-        return existing;
-    }
-}
-
-internal readonly struct TaggedValue3<T> {
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T value;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly string tag;
-
-    /// <summary>
-    /// The tag is optional and defaults to null.
-    /// </summary>
-    public TaggedValue3(T value, string tag = null) {
-        this.value = value;
-        this.tag = tag;
-    }
-
-    public T GetValue() {
-        return value;
-    }
-
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public string Tag {
-        get { return tag; }
-    }
-}
-
-internal sealed class UnknownRecord : RawPayloadRecord {
-    public UnknownRecord(BinaryRecordReader reader) : base(reader) { }
-
-    [System.Runtime.CompilerServices.SpecialName]
-    public override int GetRecordId() {
-        return 660;
-    }
-}
-
 /// <summary>
 /// Registers the logical worksheet functions. The two numbers after each name are the minimum and
 /// maximum argument counts; the index set and the trailing string are passed through to the

@@ -158,36 +158,6 @@ internal readonly ref partial struct ByteRunCounter
     #endregion
     #endregion
 }
-internal static class BinaryFormatter
-{
-    #region Methods
-    #region Public
-    /// <summary>
-    /// Zeros are added on the right, not the left, so ToBinaryPadded(5, 5) gives "10100". A
-    /// negative int gives its full 32-digit two's-complement form, which is already wider than most
-    /// widths.
-    /// </summary>
-    public static string ToBinaryPadded(int value, int width)
-    {
-        string binary = System.Convert.ToString(value, 2);
-
-        if (binary.Length < width)
-            binary += new string('0', width - binary.Length);
-
-        return binary;
-    }
-    public static string ToBinaryPadded(byte value, int width)
-    {
-        string binary = System.Convert.ToString(value, 2);
-
-        if (binary.Length < width)
-            binary += new string('0', width - binary.Length);
-
-        return binary;
-    }
-    #endregion
-    #endregion
-}
 internal sealed class ItemAccessor : IGeometryStore
 {
     #region Constructors
@@ -718,32 +688,6 @@ internal sealed class LittleEndianHelper : BinaryHelperBase
     /// little-endian machine; the same holds for ReadUInt64 on a buffer.
     /// </summary>
     public static ulong ReadUInt64FromStream(System.IO.Stream stream) => System.BitConverter.ToUInt64(ReadExactBytes(stream, 8), 0);
-    #endregion
-    #endregion
-}
-internal class NullHandler
-{
-    #region Constructors
-    public NullHandler()
-    {
-    }
-    #endregion
-    #region Fields
-    public static readonly NullHandler Instance = new NullHandler();
-    #endregion
-    #region Methods
-    #region Public virtual
-    /// <summary>
-    /// The base handler never reports a null value and never resolves; TryWrite always throws
-    /// unless a subclass overrides it.
-    /// </summary>
-    public virtual bool IsNullValue() => false;
-    public virtual bool TryResolve(int value, out int result)
-    {
-        result = default(int);
-        return false;
-    }
-    public virtual bool TryWrite(int value, out int result) => throw new System.NotSupportedException();
     #endregion
     #endregion
 }

@@ -501,19 +501,6 @@ internal sealed class SheetDimensions : RecordBase5
 	private bool hasFlag;
 }
 
-internal sealed class LimitedSizeRecord : RawPayloadRecord
-{
-	public LimitedSizeRecord(BinaryRecordReader reader) : base(reader)
-	{
-	}
-
-	[SpecialName]
-	public override int GetRecordId()
-	{
-		return 500;
-	}
-}
-
 internal abstract class CalcValue
 {
 	public abstract CellValueType2 GetValueType();

@@ -877,22 +877,6 @@ internal static class CultureFormatter
 	}
 }
 
-internal sealed class DefaultLimits : RecordBase4
-{
-	public DefaultLimits(BinaryRecordReader reader)
-	{
-	}
-	
-	public DefaultLimits()
-	{
-	}
-	
-	public override int GetRecordId()
-	{
-		return 160;
-	}
-}
-
 /// <summary>
 /// Walks the entries of a compound document and hands each stream to the jobs registered for its
 /// name. Jobs must be added before Load, which sets started and then rejects further AddJob calls.

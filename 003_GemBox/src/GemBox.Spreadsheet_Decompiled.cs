@@ -530,26 +530,6 @@ internal sealed class TextRecord6 : RecordBase4
 		writer.WriteString(GetText());
 	}
 }
-internal sealed class MarkerRecord : RecordBase4
-{
-	public MarkerRecord(BinaryRecordReader reader)
-	{
-	}
-
-	public MarkerRecord()
-	{
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	public override int GetRecordId()
-	{
-		return 140;
-	}
-
-	protected override void ProcessRecord(BinaryBitWriter writer)
-	{
-	}
-}
 internal sealed class CharacterToken : CalcValue
 {
 	private readonly string value;

@@ -4,36 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
-internal interface IPackageSource
-{
-    ObjectCollectionBase Source { get; }
-
-    bool IsReadOnly();
-
-    IPackageHeader Header { get; }
-
-    bool IsValid();
-
-    void Load(Stream stream);
-
-    void Save();
-}
-
-/// <summary>
-/// This combines pixel access with an integer buffer. ToLinear and ToEncoded convert in opposite
-/// directions, and ApplyInverse reverses ApplyTransform for the same arguments.
-/// </summary>
-internal interface IPixelMapper : IPixelSource, IIntegerBuffer
-{
-    int ToLinear(int value);
-
-    int ToEncoded(int value);
-
-    LayoutResult ApplyTransform(int x, int y, int count, ColorSpace colorSpace, LayoutResult result);
-
-    LayoutResult ApplyInverse(int x, int y, int count, ColorSpace colorSpace, LayoutResult result);
-}
-
 /// <summary>
 /// Values are bit flags meant to be OR-ed together. EncryptContent (3) is EncryptStrings |
 /// EncryptStreams, and EncryptAll (15) is 1 | 2 | 4 | 8, so a new single flag must take the next
@@ -59,19 +29,6 @@ internal enum MetadataVersion : int
     METAVERSION300 = 768,
 }
 
-/// <summary>
-/// Segment exposes the backing array range, and GetPool returns the pool it came from. A null
-/// length in Slice is passed on as "no explicit length".
-/// </summary>
-internal interface IBuffer<T> : IDisposable
-{
-    ArrayPool<T> GetPool();
-
-    ArraySegment<T> Segment { get; }
-
-    IDataCursor<T> Slice(int? length);
-}
-
 internal enum ExportFilter : int
 {
     All = 0,
@@ -79,37 +36,11 @@ internal enum ExportFilter : int
     Exclude = 2,
 }
 
-/// <summary>
-/// Both type parameters are covariant (out), so they may appear only as return types, never as
-/// parameters. The class constraints are what allow the variance conversion.
-/// </summary>
-internal interface IDualSource<out TPrimary, out TSecondary> : IKeyedSource<TPrimary>, IStringList, IValidatable
-    where TPrimary : class
-    where TSecondary : class
-{
-    TSecondary GetSecondary();
-}
-
 internal enum CellNavigation : int
 {
     None = 0,
     Tab = 1,
     NextCell = 2,
-}
-
-/// <summary>
-/// T must derive from EquatableBase&lt;T&gt;, which lets stored values be compared for equality by
-/// value.
-/// </summary>
-internal interface IHolder<T> : IAnnotationHolder where T : EquatableBase<T>
-{
-    T GetValue();
-
-    void SetValue(T value);
-
-    TValue GetConverted<TValue>(Converter<T, TValue> converter);
-
-    void SetValue(Action<T> update);
 }
 
 /// <summary>
@@ -125,21 +56,6 @@ internal interface ITextCodec
     int EncodeInto(ReadOnlySpan<char> chars, byte[] buffer, int offset);
 
     string Decode(byte[] buffer, int offset, int count);
-}
-
-internal interface IGeometryStore
-{
-    ValueDescriptor GetRoot();
-
-    void Draw(IColorProperty color, ClipShape clip);
-
-    Value2 GetNode(GraphicsStateCache state);
-
-    void SetNode(GraphicsStateCache state, Value2 node);
-
-    bool AreEqual(Value2 first, Value2 second);
-
-    int GetDepth(Value2 node);
 }
 
 internal enum PageOrder : int
@@ -174,13 +90,6 @@ internal enum ImageFlags : int
     RgbOrder = 16,
 }
 
-internal interface IBrushTarget
-{
-    void BindStyle(Reader reader);
-
-    void UnbindStyle(BinaryStringWriter writer);
-}
-
 internal enum ToggleState : int
 {
     None = 0,
@@ -199,16 +108,6 @@ internal interface IBoundsCheck : ICounterSet
     bool IsInRange(int start, int end);
 
     int GetBound(int index);
-}
-
-/// <summary>
-/// SpecialName on Current marks the method with the metadata special-name flag that compilers use
-/// for accessor methods.
-/// </summary>
-internal interface IValueSource<T> : IIteratorCursor, IDisposableHandle
-{
-    [System.Runtime.CompilerServices.SpecialName]
-    T Current();
 }
 
 /// <summary>
@@ -239,119 +138,6 @@ internal enum ControlCharKind : int
     ClearedLineBreak = 2,
     CarriageReturn = 3,
     Blank = 4,
-}
-
-internal interface IPropertyBag
-{
-    AlignmentMode? GetAlignment();
-
-    BorderSpec? GetBorder();
-
-    FilterType2? GetFont();
-
-    BrushSpec GetBrush();
-
-    int GetIndent();
-
-    float? GetScale();
-
-    ContextType GetPaint();
-
-    byte GetLevel();
-
-    ShadowSpec? GetShadow();
-
-    bool IsEnabled();
-
-    ChunkSkipFlags? GetPattern();
-
-    ThemeSpec GetTheme();
-}
-
-internal interface IStorageRecord : IComparable, ISortableItem
-{
-    int Index();
-
-    void SetIndex(int index);
-
-    byte[] Data();
-
-    void SetData(byte[] data);
-
-    byte[] Key();
-
-    string Label();
-
-    int Count();
-
-    void SetCount(int count);
-
-    byte[] Signature();
-
-    void SetSignature(byte[] signature);
-
-    string Title();
-
-    ushort Code();
-
-    void SetCode(ushort code);
-
-    void Import(Stream stream, ImportOptions options);
-
-    int Version();
-
-    void SetVersion(int version);
-
-    void SetTitle(string title);
-
-    int Revision();
-
-    void SetRevision(int revision);
-
-    long Timestamp();
-
-    void SetTimestamp(long timestamp);
-
-    int Size();
-
-    void SetSize(int size);
-
-    int Offset();
-
-    void SetOffset(int offset);
-
-    BinaryColor Owner();
-
-    void SetOwner(BinaryColor owner);
-
-    RegionRange Region();
-
-    void SetRegion(RegionRange region);
-
-    Guid Identifier();
-
-    void SetIdentifier(Guid identifier);
-
-    void Export(Stream stream);
-}
-
-internal interface IDirectoryEntry : External.NPOI.POIFS.FileSystem.Entry, IEnumerable<External.NPOI.POIFS.FileSystem.Entry>, IEnumerable
-{
-    IEnumerator<External.NPOI.POIFS.FileSystem.Entry> EnumerateEntries();
-
-    List<string> ListNames();
-
-    bool IsEmpty();
-
-    int EntryCount();
-
-    IDirectoryEntry GetEntry(string name);
-
-    ByteStorage Document();
-
-    void SetDocument(ByteStorage document);
-
-    bool HasEntry(string name);
 }
 
 internal enum TextSide : int
@@ -787,113 +573,6 @@ internal enum SignatureSubFilter : int
     RFC3161 = 5,
 }
 
-/// <summary>
-/// Sheets are addressed both by zero-based position and by name. SetSheetHidden takes either a
-/// Visibility value or a raw integer.
-/// </summary>
-internal interface IWorkbook
-{
-    int ActiveSheetIndex { get; }
-
-    int FirstVisibleTab { get; set; }
-
-    void SetSheetOrder(string sheetName, int position);
-
-    void SetSelectedTab(int index);
-
-    void SetActiveSheet(int sheetIndex);
-
-    string GetSheetName(int sheetIndex);
-
-    void SetSheetName(int sheetIndex, string name);
-
-    int GetSheetIndex(string name);
-
-    int GetSheetIndex(RowSource sheet);
-
-    RowSource CreateSheet();
-
-    RowSource CreateSheet(string sheetName);
-
-    RowSource CloneSheet(int sheetIndex);
-
-    int NumberOfSheets { get; }
-
-    RowSource GetSheetAt(int index);
-
-    RowSource GetSheet(string name);
-
-    void RemoveSheetAt(int index);
-
-    IEnumerator GetEnumerator();
-
-    void SetRepeatingRowsAndColumns(int sheetIndex, int startColumn, int endColumn, int startRow, int endRow);
-
-    IFontProperties CreateFont();
-
-    IFontProperties FindFont(short boldWeight, short color, short fontHeight, string name, bool italic, bool strikeout, ScriptPosition2 typeOffset, UnderlineStyle2 underline);
-
-    short NumberOfFonts { get; }
-
-    IFontProperties GetFontAt(short index);
-
-    CellStyleRecord CreateCellStyle();
-
-    short NumCellStyles { get; }
-
-    CellStyleRecord GetCellStyleAt(short index);
-
-    void Write(Stream stream);
-
-    int NumberOfNames { get; }
-
-    DefinedNameData GetName(string name);
-
-    DefinedNameData GetNameAt(int nameIndex);
-
-    DefinedNameData CreateName();
-
-    int GetNameIndex(string name);
-
-    void RemoveName(int index);
-
-    void RemoveName(string name);
-
-    int LinkExternalWorkbook(string name, IWorkbook workbook);
-
-    void SetPrintArea(int sheetIndex, string reference);
-
-    void SetPrintArea(int sheetIndex, int startColumn, int endColumn, int startRow, int endRow);
-
-    string GetPrintArea(int sheetIndex);
-
-    void RemovePrintArea(int sheetIndex);
-
-    MissingCellPolicyKind MissingCellPolicy { get; set; }
-
-    IFormatLookup CreateDataFormat();
-
-    int AddPicture(byte[] pictureData, PictureFormat format);
-
-    IList GetAllPictures();
-
-    CreationHelper GetCreationHelper();
-
-    bool IsHidden { get; set; }
-
-    bool IsSheetHidden(int sheetIndex);
-
-    bool IsSheetVeryHidden(int sheetIndex);
-
-    void SetSheetHidden(int sheetIndex, Visibility visibility);
-
-    void SetSheetHidden(int sheetIndex, int hidden);
-
-    void AddToolPack(SourceProvider toolPack);
-
-    void Close();
-}
-
 internal enum NullabilityKind : int
 {
     Unknown = 0,
@@ -938,167 +617,6 @@ internal enum EncryptionFeatures : int
     fAgile = 64,
 }
 
-internal interface IVectorCanvas : IDisposable
-{
-    void SetLineWidth(double width);
-
-    void SetPen(LineCap2 pen);
-
-    void SetBrush(StrokeJoin brush);
-
-    void SetOpacity(double opacity);
-
-    void SetFont(FontDescriptor2 font);
-
-    void SetTransform(MatrixSpec matrix);
-
-    void SetMiterLimit(double limit);
-
-    void SetClipPath(ClipShape clip);
-
-    void SaveState();
-
-    void RestoreState();
-
-    void Concatenate(double a, double b, double c, double d, double e, double f);
-
-    void MoveTo(ColorValue point);
-
-    void CurveTo(ColorValue control1, ColorValue control2, ColorValue end);
-
-    void QuadraticCurveTo(ColorValue control, ColorValue end);
-
-    void ArcTo(ColorValue radius, ColorValue end);
-
-    void ClosePath();
-
-    void AddArc(ColorValue center, double startAngle, double sweepAngle);
-
-    void BeginPath();
-
-    void EndPath();
-
-    void Stroke();
-
-    void Fill();
-
-    void FillAndStroke();
-
-    void ClipToPath();
-
-    void Flush();
-
-    void ResetTransform();
-
-    void Clear();
-
-    void BeginGroup();
-
-    void EndGroup();
-
-    void Push();
-
-    void Pop();
-
-    void Restart();
-
-    void SetFlatness(double flatness);
-
-    void SetSpacing(double spacing);
-
-    void SetDashPhase(double phase);
-
-    void SetRise(double rise);
-
-    void SetDash(CellReference2 pattern, double phase);
-
-    void SetJoin(PaintOperation operation);
-
-    void SetAlpha(double alpha);
-
-    void LineTo(ColorValue point);
-
-    void ShowPoint(ColorValue point);
-
-    void SetTextMatrix(double a, double b, double c, double d, double e, double f);
-
-    void LineTo();
-
-    void DrawShape(ImageRef image);
-
-    void DrawImage(ImageRef image);
-
-    void DrawImage(double x, double y, ImageRef image);
-
-    void DrawInlineImage(ImageRef image);
-
-    void Polyline(ColorValue point);
-
-    void Polyline(ColorValue first, ColorValue second, ColorValue third);
-
-    void DrawText(ColorSpaceConverter text);
-
-    void DrawTextRun(ColorSpaceConverter text);
-
-    void AddValues(IList<double> values);
-
-    void AddValues(IList<double> values, KeyValue key);
-
-    void InsertValues(IList<double> values);
-
-    void InsertValues(IList<double> values, KeyValue key);
-
-    void AddValues(double value);
-
-    void InsertValues(double value);
-
-    void AddValues(double first, double second, double third);
-
-    void InsertValues(double first, double second, double third);
-
-    void AddValues(double first, double second, double third, double fourth);
-
-    void InsertValues(double first, double second, double third, double fourth);
-
-    void Apply(CellValue4 value);
-
-    void SetColorKey(ColorKeyName key);
-
-    void Apply(TextStyle style);
-
-    void FillRegion(TextWrapper region);
-
-    void FillRegion(TextWrapper region, MarkData mark);
-
-    void StrokeRegion(TextWrapper region);
-
-    void StrokeRegion(TextWrapper region, MarkData mark);
-
-    void ResetClip();
-
-    void BeginShape();
-
-    void EndShape();
-
-    void AddProgressHandler(EventHandler<ChangeEventArgs> handler);
-
-    void RemoveProgressHandler(EventHandler<ChangeEventArgs> handler);
-
-    void AddCompleteHandler(EventHandler handler);
-
-    void RemoveCompleteHandler(EventHandler handler);
-
-    void EmbedResource(ResourceRef resource, OperatorResult result);
-
-    void SetMetadata(string key, OperandList operands);
-
-    void Commit();
-
-    void SetComment(string comment);
-}
-
-internal delegate void ChangeHandler(object sender, DataChangedEventArgs e);
-
 /// <summary>
 /// The cache argument of GetConverted chooses whether a converted result may be kept for later
 /// calls.
@@ -1124,17 +642,6 @@ internal enum RegionOp : uint
     RGN_XOR = 3u,
     RGN_DIFF = 4u,
     RGN_COPY = 5u,
-}
-
-internal interface IChartModel
-{
-    TextRunCollection GetLegend();
-
-    AxisCollection GetAxes();
-
-    GlyphRun3 GetSeriesAt(int index);
-
-    Boundary GetBoundaryAt(int index);
 }
 
 internal enum CursorKind : int
@@ -1183,31 +690,6 @@ internal enum CompressionPredictor : int
     PNGAverageOnAllRows = 13,
     PNGPaethOnAllRows = 14,
     PNGOptimum = 15,
-}
-
-internal interface ISeriesOptions : IFontSource
-{
-    ICollectionItem GetMarker();
-
-    void SetMarker(ICollectionItem marker);
-
-    bool IsVisible();
-
-    bool IsSmooth();
-
-    bool IsStacked();
-
-    bool IsInverted();
-
-    IAxisItem GetAxis();
-
-    ConversionMode GetConversionMode();
-
-    FormElement GetElement();
-
-    FormatSpec GetFormat();
-
-    void ApplyOptions(BindingContext context);
 }
 
 /// <summary>

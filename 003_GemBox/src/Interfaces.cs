@@ -5,21 +5,6 @@ using System.IO;
 using System.Numerics;
 using GemBox.Spreadsheet.Charts;
 
-/// <summary>
-/// The width written is set by the method name, not the parameter type. WriteByte and WriteShort
-/// both take int, so callers must choose the method that matches the field size.
-/// </summary>
-internal interface BiffWriter
-{
-	void WriteByte(int value);
-	void WriteShort(int value);
-	void WriteInt(int value);
-	void WriteLong(long value);
-	void WriteDouble(double value);
-	void Write(byte[] buffer);
-	void Write(byte[] buffer, int offset, int count);
-}
-
 internal interface IPathSink
 {
 	void Reset();
@@ -176,11 +161,6 @@ internal interface Series : ImageSource
 	int? GetFrameIndex();
 }
 
-internal interface IPoolable
-{
-	void Commit();
-}
-
 /// <summary>
 /// Only CreateNumericConstraint takes a validationType. The other constraint methods fix the type
 /// by their name, and CreateDateConstraint alone also takes a dateFormat.
@@ -208,26 +188,6 @@ internal interface IExcelChartList : IDrawingItems, IEnumerable
 {
 	int IndexOf(ExcelChart chart);
 	void Insert(int index, ExcelChart chart);
-}
-
-internal interface ISpanFormatter : IFormattable
-{
-	/// <summary>
-	/// charsWritten reports how many characters were placed in destination. The bool result says
-	/// whether formatting succeeded.
-	/// </summary>
-	bool TryFormat(Span<char> destination, out int charsWritten, ReadOnlySpan<char> format, IFormatProvider provider);
-}
-
-internal interface ILayoutOptions
-{
-	bool IsEnabled();
-	PrintRange GetPrintRange();
-}
-
-internal interface IFactory
-{
-	IFontInfo Resolve(string name);
 }
 
 internal interface IVector4Writer

@@ -91,11 +91,6 @@ internal enum HyperlinkTargetType : int
     Presentation = 5,
 }
 
-internal interface ICellValueProcessor
-{
-    BoundedGeometry Evaluate(bool flag, IEvaluator evaluator, ColorSpaceConverter converter, object state);
-}
-
 internal interface IShortMetrics
 {
     short ColumnWidth();
@@ -126,11 +121,6 @@ internal interface ITextWriter
     void WriteLabel(int index, string text);
 
     void Finish();
-}
-
-internal interface IIndexedEntry : External.NPOI.POIFS.FileSystem.Entry
-{
-    int EntryIndex();
 }
 
 internal interface IFlaggable
@@ -254,50 +244,6 @@ internal enum DocumentUpdateFlags : int
     AppendOnly = 2,
 }
 
-internal interface IRecordVisitor : IStreamSerializable
-{
-    void Visit(StreamProfileReader reader);
-}
-
-internal interface IAxisSettings
-{
-    void SetGeometry(StrokeAlignment value);
-
-    StrokeAlignment GetGeometry();
-
-    void SetAnchor(ShapePoint value);
-
-    ShapePoint GetAnchor();
-
-    void SetStart(ShapePoint value);
-
-    ShapePoint GetStart();
-
-    double GetWidth();
-
-    void SetWidth(double value);
-
-    double GetHeight();
-
-    void SetHeight(double value);
-
-    void SetControl(ShapePoint value);
-
-    ShapePoint GetControl();
-
-    void SetEnd(ShapePoint value);
-
-    ShapePoint GetEnd();
-
-    void SetOpacity(double value);
-
-    double GetOpacity();
-
-    void SetRotation(double value);
-
-    double GetRotation();
-}
-
 internal enum CompressionMode3 : int
 {
     Lossless = 0,
@@ -354,29 +300,6 @@ internal enum RequirementLevel : int
     Never = 0,
     Can = 1,
     Must = 2,
-}
-
-internal interface IRichTextHolder
-{
-    GemBox.Spreadsheet.ExcelWorksheet Worksheet
-    {
-        get;
-    }
-
-    GemBox.Spreadsheet.ExcelFont Font
-    {
-        get;
-    }
-
-    TextRuns GetRuns();
-
-    void SetRuns(TextRuns runs);
-
-    string GetText();
-
-    void SetText(string text);
-
-    GemBox.Spreadsheet.FormattedCharacterRange GetCharacters(int startIndex, int length);
 }
 
 internal enum GradientType2 : int
@@ -519,13 +442,6 @@ internal interface IIntegerProperties
     void WriteSlot16(int value);
 }
 
-internal interface IFunctionNode : FormulaNode
-{
-    FormulaNode Apply(FormulaNode[] arguments, int count, short functionIndex);
-
-    int GetArgumentCount();
-}
-
 internal enum VerticalAlignment5 : int
 {
     Bottom = 0,
@@ -555,21 +471,6 @@ internal enum IccProfileClass : uint
     NamedColor = 1852662636u,
 }
 
-internal interface IPivotCacheSource
-{
-    int GetFieldCount();
-
-    Header GetRowField();
-
-    Header GetColumnField();
-
-    Header GetDataField();
-
-    int GetItemCount();
-
-    PixelBuffer2<PivotItem> GetItems();
-}
-
 internal enum LengthUnit2 : int
 {
     Auto = 0,
@@ -582,13 +483,6 @@ internal enum InterpolationMode : int
     Unknown = 0,
     Bicubic = 1,
     Bilinear = 2,
-}
-
-internal interface INamedObject : IDocumentObject
-{
-    string GetName();
-
-    void SetName(string name);
 }
 
 internal interface IPackagePart
@@ -615,19 +509,6 @@ internal enum ColorBlindnessType : int
     Protanopia = 5,
     Tritanomaly = 6,
     Tritanopia = 7,
-}
-
-internal interface IStyleContext
-{
-    Configuration GetConfiguration();
-
-    System.Collections.Generic.IDictionary<object, object> GetProperties();
-
-    Header GetFormat();
-
-    IStyleContext WithStyle(Operation operation, RenderOptions options);
-
-    IStyleContext WithOptions(Operation operation);
 }
 
 internal enum FontDataKind : int
@@ -696,22 +577,6 @@ internal enum DocumentPermissions : int
     PrintHighResolution = 2048,
 }
 
-internal interface IIndexedItemProvider
-{
-    int GetCount();
-
-    GlyphBlob GetItem(int index);
-}
-
-internal interface IDataBlock
-{
-    uint GetSize();
-
-    void SetHeader(DrawingContext context);
-
-    void WriteTo(System.IO.Stream stream);
-}
-
 internal interface IFieldSettings
 {
     bool IsRequired();
@@ -763,25 +628,6 @@ internal enum RegionCombineMode : int
     Xor = 4,
 }
 
-/// <summary>
-/// Rules are addressed by zero-based index below NumberOfRules.
-/// </summary>
-internal interface IRuleCollection
-{
-    RangeAddress[] GetFormattingRanges();
-
-    void SetRule(int index, IConditionalFormat rule);
-
-    void AddRule(IConditionalFormat rule);
-
-    IConditionalFormat GetRule(int index);
-
-    int NumberOfRules
-    {
-        get;
-    }
-}
-
 internal enum PageModeOnOpen : int
 {
     UseNone = 0,
@@ -821,38 +667,6 @@ internal enum Edge3 : int
     Right = 2,
     Top = 3,
     TopRight = 4,
-}
-
-internal interface IOptionalValue
-{
-    System.Nullable<BitDepth> GetValue();
-
-    bool HasValue();
-
-    ContextType GetOwner();
-}
-
-internal interface IGridMatrix : IRange, Expression, ICellPosition, IIndexRange
-{
-    int GetRowCount();
-
-    int GetColumnCount();
-
-    int GetSheetCount();
-
-    int GetCellCount();
-
-    bool IsCellSet(int row, int column);
-
-    bool IsRowSet(int row);
-
-    bool IsColumnSet(int column);
-
-    Expression GetRow(int index, int sheetIndex);
-
-    Expression GetColumn(int index, int sheetIndex);
-
-    IGridMatrix GetSubMatrix(int firstRow, int firstColumn, int lastRow, int lastColumn);
 }
 
 /// <summary>
@@ -927,20 +741,6 @@ internal interface ICollectionChangeNotifier
     void RaiseChanged(System.ComponentModel.CollectionChangeEventArgs e);
 }
 
-internal interface IRangeProvider
-{
-    Expression GetRange();
-}
-
-internal interface IOptionalIndex
-{
-    System.Nullable<int> GetIndex();
-
-    void SetIndex(System.Nullable<int> index);
-
-    System.Nullable<AnchorInfo> GetAnchor();
-}
-
 internal enum FormFieldType : int
 {
     Unknown = 0,
@@ -953,13 +753,6 @@ internal enum FormFieldType : int
     Signature = 7,
 }
 
-internal interface IAnnotationHolder
-{
-    bool HasAppearance();
-
-    SpreadsheetColorScheme GetAppearance();
-}
-
 /// <summary>
 /// Member values are the rotation in degrees, so they can be used directly in angle arithmetic.
 /// </summary>
@@ -969,24 +762,6 @@ internal enum RotationAngle : int
     Rotate90 = 90,
     Rotate180 = 180,
     Rotate270 = 270,
-}
-
-/// <summary>
-/// Called once per item with the item to handle.
-/// </summary>
-internal delegate void ElementHandler(SortableItem item);
-
-internal interface IRecordNode : XmlPayloadBase<IRecordNode>
-{
-    DataKind GetKey();
-
-    bool IsLeaf();
-
-    ExifTagId GetParent();
-
-    object GetValue();
-
-    bool TrySetValue(object value);
 }
 
 internal enum AnchorPosition : int
@@ -1001,26 +776,6 @@ internal enum AnchorPosition : int
     BottomRight = 7,
     BottomLeft = 8,
 }
-
-internal interface IRangeFormatter : CalcFunctionBase
-{
-    Expression Format(int row, int column, Expression first, Expression second, Expression third, Expression fourth);
-}
-
-internal interface ISpatialQuery : INodeResolver
-{
-    bool IsEmpty();
-
-    System.Collections.Generic.List<DrawItem> GetEntries();
-
-    ClipRegion Offset(in ClipRegion region, double distance);
-
-    bool TryHitTest(in ClipRegion region, bool inclusive, out System.Nullable<double> distance, out bool isEdge, out ClipRegion result);
-
-    bool TryIntersect(in ClipRegion region, bool inclusive, out System.Nullable<double> distance, out bool isEdge, out ClipRegion result);
-}
-
-internal delegate object ResultFormatter(System.Collections.Generic.IList<Argument> arguments, DataConverterBase converter);
 
 internal enum Corner : int
 {
@@ -1085,60 +840,10 @@ internal enum RotateFlipType : int
     Rotate270FlipNone = 7,
 }
 
-internal interface IIndexMapper : ICellReference, ICounterSet
-{
-    int MapIndex(int index);
-
-    int MapPair(int first, int second);
-
-    AffineMatrix2 MapItem(int index, AffineMatrix2 matrix);
-
-    AffineMatrix2 MapItemInverse(int index, AffineMatrix2 matrix);
-}
-
-/// <summary>
-/// The Add overloads return an int, taken here as the index of the added formatting for later
-/// lookup or removal.
-/// </summary>
-internal interface IConditionalFormattingCollection
-{
-    int AddConditionalFormatting(RangeAddress[] regions, IConditionalFormat rule);
-
-    int AddConditionalFormatting(RangeAddress[] regions, IConditionalFormat rule1, IConditionalFormat rule2);
-
-    int AddConditionalFormatting(RangeAddress[] regions, IConditionalFormat[] rules);
-
-    int AddConditionalFormatting(IRuleCollection formatting);
-
-    IConditionalFormat CreateConditionalFormattingRule(ConditionOperator comparisonOperation, string formula1, string formula2);
-
-    IConditionalFormat CreateConditionalFormattingRule(ConditionOperator comparisonOperation, string formula1);
-
-    IConditionalFormat CreateConditionalFormattingRule(string formula);
-
-    IRuleCollection GetConditionalFormattingAt(int index);
-
-    int NumConditionalFormattings
-    {
-        get;
-    }
-
-    void RemoveConditionalFormatting(int index);
-}
-
 internal enum BinaryColor : int
 {
     Red = 0,
     Black = 1,
-}
-
-internal interface IColorProperty : IShapeContainer
-{
-    LineData GetColor();
-
-    void SetColor(LineData color);
-
-    void SetFillColor(LineData color);
 }
 
 /// <summary>
@@ -1204,19 +909,6 @@ internal enum FormulaTokenType : int
     Identifier = 12,
     RangeOperator = 13,
     ExpressionEnd = 14,
-}
-
-internal interface IFormulaWriter
-{
-    string WriteAbstractRangeReference(CellRangeReference reference);
-
-    string WriteCellReference(CellRangeReference reference, GemBox.Spreadsheet.ExcelCell cell);
-
-    string WriteNameReference(DefinedNameReference reference);
-
-    string WriteConstant(TableRefToken token);
-
-    string WriteOperator(FormulaCellValue value);
 }
 
 /// <summary>

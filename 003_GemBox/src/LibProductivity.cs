@@ -829,18 +829,3 @@ internal static class RenderingModeExtensions {
 		return (GemBox.Spreadsheet.RenderingMode)mode;
 	}
 }
-internal sealed class FixedCodeProvider : RecordBase4 {
-	[System.Runtime.CompilerServices.SpecialName]
-	public override int GetRecordId()
-	{
-		return 509;
-	}
-
-	public FixedCodeProvider(BinaryRecordReader reader)
-	{
-	}
-
-	public FixedCodeProvider()
-	{
-	}
-}

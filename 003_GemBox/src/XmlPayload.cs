@@ -86,7 +86,7 @@ internal sealed class XmlPayload : XmlPayloadBase<XmlPayload>
 		return array;
 	}
 
-	public XmlPayload Clone()
+	public XmlPayload Copy()
 	{
 		return new XmlPayload(this);
 	}

@@ -545,23 +545,3 @@ internal sealed partial class OwnedMemoryList : System.IDisposable, System.Colle
 		}
 	}
 }
-internal static class DiagnosticWriter
-{
-	private static System.IO.TextWriter writer;
-
-	static DiagnosticWriter()
-	{
-		// Output is discarded until a writer is set.
-		writer = System.IO.TextWriter.Null;
-	}
-
-	public static System.IO.TextWriter GetWriter()
-	{
-		return writer;
-	}
-
-	public static void SetWriter(System.IO.TextWriter value)
-	{
-		writer = value;
-	}
-}

@@ -129,47 +129,6 @@ internal abstract class Value2
         }
     }
 }
-internal sealed class LineTypeRecord : RecordBase4
-{
-    [System.Runtime.CompilerServices.SpecialName]
-    public override int GetRecordId()
-    {
-        return 565;
-    }
-
-    protected override void ProcessRecord(BinaryBitWriter writer)
-    {
-    }
-
-    public LineTypeRecord(BinaryRecordReader reader)
-    {
-    }
-
-    public LineTypeRecord()
-    {
-    }
-}
-internal sealed class ArrowTypeRecord : RecordBase4
-{
-    [System.Runtime.CompilerServices.SpecialName]
-    public override int GetRecordId()
-    {
-        return 627;
-    }
-
-    protected override void ProcessRecord(BinaryBitWriter writer)
-    {
-        base.ProcessRecord(writer);
-    }
-
-    public ArrowTypeRecord(BinaryRecordReader reader)
-    {
-    }
-
-    public ArrowTypeRecord()
-    {
-    }
-}
 internal sealed class KeyTracker
 {
     private System.Collections.Generic.ICollection<Element2> items;

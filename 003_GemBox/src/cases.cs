@@ -16,14 +16,14 @@ internal sealed class SpecialCellRecord : RecordBase4 {
 internal sealed class ShapeRecord2 : RawPayloadRecord {
     public ShapeRecord2(BinaryRecordReader reader) : base(reader) {
     }
-    public override int ElementKind() {
+    public override int GetRecordId() {
         return 425;
     }
 }
 internal sealed class ChartRecord : RawPayloadRecord {
     public ChartRecord(BinaryRecordReader reader) : base(reader) {
     }
-    public override int ElementKind() {
+    public override int GetRecordId() {
         return 625;
     }
 }

@@ -16,15 +16,3 @@ internal abstract class RowIndexedElement : RecordBase4 {
         writer.Write(Index());
     }
 }
-/// <summary>
-/// Record 132 has no payload to read.
-/// </summary>
-internal sealed class TypedRecord : RecordBase4 {
-    public TypedRecord(BinaryRecordReader reader) {
-    }
-    public TypedRecord() {
-    }
-    public override int GetRecordId() {
-        return 132;
-    }
-}

@@ -22,81 +22,6 @@ internal static class BinaryReaderExtensions {
     }
 }
 
-internal readonly struct IndexedPair {
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly ushort flags;
-    
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly GlyphValueRecord first;
-    
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly GlyphValueRecord second;
-    
-    /// <summary>
-    /// The fields are read in stream order: the flags as a UInt16, then the first value record,
-    /// then the second.
-    /// </summary>
-    public IndexedPair(ByteReader reader, ValueFormat firstFormat, ValueFormat secondFormat) {
-        flags = reader.ReadUInt16();
-        first = new GlyphValueRecord(reader, firstFormat);
-        second = new GlyphValueRecord(reader, secondFormat);
-    }
-
-    public ushort GetFlags() {
-        return flags;
-    }
-
-    public GlyphValueRecord GetFirst() {
-        return first;
-    }
-
-    public GlyphValueRecord GetSecond() {
-        return second;
-    }
-}
-
-internal sealed class NameInfo {
-    private bool enabled;
-    private string primaryName = string.Empty;
-    private string secondaryName = string.Empty;
-
-    internal NameInfo() {
-    }
-
-    /// <summary>
-    /// This copies the two names and the enabled flag into a new instance.
-    /// </summary>
-    internal NameInfo(NameInfo other) {
-        primaryName = other.primaryName;
-        secondaryName = other.secondaryName;
-        enabled = other.enabled;
-    }
-
-    public bool GetEnabled() {
-        return enabled;
-    }
-
-    public void SetEnabled(bool value) {
-        enabled = value;
-    }
-
-    public string GetPrimaryName() {
-        return primaryName;
-    }
-
-    public void SetPrimaryName(string value) {
-        primaryName = value;
-    }
-
-    public string GetSecondaryName() {
-        return secondaryName;
-    }
-
-    public void SetSecondaryName(string value) {
-        secondaryName = value;
-    }
-}
-
 internal sealed class ItemListHolder {
     private IList<axi> items = new List<axi>();
     
@@ -106,24 +31,6 @@ internal sealed class ItemListHolder {
 
     public void SetItems(IList<axi> value) {
         items = value;
-    }
-}
-
-internal sealed class FixedRecord : RecordBase4 {
-    public FixedRecord(BinaryRecordReader reader) {
-    }
-
-    public FixedRecord() {
-    }
-
-    [SpecialName]
-    public override int GetRecordId() {
-        // This is a fixed record id with no body, so both the reader constructor and ProcessRecord
-        // do nothing.
-        return 531;
-    }
-
-    protected override void ProcessRecord(BinaryBitWriter writer) {
     }
 }
 
@@ -156,27 +63,6 @@ internal readonly struct TypedValueRef<T0> {
         }
         
         return str;
-    }
-}
-
-internal readonly struct ShortPair {
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly short first;
-    
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly short second;
-
-    public ShortPair(short first, short second) {
-        this.first = first;
-        this.second = second;
-    }
-
-    public short GetFirst() {
-        return first;
-    }
-
-    public short GetSecond() {
-        return second;
     }
 }
 

@@ -4,61 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Numerics;
 using System.Runtime.CompilerServices;
-
-internal sealed class AxisOptions : PageSetupOptions
-{
-  private int? minValue;
-  private int? maxValue;
-  private int? stepValue;
-  private bool? enabled;
-  private string label;
-  private bool? visible;
-
-  public AxisOptions()
-  {
-  }
-
-  public int? GetMinValue() => this.minValue;
-
-  public void SetMinValue(int? value) => this.minValue = value;
-
-  public int? GetMaxValue() => this.maxValue;
-
-  public void SetMaxValue(int? value) => this.maxValue = value;
-
-  public int? GetStepValue() => this.stepValue;
-
-  public void SetStepValue(int? value) => this.stepValue = value;
-
-  public bool? GetEnabled() => this.enabled;
-
-  public void SetEnabled(bool? value) => this.enabled = value;
-
-  public string GetLabel() => this.label;
-
-  public void SetLabel(string value) => this.label = value;
-
-  public bool? GetVisible() => this.visible;
-
-  public void SetVisible(bool? value) => this.visible = value;
-
-  /// <summary>
-  /// This reports default whatever values have been set.
-  /// </summary>
-  public override bool IsDefault() => true;
-}
-internal sealed class FitWidthView : RawPayloadRecord
-{
-  public FitWidthView(BinaryRecordReader reader)
-    : base(reader)
-  {
-  }
-
-  /// <summary>
-  /// 307 is the fixed record id for this record type.
-  /// </summary>
-  public override int GetRecordId() => 307;
-}
 internal sealed class BarLayout : ShapeBase
 {
   internal BarLayout(ChartContext2 context)
@@ -163,18 +108,6 @@ internal sealed class BarLayout : ShapeBase
       ++seriesIndex;
     }
   }
-}
-internal sealed class DoubleBits
-{
-  public DoubleBits()
-  {
-  }
-
-  /// <summary>
-  /// The mask keeps bits 52 to 62. This is the biased exponent, 0 to 2047, with no sign or bias
-  /// removed. Example: the bits of 1.0 give 1023.
-  /// </summary>
-  public static int GetExponent(long bits) => (int) ((bits & 9218868437227405312L) >> 52);
 }
 internal sealed partial class AnnotationPropertyAdapter : EncodingBase
 {

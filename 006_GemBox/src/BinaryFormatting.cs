@@ -6,7 +6,7 @@ internal static class BinaryFormatting
 	/// Pads with '0' on the right up to arrayLength; longer strings are left as is. Example: 5 with
 	/// length 4 gives "1010".
 	/// </summary>
-	public static string ToBitString(int value, int arrayLength)
+	public static string ToBinaryString(int value, int arrayLength)
 	{
 		string text = Convert.ToString(value, 2);
 		if (text.Length < arrayLength)
@@ -16,7 +16,7 @@ internal static class BinaryFormatting
 		return text;
 	}
 
-	public static string ToBitString(byte value, int arrayLength)
+	public static string ToBinaryString(byte value, int arrayLength)
 	{
 		string text = Convert.ToString(value, 2);
 		if (text.Length < arrayLength)

@@ -220,21 +220,3 @@ internal static partial class FieldFactory
         return null;
     }
 }
-
-/// <summary>
-/// Exception type for field conversion errors, with the three standard constructors.
-/// </summary>
-internal sealed class FieldException : Exception
-{
-    public FieldException() : base()
-    {
-    }
-
-    public FieldException(string message) : base(message)
-    {
-    }
-
-    public FieldException(string message, Exception inner) : base(message, inner)
-    {
-    }
-}

@@ -541,24 +541,6 @@ internal sealed partial class BlockStateTracker {
         GetCurrentTextBoxes().Clear();
     }
 }
-internal static class EnumFlagHelper {
-    public static TEnum ToEnumOrDefault<TEnum>(int value, TEnum defaultValue) where TEnum : Enum {
-        foreach (TEnum item in Enum.GetValues(typeof(TEnum))) {
-            TEnum candidate = item;
-            // Reading the enum as int assumes an int-sized underlying type; matching returns the
-            // first member whose value equals the number.
-            if (value == Unsafe.As<TEnum, int>(ref candidate)) {
-                return item;
-            }
-        }
-        return defaultValue;
-    }
-    public static bool HasAllFlags<TEnum>(TEnum value, TEnum flags) where TEnum : Enum {
-        // The enum is read as uint; an empty flag set always gives true.
-        uint mask = Unsafe.As<TEnum, uint>(ref flags);
-        return (Unsafe.As<TEnum, uint>(ref value) & mask) == mask;
-    }
-}
 internal abstract class CachedHashEquatable<TSelf> : IEquatable<TSelf> where TSelf : CachedHashEquatable<TSelf> {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private int cachedHash = -1;
@@ -660,24 +642,6 @@ internal sealed class ExtGStateOperator : IElementStore {
     }
     public Operand2 Lookup(OperandList operands) {
         return OperandFactory.chnx(this, operands, PdfObjectType.Number);
-    }
-}
-internal readonly struct ShortPair {
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly ushort first;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly ushort second;
-    public ShortPair(BigEndianReader reader, long offset) {
-        // The offset parameter is not used; both values are read from the reader's current
-        // position, first then second.
-        first = reader.ReadUInt16Value();
-        second = reader.ReadUInt16Value();
-    }
-    public ushort GetFirst() {
-        return first;
-    }
-    public ushort GetSecond() {
-        return second;
     }
 }
 internal sealed class CalculatorCompiler : IStackMachine {
@@ -895,20 +859,6 @@ internal sealed class OperatorList {
     }
     public IList<abr> GetItems() {
         return items;
-    }
-}
-internal sealed class XmlFragment {
-    private readonly string name;
-    private readonly Action<XmlWriter> writeAction;
-    public XmlFragment(string name, Action<XmlWriter> writeAction = null) {
-        this.name = name;
-        this.writeAction = writeAction;
-    }
-    public string GetName() {
-        return name;
-    }
-    public Action<XmlWriter> GetWriteAction() {
-        return writeAction;
     }
 }
 internal static class DocumentExtensions7 {

@@ -236,11 +236,6 @@ internal interface IRecordBuilder
 	void AddEntry(string text, int level, int lineBreakPriority);
 	void Reset();
 }
-internal interface ListAdapterBase
-{
-	PdfArray GetState();
-	void SetState(PdfArray value);
-}
 /// <summary>
 /// T is covariant (out), so an Iterator&lt;string&gt; can be used where an Iterator&lt;object&gt;
 /// is expected. Any new member must use T only as a return type, or the interface no longer
@@ -288,11 +283,6 @@ internal enum ClippingKind
 	XObjects,
 	MarkedContent,
 	Compatibility
-}
-internal interface Selector
-{
-	PackedVersion GetParent();
-	bool TryGetChild(ConfigNode exception, out Selector redactingData);
 }
 /// <summary>
 /// These are the Windows BS_ brush styles, numbered by position from BS_SOLID = 0 to BS_MONOPATTERN
@@ -604,91 +594,6 @@ internal enum ClearMode
 	Preserve,
 	Clear
 }
-internal interface ColorPainter : IDisposable
-{
-	void SetLineWidth(double width);
-	void SetLineCap(LineCapStyle color);
-	void SetLineJoin(LineJoin fillRule);
-	void SetMiterLimit(double limit);
-	void SetDashPattern(Weights type);
-	void SetRenderingIntent(RenderingIntentValue join);
-	void SetFlatness(double tolerance);
-	void SetExtendedState(DefaultValueSource pattern);
-	void SaveState();
-	void RestoreState();
-	/// <summary>
-	/// The six numbers form an affine matrix in row order. The last pair (x31, y32) is the
-	/// translation.
-	/// </summary>
-	void ConcatenateMatrix(double x11, double y12, double x21, double y22, double x31, double y32);
-	void MoveTo(Point2D newPath);
-	void CurveTo(Point2D controlPath, Point2D controlPath2, Point2D endingPath);
-	void ShortCurveTo(Point2D controlPath, Point2D endingPath);
-	void AddRectangle(Point2D controlPath, Point2D endingPath);
-	void ClosePath();
-	void MoveBy(Point2D endingPath, double rx, double ry);
-	void StrokePath();
-	void FillPath();
-	void FillAndStrokePath();
-	void EndPath();
-	void BeginText();
-	void EndText();
-	void BeginMarkedContent();
-	void EndMarkedContent();
-	void BeginGroup();
-	void EndGroup();
-	void BeginPattern();
-	void EndPattern();
-	void BeginShading();
-	void EndShading();
-	void SetCharacterSpacing(double x);
-	void SetWordSpacing(double y);
-	void SetHorizontalScale(double x);
-	void SetLeading(double y);
-	void SetFont(FontObject glyph, double width);
-	void SetTextRenderMode(PaintOperator shading);
-	void SetTextRise(double scale);
-	void ClipPath(Point2D path);
-	void ShowText(Point2D path);
-	void SetTextMatrix(double x11, double y12, double x21, double y22, double x31, double y32);
-	void EndClip();
-	void SetStrokeColor(FormulaValue2 color);
-	void SetFillColor(FormulaValue2 color);
-	void SetFillColorWithAlpha(double gray, double gain, FormulaValue2 color);
-	void SetColor(FormulaValue2 color);
-	void AppendSegment(Point2D path);
-	void AppendSegment(Point2D firstPart, Point2D secondPart, Point2D thirdPart);
-	void SetShading(ColorSpace3 image);
-	void PaintShading(ColorSpace3 mask);
-	void SetStrokeDashArray(IList<double> coordinates);
-	void SetStrokeDashArray(IList<double> coordinates, PdfObjectBase2 matrix);
-	void SetFillComponents(IList<double> coordinates);
-	void SetFillComponents(IList<double> coordinates, PdfObjectBase2 matrix);
-	void SetStrokeDashArray(double firstCoordinate);
-	void SetFillComponents(double firstCoordinate);
-	void SetStrokeDashArray(double firstCoordinate, double secondCoordinate, double thirdCoordinate);
-	void SetFillComponents(double firstCoordinate, double secondCoordinate, double thirdCoordinate);
-	void SetStrokeDashArray(double firstCoordinate, double secondCoordinate, double thirdCoordinate, double fourthCoordinate);
-	void SetFillComponents(double firstCoordinate, double secondCoordinate, double thirdCoordinate, double fourthCoordinate);
-	void ApplyResource(ExtGStateResource path);
-	void SetImageMask(DecodeParmsKey path);
-	void ApplyResource(PdfObjectBase operation);
-	void SetStrokeBrush(StyleInfo shading);
-	void SetStrokeBrush(StyleInfo shading, DictionaryWrapper matrix);
-	void SetFillBrush(StyleInfo shading);
-	void SetFillBrush(StyleInfo shading, DictionaryWrapper matrix);
-	void BeginOperation();
-	void EndOperation();
-	void Flush();
-	void AddProgressHandler(EventHandler<ChangeEventArgs> handler);
-	void RemoveProgressHandler(EventHandler<ChangeEventArgs> handler);
-	void AddCompletedHandler(EventHandler handler);
-	void RemoveCompletedHandler(EventHandler handler);
-	void DrawElement(ErrorContext key, Operand2 value);
-	void DrawNamedResource(string tag, OperandList properties);
-	void Dispose();
-	void SetComment(string tag);
-}
 internal enum MarkerKind
 {
 	Text,
@@ -748,12 +653,6 @@ internal enum PathRole
 	Subject,
 	Clip
 }
-internal interface IFillStyle
-{
-	GemBox.Document.Drawing.Brush GetBrush();
-	void SetBrush(GemBox.Document.Drawing.Brush value);
-	GemBox.Document.Color GetColor();
-}
 internal enum TrackMode
 {
 	Unspecified,
@@ -793,21 +692,6 @@ internal enum VbaAssociation
 	ContentControlContentUpdate,
 	[XEnum("eventDocBuildingBlockAfterInsert")]
 	BuildingBlockAfterInsert
-}
-internal interface IPropertySet
-{
-	BitDepth4? GetNullableLongValue();
-	PngColorType? GetNullableColorValue();
-	ScanlineFilter? GetNullableTextValue();
-	fnf GetStyleValue();
-	int GetIntValue();
-	float? GetNullableFloatValue();
-	ColorSpace4 GetAlignmentValue();
-	byte GetByteValue();
-	InterlaceMode? GetNullableDecimalValue();
-	bool GetBoolValue();
-	ChunkExclusion? GetNullableExclusionValue();
-	ClearMode GetSaveMode();
 }
 internal static class NativeFontMethods
 {

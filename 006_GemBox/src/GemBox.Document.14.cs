@@ -11,15 +11,6 @@ internal enum SectionBreakKind {
     Continuous 
 }
 
-internal enum BoundaryState : byte {
-    [EnumMemberName("None")]
-    None = 0,
-    [EnumMemberName("Open")]
-    Open = 1,
-    [EnumMemberName("Close")]
-    Close = 2,
-}
-
 /// <summary>
 /// Span is a ref struct, so a handler can use the values only during the call. It cannot store the
 /// span in a field or a captured variable.
@@ -106,10 +97,6 @@ internal enum HashAlgorithmKind {
     SHA512
 }
 
-internal interface IFontWriter {
-    string GetBase64DataString(string key, CachedData data);
-}
-
 internal enum BitmapCompression {
     BI_RGB,           
     BI_RLE8,          
@@ -166,11 +153,6 @@ internal enum MarkBoundary {
     Start,
     End,
     Point
-}
-
-internal interface CompiledNode : System.Collections.Generic.IEnumerable<object> {
-    object GetCurrentObject();
-    Grid Clone();
 }
 
 internal interface IChangeTracker<T> where T : IValueHolder {
@@ -538,24 +520,10 @@ internal enum MaterialData : uint {
     NamedColor    = 0x6e6d636c, 
 }
 
-internal interface ICommandSink : IStreamCopyable {
-    void Accept(Container container);
-}
-
-internal interface IIndexMapper2 : IEquatableStructure {
-    bool IsInside(int first, int second);
-    int ToIndex(int value);
-}
-
 internal enum JoinKind {
     Miter,
     Round,
     Bevel,
-}
-
-internal interface ColorCatalogBase {
-    ItemList Convert(ColorName color);
-    ItemList GetDefaultNotDefCharacterFallback();
 }
 
 internal interface IPinnableOwner {
@@ -650,12 +618,6 @@ internal enum SegmentFlags {
     LocalMin   = 8,
 }
 
-internal interface DocumentBase {
-    Canvas3 DecodeAsync(ExecutionSettings settings, System.IO.Stream stream, System.Threading.CancellationToken cancellationToken);
-}
-
-internal delegate object CustomFunction(System.Collections.Generic.IList<DataValue> arguments, EvaluationContext2 context);
-
 internal enum PixelDataType {
     Float,
     UInt8,
@@ -678,13 +640,6 @@ internal enum Anchor2 {
     Oval,
     Stealth,
     Triangle,
-}
-
-internal interface IGlyphShaper : IPixelSource, IIntegerMath {
-    int GetAdvanceWidth(int glyph);
-    int GetLeftSideBearing(int glyph);
-    ImageHeaderBase ApplySubstitution(int start, int length, int script, TreeNode node, ImageHeaderBase header);
-    ImageHeaderBase ApplyPositioning(int start, int length, int script, TreeNode node, ImageHeaderBase header);
 }
 
 internal enum ContourState {
@@ -712,16 +667,6 @@ internal struct IndexBuffer {
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public ushort[] Indices;
-}
-
-internal interface ExportContext2 {
-    System.Collections.Generic.IDictionary<string, string> GetProperties();
-    System.Collections.Generic.IList<FontKey4> GetItems();
-    int GetCount();
-    string ConvertElement(GemBox.Document.Content content, GemBox.Document.Element element);
-    string Serialize(GemBox.Document.OleObject oleObject);
-    void AppendBlocks(XmlContentWriter writer, GemBox.Document.BlockCollection blocks);
-    string FormatValue(object value);
 }
 
 internal enum ColorSpaceType {
@@ -762,16 +707,6 @@ internal enum Side2 {
     None,
     Left,
     Right,
-}
-
-internal interface PictureContentProvider {
-    CompressionKind GetPaint();
-    IAttachmentContent GetTransform();
-    System.Nullable<double> GetOpacity();
-}
-
-internal interface IStyleApplier : DrawingContext2 {
-    void ApplyStyle(ColorEntry entry);
 }
 
 internal interface IColorBlender {

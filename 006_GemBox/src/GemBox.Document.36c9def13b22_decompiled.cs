@@ -279,32 +279,6 @@ internal sealed class XmlWriterWrapper : IDisposable
 }
 
 /// <summary>
-/// Grid bounds that also carry a column count and a row count. The parameterless constructor leaves
-/// every field at zero.
-/// </summary>
-internal sealed class NumberedBox : GridBounds
-{
-	public int Columns;
-
-	public int Rows;
-
-	public NumberedBox(int left, int top, int right, int bottom, int columns, int rows) : base(left, top, right, bottom)
-	{
-		this.Columns = columns;
-		this.Rows = rows;
-	}
-
-	public NumberedBox()
-	{
-	}
-
-	public override string ToString()
-	{
-		return base.ToString() + ResourceStrings.GetString(-1865183238) + this.Columns.ToString() + ResourceStrings.GetString(-1865183252) + this.Rows.ToString();
-	}
-}
-
-/// <summary>
 /// Each method only picks the element struct and index arguments for a shared ByteTransform
 /// routine. A default struct instance is passed so the generic call can be specialised and inlined.
 /// The same ordering appears in several groups, for example iav(0, 1, 2, 3) in StrideShuffles and

@@ -45,21 +45,6 @@ internal sealed class ValueDescriptor2 : KeyedBase
 	}
 }
 
-[ExcludeFromCodeCoverage]
-[DebuggerNonUserCode]
-[AttributeUsage(AttributeTargets.Property, Inherited = false)]
-internal sealed class LookupKeyAttribute : Attribute
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly string key;
-	public LookupKeyAttribute(string key) {
-		this.key = key;
-	}
-	public string GetKey() {
-		return key;
-	}
-}
-
 /// <summary>
 /// Maps each writing system to the font script tags used for it. Most have one tag; some Indic
 /// scripts and Myanmar have two, kept in the order listed.

@@ -499,24 +499,6 @@ internal sealed class DefaultNames : KeyedBase
     public override string GetInfix() => string.Empty;
 }
 
-internal abstract class NamedIndexBase
-{
-    protected int position;
-
-    protected System.Collections.Generic.Dictionary<string, int> indexes = new();
-
-    public abstract void SetPosition(int value);
-
-    protected NamedIndexBase()
-    {
-    }
-
-    /// <summary>
-    /// The indexer throws KeyNotFoundException for names that have not been registered.
-    /// </summary>
-    public int GetIndex(string name) => indexes[name];
-}
-
 internal sealed partial class PairEnumerable : EntryCollectionBase<System.Collections.Generic.KeyValuePair<Utf8Sequence, FormFieldWrapper>>
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -145,11 +145,6 @@ internal enum Orientation2
     None = 3,
 }
 
-internal interface IElementSource
-{
-    IObjectMap GetObjectMap();
-}
-
 /// <summary>
 /// All is -1, so every bit is set, including bits of flags not yet declared; testing a value
 /// against All always gives a match.
@@ -245,29 +240,6 @@ internal interface IStreamCopyable
     /// Writes the object as XML under rootXmlName into the given memory stream.
     /// </summary>
     void SaveTo(MemoryStream stream, string rootXmlName);
-}
-
-internal interface IPageMetrics
-{
-    System.Nullable<CompressionMode2> GetOverride();
-
-    int GetWidth();
-
-    CompressionLevel2 GetStyle();
-
-    bool IsEnabled();
-
-    int GetDepth();
-
-    int GetHeight();
-
-    int GetOffset();
-
-    ColorProfile2 GetMode();
-
-    bool IsVisible();
-
-    int GetCount();
 }
 
 internal interface IValueReader
@@ -404,11 +376,6 @@ internal enum BreakType
     Column = 2
 }
 
-/// <summary>
-/// Called once for each item visited.
-/// </summary>
-internal delegate void NodeVisitor(IVisitorItem obj);
-
 internal enum LineCapStyle
 {
     /// <summary>Squares off and ends the line at the endpoint of the path. </summary>
@@ -419,20 +386,6 @@ internal enum LineCapStyle
 
     /// <summary>Squares off the line at a distance that is half the line width past the endpoint of the path. </summary>
     Square = 2,
-}
-
-internal interface IResourceTable
-{
-    /// <summary>Gets a base collection of fonts.</summary>
-    /// <remarks>Key is a font name.</remarks>
-    System.Collections.Generic.IDictionary<string, StyleDefinition2> GetFontEntries();
-
-    /// <summary>Gets a collection of standards fonts files.</summary>
-    /// <remarks>
-    /// Key is a standard font name, 
-    /// value is a font file content.
-    /// </remarks>
-    System.Collections.Generic.IDictionary<string, byte[]> GetResourceBytes();
 }
 
 /// <summary>Type of icons used when display an annotation in closed state.</summary>
@@ -577,102 +530,6 @@ internal enum SignatureLevel
     PAdES_B_LTA
 }
 
-/// <summary>Interface for working with type 4 functions (i.e. PostScript functions).</summary>
-internal interface IStackMachine
-{
-    /// <summary>
-    /// These three take the raw token, while every other member works only on values already on the
-    /// stack.
-    /// </summary>
-    void Unknown(ContentItem simpleNameString);
-    void Number(ContentItem numberNameString);
-    void Expression(ContentItem expressionNameString);
-
-    void Add();
-    void Subtract();
-    void Multiply();
-    void Divide();
-    void IntegerDivide();
-    void Modulo();
-
-    void Negate();
-    void Absolute();
-    void ceiling();
-    void floor();
-    void round();
-    void truncate();
-    void SquareRoot();
-    void Sine();
-    void Cosine();
-    void ArcTangent();
-    void Exponent();
-    void NaturalLog();
-    void Log();
-    void ConvertToInteger();
-    void ConvertToReal();
-
-    void Equal();
-    void NotEqual();
-    void GreaterThan();
-    void GreaterOrEqual();
-    void LessThan();
-    void LessOrEqual();
-
-    void And();
-    void Or();
-    void Xor();
-    void Not();
-    void bitshift();
-
-    void True();
-    void @false();
-
-    /// <summary>
-    /// If and ifelse pop the condition and the procedure or procedures from the stack before one
-    /// branch runs.
-    /// </summary>
-    void If();
-    void ifelse();
-
-    void Pop();
-    void Exchange();
-    void Duplicate();
-    void Copy();
-    /// <summary>
-    /// Index, Copy and Roll take their counts from the stack, so the count operand must be pushed
-    /// before calling them.
-    /// </summary>
-    void index();
-    void Roll();
-}
-
-/// <summary>
-/// Text format data flows both ways through this source: it is read from and written to.
-/// </summary>
-internal interface ITextFormatSource : IDataSource<GemBox.DrawingML.TextFormatData>, IDataSink<GemBox.DrawingML.TextFormatData>
-{
-    LineFormat2 GetDefaultFormat();
-
-    ILineFormatSource GetParagraphFormat();
-
-    LineFormat2 GetRunFormat();
-}
-
-internal interface IDocumentProperties
-{
-    string GetTitle();
-
-    string GetAuthor();
-
-    DocumentPermissions GetCreationInfo();
-
-    RelationshipInfo GetLayout();
-
-    DocumentSettings2 GetSettings();
-
-    PdfVersion? GetVersion();
-}
-
 internal enum LayoutDirection
 {
     None = 0,
@@ -684,22 +541,6 @@ internal enum StringEncodingKind
 {
     Literal = 0,
     Hexadecimal = 1
-}
-
-internal interface IMeasureProvider
-{
-    LineBreakPolicy GetHeader();
-
-    LineBreakPolicy GetDefaultPolicy();
-
-    bool IsClosed();
-
-    /// <summary>
-    /// Returns a size and also outputs a converted value through the out parameter.
-    /// </summary>
-    SizeD TryConvert(double t, out double value);
-
-    Bounds CreateSpan(bool previewOnly);
 }
 
 /// <summary>
@@ -827,38 +668,6 @@ internal enum TextElementKind
     Blank = 4
 }
 
-internal interface IIndexedSource
-{
-    /// <summary>Gets the number of elements.</summary>
-    /// <returns>The number of elements, as an integer value.</returns>
-    int Count();
-
-    /// <summary>Returns element at specified index.</summary>
-    /// <param name="index">Element at index.</param>
-    GlyphData GetItemAt(int index);
-}
-
-internal interface IStyleCollection
-{
-    System.Collections.Generic.IEnumerable<NamedStyle2> GetAll();
-
-    NamedStyle2 GetFont(string name);
-
-    /// <summary>
-    /// Returns false and leaves axis at its default when no style matches the name.
-    /// </summary>
-    bool TryGetFont(string name, out NamedStyle2 axis);
-
-    System.Collections.Generic.IEnumerable<NamedStyle2> GetAllFor(CultureInfo culture);
-
-    NamedStyle2 GetFontForCulture(string name, CultureInfo culture);
-
-    /// <summary>
-    /// The culture overloads let the same name resolve to different styles by culture.
-    /// </summary>
-    bool TryGetFont(string name, CultureInfo culture, out NamedStyle2 axis);
-}
-
 /// <summary>
 /// The underlying type is ushort and numbering starts at 1, so a zero or default value matches no
 /// member.
@@ -878,19 +687,6 @@ internal enum ImagePlacement : ushort
     None = 1,
     Horizontal = 2,
     FloatingPoint = 3
-}
-
-/// <summary>
-/// Enumerating yields each segment; Transform returns a path, so callers should use the returned
-/// object.
-/// </summary>
-internal interface IPathSegments : System.Collections.Generic.IEnumerable<Brush3>
-{
-    /// <summary>Gets the bounding box that contains all of the points in the path data.</summary>
-    FloatRect GetBounds();
-
-    /// <summary>Updates the points of the path data with an affine transformation matrix.</summary>
-    IPathSegments Transform(Matrix3x2 matrix);
 }
 
 internal enum FontPitch
@@ -1174,26 +970,6 @@ internal enum PathCommandFlags
     PC_EXPLICIT = 2,
 
     PC_NOCOLLAPSE = 4
-}
-
-/// <summary>
-/// Offset is a position within a buffer of GetCapacity bytes, so SetOffset values outside 0 to the
-/// capacity are out of range.
-/// </summary>
-internal interface IBufferedStream : IRandomAccess, IDisposableBuffer
-{
-    int GetCapacity();
-
-    void Reset();
-
-    int GetOffset();
-
-    void SetOffset(int value);
-
-    /// <summary>Returns a byte from the underlying stream.</summary>
-    byte ReadByte();
-
-    void Write(byte[] buffer, int offset, int length);
 }
 
 /// <summary>

@@ -108,8 +108,7 @@ public ColorSpace4 ExtraSettings()=>extraSettings;public void SetExtraSettings(C
 /// A new TiffImageEncoder is built per call from these settings and the image's configuration.
 /// </summary>
 public void Encode<TPixel>(Image<TPixel>a,System.IO.Stream b)where TPixel:unmanaged,IPixel<TPixel> =>AsyncStreamCopy.Write<TPixel>(new TiffImageEncoder(this,DocumentExtensions.GetConfiguration<TPixel>(a)),a,b);
-public System.Threading.Tasks.Task EncodeAsync<TPixel>(Image<TPixel>a,System.IO.Stream b,System.Threading.CancellationToken c)where TPixel:unmanaged,IPixel<TPixel> =>AsyncStreamCopy.WriteAsync<TPixel>(new TiffImageEncoder(this,DocumentExtensions.GetConfiguration<TPixel>(a)),a,b,c);}internal sealed class GrayscaleConfigurationSource:ConfigurationSourceBase{
-public GrayscaleConfigurationSource():base(ColorMatrices.GetGrayscaleMatrix()){}}internal sealed partial class PdfPageTreeNode:PageBase,System.Collections.Generic.IList<PdfPage>{
+public System.Threading.Tasks.Task EncodeAsync<TPixel>(Image<TPixel>a,System.IO.Stream b,System.Threading.CancellationToken c)where TPixel:unmanaged,IPixel<TPixel> =>AsyncStreamCopy.WriteAsync<TPixel>(new TiffImageEncoder(this,DocumentExtensions.GetConfiguration<TPixel>(a)),a,b,c);}internal sealed partial class PdfPageTreeNode:PageBase,System.Collections.Generic.IList<PdfPage>{
 /// <summary>
 /// Count is the number of leaf pages below this node, stored in the dictionary and never negative.
 /// AddCountToAncestors applies a delta up to the root. Indexers accept 0..Count-1, while inserts

@@ -3,14 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Numerics;
 
-internal interface IVector4Range
-{
-	void SetMinimum(Vector4 value);
-	Vector4 GetMinimum();
-	void SetMaximum(Vector4 value);
-	Vector4 GetMaximum();
-}
-
 internal interface IDocumentPackage
 {
 	bool IsFinalized();
@@ -31,16 +23,6 @@ internal interface IDocumentPackage
 internal interface ISequenceWriter<T> : IChunkWriter<T>, IDisposable
 {
 	void Commit(int count, bool isFinal);
-}
-
-internal interface IByteCodec
-{
-	byte GetUnitSize();
-	/// <summary>
-	/// The source and destination are spans of bytes; GetUnitSize gives the size of the unit that
-	/// Transform works in.
-	/// </summary>
-	void Transform(ReadOnlySpan<byte> source, Span<byte> destination);
 }
 
 internal interface IStreamDecoder : IDisposable
@@ -187,11 +169,6 @@ internal interface ILineFormatSource : IDataSource<GemBox.DrawingML.LineFormatDa
 	LineFormat2 GetLineFormat();
 }
 
-internal interface IResourceLoader3
-{
-	byte[] ReadResource(string name);
-}
-
 /// <summary>
 /// The data is split into Memory&lt;T&gt; segments, so GetTotalLength is a long and can exceed what
 /// a single segment of int length holds.
@@ -202,15 +179,6 @@ internal interface IMemoryList<T> : IReadOnlyList<Memory<T>>, IEnumerable<Memory
 	long GetTotalLength();
 	bool IsFixedSize();
 	MemorySlice<T> GetView();
-}
-
-internal interface ISegmentReader
-{
-	/// <summary>
-	/// position is passed by reference and is moved past the segment that was read, so repeated
-	/// calls walk forward through the data.
-	/// </summary>
-	ArraySegment<byte> ReadSegment(ref int position);
 }
 
 internal interface IStyleProperties
@@ -232,12 +200,6 @@ internal interface IStyleProperties
 	string ResolveFontName(Func<GemBox.Document.StyleImplementation.FontsData, string> selector);
 	void TransformFont(Func<GemBox.Document.StyleImplementation.FontsData, GemBox.Document.StyleImplementation.FontsData> transform);
 }
-
-/// <summary>
-/// Reads from source and writes the transformed values into destination; callers provide both
-/// spans.
-/// </summary>
-internal delegate void VectorTransform(ReadOnlySpan<double> source, Span<double> destination);
 
 internal interface IProducer<out T> : ICatalog where T : class
 {

@@ -92,9 +92,9 @@ internal struct PackedEntry
 	{
 		return string.Format(CultureInfo.InvariantCulture, ResourceStrings.GetString(-1864925379),
 			this.GetLowBits(), this.GetMidBits(), this.GetHighBits(), this.GetTopBits(),
-			BinaryFormatting.ToBitString(this.GetLowBits(), 10),
-			BinaryFormatting.ToBitString(this.GetMidBits(), 10),
-			BinaryFormatting.ToBitString(this.GetHighBits(), 10),
-			BinaryFormatting.ToBitString(this.GetTopBits(), 2));
+			BinaryFormatting.ToBinaryString(this.GetLowBits(), 10),
+			BinaryFormatting.ToBinaryString(this.GetMidBits(), 10),
+			BinaryFormatting.ToBinaryString(this.GetHighBits(), 10),
+			BinaryFormatting.ToBinaryString(this.GetTopBits(), 2));
 	}
 }

@@ -71,66 +71,6 @@ internal sealed partial class Jbig2Filter : FilterBase
 	}
 }
 
-internal sealed class ArrayFiller
-{
-	public static void Fill(int[] dst, int val)
-	{
-		int length = dst.Length;
-
-		// Arrays shorter than 8 are filled element by element; the doubling path needs at least
-		// four seeded slots plus room to copy them.
-		if (length < 8)
-			for (int i = length - 1; i >= 0; --i)
-				dst[i] = val;
-		else
-		{
-			// Fills by doubling: the first four slots are set directly, then each copy duplicates
-			// the filled prefix, so the filled length goes 4, 8, 16... while it stays at or below
-			// half the array. Example: length 20 gives mid 10; copies fill up to 8 and then 16,
-			// and the tail copy fills the last 4.
-			int mid = length >> 1;
-
-			int i = 0;
-			for (; i < 4; ++i)
-				dst[i] = val;
-
-			for (; i <= mid; i <<= 1)
-				System.Array.Copy(dst, 0, dst, i, i);
-
-			// When the loop ends, i is the filled prefix length and is above mid, so the remaining
-			// length - i elements are never more than i and fit in one copy from the start of the
-			// array.
-			if (i < length)
-				System.Array.Copy(dst, 0, dst, i, length - i);
-		}
-	}
-
-	public static void Fill(byte[] dst, byte val)
-	{
-		int length = dst.Length;
-
-		if (length < 8)
-			for (int i = length - 1; i >= 0; --i)
-				dst[i] = val;
-		else
-		{
-			// Same doubling fill as the int overload; an 11-element array fills 4, then 8, then
-			// copies the last 3 from the start.
-			int mid = length >> 1;
-
-			int i = 0;
-			for (; i < 4; ++i)
-				dst[i] = val;
-
-			for (; i <= mid; i <<= 1)
-				System.Array.Copy(dst, 0, dst, i, i);
-
-			if (i < length)
-				System.Array.Copy(dst, 0, dst, i, length - i);
-		}
-	}
-}
-
 internal sealed class FormulaParser : LocalizedKeyRegistry
 {
 	jpl lexer;
@@ -1068,58 +1008,5 @@ internal sealed class FontResolver
 		{
 			return this.cmapData;
 		}
-	}
-}
-
-internal static class StreamHashExtensions
-{
-	/// <summary>
-	/// Computes SHA-256 from the stream.
-	/// </summary>
-	public static string ToHexString(this System.IO.Stream stream)
-	{
-		// The separators are removed from BitConverter's output, giving a plain hex string for the
-		// SHA-256 digest.
-		return BitConverter.ToString(stream.ComputeSha256()).Replace(ResourceStrings.GetString(-1865220544), string.Empty);
-	}
-
-	public static byte[] ComputeSha256(this System.IO.Stream stream)
-	{
-		// A null stream throws ArgumentNullException.
-		if (stream == null)
-			throw new ArgumentNullException(ResourceStrings.GetString(-1865028305));
-
-		using (var sha256 = SHA256.Create())
-		{
-			// A seekable stream is hashed in place from position 0 and its caller's position is
-			// restored afterward. A non-seekable stream is copied to memory, hashed, and the copy
-			// is disposed.
-			var initialPosition = 0L;
-			var isSeekable = stream.CanSeek;
-			var srcStream = isSeekable ? stream : ToMemoryStream(stream);
-
-			if (isSeekable)
-				initialPosition = stream.Position;
-
-			// The position is reset to 0 even for a seekable stream, so the whole stream is hashed
-			// no matter where it was positioned.
-			srcStream.Position = 0L;
-			var hash = sha256.ComputeHash(srcStream);
-
-			if (isSeekable)
-				stream.Seek(initialPosition, SeekOrigin.Begin);
-			else
-				srcStream.Dispose();
-
-			return hash;
-		}
-	}
-
-	static MemoryStream ToMemoryStream(System.IO.Stream source)
-	{
-		var stream = new MemoryStream();
-		source.CopyTo(stream);
-		stream.Position = 0L;
-		return stream;
 	}
 }

@@ -613,30 +613,6 @@ internal sealed partial class FilterParams : CidSystemInfoBase {
 	}
 }
 
-internal sealed class LocaleSettings {
-	private string name;
-
-	private CultureInfo culture;
-
-	public LocaleSettings() { }
-
-	public string GetName() {
-		return name;
-	}
-
-	public void SetName(string value) {
-		name = value;
-	}
-
-	public CultureInfo GetCulture() {
-		return culture;
-	}
-
-	public void SetCulture(CultureInfo value) {
-		culture = value;
-	}
-}
-
 internal sealed class ShortArrayBlock : IBinaryLoadable {
 	public ShortArrayBlock(short[] data) {
 		this.data = data;

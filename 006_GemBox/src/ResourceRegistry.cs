@@ -258,59 +258,6 @@ internal sealed class ResourceRegistry : FinishableBase
 	}
 }
 
-internal static class PaintModeExtensions
-{
-	private static readonly PaintTarget[] targets = { PaintTarget.Fill, PaintTarget.Stroke, PaintTarget.Fill | PaintTarget.Stroke, PaintTarget.None, PaintTarget.Fill | PaintTarget.Clip, PaintTarget.Stroke | PaintTarget.Clip, PaintTarget.Fill | PaintTarget.Stroke | PaintTarget.Clip, PaintTarget.Clip };
-	private static readonly PaintOperator[] operators = { PaintOperator.None, PaintOperator.Fill, PaintOperator.Stroke, PaintOperator.FillStroke, PaintOperator.Clip, PaintOperator.FillClip, PaintOperator.StrokeClip, PaintOperator.FillStrokeClip };
-
-	public static bool HasFlag(this PaintOperator a, PaintTarget b)
-	{
-		// A PaintOperator's position in the operators array doubles as its PaintTarget bit value,
-		// so the conversion is an array lookup. The two arrays' order must stay as it is.
-		return PaintModeExtensions.HasFlag((PaintTarget)Array.IndexOf(PaintModeExtensions.operators, a), b);
-	}
-
-	public static bool HasFlag(this PaintTarget a, PaintTarget b)
-	{
-		PaintTarget c = b;
-		return (a & c) == c;
-	}
-
-	public static PaintOperator SetFlag(this PaintOperator a, PaintTarget b, bool c)
-	{
-		// The operator becomes a flag set, the bit is changed, and the result is mapped back to an
-		// operator through its position in the targets array.
-		return (PaintOperator)Array.IndexOf(PaintModeExtensions.targets, PaintModeExtensions.SetFlag((PaintTarget)Array.IndexOf(PaintModeExtensions.operators, a), b, c));
-	}
-	
-	public static PaintTarget SetFlag(this PaintTarget a, PaintTarget b, bool c)
-	{
-		return c ? a | b : (PaintTarget)((int)a & ~(int)b);
-	}
-}
-
-internal sealed class Dimensions
-{
-	private readonly double horizontal;
-	private readonly double vertical;
-
-	public Dimensions(double a, double b)
-	{
-		this.horizontal = a;
-		this.vertical = b;
-	}
-
-	public double GetHorizontal()
-	{
-		return this.horizontal;
-	}
-	
-	public double GetVertical()
-	{
-		return this.vertical;
-	}
-}
-
 internal abstract class ContentRenderer
 {
 	private LayoutOwner owner;

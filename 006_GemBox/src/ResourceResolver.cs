@@ -5,5 +5,5 @@ using System.Runtime.CompilerServices;
 /// </summary>
 internal interface ResourceResolver
 {
-	StreamSource2 ResolveFont(string fontName);
+	StreamSource2 Resolve(string fontName);
 }

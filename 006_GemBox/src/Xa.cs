@@ -383,21 +383,6 @@ internal sealed class BufferedStreamReader : IBufferedStream, IRandomAccess, IDi
 	}
 }
 
-internal class DoubleValueProvider
-{
-	public DoubleValueProvider()
-	{
-	}
-
-	/// <summary>
-	/// Returns 0 for every index; subclasses override it to give real values.
-	/// </summary>
-	public virtual double ComputeScale(int index)
-	{
-		return 0d;
-	}
-}
-
 internal readonly struct OidEntry
 {
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -4,30 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-/// <summary>
-/// Mutable box whose equality and hash code follow the current value. Changing the value while the
-/// box sits in a hashed collection leaves the entry under its old hash.
-/// </summary>
-internal sealed class ValueBox<T0> : IEquatable<ValueBox<T0>>
-    where T0 : struct
-{
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private T0 storedValue;
-
-    public ValueBox() { }
-    public T0 GetValue() => storedValue;
-    public void SetValue(T0 value) => storedValue = value;
-
-    public override int GetHashCode() => GetValue().GetHashCode();
-
-    public override bool Equals(object obj) => obj is ValueBox<T0> other && Equals(other);
-    /// <summary>
-    /// A null argument compares unequal. Value comparison uses the default comparer for T0.
-    /// </summary>
-    public bool Equals(ValueBox<T0> other) => other is not null && EqualityComparer<T0>.Default.Equals(GetValue(), other.GetValue());
-    public override string ToString() => GetValue().ToString();
-}
-
 internal abstract class DescriptorCatalog
 {
     public static readonly StyleDescriptor2 PrimaryDescriptor = Create(ResourceStrings.GetString(-1865084531), null, ResourceStrings.GetString(-1865388603), null, ResourceStrings.GetString(-1865388591), string.Empty,
@@ -490,51 +466,6 @@ internal abstract partial class PdfObjectBase2 : PdfContentFilter
     }
 
     private protected abstract bool CheckVisibility();
-}
-
-internal sealed class SettingsSnapshot
-{
-    private string fontName;
-    private string fontFamily;
-    private string fontStyle;
-    private string language;
-    private string encoding;
-    private bool embedded;
-
-    public SettingsSnapshot() { }
-
-    public string GetFontName() => fontName;
-    public void SetFontName(string value) => fontName = value;
-
-    public string GetFontFamily() => fontFamily;
-    public void SetFontFamily(string value) => fontFamily = value;
-
-    public string GetFontStyle() => fontStyle;
-    public void SetFontStyle(string value) => fontStyle = value;
-
-    public string GetLanguage() => language;
-    public void SetLanguage(string value) => language = value;
-
-    public string GetEncoding() => encoding;
-    public void SetEncoding(string value) => encoding = value;
-
-    public bool IsEmbedded() => embedded;
-    public void SetEmbedded(bool value) => embedded = value;
-
-    /// <summary>
-    /// Copies every field. The strings are shared, which is harmless because strings are immutable.
-    /// </summary>
-    public SettingsSnapshot Clone()
-    {
-        var copy = new SettingsSnapshot();
-        copy.SetFontName(GetFontName());
-        copy.SetFontFamily(GetFontFamily());
-        copy.SetFontStyle(GetFontStyle());
-        copy.SetLanguage(GetLanguage());
-        copy.SetEncoding(GetEncoding());
-        copy.SetEmbedded(IsEmbedded());
-        return copy;
-    }
 }
 
 /// <summary>

@@ -496,14 +496,6 @@ static class ImageDecoder {
     }
 }
 
-[Serializable]
-class DecodeException2 : Exception {
-    public DecodeException2() { }
-    protected DecodeException2(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
-    public DecodeException2(string message) : base(message) { }
-    public DecodeException2(string message, Exception innerException) : base(message, innerException) { }
-}
-
 sealed class MemoryStreamComparer : System.Collections.Generic.IEqualityComparer<MemoryStream> {
     MemoryStreamComparer() { }
 

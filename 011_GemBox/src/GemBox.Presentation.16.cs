@@ -5,61 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-class CharQuintet {
-    char first;
-    char second;
-    char third;
-    char fourth;
-    char fifth;
-    public CharQuintet(char unicodeKey, char scaleX, char scaleY, char offsetX, char offsetY)
-    {
-        SetFirstChar(unicodeKey);
-        SetSecondChar(scaleX);
-        SetThirdChar(scaleY);
-        SetFourthChar(offsetX);
-        SetFifthChar(offsetY);
-    }
-    public char GetFirstChar()
-    {
-        return first;
-    }
-    public void SetFirstChar(char value)
-    {
-        first = value;
-    }
-    public char GetSecondChar()
-    {
-        return second;
-    }
-    public void SetSecondChar(char value)
-    {
-        second = value;
-    }
-    public char GetThirdChar()
-    {
-        return third;
-    }
-    public void SetThirdChar(char value)
-    {
-        third = value;
-    }
-    public char GetFourthChar()
-    {
-        return fourth;
-    }
-    public void SetFourthChar(char value)
-    {
-        fourth = value;
-    }
-    public char GetFifthChar()
-    {
-        return fifth;
-    }
-    public void SetFifthChar(char value)
-    {
-        fifth = value;
-    }
-}
 sealed class DocumentLoader : DocumentHandler {
     readonly Guid identity;
     Document3 document;
@@ -211,15 +156,6 @@ sealed class LuminanceGammaTransform : ChromaticAdaptationBase {
         // 1, so white stays 1.
         destination[0] = (0.30 * newColor.sta) + (0.59 * newColor.stb) + (0.11 * newColor.stc);
     }
-}
-abstract class Counted {
-    public abstract int __nffa7d6a08ac3f1140580ec1b();
-    protected Counted()
-    {
-    }
-}
-static class ResourceNames2 {
-    public static readonly IEnumerable<string> Names = XmlNameTableExtensions.AsNames(typeof(ResourceNames2), new string[] { "bg-BG", "cs-CZ", "da-DK" });
 }
 static class JpegQuantTables {
     /// <summary>
@@ -1018,10 +954,5 @@ sealed class HandleComparer : IPropertyStore {
     public int ComputeHash(PdfValue a)
     {
         return a.GetHashCode();
-    }
-}
-abstract class ProtectedBase {
-    protected ProtectedBase()
-    {
     }
 }

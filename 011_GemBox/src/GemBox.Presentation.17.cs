@@ -86,23 +86,6 @@ internal sealed class EcdsaKeyAlgorithm : ECDsa
 
 #pragma warning disable RCS0056 // A line is too long.
 
-[ExcludeFromCodeCoverage]
-[DebuggerNonUserCode]
-internal static class GuidParser
-{
-    public static bool TryParseGuid(string input, IFormatProvider? provider, out Guid result)
-        => Guid.TryParse(input, out result);
-    public static bool TryParseGuidExact(ReadOnlySpan<char> input, ReadOnlySpan<char> format, out Guid result)
-        => Guid.TryParseExact(input, format, out result);
-    /// <summary>
-    /// The span is copied to a string. provider is ignored, as in the string overload.
-    /// </summary>
-    public static bool TryParseGuidSpan(ReadOnlySpan<char> input, IFormatProvider? provider, out Guid result)
-        => Guid.TryParse(input.ToString(), out result);
-    public static bool TryParseGuidSpanOnly(ReadOnlySpan<char> input, out Guid result)
-        => Guid.TryParse(input, out result);
-}
-
 #pragma warning disable RCS0056 // A line is too long.
 
 internal abstract partial class ExtensionListElementBase : jjk
@@ -150,35 +133,6 @@ internal abstract partial class ExtensionListElementBase : jjk
 }
 
 #pragma warning disable RCS0056 // A line is too long.
-
-internal readonly struct FloatPoint
-{
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly float x;
-
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly float y;
-
-    private FloatPoint(float x, float y)
-    {
-        this.x = x;
-        this.y = y;
-    }
-
-    public float GetX() => this.x;
-    public float GetY() => this.y;
-
-    public static FloatPoint FromStream(Stream stream)
-    {
-        // X is read before Y, so the stream must hold the two singles in that order.
-        return new FloatPoint(
-            StreamExtensions.ReadSingle(stream),
-            StreamExtensions.ReadSingle(stream));
-    }
-
-    public override string ToString() => $"{nameof(GetX)}: {this.GetX()}, {nameof(GetY)}: {this.GetY()}";
-    public static implicit operator Vector2(FloatPoint point) => new Vector2(point.GetX(), point.GetY());
-}
 
 #pragma warning disable RCS0056 // A line is too long.
 
@@ -335,91 +289,6 @@ internal sealed class StepAnimator
 }
 
 #pragma warning disable RCS0056 // A line is too long.
-
-internal sealed class HashEngine
-{
-    private int keySize = 128;
-    private int hashSize = 20;
-
-    public HashEngine() { }
-
-    /// <summary>
-    /// Builds 64-byte pads by XORing the key bytes with 0x36, then 0x5c. Bytes past the input
-    /// length take the pad constant alone, and input bytes beyond 64 are ignored.
-    /// </summary>
-    public byte[] ComputeKeyedDigest(byte[] input)
-    {
-        var ipad = new byte[64];
-        int i;
-        for (i = 0; i < ipad.Length; i++)
-            ipad[i] = i < input.Length ? (byte)(0x36 ^ input[i]) : (byte)(0x36 ^ 0x00);
-
-        byte[] hash = Digests.ComputeSha1(ipad);
-
-        // With hashSize 20 and keySize 128, 20 > 16 holds, so the inner-pad digest alone is
-        // returned.
-        if (this.hashSize > this.keySize / 8)
-            return hash;
-
-        for (i = 0; i < ipad.Length; i++)
-            ipad[i] = i < input.Length ? (byte)(0x5c ^ input[i]) : (byte)(0x5c ^ 0x00);
-
-        byte[] hash2 = Digests.ComputeSha1(ipad);
-        var newInput = new byte[hash.Length + hash2.Length];
-
-        Array.Copy(hash, 0, newInput, 0, hash.Length);
-        Array.Copy(hash, 0, newInput, hash.Length, hash2.Length);
-
-        return newInput;
-    }
-
-    public static byte[] ComputeKeyedHash(byte[] input, string password)
-    {
-        return Digests.ComputeSha1(BuildKeyedInput(input, password));
-    }
-
-    /// <summary>
-    /// The password is appended as UTF-16LE bytes after the input. For example, an 8-byte input and
-    /// "ab" give 8 + 4 = 12 bytes.
-    /// </summary>
-    public static byte[] BuildKeyedInput(byte[] input, string password)
-    {
-        byte[] passwordBuffer = Encoding.Unicode.GetBytes(password);
-        byte[] temp = new byte[input.Length + passwordBuffer.Length];
-
-        Array.Copy(input, temp, input.Length);
-        Array.Copy(passwordBuffer, 0, temp, input.Length, passwordBuffer.Length);
-
-        return temp;
-    }
-    /// <summary>
-    /// The 4-byte little-endian-platform integer goes first, then input2. The 24-byte buffer fits a
-    /// 20-byte digest, and a longer input2 throws.
-    /// </summary>
-    public static byte[] ComputeKeyedHash(int i, byte[] input2)
-    {
-        byte[] temp = new byte[24];
-
-        Array.Copy(BitConverter.GetBytes(i), temp, 4);
-        Array.Copy(input2, 0, temp, 4, input2.Length);
-
-        return Digests.ComputeSha1(temp);
-    }
-
-    /// <summary>
-    /// Same as the other overload with the integer placed after input2. input2 must be at most 20
-    /// bytes.
-    /// </summary>
-    public static byte[] ComputeKeyedHash(byte[] input2, int i)
-    {
-        byte[] temp = new byte[24];
-
-        Array.Copy(input2, temp, input2.Length);
-        Array.Copy(BitConverter.GetBytes(i), 0, temp, input2.Length, 4);
-
-        return Digests.ComputeSha1(temp);
-    }
-}
 
 #pragma warning disable RCS0056 // A line is too long.
 

@@ -3,22 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
-
-internal static class ExceptionExtensions
-{
-    internal static bool IsFatal(this Exception a)
-    {
-        a = Unwrap(a);
-        return a is ThreadAbortException || a is StackOverflowException || a is OutOfMemoryException || a is NullReferenceException || a is IndexOutOfRangeException || a is AccessViolationException;
-    }
-
-    private static Exception Unwrap(this Exception a)
-    {
-        while (a.InnerException != null && a is TargetInvocationException)
-            a = a.InnerException;
-        return a;
-    }
-}
 internal abstract class DataNode
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -478,54 +462,5 @@ internal abstract class ChainedNode
                 return b;
         }
         return null;
-    }
-}
-internal sealed class ResourceEntry
-{
-    private readonly ISigner2 container;
-    private readonly string name;
-    private readonly string @namespace;
-    private readonly string assemblyName;
-    private readonly string culture;
-    private readonly string version;
-
-    public ResourceEntry(ISigner2 a, string b, string c, string d, string e, string f)
-    {
-        container = a;
-        name = b;
-        @namespace = c;
-        assemblyName = d;
-        culture = e;
-        version = f;
-    }
-
-    public ISigner2 GetContainer()
-    {
-        return container;
-    }
-
-    public string? GetName()
-    {
-        return name;
-    }
-
-    public string? GetNamespace()
-    {
-        return @namespace;
-    }
-
-    public string? GetAssemblyName()
-    {
-        return assemblyName;
-    }
-
-    public string? GetCulture()
-    {
-        return culture;
-    }
-
-    public string? GetVersion()
-    {
-        return version;
     }
 }

@@ -96,36 +96,6 @@ internal sealed class ReadOnlyDictionaryWrapper : IDictionary<CultureKey, string
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => ((System.Collections.IEnumerable)inner).GetEnumerator();
 }
 
-// Compares floats within a tolerance.
-internal sealed class FloatToleranceComparer : System.Collections.Generic.IEqualityComparer<float>
-{
-    // Holds an error (epsilon) value for comparing differences.
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly float tolerance;
-
-    public FloatToleranceComparer(float error) => tolerance = error;
-
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public static readonly FloatToleranceComparer Default = new FloatToleranceComparer(1e-4f);
-
-    public bool Equals(float x, float y)
-    {
-        // Exact equality first, so infinities of the same sign compare equal where their
-        // difference would be NaN.
-        if (x.Equals(y))
-            return true;
-        // With the default tolerance 1e-4, 1.00000f and 1.00005f are equal; equality is not
-        // transitive.
-        return System.Math.Abs(x - y) < tolerance;
-    }
-
-    /// <summary>
-    /// Values that count as equal within the tolerance can still hash differently, so hashed
-    /// lookups may miss them.
-    /// </summary>
-    public int GetHashCode(float value) => value.GetHashCode();
-}
-
 // Provides operations on a linked collection of outline items.
 [System.Runtime.InteropServices.ComVisible(false)]
 internal sealed partial class PdfItemList : EnumerableView<OutlineItem>
@@ -772,61 +742,6 @@ internal sealed partial class PdfItemList : EnumerableView<OutlineItem>
             next = list.First;
             position = 0;
         }
-    }
-}
-
-internal struct SortKey
-{
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private int primary;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private int secondary;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private int tertiary;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private int quaternary;
-
-    private SortKey(SortKey other) : this()
-    {
-        SetPrimary(other.GetPrimary());
-        SetSecondary(other.GetSecondary());
-        SetTertiary(other.GetTertiary());
-        SetQuaternary(other.GetQuaternary());
-    }
-
-    public readonly int GetPrimary() => primary;
-
-    public void SetPrimary(int value) => primary = value;
-
-    public readonly int GetSecondary() => secondary;
-
-    public void SetSecondary(int value) => secondary = value;
-
-    public readonly int GetTertiary() => tertiary;
-
-    public void SetTertiary(int value) => tertiary = value;
-
-    public readonly int GetQuaternary() => quaternary;
-
-    public void SetQuaternary(int value) => quaternary = value;
-
-    // Orders by descending primary value, then by secondary value.
-    public static int Compare(SortKey x, SortKey y)
-    {
-        // A larger primary value sorts first.
-        if (x.GetPrimary() > y.GetPrimary())
-            return -1;
-
-        if (x.GetPrimary() < y.GetPrimary())
-            return 1;
-
-        // Equal secondary values also return 1, so two keys that are fully equal never compare as
-        // 0 and Compare(x, x) is 1; a sort that expects 0 for equal items sees an inconsistent
-        // order.
-        if (x.GetSecondary() >= y.GetSecondary())
-            return 1;
-
-        return -1;
     }
 }
 

@@ -620,30 +620,6 @@ internal sealed class TextStateOperator : ColorFunctionBase
         return OperatorFactory.Validate(this, operands, ValueKind.Number);
     }
 }
-internal static class StringWriterExtensions
-{
-    public static void WriteAttribute(this StringWriter writer, string name, object value, bool quoted)
-    {
-        // A null value writes nothing at all, not even the name. An empty value still writes name=
-        // followed by a line break.
-        if (value == null)
-        {
-            return;
-        }
-        writer.Write(name);
-        writer.Write('=');
-        if (quoted)
-        {
-            writer.Write('"');
-        }
-        writer.Write(value);
-        if (quoted)
-        {
-            writer.Write('"');
-        }
-        writer.WriteLine();
-    }
-}
 [WmfRecord(Type = WmfRecordType.META_EXTFLOODFILL, Size = 8u)]
 internal sealed class ExtFloodFillRecord : WmfRecordBase
 {
@@ -724,69 +700,6 @@ internal sealed class ExtFloodFillRecord : WmfRecordBase
         builder.AppendLine(StringTable.GetString(-1060895580) + GetPoint().ToDetailString());
         builder.AppendLine(StringTable.GetString(-1060895212) + GetFlags().ToString());
         builder.AppendLine(StringTable.GetString(-1060895122) + GetReserved().ToString());
-    }
-}
-internal static class ImageSignatures
-{
-    public static readonly Encoding TextEncoding = Encoding.ASCII;
-
-    public static readonly IEnumerable<string> KnownNames = new string[1]
-    {
-        StringTable.GetString(-1060741049)
-    };
-
-    public static readonly IEnumerable<string> AliasNames = new string[1]
-    {
-        StringTable.GetString(-1060741033)
-    };
-
-    internal static ReadOnlySpan<byte> GifSignature()
-    {
-        return new byte[6]
-        {
-            71,
-            73,
-            70,
-            56,
-            57,
-            97
-        };
-    }
-
-    internal static ReadOnlySpan<byte> NetscapeSignature()
-    {
-        return new byte[11]
-        {
-            78,
-            69,
-            84,
-            83,
-            67,
-            65,
-            80,
-            69,
-            50,
-            46,
-            48
-        };
-    }
-
-    internal static ReadOnlySpan<byte> XmpSignature()
-    {
-        return new byte[11]
-        {
-            88,
-            77,
-            80,
-            32,
-            68,
-            97,
-            116,
-            97,
-            88,
-            77,
-            80
-        };
     }
 }
 internal sealed class OffsetTable2 : ProtectedBase

@@ -576,28 +576,6 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     }
 }
 
-internal readonly struct IndexedValue<T0> {
-
-    private readonly int index;
-    private readonly T0 value;
-
-    internal IndexedValue(int a, T0 b) {
-        index = a;
-        value = b;
-    }
-
-    
-    public int GetIndex() {
-        
-        return index;
-    }
-
-    public T0 GetValue() {
-        
-        return value;
-    }
-}
-
 internal sealed class BooleanValue : ValueBase {
 
     private readonly bool value;
@@ -679,33 +657,6 @@ internal sealed class BooleanValue : ValueBase {
         
         return !GetBoolValue() ? StringTable.bvwc(-1060646218) : StringTable.bvwc(-1060646232);
     }
-}
-
-internal static class Delimiters {
-    
-    public static readonly string[] TokenSetA = { StringTable.bvwc(-1060882619) };
-    public static readonly string[] TokenSetB = { StringTable.bvwc(-1060707010), StringTable.bvwc(-1060882619) };
-    public static readonly string[] TokenSetC = { StringTable.bvwc(-1060882619), StringTable.bvwc(-1060886464) };
-    public static readonly string[] TokenSetD = { StringTable.bvwc(-1060882619), StringTable.bvwc(-1060906471), StringTable.bvwc(-1060706939) };
-    public static readonly string[] TokenSetE = { StringTable.bvwc(-1060882619), StringTable.bvwc(-1060706939) };
-    
-    public static readonly char[] WildcardChars = { '*', '?' };
-    public static readonly char[] WhitespaceChars = { ' ', '\t', '\r', '\n', '\v', '\f', '\u000E' };
-    /// <summary>
-    /// Used to trim or split on both spaces and double quotes.
-    /// </summary>
-    public static readonly char[] QuoteChars = { ' ', '"' };
-    public static readonly char[] CommaChar = { ',' };
-    public static readonly char[] EqualsChar = { '=' };
-    public static readonly char[] UnderscoreChar = { '_' };
-    public static readonly char[] PlusSpaceChars = { ' ', '+' };
-    public static readonly char[] LineSpaceChars = { ' ', '\t', '\r', '\n' };
-    public static readonly char[] SemicolonChar = { ';' };
-    public static readonly char[] NewlineChars = { '\r', '\n' };
-    public static readonly char[] CommaSemicolonChars = { ',', ';' };
-    public static readonly char[] CommaSemicolonTabChars = { ',', ';', '\t' };
-    public static readonly char[] ColonChar = { ':' };
-    public static readonly char[] PipeChar = { '|' };
 }
 
 internal sealed class TextValue : TypedBase<TextValue> {

@@ -298,55 +298,6 @@ internal sealed partial class KeyValueCollection2 : EnumerableView<KeyValuePair<
     }
 }
 
-internal sealed class ValueSnapshot : ICopyable {
-    private int firstValue;
-
-    private int secondValue;
-
-    private FrameDisposalMethod thirdValue;
-
-    public ValueSnapshot() {
-    }
-
-    /// <summary>
-    /// Copy constructor used by Clone; all three fields are value types, so the copy shares nothing
-    /// with the source.
-    /// </summary>
-    private ValueSnapshot(ValueSnapshot other) {
-        this.SetFirstValue(other.GetFirstValue());
-        this.SetSecondValue(other.GetSecondValue());
-        this.SetThirdValue(other.GetThirdValue());
-    }
-
-    public int GetFirstValue() {
-        return this.firstValue;
-    }
-
-    public void SetFirstValue(int value) {
-        this.firstValue = value;
-    }
-
-    public int GetSecondValue() {
-        return this.secondValue;
-    }
-
-    public void SetSecondValue(int value) {
-        this.secondValue = value;
-    }
-
-    public FrameDisposalMethod GetThirdValue() {
-        return this.thirdValue;
-    }
-
-    public void SetThirdValue(FrameDisposalMethod value) {
-        this.thirdValue = value;
-    }
-
-    public ICopyable Clone() {
-        return new ValueSnapshot(this);
-    }
-}
-
 internal sealed partial class PostScriptCalculatorFunction : Colorant {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private CachedValue<PostScriptNode> cachedExpression;

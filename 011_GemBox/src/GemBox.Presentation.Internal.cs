@@ -22,72 +22,6 @@ using DrawingColor = System.Drawing.Color;
 using ListDictionary = System.Collections.Specialized.ListDictionary;
 using RectangleF = System.Drawing.RectangleF;
 
-/// <summary>
-/// Wraps Monitor on this instance, so the same thread may re-enter, and every Lock or successful
-/// TryLock needs its own matching Unlock.
-/// </summary>
-[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-[global::System.Diagnostics.DebuggerNonUserCode]
-internal sealed class MonitorLock
-{
-	public MonitorLock()
-	{
-	}
-	public bool IsLockHeld()
-	{
-		return Monitor.IsEntered(this);
-	}
-	public void Lock()
-	{
-		Monitor.Enter(this);
-	}
-	public bool TryLock()
-	{
-		return Monitor.TryEnter(this);
-	}
-	public bool TryLock(TimeSpan timeout)
-	{
-		return Monitor.TryEnter(this, timeout);
-	}
-	public bool TryLock(int millisecondsTimeout)
-	{
-		return TryLock(TimeSpan.FromMilliseconds(millisecondsTimeout));
-	}
-	/// <summary>
-	/// Monitor.Exit throws SynchronizationLockException if the calling thread does not hold the
-	/// lock.
-	/// </summary>
-	public void Unlock()
-	{
-		Monitor.Exit(this);
-	}
-	/// <summary>
-	/// The lock is taken before the scope is built, so a scope always stands for a held lock.
-	/// </summary>
-	public LockScope AcquireScope()
-	{
-		Lock();
-		return new LockScope(this);
-	}
-	/// <summary>
-	/// As a ref struct this scope has no Dispose and cannot be used with a using statement, so
-	/// Release must be called explicitly, on every path, by the thread that acquired it.
-	/// </summary>
-	public readonly ref struct LockScope
-	{
-		[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-		private readonly MonitorLock owner;
-		public LockScope(MonitorLock owner)
-		{
-			this.owner = owner;
-		}
-		public void Release()
-		{
-			owner.Unlock();
-		}
-	}
-}
-
 internal abstract partial class PdfDictionaryBase : ObjectBase
 {
 	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -387,28 +321,6 @@ internal sealed class BitWriter2
 	{
 		// The bit count is the whole bytes times 8 plus the bits already used in the current byte.
 		return StringTable.bvwc(-1060655602) + ((ByteIndex * 8) + (8 - BitsLeft)).ToString() + StringTable.bvwc(-1060655596) + ByteIndex.ToString() + StringTable.bvwc(-1060655513) + BitsLeft.ToString();
-	}
-}
-
-internal abstract class BoundsRecord
-{
-	public BoundsRecord(int minX, int minY, int maxX, int maxY)
-	{
-		this.MinX = minX;
-		this.MinY = minY;
-		this.MaxX = maxX;
-		this.MaxY = maxY;
-	}
-	public BoundsRecord()
-	{
-	}
-	public int MinX;
-	public int MinY;
-	public int MaxX;
-	public int MaxY;
-	public override string ToString()
-	{
-		return StringTable.bvwc(-1060648639) + MinX.ToString() + StringTable.bvwc(-1060648620) + MinY.ToString() + StringTable.bvwc(-1060648280) + MaxX.ToString() + StringTable.bvwc(-1060648286) + MaxY.ToString();
 	}
 }
 
@@ -1034,24 +946,6 @@ internal sealed class CompoundFileFatWriter : FileAllocationBase
 	}
 }
 
-internal sealed class PooledBufferHolder : IDisposable
-{
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	private IMemoryOwner<byte> memoryOwner;
-	public PooledBufferHolder()
-	{
-	}
-	public void Dispose()
-	{
-		memoryOwner?.Dispose();
-	}
-}
-
-internal static class PropertyNameList
-{
-	public static readonly IEnumerable<string> IgnoredMemberNames = XmlNameTableExtensions.AsNames(typeof(ReservedNameSource), new string[] { StringTable.bvwc(-1060936967), StringTable.bvwc(-1060937160), StringTable.bvwc(-1060937166) });
-}
-
 internal sealed class ResourceBytesLoader : DecoderBase
 {
 	private ResourceBytesLoader()
@@ -1070,72 +964,5 @@ internal sealed class ResourceBytesLoader : DecoderBase
 			return HttpRequestHelper.SendHttpRequest(uri, StringTable.bvwc(-1060773029), null, null, null, null, null, null, null, null, true);
 		}
 		throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringTable.bvwc(-1060772691), scheme, uri));
-	}
-}
-
-[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-[global::System.Diagnostics.DebuggerNonUserCode]
-[global::System.AttributeUsage(AttributeTargets.Property, Inherited = false, AllowMultiple = true)]
-internal sealed class TargetTypeAttribute : Attribute
-{
-	[global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-	private readonly Type targetType;
-	public TargetTypeAttribute(Type targetType)
-	{
-		this.targetType = targetType;
-	}
-	public Type GetTargetType()
-	{
-		return targetType;
-	}
-}
-
-internal static class StreamExtensions2
-{
-	public static void WriteSlice(this Stream stream, Span<byte> buffer, int offset, int count)
-	{
-		stream.Write(buffer.Slice(offset, count));
-	}
-	public static int ReadSlice(this Stream stream, Span<byte> buffer, int offset, int count)
-	{
-		return stream.Read(buffer.Slice(offset, count));
-	}
-	/// <summary>
-	/// Counts below 1 do nothing. Seekable streams just move the position; other streams are read
-	/// and the data discarded.
-	/// </summary>
-	public static void SkipBytes(this Stream stream, int count)
-	{
-		if (count < 1)
-		{
-			return;
-		}
-		if (stream.CanSeek)
-		{
-			stream.Seek(count, SeekOrigin.Current);
-			return;
-		}
-		// The rented array may be longer than count, but each read asks for at most the bytes
-		// still to skip.
-		var buffer = ArrayPool<byte>.Shared.Rent(count);
-		try
-		{
-			while (count > 0)
-			{
-				int read;
-				read = stream.Read(buffer, 0, count);
-				if (read == 0)
-				{
-					// Ends quietly when the stream runs out early, leaving fewer bytes skipped
-					// than asked for.
-					return;
-				}
-				count -= read;
-			}
-		}
-		finally
-		{
-			ArrayPool<byte>.Shared.Return(buffer);
-		}
 	}
 }

@@ -1,7 +1,7 @@
 internal interface ICopyable
 {
     /// <summary>
-    /// Next returns ICopyable, so implementations can be chained one after another.
+    /// Returns a copy of this object as ICopyable (named Clone, as every implementer declares it).
     /// </summary>
-    ICopyable Next();
+    ICopyable Clone();
 }

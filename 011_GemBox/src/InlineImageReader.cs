@@ -541,23 +541,6 @@ internal sealed class ChunkStreamReader : StreamBlock
 }
 
 
-internal sealed class OffsetState
-{
-    private long offset;
-    private bool flag;
-
-    public OffsetState(long a, bool b)
-    {
-        this.offset = a;
-        this.flag = b;
-    }
-
-    public long GetOffset() => this.offset;
-
-    public bool GetFlag() => this.flag;
-}
-
-
 internal static class ThrowHelper4
 {
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -480,35 +480,6 @@ internal sealed class PresentationExporter : PartWriter {
         }
     }
 }
-[AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Class, Inherited=false)]
-[ExcludeFromCodeCoverage()]
-[DebuggerNonUserCode()]
-internal sealed class CssSelectorAttribute : Attribute {
-    
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly string cssSelector;
-    
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string patternId;
-    
-    public CssSelectorAttribute(string cssSelector) {
-        this.cssSelector = cssSelector;
-    }
-    
-    public string GetValue() {
-        return this.cssSelector;
-    }
-    
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    public string Description {
-        get {
-            return this.patternId;
-        }
-        set {
-            this.patternId = value;
-        }
-    }
-}
 
 internal sealed class ProcessorFactory : ExpressionArg {
     

@@ -20,7 +20,7 @@ abstract class RenderContextBase : IDeviceContext
 	public abstract int Descent();
 
 	[SpecialName]
-	public abstract bool __ndfe508d186f83db34a19c8c2();
+	public abstract bool IsEmpty();
 
 	[SpecialName]
 	public abstract int Stride();

@@ -7,9 +7,6 @@ internal enum Brush4 : int {
     TopToBottomEastAsian = 3,
     TopToBottomEastAsianLeft = 4,
 }
-internal interface INodeVisitor : TextTarget {
-void Visit(GlyphRecord p0);
-}
 internal interface IDataSource {
 bool IsReady();
 object GetValue();
@@ -32,12 +29,6 @@ internal enum NodeKind : int {
     Rule = 0,
     Group = 1,
     Instruction = 2,
-}
-internal interface IBufferProvider {
-ImageBuffer<byte> GetBuffer();
-}
-internal interface ContentRenderer {
-void Write(Document2 p0, string p1, System.IO.Stream p2);
 }
 internal interface IEncoderOptions {
 /// <summary>
@@ -77,15 +68,6 @@ int ReadInt16();
 byte ReadByte();
 void WriteByte(byte p0);
 }
-internal interface ITransformProvider {
-void SetVisible(bool p0);
-Bounds3 GetBounds();
-System.Numerics.Matrix3x2 GetTransform();
-}
-internal interface IStreamFilter : System.IDisposable {
-bool TryDecode(StreamAccess p0, ColumnIndex p1, byte[] p2, int p3, int p4, PdfStream p5, bool p6, out byte[] p7, out int p8, out int p9);
-bool CanDecode(PdfStream p0);
-}
 internal interface DataSource {
 string GetName();
 string GetDescription();
@@ -98,37 +80,6 @@ internal enum TextRun3 : byte {
     Bit4 = 4,
     Bit8 = 8,
     Bit16 = 16,
-}
-/// <summary>
-/// Arguments passed with in are read-only references; those passed with ref are updated in place,
-/// as in Add, Scale and Rotate.
-/// </summary>
-internal interface IMatrixOperations {
-double GetLength(in AffineTransform2 p0);
-bool Normalize(ref AffineTransform2 p0);
-void CopyTo(in AffineTransform2 p0, ref AffineTransform2 p1);
-void Add(ref AffineTransform2 p0, in AffineTransform2 p1);
-void Transform(ref AffineTransform2 p0, in Point4 p1);
-void Scale(ref AffineTransform2 p0, double p1);
-void Rotate(ref AffineTransform2 p0, double p1);
-void ToPolar(in AffineTransform2 p0, double p1, double p2, ref double p3, ref double p4);
-Point4 Project(in AffineTransform2 p0, in Point4 p1);
-void ToMatrix(in AffineTransform2 p0, ref BoundsRect p1);
-/// <summary>
-/// The caller supplies the comparer, so the tolerance for near-equal doubles is chosen at each call
-/// rather than fixed here.
-/// </summary>
-bool TryGetDistance(in AffineTransform2 p0, in AffineTransform2 p1, System.Collections.Generic.IEqualityComparer<double> p2, out double p3);
-bool TryGetAngle(in AffineTransform2 p0, in AffineTransform2 p1, System.Collections.Generic.IEqualityComparer<double> p2, out double p3);
-bool TryGetIntersection(in AffineTransform2 p0, in AffineTransform2 p1, System.Collections.Generic.IEqualityComparer<double> p2, out Point4 p3);
-bool AreEqual(ref AffineTransform2 p0, ref AffineTransform2 p1, System.Collections.Generic.IEqualityComparer<double> p2);
-bool AreEquivalent(ref AffineTransform2 p0, ref AffineTransform2 p1, System.Collections.Generic.IEqualityComparer<double> p2);
-double GetMagnitude(in AffineTransform2 p0);
-double GetAngle(in AffineTransform2 p0);
-bool TryDecompose(ref AffineTransform2 p0, out double p1, out Point4 p2);
-bool TryResolve(ref AffineTransform2 p0, out double p1, out Point4 p2);
-System.Numerics.Matrix3x2 CreateMatrix(in AffineTransform2 p0, Point4 p1);
-bool TryToMatrix(in AffineTransform2 p0, out BoundsRect p1);
 }
 /// <summary>
 /// Members are separate bits, so an image with premultiplied alpha is HasAlpha | Premultiplied = 6.
@@ -179,19 +130,12 @@ internal enum GradientKind : int {
     [CMapResource("GemBox.Pdf.Resources.mapping-resources-pdf-master.zip", "pdf2unicode/Adobe-Korea1-UCS2")]
     Adobe_Korea1_UCS2 = 4,
 }
-internal interface ServiceRegistrarBase {
-void Apply(RenderContext2 p0);
-}
 /// <summary>
 /// BigTIFF uses 64-bit offsets, which lets a file exceed the 4 GB limit of classic TIFF.
 /// </summary>
 internal enum TiffFormatVariant : int {
     Default = 0,
     BigTIFF = 1,
-}
-internal interface ReaderOptions {
-bool HasSelection();
-ItemSelection GetSelection();
 }
 /// <summary>
 /// Values follow the TIFF PhotometricInterpretation codes, hence the ushort base, the gap at 7 and
@@ -228,21 +172,6 @@ internal enum FrameDisposalMethod2 : int {
     RestoreToBackground = 2,
     RestoreToPrevious = 3,
 }
-internal interface IEntryLookup {
-/// <summary>
-/// When this returns true, p3 is not null; when it returns false, p3 may be null.
-/// </summary>
-bool TryParse(string p0, System.Globalization.CultureInfo p1, RegistryKey2 p2, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out Element7 p3);
-System.Collections.Generic.IEnumerable<Element7> ParseAll(string p0, System.Globalization.CultureInfo p1);
-System.Collections.Generic.IEnumerable<RegistryKey2> ParseNames(string p0, System.Globalization.CultureInfo p1);
-System.Collections.Generic.IEnumerator<Element7> GetResultEnumerator();
-}
-internal enum Side : int {
-    Left = 0,
-    Top = 1,
-    Right = 2,
-    Bottom = 3,
-}
 internal interface IBinarySerializable {
 int GetSize();
 void Read(System.IO.BinaryReader p0);
@@ -274,24 +203,6 @@ internal enum GraphicsState : int {
 internal enum NumberFormat : byte {
     None = 0,
     Adam7 = 1,
-}
-internal interface IRegistry : IResolver {
-RegistryEntry Read(string p0);
-RegistryEntry Read(string p0, out FontVariant p1);
-RegistryEntry Read(System.IO.Stream p0);
-RegistryEntry Read(System.IO.Stream p0, out FontVariant p1);
-System.Collections.Generic.IEnumerable<RegistryEntry> ReadAll(string p0);
-System.Collections.Generic.IEnumerable<RegistryEntry> ReadAll(string p0, out System.Collections.Generic.IEnumerable<FontVariant> p1);
-System.Collections.Generic.IEnumerable<RegistryEntry> ReadAll(System.IO.Stream p0);
-System.Collections.Generic.IEnumerable<RegistryEntry> ReadAll(System.IO.Stream p0, out System.Collections.Generic.IEnumerable<FontVariant> p1);
-RegistryEntry Read(string p0, System.Globalization.CultureInfo p1);
-RegistryEntry Read(string p0, System.Globalization.CultureInfo p1, out FontVariant p2);
-RegistryEntry Read(System.IO.Stream p0, System.Globalization.CultureInfo p1);
-RegistryEntry Read(System.IO.Stream p0, System.Globalization.CultureInfo p1, out FontVariant p2);
-System.Collections.Generic.IEnumerable<RegistryEntry> ReadAll(string p0, System.Globalization.CultureInfo p1);
-System.Collections.Generic.IEnumerable<RegistryEntry> ReadAll(string p0, System.Globalization.CultureInfo p1, out System.Collections.Generic.IEnumerable<FontVariant> p2);
-System.Collections.Generic.IEnumerable<RegistryEntry> ReadAll(System.IO.Stream p0, System.Globalization.CultureInfo p1);
-System.Collections.Generic.IEnumerable<RegistryEntry> ReadAll(System.IO.Stream p0, System.Globalization.CultureInfo p1, out System.Collections.Generic.IEnumerable<FontVariant> p2);
 }
 internal enum IccProfileClass : uint {
     /// <summary>
@@ -371,19 +282,5 @@ internal enum AnnotationIconName : int {
     StampDynamicReceived = 58,
     StampDynamicApproved = 59,
     StampDynamicConfidential = 60,
-}
-internal interface IPageSource {
-RenderContext2 GetPage();
-}
-/// <summary>
-/// The overload is chosen from the argument's static type, so a caller must hold the concrete slide
-/// type to reach the matching Visit.
-/// </summary>
-internal interface SlideTraversalBase {
-void Visit(GemBox.Presentation.MasterSlide p0);
-void Visit(GemBox.Presentation.LayoutSlide p0);
-void Visit(GemBox.Presentation.Slide p0);
-void Visit(GemBox.Presentation.MasterNotesSlide p0);
-void Visit(GemBox.Presentation.NotesSlide p0);
 }
 #pragma warning restore CS0108

@@ -10,19 +10,6 @@ internal interface IBufferParser
 	IDocumentNode ParseRecord(System.ReadOnlySpan<byte> buffer);
 }
 /// <summary>
-/// Values act as bits: EncryptContent (3) equals EncryptStrings | EncryptStreams, and EncryptAll
-/// (15) covers all four bits.
-/// </summary>
-internal enum EncryptionFlags : int {
-    None = 0,
-    EncryptStrings = 1,
-    EncryptStreams = 2,
-    EncryptContent = 3,
-    EncryptEmbeddedFiles = 4,
-    EncryptMetadata = 8,
-    EncryptAll = 15,
-}
-/// <summary>
 /// Members without an attribute use implicit values from 0; the attributes give the names used for
 /// members that differ from their identifier.
 /// </summary>

@@ -682,12 +682,3 @@ internal readonly struct WordRotator : IShuffleSource, IBlockCipher
         }
     }
 }
-
-internal abstract class ByteSource
-{
-    public abstract byte[] GetBytes();
-
-    protected ByteSource()
-    {
-    }
-}

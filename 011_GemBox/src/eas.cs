@@ -393,14 +393,6 @@ internal static class NameRuleParser
 }
 
 
-internal sealed class NameBase : NameBaseType
-{
-	public NameBase(string h) : base(h)
-	{
-	}
-}
-
-
 internal static class LocaleRuleParser
 {
 	private static bool IsAnimationOrStyleOption(string value)
@@ -611,19 +603,6 @@ internal static class EnumMapper
 
 			return null;
 		}
-	}
-}
-
-
-internal abstract class XmlWriterBase
-{
-	protected XmlWriter writer;
-	protected XmlDocument document;
-
-	public XmlWriterBase(XmlWriter writer)
-	{
-		this.writer = writer;
-		this.document = new XmlDocument();
 	}
 }
 

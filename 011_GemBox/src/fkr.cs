@@ -1,11 +1,6 @@
 using System;
 using System.Numerics;
 
-internal sealed class PdfException : Exception {
-internal PdfException(string message) : base(message) { }
-internal PdfException() { }
-}
-
 /// <summary>
 /// Paints a shading with its blend mode. The instance is immutable: WithTransform returns a new
 /// drawable that carries the same shading, bounds and flags.

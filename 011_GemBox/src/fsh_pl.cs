@@ -847,20 +847,3 @@ internal sealed class ContainerState
 		return items;
 	}
 }
-[ExcludeFromCodeCoverage]
-[DebuggerNonUserCode]
-internal abstract class NamedAttribute : Attribute
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly string name;
-
-	protected NamedAttribute(string name)
-	{
-		this.name = name;
-	}
-
-	public string GetName()
-	{
-		return name;
-	}
-}

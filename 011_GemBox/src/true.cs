@@ -235,54 +235,6 @@ internal sealed class ContentCollections
 	private readonly IList<hlm> resources;
 }
 
-[ExcludeFromCodeCoverage]
-[DebuggerNonUserCode]
-internal static class Int16Parser
-{
-	/// <summary>
-	/// NumberStyles.Integer allows leading and trailing white space and a leading sign, but no
-	/// group separators or decimal point. A value outside -32768..32767 returns false with result
-	/// 0. A null provider means the current culture.
-	/// </summary>
-	public static bool TryParseInt16(string text, IFormatProvider provider, out short result)
-	{
-		return short.TryParse(text, NumberStyles.Integer, provider, out result);
-	}
-
-	public static bool TryParseInt16(ReadOnlySpan<byte> utf8Text, IFormatProvider provider, out short result)
-	{
-		// The UTF-8 overloads decode to a string first. Invalid byte sequences become U+FFFD, so
-		// the parse fails.
-		return short.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, provider, out result);
-	}
-
-	public static bool TryParseInt16(ReadOnlySpan<char> text, out short result)
-	{
-		// Uses the current culture and NumberStyles.Integer.
-		return short.TryParse(text, out result);
-	}
-
-	public static bool TryParseInt16(ReadOnlySpan<char> text, IFormatProvider provider, out short result)
-	{
-		return short.TryParse(text.ToString(), NumberStyles.Integer, provider, out result);
-	}
-
-	public static bool TryParseInt16(ReadOnlySpan<byte> utf8Text, NumberStyles style, IFormatProvider provider, out short result)
-	{
-		return short.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), style, provider, out result);
-	}
-
-	public static bool TryParseInt16(ReadOnlySpan<byte> utf8Text, out short result)
-	{
-		return short.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, null, out result);
-	}
-
-	public static bool TryParseInt16(ReadOnlySpan<char> text, NumberStyles style, IFormatProvider provider, out short result)
-	{
-		return short.TryParse(text, style, provider, out result);
-	}
-}
-
 internal sealed class ContextHolder : ImageSourceBase
 {
 	public ContextHolder(ImageContext document, BrushSource settings, IShape options)
@@ -1130,62 +1082,4 @@ internal sealed class EventedContext : huk
 	internal EventedContext(jax first, jax second, bool flag1, bool flag2, bool flag3, bool flag4, bool flag5, EventHandler<cry> handler) : base(first, second, flag1, flag2, flag3, flag4, flag5, handler)
 	{
 	}
-}
-
-internal sealed class ObjectPool<T> where T : IRefreshable
-{
-	public ObjectPool(int maxSize = 32)
-	{
-		this.maxSize = maxSize;
-		this.items = new Stack<T>();
-	}
-
-	/// <summary>
-	/// There is one pool per thread for each T, created on first use with capacity 32. The pool has
-	/// no locking, and an item returned on another thread lands in that thread's pool.
-	/// </summary>
-	public static ObjectPool<T> GetThreadInstance()
-	{
-		return ObjectPool<T>.threadInstance ?? (ObjectPool<T>.threadInstance = new ObjectPool<T>(32));
-	}
-
-	public int GetCount()
-	{
-		return this.items.Count;
-	}
-
-	/// <summary>
-	/// Items come out last in, first out. An item is refreshed when taken, not when returned, so
-	/// pooled items keep their old state until reused.
-	/// </summary>
-	public bool TryTake(out T item)
-	{
-		if (this.items.Count == 0)
-		{
-			item = default(T);
-			return false;
-		}
-		item = this.items.Pop();
-		item.__n17bb4f405fa230cfc903b12a();
-		return true;
-	}
-
-	/// <summary>
-	/// Items beyond maxSize are dropped without being refreshed. With a maxSize of zero or less
-	/// nothing is ever stored.
-	/// </summary>
-	public void Return(T item)
-	{
-		if (this.items.Count < this.maxSize)
-		{
-			this.items.Push(item);
-		}
-	}
-
-	private readonly int maxSize;
-
-	private readonly Stack<T> items;
-
-	[ThreadStatic]
-	private static ObjectPool<T> threadInstance;
 }

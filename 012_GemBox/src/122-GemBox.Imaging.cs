@@ -242,31 +242,6 @@ internal sealed class ResolutionSettings {
         colorProfile = value;
     }
 }
-internal abstract class ElementVisitor {
-    public abstract void Visit(IRenderSource source);
-}
-internal readonly struct ColorTriplet {
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly ushort red;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly ushort green;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly ushort blue;
-    public ColorTriplet(ushort red, ushort green, ushort blue) {
-        this.red = red;
-        this.green = green;
-        this.blue = blue;
-    }
-    public ushort Red() {
-        return red;
-    }
-    public ushort Green() {
-        return green;
-    }
-    public ushort Blue() {
-        return blue;
-    }
-}
 internal static class ElementExtensions {
     public static Element3 ApplyDefault(this Element3 element) {
         return element.__n008d837d91db9d0538987f45((IEffect)new bar(1f));

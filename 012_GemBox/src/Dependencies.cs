@@ -684,20 +684,6 @@ internal sealed class SharedProvider : ProviderBase<dmi>, FormatKey
 	}
 }
 
-internal readonly struct IndexRange
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	public readonly int Start;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	public readonly int End;
-
-	public IndexRange(int index, int length)
-	{
-		Start = index;
-		End = length;
-	}
-}
-
 internal sealed class Bundle
 {
 	private string name;

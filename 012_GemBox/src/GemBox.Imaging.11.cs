@@ -21,15 +21,6 @@ sealed class IndexHeader : BaseRecord
 	}
 }
 
-static class EnumFlags
-{
-	public static bool HasAllFlags(this AllocationOptions value, AllocationOptions flags)
-	{
-		// An empty flags value always gives true.
-		return (value & flags) == flags;
-	}
-}
-
 static class ByteDeltaCodec
 {
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -350,15 +350,6 @@ internal abstract class SampleEntry
         return ShapeBuilder2.abxk(point);
     }
 }
-internal static class ComparerFactory
-{
-    public static System.StringComparer GetComparer(System.Globalization.CultureInfo culture)
-    {
-        // A null culture falls back to ordinal case-insensitive comparison. Otherwise comparison
-        // follows that culture's casing rules, so results can differ between cultures.
-        return (culture is null) ? System.StringComparer.OrdinalIgnoreCase : System.StringComparer.Create(culture, true);
-    }
-}
 internal sealed class ByteArrayValue : BaseKey, System.IEquatable<ByteArrayValue>
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -399,39 +390,6 @@ internal sealed class ByteArrayValue : BaseKey, System.IEquatable<ByteArrayValue
     public override int GetHashCode()
     {
         return System.HashCode.Combine(this.amcu(), this.GetData());
-    }
-}
-internal abstract class RectangleBase
-{
-    public int Left;
-    public int Top;
-    public int Right;
-    public int Bottom;
-    public RectangleBase(int left, int top, int right, int bottom) : base()
-    {
-        this.Left = left;
-        this.Top = top;
-        this.Right = right;
-        this.Bottom = bottom;
-    }
-    public RectangleBase() : base()
-    {
-    }
-    public override string ToString()
-    {
-        return StringResources.GetString(1104290041) + this.Left.ToString() + StringResources.GetString(1104290018) + this.Top.ToString() + StringResources.GetString(1104289814) + this.Right.ToString() + StringResources.GetString(1104289816) + this.Bottom.ToString();
-    }
-}
-internal sealed class Vector2List : System.Collections.Generic.List<System.Numerics.Vector2>
-{
-    public Vector2List() : base()
-    {
-    }
-    public Vector2List(System.Collections.Generic.IEnumerable<System.Numerics.Vector2> items) : base(items)
-    {
-    }
-    public Vector2List(int capacity) : base(capacity)
-    {
     }
 }
 /// <summary>
@@ -807,45 +765,6 @@ internal static class BlurKernels
         };
     }
 }
-internal readonly struct ColorCoefficients
-{
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly byte Red;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly byte Green;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly byte Blue;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly ushort OffsetX;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly ushort OffsetY;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly sbyte ScaleX;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    public readonly sbyte ScaleY;
-    public ColorCoefficients(byte red, byte green, byte blue, ushort offsetX, ushort offsetY, sbyte scaleX, sbyte scaleY)
-    {
-        this.Red = red;
-        this.Green = green;
-        this.Blue = blue;
-        this.OffsetX = offsetX;
-        this.OffsetY = offsetY;
-        this.ScaleX = scaleX;
-        this.ScaleY = scaleY;
-    }
-    /// <summary>
-    /// The sum is computed in int before scaling. With x = 3, OffsetX = 2 and ScaleX = -1 the
-    /// result is -5, and a negative scale mirrors the axis.
-    /// </summary>
-    public int ComputeX(int x)
-    {
-        return (x + this.OffsetX) * this.ScaleX;
-    }
-    public int ComputeY(int y)
-    {
-        return (y + this.OffsetY) * this.ScaleY;
-    }
-}
 internal abstract class ResolverBase2 : IResourceCache
 {
     public abstract ContentWriter CloneResource(ContentWriter writer);
@@ -883,12 +802,6 @@ internal abstract class ResolverBase2 : IResourceCache
     public abstract bool __nffad7a2071f0c5ae2ad121d9(ArrayHelper<byte> data, out int index);
     public abstract bool TryGetLayout(object source, out LayoutBuilder layout);
     protected ResolverBase2() : base()
-    {
-    }
-}
-internal sealed class CodecException : System.Exception
-{
-    public CodecException(string message) : base(message)
     {
     }
 }

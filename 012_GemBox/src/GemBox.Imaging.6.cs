@@ -27,18 +27,6 @@ abstract internal class ProcessorBase : ProcessorNode, ChannelLayout, IRasterSou
         return false;
     }
 }
-internal sealed class InvalidMatrixException : Exception
-{
-    public InvalidMatrixException()
-    {
-    }
-    public InvalidMatrixException(string message) : base(message)
-    {
-    }
-    public InvalidMatrixException(string message, Exception innerException) : base(message, innerException)
-    {
-    }
-}
 sealed class FloatFunctionProcessor : TextAlignment
 {
     public FloatFunctionProcessor(Paint2 owner, EasingTarget width) : base(owner, width)

@@ -255,31 +255,6 @@ internal sealed class DescriptorProvider : ProviderBase<Descriptor>, FormatKey
 	}
 }
 
-internal readonly struct IndexedValue<T0>
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly int index;
-
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly T0 value;
-
-	internal IndexedValue(int index, T0 value)
-	{
-		this.index = index;
-		this.value = value;
-	}
-
-	public int GetIndex()
-	{
-		return index;
-	}
-
-	public T0 GetValue()
-	{
-		return value;
-	}
-}
-
 internal readonly struct ValueAccessor
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -655,45 +630,5 @@ internal static class StandardPresets
 	public static ImageFrame2 GetPreset14()
 	{
 		return preset14;
-	}
-}
-
-[ExcludeFromCodeCoverage]
-[DebuggerNonUserCode]
-internal static class UInt64Parsing
-{
-	public static bool TryParseUInt64(string text, IFormatProvider provider, out ulong result)
-	{
-		return ulong.TryParse(text, NumberStyles.Integer, provider, out result);
-	}
-
-	public static bool TryParseUInt64(ReadOnlySpan<byte> utf8Text, IFormatProvider provider, out ulong result)
-	{
-		return ulong.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, provider, out result);
-	}
-
-	public static bool TryParseUInt64(ReadOnlySpan<char> text, out ulong result)
-	{
-		return ulong.TryParse(text, out result);
-	}
-
-	public static bool TryParseUInt64(ReadOnlySpan<char> text, IFormatProvider provider, out ulong result)
-	{
-		return ulong.TryParse(text.ToString(), NumberStyles.Integer, provider, out result);
-	}
-
-	public static bool TryParseUInt64(ReadOnlySpan<byte> utf8Text, NumberStyles style, IFormatProvider provider, out ulong result)
-	{
-		return ulong.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), style, provider, out result);
-	}
-
-	public static bool TryParseUInt64(ReadOnlySpan<byte> utf8Text, out ulong result)
-	{
-		return ulong.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, null, out result);
-	}
-
-	public static bool TryParseUInt64(ReadOnlySpan<char> text, NumberStyles style, IFormatProvider provider, out ulong result)
-	{
-		return ulong.TryParse(text, style, provider, out result);
 	}
 }

@@ -31,7 +31,7 @@ internal sealed class IntGrid : ImageInfo {
             System.Array.Copy(source.Data, row * source.Offset, Data, row * Offset, Channels);
         }
     }
-    public override int __n5c823e16faed35d9e056b4b6() {
+    public override int GetSampleFormat() {
         return 3;
     }
     public override object GetPayload() {

@@ -12,11 +12,6 @@ internal interface IPixelSource
 	ParticleSettings Settings();
 }
 
-internal interface CloneableSettings
-{
-	CloneableSettings Chain();
-}
-
 internal interface HandlerBase
 {
 	Element2 Load2(RenderContext context, Stream stream, CancellationToken cancellationToken);
@@ -58,13 +53,6 @@ internal interface OpacityEffect : Canvas2
 	void Write(ChannelTuple channels);
 }
 
-internal interface IPropertyBag
-{
-	bool IsEnabled();
-	object Context();
-	void Refresh();
-}
-
 /// <summary>
 /// Both type parameters are covariant, which C# permits only for reference types; hence the class
 /// constraints. Both may appear only in output positions.
@@ -84,36 +72,9 @@ internal interface IResourceCollection
 	bool TryFind(string name, CultureInfo culture, out FontHandle handle);
 }
 
-internal interface IDimensionSetter
-{
-	void SetSize(int size);
-}
-
 internal interface IModelWriter
 {
 	void Serialize(RenderContext context);
-}
-
-internal interface IValueHolder<TValue> where TValue : ICopyable
-{
-	TValue GetValue();
-	void SetValue(TValue value);
-}
-
-internal interface IBitAccessor
-{
-	int Capacity();
-	void SetCapacity(int capacity);
-	void Reset();
-	void Flush();
-}
-
-/// <summary>
-/// Both arguments are passed by read-only reference, so a struct is not copied on every comparison.
-/// </summary>
-internal interface IStructComparer<TLeft, TRight> where TLeft : struct where TRight : struct
-{
-	int Compare(in TLeft left, in TRight right);
 }
 
 /// <summary>
@@ -134,42 +95,6 @@ internal interface IHandle : IEquatable<IHandle>
 {
 	TypefaceKey Key();
 	bool IsValid();
-}
-
-internal interface IStreamBuffer : IDisposable
-{
-	Stream BaseStream();
-	long Position();
-	void SetPosition(long position);
-	int ReadByte1();
-	int ReadByte2();
-	int ReadWord();
-	int ReadDoubleWord();
-	void Skip(int count);
-}
-
-/// <summary>
-/// The class constraint is what lets TValue be covariant.
-/// </summary>
-internal interface IReadOnlyHolder<out TValue> : IImageFormatInfo where TValue : class
-{
-	TValue Value();
-}
-
-/// <summary>
-/// Span&lt;Vector4&gt; is a ref struct. A handler may change the values in place, but it cannot
-/// store the span in a field or capture it in a lambda beyond the call.
-/// </summary>
-internal delegate void VectorProcessor(Span<Vector4> values);
-
-internal interface IRenderSource
-{
-	object Source();
-	SourceNode Format();
-	Stream GetStream();
-	double X();
-	double Y();
-	double Scale();
 }
 
 internal interface ILocalizer : IFontFamilyResolver

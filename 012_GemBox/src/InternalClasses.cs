@@ -112,15 +112,6 @@ internal readonly struct ScaleConverter
 	}
 }
 
-[ExcludeFromCodeCoverage]
-[DebuggerNonUserCode]
-[AttributeUsage(AttributeTargets.Constructor)]
-internal sealed class ConstructorMarkerAttribute : Attribute
-{
-	public ConstructorMarkerAttribute() {
-	}
-}
-
 internal static class BuilderExtensions
 {
 	public static Element3 AddDefaultStep(this Element3 element) {
@@ -131,74 +122,6 @@ internal static class BuilderExtensions
 	}
 	public static Element3 AddDefaultStep(this Element3 element, float amount, Placement placement) {
 		return element.WithOption(new BlurProcessorFactory(amount), placement);
-	}
-}
-
-/// <summary>
-/// Mutable flags for one parse. Dispose releases only the buffer held at that moment.
-/// </summary>
-internal sealed class ParseState : IDisposable
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private bool started;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private bool finished;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private IMemoryOwner<byte> buffer;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private byte currentByte;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private bool hasEntries;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private bool hasMore;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private bool dirty;
-	public ParseState() {
-	}
-	public bool GetStarted() {
-		return this.started;
-	}
-	public void SetStarted(bool value) {
-		this.started = value;
-	}
-	public bool GetFinished() {
-		return this.finished;
-	}
-	public void SetFinished(bool value) {
-		this.finished = value;
-	}
-	public IMemoryOwner<byte> GetBuffer() {
-		return this.buffer;
-	}
-	public void SetBuffer(IMemoryOwner<byte> value) {
-		this.buffer = value;
-	}
-	public byte GetCurrentByte() {
-		return this.currentByte;
-	}
-	public void SetCurrentByte(byte value) {
-		this.currentByte = value;
-	}
-	public bool GetHasEntries() {
-		return this.hasEntries;
-	}
-	public void SetHasEntries(bool value) {
-		this.hasEntries = value;
-	}
-	public bool GetHasMore() {
-		return this.hasMore;
-	}
-	public void SetHasMore(bool value) {
-		this.hasMore = value;
-	}
-	public bool GetDirty() {
-		return this.dirty;
-	}
-	public void SetDirty(bool value) {
-		this.dirty = value;
-	}
-	public void Dispose() {
-		this.GetBuffer()?.Dispose();
 	}
 }
 
@@ -358,68 +281,5 @@ internal sealed class MemoizedFunction<TArgument, TResult> : DelegateBase
 	}
 	protected override void Compute(object argument) {
 		this.result = this.function((TArgument)argument);
-	}
-}
-
-[ExcludeFromCodeCoverage]
-[DebuggerNonUserCode]
-internal static class DoubleParser
-{
-	/// <summary>
-	/// NumberStyles.Float accepts surrounding whitespace, a leading sign, a decimal point and an
-	/// exponent, but no thousands separators. A null provider means the current culture.
-	/// </summary>
-	public static bool TryParseDouble(string text, IFormatProvider provider, out double result) {
-		return double.TryParse(text, NumberStyles.Float, provider, out result);
-	}
-	/// <summary>
-	/// Bytes are decoded as UTF-8 first. Invalid sequences become replacement characters, so
-	/// parsing fails.
-	/// </summary>
-	public static bool TryParseDouble(ReadOnlySpan<byte> text, IFormatProvider provider, out double result) {
-		return double.TryParse(Encoding.UTF8.GetString(text.ToArray()), NumberStyles.Float, provider, out result);
-	}
-	/// <summary>
-	/// Unlike the other overloads, this one uses the default styles, which also allow thousands
-	/// separators, and the current culture.
-	/// </summary>
-	public static bool TryParseDouble(ReadOnlySpan<char> text, out double result) {
-		return double.TryParse(text, out result);
-	}
-	public static bool TryParseDouble(ReadOnlySpan<char> text, IFormatProvider provider, out double result) {
-		return double.TryParse(text.ToString(), NumberStyles.Float, provider, out result);
-	}
-	public static bool TryParseDouble(ReadOnlySpan<byte> text, NumberStyles styles, IFormatProvider provider, out double result) {
-		return double.TryParse(Encoding.UTF8.GetString(text.ToArray()), styles, provider, out result);
-	}
-	public static bool TryParseDouble(ReadOnlySpan<byte> text, out double result) {
-		return double.TryParse(Encoding.UTF8.GetString(text.ToArray()), NumberStyles.Float, (IFormatProvider)null, out result);
-	}
-	public static bool TryParseDouble(ReadOnlySpan<char> text, NumberStyles styles, IFormatProvider provider, out double result) {
-		return double.TryParse(text, styles, provider, out result);
-	}
-}
-
-internal readonly struct CodeRangeEntry
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly ushort code;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly double? minValue;
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly double? maxValue;
-	public CodeRangeEntry(ushort code, double? minValue, double? maxValue) {
-		this.code = code;
-		this.minValue = minValue;
-		this.maxValue = maxValue;
-	}
-	public ushort GetCode() {
-		return this.code;
-	}
-	public double? GetMinValue() {
-		return this.minValue;
-	}
-	public double? GetMaxValue() {
-		return this.maxValue;
 	}
 }

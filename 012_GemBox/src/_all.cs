@@ -265,13 +265,6 @@ internal abstract class DeferredValueTable : FontTable
     }
 }
 
-internal sealed class MarkerAttribute : System.Attribute
-{
-    public MarkerAttribute()
-    {
-    }
-}
-
 internal sealed class CurveLookupTable : ShortMatrix
 {
     public CurveLookupTable(DescriptorBox descriptor, int count, int scale)
@@ -306,27 +299,6 @@ internal sealed class CurveLookupTable : ShortMatrix
             values[i] = (short) System.Math.Floor(value * scale + 0.5);
         }
     }
-}
-
-internal static class ArgumentGuards
-{
-    /// <summary>
-    /// The throw lives in a separate method so this check stays small enough to be inlined at call
-    /// sites.
-    /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-    public static void RequireNotNull([System.Diagnostics.CodeAnalysis.NotNull] object value, string paramName)
-    {
-        if (value is null)
-            ThrowNullArgument(paramName);
-    }
-
-    /// <summary>
-    /// Marked as never returning, so callers' null-state analysis treats the argument as non-null
-    /// after the check.
-    /// </summary>
-    [System.Diagnostics.CodeAnalysis.DoesNotReturn]
-    internal static void ThrowNullArgument(string paramName) => throw new System.ArgumentNullException(paramName);
 }
 
 internal sealed class HorizontalHeaderTable : ResourceBase

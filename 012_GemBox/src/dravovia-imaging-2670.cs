@@ -1,13 +1,4 @@
 #region GemBox.Imaging_2670
-internal sealed class CacheException : System.Exception
-{
-    internal CacheException(string message) : base(message)
-    {
-    }
-    internal CacheException()
-    {
-    }
-}
 
 internal readonly struct CellKey : System.IComparable<CellKey>
 {

@@ -210,17 +210,6 @@ namespace GemBox.Pdf
 	}
 
 	/// <summary>
-	/// Represents an exception that occurs when working with a PDF document.
-	/// </summary>
-	public abstract class PdfException : Exception
-	{
-		private protected PdfException(string message, Exception innerException = null)
-			: base(message, innerException)
-		{
-		}
-	}
-
-	/// <summary>
 	/// Specifies a file.
 	/// </summary>
 	public sealed partial class PdfFileSpecification : PdfObject

@@ -54,25 +54,10 @@ internal enum GlyphFlag : byte {
     UnsafeToBreak = 1,
 }
 
-internal interface RecordBase {
-    uint GetSize();
-    void Apply(RenderState4 state);
-    void Write(System.IO.Stream stream);
-}
-
 internal enum ColorUsageMode : int {
     DIB_RGB_COLORS = 0,
     DIB_PAL_COLORS = 1,
     DIB_PAL_INDICES = 2,
-}
-
-internal interface IResourceLookup {
-    System.Collections.Generic.IEnumerable<FormattedText2> GetAll();
-    FormattedText2 Get(string name);
-    bool TryGet(string name, out FormattedText2 value);
-    System.Collections.Generic.IEnumerable<FormattedText2> GetAll(System.Globalization.CultureInfo culture);
-    FormattedText2 Get(string name, System.Globalization.CultureInfo culture);
-    bool TryGet(string name, System.Globalization.CultureInfo culture, out FormattedText2 value);
 }
 
 internal interface IEditable<T> where T : FormatDataOwner {
@@ -169,21 +154,6 @@ internal enum InterlaceMethod : byte {
     Adam7 = 1,
 }
 
-internal interface BitmapImageSource : ImageSource3 {
-    object GetTag();
-    EdgeThickness Crop {
-        get;
-    }
-    GemBox.Drawing.Imaging.BitmapEffects GetEffects();
-    System.Nullable<int> GetLevel();
-}
-
-internal interface IFrameSource : System.IDisposable {
-    JpegColorSpace GetColorSpace();
-    ITableInfo[] GetFrames();
-    FloatBlock[] GetEntries();
-}
-
 internal enum EdgeKind : int {
     Down = 0,
     Up = 1,
@@ -212,12 +182,6 @@ internal enum PathComplexity : int {
     None = 0,
     Simple = 1,
     Complex = 2,
-}
-
-internal interface BoundsProvider {
-    void SetVisible(bool visible);
-    PreciseRect GetBounds();
-    System.Numerics.Matrix3x2 GetTransform();
 }
 
 internal enum KeyType : uint {
@@ -277,11 +241,6 @@ internal interface IGraphicsStateOwner {
     void ResetState();
 }
 
-internal interface IPathSequence : System.Collections.Generic.IEnumerable<DrawOptions>, System.Collections.IEnumerable {
-    BoundsF GetContent();
-    IPathSequence WithTransform(System.Numerics.Matrix3x2 transform);
-}
-
 internal enum CompoundLineType : int {
     [GemBox.Xml.XEnum("sng")]
     Single = 0,
@@ -301,15 +260,6 @@ internal enum BitDepth2 : byte {
     Bit4 = 4,
     Bit8 = 8,
     Bit16 = 16,
-}
-
-internal interface ContentFormatHandler {
-    PdfEntryDescriptor GetDescriptor();
-    void ApplyValue(ContentStream stream, GraphicsStateResource resource);
-    GemBox.Pdf.Objects.PdfBasicObject CreateObject(GemBox.Pdf.Content.PdfContentFormat format);
-    void SetValue(GemBox.Pdf.Content.PdfContentFormat format, GemBox.Pdf.Objects.PdfBasicObject value);
-    bool AreEqual(GemBox.Pdf.Objects.PdfBasicObject first, GemBox.Pdf.Objects.PdfBasicObject second);
-    int GetHash(GemBox.Pdf.Objects.PdfBasicObject value);
 }
 
 internal interface CrlLoader {

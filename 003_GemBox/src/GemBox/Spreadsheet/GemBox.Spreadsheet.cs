@@ -726,44 +726,6 @@ namespace GemBox.Spreadsheet
     }
 #pragma warning restore
 
-    // ========================================
-    // Interfaces
-    // ========================================
-    internal interface INodeLink
-    {
-        object Variance();
-        uint Count();
-        void Add(WorksheetItem item);
-        void Merge(INodeLink other);
-    }
-
-    internal interface IValueHolder<T0> : IRecordNode,
-                                 XmlPayloadBase<IRecordNode>
-    {
-        T0 GetData();
-        void SetData(T0 value);
-    }
-
-    internal interface IDocumentReader : awo
-    {
-        TextRun2 Load(string path);
-        TextRun2 Load(string path, out FontDescriptor3 font);
-        TextRun2 Load(Stream stream);
-        TextRun2 Load(Stream stream, out FontDescriptor3 font);
-        IEnumerable<TextRun2> LoadAll(string path);
-        IEnumerable<TextRun2> LoadAll(string path, out IEnumerable<FontDescriptor3> fonts);
-        IEnumerable<TextRun2> LoadAll(Stream stream);
-        IEnumerable<TextRun2> LoadAll(Stream stream, out IEnumerable<FontDescriptor3> fonts);
-        TextRun2 Load(string path, CultureInfo culture);
-        TextRun2 Load(string path, CultureInfo culture, out FontDescriptor3 font);
-        TextRun2 Load(Stream stream, CultureInfo culture);
-        TextRun2 Load(Stream stream, CultureInfo culture, out FontDescriptor3 font);
-        IEnumerable<TextRun2> LoadAll(string path, CultureInfo culture);
-        IEnumerable<TextRun2> LoadAll(string path, CultureInfo culture, out IEnumerable<FontDescriptor3> fonts);
-        IEnumerable<TextRun2> LoadAll(Stream stream, CultureInfo culture);
-        IEnumerable<TextRun2> LoadAll(Stream stream, CultureInfo culture, out IEnumerable<FontDescriptor3> fonts);
-    }
-
     internal interface IBinaryReader
     {
         /// <summary>
@@ -786,31 +748,6 @@ namespace GemBox.Spreadsheet
         void ReadFully(byte[] buffer, int offset, int count);
     }
 
-    internal interface IFormulaResolver2
-    {
-        ExternalRef GetSheetReference(int externSheetIndex);
-        string GetSheetFirstNameByExternSheet(int externSheetIndex);
-        string GetSheetLastNameByExternSheet(int externSheetIndex);
-        string GetExternNameText(External.NPOI.SS.Formula.PTG.NameXPtg ptg);
-        string GetNameText(External.NPOI.SS.Formula.PTG.NamePtg ptg);
-        WorkbookFormat PtgFormat { get; }
-    }
-
-    internal interface IImageMixer
-    {
-        Expression Evaluate(Expression[] arguments, EvalContext context);
-    }
-
-    internal interface ITextParagraphFormat : IDataSeries<Drawing.TextParagraphFormatData>,
-                             FormatTarget<Drawing.TextParagraphFormatData>,
-                             IShapeSource
-    {
-        ITextFormatHolder GetFormatHolder();
-        ColorChoice GetBulletColor();
-        Drawing.Length GetIndent();
-        FontInfo GetFont();
-    }
-
     internal interface ISpanWriter<T0> where T0 : unmanaged
     {
         /// <summary>
@@ -818,15 +755,6 @@ namespace GemBox.Spreadsheet
         /// process data in chunks and still know where each chunk belongs.
         /// </summary>
         void Process(int offset, Span<T0> buffer);
-    }
-
-    internal interface IBitSet : ICounterSet
-    {
-        int FindNext(int index);
-        LayoutResult Union(LayoutResult result, int index);
-        LayoutResult Intersect(LayoutResult result, int index);
-        void Clear();
-        bool Contains(int index);
     }
 
     internal interface IOptionalValues
@@ -855,50 +783,10 @@ namespace GemBox.Spreadsheet
         bool IsGrayscale();
     }
 
-    internal interface IPathSource
-    {
-        gfc GetGeometry();
-        DocumentSession GetSession();
-    }
-
-    internal interface IMatrixView : CellValueSource,
-                             IEnumerable<object>
-    {
-        int RowCount();
-        int ColumnCount();
-        /// <summary>
-        /// row and column index into a grid of RowCount() by ColumnCount() cells.
-        /// </summary>
-        object this[int row, int column] { get; }
-        IMatrixView GetSubgridAt(int row, int column);
-        IMatrixView GetRowGrid(int row);
-        IMatrixView GetColumnGrid(int column);
-        Argument GetArgument(int row, int column);
-    }
-
-    internal interface IFontLink
-    {
-        dqs GetFont();
-        void SetFont(dqs font);
-        string GetName();
-        bool IsEmbedded();
-    }
-
     internal interface IImageOptionsExtended : IImageOptions
     {
         int Width();
         int Height();
-    }
-
-    internal interface IPrintSettings2
-    {
-        igf GetPen();
-        FillRule2 GetFillRule();
-        void SetFillRule(FillRule2 rule);
-        FillRule2 GetClipRule();
-        void SetClipRule(FillRule2 rule);
-        LineCap2 GetLineCap();
-        void Reset();
     }
 
     internal interface IExportOptions
@@ -908,60 +796,6 @@ namespace GemBox.Spreadsheet
         bool FormulasNotResults { get; set; }
         bool IncludeHeaderFooter { get; set; }
         string GetSeparator();
-    }
-
-    internal interface IObservableList : hfs
-    {
-        IEnumerator<Element4> GetElements();
-        void AddElement(Element4 element);
-        hfs FirstChild { get; set; }
-        hfs LastChild { get; set; }
-    }
-
-    internal interface ISortableItem : IComparable
-    {
-        ISortableItem GetLeft();
-        void SetLeft(ISortableItem item);
-        ISortableItem GetRight();
-        void SetRight(ISortableItem item);
-        bfu GetColor();
-        void SetColor(bfu color);
-        ISortableItem GetParent();
-        void SetParent(ISortableItem item);
-        ISortableItem GetGrandparent();
-        ISortableItem GetSibling();
-        ISortableItem GetLinked();
-        void SetLinked(ISortableItem item);
-    }
-
-    internal interface IIntegerBuffer
-    {
-        int GetThirdCount();
-        int GetFourthCount();
-        int GetSeventhCount();
-        int GetEighthCount();
-        int GetNinthCount();
-        int GetTenthCount();
-        int GetCountBefore(int index);
-        int GetCountAfter(int index);
-        int GetCountAbove(int index);
-        int GetCountBelow(int index);
-        int GetCountAt(int index);
-        int GetCountFrom(int index);
-        int GetCountRange(int start, int end, int step);
-        int GetCountSpan(int start, int end, int step);
-        int GetCountBetween(int start, int end);
-        int GetCountScale(int value, int scale);
-        void SetCountPair(int first, int second);
-        void ResetCounts();
-        ElementState GetCountState(ElementState state);
-        int GetCountMin(int first, int second);
-        int GetCountMax(int first, int second);
-        int GetCountStart(int index);
-        int GetCountEnd(int index);
-        ElementState GetTotal(ElementState state);
-        int GetTotal();
-        ColorSpace GetColorSpace(int first, int second);
     }
 
     internal interface IFormatter
@@ -974,20 +808,10 @@ namespace GemBox.Spreadsheet
         void WriteTo(Stream stream);
     }
 
-    internal interface IColorConverter
-    {
-        CriterionResult Evaluate(Expression expression);
-    }
-
     internal interface IValueSource3
     {
         object GetValue();
         object GetValue(bool evaluate);
-    }
-
-    internal interface IPathDrawer
-    {
-        void Draw(IChartBuilder builder, ConvertedStroke[] strokes);
     }
 
     internal interface IFrameInfo
@@ -1026,75 +850,6 @@ namespace GemBox.Spreadsheet
         IEnumerable<string> GetSecondaryNames();
     }
 
-    internal interface IConditionalFormat
-    {
-        inc CreateBorderFormatting();
-        inc GetBorderFormatting();
-        anu CreateFontFormatting();
-        anu GetFontFormatting();
-        lcc CreatePatternFormatting();
-        lcc GetPatternFormatting();
-        ConditionalRuleType ConditionType { get; }
-        ConditionOperator ComparisonOperation { get; }
-        string Formula1 { get; }
-        string Formula2 { get; }
-    }
-
-    internal interface IStorageSheet : IBoundsCheck,
-                             ICounterSet,
-                             ICellReference
-    {
-        ConvolutionFilterBase[] GetRowFilters(int row, int column);
-        ConvolutionFilterBase[] GetColumnFilters(int row, int column);
-        int GetRowOffset(int row, int column);
-        int GetColumnOffset(int row, int column);
-    }
-
-    internal interface IPaletteSource : IFlaggable
-    {
-        azm Create(int width, int height, byte[] data);
-        IBitSet GetBits(object key);
-    }
-
-    internal interface IValueReference
-    {
-        PdfArray2 GetItems();
-        void SetItems(PdfArray2 items);
-    }
-
-    internal interface IFormulaSink
-    {
-        void Reset();
-        /// <summary>
-        /// Returns false instead of throwing when the value is not accepted, so the sink keeps its
-        /// previous value.
-        /// </summary>
-        bool TrySetValue(Expression value);
-        Expression GetValue();
-    }
-
-    internal interface IShapeFormat2 : IDataSeries<Drawing.ShapeFormatData>,
-                             FormatTarget<Drawing.ShapeFormatData>
-    {
-        IFillFormats GetFillFormats();
-        IFormatOwner GetFormatOwner();
-    }
-
-    internal interface ICellStyle
-    {
-        BreakOpportunity GetBreakBefore();
-        BreakOpportunity GetBreakAfter();
-        bool IsWrapped();
-        ImageSize Measure(double width, out double height);
-        ClipRegion GetClipRegion(bool inflate);
-    }
-
-    internal interface IShapeSource
-    {
-        ColorChoice GetColor(BindingKey key);
-        ColorChoice GetDefaultColor();
-    }
-
     internal interface IBinaryPayload
     {
         byte[] GetData();
@@ -1104,13 +859,6 @@ namespace GemBox.Spreadsheet
     internal interface IFormulaText
     {
         string FormatReference(int row, int column, WorkbookFormat format);
-    }
-
-    internal interface ICellPosition : IRange,
-                             Expression,
-                             IIndexRange
-    {
-        Expression GetOffset(int sheet, int row, int column);
     }
 
     // ========================================

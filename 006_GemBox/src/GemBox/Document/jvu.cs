@@ -612,12 +612,4 @@ namespace GemBox.Document
             customProps[strName] = strValue;
         }
     }
-
-    internal sealed class WrappedException : Exception
-    {
-        public WrappedException(string a, Exception b)
-            : base(a, b)
-        {
-        }
-    }
 }

@@ -317,11 +317,4 @@ namespace GemBox.Spreadsheet.OpenDocument
 			writer.WriteEndElement();
 		}
 	}
-
-	/// <summary>
-	/// Thrown by the writers to trigger the plain whole-number fallback.
-	/// </summary>
-	internal class UnsupportedNumberFormatException : Exception
-	{
-	}
 }

@@ -6,13 +6,4 @@ namespace System.Runtime.CompilerServices
 	internal sealed class IsReadOnlyAttribute : Attribute { }
 
 	internal sealed class IsByRefLikeAttribute : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Module, AllowMultiple = false, Inherited = false)]
-	internal sealed partial class RefSafetyRulesAttribute : Attribute
-	{
-		/// <summary>
-		/// Records the ref safety rules version for the module.
-		/// </summary>
-		public RefSafetyRulesAttribute(int version) => Version = version;
-	}
 }

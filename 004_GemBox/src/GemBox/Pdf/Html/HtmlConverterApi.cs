@@ -10,17 +10,6 @@ using GemBox.Pdf.Content;
 namespace GemBox.Pdf.Html
 {
     /// <summary>
-    /// Defines an exception that is thrown by <see cref="T:GemBox.Pdf.Html.HtmlConverter" />.
-    /// </summary>
-    public sealed class ChromeRenderingException : Exception
-    {
-        internal ChromeRenderingException(string message) :
-            base(message)
-        {
-        }
-    }
-
-    /// <summary>
     /// Enables conversion options.
     /// </summary>
     public class ConversionOptions

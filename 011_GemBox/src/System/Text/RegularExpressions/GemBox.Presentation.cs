@@ -84,11 +84,6 @@ internal enum ImageColorFlags : long
     ChromaColor = 0L,
 }
 
-internal interface IPayloadSource : ContentNode2
-{
-    new FontProgram2 GetFontData();
-}
-
 /// <summary>
 /// No member is 0, so default(Header) names neither bit order.
 /// </summary>
@@ -96,18 +91,6 @@ internal enum Header : ushort
 {
     MostSignificantBitFirst = 1,
     LeastSignificantBitFirst = 2,
-}
-
-internal interface ShapeBounds : FillFormatHandle<GemBox.Presentation.ActionData>, IFormatSource<GemBox.Presentation.ActionData>
-{
-    new GemBox.Presentation.PresentationDocument GetPresentation();
-    new void SetActionType(GemBox.Presentation.ActionType p0);
-}
-
-internal interface IKeyedEntry : global::System.IEquatable<IKeyedEntry>
-{
-    FontFace3 GetKey();
-    bool IsEmpty();
 }
 
 internal enum HorizontalAlign : int
@@ -159,17 +142,6 @@ internal enum SectionBreakType : int
     NewSection = 3,
 }
 
-internal interface FillFormatHandle<T0> : IFormatSource<T0>
-where T0 : IValueHolder
-{
-    new global::System.Collections.Generic.IEnumerable<T0> GetItems();
-    bool IsSealed();
-    IBindingFilter<T0> CreateCursor();
-    void Add(T0 p0);
-    TValue Select<TValue>(global::System.Func<T0, TValue> p0);
-    void Add<TValue>(global::System.Action<T0, TValue> p0, TValue p1);
-}
-
 /// <summary>
 /// Every kind is its own bit, so a set of allowed kinds fits in one mask. Various is 254 =
 /// 2+4+8+16+32+64+128, every kind except Null. NullOrVarious adds Null's bit to make 255. There is
@@ -189,24 +161,7 @@ internal enum PdfObjectType : int
     NullOrVarious = 255,
 }
 
-internal interface IRasterFilter : IRenderSurface, IGraphicsContext2
-{
-    new int ComputeOffset(int p0);
-    new int ComputeExtent(int p0);
-    new ContentNode Transform(int p0, int p1, int p2, InterpolationMode p3, ContentNode p4);
-    new ContentNode Blend(int p0, int p1, int p2, InterpolationMode p3, ContentNode p4);
-}
-
 internal delegate void DataSource2<in T0>(global::System.Span<global::System.Numerics.Vector4> p0, T0 p1);
-
-internal interface ISlideObjectFormat : FillFormatHandle<GemBox.Presentation.TextCharacterFormatData>, IFormatSource<GemBox.Presentation.TextCharacterFormatData>
-{
-    IFillFormatCollection GetTextFormat();
-    ILineFormat GetShapeFormat();
-    IPresentationHost GetFillFormat();
-    IFillFormatCollection GetLineFormat();
-    GemBox.Presentation.SlideObject Slide { get; }
-}
 
 internal enum CellFormat : int
 {
@@ -264,20 +219,6 @@ internal enum StandardFontKind : int
     ZapfDingbats = 0x0e,
 }
 
-internal interface IDeflateOptions
-{
-    CompressionMode3? GetCompressionMode();
-    int GetWindowBits();
-    CompressionLevel GetLevel();
-    bool IsEnabled();
-    int GetMemoryLevel();
-    int GetStrategy();
-    int GetChunkSize();
-    DisposalMethod GetOutputStream();
-    bool HasHeader();
-    int GetBufferSize();
-}
-
 internal enum LinkInfo : int
 {
     None = 0,
@@ -330,80 +271,10 @@ internal enum RdoOptimization : int
     RdOptTrellisAll = 3,
 }
 
-/// <summary>
-/// Levels run from 0 to 6. Fastest, Default and BestQuality are aliases of 0, 4 and 6, and
-/// Enum.ToString may print either name for a shared value.
-/// </summary>
-internal enum CompressionLevel : int
-{
-    Level0 = 0,
-    Fastest = 0,
-
-    Level1 = 1,
-    Level2 = 2,
-    Level3 = 3,
-
-    Level4 = 4,
-    Default = 4,
-
-    Level5 = 5,
-    Level6 = 6,
-    BestQuality = 6,
-}
-
 internal interface IValueHolder2<T0> : IDataSource, IFlushable
 {
     [global::System.Runtime.CompilerServices.SpecialName]
     T0 GetValue();
-}
-
-internal interface PostScriptVisitor
-{
-    void Unknown(PostScriptNode p0);
-    void Number(PostScriptNode p0);
-    void Expression(PostScriptNode p0);
-    void add();
-    void sub();
-    void mul();
-    void div();
-    void idiv();
-    void mod();
-    void neg();
-    void abs();
-    void ceiling();
-    void floor();
-    void round();
-    void truncate();
-    void sqrt();
-    void sin();
-    void cos();
-    void atan();
-    void exp();
-    void ln();
-    void log();
-    void cvi();
-    void cvr();
-    void eq();
-    void ne();
-    void gt();
-    void ge();
-    void lt();
-    void le();
-    void and();
-    void or();
-    void xor();
-    void not();
-    void bitshift();
-    void @true();
-    void @false();
-    void @if();
-    void ifelse();
-    void pop();
-    void exch();
-    void dup();
-    void copy();
-    void index();
-    void roll();
 }
 
 internal enum VerticalAlignment3 : int
@@ -434,17 +305,6 @@ internal interface IFormatCodes : IRasterSource
 {
     new int GetFirstIndex();
     new int GetLastIndex();
-}
-
-internal interface ITableContainer : global::System.Collections.IEnumerable
-{
-    GemBox.Presentation.Tables.Table Table { get; }
-}
-
-internal interface ImageReaderBase
-{
-    BoxSize GetSize();
-    EncodeResult RenderAsync(DecodeBuffer p0, global::System.Threading.CancellationToken p1);
 }
 
 /// <summary>
@@ -516,43 +376,10 @@ internal enum SectionStartType : int
     Continuous = 3,
 }
 
-internal interface IBoundedShape
-{
-    Bounds3 GetStart();
-    void SetStart(Bounds3 p0);
-    Bounds3 GetEnd();
-    void SetEnd(Bounds3 p0);
-    double GetWidth();
-    double GetHeight();
-    bool Contains(Annotation4 p0);
-    Bounds3 GetSegment(Annotation4 p0);
-    IBoundedShape Clone();
-}
-
 internal enum FloodFillMode2 : uint
 {
     FLOODFILLBORDER = 0x00000000u,
     FLOODFILLSURFACE = 0x00000001u,
-}
-
-/// <summary>
-/// The members are declared out of numeric order. Each value is a distinct bit, and
-/// ABS_COLORIMETRIC is the highest at 8.
-/// </summary>
-internal enum ColorRenderingIntent : int
-{
-    LCS_GM_ABS_COLORIMETRIC = 0x00000008,
-    LCS_GM_BUSINESS = 0x00000001,
-    LCS_GM_GRAPHICS = 0x00000002,
-    LCS_GM_IMAGES = 0x00000004,
-}
-
-internal interface IBinarySerializable2
-{
-    void Read(global::System.IO.BinaryReader p0);
-    void Write(global::System.IO.BinaryWriter p0);
-    string GetName();
-    void Attach(RecordVisitor p0);
 }
 
 internal enum ColorModel2 : int
@@ -580,11 +407,6 @@ internal enum FontStyle : int
     Expanded = 7,
     ExtraExpanded = 8,
     UltraExpanded = 9,
-}
-
-internal interface BufferLease<T0> : IPooledBuffer<T0>, global::System.IDisposable
-{
-    void SetEnabled(int p0, bool p1);
 }
 
 /// <summary>
@@ -621,12 +443,6 @@ internal enum ArrowheadStyle : int
     Slash = 0x0a,
 }
 
-internal interface Element8
-{
-    Bounds4 GetBounds();
-    new string ToString();
-}
-
 /// <summary>
 /// The attribute holds the short token for each fit mode. The values run from 0 to 7 in declaration
 /// order.
@@ -659,15 +475,6 @@ internal enum ObjectSource2 : int
     Internal = 3,
 }
 
-internal interface CacheBase
-{
-    RenderContext2 GetMetadata();
-    global::System.Collections.Generic.IDictionary<object, object> GetProperties();
-    BoxSize GetCatalog();
-    CacheBase WithOptions(ExpressionArg p0, BoxRect p1);
-    CacheBase WithOptions(ExpressionArg p0);
-}
-
 internal enum AccessFlags : int
 {
     None = 0,
@@ -698,18 +505,6 @@ internal enum StreamAccess : int
     Write = 1,
 }
 
-internal interface FallbackBrush
-{
-    PdfResourceDictionary GetResources();
-}
-
-internal interface Element2
-{
-    Size3 GetWriter();
-    void Read(ref AffineTransform2 p0);
-    void Write(ElementGroup p0, in AffineTransform2 p1);
-}
-
 internal enum PositionReference : int
 {
     Character = 0,
@@ -726,15 +521,6 @@ internal enum PatternType2 : int
 {
     Tiling = 0,
     Shading = 1,
-}
-
-internal interface AnnotationCollection : IBoundedShape
-{
-    bool IsClosed();
-    global::System.Collections.Generic.List<Annotation4> GetPoints();
-    Bounds3 Offset(in Bounds3 p0, double p1);
-    bool TryIntersect(in Bounds3 p0, bool p1, out double? p2, out bool p3, out Bounds3 p4);
-    bool TryIntersectClipped(in Bounds3 p0, bool p1, out double? p2, out bool p3, out Bounds3 p4);
 }
 
 internal interface Brush2
@@ -869,21 +655,6 @@ internal enum PixelFormat : short
     Pixel32 = 32,
 }
 
-/// <summary>
-/// The first member is 0x80000001 written in decimal. It is larger than int.MaxValue, so the
-/// underlying type must stay uint.
-/// </summary>
-internal enum EmfCommentType : uint
-{
-    // Used EMR_COMMENT types.
-    EMR_COMMENT_WINDOWS_METAFILE = 2147483649u,
-    EMR_COMMENT_BEGINGROUP = 2u,
-    EMR_COMMENT_ENDGROUP = 3u,
-    EMR_COMMENT_MULTIFORMATS = 0x40000004u,
-    EMR_COMMENT_UNICODE_STRING = 0x00000040u,
-    EMR_COMMENT_UNICODE_END = 0x00000080u,
-}
-
 internal enum ImageAlignment : int
 {
     None = 0,
@@ -916,20 +687,6 @@ internal enum PageOrientation : int
     Portrait = 2,
     ReverseLandscape = 3,
     ReversePortrait = 4,
-}
-
-internal interface Document2
-{
-    IResourceOwner GetPages();
-    int PageCount { get; }
-    PropertySource GetResources();
-    int GetRotation();
-    Document2 GetRoot();
-    PageSize GetPage(int p0);
-    Padding GetPageObject(int p0, object p1);
-    void SetPageObject(int p0, object p1, object p2);
-    IValueProvider2 ReplacePage(int p0, IValueProvider2 p1);
-    object GetService(global::System.Type p0);
 }
 
 internal enum SignatureFormat : int

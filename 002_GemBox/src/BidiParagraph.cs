@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using GemBox;
+using GemBox.Pdf;
+using GemBox.Pdf.Objects;
+using System.Collections;
+using SkiaSharp;
+using System.Text.Json;
+
+internal interface BidiParagraph
+{
+    LineBreakPolicy GetBounds();
+    LineBreakPolicy GetClip();
+    bool IsClosed();
+    DoubleSize Measure(double value, out double result);
+    PreciseRect GetPreciseBounds(bool precise);
+}

@@ -1,0 +1,3 @@
+internal interface EnumerableBase<T> : IIterable {
+    IIterator<T> GetEnumerator();
+}

@@ -1,0 +1,3 @@
+internal interface FontRegistry {
+    string TransformText(string text, CachedImage image);
+}

@@ -1,0 +1,5 @@
+internal interface IImageEncoder {
+    System.Nullable<BitsPerPixel> GetVersion();
+    bool IsValid();
+    AffineMatrix GetSignatureInfo();
+}

@@ -1,0 +1,4 @@
+internal interface IPageContentProvider
+{
+PdfCatalog GetContentStream();
+}

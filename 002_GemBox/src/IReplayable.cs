@@ -1,0 +1,3 @@
+internal interface IReplayable : ImageSource3 {
+    void Apply(DrawingContext3 context, PreciseRect bounds);
+}

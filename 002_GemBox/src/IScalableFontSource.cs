@@ -1,0 +1,4 @@
+internal interface IScalableFontSource : DrawOptions
+{
+GlyphPosition2 Scale(float factor);
+}

@@ -1,0 +1,8 @@
+internal interface ITableInfo {
+    int GetFirstCount();
+    ColorSpace3 GetFirstPart();
+    ColorSpace3 GetSecondPart();
+    ColorSpace3 GetThirdPart();
+    int GetLength();
+    ImageBuffer<ItemKind> GetItems();
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using GemBox.Pdf.Objects;
+using GemBox.Pdf.Text;
+
+internal sealed class Pair2<T0, T1>
+{
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private readonly T0 first;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private readonly T1 second;
+
+	[DebuggerHidden]
+	public Pair2(T0 a, T1 b)
+	{
+		this.first = a;
+		this.second = b;
+	}
+
+	public T0 GetFirst()
+		=> this.first;
+
+	public T1 GetSecond()
+		=> this.second;
+
+	[DebuggerHidden]
+	public override bool Equals(object a)
+	{
+		var b = a as Pair2<T0, T1>;
+		return (object)this == (object)b || (object)b != null
+			&& EqualityComparer<T0>.Default.Equals(this.first, b.first)
+			&& EqualityComparer<T1>.Default.Equals(this.second, b.second);
+	}
+
+	[DebuggerHidden]
+	public override int GetHashCode()
+		=> (39445865 + EqualityComparer<T0>.Default.GetHashCode(this.first))
+			* -1521134295 + EqualityComparer<T1>.Default.GetHashCode(this.second);
+
+	[DebuggerHidden]
+	public override string ToString()
+		=> string.Format(
+			(IFormatProvider)null,
+			ResourceStrings.ResolveString(1898437179),
+			new object[]
+			{
+				(object)this.first != null
+					? this.first.ToString()
+					: null,
+				(object)this.second != null
+					? this.second.ToString()
+					: null
+			});
+}

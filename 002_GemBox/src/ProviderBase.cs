@@ -1,0 +1,3 @@
+internal interface ProviderBase<out T> : INamedResource where T : class {
+    T Provide();
+}

@@ -1,0 +1,3 @@
+internal interface TextContent2 {
+    FontFileRef2 CreateHandle();
+}

@@ -1,0 +1,2 @@
+
+internal delegate void ChangedEventHandler(object sender, ResourceEventArgs e);

@@ -1,0 +1,5 @@
+
+internal interface Comparer2 {
+    
+    bool Matches(Expression p0);
+}

@@ -1,0 +1,5 @@
+
+/// <summary>
+/// Called once per item with the item to handle.
+/// </summary>
+internal delegate void ElementHandler(SortableItem item);

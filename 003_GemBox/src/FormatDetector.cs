@@ -1,0 +1,6 @@
+
+internal interface FormatDetector {
+    int GetCount();
+    
+    IStringList Decode(System.ReadOnlySpan<byte> p0);
+}

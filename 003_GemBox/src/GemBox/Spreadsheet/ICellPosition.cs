@@ -1,0 +1,18 @@
+using GemBox.Xml;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Numerics;
+
+namespace GemBox.Spreadsheet
+{
+
+    internal interface ICellPosition : IRange,
+                             Expression,
+                             IIndexRange
+    {
+        Expression GetOffset(int sheet, int row, int column);
+    }
+}

@@ -1,0 +1,19 @@
+using GemBox.Xml;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Numerics;
+
+namespace GemBox.Spreadsheet
+{
+
+    internal interface IFontLink
+    {
+        dqs GetFont();
+        void SetFont(dqs font);
+        string GetName();
+        bool IsEmbedded();
+    }
+}

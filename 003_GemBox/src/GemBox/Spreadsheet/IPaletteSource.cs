@@ -1,0 +1,17 @@
+using GemBox.Xml;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Numerics;
+
+namespace GemBox.Spreadsheet
+{
+
+    internal interface IPaletteSource : IFlaggable
+    {
+        azm Create(int width, int height, byte[] data);
+        IBitSet GetBits(object key);
+    }
+}

@@ -1,0 +1,16 @@
+using GemBox.Xml;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Numerics;
+
+namespace GemBox.Spreadsheet
+{
+
+    internal interface IPathDrawer
+    {
+        void Draw(IChartBuilder builder, ConvertedStroke[] strokes);
+    }
+}

@@ -1,0 +1,17 @@
+using GemBox.Xml;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Numerics;
+
+namespace GemBox.Spreadsheet
+{
+
+    internal interface IPathSource
+    {
+        gfc GetGeometry();
+        DocumentSession GetSession();
+    }
+}

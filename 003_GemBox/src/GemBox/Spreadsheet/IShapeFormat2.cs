@@ -1,0 +1,18 @@
+using GemBox.Xml;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Numerics;
+
+namespace GemBox.Spreadsheet
+{
+
+    internal interface IShapeFormat2 : IDataSeries<Drawing.ShapeFormatData>,
+                             FormatTarget<Drawing.ShapeFormatData>
+    {
+        IFillFormats GetFillFormats();
+        IFormatOwner GetFormatOwner();
+    }
+}

@@ -1,0 +1,7 @@
+
+internal interface IAnnotationHolder
+{
+    bool HasAppearance();
+
+    SpreadsheetColorScheme GetAppearance();
+}

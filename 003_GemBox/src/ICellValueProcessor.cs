@@ -1,0 +1,5 @@
+
+internal interface ICellValueProcessor
+{
+    BoundedGeometry Evaluate(bool flag, IEvaluator evaluator, ColorSpaceConverter converter, object state);
+}

@@ -1,0 +1,9 @@
+
+internal interface IColorProperty : IShapeContainer
+{
+    LineData GetColor();
+
+    void SetColor(LineData color);
+
+    void SetFillColor(LineData color);
+}

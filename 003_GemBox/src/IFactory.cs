@@ -1,0 +1,12 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Numerics;
+using GemBox.Spreadsheet.Charts;
+
+
+internal interface IFactory
+{
+	IFontInfo Resolve(string name);
+}

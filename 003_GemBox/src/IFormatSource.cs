@@ -1,0 +1,6 @@
+
+internal interface IFormatSource {
+    System.Nullable<BitDepth2> GetKey();
+    
+    CompressionMode GetFormat();
+}

@@ -1,0 +1,5 @@
+
+internal interface IIndexedEntry : External.NPOI.POIFS.FileSystem.Entry
+{
+    int EntryIndex();
+}

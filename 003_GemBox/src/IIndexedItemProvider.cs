@@ -1,0 +1,7 @@
+
+internal interface IIndexedItemProvider
+{
+    int GetCount();
+
+    GlyphBlob GetItem(int index);
+}

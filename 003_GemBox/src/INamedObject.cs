@@ -1,0 +1,7 @@
+
+internal interface INamedObject : IDocumentObject
+{
+    string GetName();
+
+    void SetName(string name);
+}

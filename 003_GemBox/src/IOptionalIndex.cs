@@ -1,0 +1,9 @@
+
+internal interface IOptionalIndex
+{
+    System.Nullable<int> GetIndex();
+
+    void SetIndex(System.Nullable<int> index);
+
+    System.Nullable<AnchorInfo> GetAnchor();
+}

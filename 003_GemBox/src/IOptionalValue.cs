@@ -1,0 +1,9 @@
+
+internal interface IOptionalValue
+{
+    System.Nullable<BitDepth> GetValue();
+
+    bool HasValue();
+
+    ContextType GetOwner();
+}

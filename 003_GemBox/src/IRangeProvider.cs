@@ -1,0 +1,5 @@
+
+internal interface IRangeProvider
+{
+    Expression GetRange();
+}

@@ -1,0 +1,13 @@
+
+internal interface IRecordNode : XmlPayloadBase<IRecordNode>
+{
+    DataKind GetKey();
+
+    bool IsLeaf();
+
+    ExifTagId GetParent();
+
+    object GetValue();
+
+    bool TrySetValue(object value);
+}

@@ -1,0 +1,5 @@
+
+internal interface IRecordVisitor : IStreamSerializable
+{
+    void Visit(StreamProfileReader reader);
+}

@@ -1,0 +1,4 @@
+
+internal interface IRefToken {
+    string ResolveName(IFormulaResolver2 p0);
+}

@@ -1,0 +1,11 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Numerics;
+using GemBox.DrawingML;
+using GemBox.Xml;
+
+interface ISegmentVisitor
+{
+    void Visit(DocumentDescriptor descriptor);
+}

@@ -1,0 +1,6 @@
+
+internal interface IndexList {
+    Expression GetRow(int index);
+    
+    int GetRowCount();
+}

@@ -1,0 +1,4 @@
+
+internal interface PivotKey {
+    INodeLink GetStream();
+}

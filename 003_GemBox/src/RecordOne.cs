@@ -1,0 +1,15 @@
+internal sealed class RecordOne : RecordBase4
+{
+    public RecordOne(BinaryRecordReader a)
+    {
+    }
+
+    public RecordOne()
+    {
+    }
+
+    /// <summary>
+    /// The record id identifies this type on write, and the record carries no payload of its own.
+    /// </summary>
+    public override int GetRecordId() => 278;
+}

@@ -1,0 +1,10 @@
+
+internal sealed class RecordTwo : RawPayloadRecord
+{
+    public RecordTwo(BinaryRecordReader a)
+        : base(a)
+    {
+    }
+
+    public override int GetRecordId() => 595;
+}

@@ -1,0 +1,2 @@
+
+internal delegate object ResultFormatter(System.Collections.Generic.IList<Argument> arguments, DataConverterBase converter);

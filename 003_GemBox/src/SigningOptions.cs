@@ -1,0 +1,14 @@
+
+internal interface SigningOptions {
+    string GetTitle();
+    
+    string GetAuthor();
+    
+    DocumentPermissions GetCreationDate();
+    
+    ExternalSigner GetLanguage();
+    
+    SignatureFlags GetConformance();
+    
+    System.Nullable<PdfVersion> GetModificationDate();
+}

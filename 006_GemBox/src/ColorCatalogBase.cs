@@ -1,0 +1,7 @@
+using System;
+using System.Diagnostics;
+
+internal interface ColorCatalogBase {
+    ItemList Convert(ColorName color);
+    ItemList GetDefaultNotDefCharacterFallback();
+}

@@ -1,0 +1,4 @@
+using System;
+
+internal sealed class GrayscaleConfigurationSource:ConfigurationSourceBase{
+public GrayscaleConfigurationSource():base(ColorMatrices.GetGrayscaleMatrix()){}}

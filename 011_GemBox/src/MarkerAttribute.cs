@@ -1,0 +1,4 @@
+internal sealed class MarkerAttribute : System.Attribute
+{
+    public MarkerAttribute() { }
+}

@@ -1,0 +1,7 @@
+#pragma warning disable CS0108
+#nullable enable
+
+internal interface ReaderOptions {
+bool HasSelection();
+ItemSelection GetSelection();
+}

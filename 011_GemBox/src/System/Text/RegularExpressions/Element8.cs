@@ -1,0 +1,5 @@
+internal interface Element8
+{
+    Bounds4 GetBounds();
+    new string ToString();
+}

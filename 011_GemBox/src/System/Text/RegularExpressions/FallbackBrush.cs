@@ -1,0 +1,4 @@
+internal interface FallbackBrush
+{
+    PdfResourceDictionary GetResources();
+}

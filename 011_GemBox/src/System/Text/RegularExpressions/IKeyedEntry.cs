@@ -1,0 +1,5 @@
+internal interface IKeyedEntry : global::System.IEquatable<IKeyedEntry>
+{
+    FontFace3 GetKey();
+    bool IsEmpty();
+}

@@ -1,0 +1,4 @@
+internal interface IPayloadSource : ContentNode2
+{
+    new FontProgram2 GetFontData();
+}

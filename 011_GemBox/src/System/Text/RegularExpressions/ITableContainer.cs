@@ -1,0 +1,4 @@
+internal interface ITableContainer : global::System.Collections.IEnumerable
+{
+    GemBox.Presentation.Tables.Table Table { get; }
+}

@@ -1,0 +1,48 @@
+internal interface PostScriptVisitor
+{
+    void Unknown(PostScriptNode p0);
+    void Number(PostScriptNode p0);
+    void Expression(PostScriptNode p0);
+    void add();
+    void sub();
+    void mul();
+    void div();
+    void idiv();
+    void mod();
+    void neg();
+    void abs();
+    void ceiling();
+    void floor();
+    void round();
+    void truncate();
+    void sqrt();
+    void sin();
+    void cos();
+    void atan();
+    void exp();
+    void ln();
+    void log();
+    void cvi();
+    void cvr();
+    void eq();
+    void ne();
+    void gt();
+    void ge();
+    void lt();
+    void le();
+    void and();
+    void or();
+    void xor();
+    void not();
+    void bitshift();
+    void @true();
+    void @false();
+    void @if();
+    void ifelse();
+    void pop();
+    void exch();
+    void dup();
+    void copy();
+    void index();
+    void roll();
+}

@@ -1,0 +1,9 @@
+internal sealed class CacheException : System.Exception
+{
+    internal CacheException(string message) : base(message)
+    {
+    }
+    internal CacheException()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Numerics;
+using System.Threading;
+
+internal interface CloneableSettings
+{
+	CloneableSettings Chain();
+}

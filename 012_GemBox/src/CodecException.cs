@@ -1,0 +1,6 @@
+internal sealed class CodecException : System.Exception
+{
+    public CodecException(string message) : base(message)
+    {
+    }
+}

@@ -1,0 +1,3 @@
+internal abstract class ElementVisitor {
+    public abstract void Visit(IRenderSource source);
+}

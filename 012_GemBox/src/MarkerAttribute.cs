@@ -1,0 +1,6 @@
+internal sealed class MarkerAttribute : System.Attribute
+{
+    public MarkerAttribute()
+    {
+    }
+}
