@@ -36,7 +36,7 @@ internal sealed class PeekableStream : IStreamReader, IDisposable
       this.peekedByte = this.stream.ReadByte();
   }
 
-  public int GetLength() => -1;
+  public int GetStartIndex() => -1;
 
   public int GetLastIndex() => -1;
 
