@@ -574,9 +574,9 @@ internal static class FormattedTextXml {
             // overridden. Otherwise each overridden part is written on its own.
             if (this.fontStyle.HasValue && this.fontWeight.HasValue && this.lineHeight.HasValue && this.fontFamily != null) {
                 sb.Append(ResourceStrings.ResolveString(1898323578)).Append(':')
-                  .Append(this.fontStyle.Value).Append(' ')
-                  .Append(this.fontWeight.Value).Append(' ')
-                  .Append(this.lineHeight.Value).Append(' ')
+                  .Append(FormatFontStyle(this.fontStyle)).Append(' ')
+                  .Append(FormatFontWeight(this.fontWeight)).Append(' ')
+                  .Append(FormatPoints(this.lineHeight)).Append(' ')
                   .Append(this.fontFamily).Append(';');
             }
             else {
