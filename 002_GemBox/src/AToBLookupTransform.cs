@@ -192,7 +192,7 @@ sealed class AToBLookupTransform : ElementBase, IEquatable<AToBLookupTransform>
 		{
 			if (this.Matrix().Equals(other.Matrix()))
 			{
-				if (this.Offset().Equals(other.Offset()) && this.Clut().Equals(other.Clut()) && ArraysEqual(this.CurvesA(), other.CurvesA()) && ArraysEqual(this.CurvesM(), other.CurvesM()))
+				if (this.Offset().Equals(other.Offset()) && object.Equals(this.Clut(), other.Clut()) && ArraysEqual(this.CurvesA(), other.CurvesA()) && ArraysEqual(this.CurvesM(), other.CurvesM()))
 				{
 					return ArraysEqual(this.CurvesB(), other.CurvesB());
 				}
@@ -224,10 +224,18 @@ sealed class AToBLookupTransform : ElementBase, IEquatable<AToBLookupTransform>
 		hashCode.Add<Matrix4x4?>(this.Matrix());
 		hashCode.Add<Vector3?>(this.Offset());
 		hashCode.Add<NormalizedGrid>(this.Clut());
-		hashCode.Add<ElementBase[]>(this.CurvesA());
-		hashCode.Add<ElementBase[]>(this.CurvesM());
-		hashCode.Add<ElementBase[]>(this.CurvesB());
+		AddCurves(ref hashCode, this.CurvesA());
+		AddCurves(ref hashCode, this.CurvesM());
+		AddCurves(ref hashCode, this.CurvesB());
 		return hashCode.ToHashCode();
+	}
+
+	private static void AddCurves(ref HashCode hashCode, ElementBase[] arr)
+	{
+		if (arr == null)
+			return;
+		foreach (ElementBase curve in arr)
+			hashCode.Add<ElementBase>(curve);
 	}
 
 	/// <summary>
