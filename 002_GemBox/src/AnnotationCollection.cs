@@ -227,7 +227,7 @@ internal sealed class AnnotationCollection : ContentBase
 
             // The original placement is removed only once, before the first replacement is
             // inserted.
-            if (g == 0)
+            if (inserted == 0)
                this.placements.RemoveAt(index);
 
             // The new bounds use the largest wof() and woh() values across all the entries.
@@ -243,7 +243,7 @@ internal sealed class AnnotationCollection : ContentBase
             content.aczl(new RectangleState(0, 0, width, height));
             // Replacements are inserted one after another starting at the old index, and the outer
             // index moves forward with them.
-            this.placements.Insert(index += inserted, new Placement(pageIndex, content, scale, entries.ToArray()));
+            this.placements.Insert(index += Math.Min(inserted, 1), new Placement(pageIndex, content, scale, entries.ToArray()));
             inserted++;
          }
       }
