@@ -110,7 +110,7 @@ internal static class ArabicShaper
 
         var text = ArabicShaper.Shape(value);
 
-        if (before.HasValue)
+        if (before.HasValue && !ArabicShaper.IsLigatureChar(before.Value))
         {
             text = text.Substring(1);
         }
@@ -215,15 +215,17 @@ internal static class ArabicShaper
                     next = '0';
                 }
 
-                // Lam followed by one of the four alefs becomes a single glyph. ++num skips the
-                // char after lam so it is not shaped again.
+                // Lam followed by one of the four alefs becomes a single glyph. The flagged chars
+                // between them are kept after it, and num moves to the alef so it is not shaped again.
                 if (current == '\u0644' && next != '\0' && (next == '\u0622' || next == '\u0623' || next == '\u0625' || next == '\u0627') &&
                     ArabicShaper.ligatures.TryGetValue(current << 16 | next, out var forms4))
                 {
                     // Only whether the previous letter joins picks the ligature's form; the letter
                     // after the alef plays no part.
                     shaped = previous != '\0' ? forms4.GetFifth() : forms4.GetSecond();
-                    ++num;
+                    stringBuilder.Append(shaped).Append(value, num + 1, index1 - num - 1);
+                    num = index1;
+                    continue;
                 }
                 else if (previous != '\0' && next != '\0' && forms1.GetFourth() != '\0')
                 {
