@@ -198,9 +198,9 @@ internal sealed class ArcGeometry : PathGeometry2
 
         if (isCircle)
         {
-            // The center sits one x radius left of the start point, so with zero rotation the
-            // start lies at angle 0 and a 2π sweep closes back onto it.
-            var center = (Vector2)startPoint - new Vector2(absRadius.X, 0);
+            // The center sits one x radius back from the start point along the rotated x axis, so
+            // the start lies at angle 0 and a 2π sweep closes back onto it.
+            var center = (Vector2)startPoint - PointOnEllipse(Vector2.Zero, absRadius, rotation, 0f);
             GetFlattenedPointsAdditive((Vector2)startPoint, center, absRadius, rotation, 0f, MathF.PI * 2, flatness, ref list);
         }
         else
