@@ -22,8 +22,8 @@ internal static class AverageColorHelper
 			return new Pixel(0, 0, 0, 0);
 
 		// The colour is divided by total alpha, which undoes the weighting; alpha itself is the
-		// weighted sum, not divided by weightSum.
-		return new Pixel(ClampToByte(sum.redSum / sum.alphaSum), ClampToByte(sum.greenSum / sum.alphaSum), ClampToByte(sum.blueSum / sum.alphaSum), ClampToByte(sum.alphaSum));
+		// weighted sum divided by weightSum.
+		return new Pixel(ClampToByte(sum.redSum / sum.alphaSum), ClampToByte(sum.greenSum / sum.alphaSum), ClampToByte(sum.blueSum / sum.alphaSum), ClampToByte(sum.alphaSum / sum.weightSum));
 	}
 
 	static byte ClampToByte(float value)
