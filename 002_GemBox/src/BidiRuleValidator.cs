@@ -203,7 +203,7 @@ internal sealed class BidiRuleValidator : BidiRuleBase, IDomainRule
 	}
 
 	/// <summary>
-	/// Compares the first three columns of one row, then every column against the first, so a
+	/// Compares the first three columns of one row, each against the first, so a
 	/// column count below three throws.
 	/// </summary>
 	private void AssignDefaultRowTag(int row, PatternGrid grid)
@@ -216,7 +216,7 @@ internal sealed class BidiRuleValidator : BidiRuleBase, IDomainRule
 		}
 
 		bool differs = false;
-		for (int column = 1; column < ColumnCount; column++)
+		for (int column = 1; column < 3; column++)
 		{
 			if (lengths[column] != lengths[0])
 			{
