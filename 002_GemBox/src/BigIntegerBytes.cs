@@ -138,6 +138,12 @@ internal static class BigIntegerBytes
 	public static string ToEncodedBytes(BigInteger value, long length)
 	{
 		byte[] bytes = ToBigEndian(value);
+		if (bytes.Length < length)
+		{
+			byte[] padded = new byte[length];
+			Array.Copy(bytes, 0L, padded, length - bytes.Length, bytes.Length);
+			bytes = padded;
+		}
 		// Encodes only the last length bytes of the big-endian form, dropping higher ones such as
 		// a sign byte.
 		return Base64Url.EncodeBase64Url(bytes, bytes.Length - length, length);
