@@ -95,6 +95,10 @@ internal abstract partial class BinaryStreamReaderBase {
 		System.Span<byte> numberBytes = stackalloc byte[8];
 
 		for (ulong i = 0; i < objectCount; ++i) {
+			if (dataStream.Position >= dataStream.Length) {
+				break;
+			}
+
 			ReadCompressedEntry(visitedObjectsSet, numberBytes);
 		}
 	}
