@@ -239,21 +239,22 @@ sealed class BitModel
                         size += MathHelpers2.BitCost(use_huffp ? 1 : 0, (byte)stable);
                         if (use_huffp)
                         {
+                            changed |= this.GetPrimaryStates()[oy][key].GetContexts()[lcv].GetStates()[z] != (byte)nhuffp;
                             this.GetPrimaryStates()[oy][key].GetContexts()[lcv].GetStates()[z] = (byte)nhuffp;
-                            changed |= !(nhuffp == huffp);
                             size += 2048;
 
                         }
                         else
                         {
+                            changed |= this.GetPrimaryStates()[oy][key].GetContexts()[lcv].GetStates()[z] != (byte)huffp;
                             this.GetPrimaryStates()[oy][key].GetContexts()[lcv].GetStates()[z] = (byte)huffp;
                         }
                     }
                 }
             }
         }
-        // Dirty is set only when a fitted state actually differs from its initial value.
-        this.SetDirty(changed);
+        // Dirty is set when any state differs from its previous value, and stays set until Rebuild.
+        this.SetDirty(IsDirty() || changed);
         return size;
     }
 
