@@ -42,9 +42,9 @@ internal sealed class BitPlaneDecoder<T> : PixelDecoderBase<T> where T : unmanag
 
 			for (Int32 eW = 0; eW < pixelRowDestination.Length; eW++)
 			{
-				red = bitReader.ReadBits(_redScale) / _redMaxValue;
-				green = bitReader.ReadBits(_greenScale) / _greenMaxValue;
-				blue = bitReader.ReadBits(_blueScale) / _blueMaxValue;
+				red = bitReader.ReadBits((UInt32)_redScale) / _redMaxValue;
+				green = bitReader.ReadBits((UInt32)_greenScale) / _greenMaxValue;
+				blue = bitReader.ReadBits((UInt32)_blueScale) / _blueMaxValue;
 
 				// Alpha is always 1, so decoded pixels are opaque.
 				pixel.FromVector4(new Vector4(red, green, blue, 1.0f));
