@@ -48,11 +48,11 @@ internal sealed class BitmapPixelData : FrameSet {
 		case global::System.Drawing.Imaging.PixelFormat.Format32bppArgb:
 			return 8;
 		case global::System.Drawing.Imaging.PixelFormat.Format16bppGrayScale:
-			return 16;
+			return 8;
 		case global::System.Drawing.Imaging.PixelFormat.Format1bppIndexed:
-			return 1;
+			return 8;
 		case global::System.Drawing.Imaging.PixelFormat.Format4bppIndexed:
-			return 4;
+			return 8;
 		default:
 			throw new global::System.ArgumentOutOfRangeException(ResourceStrings.ResolveString(1898367691));
 		}
