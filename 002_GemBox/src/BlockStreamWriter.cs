@@ -86,7 +86,7 @@ internal sealed class BlockStreamWriter : StreamCodec
         if (!is_ac)
         {
             store_count = size;
-            if (GetFrameCount() < store_count) store_count = GetFrameCount();
+            if (GetFrameCount() < store_count) store_count = GetFrameCount() < 0 ? 0 : GetFrameCount();
             if (size > 0)
                 output.Write(data, 0, store_count);
 
