@@ -53,7 +53,7 @@ internal struct BorderPainter
         Stroke pen;
         // Nothing is drawn when the display width is zero or the pen is invisible.
         if (TryGetPen(border, out width, out pen)) {
-            if (border.IsVisible())
+            if (DoubleLineStyles.GetMetrics(border.GetStyle()).HasValue)
             {
                 // The four flags say whether the inner and outer line ends meet a matching border
                 // at the top and bottom. For the right edge the own top and bottom edges are
@@ -150,7 +150,7 @@ internal struct BorderPainter
         double width;
         Stroke pen;
         if (TryGetPen(border, out width, out pen)) {
-            if (border.IsVisible())
+            if (DoubleLineStyles.GetMetrics(border.GetStyle()).HasValue)
             {
                 Side side = edge == Edge.Bottom ? Side.Bottom : Side.Top;
                 // A corner is joined only if this border ranks above the neighbour on the left
