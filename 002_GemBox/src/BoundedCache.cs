@@ -66,16 +66,22 @@ internal sealed class BoundedCache<TKey, TValue> : System.Collections.Generic.ID
                 // Checks again under the lock, because another thread may have added the key. The
                 // factory runs while the lock is held, so a slow factory stalls every other miss.
                 // If the factory adds the same key through this cache, Add throws.
+                bool added = false;
                 if (!items.TryGetValue(key, out result) && !pending.TryGetValue(key, out result))
                 {
-                    pending.Add(key, result = factory(key, argument));
+                    result = factory(key, argument);
+                    added = true;
                 }
-                // Only misses are counted. With a threshold of 3, the third miss merges pending
-                // into items.
+                // Only misses are counted. With a threshold of 3, the third miss merges the earlier
+                // pending entries into items, and its own value is then added to pending.
                 lookupCount++;
                 if (lookupCount >= compactThreshold)
                 {
                     CompactCore();
+                }
+                if (added)
+                {
+                    pending.Add(key, result);
                 }
             }
         }
