@@ -115,12 +115,12 @@ internal sealed class ElementGroup2 : BreakOpportunity, ElementGroup {
 
 		// Adding min back to the group's position offsets the -min applied to the children.
 		if (GetSection() != null) {
-			if (GetSection().GetPrimaryContext().GetAlignment() == Alignment.Undefined) {
+			if (shiftX && minX != double.MaxValue) {
 				RenderContext context = GetSection();
 				context.SetPrimaryContext((GraphicsState2) (GetSection().GetPrimaryContext().GetNumber() + minX));
 			}
 
-			if (GetSection().GetSecondaryContext().GetAlignment() == Alignment.Undefined) {
+			if (shiftY && minY != double.MaxValue) {
 				RenderContext context = GetSection();
 				context.SetSecondaryContext((ResourceContext3) (GetSection().GetSecondaryContext().GetNumber() + minY));
 			}
