@@ -101,7 +101,7 @@ internal abstract class BreakOpportunity : ContentElement2
 
     public sealed override void AcceptWithArgument(IPdfVisitor visitor, DrawingContext3 drawingContext)
     {
-        (visitor.renderFloatingObject(drawingContext, this));
+        visitor.renderFloatingObject(drawingContext, this);
     }
 
     public sealed override double AcceptMeasure(IPdfVisitor visitor)
