@@ -86,8 +86,8 @@ internal sealed class BufferedBinaryReader : IByteStream, IValueReader, IBinaryW
 		byte[] newBuffer;
 		try
 		{
-			// This allocation adds the full growStep, not the clamped step.
-			newBuffer = new byte[buffer.Length + growStep];
+			// This allocation adds the clamped step.
+			newBuffer = new byte[buffer.Length + step];
 		}
 		catch (OutOfMemoryException)
 		{
