@@ -202,6 +202,9 @@ internal struct CacheKey : IEquatable<CacheKey> {
 			if (this.GetValueText() == other.GetValueText() && this.GetBaseUri() == other.GetBaseUri())
 				return true;
 
+			if (this.items == SingleItemMarker || other.items == SingleItemMarker)
+				return false;
+
 			int count = this.CountItems();
 			if (other.CountItems() != count)
 				return false;
