@@ -170,9 +170,11 @@ sealed class CachingDrawingCanvas : DrawingSurfaceBase, IDisposable
                 objectTable.RemoveAt((int)tableIndex - 1);
                 stockObjects.Add(brush, index);
             }
-            // A create record is still written for stock brushes; for pens the stock case writes
-            // none.
-            records.Add(BrushRecord.Create(index, (ContentData)brush));
+            else
+            {
+                // A create record is written only for brushes that are not stock, as for pens.
+                records.Add(BrushRecord.Create(index, (ContentData)brush));
+            }
         }
         if (ChangeValue(ref GetCurrentState().Brush, ref brush))
             records.Add(Marker.Select(index));
