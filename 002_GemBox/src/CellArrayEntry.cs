@@ -60,8 +60,15 @@ internal sealed class CellArrayEntry : ElementBase, IEquatable<CellArrayEntry>
 
     public override int GetHashCode()
     {
-        // The hash combines the array reference, not its contents, so content-equal entries with
-        // separate arrays can hash differently.
-        return HashCode.Combine(ihc(), GetItems());
+        // The hash combines each cell in order, so content-equal entries with separate arrays
+        // hash alike.
+        HashCode hash = default;
+        hash.Add(ihc());
+        foreach (Cell cell in GetItems())
+        {
+            hash.Add(cell);
+        }
+
+        return hash.ToHashCode();
     }
 }
