@@ -297,7 +297,7 @@ sealed class ChildCollection : IList<FaceSource>
 
 		for (int i = 0; i < this.list.Count; ++i)
 		{
-			if (this.list[i].Equals(key))
+			if (this.list[i].GetKey().Equals(key))
 				return i;
 		}
 
