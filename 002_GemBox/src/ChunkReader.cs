@@ -88,11 +88,11 @@ internal static class ChunkReader
             bool flag = false;
             GlyphInfo2 current = glyphs[index];
             // The two marks may combine only if they share the same component id. When that id is
-            // zero, their ligature ids must also match. When the ids differ, it is enough for
+            // positive, their ligature ids must also match. When the ids differ, it is enough for
             // either glyph to have a positive id and a non-positive ligature id.
             if (current.acyy() == previous.acyy())
             {
-                if (current.acyy() > 0)
+                if (current.acyy() <= 0)
                 {
                     flag = true;
                 }
