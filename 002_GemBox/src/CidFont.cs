@@ -196,7 +196,7 @@ internal sealed class CidFont : FaceSource {
 		CidFont clone = (CidFont) MemberwiseClone();
 		clone.SetParent(null);
 		if (valueMap != null && !valueMap.IsReadOnly)
-			valueMap = valueMap.Clone();
+			clone.valueMap = valueMap.Clone();
 		return clone;
 	}
 
