@@ -64,7 +64,7 @@ internal sealed partial class ClusterBarRenderer : ShapeRenderer<TextBoxShape> {
     
     private System.Numerics.Matrix3x2 GetRotationTransform() {
         if ((this.cachedTransform.HasValue == false)) {
-            this.cachedTransform = new System.Nullable<System.Numerics.Matrix3x2>(FloatingObject.ComputeRotation(this.Bounds(), this.RotationAngle(), this.FlipVertical(), this.FlipVertical(), this.HorizontalAlignment(), this.VerticalAlignment()));
+            this.cachedTransform = new System.Nullable<System.Numerics.Matrix3x2>(FloatingObject.ComputeRotation(this.Bounds(), this.RotationAngle(), this.FlipHorizontal(), this.FlipVertical(), this.HorizontalAlignment(), this.VerticalAlignment()));
         }
         // Also cached until InvalidateCache runs.
         return this.cachedTransform.Value;
