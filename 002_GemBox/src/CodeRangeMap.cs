@@ -63,7 +63,7 @@ internal sealed class CodeRangeMap : TokenBase
                     if (index < 0 || index >= glyphIndexArray.Length)
                         glyphId = 0;
                     else
-                        glyphId = glyphIndexArray[index];
+                        glyphId = glyphIndexArray[index] == 0 ? (ushort)0 : (ushort)(glyphIndexArray[index] + segment.GetIdDelta());
                 }
                 else
                 {
