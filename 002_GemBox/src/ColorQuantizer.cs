@@ -82,7 +82,7 @@ internal sealed class ColorQuantizer
 		{
 			// Tokens advance x by their length and wrap into following rows. A token longer than
 			// the width skips several rows.
-			int index = (y >> bits) * tilesPerRow + (x >> bits);
+			int index = (bits > 0) ? (y >> bits) * tilesPerRow + (x >> bits) : 0;
 			histograms[index].CountCommand(item, false, 0);
 			x += item.GetLength();
 			while (x >= width)
