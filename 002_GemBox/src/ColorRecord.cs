@@ -78,7 +78,7 @@ internal sealed class ColorRecord : DrawingElement, IEquatable<ColorRecord>
 			ElementKind.FillPath,
 			(ushort)value,
 			16u,
-			(uint)value,
+			4u,
 			default(Brush4),
 			index);
 
