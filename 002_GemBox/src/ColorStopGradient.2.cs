@@ -101,7 +101,7 @@ internal sealed partial class ColorStopGradient : Equatable {
 
 			for (int i = 0; i < layers.Count; ++i) {
 				if (layers[i].TryIntersect(raySource, rayEnd, ref intersectionPoint)
-					&& Vector2.DistanceSquared(raySource, rayEnd) < float.MaxValue) {
+					&& (closestLayer == null || Vector2.DistanceSquared(raySource, intersectionPoint) < Vector2.DistanceSquared(raySource, closestPoint))) {
 					closestPoint = intersectionPoint;
 					closestLayer = layers[i];
 				}
