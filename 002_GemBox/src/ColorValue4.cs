@@ -132,7 +132,8 @@ internal abstract class ColorValue4 : System.IEquatable<ColorValue4>, System.Col
         } else {
             // Without a pattern, the last two characters are removed, taken here to be the
             // separator the item format appends after each component.
-            res.Length -= 2 ;
+            if ( res.Length >= 2 )
+                res.Length -= 2 ;
         }
         return StringBuilderPool.bfcq ( res );
     }
