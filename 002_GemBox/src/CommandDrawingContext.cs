@@ -410,20 +410,27 @@ internal sealed class CommandDrawingContext : DrawingContext3
     {
         if (source is ImageSourceProxy proxy)
         {
-            // The converted bitmap and its records are built once and kept on the proxy, so later
-            // draws of the same source reuse them.
+            // The converted bitmap is built once and kept on the proxy, so later draws of the same
+            // source reuse it.
+            var transformScale = this.drawingContext.GetTranslation();
+            var deviceDestination = new PreciseRect(destination.GetLocation() * transformScale, new DoubleSize(destination.GetWidth() * transformScale.X, destination.GetHeight() * transformScale.Y));
+            var commands = CommandGroup.Create();
+            // The object index only has to match between the object record and the draw record
+            // inside this group.
+            byte objectIndex = 1;
             if (proxy.CachedCommand == null)
             {
-                var commands = CommandGroup.Create();
-                // The object index only has to match between the object record and the draw record
-                // inside this group.
-                byte objectIndex = 1;
                 var image = ImageObject.Create(ImageConverter.ToBitmap(proxy.Source));
                 commands.GetCommands().Add(GdiObjectRecord.Create(ObjectKind.Image, image, objectIndex));
-                commands.GetCommands().Add(DrawImageRecord.Create(destination, objectIndex));
-                commands.Complete();
-                proxy.CachedCommand = commands;
             }
+            else
+            {
+                commands.GetCommands().Add(proxy.CachedCommand.GetCommands()[0]);
+            }
+
+            commands.GetCommands().Add(DrawImageRecord.Create(deviceDestination, objectIndex));
+            commands.Complete();
+            proxy.CachedCommand = commands;
 
             this.AddElement(proxy.CachedCommand);
             return;
