@@ -194,6 +194,8 @@ internal sealed partial class ContentPaginator : IPageLayoutContext
 
         laidOutSources = new();
 
+        blankPages = new();
+
         pageNumber = 0;
         sectionNumber = 0;
         pageCount = 0;
@@ -767,7 +769,7 @@ internal sealed partial class ContentPaginator : IPageLayoutContext
 
                         freshBox.__n8c526edff365a6ed35d99fa7().GetX(), bounds.__n0e34baca6f5bb7676b357ab8(), freshBox.__n8c526edff365a6ed35d99fa7().GetWidth(),
 
-                        System.Math.Max(bounds.GetLeft() + bounds.GetHeight(), freshBox.__n8c526edff365a6ed35d99fa7().GetBottom()) - bounds.__n0e34baca6f5bb7676b357ab8()));
+                        System.Math.Max(bounds.__n0e34baca6f5bb7676b357ab8() + bounds.GetHeight(), freshBox.__n8c526edff365a6ed35d99fa7().GetBottom()) - bounds.__n0e34baca6f5bb7676b357ab8()));
                 }
             }
 
