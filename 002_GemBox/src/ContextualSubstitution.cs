@@ -72,10 +72,11 @@ internal sealed class ContextualSubstitution : ProcessorBase {
         }
 
         var substituted = false;
-        // Substitutes are written from index onward and stop at count. The result is false only
-        // when the substitute list is empty.
-        for (var i = 0; i < substitutes.Length && index + i < count; i++) {
-            run.SetGlyph(index + i, substitutes[i]);
+        // The substitute at the glyph's coverage index replaces the glyph at index. The result is
+        // false only when the substitute list has no entry at that coverage index.
+        int coverageIndex = coverage.GetCoverageIndex(glyphId);
+        if (coverageIndex < substitutes.Length) {
+            run.SetGlyph(index, substitutes[coverageIndex]);
             substituted = true;
         }
 
