@@ -73,6 +73,7 @@ internal sealed class ContourBuilder : ContourBase
 			if (index > last)
 			{
 				foreach (ItemValue point in path) bgtb(point, false);
+				return;
 			}
 
 			if (previous == hac.inside) current = hac.inside;
