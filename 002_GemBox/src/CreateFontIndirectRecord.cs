@@ -126,8 +126,10 @@ internal sealed class CreateFontIndirectRecord : WmfRecord2
         if (faceNameLength > 0)
         {
             var faceNameBytes = reader.ReadBytes(faceNameLength);
-            // Any NUL terminator or padding inside the name bytes is decoded along with the text.
-            this.FaceName = this.GetTextEncoding().GetString(faceNameBytes);
+            // The name ends at the first NUL terminator; any padding after it is dropped.
+            var decodedName = this.GetTextEncoding().GetString(faceNameBytes);
+            var nulIndex = decodedName.IndexOf('\0');
+            this.FaceName = nulIndex >= 0 ? decodedName.Substring(0, nulIndex) : decodedName;
         }
     }
 
