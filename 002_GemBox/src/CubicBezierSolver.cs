@@ -501,7 +501,7 @@ internal readonly struct CubicBezierSolver
                     isValid = false;
                     return;
                 }
-                if (solver.farCornerBeyondDiagonal && solver.rightEdge.CanSnap && FloatingPointHelpers.IsGreaterThanNegative(solver.rightEdge.EvaluateAt(point, Vector2D.UnitX, solver.farCorner, x), tolerance))
+                if (solver.farCornerBeyondDiagonal && solver.rightEdge.CanSnap && FloatingPointHelpers.IsGreaterThanNegative(solver.rightEdge.EvaluateAt(point, Vector2D.UnitX, solver.farCorner, y), tolerance))
                 {
                     x = 1d;
                     isValid = true;
