@@ -134,7 +134,7 @@ internal sealed class CultureAwareStore : ctq, hbc, ItemCollection2, ItemSource
             throw new global::System.ArgumentException(ResourceStrings.ResolveString(1898439828), ResourceStrings.ResolveString(1898439855));
         }
 
-        // Adding is locked, but the lookups below read the set without the lock.
+        // Adding is locked, as is the lookup of contexts by name; other reads of the set are not.
         lock (contexts) {
             contexts.Add(context);
         }
@@ -153,7 +153,9 @@ internal sealed class CultureAwareStore : ctq, hbc, ItemCollection2, ItemSource
         Guard2.RequireNotNull(targetName, ResourceStrings.ResolveString(1898439842));
         global::System.StringComparer comparer = CultureComparers.GetComparer(targetCulture);
         // Materialised with ToArray so callers get a snapshot rather than a live view of the set.
-        return contexts.Where((context) => comparer.Equals(context.GetSource().GetLocalizedFullName(targetCulture), targetName)).ToArray();
+        lock (contexts) {
+            return contexts.Where((context) => comparer.Equals(context.GetSource().GetLocalizedFullName(targetCulture), targetName)).ToArray();
+        }
     }
 
     global::System.Collections.Generic.IEnumerable<FontStyle3> ItemSource.__n2ee8569641d07e2514b40def(string name, CultureInfo culture) {
