@@ -67,9 +67,13 @@ internal sealed class CurveSet : ElementBase, IEquatable<CurveSet>
 
 	public override int GetHashCode()
 	{
-		// The hash uses the array reference, so sets that are equal but hold different arrays can
-		// hash differently.
-		return HashCode.Combine(ihc(), GetEntryLength(), GetCurves());
+		// The hash combines each curve, so equal sets that hold different arrays hash alike.
+		var hash = new HashCode();
+		hash.Add(ihc());
+		hash.Add(GetEntryLength());
+		foreach (var curve in GetCurves())
+			hash.Add(curve);
+		return hash.ToHashCode();
 	}
 
 	private bool HasMismatchedLength(CurveSegment curve)
