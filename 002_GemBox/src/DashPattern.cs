@@ -65,7 +65,7 @@ internal readonly struct DashPattern : System.IEquatable<DashPattern>, System.IF
   }
   public DashPattern WithOffset(double offset)
   {
-    return new DashPattern(this.dashes, offset);
+    return new DashPattern(this.dashes ?? Array.Empty<double>(), offset);
   }
   public DashPattern Normalize()
   {
