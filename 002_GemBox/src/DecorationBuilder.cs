@@ -227,14 +227,14 @@ internal abstract class DecorationBuilder
 	{
 		DecorationLine result = null;
 		glyphCount = 0;
-		int end = start + length;
-		int index = end;
-		// Walks runs ending at or before start+length, going back toward start, and stops at the
+		int end = start - length;
+		int index = start;
+		// Walks runs ending at or before start, going back toward start-length, and stops at the
 		// first run whose line differs by reference.
-		while (index >= start)
+		while (index > end)
 		{
 			TextRun3 run = operators.GetRunEndingAt(index);
-			if (index == end)
+			if (index == start)
 			{
 				result = SelectRun(run.nbk());
 				glyphCount = run.nbi();
