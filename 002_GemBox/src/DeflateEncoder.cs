@@ -19,6 +19,7 @@ static class DeflateEncoder
         // MarkShortRuns only ever sets marks, so marks left from an earlier block would keep runs
         // from being smoothed.
         marks.AsSpan().Clear();
+        lengths.GetBytes().AsSpan(0, count).Clear();
         MarkShortRuns(count, marks, weights);
         BuildHuffmanLengths(tree, weights, count, maxBits, lengths.GetBytes());
         AssignCodes(lengths);
