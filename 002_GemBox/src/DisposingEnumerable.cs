@@ -32,9 +32,12 @@ internal struct DisposingEnumerable<T> : IEnumerable<T>, IEnumerable where T : I
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private readonly IEnumerator<T> inner;
 
+		private bool hasCurrent;
+
 		public DisposingEnumerator(IEnumerator<T> inner)
 		{
 			this.inner = inner;
+			this.hasCurrent = false;
 		}
 
 		public object Current
@@ -64,7 +67,8 @@ internal struct DisposingEnumerable<T> : IEnumerable<T>, IEnumerable where T : I
 		public bool MoveNext()
 		{
 			DisposeCurrent();
-			return inner.MoveNext();
+			hasCurrent = inner.MoveNext();
+			return hasCurrent;
 		}
 
 		public void Reset()
@@ -74,11 +78,16 @@ internal struct DisposingEnumerable<T> : IEnumerable<T>, IEnumerable where T : I
 		}
 
 		/// <summary>
-		/// Before the first MoveNext this reads inner.Current, whose value at that point depends on
-		/// the inner enumerator. A null item is skipped.
+		/// inner.Current is read only while the inner enumerator is positioned on an item. A null
+		/// item is skipped.
 		/// </summary>
 		private void DisposeCurrent()
 		{
+			if (!hasCurrent)
+			{
+				return;
+			}
+			hasCurrent = false;
 			T current = inner.Current;
 			if (current != null)
 			{
