@@ -125,8 +125,8 @@ internal sealed partial class DocumentContext : IDisposable
 			previous = section.IsLoaded() ? section.Previous : null;
 		}
 
-		// Assumes a parser was set; Close throws when none is present.
-		parser.GetParseOptions().awhk();
+		// Skips the parser step when no parser was set.
+		parser?.GetParseOptions().awhk();
 		if (disposeSource)
 		{
 			GetSource().Dispose();
