@@ -221,9 +221,9 @@ internal sealed class DrawingBlendChecker
 
     private static bool OverlayMatches(byte x, byte y)
     {
-        // For y = 128, 2 * y is 256 and the byte cast wraps it to 0.
+        // For y = 128, 2 * y is 256, which is clamped to 255.
         if (y <= 128)
-            return DarkenColor(x, (byte)(2 * y));
+            return DarkenColor(x, (byte)Math.Min(2 * y, 255));
 
         // For y = 255 this gives 255; for y = 129 it gives 3.
         return LightenColor(x, (byte)(2 * y - 255));
@@ -285,7 +285,7 @@ internal sealed class DrawingBlendChecker
         // The first color found becomes the reference, and every later color must equal it.
         _isRuntimeDefaultColorSet = false;
 
-        if (EnumerateColors(drawing, TryGetColorFromColor))
+        if (EnumerateColors(drawing, TryGetColorFromColor) && _isRuntimeDefaultColorSet)
         {
             actualColor = _defaultColor;
 
