@@ -603,6 +603,9 @@ internal sealed class DrawingContext2 : System.IDisposable
         if (userSpaceTransform != clone.userSpaceTransform)
             SetTransform(clone.userSpaceTransform);
 
+        // Taken after the flush, which must start from the page transform the canvas holds now.
+        transform = clone.transform;
+
         cropped = clone.cropped;
 
         scale = clone.scale;
