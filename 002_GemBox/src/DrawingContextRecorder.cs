@@ -415,6 +415,7 @@ partial class DrawingContextRecorder : DrawingContext3
 
  private void PushTransformCore(System.Windows.Media.Transform transform)
  {
+  transform ??= System.Windows.Media.Transform.Identity;
   // Once 128 items are pushed in this scope, trailing transforms are folded into one so the WPF
   // push depth stops growing.
   if (_pushCount >= 128)
