@@ -589,8 +589,8 @@ internal sealed partial class DrawingLayers : DrawingContext3 {
         }
 
         /// <summary>
-        /// Clips are kept as intersections. If Intersect throws, this state is marked as a barrier
-        /// and a new layer carrying just the region is pushed. PopLayer2 then pops through
+        /// Clips are kept as intersections. If Intersect throws, a new layer carrying just the
+        /// region is pushed and marked as a barrier. PopLayer2 then pops through
         /// barriers, so one Pop undoes both layers.
         /// </summary>
         public void ApplyClip(DrawingLayers.LayerStack stack, RenderSurface<Pixel> surface, DrawOptions region) {
@@ -604,8 +604,9 @@ internal sealed partial class DrawingLayers : DrawingContext3 {
                 try {
                     SetClip(DrawingHelper.Intersect(GetClip(), new DrawOptions[]{ region }));
                 } catch (Exception) {
-                    SetBarrier(true);
-                    stack.PushLayer(surface).SetClip(region);
+                    DrawingLayers.LayerState layer = stack.PushLayer(surface);
+                    layer.SetClip(region);
+                    layer.SetBarrier(true);
                 }
             }
         }
