@@ -53,11 +53,13 @@ internal sealed class EllipticCurve
 
 
     /// <summary>
-    /// The flag var1 is accepted but not used in choosing the y value here.
+    /// The flag var1 selects an odd y value when true and an even y value when false.
     /// </summary>
     public CurvePoint CreatePointFromX(BigInteger var0, bool var1)
     {
         BigInteger ap = BigIntegerBytes.ign(var0 * var0 * var0 + CoefficientA * var0 + CoefficientB, FieldOrder);
+        if (ap.IsEven == var1)
+            ap = (FieldOrder - ap) % FieldOrder;
         return CreatePoint(var0, ap);
     }
 
@@ -141,7 +143,7 @@ internal sealed class EllipticCurve
 
 
     /// <summary>
-    /// When the order has more bits than the input, the value is shifted right to keep only its
+    /// When the input has more bits than the order, the value is shifted right to keep only its
     /// leftmost OrderBitLength bits; for example a 512-bit input with a 256-bit order is shifted by
     /// 256. Shorter inputs are returned unchanged.
     /// </summary>
@@ -149,7 +151,7 @@ internal sealed class EllipticCurve
     {
         long lo = OrderBitLength;
         int mul = var0.Length * 8;
-        long d = lo - mul;
+        long d = mul - lo;
 
         if (d > 0)
             var1 >>= (int) d;
