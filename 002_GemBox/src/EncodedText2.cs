@@ -113,14 +113,20 @@ internal sealed class EncodedText2 : CloneableBase2<EncodedText2>
 
         byte[] bytes;
 
-        // Truncation counts characters, but the limit is checked in bytes. With a limit of 32,
-        // thirty-two 2-byte UTF-8 characters make 64 bytes and throw. Without the flag, no length
-        // check is made.
-        if (TruncateToLimit() && value.Length > maximumLength)
+        // Truncation drops whole characters until the encoded bytes fit the limit, which is
+        // measured in bytes. Without the flag, no length check is made.
+        if (TruncateToLimit() && _encoding.GetByteCount(value) > maximumLength)
         {
-            var truncatedText = value.Substring(0, maximumLength);
+            var truncatedText = value.Substring(0, Math.Min(value.Length, maximumLength));
             
             bytes = _encoding.GetBytes(truncatedText);
+
+            while (truncatedText.Length > 0 &&
+                   (bytes.Length > maximumLength || char.IsHighSurrogate(truncatedText[truncatedText.Length - 1])))
+            {
+                truncatedText = truncatedText.Substring(0, truncatedText.Length - 1);
+                bytes = _encoding.GetBytes(truncatedText);
+            }
 
             if (bytes.Length > maximumLength)
             {
