@@ -112,9 +112,9 @@ internal sealed partial class EncodingDictionary : PdfObject
                         break;
 
                     case PdfName name:
-                        // Dictionary.Add throws if the same code appears twice, for example [5 /a
+                        // A later name for the same code replaces the earlier one, for example [5 /a
                         // 5 /b].
-                        dictionary.Add(key++, name.__n004fb3ac266f947c471777a5());
+                        dictionary[key++] = name.__n004fb3ac266f947c471777a5();
                         break;
                 }
             }
