@@ -38,7 +38,7 @@ internal static class EncodingHeaderCodec
 
     public static bool IsCommentTag(TagKind tag)
     {
-        return tag is TagKind.RGBPalette or TagKind.TransferFunction or TagKind.UserComment;
+        return tag is TagKind.UserComment or TagKind.GPSProcessingMethod or TagKind.GPSAreaInformation;
     }
 
     public static ReadOnlySpan<byte> GetSignature(EncodedText.TextEncoding encoding) => encoding switch
