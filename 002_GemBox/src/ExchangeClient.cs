@@ -24,16 +24,17 @@ internal sealed class ExchangeClient : RequestBase {
                 using (System.Net.Sockets.NetworkStream stream = client.GetStream()) {
                     stream.Write(packet, 0, packet.Length);
                     int read;
-                    // The reply carries the same five-byte header, so it is dropped from the first
-                    // chunk read only.
+                    // The reply carries the same five-byte header, so its first five bytes are
+                    // dropped, across as many reads as they span.
                     int skip = 5;
                     byte[] buffer = new byte[1024];
                     using (System.IO.MemoryStream response = new System.IO.MemoryStream()) {
                         while ((read = stream.Read(buffer, 0, buffer.Length)) > 0) {
-                            // The header is assumed to arrive whole in the first read; a first
-                            // read shorter than five bytes makes the count negative.
-                            response.Write(buffer, skip, read - skip);
-                            skip = 0;
+                            // The header may be split over several reads; only the bytes of it
+                            // present in this read are dropped.
+                            int drop = System.Math.Min(skip, read);
+                            response.Write(buffer, drop, read - drop);
+                            skip -= drop;
                         }
                         client.Close();
                         return response.ToArray();
