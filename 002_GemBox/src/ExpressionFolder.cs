@@ -7,7 +7,7 @@ using GemBox.Pdf.Functions;
 /// </summary>
 internal sealed class ExpressionFolder : IOperationVisitor
 {
-    private readonly IList<PdfPostScriptCalculatorOperation>
+    private IList<PdfPostScriptCalculatorOperation>
         expression;
 
     /// <summary>
@@ -34,6 +34,17 @@ internal sealed class ExpressionFolder : IOperationVisitor
     {
         this.expression = expression;
         this.operandStackBase = operandStackBase;
+    }
+
+    private void DispatchBranch(PdfPostScriptCalculatorOperation branch)
+    {
+        var savedExpression = this.expression;
+        int savedPosition = this.position;
+        this.expression = branch.Expression;
+        this.position = 0;
+        OperationDispatcher.Dispatch(branch.Expression, this);
+        this.expression = savedExpression;
+        this.position = savedPosition;
     }
 
     /// <summary>
@@ -711,7 +722,7 @@ internal sealed class ExpressionFolder : IOperationVisitor
             // With a known condition, the chosen branch is folded in line and the if itself
             // disappears. A false condition just drops the procedure.
             if (this.stack.PopBoolean())
-                OperationDispatcher.Dispatch(expressionOperation.Expression, this);
+                DispatchBranch(expressionOperation);
 
             this.isModified = true;
         }
@@ -734,13 +745,11 @@ internal sealed class ExpressionFolder : IOperationVisitor
         {
             if (this.stack.PopBoolean())
             {
-                OperationDispatcher.Dispatch(
-                    expressionOperation1.Expression, this);
+                DispatchBranch(expressionOperation1);
             }
             else
             {
-                OperationDispatcher.Dispatch(
-                    expressionOperation2.Expression, this);
+                DispatchBranch(expressionOperation2);
             }
 
             this.isModified = true;
