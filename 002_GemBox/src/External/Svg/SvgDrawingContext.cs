@@ -605,6 +605,13 @@ namespace External.Svg
             {
                 if ((group.GroupType & SvgGroupType.SkippedHyperlink) != 0)
                 {
+                    this.currentGroup = group;
+                    if (currentCopiedGroup != null)
+                    {
+                        this.currentGroup.Children.Add(currentCopiedGroup);
+                        this.currentGroup = copiedGroup;
+                    }
+
                     return;
                 }
 
