@@ -112,6 +112,7 @@ namespace External.Svg
                                         MatrixExtensions.TransformPoint(in matrix, curve.GetPoint2()),
                                         MatrixExtensions.TransformPoint(in matrix, curve.GetPoint3())
                                         );
+                                    point = MatrixExtensions.TransformPoint(in matrix, curve.GetPoint3());
                                 }
 
                                 break;
