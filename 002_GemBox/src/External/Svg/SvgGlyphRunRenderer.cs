@@ -120,7 +120,7 @@ internal sealed class SvgGlyphRunRenderer
             {
                 // U+FFFD is the Unicode replacement character. A cluster holding it has no real
                 // text and is drawn as path only.
-                if (glyphRun.GetText()[charStartCount + i] == 0xFFFD)
+                if (glyphRun.GetText()[charStartCount + regularClusterCount + i] == 0xFFFD)
                 {
                     isCharDefined = false;
                     break;
@@ -304,10 +304,12 @@ internal sealed class SvgGlyphRunRenderer
 
             if (drawingType is GlyphRunDrawingType.TextStandalone)
             {
-                var text = CreateSvgText(glyphRun, origin, textTransform, hasAnyYOffset: false, out _);
+                var text = CreateSvgText(glyphRun, origin, textTransform, hasAnyYOffset: false, out bool shouldAppendTextAndGlyphPositions);
                 currentGroup.Children.Add(text);
 
                 InitializeSvgText(text, in color, in pen, typeface, fontSize, flowDirection);
+                if (shouldAppendTextAndGlyphPositions)
+                    AppendTextAndGlyphPositionsToSvgText(text, glyphRun, origin, hasAnyYOffset: false);
             }
             else
             {
