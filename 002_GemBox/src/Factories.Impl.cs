@@ -18,8 +18,8 @@ internal sealed class ReflectedXmlConverter<T> : ObjectAccessor<T> {
 
     #pragma warning disable CA1062
     /// <summary>
-    /// Method names are built from the type name, e.g. int gives "ReadInt32" and
-    /// "ReadElementContentAsInt32". A type with no matching reader method or WriteValue overload
+    /// Method names are built from the type name, e.g. int gives "ReadContentAsInt" and
+    /// "ReadElementContentAsInt". A type with no matching reader method or WriteValue overload
     /// fails here rather than on first use.
     /// </summary>
     internal ReflectedXmlConverter() {
@@ -28,7 +28,7 @@ internal sealed class ReflectedXmlConverter<T> : ObjectAccessor<T> {
             var typeName = GetTypeName(type);
             ReadRoot = (Func<XmlReader, T>) Delegate.CreateDelegate(
                 typeof(Func<XmlReader, T>),
-                typeof(XmlReader).GetMethod("Read" + typeName, Type.EmptyTypes)!);
+                typeof(XmlReader).GetMethod("ReadContentAs" + typeName, Type.EmptyTypes)!);
             ReadElementContent = (Func<XmlReader, T>) Delegate.CreateDelegate(
                 typeof(Func<XmlReader, T>),
                 typeof(XmlReader).GetMethod("ReadElementContentAs" + typeName, Type.EmptyTypes)!);
@@ -53,7 +53,7 @@ internal sealed class ReflectedXmlConverter<T> : ObjectAccessor<T> {
         var xmlReader = reader.Reader;
         T value;
         // Element content is read with ReadElementContentAs when the reader sits on the element
-        // itself, and with the plain Read method otherwise. The node is then pushed back to the
+        // itself, and with the ReadContentAs method otherwise. The node is then pushed back to the
         // peek reader.
         if (isElement) {
             value = xmlReader.NodeType == XmlNodeType.Element
@@ -76,13 +76,13 @@ internal sealed class ReflectedXmlConverter<T> : ObjectAccessor<T> {
     }
 
     /// <summary>
-    /// Keyword types are mapped to the CLR names used in XmlReader method names, since type.Name is
-    /// already "Int32" for int. The explicit cases only guard the mapping.
+    /// Keyword types are mapped to the names used in XmlReader method names, since type.Name is
+    /// "Int32" for int while XmlReader uses "Int".
     /// </summary>
     static string GetTypeName(Type type) => type switch {
-        _ when type == typeof(int) => "Int32",
-        _ when type == typeof(long) => "Int64",
-        _ when type == typeof(float) => "Single",
+        _ when type == typeof(int) => "Int",
+        _ when type == typeof(long) => "Long",
+        _ when type == typeof(float) => "Float",
         _ => type.Name
     };
 }
