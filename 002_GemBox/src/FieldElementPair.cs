@@ -27,14 +27,14 @@ internal readonly struct FieldElementPair
 		byte[] xBytes = BigIntegerBytes.GetBytes(CoordinateX);
 		byte[] yBytes = BigIntegerBytes.GetBytes(CoordinateY);
 		// A positive offset drops leading bytes; a coordinate shorter than size gives a negative
-		// offset and throws.
+		// offset and is padded with leading zero bytes.
 		long xOffset = xBytes.Length - size;
 		long yOffset = yBytes.Length - size;
 		byte[] result = new byte[size * 2L];
 		for (int i = 0; i < size; i++)
 		{
-			result[i] = xBytes[xOffset + i];
-			result[i + size] = yBytes[yOffset + i];
+			result[i] = (xOffset + i < 0) ? (byte)0 : xBytes[xOffset + i];
+			result[i + size] = (yOffset + i < 0) ? (byte)0 : yBytes[yOffset + i];
 		}
 		return result;
 	}
