@@ -65,7 +65,14 @@ internal sealed class ByteArrayPixelData : ElementBase, IEquatable<ByteArrayPixe
 
     public override int GetHashCode()
     {
-        // The array is combined by reference here.
-        return HashCode.Combine(GetKey(), GetPixelBytes());
+        // The array is combined by content here.
+        HashCode hash = new HashCode();
+        hash.Add(GetKey());
+        foreach (byte b in GetPixelBytes())
+        {
+            hash.Add(b);
+        }
+
+        return hash.ToHashCode();
     }
 }
