@@ -49,7 +49,7 @@ internal sealed class ByteBuffer3 {
 
             public void Write(byte[] data, int offset, int count) {
                 lock (this) {
-                    if (count < 0 || offset < 0 || (count + offset > buffer.Length)) {
+                    if (count < 0 || offset < 0 || (count + offset > data.Length)) {
                         throw new ArgumentException();
                     }
                     // Fast path: the new bytes fit after end.
