@@ -59,8 +59,13 @@ internal sealed class Fixed16Array : ElementBase, System.IEquatable<Fixed16Array
 
     public override int GetHashCode()
     {
-        // The hash uses the array reference, not its contents, so two arrays equal by value can
-        // hash differently.
-        return System.HashCode.Combine<IccTagType, float[]>(ihc(), Values());
+        // The hash uses the array contents, so two arrays equal by value hash the same.
+        System.HashCode hash = new System.HashCode();
+        hash.Add(ihc());
+        foreach (float value in Values())
+        {
+            hash.Add(value);
+        }
+        return hash.ToHashCode();
     }
 }
