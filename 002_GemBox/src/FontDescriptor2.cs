@@ -285,7 +285,7 @@ internal sealed partial class FontDescriptor2 : IEquatable<FontDescriptor2>
     {
         // Faces are compared by their une() key, not by reference; a missing face on this side
         // matches only a missing face on the other.
-        return ((this.GetFace() != null) ? this.GetFace().une().Equals(other.GetFace().une()) : (other.GetFace() == null)) && this.GetName() == other.GetName();
+        return ((this.GetFace() != null) ? (other.GetFace() != null && this.GetFace().une().Equals(other.GetFace().une())) : (other.GetFace() == null)) && this.GetName() == other.GetName();
     }
 
     public override int GetHashCode()
