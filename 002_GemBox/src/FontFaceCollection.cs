@@ -380,7 +380,7 @@ internal sealed partial class FontFaceCollection : ICollection<FontSelectionBase
     if (string.IsNullOrEmpty(typefaceName))
       return null;
 
-    var typeface = typefaceName.Trim();
+    var typeface = typefaceName.Trim().ToUpperInvariant();
     global::FaceSource resolvedTypeface = null;
 
     if (this.familiesByName.TryGetValue(typeface, out FontSelectionBase systemFontFamily))
