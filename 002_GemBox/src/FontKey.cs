@@ -61,5 +61,22 @@ internal readonly struct FontKey : IEquatable<FontKey>
 
 	public override bool Equals(object obj) => obj is FontKey other && Equals(other);
 
-	public override int GetHashCode() => HashCode.Combine(FamilyId(), StyleId(), Encoding(), Flags(), GlyphNames(), AltNames());
+	public override int GetHashCode()
+	{
+		var hash = new HashCode();
+		hash.Add(HashCode.Combine(FamilyId(), StyleId(), Encoding(), Flags()));
+		AddCells(ref hash, GlyphNames());
+		AddCells(ref hash, AltNames());
+		return hash.ToHashCode();
+	}
+
+	private static void AddCells(ref HashCode hash, Cell[] cells)
+	{
+		ReadOnlySpan<Cell> span = cells;
+		hash.Add(span.Length);
+		foreach (var cell in span)
+		{
+			hash.Add(cell);
+		}
+	}
 }
