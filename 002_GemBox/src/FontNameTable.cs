@@ -225,9 +225,9 @@ internal sealed class FontNameTable
         bool hasEmpty = false;
         using (System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<System.Globalization.CultureInfo, string>> enumerator = names.GetEnumerator())
         {
-            // Stops at the first entry, because the loop ends as soon as either flag is set. This
-            // means hasEmpty and hasNonEmpty are decided by that first entry alone.
-            while (enumerator.MoveNext() && (!hasNonEmpty && !hasEmpty))
+            // Stops as soon as both flags are set, or at the end of the list. This means hasEmpty
+            // and hasNonEmpty reflect every entry needed to decide them.
+            while ((!hasNonEmpty || !hasEmpty) && enumerator.MoveNext())
             {
                 if (string.IsNullOrEmpty(enumerator.Current.Value))
                 {
