@@ -267,7 +267,7 @@ internal static partial class FontTableReader
 		{
 			if (record.HasSupplement)
 			{
-				Read255UShort(reader);
+				record.DataLength = Read255UShort(reader);
 			}
 			return default(PathData);
 		}
