@@ -71,9 +71,9 @@ internal struct FormatDecoder {
 	public void Advance(ushort seek) {
 		switch (this._kind) {
 			case 0:
-				// Kind 0 throws KeyNotFoundException when a value is not in the map, and it does
-				// not change the current value.
-				this._bytes = this._binaryToIndex[seek];
+				// Kind 0 throws KeyNotFoundException when a value is not in the map.
+				this.SetCurrentValue(this._binaryToIndex[seek]);
+				this._bytes = seek;
 				break;
 			case 3:
 				if (seek >= this._currentinterval.GetMajor() && seek < this._nextinterval) {
