@@ -23,9 +23,9 @@ internal sealed class FourBitUnpacker<TPixel> : PixelReaderBase<TPixel> where TP
 				packed.SetPackedValue(Pack(blue, green, red));
 				pixel.FromVector4(packed.ToVector4());
 				row[x] = pixel;
-				// The second pixel is written only while x + 1 is inside the row. Otherwise the
+				// The second pixel is written only while x + 1 is inside the region. Otherwise the
 				// half-used byte is skipped and the row ends.
-				if (x + 1 < row.Length) {
+				if (x + 1 < left + width) {
 					red = (byte)(data[offset] & 0x0F);
 					offset++;
 					green = (byte)((data[offset] & 0xF0) >> 4);
