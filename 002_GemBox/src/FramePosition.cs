@@ -162,9 +162,9 @@ internal sealed partial class FramePosition
     {
         if (anchor == ParagraphKind.InsideMargin || anchor == ParagraphKind.OutsideMargin)
         {
-            // Inside and outside both resolve the same way: bottom margin on even indices, top
-            // margin on odd ones.
-            if (pageIndex % 2 != 1) return ParagraphKind.BottomMargin;
+            // Inside resolves to the bottom margin on even indices and the top margin on odd ones;
+            // outside resolves to the opposite margin.
+            if ((pageIndex % 2 != 1) == (anchor == ParagraphKind.InsideMargin)) return ParagraphKind.BottomMargin;
             else return ParagraphKind.TopMargin;
         }
         else return anchor;
