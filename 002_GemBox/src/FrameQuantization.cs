@@ -40,7 +40,7 @@ internal static class FrameQuantization
     {
       int top = area.GetTop();
       int left = area.GetLeft();
-      for (int y = area.GetY(); y < area.GetHeight(); ++y)
+      for (int y = area.GetY(); y < area.GetY() + area.GetHeight(); ++y)
       {
         Span<TPixel> row = pixels.GetRowSpan(y);
         // Destination rows and columns are shifted by the area's top-left corner because the
