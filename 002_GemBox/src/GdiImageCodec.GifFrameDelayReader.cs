@@ -18,9 +18,9 @@ partial class GdiImageCodec
                     ImageDecodeSettings settings;
                     bhfv.bcoq(settings = new ImageDecodeSettings());
 
-                    // GetPropertyItem here throws when 0x5100 is absent, so the null test below
-                    // does not cover a missing property.
-                    var frameDelay = image.GetPropertyItem(0x5100);
+                    // GetPropertyItem throws when 0x5100 is absent, so the id list is checked
+                    // first and a missing property yields null.
+                    var frameDelay = Array.IndexOf(image.PropertyIdList, 0x5100) >= 0 ? image.GetPropertyItem(0x5100) : null;
                     if (frameDelay != null)
                     {
                         // The property holds one 4-byte delay per frame; bhfw selects the frame.
