@@ -569,7 +569,14 @@ internal sealed class ScreeningOperation : ElementBase, IEquatable<ScreeningOper
 
 	public override int GetHashCode()
 	{
-		return HashCode.Combine(ihc(), GetSource(), GetElements());
+		HashCode hash = default(HashCode);
+		hash.Add(ihc());
+		hash.Add(GetSource());
+		foreach (fap element in GetElements())
+		{
+			hash.Add(element);
+		}
+		return hash.ToHashCode();
 	}
 }
 
