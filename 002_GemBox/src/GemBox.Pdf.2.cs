@@ -140,7 +140,7 @@ internal sealed class VariantSet : ElementBase, IEquatable<VariantSet>
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(GetKey(), GetItemLength(), GetName(), GetDescription(), GetKind(), GetItems());
+        return HashCode.Combine(GetKey(), GetItemLength(), GetName(), GetDescription(), GetKind(), GetItems().Length);
     }
 
     /// <summary>
@@ -393,10 +393,13 @@ internal sealed class DilationFilter : TraversalBase
 
     private bool hasMask;
 
+    private bool[] groupHasMask;
+
     public DilationFilter(Segment3[] segments, int groupCount, CodecBase2 codec)
         : base(segments, groupCount)
     {
         masks = new int[groupCount][];
+        groupHasMask = new bool[groupCount];
         this.codec = codec;
     }
 
@@ -419,7 +422,7 @@ internal sealed class DilationFilter : TraversalBase
             visited[groupIndex] = true;
         }
 
-        if (!hasMask)
+        if (!groupHasMask[groupIndex])
         {
             return false;
         }
@@ -638,6 +641,8 @@ internal sealed class DilationFilter : TraversalBase
                 }
             }
         }
+
+        groupHasMask[nGroupIndex] = hasMask;
 
         // Dilation and its line buffer apply only to nodes with awqp set.
         if (!_pGlyphData.awqp)
