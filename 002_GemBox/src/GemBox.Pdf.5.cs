@@ -884,10 +884,10 @@ internal readonly struct Fraction2 : IEquatable<Fraction2>
 		if (IsNaN() || IsNegativeInfinity() || IsPositiveInfinity() || IsInteger() || IsZero())
 			return this;
 
-		// A numerator of zero with a denominator other than one returns 0/0, which IsNaN reports
-		// as NaN, not zero.
+		// A numerator of zero with a denominator other than one returns 0/1, which IsZero reports
+		// as zero.
 		if (GetNumerator() == 0)
-			return new Fraction2(0, 0);
+			return new Fraction2(0, 1);
 
 		if (GetNumerator() == GetDenominator())
 			return new Fraction2(1, 1);
