@@ -530,7 +530,7 @@ internal sealed partial class PointList2 : IEnumerable<PageSize>
         LineDashType? style = GetStyle();
         if (style.GetValueOrDefault() != LineDashType.Custom)
             SetStyle(LineDashType.Custom);
-        if (style.HasValue)
+        if (style.HasValue && style.Value != LineDashType.Custom)
             ((IItemCollection<DashCollection<PageSize>>)owner).__n3dec7051b5710abcb8fc6739(new DashCollection<PageSize>(DefaultPatterns[(int)style.Value]));
 
         ((IItemCollection<DashCollection<PageSize>>)owner).__n3dec7051b5710abcb8fc6739(action, value);
