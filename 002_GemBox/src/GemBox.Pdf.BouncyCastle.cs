@@ -937,8 +937,8 @@ internal sealed class CmsSignatureProvider2 : CryptoProvider
 					Curve = ECCurve.CreateFromOid(new Oid(oid.Id)),
 					Q = new System.Security.Cryptography.ECPoint()
 					{
-						X = encodedPoint.XCoord.ToBigInteger().ToByteArray(),
-						Y = encodedPoint.YCoord.ToBigInteger().ToByteArray(),
+						X = encodedPoint.XCoord.GetEncoded(),
+						Y = encodedPoint.YCoord.GetEncoded(),
 					},
 				});
 			}
@@ -1176,13 +1176,14 @@ internal sealed class CmsSignatureProvider2 : CryptoProvider
 		{
 			Org.BouncyCastle.Asn1.Asn1Sequence sequence = (Org.BouncyCastle.Asn1.Asn1Sequence)qualifierInfo.SigQualifierData;
 
-			// The notice reference is the optional first element, and explicit text is read only
-			// from the second position.
-			Org.BouncyCastle.Asn1.Asn1Sequence noticeRef = sequence.Count > 0 ? (Org.BouncyCastle.Asn1.Asn1Sequence)sequence[0] : null;
+			// The notice reference is the optional first element, and explicit text follows it
+			// when present.
+			Org.BouncyCastle.Asn1.Asn1Sequence noticeRef = sequence.Count > 0 ? sequence[0] as Org.BouncyCastle.Asn1.Asn1Sequence : null;
 			string noticeRefOrg = noticeRef != null ? Org.BouncyCastle.Asn1.X509.DisplayText.GetInstance(noticeRef[0]).GetString() : null;
 			int[] noticeRefStructure = noticeRef != null ? ((Org.BouncyCastle.Asn1.Asn1Sequence)noticeRef[1]).Cast<Org.BouncyCastle.Asn1.DerInteger>().Select(index => index.IntValueExact).ToArray() : null;
 
-			string explicitText = sequence.Count > 1 ? Org.BouncyCastle.Asn1.X509.DisplayText.GetInstance(sequence[1]).GetString() : null;
+			int explicitTextIndex = noticeRef != null ? 1 : 0;
+			string explicitText = sequence.Count > explicitTextIndex ? Org.BouncyCastle.Asn1.X509.DisplayText.GetInstance(sequence[explicitTextIndex]).GetString() : null;
 
 			return ContentDescriptor.CreateIndexed(noticeRefOrg, noticeRefStructure, explicitText);
 		}
