@@ -413,7 +413,7 @@ internal ref struct SpanList<T0> where T0 : unmanaged {
         span[(int)index] = item;
         return;
         }
-        var newCapacity = this.span.Length * 2;
+        var newCapacity = this.span.Length == 0 ? 4 : this.span.Length * 2;
         if ((uint)newCapacity > 2147483591U) {
             newCapacity = 2147483591;
         }
