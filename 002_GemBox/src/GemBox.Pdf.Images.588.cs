@@ -341,7 +341,17 @@ internal sealed class MatrixLutTransform : ElementBase, global::System.IEquatabl
 		a is MatrixLutTransform && Equals((MatrixLutTransform)a);
 
 	public override global::System.Int32 GetHashCode() => global::System.HashCode
-		.Combine((IccTagType)GetKey(), GetMatrix(), GetInputCurves(), GetLut(), GetOutputCurves());
+		.Combine((IccTagType)GetKey(), GetMatrix(), HashCurves(GetInputCurves()), GetLut(), HashCurves(GetOutputCurves()));
+
+	private static global::System.Int32 HashCurves(NormalizedValues[] a)
+	{
+		global::System.HashCode h = new global::System.HashCode();
+		foreach (NormalizedValues v in a)
+		{
+			h.Add(v);
+		}
+		return h.ToHashCode();
+	}
 
 	/// <summary>
 	/// The 3×3 matrix fills the upper-left of a Matrix4x4. The fourth row and column are 0 with a 1
@@ -510,7 +520,7 @@ internal class ShaperBase : RenderPipeline
 				if (f > 0)
 				{
 					e = a[f - 1];
-					for (; f > 0 && CodePoint.IsDigit(e.GetCodePoint()); f--)
+					for (; f > 0 && CodePoint.IsDigit(a[f - 1].GetCodePoint()); f--)
 					{
 						AddFeature(a, f - 1, 1, PreviousMarkFeature, true, null, null);
 						AddFeature(a, f - 1, 1, MarkFeature, true, null, null);
@@ -519,7 +529,7 @@ internal class ShaperBase : RenderPipeline
 				if (g < a.Count())
 				{
 					e = a[g];
-					for (; g < a.Count() && CodePoint.IsDigit(e.GetCodePoint()); g++)
+					for (; g < a.Count() && CodePoint.IsDigit(a[g].GetCodePoint()); g++)
 					{
 						AddFeature(a, g, 1, NextMarkFeature, true, null, null);
 						AddFeature(a, g, 1, MarkFeature, true, null, null);
@@ -706,7 +716,16 @@ internal sealed class CustomEndCapInfo : RecordBase,
 		}
 		global::System.Byte[] c;
 		c = new global::System.Byte[(global::System.Int32)b];
-		a.Read(c, 0, (global::System.Int32)b);
+		global::System.Int32 d = 0;
+		while (d < (global::System.Int32)b)
+		{
+			global::System.Int32 e = a.Read(c, d, (global::System.Int32)b - d);
+			if (e <= 0)
+			{
+				throw new global::System.IO.EndOfStreamException();
+			}
+			d += e;
+		}
 		return new CustomEndCapInfo(c);
 	}
 
