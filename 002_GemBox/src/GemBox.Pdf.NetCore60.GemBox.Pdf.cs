@@ -663,7 +663,7 @@ internal sealed class GlyphLayout : ReservedBase
         // The cursive attachment is relative to this glyph, while the mark attachment further down
         // is an absolute index.
         int attachedIndex = glyph.GetCursiveAttachment() + glyphIndex;
-        if (attachedIndex > length)
+        if (attachedIndex >= start + length)
           return;
         GlyphInfo2 attached = glyphs[attachedIndex];
         if (!GlyphHelpers.CanUseUprightGlyph(glyph.GetCodePoint(), direction))
