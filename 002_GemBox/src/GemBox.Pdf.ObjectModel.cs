@@ -99,10 +99,10 @@ internal static class PdfObjectExtensions2
 
             TDerivedValue derivedItem = item as TDerivedValue;
 
-            // The walk stops at the first non-null item that is not TDerivedValue, so later
-            // matching items are never yielded.
+            // Non-null items that are not TDerivedValue are skipped, so later matching items are
+            // still yielded.
             if (derivedItem == null)
-                yield break;
+                continue;
 
             yield return derivedItem;
         }
