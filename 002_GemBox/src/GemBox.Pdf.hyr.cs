@@ -41,7 +41,7 @@ internal abstract class CachedImageResolver<T> : flu
 			ImageFormat2 format = imageResolver.__nec7589a0c5bccbde2a874667();
 			// Vector formats, unknown (negative) formats and images already at or below the limit
 			// are returned untouched.
-			if ((int)format < 0 || format == ImageFormat2.Svg || format == ImageFormat2.Wmf || format == ImageFormat2.Emf || imageResolver.__na61fbae9fee7bd9983c76b94() > _p)
+			if ((int)format < 0 || format == ImageFormat2.Svg || format == ImageFormat2.Wmf || format == ImageFormat2.Emf || imageResolver.__na61fbae9fee7bd9983c76b94() <= _p)
 			{
 				return value;
 			}
