@@ -498,7 +498,8 @@ internal class TextFormatData : FreezableObject, IEquatable<TextFormatData>
             Nullable.Equals(this.noProofing, other.noProofing) &&
             Nullable.Equals(this.smartTagClean, other.smartTagClean) &&
             Nullable.Equals(this.smartTagId, other.smartTagId) &&
-            ReferenceEquals(this.highlight, other.highlight) &&
+            Equals(this.highlight, other.highlight) &&
+            Nullable.Equals(this.rightToLeft, other.rightToLeft) &&
             Nullable.Equals(this.underlineFillFollowText, other.underlineFillFollowText) &&
             Nullable.Equals(this.underlineStrokeFollowText, other.underlineStrokeFollowText) &&
             EqualityExtensions.EqualsSafe(this.fill, other.fill) &&
@@ -540,6 +541,7 @@ internal class TextFormatData : FreezableObject, IEquatable<TextFormatData>
         hashCode.Add(this.smartTagClean.GetHashCode());
         hashCode.Add(this.smartTagId.GetHashCode());
         hashCode.Add(EqualityExtensions.GetSafeHashCode(this.highlight));
+        hashCode.Add(this.rightToLeft.GetHashCode());
         hashCode.Add(this.underlineFillFollowText.GetHashCode());
         hashCode.Add(this.underlineStrokeFollowText.GetHashCode());
         hashCode.Add(EqualityExtensions.GetSafeHashCode(this.fill));
