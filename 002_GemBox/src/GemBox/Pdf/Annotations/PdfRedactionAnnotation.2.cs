@@ -58,7 +58,7 @@ public sealed partial class PdfRedactionAnnotation : PdfMarkupAnnotation
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private static readonly ewp OutlineColorProperty = new(
-        "IC",
+        "OC",
         fwx.Array,
         0,
         PdfVersion.PDF_1_0,
@@ -66,11 +66,12 @@ public sealed partial class PdfRedactionAnnotation : PdfMarkupAnnotation
         default(bvd?));
 
     /// <summary>
-    /// The interior color is stored under its own key, separate from the outline color key.
+    /// The mark's fill color is stored under its own key, apart from the outline color and the
+    /// redacted area's interior color (IC).
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private static readonly ewp InteriorColorProperty = new(
-        "interiorColor",
+        "AFC",
         fwx.Array,
         0,
         PdfVersion.PDF_1_0,
