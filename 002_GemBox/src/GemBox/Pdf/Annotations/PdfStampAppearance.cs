@@ -336,8 +336,13 @@ namespace GemBox.Pdf.Annotations
                 if (AppearanceBuilder.IsStampImageFormOrNull(imageKind))
                 {
                     form = this.Get();
-                    if (form == null)
+                    // Below full opacity the stored form is the opacity group wrapper, not the stamp
+                    // form, so the stamp form is created again and wrapped again.
+                    if (form == null || this.Opacity != 1)
+                    {
                         form = AppearanceBuilder.CreateStampForm(imageKind, document, null, PdfAppearanceTrigger.Normal, false);
+                        this.needsRegeneration = true;
+                    }
 
                     this.UpdateDynamicStampAppearance((PdfForm)form.Resources.GetExternalObjects().Single<PdfExternalObject>());
                 }
