@@ -165,7 +165,7 @@ namespace GemBox.Pdf.Annotations
             var content = form.Content;
 
             content.BeginEdit();
-            content.CreateStrokedPath(quads, PathPaintMode.Fill).SetStrokeColor(color);
+            content.CreateStrokedPath(quads, PathPaintMode.Fill).SetFillColor(color);
             content.EndEdit(false, false);
 
             // Highlights get an opacity value only when it is not 1; the group is always created
@@ -185,7 +185,7 @@ namespace GemBox.Pdf.Annotations
                 // The smaller of the two side heights is used, so a slanted quad does not get a
                 // line that is too thick.
                 path.SetLineWidth(linewidthRatio * Min(PdfPoint.DistanceBetween(quad.Corner0, quad.Corner3), PdfPoint.DistanceBetween(quad.Corner1, quad.Corner2)));
-                path.SetFillColor(color);
+                path.SetStrokeColor(color);
                 if (opacity != 1)
                 {
                     path.SetMiterLimit(opacity);
@@ -250,7 +250,7 @@ namespace GemBox.Pdf.Annotations
 
                 var path = content.Elements.AddPath(new List<PdfSubpath>(1) { new PdfSubpath(startPoint, false, points) }, PathPaintMode.Stroke);
                 path.SetLineWidth(linewidthRatio * linewidthBase);
-                path.SetFillColor(color);
+                path.SetStrokeColor(color);
                 path.SetLineCap(PdfLineCap.Round);
                 path.SetLineJoin(PdfLineJoin.Round);
                 path.SetDashPattern(PdfLineDashPatterns.Solid);
