@@ -65,7 +65,7 @@ namespace GemBox.Pdf.Content
 		{
 			// Axis aligned.
 			if (this.Corner0.X == this.Corner1.X)
-				return this.Corner1.Y == this.Corner2.Y && this.Corner2.X == this.Corner3.X && this.Corner3.X == this.Corner0.X;
+				return this.Corner1.Y == this.Corner2.Y && this.Corner2.X == this.Corner3.X && this.Corner3.Y == this.Corner0.Y;
 			else
 				return this.Corner0.Y == this.Corner1.Y && this.Corner1.X == this.Corner2.X && this.Corner2.Y == this.Corner3.Y && this.Corner3.X == this.Corner0.X;
 		}
