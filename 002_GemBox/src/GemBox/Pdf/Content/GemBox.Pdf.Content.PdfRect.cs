@@ -37,7 +37,7 @@ namespace GemBox.Pdf.Content
 			this.left = left;
 			this.bottom = bottom;
 			this.width = width >= 0 ? width : throw new System.ArgumentOutOfRangeException(ResourceStrings.ResolveString(1898135745), width, ResourceStrings.ResolveString(1898171492));
-			this.height = width >= 0 ? height : throw new System.ArgumentOutOfRangeException(ResourceStrings.ResolveString(1898135796), height, ResourceStrings.ResolveString(1898171492));
+			this.height = height >= 0 ? height : throw new System.ArgumentOutOfRangeException(ResourceStrings.ResolveString(1898135796), height, ResourceStrings.ResolveString(1898171492));
 		}
 
 		internal PdfRect(GemBox.Pdf.Content.PdfPoint offset, GemBox.Pdf.Content.PdfSize size) : this(offset.X, offset.Y, size.Width, size.Height)
