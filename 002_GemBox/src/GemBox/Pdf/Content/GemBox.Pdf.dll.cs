@@ -356,6 +356,8 @@ namespace GemBox.Pdf.Content
 
         public PdfImage ExplicitMask
         {
+            get => GetExplicitMaskObject() is GemBox.Pdf.Objects.PdfStream stream ? stream.Dictionary.State as PdfImage ?? new PdfImage(stream.Dictionary) : null;
+
             internal set
             {
                 SetExplicitMaskObject(value?.GetDictionary().AsStream());
