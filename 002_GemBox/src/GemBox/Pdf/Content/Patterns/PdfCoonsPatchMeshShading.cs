@@ -382,15 +382,16 @@ public sealed class PdfCoonsPatchMeshShading : PdfMeshShading, IEnumerable<PdfMe
 			var isInitialVertex = edgeFlag == PdfMeshSharedEdge.None;
 
 			values.EnsureCapacity(isInitialVertex ? endIndex0 : endIndex);
+
+			// A full patch that is cut off at the end of the stream ends reading before its flag
+			// is added to values.
+			if (isInitialVertex && patches.FillBufferAt(stream, remaining0, index) != remaining0)
+				break;
+
 			values.Add((int)edgeFlag);
 
 			if (isInitialVertex)
 			{
-				// A full patch that is cut off at the end of the stream ends reading, and its flag
-				// has already been added to values.
-				if (patches.FillBufferAt(stream, remaining0, index) != remaining0)
-					break;
-
 				// The four extra points are read before the eight common ones. This reproduces the
 				// order used in Add, so the enumerator's fixed offsets stay valid.
 				patches.ReadCoordinates(values, func, sizeCoord);
