@@ -190,7 +190,7 @@ public abstract class PdfMeshShading : PdfShading, IEnumerable
 			}
 
 			// A non-null but empty list throws ArgumentNullException, as the documentation states.
-			blir(functionEntry, value != null && value.Count != 0 ? value : throw new ArgumentNullException(ResourceStrings.ResolveString(1898141742)), 1);
+			blir(functionEntry, value == null || value.Count != 0 ? value : throw new ArgumentNullException(ResourceStrings.ResolveString(1898141742)), 1);
 
 			// The decode array length depends on whether a function is present, so the existing
 			// one is rebuilt, keeping its x and y ranges.
