@@ -452,16 +452,17 @@ public sealed class PdfTensorPatchMeshShading : PdfMeshShading, IEnumerable<PdfM
         {
             edgeFlag = reader.ReadSharedEdge(bitsPerFlag);
             isMidstream = edgeFlag == PdfMeshSharedEdge.None;
+
+            // A standalone record needs the remaining bytes appended after the first chunk in
+            // the same buffer. If they are short, reading stops.
+            if (isMidstream && reader.FillBufferAt(stream, extraBytes, chunkBytes) != extraBytes)
+                break;
+
             data.Reserve(isMidstream ? firstPatchBlockSize : nextPatchBlockSize);
             data.Add((int)edgeFlag);
 
             if (isMidstream)
             {
-                // A standalone record needs the remaining bytes appended after the first chunk in
-                // the same buffer. If they are short, reading stops.
-                if (reader.FillBufferAt(stream, extraBytes, chunkBytes) != extraBytes)
-                    break;
-
                 // The four points of the first edge exist only in standalone records. They come
                 // before the twelve points that every record carries.
                 reader.ReadCoordinates(data, mappings, bitsPerCoordinate); // point[0, 0]
