@@ -82,13 +82,13 @@ namespace GemBox.Pdf.Content
         }
 
         /// <summary>
-        /// Removes one trailing '/'. With a null location, b is null and EndsWith throws.
+        /// Removes one trailing '/'. When no directory is found, b is null and null is returned.
         /// </summary>
         internal string GetDirectory()
         {
             SplitLocation(key.GetLocation(), out string? a, out string? b);
 
-            if (b.EndsWith('/'))
+            if (b != null && b.EndsWith('/'))
                 b = b.Substring(0, b.Length - 1);
 
             return b!;
