@@ -696,6 +696,8 @@ public sealed class PdfFormContent : PdfVisualContentElement, ContentSource, IPa
 
         this.externalObject = form;
         this.formVersion = form.GetElementCount();
+
+        this.content.SetChangeTracking(true);
     }
 
     /// <summary>
