@@ -1112,7 +1112,7 @@ public sealed class PdfFormattedText : IDisposable, IContentDrawable, TextConten
 				// This is the width remaining once the cluster's current advance is taken from
 				// maxLineWidth.
 				var extraWidth = maxLineWidth - glyphRun.GetAdvance(clusterIndex, cluster.GetClusterCount());
-				glyphRun.SetAdvance(clusterIndex, cluster.GetClusterCount(), extraWidth);
+				glyphRun.SetAdvance(clusterIndex, cluster.GetClusterCount(), maxLineWidth);
 				glyphRun.SetOffset(clusterIndex, cluster.GetClusterCount(), extraWidth / 2, 0);
 				clusterIndex += cluster.GetClusterCount();
 				columnCount++;
