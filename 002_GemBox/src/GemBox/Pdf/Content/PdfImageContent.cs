@@ -343,14 +343,14 @@ namespace GemBox.Pdf.Content
             private readonly PdfColor? color;
 
             /// <summary>
-            /// For an image mask the stroke color joins the key, so one mask drawn in two colors
+            /// For an image mask the fill color joins the key, so one mask drawn in two colors
             /// gets two cache entries.
             /// </summary>
             internal ImageCacheKey(PdfImageContent imageContent)
             {
                 this.image = imageContent.Image;
 
-                this.color = this.image.ImageMask ? imageContent.GetStrokeColor() : null;
+                this.color = this.image.ImageMask ? imageContent.GetFillColor() : null;
             }
 
             /// <summary>
