@@ -346,8 +346,8 @@ public sealed class PdfSubpathCollection : IList<PdfSubpath>
     }
 
     /// <summary>
-    /// Previous items are detached first. Parsed subpaths are added directly without setting an
-    /// owner, and no change notification is raised.
+    /// Previous items are detached first. Parsed subpaths are added directly and then attached to
+    /// this collection, and no change notification is raised.
     /// </summary>
     internal void ReadPdfArray(PdfArray array, bool option)
     {
@@ -360,6 +360,8 @@ public sealed class PdfSubpathCollection : IList<PdfSubpath>
                 (PdfArray)PdfObjectExtensions3.GetArrayItem(array, i, PdfSubpath.pointArrayDescriptor),
                 option));
         }
+
+        this.items.ForEach(c => c.ownerCollection = this);
     }
 
     internal PdfArray ToPdfArray()
@@ -392,6 +394,8 @@ public sealed class PdfSubpathCollection : IList<PdfSubpath>
                 (PdfArray)PdfObjectExtensions3.GetArrayItem(array, i, PdfSubpath.pointArrayDescriptor),
                 option));
         }
+
+        this.items.ForEach(c => c.ownerCollection = this);
     }
 
     /// <summary>
