@@ -57,7 +57,7 @@ namespace GemBox.Pdf.Content
         private PdfText(int startIndex, int length, string text, TransformedObject[] characters)
         {
             // Extend range to include adjacent instances of the same element.
-            while (startIndex > 0 && characters[startIndex] == characters[startIndex - 1]) { startIndex--; length++; }
+            while (startIndex > 0 && startIndex < characters.Length && characters[startIndex] == characters[startIndex - 1]) { startIndex--; length++; }
             // Grow the end while the last included slot and the next slot hold the same element,
             // so a match ending inside a multi-character element takes the whole element. A null
             // last slot stops growth, since null == null would otherwise absorb a run of unrelated
@@ -241,7 +241,7 @@ namespace GemBox.Pdf.Content
         {
             // Remove marked content ranges together with the elements between their marks.
 
-            var markedContentRanges = this.Elements.Select(character => character?.GetInner()).OfType<MarkedContentRange>();
+            var markedContentRanges = this.Elements.Select(character => character?.GetInner()).OfType<MarkedContentRange>().Distinct().ToList();
 
             // A marked content range is removed together with its marks. Everything between the
             // marks goes first, walking back from the end mark, and the start mark goes last.
