@@ -78,7 +78,7 @@ public abstract partial class PdfBasicFont : PdfContentResource
 	{
 		base.SetResourceLink(value);
 		// When the owner link is set on a single-byte font, the base font is cleared.
-		if (GetResourceLink()!.GetOwner() != null && IsSingleByte())
+		if (GetResourceLink()?.GetOwner() != null && IsSingleByte())
 		{
 			((PdfFontBase) this).SetBaseFont(null);
 		}
