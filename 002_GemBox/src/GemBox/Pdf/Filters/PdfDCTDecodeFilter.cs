@@ -257,31 +257,34 @@ namespace GemBox.Pdf.Filters
 			}
 			
 			/// <summary>
-			/// Produces at most one band of up to 8 rows. A short read ends the band: the rows
-			/// after the short one are set to null, and what was read is yielded. If the first row
-			/// reads nothing, nothing is yielded.
+			/// Produces bands of up to 8 rows until the input ends. A short read ends the last band:
+			/// the rows after the short one are set to null, and what was read is yielded. If the
+			/// first row of a band reads nothing, that band is not yielded.
 			/// </summary>
 			private IEnumerable<byte[][]> ReadLine(Stream inputStream, byte[][] buffer)
 			{
-				for (var i = 0; i < buffer.Length; i++)
+				while (true)
 				{
-					var line = buffer[i];
-					var readCount = inputStream.Read(line, 0, line.Length);
-					
-					if (readCount != line.Length)
+					for (var i = 0; i < buffer.Length; i++)
 					{
-						if (readCount <= 0 && i <= 0)
+						var line = buffer[i];
+						var readCount = inputStream.Read(line, 0, line.Length);
+						
+						if (readCount != line.Length)
+						{
+							if (readCount <= 0 && i <= 0)
+								yield break;
+							
+							for (var j = i + 1; j < buffer.Length; j++)
+								buffer[j] = null;
+							
+							yield return buffer;
 							yield break;
-						
-						for (var j = i + 1; j < buffer.Length; j++)
-							buffer[j] = null;
-						
-						yield return buffer;
-						yield break;
+						}
 					}
+					
+					yield return buffer;
 				}
-				
-				yield return buffer;
 			}
 		}
 	}
