@@ -184,7 +184,8 @@ namespace GemBox.Pdf.Filters
 
         internal override bool SupportsDataMode(PdfStreamDataMode mode)
         {
-            return this.PredictorFunction != PdfPredictorFunction.None;
+            // As for Flate, only an unknown predictor (read back as 0) is unsupported.
+            return (int)this.PredictorFunction != 0;
         }
 
         /// <summary>
