@@ -301,7 +301,7 @@ namespace GemBox.Pdf.Forms
 									var subpath = new PdfSubpath(new PdfPoint(x, placeholderY + runs.GetHeightFromRun(index + 1)),
 										right, runs.GetRun(index).GetHeight(), true);
 
-									group.Elements.AddPath(new List<PdfSubpath>(1) { subpath }, PathPaintMode.Fill).SetStrokeColor(selectionColor);
+									group.Elements.AddPath(new List<PdfSubpath>(1) { subpath }, PathPaintMode.Fill).SetFillColor(selectionColor);
 								}
 							}
 						}
@@ -334,7 +334,7 @@ namespace GemBox.Pdf.Forms
 								// The loop keeps shrinking while the text overflows, even after 10
 								// passes; otherwise it stops after 10 refinements or once the step
 								// is small.
-								while ((offsetDifference = offset - height) < 0 || step > minStep && count < 10)
+								while (((offsetDifference = offset - height) < 0 && offset > 0) || step > minStep && count < 10)
 								{
 									formattedText.Clear();
 
@@ -358,7 +358,7 @@ namespace GemBox.Pdf.Forms
 									step = _lineHeight;
 									minStep = System.Math.Min(step / 100, 0.1);
 
-									while ((offsetDifference = offset - height) < 0 || step > minStep && count < 10)
+									while (((offsetDifference = offset - height) < 0 && offset > 0) || step > minStep && count < 10)
 									{
 										formattedText.LineHeight += System.Math.Sign(offsetDifference) * (step = step / 2);
 										height = formattedText.Height;
@@ -420,11 +420,11 @@ namespace GemBox.Pdf.Forms
 						{
 							// With DoNotScroll, the text is cut to the characters whose ink fits
 							// the width.
-							text = formattedText.ToString().Substring(0, characterIndex);
+							text = (drawText != null ? text : formattedText.ToString()).Substring(0, characterIndex);
 
 							formattedText.Clear();
 							if (text.Length > 0)
-								formattedText.Append(text);
+								formattedText.Append(drawText?.Substring(0, text.Length) ?? text);
 
 							textWidth = formattedText.Width;
 							height = formattedText.Height;
