@@ -187,8 +187,8 @@ namespace GemBox.Pdf.Forms
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 		private static readonly PdfObjectModelDescriptor
 		choiceFieldTopIndexDescriptor = new PdfObjectModelDescriptor(
-			PdfKey.TI,
-			PdfKeyType.Integer,
+			PdfKey.I,
+			PdfKeyType.Array,
 			453,
 			PdfVersion.PDF_1_4,
 			PdfRequirement.Optional);
