@@ -19,7 +19,7 @@ namespace GemBox.Pdf.Forms
         #region Items
 
         internal static readonly PdfPropertyInfo OptionsKey = new PdfPropertyInfo("Opt", PdfObjectType.Array, 453, PdfVersion.PDF_1_0, PdfEntryRequirement.Optional, null);
-        internal static readonly PdfPropertyInfo SelectedIndicesKey = new PdfPropertyInfo("Ti", PdfObjectType.Array | PdfObjectType.Number, 453, PdfVersion.PDF_1_4, PdfEntryRequirement.Optional, null);
+        internal static readonly PdfPropertyInfo SelectedIndicesKey = new PdfPropertyInfo("I", PdfObjectType.Array | PdfObjectType.Number, 453, PdfVersion.PDF_1_4, PdfEntryRequirement.Optional, null);
         internal static readonly ArrayElementInfo IndexElementSchema = new ArrayElementInfo(PdfObjectType.Number, 453, PdfEntryRequirement.Required, null);
 
         private PdfChoiceFieldItemCollection? itemCollection;
