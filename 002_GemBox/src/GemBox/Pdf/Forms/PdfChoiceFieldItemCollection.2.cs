@@ -117,7 +117,7 @@ namespace GemBox.Pdf.Forms
 
 		private protected override void OnSet(int index, PdfChoiceFieldItem value)
 		{
-			base.OnInsert(index, value);
+			base.OnSet(index, value);
 			this.getOwner().AddSelected(index);
 		}
 
