@@ -117,7 +117,7 @@ namespace GemBox.Pdf.Forms
         /// </summary>
         private protected override void SetItem2(int index, PdfChoiceFieldItem item)
         {
-            base.InsertItem2(index, item);
+            base.SetItem2(index, item);
             GetOwnerField().OnItemRemoving(index);
         }
 
