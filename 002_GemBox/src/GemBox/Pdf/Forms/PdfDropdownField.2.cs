@@ -12,7 +12,7 @@ namespace GemBox.Pdf.Forms
 	/// <summary>
 	/// Represents <see cref="PdfChoiceField"/> extension for a <c>Combo</c> type (drop-down field).
 	/// </summary>
-	public sealed class PdfDropdownField : PdfChoiceField
+	public sealed partial class PdfDropdownField : PdfChoiceField
 	{
 		static PdfDropdownField()
 		{
