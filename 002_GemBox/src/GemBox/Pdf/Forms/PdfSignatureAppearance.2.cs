@@ -641,7 +641,7 @@ namespace GemBox.Pdf.Forms
 		public Boolean IsFontTransient
 		{
 			get => this.GetIsFontTransient();
-			set => this.SetBackgroundColor(value);
+			set => this.SetIsFontTransient(value);
 		}
 
 		/// <summary>
