@@ -1094,14 +1094,14 @@ namespace GemBox.Pdf.Forms
 		}
 
 		/// <summary>
-		/// Every entry ends with CRLF. The label is put in front only when IncludeLabels is on and
+		/// Line breaks are added by the caller. The label is put in front only when IncludeLabels is on and
 		/// the label is non-empty; otherwise only the value is kept.
 		/// </summary>
 		private string _FormatLabel(string label, string content)
 		{
 			return (IncludeLabels && !string.IsNullOrEmpty(label)
 				       ? label + content
-				       : content) + "\r\n";
+				       : content);
 		}
 
 		private List<string> _GetLabelsAndValues(PdfSigner signer, out string dateLabelAndValue)
