@@ -30,10 +30,10 @@ namespace GemBox.Pdf.Forms
 	public sealed partial class PdfSignatureLockedFieldCollection : PdfCollection<string>
 	{
 		/// <summary>
-		/// The Lock name entry is required: every lock dictionary must state All, Include or
+		/// The Action name entry is required: every lock dictionary must state All, Include or
 		/// Exclude, and every Create path sets it.
 		/// </summary>
-		private static readonly EntryEnforcer LockEnforcer = new EntryEnforcer("/Lock", PdfMemberType.Name, 455, PdfVersion.PDF_1_0, Presence.Required, null);
+		private static readonly EntryEnforcer LockEnforcer = new EntryEnforcer("Action", PdfMemberType.Name, 455, PdfVersion.PDF_1_0, Presence.Required, null);
 
 		private static readonly EntryEnforcer ActionReferenceFieldsEnforcer = new EntryEnforcer("Fields", PdfMemberType.Array, 455, PdfVersion.PDF_1_0, Presence.Optional, null);
 		/// <summary>
@@ -41,11 +41,11 @@ namespace GemBox.Pdf.Forms
 		/// PermissionMap.
 		/// </summary>
 		private static readonly EntryEnforcer ActionReferencePermissionsEnforcer = new EntryEnforcer("P", PdfMemberType.Number, 0, PdfVersion.PDF_2_0, Presence.Optional, null);
-		private static readonly EntryEnforcer ActionReferenceActionEnforcer = new EntryEnforcer("Action", PdfMemberType.Name, 482, PdfVersion.PDF_1_0, Presence.Optional, null);
+		private static readonly EntryEnforcer ActionReferenceActionEnforcer = new EntryEnforcer("Type", PdfMemberType.Name, 482, PdfVersion.PDF_1_0, Presence.Optional, null);
 
 		private static readonly SingleItemCollectionEnforcer CollectionEnforcer = new SingleItemCollectionEnforcer(PdfMemberType.String, 455, Presence.Required, null);
 
-		internal static readonly PdfName ActionReferenceAction = PdfName.Create("FieldMDP");
+		internal static readonly PdfName ActionReferenceAction = PdfName.Create("SigFieldLock");
 
 		/// <summary>
 		/// The array index is the stored P value. Index 0 is never written or read. For example,
@@ -334,7 +334,7 @@ namespace GemBox.Pdf.Forms
 			// altering this lock dictionary.
 			var actionReference = (PdfDictionary)this.actionReference.ToBasicObject().Clone(true).Value;
 
-			// Type is removed and Action is set to FieldMDP, as CreateActionReference does for new
+			// Type is removed and set again to SigFieldLock, as CreateActionReference does for new
 			// references.
 			actionReference.Remove(PdfDictionary.DictionaryTypeEnforcer.Name);
 			actionReference.Add(ActionReferenceActionEnforcer.Name, PdfSignatureLockedFieldCollection.ActionReferenceAction);
