@@ -92,7 +92,7 @@ namespace GemBox.Pdf.Forms
 
 		internal string ValueInternal
 		{
-			get => Get((PdfBasicObject)base.RawValue);
+			get => Get((PdfBasicObject)base.GetDefaultValueObject());
 			set
 			{
 				if (value != ValueInternal)
