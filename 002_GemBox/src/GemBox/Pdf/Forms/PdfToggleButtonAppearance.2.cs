@@ -30,7 +30,7 @@ public sealed class PdfToggleButtonAppearance : PdfFieldAppearance
     {
     }
 
-    internal override PdfFontFace InternalFontFace => PdfFonts.GetStandardFont("TimesRoman");
+    internal override PdfFontFace InternalFontFace => PdfFonts.GetStandardFont("ZapfDingbats");
 
     /// <summary>
     /// Gets or sets the field border width.<br/>
@@ -299,9 +299,9 @@ public sealed class PdfToggleButtonAppearance : PdfFieldAppearance
         var markText = new PdfFormattedText();
         this.GetTextFormatting().Apply(markText);
 
-        // Any face other than TimesRoman is swapped for the internal TimesRoman face, so the style
+        // Any face other than ZapfDingbats is swapped for the internal ZapfDingbats face, so the style
         // characters always come from that one standard font.
-        if (this.GetFontFace()?.DeviceFontName != "TimesRoman")
+        if (this.GetFontFace()?.DeviceFontName != "ZapfDingbats")
             markText.FontFace = this.InternalFontFace;
 
         markText.Append(style);
