@@ -295,9 +295,9 @@ namespace GemBox.Pdf.Forms
 				}
 				else
 				{
-					// A non-zero font size allows the symbol to be scaled when it is too big or
-					// small; zero disables that scaling.
-					PdfAppearance.DrawTextBoxContent(formContent, size, symbol, null, PdfTextPlacement.CenterVertical, double.NaN, padding, false, default(EdgeThickness), fontSize != 0 ? PdfScaleCondition.WhenTooBigOrSmall : PdfScaleCondition.None, true, PdfViewportSettings.Unset, PdfViewportSettings.Unset, beveledBoxWithNoSymbol ? new PdfPoint(borderWidth, -borderWidth) : default(PdfPoint), default(EdgeThickness), PdfScaleCondition.Always, false, default(PdfPoint), default(PdfPoint), default(PdfPoint));
+					// A zero (auto) font size allows the symbol to be scaled when it is too big or
+					// small; a fixed size disables that scaling.
+					PdfAppearance.DrawTextBoxContent(formContent, size, symbol, null, PdfTextPlacement.CenterVertical, double.NaN, padding, false, default(EdgeThickness), fontSize == 0 ? PdfScaleCondition.WhenTooBigOrSmall : PdfScaleCondition.None, true, PdfViewportSettings.Unset, PdfViewportSettings.Unset, beveledBoxWithNoSymbol ? new PdfPoint(borderWidth, -borderWidth) : default(PdfPoint), default(EdgeThickness), PdfScaleCondition.Always, false, default(PdfPoint), default(PdfPoint), default(PdfPoint));
 				}
 			}
 
