@@ -344,11 +344,11 @@ namespace GemBox.Pdf.Forms
 								// Make 'value' not scrollable vertically.
 								if (!formattedText.GetLineFormat().GetLine(availableHeight, out var index))
 								{
-									// An index of 0 falls back to the start of the first line, so
-									// the cut below is not taken at a negative length.
+									// An index of 0 means not even the first line fits, so the
+									// whole first line is kept.
 									if (index == 0)
 									{
-										index = formattedText.GetLineFormat().GetLine(0).GetStart();
+										index = formattedText.GetLineFormat().GetLine(0).GetEnd();
 									}
 
 									// The cut ends one character before the first line that does
@@ -674,9 +674,7 @@ namespace GemBox.Pdf.Forms
 				{
 					linePathElement.SetDashPattern(dashPattern);
 				}
-				// This second stroke-colour call is given the border shade and replaces the border
-				// colour set above.
-				linePathElement.SetStrokeColor(borderShade);
+				linePathElement.SetMiterLimit(borderShade);
 			}
 		}
 	}
