@@ -240,7 +240,7 @@ namespace GemBox.Pdf.Functions
 			public static readonly System.Reflection.MethodInfo
 				Integer = typeof(PdfPostScriptCalculatorOperand).GetMethod(nameof(PdfPostScriptCalculatorOperand.Integer), new[] { typeof(int) }),
 				Number = typeof(PdfPostScriptCalculatorOperand).GetMethod(nameof(PdfPostScriptCalculatorOperand.Number), new[] { typeof(double) }),
-				get_OperandType = typeof(PdfPostScriptCalculatorOperand).GetProperty(nameof(OperandType)).GetMethod;
+				get_OperandType = typeof(PdfPostScriptCalculatorOperand).GetProperty(nameof(OperandType))?.GetMethod;
 		}
 
 		#endregion
