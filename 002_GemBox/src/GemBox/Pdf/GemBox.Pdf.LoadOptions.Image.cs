@@ -357,6 +357,8 @@ namespace GemBox.Pdf
 			var frameIndex = this.FrameIndex;
 			// For example, FrameIndex 2 with FrameCount 3 loads frames 2, 3 and 4, stopping early
 			// once Load returns null.
+			try
+			{
 			for (; firstFrameIndex < frameCount; firstFrameIndex++)
 			{
 				// The stream is rewound before every frame because Load reads it from its current
@@ -376,6 +378,12 @@ namespace GemBox.Pdf
 				page.SetMediaBox(size.Width, size.Height);
 
 				page.Content.DrawImage(image, default(PdfPoint));
+			}
+			}
+			finally
+			{
+				FrameCount = frameCount;
+				FrameIndex = frameIndex;
 			}
 		}
 
