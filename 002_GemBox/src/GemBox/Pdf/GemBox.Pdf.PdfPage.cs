@@ -172,6 +172,7 @@ public sealed partial class PdfPage : PdfPageObject, ContentSource, IPageContent
 	/// </exception>
 	public double UserUnit
 	{
+		get => ((PdfNumber?)DictionaryAccessor.GetEntry(userUnitEntry))?.Value ?? 1;
 		set
 		{
 			// Zero and negatives are rejected. NaN passes this test because comparisons with NaN
