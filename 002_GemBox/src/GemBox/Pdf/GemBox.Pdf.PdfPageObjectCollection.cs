@@ -93,9 +93,9 @@ public sealed class PdfPageObjectCollection : PdfCollection<PdfPageObject>
 	{
 		PdfBasicObject basicValue = GetPagesArray()[index];
 
-		// A reference entry is wrapped as a new page object on each access instead of going
-		// through the base lookup.
-		if (basicValue.IsReference())
+		// A direct dictionary entry is wrapped through the page-object factory; a reference goes
+		// through the base lookup, which resolves and reuses the page object.
+		if (basicValue.IsDictionary())
 			return CreatePageObject(basicValue);
 
 		return base.GetPageAt(index);
