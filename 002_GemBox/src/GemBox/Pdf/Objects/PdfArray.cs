@@ -1007,7 +1007,12 @@ namespace GemBox.Pdf.Objects
 				}
 			}
 
-			if (item!.IsIndirect())
+			if (item == null)
+			{
+				item = PdfBasicObject.Null;
+			}
+
+			if (item.IsIndirect())
 			{
 				if (PdfObjectExtensions3.HasFlag(itemKind, PdfRequirement.Direct))
 				{
