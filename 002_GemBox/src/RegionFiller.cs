@@ -13,6 +13,7 @@ internal sealed class RegionFiller : TraversalBase
     private int[] bottoms;
     private int[] counts;
     private SpanSet[] spanSets;
+    private bool[] indexIsDirty;
 
     public RegionFiller(Segment3[] sumPoints, int maxInd) : base(sumPoints, maxInd)
     {
@@ -20,6 +21,7 @@ internal sealed class RegionFiller : TraversalBase
 
         counts = new int[maxInd];
         spanSets = new SpanSet[maxInd];
+        indexIsDirty = new bool[maxInd];
 
         for (int i = npoints - 1; i >= 0; i--)
             counts[sumPoints[i].Index]++;
@@ -45,9 +47,7 @@ internal sealed class RegionFiller : TraversalBase
             visited[index] = true;
         }
 
-        // isDirty is whatever the most recent MarkNode call left, which may have been for another
-        // index.
-        if (!isDirty)
+        if (!indexIsDirty[index])
             return false;
 
         SpanSet spans = (SpanSet)spanSets[index].Resolve(x, y);
@@ -196,6 +196,7 @@ internal sealed class RegionFiller : TraversalBase
         else
             isDirty = true;
 
+        indexIsDirty[ci] = isDirty;
         spanSets[ci] = new SpanSet(ps, lefts, tops, rights, bottoms, count);
     }
 }

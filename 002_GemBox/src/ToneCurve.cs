@@ -103,8 +103,13 @@ internal sealed class ToneCurve : ElementBase, IEquatable<ToneCurve>
 
 	public override int GetHashCode()
 	{
-		// The array goes in by reference, so equal curves with separate sample arrays can hash
-		// differently.
-		return HashCode.Combine(ihc(), GetSamples());
+		// The samples go in by content, so equal curves with separate sample arrays hash the same.
+		HashCode hash = new HashCode();
+		hash.Add(ihc());
+		foreach (float sample in GetSamples())
+		{
+			hash.Add(sample);
+		}
+		return hash.ToHashCode();
 	}
 }

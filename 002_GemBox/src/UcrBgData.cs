@@ -41,8 +41,17 @@ internal sealed class UcrBgData : ElementBase, IEquatable<UcrBgData?>
 	public override bool Equals(object? obj) => obj is UcrBgData other && Equals(other);
 
 	/// <summary>
-	/// The arrays are hashed by reference, so equal instances with separate arrays can hash
-	/// differently even though Equals returns true.
+	/// The arrays are hashed by content, so equal instances with separate arrays hash the same.
 	/// </summary>
-	public override int GetHashCode() => HashCode.Combine(ihc(), GetPrimaryCurve(), GetSecondaryCurve(), GetName());
+	public override int GetHashCode()
+	{
+		HashCode hash = new HashCode();
+		hash.Add(ihc());
+		foreach (ushort value in GetPrimaryCurve())
+			hash.Add(value);
+		foreach (ushort value in GetSecondaryCurve())
+			hash.Add(value);
+		hash.Add(GetName());
+		return hash.ToHashCode();
+	}
 }

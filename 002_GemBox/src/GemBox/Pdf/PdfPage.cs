@@ -146,6 +146,7 @@ namespace GemBox.Pdf
 		/// </exception>
 		public double UserUnit
 		{
+			get => ((PdfNumber)Entries.GetValue(SchemaUserUnitValue))?.Value ?? 1;
 			set
 			{
 				// The value must be greater than zero. NaN passes this check because comparisons

@@ -84,12 +84,11 @@ namespace GemBox.Pdf.Forms
             set => base.SetDefaultValueObject(value);
         }
 
-        internal string GetText() => GetString((PdfBasicObject)ValueObject);
+        internal string GetText() => GetString((PdfBasicObject)base.GetDefaultValueObject());
 
         internal void SetText(string value)
         {
-            // The comparison is against the current value object, while the write below goes to
-            // the default value object.
+            // The comparison and the write below both use the default value object.
             if (value != GetText())
             {
                 base.SetDefaultValueObject(PdfString.Create(value));

@@ -301,7 +301,7 @@ namespace GemBox.Pdf.Forms
 								var fontSize = formattedText.FontSize;
 								var almostZeroDifference = Math.Min(fontSize / 100, 0.1);
 								double difference;
-								while ((difference = availableHeight - height) < 0.0
+								while (((difference = availableHeight - height) < 0.0 && availableHeight > 0.0)
 									|| fontSize > almostZeroDifference && iteration < 10)
 								{
 									formattedText.Clear();
@@ -327,7 +327,7 @@ namespace GemBox.Pdf.Forms
 									// height and uses the same stop rule.
 									fontSize = lineHeight;
 									almostZeroDifference = Math.Min(fontSize / 100, 0.1);
-									while ((difference = availableHeight - height) < 0.0
+									while (((difference = availableHeight - height) < 0.0 && availableHeight > 0.0)
 										|| fontSize > almostZeroDifference && iteration < 10)
 									{
 										formattedText.LineHeight += Math.Sign(difference) * (fontSize /= 2.0);
@@ -403,13 +403,13 @@ namespace GemBox.Pdf.Forms
 							{
 								// Characters past the available width are dropped, and that
 								// shorter text is also written back into the value below.
-								text = formattedText.ToString().Substring(0, index);
+								text = (maskedText != null ? text : formattedText.ToString()).Substring(0, index);
 
 								formattedText.Clear();
 
 								if (text.Length > 0)
 								{
-									formattedText.Append(text);
+									formattedText.Append(maskedText?.Substring(0, text.Length) ?? text);
 								}
 
 								width = formattedText.Width;

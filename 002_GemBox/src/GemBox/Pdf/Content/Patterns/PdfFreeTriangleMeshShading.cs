@@ -256,18 +256,18 @@ public sealed class PdfFreeTriangleMeshShading : PdfMeshShading, IEnumerable<Pdf
 		{
 			PdfMeshSharedEdge edgeFlag = codec.ReadSharedEdge(bitsPerFlag);
 			bool isNewTriangle = edgeFlag == PdfMeshSharedEdge.None;
+			// The rest of a new triangle is read after the first vertex's bytes already in the
+			// buffer. If the stream ends before the rest arrives, decoding stops before its flag
+			// is added.
+			if (isNewTriangle && codec.FillBufferAt(data, remainingByteCount, vertexByteCount) != remainingByteCount)
+			{
+				break;
+			}
 			// Reserves room for either one vertex or a full triangle, depending on the flag.
 			result.Reserve(isNewTriangle ? triangleValueCount : vertexValueCount);
 			result.Add((int)edgeFlag);
 			if (isNewTriangle)
 			{
-				// The rest of a new triangle is read after the first vertex's bytes already in the
-				// buffer. If the stream ends before the rest arrives, decoding stops without
-				// adding partial coordinates.
-				if (codec.FillBufferAt(data, remainingByteCount, vertexByteCount) != remainingByteCount)
-				{
-					break;
-				}
 				codec.ReadCoordinates(result, mappings, bitsPerCoordinate);
 				codec.ReadComponents(result, componentCount, mappings, bitsPerComponent);
 				// The flags of the second and third vertices of a new triangle are read to keep
