@@ -62,7 +62,8 @@ internal struct CharacterMapReader
         {
             case 0:
                 // Throws KeyNotFoundException when the character has no entry in the byte map.
-                currentCode = byteMap[character];
+                SetCurrentValue(byteMap[character]);
+                currentCode = character;
                 break;
             case 3:
                 if (character >= currentSegment.apzm() && character < segmentEnd)

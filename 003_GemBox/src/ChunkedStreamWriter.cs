@@ -107,11 +107,9 @@ internal sealed class ChunkedStreamWriter : StreamCodec
         {
             if (this.GetMaxOutputSize() < written)
             {
-                written = this.GetMaxOutputSize();
+                written = this.GetMaxOutputSize() < 0 ? 0 : this.GetMaxOutputSize();
             }
 
-            // Checks the requested length, not the clipped count, so a nonpositive budget can
-            // reach Write with a negative count.
             if (length > 0)
             {
                 this.stream.Write(buffer, 0, written);

@@ -92,7 +92,12 @@ internal sealed class CurveTag : ColorSpaceBase, IEquatable<CurveTag> {
     }
 
     public override int GetHashCode() {
-        // Hash combines tag kind with the array object, while equality uses its contents.
-        return HashBuilder.Combine(GetTagKind(), GetCurveValues());
+        // Hash combines tag kind with the array contents, as equality does.
+        var hash = default(HashBuilder);
+        hash.Add(GetTagKind());
+        foreach (float value in GetCurveValues()) {
+            hash.Add(value);
+        }
+        return hash.ToHashCode();
     }
 }

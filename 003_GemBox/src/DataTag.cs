@@ -81,6 +81,12 @@ internal sealed class DataTag : ColorSpaceBase, IEquatable<DataTag> {
     }
 
     public override int GetHashCode() {
-        return HashBuilder.Combine(GetTagKind(), GetRawData(), IsText());
+        var hash = default(HashBuilder);
+        hash.Add(GetTagKind());
+        foreach (byte b in GetRawData()) {
+            hash.Add(b);
+        }
+        hash.Add(IsText());
+        return hash.ToHashCode();
     }
 }

@@ -50,7 +50,12 @@ internal sealed class Fixed16ArrayTag : ColorSpaceBase, IEquatable<Fixed16ArrayT
     }
 
     public override int GetHashCode() {
-        // The array is passed whole to HashBuilder; equality above is by content.
-        return HashBuilder.Combine(GetTagKind(), GetFixedValues());
+        // The values are hashed by content, as equality above compares them.
+        HashCode hash = new HashCode();
+        hash.Add(GetTagKind());
+        foreach (float value in GetFixedValues()) {
+            hash.Add(value);
+        }
+        return hash.ToHashCode();
     }
 }

@@ -825,7 +825,7 @@ internal sealed class Lut16Transform : ColorSpaceBase, IEquatable<Lut16Transform
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow<ArrayKind, Matrix4x4, SampleBuffer[], ColorLookupTable, SampleBuffer[]>(this.zym(), this.GetMatrix(), this.GetInputCurves(), this.GetClut(), this.GetOutputCurves());
+		return HashBuilder.bjow<ArrayKind, Matrix4x4, int, ColorLookupTable, int>(this.zym(), this.GetMatrix(), this.GetInputCurves().Length, this.GetClut(), this.GetOutputCurves().Length);
 	}
 
 	private static Matrix4x4 ToMatrix(float[,] values)

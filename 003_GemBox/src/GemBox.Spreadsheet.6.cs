@@ -222,7 +222,7 @@ internal static partial class PackedTableReader
         if (slot.ContourCount < 0)
         {
             if (slot.HasExtraValue)
-                ReadPackedUInt16(reader);
+                slot.DataLength = ReadPackedUInt16(reader);
             return default(GlyphData);
         }
 

@@ -578,12 +578,12 @@ internal static class ErrorRule
 			}
 			bool matches = false;
 			GlyphInfo2 current = glyphs[index];
-			// The two glyphs attach only if they belong to the same ligature and, outside a
+			// The two glyphs attach only if they belong to the same ligature and, inside a
 			// ligature, to the same component. Otherwise one of them must be a ligature glyph with
 			// component index at most zero.
 			if (current.GetLigatureId() == previous.GetLigatureId())
 			{
-				if (current.GetLigatureId() > 0)
+				if (current.GetLigatureId() <= 0)
 				{
 					matches = true;
 				}

@@ -34,9 +34,9 @@ internal abstract class ImageCache<T> : jbi
                 return key;
             }
             ImageCodec codec = source.__n59ced1bab6c71a52dfd04537();
-            // Vector formats, unknown codecs and images whose size is already over maxSize are
-            // passed through unchanged.
-            if ((int)codec < 0 || codec == ImageCodec.Svg || codec == ImageCodec.Wmf || codec == ImageCodec.Emf || source.__ndd495fe1d2237bce0b8f6032() > maxSize)
+            // Vector formats, unknown codecs and images already at or below maxSize are passed
+            // through unchanged.
+            if ((int)codec < 0 || codec == ImageCodec.Svg || codec == ImageCodec.Wmf || codec == ImageCodec.Emf || source.__ndd495fe1d2237bce0b8f6032() <= maxSize)
             {
                 return key;
             }

@@ -163,7 +163,7 @@ internal sealed class ItemCollection5 : IGlyphItemCollection
 
 				// The original entry is removed only once, just before the first replacement that
 				// produced runs.
-				if (i == 0)
+				if (inserted == 0)
 					entries.RemoveAt(entryIndex);
 
 				ushort width = 0;
@@ -176,7 +176,7 @@ internal sealed class ItemCollection5 : IGlyphItemCollection
 
 				// Each replacement goes after the ones already inserted, which keeps the rule's
 				// order.
-				entryIndex += inserted;
+				entryIndex += Math.Min(inserted, 1);
 				GlyphInfo2 info = new GlyphInfo2(replacement, true);
 				// The bounds span the widest advance and the tallest advance over all runs.
 				info.SetBounds(new BoundsRect(0, 0, width, height));

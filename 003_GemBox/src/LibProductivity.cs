@@ -140,9 +140,9 @@ internal sealed partial class EncodingDictionary : EncodingBase {
 				}
 				if (item is PdfName name)
 				{
-					// Dictionary.Add throws if the same code is named twice, for example when a
+					// A later name for the same code replaces the earlier one, for example when a
 					// later number restarts at an already used code.
-					differences.Add(code++, name.GetValue());
+					differences[code++] = name.GetValue();
 				}
 			}
 			// An empty differences array yields the plain base encoding instead of a wrapper with

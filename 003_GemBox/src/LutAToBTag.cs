@@ -145,8 +145,7 @@ internal sealed class LutAToBTag : ColorSpaceBase, IEquatable<LutAToBTag>
             return true;
         }
         // Matrix and bias are compared as boxed nullables, so two nulls count as equal.
-        // GetCurveSet is called on this instance, so a null table throws.
-        if (base.Equals((ColorSpaceBase)other) && GetInputChannels() == other.GetInputChannels() && GetOutputChannels() == other.GetOutputChannels() && GetMatrix().Equals((object)other.GetMatrix()) && GetBias().Equals((object)other.GetBias()) && GetCurveSet().Equals(other.GetCurveSet()) && SequenceEquals(GetACurves(), other.GetACurves()) && SequenceEquals(GetMCurves(), other.GetMCurves()) && SequenceEquals(GetClutElements(), other.GetClutElements()))
+        if (base.Equals((ColorSpaceBase)other) && GetInputChannels() == other.GetInputChannels() && GetOutputChannels() == other.GetOutputChannels() && GetMatrix().Equals((object)other.GetMatrix()) && GetBias().Equals((object)other.GetBias()) && object.Equals(GetCurveSet(), other.GetCurveSet()) && SequenceEquals(GetACurves(), other.GetACurves()) && SequenceEquals(GetMCurves(), other.GetMCurves()) && SequenceEquals(GetClutElements(), other.GetClutElements()))
         {
             return true;
         }
@@ -168,10 +167,22 @@ internal sealed class LutAToBTag : ColorSpaceBase, IEquatable<LutAToBTag>
         hashCode.bjpe(GetMatrix());
         hashCode.bjpe(GetBias());
         hashCode.bjpe(GetCurveSet());
-        hashCode.bjpe(GetACurves());
-        hashCode.bjpe(GetMCurves());
-        hashCode.bjpe(GetClutElements());
+        AddCurves(ref hashCode, GetACurves());
+        AddCurves(ref hashCode, GetMCurves());
+        AddCurves(ref hashCode, GetClutElements());
         return hashCode.bjpf();
+    }
+
+    private static void AddCurves(ref HashBuilder hashCode, ColorSpaceBase[] curves)
+    {
+        if (curves == null)
+        {
+            return;
+        }
+        foreach (ColorSpaceBase curve in curves)
+        {
+            hashCode.bjpe(curve);
+        }
     }
 
     private static bool SequenceEquals(ColorSpaceBase[] array1, ColorSpaceBase[] array2)

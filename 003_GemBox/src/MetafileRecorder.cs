@@ -174,7 +174,10 @@ internal sealed class MetafileRecorder : DrawingSurfaceBase, global::System.IDis
                 this.handles.RemoveAt((int)allocatedHandle - 1);
                 this.stockHandles.Add(brush, handle);
             }
-            records.Add(jpl.cbxm(handle, brush));
+            else
+            {
+                records.Add(jpl.cbxm(handle, brush));
+            }
         }
         // Select only if this brush differs from the last one selected in the current state, to
         // avoid repeated select records.

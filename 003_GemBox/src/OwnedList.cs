@@ -228,9 +228,8 @@ internal sealed class OwnedList : System.Collections.Generic.IList<StyledElement
             return index;
         }
         for (int i = 0; i < items.Count; i++) {
-            // A linear scan for the unsorted case. It compares each item against the key through
-            // Equals.
-            if (items[i].Equals((object)key))
+            // A linear scan for the unsorted case. It compares each item's key against the key.
+            if (items[i].__n0618377ecea7c97cc278e372().Equals(key))
                 return i;
         }
         return -1;

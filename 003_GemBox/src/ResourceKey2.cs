@@ -58,8 +58,7 @@ internal readonly struct ResourceKey2 : System.IEquatable<ResourceKey2> {
     // true if the specified object  is equal to the current
     // object; otherwise, false.
     public bool Equals(ResourceKey2 other) {
-        // SequenceEqual compares array contents, while the hash below uses the array references.
-        // Two keys that are equal here can therefore still hash differently.
+        // SequenceEqual compares array contents; the hash below uses only the array lengths.
         return
             (GetMajorVersion() == other.GetMajorVersion()) && 
             (GetMinorVersion() == other.GetMinorVersion()) && 
@@ -91,6 +90,6 @@ internal readonly struct ResourceKey2 : System.IEquatable<ResourceKey2> {
     // Returns:
     // A hash code for the current object.
     public override int GetHashCode() {
-        return HashBuilder.Combine<uint, uint, TransformMatrix, ColorProfileKind, Entry2[], Entry2[]>(GetMajorVersion(), GetMinorVersion(), GetTransform(), GetStyle(), GetPrimaryEntries(), GetSecondaryEntries());
+        return HashBuilder.Combine<uint, uint, TransformMatrix, ColorProfileKind, int, int>(GetMajorVersion(), GetMinorVersion(), GetTransform(), GetStyle(), GetPrimaryEntries().Length, GetSecondaryEntries().Length);
     }
 }

@@ -83,6 +83,7 @@ internal sealed class RingBuilder : RingProcessorBase
                 {
                     foreach (var pathPoint in path)
                         AddPoint(pathPoint, false);
+                    return;
                 }
 
                 if (loc == PointLocation.inside)

@@ -22,5 +22,14 @@ internal sealed class UInt16ArrayValue : ColorSpaceBase, System.IEquatable<UInt1
 
     public override bool Equals(object obj) => obj is UInt16ArrayValue value && this.Equals(value);
 
-    public override int GetHashCode() => HashBuilder.Combine(this.GetArrayKind(), this.GetValues());
+    public override int GetHashCode()
+    {
+        var hash = default(HashBuilder);
+        hash.Add(this.GetArrayKind());
+        foreach (ushort value in this.GetValues())
+        {
+            hash.Add(value);
+        }
+        return hash.ToHashCode();
+    }
 }

@@ -177,10 +177,10 @@ namespace External.Rendering
 
 		static RelativeVertical GetNormalizedRelativePosition(RelativeVertical value, int currentPageNumber)
 		{
-			// Inside and outside resolve the same way vertically: top margin on odd pages, bottom
-			// margin on even pages.
+			// Inside resolves to the top margin on odd pages and the bottom margin on even pages;
+			// outside resolves to the opposite margin.
 			if (value == RelativeVertical.InsideMargin || value == RelativeVertical.OutsideMargin)
-				return currentPageNumber % 2 == 1 ? RelativeVertical.TopMargin : RelativeVertical.BottomMargin;
+				return (currentPageNumber % 2 == 1) == (value == RelativeVertical.InsideMargin) ? RelativeVertical.TopMargin : RelativeVertical.BottomMargin;
 
 			return value;
 		}

@@ -270,8 +270,11 @@ internal sealed class PdfStampAppearance : PdfAppearance
             if (PdfAppearanceNames.IsDynamicStamp(iconName))
             {
                 appearance = Get();
-                if (appearance == null)
+                // Below full opacity the stored appearance is the transparency wrapper, not the
+                // stamp form, so the stamp form is created again and wrapped again.
+                if (appearance == null || Opacity != 1)
                 {
+                    entireAppearanceChanged = true;
                     appearance = PdfAppearanceNames.GetAppearance(
                         iconName,
                         document,

@@ -32,7 +32,7 @@ internal struct PdfRect : IEquatable<PdfRect>
         this.left = left;
         this.bottom = bottom;
         this.width = width >= 0 ? width : throw new ArgumentOutOfRangeException(nameof(width), width, "Argument is less than zero.");
-        this.height = width >= 0 ? height : throw new ArgumentOutOfRangeException(nameof(height), height, "Argument is less than zero.");
+        this.height = height >= 0 ? height : throw new ArgumentOutOfRangeException(nameof(height), height, "Argument is less than zero.");
     }
 
     public double Left => this.left;

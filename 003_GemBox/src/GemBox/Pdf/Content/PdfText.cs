@@ -47,7 +47,7 @@ internal sealed partial class PdfText
     {
         // The range is widened so it never splits a glyph that covers several positions. For
         // example, glyphs [A,B,B,C] with offset 2 and count 1 become offset 1 and count 2.
-        while (offset > 0 && glyphs[offset] == glyphs[offset - 1])
+        while (offset > 0 && offset < glyphs.Length && glyphs[offset] == glyphs[offset - 1])
         {
             offset -= 1;
             count += 1;
@@ -157,7 +157,7 @@ internal sealed partial class PdfText
     {
         // Each replacement glyph removes everything from its end mark back to its start mark, both
         // included.
-        foreach (var glyph in this.Glyphs.OfType<PdfReplacementText>())
+        foreach (var glyph in this.Glyphs.OfType<PdfReplacementText>().Distinct().ToList())
         {
             var collection = glyph.StartMark.Collection;
 

@@ -152,9 +152,9 @@ internal sealed class PdfFlateDecodeFilter : PdfFilter
 	}
 
 	/// <summary>
-	/// Returns true only when a predictor is set.
+	/// Returns false only for an unknown predictor, which reads back as 0.
 	/// </summary>
-	internal override bool CanOpen(PdfStreamDataMode mode) => PredictorFunction != PdfPredictorFunction.None;
+	internal override bool CanOpen(PdfStreamDataMode mode) => (int)PredictorFunction != 0;
 
 	internal override bool OptimizeDecodeParms()
 	{

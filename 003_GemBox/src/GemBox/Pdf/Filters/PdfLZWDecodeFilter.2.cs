@@ -235,9 +235,8 @@ namespace GemBox.Pdf.Filters
 
 		internal override bool CanOpen(PdfStreamDataMode mode)
 		{
-			// Returns true only when a predictor is set. With no predictor this returns false even
-			// though Open still works.
-			return PredictorFunction != PdfPredictorFunction.None;
+			// Returns false only for an unknown predictor, which reads back as 0.
+			return (int)PredictorFunction != 0;
 		}
 
 		internal override bool OptimizeDecodeParms()

@@ -33,7 +33,7 @@ internal sealed class Unpacker4BitSamples<TPixel> : PixelReaderBase<TPixel> wher
 				row[x] = pixel;
 				// For an odd width the last pixel uses a byte and a half, so the offset moves past
 				// the unused low nibble and the next row starts on a byte boundary.
-				if (x + 1 >= row.Length)
+				if (x + 1 >= right)
 				{
 					offset++;
 					break;

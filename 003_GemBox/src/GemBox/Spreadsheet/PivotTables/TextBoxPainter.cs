@@ -289,7 +289,7 @@ internal sealed partial class TextBoxPainter : FormFieldAppearance
                             double step = layout.GetFontSize();
                             double tolerance = System.Math.Min(step / 100d, 0.1);
                             double remaining;
-                            while ((remaining = availableHeight - textHeight) < 0d || step > tolerance && iterations < 10)
+                            while (((remaining = availableHeight - textHeight) < 0d && availableHeight > 0d) || step > tolerance && iterations < 10)
                             {
                                 // The layout is rebuilt from the saved lines because changing the
                                 // font size alone would not re-wrap the text.
@@ -309,7 +309,7 @@ internal sealed partial class TextBoxPainter : FormFieldAppearance
                                 iterations = 0;
                                 step = lineSpacing;
                                 tolerance = System.Math.Min(step / 100d, 0.1);
-                                while ((remaining = availableHeight - textHeight) < 0d || step > tolerance && iterations < 10)
+                                while (((remaining = availableHeight - textHeight) < 0d && availableHeight > 0d) || step > tolerance && iterations < 10)
                                 {
                                     layout.SetLineSpacing(layout.GetLineSpacing() + System.Math.Sign(remaining) * (step = step / 2d));
                                     textHeight = layout.GetHeight();
@@ -373,11 +373,11 @@ internal sealed partial class TextBoxPainter : FormFieldAppearance
                     }
                     else if (FieldFlagOps.HasFlag(flags, FieldFlag.DoNotScroll) && !layout.GetLines().FitsWidth(availableWidth, out fitCount))
                     {
-                        text = layout.ToString().Substring(0, fitCount);
+                        text = (maskedText != null ? text : layout.ToString()).Substring(0, fitCount);
                         layout.Clear();
                         if (text.Length > 0)
                         {
-                            layout.Append(text);
+                            layout.Append(maskedText?.Substring(0, text.Length) ?? text);
                         }
 
                         textWidth = layout.GetWidth();

@@ -297,7 +297,7 @@ namespace GemBox.Drawing.Text.Formatting
         /// </summary>
         public bool Equals(GlyphRunFontFace other)
         {
-            return (Typeface != null ? Typeface.Id.Equals(other.Typeface.Id) : other.Typeface == null)
+            return (Typeface != null ? other.Typeface != null && Typeface.Id.Equals(other.Typeface.Id) : other.Typeface == null)
                 && DeviceFontName == other.DeviceFontName;
         }
 
