@@ -32,7 +32,7 @@ internal abstract partial class BinaryRecordReader {
 		protected void ReadPendingEntries(List<ElementRef> target) { if (pendingOffsets != null) foreach (var offset in pendingOffsets) ReadIndexedEntries(target, (uint)offset); }
 
 		protected void ReadLongIndexedEntries(List<ElementRef> target, ulong offset) { Seek(offset);
-			var count = ReadUInt64(); Span<byte> buffer = stackalloc byte[8]; for (var i = 0ul; i < count; i++) ReadLongIndexedEntry(target, buffer); }
+			var count = ReadUInt64(); Span<byte> buffer = stackalloc byte[8]; for (var i = 0ul; i < count; i++) { if (stream.Position >= stream.Length) break; ReadLongIndexedEntry(target, buffer); } }
 
 		protected void ReadEntry(IList<ElementRef> target, (ulong, DataTypeCode, ulong, ValueObjectBase) entry, Span<byte> buffer) { Seek(entry.Item1);
 			// Entries with a count above one, or whose element is an array, decode as arrays.

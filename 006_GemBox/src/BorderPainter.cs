@@ -56,9 +56,9 @@ internal struct BorderPainter
   }
 
   /// <summary>
-  /// When IsDrawn holds, the border is painted as three strokes with corner joins; otherwise it is
-  /// painted as one stroke. For a right edge, the neighbours are this cell's own top and bottom
-  /// lines; for other edges, they come from the provider.
+  /// When the style has line ratios, the border is painted as three strokes with corner joins;
+  /// otherwise it is painted as one stroke. For a right edge, the neighbours are this cell's own
+  /// top and bottom lines; for other edges, they come from the provider.
   /// </summary>
   internal void DrawVerticalBorder(DrawingContextBase context, BorderSide3 edge, double x, double y, double length)
   {
@@ -67,7 +67,7 @@ internal struct BorderPainter
     Pen2 stroke;
     if (BorderPainter.TryGetPen(border, out bw, out stroke))
     {
-      if (border.IsDrawn())
+      if (BorderStyleRegistry.GetLineRatios(border.GetStyle()).HasValue)
       {
         this.DrawDoubleVerticalBorder(context, edge, bw, stroke, x, y, length,
           BorderPainter.CanJoin(border, edge == BorderSide3.Right ? this.lines[BorderSide3.Top] : this.GetProvider().GetBorder(Side.Left, Side.Top)),
@@ -145,7 +145,7 @@ internal struct BorderPainter
     Pen2 stroke;
     if (BorderPainter.TryGetPen(border, out bw, out stroke))
     {
-      if (border.IsDrawn())
+      if (BorderStyleRegistry.GetLineRatios(border.GetStyle()).HasValue)
       {
         // A start end joins only when this border compares strictly greater than the left
         // neighbour, while an end joins on greater or equal. On a tie, the end joins and the start

@@ -66,7 +66,7 @@ internal sealed class ColumnParityChecker : LayerSpecBase, ILayerSpec
                     array11[l] = array12[0][0].GetKind();
                 }
                 bool flag4 = false;
-                for (int m = 1; m < ComponentCount; m++)
+                for (int m = 1; m < 3; m++)
                 {
                     if (array11[m] != array11[0])
                     {
@@ -191,7 +191,7 @@ internal sealed class ColumnParityChecker : LayerSpecBase, ILayerSpec
                         array5[num6] = array6[0][0].GetKind();
                     }
                     bool flag2 = false;
-                    for (int num7 = 1; num7 < ComponentCount; num7++)
+                    for (int num7 = 1; num7 < 3; num7++)
                     {
                         if (array5[num7] != array5[0])
                         {

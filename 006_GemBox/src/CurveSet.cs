@@ -60,7 +60,13 @@ internal sealed class CurveSet : CurveSetBase, IEquatable<CurveSet> {
     }
 
     public override int GetHashCode() {
-        return HashCombiner.Combine(GetKind(), GetCurveLength(), GetCurves());
+        HashCombiner hash = new HashCombiner();
+        hash.Add(GetKind());
+        hash.Add(GetCurveLength());
+        foreach (ShapeKey curve in GetCurves()) {
+            hash.Add(curve);
+        }
+        return hash.ToHashCode();
     }
 
     private bool HasDifferentLength(ShapeKey curve) {

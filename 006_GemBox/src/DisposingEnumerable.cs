@@ -20,10 +20,12 @@ internal struct DisposingEnumerable<T>(IEnumerable<T> originalEnumerable) : IEnu
     IEnumerator IEnumerable.GetEnumerator() =>
         new DisposingEnumerator(source.GetEnumerator());
 
-    private readonly struct DisposingEnumerator(IEnumerator<T> originalEnumerator) : IEnumerator<T>
+    private struct DisposingEnumerator(IEnumerator<T> originalEnumerator) : IEnumerator<T>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private readonly IEnumerator<T> inner = originalEnumerator;
+
+        private bool hasCurrent;
 
         public object Current => inner.Current;
 
@@ -34,22 +36,31 @@ internal struct DisposingEnumerable<T>(IEnumerable<T> originalEnumerable) : IEnu
         /// </summary>
         public void Dispose()
         {
-            inner.Current?.Dispose();
+            DisposeCurrent();
             inner.Dispose();
         }
 
         public bool MoveNext()
         {
-            // Disposes the element being left; before the first MoveNext, Current may be default,
-            // which the null check covers.
-            inner.Current?.Dispose();
-            return inner.MoveNext();
+            // Disposes the element being left; Current is read only while the inner enumerator
+            // is positioned on an element.
+            DisposeCurrent();
+            return hasCurrent = inner.MoveNext();
         }
 
         public void Reset()
         {
-            inner.Current?.Dispose();
+            DisposeCurrent();
             inner.Reset();
+        }
+
+        private void DisposeCurrent()
+        {
+            if (hasCurrent)
+            {
+                hasCurrent = false;
+                inner.Current?.Dispose();
+            }
         }
     }
 }

@@ -499,7 +499,7 @@ static class ColorAverager
 			ClampToByte(bucket.redSum / bucket.weightSum),
 			ClampToByte(bucket.greenSum / bucket.weightSum),
 			ClampToByte(bucket.blueSum / bucket.weightSum),
-			ClampToByte(bucket.weightSum));
+			ClampToByte(bucket.weightSum / bucket.sampleWeight));
 	}
 
 	static byte ClampToByte(float value)

@@ -45,7 +45,7 @@ static class FrameQuantization
 
 			// Rows are read at source coordinates and written at destination row y minus top, so
 			// output row 0 is the first row of the overlap.
-			for (int y = interest.GetY(), x; y < interest.GetHeight(); y++)
+			for (int y = interest.GetY(), x; y < interest.GetY() + interest.GetHeight(); y++)
 			{
 				var sourceRow = pixels.GetRowSpan(y);
 				var destinationRow = destination.GetSpan(y - top);

@@ -57,7 +57,7 @@ internal readonly struct WeightedVector : IEquatable<WeightedVector>, IFormattab
 		}
 	}
 	public WeightedVector WithScale(double newScale) {
-		return new WeightedVector(values, newScale);
+		return new WeightedVector(values ?? Array.Empty<double>(), newScale);
 	}
 	/// <summary>
 	/// For each pair, the first value shrinks by 1 (floored at 0) and the second grows by 1. For

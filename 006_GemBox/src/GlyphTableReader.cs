@@ -292,7 +292,7 @@ internal static partial class GlyphTableReader
 		{
 			if (slot.HasTrailer)
 			{
-				Read255UShort(reader);
+				slot.DataSize = Read255UShort(reader);
 			}
 			return default(PathShape);
 		}

@@ -171,18 +171,28 @@ internal sealed class LutAToBCurve : CurveSetBase, IEquatable<LutAToBCurve>
 	public override int GetHashCode()
 	{
 		HashCombiner hash = default(HashCombiner);
-		// Hashes array references, not contents, while Equals compares arrays element by element.
-		// Equal curves with distinct arrays may therefore hash differently.
 		hash.ufj(agoa());
 		hash.ufj(OutputChannels());
 		hash.ufj(InputChannels());
 		hash.ufj(Matrix());
 		hash.ufj(Offset());
 		hash.ufj(Clut());
-		hash.ufj(CurvesA());
-		hash.ufj(CurvesM());
-		hash.ufj(CurvesB());
+		AddCurves(ref hash, CurvesA());
+		AddCurves(ref hash, CurvesM());
+		AddCurves(ref hash, CurvesB());
 		return hash.ufk();
+	}
+
+	private static void AddCurves(ref HashCombiner hash, CurveSetBase[] curves)
+	{
+		if (curves == null)
+		{
+			return;
+		}
+		foreach (CurveSetBase curve in curves)
+		{
+			hash.ufj(curve);
+		}
 	}
 
 	/// <summary>

@@ -367,7 +367,7 @@ internal sealed class OwnedElementList : IList<LocalizedNamedItem>
 
 		for (int i = 0; i < items.Count; i++)
 		{
-			if (items[i].Equals(key))
+			if (items[i].Identifier().Equals(key))
 			{
 				return i;
 			}

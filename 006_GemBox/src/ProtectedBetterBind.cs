@@ -579,9 +579,9 @@ internal sealed partial class FilterParams : CidSystemInfoBase {
 					continue;
 				}
 				if (item is Utf8Sequence name) {
-					// Add throws when the array assigns the same code twice, for example [10 /a 10
+					// A later name for the same code replaces the earlier one, for example [10 /a 10
 					// /b].
-					dictionary.Add(code++, name.GetSegment());
+					dictionary[code++] = name.GetSegment();
 				}
 			}
 			// If the differences array holds no names, the base encoding is returned by itself,

@@ -57,8 +57,13 @@ internal sealed class S15Fixed16ArrayCurve : CurveSetBase, IEquatable<S15Fixed16
 
 	public override int GetHashCode()
 	{
-		// The hash is built from the array reference while Equals compares contents, so equal
-		// curves with different arrays may hash differently.
-		return HashCombiner.ufb(agoa(), Values());
+		// The values are hashed by content, as Equals compares them.
+		HashCode hash = new HashCode();
+		hash.Add(agoa());
+		foreach (float value in Values())
+		{
+			hash.Add(value);
+		}
+		return hash.ToHashCode();
 	}
 }

@@ -69,7 +69,8 @@ internal struct SequenceDecoder
         switch (format)
         {
             case 0:
-                current = codeMap[code];
+                SetValue(codeMap[code]);
+                current = code;
                 break;
 
             case 3:
@@ -93,7 +94,6 @@ internal struct SequenceDecoder
                     }
                 }
 
-                // The stored value changes only under format 3. Format 0 updates current only.
                 current = code;
                 break;
 

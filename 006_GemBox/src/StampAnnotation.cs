@@ -284,8 +284,11 @@ internal sealed class StampAnnotation : AnnotationBase2
             {
                 appearance = this.GetAppearance();
 
-                if (appearance == null)
+                // Below full opacity the stored appearance is the opacity wrapper, not the stamp
+                // form, so the stamp form is created again and wrapped again.
+                if (appearance == null || this.GetOpacity() != 1)
                 {
+                    this.isTextDirty = true;
                     appearance = PageSizeCatalog.CreateAppearance(icon, document, null, AppearanceState.Normal, false);
                 }
 

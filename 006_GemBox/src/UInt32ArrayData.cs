@@ -46,8 +46,11 @@ internal sealed class UInt32ArrayData : CurveSetBase, IEquatable<UInt32ArrayData
 
     public override int GetHashCode()
     {
-        // The array is hashed as an object while Equals compares contents, so equal arrays held in
-        // separate instances can hash differently.
-        return HashCombiner.Combine(GetKind(), GetValues());
+        // The array is hashed by contents, as Equals compares them.
+        var hash = new HashCombiner();
+        hash.Add(GetKind());
+        foreach (uint value in GetValues())
+            hash.Add(value);
+        return hash.ToHashCode();
     }
 }

@@ -406,9 +406,9 @@ internal sealed partial class MeshShaderHost : Fill {
 
             MeshEdge d = null;
 
-            // Every edge is tested and the last one that reports a hit wins.
+            // Every edge is tested and the hit closest to a wins.
             foreach (var e in edges) {
-                if (e.TryIntersect((Vector2)a, (Vector2)b, ref g) && Vector2.DistanceSquared((Vector2)a, (Vector2)b) < float.MaxValue) {
+                if (e.TryIntersect((Vector2)a, (Vector2)b, ref g) && (d == null || Vector2.DistanceSquared((Vector2)a, g) < Vector2.DistanceSquared((Vector2)a, f))) {
                     d = e;
                     f = g;
                 }
