@@ -29,6 +29,8 @@ internal struct DisposingEnumerable<T> : IEnumerable<T> where T : IDisposable
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private readonly IEnumerator<T> baseEnumerator;
 
+		private bool hasCurrent;
+
 		public object Current
 			=> this.baseEnumerator.Current;
 
@@ -37,22 +39,31 @@ internal struct DisposingEnumerable<T> : IEnumerable<T> where T : IDisposable
 
 		public void Dispose()
 		{
-			this.baseEnumerator.Current?.Dispose();
+			this.DisposeCurrent();
 			this.baseEnumerator.Dispose();
 		}
 
 		public bool MoveNext()
 		{
-			// The current item is disposed before advancing; Current is read first, which some
-			// enumerators do not allow before the first MoveNext.
-			this.baseEnumerator.Current?.Dispose();
-			return this.baseEnumerator.MoveNext();
+			// The current item is disposed before advancing; Current is read only while the base
+			// enumerator is positioned on an item.
+			this.DisposeCurrent();
+			return this.hasCurrent = this.baseEnumerator.MoveNext();
 		}
 
 		public void Reset()
 		{
-			this.baseEnumerator.Current?.Dispose();
+			this.DisposeCurrent();
 			this.baseEnumerator.Reset();
+		}
+
+		private void DisposeCurrent()
+		{
+			if (this.hasCurrent)
+			{
+				this.hasCurrent = false;
+				this.baseEnumerator.Current?.Dispose();
+			}
 		}
 	}
 }
