@@ -218,13 +218,15 @@ internal static class ArabicShaper {
 				next = '0';
 
 			char shaped;
-			// Lam followed by one of four alefs becomes one ligature glyph, and index++ consumes
-			// the alef.
+			// Lam followed by one of four alefs becomes one ligature glyph. The transparent
+			// characters between them are kept after it, and index moves to the alef to consume it.
 			if (current == '\u0644' && next != 0
 				&& (next == '\u0622' || next == '\u0623' || next == '\u0625' || next == '\u0627')
 				&& _ligatures.TryGetValue(current << 16 | next, out LigatureForm ligature)) {
 				shaped = previous != 0 ? ligature.GetFifthChar() : ligature.GetSecondChar();
-				index++;
+				builder.Append(shaped).Append(text, index + 1, nextIndex - index - 1);
+				index = nextIndex;
+				continue;
 			}
 			else if (previous != 0 && next != 0 && forms.GetFourthChar() != 0) {
 				shaped = forms.GetFourthChar();

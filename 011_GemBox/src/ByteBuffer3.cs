@@ -63,7 +63,7 @@ internal sealed class ByteBuffer3
     {
         lock (this)
         {
-            if (count < 0 || position < 0 || count + position > this.buffer.Length)
+            if (count < 0 || position < 0 || count + position > buffer.Length)
                 throw new ArgumentException();
 
             // If the new bytes fit after end, they are copied there. Otherwise the unread part is

@@ -82,9 +82,10 @@ internal sealed class ChainedContextSubstitution : EffectBase
 		}
 
 		bool substituted = false;
-		for (int j = 0; j < substitutes.Length; j++)
+		int coverageIndex = coverage.GetCoverageIndex(num);
+		if (coverageIndex < substitutes.Length)
 		{
-			glyphs.Replace(targetIndex + j, substitutes[j]);
+			glyphs.Replace(targetIndex, substitutes[coverageIndex]);
 			substituted = true;
 		}
 

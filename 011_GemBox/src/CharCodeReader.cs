@@ -69,7 +69,8 @@ internal struct CharCodeReader
             case 0:
             {
                 // A code absent from the dictionary makes the indexer throw KeyNotFoundException.
-                currentCode = codes[code];
+                SetCurrentByte(codes[code]);
+                currentCode = code;
                 break;
             }
 

@@ -80,8 +80,6 @@ internal sealed class ColorSwatch : DataBase, System.IEquatable<ColorSwatch> {
         return swatch != null && Equals(swatch);
     }
     public override int GetHashCode() {
-        // The hash uses the items array reference, so two swatches that compare equal but hold
-        // different arrays can hash differently.
-        return System.HashCode.Combine<DataKind, int, string, string, int, SwatchItem[]>(GetKind(), GetRowLength(), GetPrimaryName(), GetSecondaryName(), GetVariant(), GetItems());
+        return System.HashCode.Combine<DataKind, int, string, string, int, int>(GetKind(), GetRowLength(), GetPrimaryName(), GetSecondaryName(), GetVariant(), GetItems().Length);
     }
 }

@@ -292,16 +292,15 @@ internal sealed class CoonsPatchMesh : SampledFunction3, IEnumerable<Patch>
             EdgeFlag flag = buffer.ReadSampleCode(bitsPerFlag);
             bool full = flag == EdgeFlag.None;
 
+            // A truncated full record ends reading before its flag is added to the samples.
+            if (full && buffer.ReadBlockAt(stream, extraLength, flaggedLength) != extraLength)
+                break;
+
             samples.Reserve(full ? fullCount : flaggedCount);
             samples.Add((int)flag);
 
             if (full)
             {
-                // A truncated full record ends reading after its flag has already been added to
-                // the samples.
-                if (buffer.ReadBlockAt(stream, extraLength, flaggedLength) != extraLength)
-                    break;
-
                 // The four leading pairs of a full record come before the eight shared-layout
                 // pairs, matching the order in which AddPatchCorners stores them.
                 buffer.ReadEncodedPair(samples, decode, bitsPerCoordinate);

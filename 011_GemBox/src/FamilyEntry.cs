@@ -202,6 +202,9 @@ internal struct FamilyEntry : IEquatable<FamilyEntry> {
         if (GetName() == other.GetName() && GetBaseUri() == other.GetBaseUri()) {
             return true;
         }
+        if (children == parsedMarker || other.children == parsedMarker) {
+            return false;
+        }
         int count = CountFamilies();
         if (other.CountFamilies() != count) {
             return false;

@@ -128,8 +128,8 @@ internal abstract partial class SampledFunction3 : PdfAnnotation, IEnumerable {
 
         // Once samples exist, the setter cannot switch between the sub-function form and the color
         // form, because stored samples would no longer match the output count. Assigning null when
-        // there are no sub-functions does nothing. A null or empty list reaches SetFunctions only
-        // as an ArgumentNullException.
+        // there are no sub-functions does nothing, and otherwise removes them. An empty list
+        // throws ArgumentNullException.
         set {
             bool r3 = HasRange();
 
@@ -145,7 +145,7 @@ internal abstract partial class SampledFunction3 : PdfAnnotation, IEnumerable {
                 throw new InvalidOperationException(StringTable.bvwc(-1061099832));
             }
 
-            SetFunctions(FunctionKey, value != null && value.Count > 0 ? value : throw new ArgumentNullException(StringTable.bvwc(-1061100017)), 1);
+            SetFunctions(FunctionKey, value == null || value.Count > 0 ? value : throw new ArgumentNullException(StringTable.bvwc(-1061100017)), 1);
 
             // An existing Encode array must grow or shrink to the new output count. Its two
             // coordinate pairs are kept.

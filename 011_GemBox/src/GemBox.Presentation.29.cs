@@ -179,7 +179,7 @@ internal sealed class TypeRegistry : IRegistry, IResolver, IRegistrar, IEntryLoo
             throw new ArgumentException(StringTable.GetString(-1060723735), StringTable.GetString(-1060723748));
         }
         // Registration locks the element set so that concurrent registrations do not corrupt the
-        // HashSet. The lookups below read the set without taking this lock.
+        // HashSet. FindAll takes the same lock; other reads of the set do not.
         lock (elements)
         {
             elements.Add(element);
@@ -201,9 +201,12 @@ internal sealed class TypeRegistry : IRegistry, IResolver, IRegistrar, IEntryLoo
         // Names are compared with the comparer for the given culture, so the same name can match
         // or fail to match depending on the culture. ToArray takes a snapshot, so callers do not
         // enumerate the live set.
-        return (from item in elements
-                where comparer.Equals(item.GetVariant().ResolveFullName(culture), name)
-                select item).ToArray();
+        lock (elements)
+        {
+            return (from item in elements
+                    where comparer.Equals(item.GetVariant().ResolveFullName(culture), name)
+                    select item).ToArray();
+        }
     }
 
     IEnumerable<RegistryKey2> IEntryLookup.FindKeys(string name, CultureInfo culture)

@@ -220,8 +220,10 @@ internal sealed class DrawingContextCache : DrawingContextBase, System.IDisposab
 				objectTable.RemoveAt((int)originalIndex - 1);
 				stockObjects.Add((object)brush, index);
 			}
-			// The creating record is written even when the brush maps to a stock index.
-			records.Add((EmfRecord)bnn.aame(index, (ec)brush));
+			else {
+				// The creating record is written only when the brush is not a stock object.
+				records.Add((EmfRecord)bnn.aame(index, (ec)brush));
+			}
 		}
 		// The select record is written only when the brush differs from the current state's fill
 		// brush, so repeating the same brush emits nothing.

@@ -557,8 +557,14 @@ internal sealed class LocalizedText : DataBase, IEquatable<LocalizedText>
 
 	public override int GetHashCode()
 	{
-		// The array is hashed by reference while Equals compares element contents. Two equal
-		// instances holding different arrays can therefore hash differently.
-		return HashCode.Combine(bbzg(), GetElements());
+		// The hash combines each element in order, so equal instances holding different arrays
+		// hash alike.
+		HashCode hash = default;
+		hash.Add(bbzg());
+		foreach (TextRecord element in GetElements())
+		{
+			hash.Add(element);
+		}
+		return hash.ToHashCode();
 	}
 }

@@ -309,9 +309,7 @@ internal sealed class LookupProcessor : ProtectedBase {
             if (glyph.GetAnchor() != -1) {
                 int anchorIndex = glyph.GetAnchor() + index;
 
-                // Compares against the run length rather than an absolute index, and returns,
-                // which skips every later glyph in the run.
-                if (anchorIndex > length)
+                if (anchorIndex >= start + length)
                     return;
 
                 FrameState2 anchor = glyphs[anchorIndex];

@@ -12,7 +12,7 @@ internal sealed class PostScriptFunctionEvaluator
    /// The node list being walked; position indexes into it, so every handler must advance position
    /// exactly once.
    /// </summary>
-   private readonly IList<PostScriptNode> nodes;
+   private IList<PostScriptNode> nodes;
    private readonly int depth;
    private int position;
    /// <summary>
@@ -29,6 +29,21 @@ internal sealed class PostScriptFunctionEvaluator
    {
       this.nodes = nodes;
       this.depth = depth;
+   }
+
+   /// <summary>
+   /// Walks a branch with its own nodes and position, so fallbacks write back the branch's
+   /// operators and the outer position is left where it was.
+   /// </summary>
+   private void DispatchBranch(PostScriptNode procedure)
+   {
+      var savedNodes = this.nodes;
+      int savedPosition = this.position;
+      this.nodes = procedure.GetItems();
+      this.position = 0;
+      ActionDispatcher.Dispatch(this.nodes, this);
+      this.nodes = savedNodes;
+      this.position = savedPosition;
    }
 
    /// <summary>
@@ -680,7 +695,7 @@ internal sealed class PostScriptFunctionEvaluator
          // The chosen branch runs inline through this same evaluator, so its operations fold into
          // the current output rather than a nested one.
          if (this.stack.PopBoolean())
-            ActionDispatcher.Dispatch(procedure.GetItems(), this);
+            DispatchBranch(procedure);
 
          this.changed = true;
       }
@@ -703,9 +718,9 @@ internal sealed class PostScriptFunctionEvaluator
       if (this.stack.Count >= 1)
       {
          if (this.stack.PopBoolean())
-            ActionDispatcher.Dispatch(thenProcedure.GetItems(), this);
+            DispatchBranch(thenProcedure);
          else
-            ActionDispatcher.Dispatch(elseProcedure.GetItems(), this);
+            DispatchBranch(elseProcedure);
 
          this.changed = true;
       }

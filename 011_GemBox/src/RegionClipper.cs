@@ -74,6 +74,7 @@ internal sealed class RegionClipper : zg {
                 {
                     this.qca(point, false);
                 }
+				return;
 			}
 			if (lastPosition == zg.zh.inside) {
 				position = zg.zh.inside;

@@ -31,15 +31,16 @@ internal sealed class RequestTransport : RequestTransportBase
             stream.Write(message, 0, message.Length);
 
             int bytesRead;
-            // The reply starts with a five-byte header of the same shape. It is dropped from the
-            // first chunk only.
+            // The reply starts with a five-byte header of the same shape. It is dropped even when
+            // it is split over several reads.
             int startIndex = 5;
             byte[] chunk = new byte[1024];
             using var memoryStream = new MemoryStream();
             while ((bytesRead = stream.Read(chunk, 0, chunk.Length)) > 0)
             {
-                memoryStream.Write(chunk, startIndex, bytesRead - startIndex);
-                startIndex = 0;
+                int skip = Math.Min(startIndex, bytesRead);
+                memoryStream.Write(chunk, skip, bytesRead - skip);
+                startIndex -= skip;
             }
 
             client.Close();

@@ -79,8 +79,8 @@ internal sealed partial class ResourceDictionary : ObjectBase {
                     code = integer.bqgd();
                 }
                 else if (item is BinarySequence sequence) {
-                    // Add throws when the array assigns the same code twice.
-                    glyphs.Add(code++, sequence.GetSegment());
+                    // A later name for the same code replaces the earlier one.
+                    glyphs[code++] = sequence.GetSegment();
                 }
             }
             // An array with no names yields only the base map, which may be null.

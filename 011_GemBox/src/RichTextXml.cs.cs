@@ -527,9 +527,7 @@ internal static class RichTextXml
             // ones are skipped.
             if (this.fontStyle.HasValue && this.fontWeight.HasValue && this.spacing.HasValue && this.fontFamily != null)
             {
-                // The shorthand appends the raw nullable values, not the Format* results. This
-                // goes through the values' own ToString, and the size is written with no unit.
-                builder.Append(StringTable.bvwc(-1060880537)).Append(':').Append(this.fontStyle).Append(' ').Append(this.fontWeight).Append(' ').Append(this.spacing)
+                builder.Append(StringTable.bvwc(-1060880537)).Append(':').Append(RichTextXml.InheritedFormat.FormatFontStyle(this.fontStyle)).Append(' ').Append(RichTextXml.InheritedFormat.FormatFontWeight(this.fontWeight)).Append(' ').Append(RichTextXml.InheritedFormat.FormatLength(this.spacing))
                     .Append(' ')
                     .Append(this.fontFamily)
                     .Append(';');

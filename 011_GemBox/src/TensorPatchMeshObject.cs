@@ -489,17 +489,16 @@ internal sealed class TensorPatchMeshObject : SampledFunction3, IEnumerable<Patc
 		{
 			flag = buffer.ReadSampleCode(flagBits);
 			full = flag == EdgeFlag.None;
+			// The rest of a full record is read into the buffer right after the edge-sized
+			// part, so that the bit cursor carries on across both.
+			if (full && buffer.ReadBlockAt(stream, extraBytes, edgeBytes) != extraBytes)
+			{
+				break;
+			}
 			samples.Reserve(full ? fullCount : edgeCount);
 			samples.Add((int) flag);
 			if (full)
 			{
-				// The rest of a full record is read into the buffer right after the edge-sized
-				// part, so that the bit cursor carries on across both.
-				if (buffer.ReadBlockAt(stream, extraBytes, edgeBytes) != extraBytes)
-				{
-					break;
-				}
-				
 				// The four extra pairs of a full record (corner 1, control 1A, control 1B, corner
 				// 2) come before the twelve pairs that every patch has. This matches the order
 				// used by AppendPatchData.

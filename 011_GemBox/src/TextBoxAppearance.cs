@@ -292,7 +292,7 @@ internal sealed partial class TextBoxAppearance : ToolItemBase
                             double step = layout.GetFontSize();
                             double minStep = System.Math.Min(step / 100d, 0.1);
                             double remaining;
-                            while ((remaining = availableHeight - textHeight) < 0d || step > minStep && iteration < 10)
+                            while (((remaining = availableHeight - textHeight) < 0d && availableHeight > 0d) || step > minStep && iteration < 10)
                             {
                                 // The layout is cleared and the lines appended again so the height
                                 // is measured at the new font size.
@@ -313,7 +313,7 @@ internal sealed partial class TextBoxAppearance : ToolItemBase
                                 minStep = System.Math.Min(step / 100d, 0.1);
                                 // Same halving search on line spacing, starting from the requested
                                 // spacing, with the font size now fixed.
-                                while ((remaining = availableHeight - textHeight) < 0d || step > minStep && iteration < 10)
+                                while (((remaining = availableHeight - textHeight) < 0d && availableHeight > 0d) || step > minStep && iteration < 10)
                                 {
                                     step = step / 2d;
                                     layout.SetLineHeight(layout.GetLineHeight() + System.Math.Sign(remaining) * step);
@@ -377,11 +377,11 @@ internal sealed partial class TextBoxAppearance : ToolItemBase
                     }
                     else if (FlagExtensions.ContainsFlags(flags, FieldFlags.DoNotScroll) && !layout.GetLines().TryFitHeight(availableWidth, out fitLength))
                     {
-                        text = layout.ToString().Substring(0, fitLength);
+                        text = (maskedText != null ? text : layout.ToString()).Substring(0, fitLength);
                         layout.AppendSpace();
                         if (text.Length > 0)
                         {
-                            layout.AppendText(text);
+                            layout.AppendText(maskedText?.Substring(0, text.Length) ?? text);
                         }
 
                         textWidth = layout.GetWidth();

@@ -233,16 +233,17 @@ internal sealed class TriangleMesh : SampledFunction3, IEnumerable<ElementInfo2>
         {
             k = h.ReadSampleCode(faceCount);
             w = k == EdgeFlag.None;
+
+            // If the last two records of a triangle are truncated, reading stops before its
+            // flag is added.
+            if (w && h.ReadBlockAt(p0, count2, minCapacity) != count2)
+                break;
+
             result.bnsz(w ? x : faceLength2);
             result.bnta((int)k);
 
             if (w)
             {
-                // If the last two records of a triangle are truncated, reading stops and the
-                // partly filled triangle stays in the result.
-                if (h.ReadBlockAt(p0, count2, minCapacity) != count2)
-                    break;
-
                 h.ReadEncodedPair(result, l, count);
                 h.ReadExtraSamples(result, supplementCount, l, count1);
                 // The flags of the second and third vertices are read and stored, but the triangle

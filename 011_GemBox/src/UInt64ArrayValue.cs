@@ -42,8 +42,14 @@ internal sealed class UInt64ArrayValue : DataBase, IEquatable<UInt64ArrayValue>
 	}
 
 	/// <summary>
-	/// Hashes the array reference, not its contents. Two equal values with different arrays can
-	/// therefore hash differently.
+	/// Hashes the array contents, so two equal values with different arrays hash the same.
 	/// </summary>
-	public override int GetHashCode() => HashCode.Combine(GetDataKind(), GetValues());
+	public override int GetHashCode()
+	{
+		var hash = new HashCode();
+		hash.Add(GetDataKind());
+		foreach (ulong value in GetValues())
+			hash.Add(value);
+		return hash.ToHashCode();
+	}
 }

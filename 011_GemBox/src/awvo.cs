@@ -483,13 +483,13 @@ internal sealed partial class MeshInterpolator : EquatableBase {
             MeshInterpolator.cwy hitEdge = null;
             System.Numerics.Vector2 hit = default(System.Numerics.Vector2);
             System.Numerics.Vector2 result = default(System.Numerics.Vector2);
-            // Every edge is tested and a later hit overwrites an earlier one, so the last matching
-            // edge in ajtn wins. No hit returns null, and the caller then uses ajtp.
+            // Every edge is tested and the hit closest to p1 wins. No hit returns null, and the
+            // caller then uses ajtp.
             foreach (MeshInterpolator.cwy edge in ajtn)
             {
                 System.Numerics.Vector2 vector = (System.Numerics.Vector2)p1;
                 System.Numerics.Vector2 vector2 = (System.Numerics.Vector2)p2;
-                if (edge.ajum(vector, vector2, ref hit) && System.Numerics.Vector2.DistanceSquared(vector, vector2) < float.MaxValue)
+                if (edge.ajum(vector, vector2, ref hit) && (hitEdge == null || System.Numerics.Vector2.DistanceSquared(vector, hit) < System.Numerics.Vector2.DistanceSquared(vector, result)))
                 {
                     hitEdge = edge;
                     result = hit;

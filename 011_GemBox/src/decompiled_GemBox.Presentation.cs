@@ -740,9 +740,14 @@ internal sealed class ColorantOrderTag : DataBase, IEquatable<ColorantOrderTag>
 
 	public override int GetHashCode()
 	{
-		// HashCode.Combine uses the array's reference hash, not its contents. Two tags that Equals
-		// treats as equal can still hash differently.
-		return HashCode.Combine(base.bbzg(), GetBytes());
+		// The bytes are hashed by content, so two tags that Equals treats as equal hash the same.
+		HashCode hash = new HashCode();
+		hash.Add(base.bbzg());
+		foreach (byte b in GetBytes())
+		{
+			hash.Add(b);
+		}
+		return hash.ToHashCode();
 	}
 }
 internal sealed class EntryIndex

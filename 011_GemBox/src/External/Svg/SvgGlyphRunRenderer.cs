@@ -283,10 +283,14 @@ namespace External.Svg
 			{
 				ResetLastText();
 
-				var textElement = CreateSvgText(drawing.GlyphRun, origin, textTransform, false, out _);
+				var textElement = CreateSvgText(drawing.GlyphRun, origin, textTransform, false, out var appendPositions);
 
 				currentGroup.Children.Add(textElement);
 				InitializeSvgText(textElement, in color, in pen, typeface, fontSize, flowDirection);
+				if (appendPositions)
+				{
+					AppendTextAndGlyphPositionsToSvgText(textElement, drawing.GlyphRun, origin, false);
+				}
 			}
 			else
 			{
