@@ -319,7 +319,7 @@ internal sealed partial class BitmapCodec : CodecBase2 {
 					adbi.ids(pae);
 
 					// Gif frame delay.
-					if (bitmap.GetPropertyItem(0x5100) is {} meta) {
+					if (GdiFrameReader.GetPropertyItemOrNull(bitmap, 0x5100) is {} meta) {
 						// The property holds one 32-bit delay per frame in hundredths of a second,
 						// so the frame index times 4 gives the byte offset. 5 becomes 50 ms.
 						var delayInCentiseconds = BitConverter.ToUInt32(meta.Value, adbj * 4);

@@ -58,13 +58,13 @@ internal sealed class BitmapImage : PaletteLookup
         switch (pixelFormat)
         {
             case PixelFormat.Format16bppGrayScale: // 0x00101004
-                return 16;
+                return 8;
 
             case PixelFormat.Format1bppIndexed: // 0x00030101
-                return 1;
+                return 8;
 
             case PixelFormat.Format4bppIndexed: // 0x00030402
-                return 4;
+                return 8;
 
             case PixelFormat.Format24bppRgb: // 0x00021808
             case PixelFormat.Format32bppRgb: // 0x00022009

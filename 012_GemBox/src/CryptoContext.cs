@@ -69,6 +69,9 @@ internal sealed class CryptoContext
     public PrivateKeyParams CreatePoint(System.Numerics.BigInteger x, bool isEvenP)
     {
         var y = BigIntMath.odw(x * x * x + a * x + b, p);
+        // ParsePoint passes true for the prefix ToEncodedString writes for an odd y.
+        if (y.IsEven == isEvenP)
+            y = (p - y) % p;
         return CreatePoint(x, y);
     }
 
@@ -137,12 +140,12 @@ internal sealed class CryptoContext
     }
 
     /// <summary>
-    /// diff is the order size in bits minus the hash length in bits, and the value is shifted only
-    /// when that is positive, e.g. orderBitSize 521 with a 64-byte hash gives a shift of 9.
+    /// diff is the hash length in bits minus the order size in bits, and the value is shifted only
+    /// when that is positive, e.g. a 64-byte hash with orderBitSize 256 gives a shift of 256.
     /// </summary>
     private System.Numerics.BigInteger TruncateHash(byte[] hashArr, System.Numerics.BigInteger hash)
     {
-        var diff = orderBitSize - hashArr.Length * 8;
+        var diff = hashArr.Length * 8 - orderBitSize;
         if (diff > 0)
             hash >>= (int)diff;
 

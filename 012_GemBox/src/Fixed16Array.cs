@@ -55,6 +55,13 @@ internal sealed class Fixed16Array : BaseKey, IEquatable<Fixed16Array>
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(amcu(), Values());
+        // The values are hashed by content, as Equals compares them.
+        HashCode hash = new HashCode();
+        hash.Add(amcu());
+        foreach (float value in Values())
+        {
+            hash.Add(value);
+        }
+        return hash.ToHashCode();
     }
 }

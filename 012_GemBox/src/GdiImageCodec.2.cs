@@ -63,7 +63,7 @@ internal sealed partial class GdiImageCodec
 
 					// 0x5100 holds one 32-bit delay per frame in hundredths of a second, e.g. 5
 					// becomes 50 ms. The frame's entry starts at frameIndex * 4.
-					PropertyItem frameDelay = bitmap.GetPropertyItem(0x5100);
+					PropertyItem frameDelay = GetPropertyItem(bitmap, 0x5100);
 					if (frameDelay is not null)
 					{
 						var bytes = frameDelay.Value;

@@ -296,7 +296,7 @@ internal sealed class RegionDescriptor : BaseKey, System.IEquatable<RegionDescri
     }
     public override int GetHashCode()
     {
-        return System.HashCode.Combine(this.amcu(), this.GetRegionSource(), this.GetChildren());
+        return System.HashCode.Combine(this.amcu(), this.GetRegionSource(), this.GetChildren().Length);
     }
 }
 internal abstract class SampleEntry
@@ -389,7 +389,11 @@ internal sealed class ByteArrayValue : BaseKey, System.IEquatable<ByteArrayValue
     }
     public override int GetHashCode()
     {
-        return System.HashCode.Combine(this.amcu(), this.GetData());
+        // The array is combined by content, as Equals compares it.
+        System.HashCode hash = new System.HashCode();
+        hash.Add(this.amcu());
+        hash.AddBytes(this.GetData());
+        return hash.ToHashCode();
     }
 }
 /// <summary>
@@ -626,7 +630,7 @@ internal struct SegmentCursor
             this.currentEntry = default;
             this.nextStart = 0;
         }
-        // The current byte starts at 0 and only mode 3 updates it. In mode 0 it stays 0.
+        // The current byte starts at 0.
         this.SetCurrentByte(0);
     }
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -657,7 +661,8 @@ internal struct SegmentCursor
                 {
                     // Lookup by key. An index missing from the dictionary throws
                     // KeyNotFoundException.
-                    this.currentIndex = this.lookup[index];
+                    this.SetCurrentByte(this.lookup[index]);
+                    this.currentIndex = index;
                     return;
                 }
             case 3:

@@ -254,11 +254,11 @@ internal static partial class GlyphReader
 		}
 		if (glyph.Advance < 0)
 		{
-			// A composite glyph still consumes its 255UShort from the glyph stream when its
+			// A composite glyph reads its instruction length from the glyph stream when its
 			// payload flag is set.
 			if (glyph.HasPayload)
 			{
-				GlyphReader.Read255UShort(reader);
+				glyph.DataLength = GlyphReader.Read255UShort(reader);
 			}
 			return default(GlyphData);
 		}

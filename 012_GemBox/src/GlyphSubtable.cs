@@ -52,7 +52,7 @@ internal sealed class GlyphSubtable(ushort baseFlags, FontHeader header, ushort 
                         glyphId = default(ushort);
                         return false;
                     }
-                    glyphId = ids[index];
+                    glyphId = ids[index] == 0 ? (ushort)0 : (ushort)(ids[index] + segment.Offset());
                     return true;
                 }
             }

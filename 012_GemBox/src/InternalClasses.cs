@@ -157,7 +157,12 @@ internal sealed class LocalizedTextValue : BaseKey, IEquatable<LocalizedTextValu
 		return value != null && this.Equals(value);
 	}
 	public override int GetHashCode() {
-		return HashCode.Combine<ValueKind, LanguageTag[]>(this.amcu(), this.GetNames());
+		var hash = new HashCode();
+		hash.Add(this.amcu());
+		foreach (var name in this.GetNames()) {
+			hash.Add(name);
+		}
+		return hash.ToHashCode();
 	}
 }
 

@@ -249,7 +249,7 @@ internal sealed class OwnedItemList : IList<FontSource>
         else
         {
             for (int i = 0; i < items.Count; i++)
-                if (items[i].Equals(key)) return i;
+                if (items[i].__n0618377ecea7c97cc278e372().Equals(key)) return i;
             return -1;
         }
     }

@@ -27,8 +27,9 @@ internal readonly struct PublicKeyParams
 		result = new byte[length * 2L];
 		for (int i = 0; i < length; i++)
 		{
-			result[i] = rBytes[rOffset + i];
-			result[i + length] = sBytes[sOffset + i];
+			// A value shorter than length gets leading zero bytes.
+			result[i] = (rOffset + i < 0) ? (byte)0 : rBytes[rOffset + i];
+			result[i + length] = (sOffset + i < 0) ? (byte)0 : sBytes[sOffset + i];
 		}
 
 		return result;

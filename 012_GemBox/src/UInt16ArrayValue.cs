@@ -48,7 +48,14 @@ internal sealed class UInt16ArrayValue : BaseKey, IEquatable<UInt16ArrayValue>
     public override bool Equals(object? o) => (o as UInt16ArrayValue) is { } other && Equals(other);
 
     /// <summary>
-    /// Hashes the array reference rather than its contents, so two equal keys may hash differently.
+    /// Hashes the array contents, so two equal keys hash the same.
     /// </summary>
-    public override int GetHashCode() => HashCode.Combine(GetKind(), GetValues());
+    public override int GetHashCode()
+    {
+        var hash = new HashCode();
+        hash.Add(GetKind());
+        foreach (ushort value in GetValues())
+            hash.Add(value);
+        return hash.ToHashCode();
+    }
 }

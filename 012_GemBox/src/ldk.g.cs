@@ -134,7 +134,7 @@ internal sealed class EntryListBase : EntryListBase2
                         }
                         if (elements.Count > 0)
                         {
-                            if (j == 0)
+                            if (inserted == 0)
                             {
                                 entries.RemoveAt(i);
                             }
@@ -145,7 +145,7 @@ internal sealed class EntryListBase : EntryListBase2
                                 maxAdvanceY = System.Math.Max(maxAdvanceY, elements[k].sqm());
                             }
                             System.Collections.Generic.List<EntryListBase.Entry> list = entries;
-                            int index = i + inserted;
+                            int index = i + System.Math.Min(inserted, 1);
                             i = index;
                             int entryKey = key;
                             GlyphPosition frame = new GlyphPosition(position, true);

@@ -24,6 +24,7 @@ private struct DisposingEnumerator : System.Collections.Generic.IEnumerator<IMap
 {
 [DebuggerBrowsable(DebuggerBrowsableState.Never)]
 private readonly System.Collections.Generic.IEnumerator<IMapping> inner;
+private bool hasCurrent;
 public DisposingEnumerator(System.Collections.Generic.IEnumerator<IMapping> a)
 {
 inner = a;
@@ -46,32 +47,31 @@ public void Dispose()
 {
 // Disposes the current element as well, so stopping a loop early still releases the last item
 // handed out.
-IMapping a = inner.Current;
-if (a == null)
-{
-}
-else
-{
-a.Dispose();
-}
+DisposeCurrent();
 inner.Dispose();
 }
 public bool MoveNext()
 {
 // The element just visited is disposed before advancing, so a caller must not keep a reference to
 // Current after calling MoveNext.
-IMapping a = inner.Current;
-if (a == null)
-{
-}
-else
-{
-a.Dispose();
-}
-return inner.MoveNext();
+DisposeCurrent();
+return hasCurrent = inner.MoveNext();
 }
 public void Reset()
 {
+DisposeCurrent();
+inner.Reset();
+}
+/// <summary>
+/// inner.Current is read only while the inner enumerator is positioned on an element.
+/// </summary>
+private void DisposeCurrent()
+{
+if (!hasCurrent)
+{
+return;
+}
+hasCurrent = false;
 IMapping a = inner.Current;
 if (a == null)
 {
@@ -80,7 +80,6 @@ else
 {
 a.Dispose();
 }
-inner.Reset();
 }
 }
 }
