@@ -301,6 +301,7 @@ internal sealed class OptionMap : Dictionary<string,string>
             if(args[index].Length<=1) throw new ConfigException2(StringResources.GetString(1104384343)+args[index]+StringResources.GetString(1104384324));
             first= args[index][0];
             string option= args[index++]; value.Length= 0;
+            while(index< args.Length&& args[index].Length== 0) index++;
             // The last option on the line has no following word, so it takes the boolean value
             // that matches its sign.
             if(index>=args.Length)
@@ -555,6 +556,7 @@ internal abstract class BufferedStreamAccessor : ByteReader, IPositionable, IFlu
 {
     private string name;
     private Stream stream;
+    private bool ownsStream;
     protected internal byte[] buffer;
     protected internal bool bufferDirty;
     protected internal int bufferStart;
@@ -617,6 +619,7 @@ internal abstract class BufferedStreamAccessor : ByteReader, IPositionable, IFlu
                                                                 mode= StringResources.GetString(1104380615);
                                                             }
         stream= FileSystemHelper.te.jsh(file, mode);
+        ownsStream= true;
         buffer= new byte[bufferSize];
         FillBuffer(0);
     }
@@ -656,12 +659,13 @@ protected internal BufferedStreamAccessor(FileHandle file, string mode):this(fil
     }
 
     /// <summary>
-    /// Writes any pending changes, then clears the reference to the buffer
-    /// so that it can be garbage collected.
+    /// Writes any pending changes, closes a stream this accessor opened, then
+    /// clears the reference to the buffer so that it can be garbage collected.
     /// </summary>
     public virtual void Close()
     {
         Flush();
+        if(ownsStream) stream.Close();
         buffer= null;
     }
 
