@@ -5,7 +5,7 @@ using System.Numerics;
 internal static class ToleranceExtensions
 {
     /// <summary>
-    /// When the larger component difference is below 1, the tolerance is scaled by it. Comparisons
+    /// When the larger component difference is above 0 and below 1, the tolerance is scaled by it. Comparisons
     /// are strict. A difference of (0.5, 0.2) with tolerance 4 becomes 2, and both components pass.
     /// </summary>
     [SuppressMessage("ReSharper", "CompareOfFloatsByEqualityOperator")]
@@ -13,7 +13,7 @@ internal static class ToleranceExtensions
     {
         Vector2 vector = Vector2.Abs((Vector2)(first-second));
         float max = MathF.Max(vector.X, vector.Y);
-        if (max < 1f)
+        if (max < 1f && max > 0f)
         {
             tolerance *= max;
         }
@@ -26,7 +26,7 @@ internal static class ToleranceExtensions
     {
         Vector2 vector = Vector2.Abs(first-second);
         float max = MathF.Max(vector.X, vector.Y);
-        if (max < 1f)
+        if (max < 1f && max > 0f)
         {
             tolerance *= max;
         }
