@@ -75,8 +75,8 @@ if (a.weightSum == 0f || a.alphaWeight <= 0f)
 {
 return new doo((byte)0, (byte)0, (byte)0, (byte)0);
 }
-// The returned alpha is the summed alpha weight itself, not divided by weightSum.
-return new doo(ToByte(a.red / a.alphaWeight), ToByte(a.green / a.alphaWeight), ToByte(a.blue / a.alphaWeight), ToByte(a.alphaWeight));
+// The returned alpha is the summed alpha weight divided by weightSum.
+return new doo(ToByte(a.red / a.alphaWeight), ToByte(a.green / a.alphaWeight), ToByte(a.blue / a.alphaWeight), ToByte(a.alphaWeight / a.weightSum));
 }
 private static byte ToByte(float a)
 {
