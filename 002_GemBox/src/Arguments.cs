@@ -69,6 +69,8 @@ internal sealed class Arguments : System.Collections.Generic.Dictionary<System.S
 			// The name keeps its sign here, but the key stored for it drops the first character. A
 			// later duplicate name overwrites the earlier value.
 			var name = args[i++];
+			while (i < args.Length && args[i].Length == 0)
+				i++;
 
 			// The buffer is shared across names and cleared for each one.
 			buffer.Length = 0;
