@@ -376,6 +376,7 @@ internal abstract class BufferedStreamAccessor : IBufferedStream, IRandomAccess,
 	private Boolean readOnly = true;
 	private String name;
 	private Stream stream;
+	private Boolean ownsStream;
 
 	#endregion
 
@@ -432,6 +433,7 @@ internal abstract class BufferedStreamAccessor : IBufferedStream, IRandomAccess,
 		}
 
 		this.stream = ByteText.StreamFactory.Open(a, b);
+		this.ownsStream = true;
 
 		this.buffer = new Byte[c];
 
@@ -498,6 +500,8 @@ internal abstract class BufferedStreamAccessor : IBufferedStream, IRandomAccess,
 	public virtual void Reset()
 	{
 		this.FlushBuffer();
+		if(this.ownsStream)
+			this.stream.Close();
 		this.buffer = null;
 	}
 
