@@ -11,7 +11,7 @@ static class VectorExtensions
     {
         var delta = Vector2.Abs((Vector2)(a - b));
         var maxDiff = MathF.Max(delta.X, delta.Y);
-        if (maxDiff < 1f)
+        if (maxDiff < 1f && maxDiff > 0f)
             tolerance *= maxDiff;
 
         return delta.X < tolerance && delta.Y < tolerance;
@@ -21,7 +21,7 @@ static class VectorExtensions
     {
         var delta = Vector2.Abs(a - b);
         var maxDiff = MathF.Max(delta.X, delta.Y);
-        if (maxDiff < 1f)
+        if (maxDiff < 1f && maxDiff > 0f)
             tolerance *= maxDiff;
 
         return delta.X < tolerance && delta.Y < tolerance;
