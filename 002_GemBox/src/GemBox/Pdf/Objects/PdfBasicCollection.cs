@@ -18,17 +18,23 @@ public abstract class PdfBasicCollection : PdfBasicContainer, System.Collections
 
 	/// <summary>
 	/// Copy-on-write: readers use the current dictionary without locking, and each registration
-	/// publishes a new copy; two concurrent registrations can drop one entry.
+	/// publishes a new copy, retrying if another registration published first.
 	/// </summary>
 	static internal void RegisterFactory
 	(
 		CollectionStateFactory factory
 	)
 	{
-		Interlocked.Exchange( ref factories, new Dictionary<Type, CollectionStateFactory>(factories)
+		IDictionary<Type, CollectionStateFactory> current, updated;
+		do
 		{
-			{ factory.GetStateType(), factory }
-		} );
+			current = factories;
+			updated = new Dictionary<Type, CollectionStateFactory>(current)
+			{
+				{ factory.GetStateType(), factory }
+			};
+		}
+		while (Interlocked.CompareExchange( ref factories, updated, current ) != current);
 	}
 
 	#endregion
