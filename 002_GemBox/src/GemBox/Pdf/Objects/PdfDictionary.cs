@@ -866,7 +866,7 @@ namespace GemBox.Pdf.Objects
 			Debug.Assert(key != null);
 
 			int entryIndex = this.FindEntry(key, out _, out _);
-			var entry = this.entries[entryIndex].value.DereferenceIfIndirect();
+			var entry = this.entries[entryIndex].value;
 
 			if (entry.IsIndirect())
 				return (PdfIndirectObject)entry;
