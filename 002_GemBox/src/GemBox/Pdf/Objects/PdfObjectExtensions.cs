@@ -113,12 +113,11 @@ namespace GemBox.Pdf.Objects
 				if (g.GetValueOrDefault())
 					return e;
 				// When a dictionary created by this library has no Subtype match, the value is
-				// read from the alternate-name entry and returned as requested even if that entry
-				// differs.
+				// read from the alternate-name entry, and a differing entry maps to None.
 				if (b && d)
 				{
-					a.MatchValue(FlagAltNameRule, f, d);
-					return e;
+					bool? k = a.MatchValue(FlagAltNameRule, f, d);
+					return k == null ? null : k.GetValueOrDefault() ? e : PdfObjectRole.None;
 				}
 				bool? h = a.MatchValue(PdfDictionary.AltNameRule, f, d);
 
