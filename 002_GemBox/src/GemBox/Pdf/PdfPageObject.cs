@@ -47,10 +47,10 @@ public abstract partial class PdfPageObject : PdfObject
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private static readonly PdfPropertyInfo ArtBoxProperty = new(PdfResourceStrings.ResolveString(1898105520), PdfObjectType.Array, TypeFlags.PdfPage | TypeFlags.PdfPages, PdfVersion.PDF_1_3, PdfEntryRequirement.Optional, null);
     /// <summary>
-    /// Unlike the box entries, this property is flagged for pages only.
+    /// Like the box entries, this property is flagged for pages and page-tree nodes.
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private static readonly PdfPropertyInfo RotationProperty = new(PdfResourceStrings.ResolveString(1898105509), PdfObjectType.Number, TypeFlags.PdfPage, PdfVersion.PDF_1_0, PdfEntryRequirement.Optional, null);
+    private static readonly PdfPropertyInfo RotationProperty = new(PdfResourceStrings.ResolveString(1898105509), PdfObjectType.Number, TypeFlags.PdfPage | TypeFlags.PdfPages, PdfVersion.PDF_1_0, PdfEntryRequirement.Optional, null);
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal static readonly PdfPropertyInfo resourcesKey = new(PdfResourceStrings.ResolveString(1898140251), PdfObjectType.Dictionary, TypeFlags.PdfPage | TypeFlags.PdfPages, PdfVersion.PDF_1_0, PdfEntryRequirement.Optional, null);
 
