@@ -60,9 +60,9 @@ namespace GemBox.Pdf
 		internal override void CloneDictionaryValues(PdfPageObject source)
 		{
 			base.CloneDictionaryValues(source);
-			// Only Count is taken from the source here; the kids are filled in afterwards as
-			// clones are inserted, and each insert raises Count again through ChangeMultipleCount.
-			InitializeCount((PdfPages)source);
+			// Count starts at zero here; the kids are filled in afterwards as
+			// clones are inserted, and each insert raises Count through ChangeMultipleCount.
+			InitializeCount(0);
 		}
 
 		internal override PdfPageSubtype Subtype
