@@ -273,13 +273,9 @@ namespace GemBox.Pdf
             if (count < 0)
                 count = int.MaxValue;
 
-            int maxIndex = Count;
-            while (maxIndex > count)
+            int maxIndex = Math.Min(Count, count);
+            while (maxIndex > index)
                 RemoveAt(--maxIndex);
-
-            index = Math.Min(index, maxIndex);
-            while (index > 0)
-                RemoveAt(--index);
         }
 
         /// <summary>
