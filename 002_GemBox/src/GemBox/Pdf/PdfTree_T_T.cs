@@ -382,9 +382,10 @@ namespace GemBox.Pdf
 				array.RemoveAt(index);
 			}
 
-			// The count is lowered even when the key is missing; the callers shown only get here
+			// The count, when known, is lowered even when the key is missing; the callers shown only get here
 			// after TryGetValue has found the key.
-			this.SetCachedCount(this.CountEntries() - 1);
+			if (this.cachedCount >= 0)
+				this.SetCachedCount(this.cachedCount - 1);
 
 			this.modificationCount++;
 
