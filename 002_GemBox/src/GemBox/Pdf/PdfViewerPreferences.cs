@@ -166,6 +166,7 @@ namespace GemBox.Pdf
 		/// </summary>
 		public PdfPageBoundaryType ViewArea
 		{
+			get { return this.GetBoundary(PdfViewerPreferences.ViewAreaEntry); }
 			set { GemBox.Pdf.Objects.PdfObjectExtensions.SetDictionaryEntry(this, PdfViewerPreferences.ViewAreaEntry, value != PdfPageBoundaryType.CropBox ? EnumHelper.ayvo(value) : null); }
 		}
 
@@ -175,6 +176,7 @@ namespace GemBox.Pdf
 		/// </summary>
 		public PdfPageBoundaryType ViewClip
 		{
+			get { return this.GetBoundary(PdfViewerPreferences.ViewClipEntry); }
 			set { GemBox.Pdf.Objects.PdfObjectExtensions.SetDictionaryEntry(this, PdfViewerPreferences.ViewClipEntry, value != PdfPageBoundaryType.CropBox ? EnumHelper.ayvo(value) : null); }
 		}
 
@@ -184,6 +186,7 @@ namespace GemBox.Pdf
 		/// </summary>
 		public PdfPageBoundaryType PrintArea
 		{
+			get { return this.GetBoundary(PdfViewerPreferences.PrintAreaEntry); }
 			set { GemBox.Pdf.Objects.PdfObjectExtensions.SetDictionaryEntry(this, PdfViewerPreferences.PrintAreaEntry, value != PdfPageBoundaryType.CropBox ? EnumHelper.ayvo(value) : null); }
 		}
 
@@ -193,6 +196,7 @@ namespace GemBox.Pdf
 		/// </summary>
 		public PdfPageBoundaryType PrintClip
 		{
+			get { return this.GetBoundary(PdfViewerPreferences.PrintClipEntry); }
 			set { GemBox.Pdf.Objects.PdfObjectExtensions.SetDictionaryEntry(this, PdfViewerPreferences.PrintClipEntry, value != PdfPageBoundaryType.CropBox ? EnumHelper.ayvo(value) : null); }
 		}
 
@@ -236,6 +240,16 @@ namespace GemBox.Pdf
 		internal PdfPageBoundaryType GetClipFor(BoxKind kind)
 		{
 			return kind == BoxKind.Printer ? this.PrintClip : this.ViewClip;
+		}
+
+		private PdfPageBoundaryType GetBoundary(PdfEntryDescriptor entry)
+		{
+			GemBox.Pdf.Objects.PdfName? name = GemBox.Pdf.Objects.PdfObjectExtensions.GetOwnedDictionary(this)?.GetEntry(entry) as GemBox.Pdf.Objects.PdfName;
+			if (name != null)
+				foreach (PdfPageBoundaryType type in System.Enum.GetValues(typeof(PdfPageBoundaryType)))
+					if (name.Equals(EnumHelper.ayvo(type)))
+						return type;
+			return PdfPageBoundaryType.CropBox;
 		}
 
 		#endregion
