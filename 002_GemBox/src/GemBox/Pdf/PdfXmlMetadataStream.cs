@@ -223,8 +223,8 @@ namespace GemBox.Pdf
 					return;
 				}
 
-				// Writing text does not reset the parsed document. A document loaded earlier stays
-				// cached and does not reflect the new text until Clear or Reset runs.
+				// Writing text resets the parsed document, so the next access parses the new text.
+				Reset();
 				using (Stream stream = this.CreateOwnedDictionary().AsStream().Open(PdfStreamDataMode.Write, PdfStreamDataState.Decoded, PdfStreamDataOptions.Default))
 				using (StreamWriter writer = new StreamWriter(stream, Encodings.ixm.bdvf))
 					writer.Write(value);
@@ -402,7 +402,10 @@ namespace GemBox.Pdf
 						IgnoreWhitespace = true,
 					}))
 					{
-						document = XDocument.Load(reader);
+						XDocument loaded = XDocument.Load(reader);
+						if (loaded.Root.Name != XmpMetaName && loaded.Root.Name != RdfName)
+							throw new XmlException();
+						document = loaded;
 						document.Changing += OnDocumentChanging;
 					}
 				}
