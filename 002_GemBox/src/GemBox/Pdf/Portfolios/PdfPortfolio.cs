@@ -200,12 +200,11 @@ public sealed partial class PdfPortfolio : PdfObject
 			this.dictionary.Remove(ViewTypeNameFilter.GetPdfName());
 			this.dictionary.Remove(NavigatorFilter.GetPdfName());
 		}
-		else if (this.GetViewTypes().Length == 1
+		else if (viewTypes2.Length == 1
 			&& viewTypes2[0] is PdfPortfolioViewType.Tile or PdfPortfolioViewType.Hidden)
 		{
-			// Reached only when the stored view list has one entry and the first requested type is
-			// Tile or Hidden. Only that first type is written to V and any navigator is dropped,
-			// so further requested types are not kept.
+			// Reached only when a single type is requested and it is Tile or Hidden. That type is
+			// written to V and any navigator is dropped.
 			this.dictionary.SetEntry(ViewTypeNameFilter, EnumHelper.ToName(viewTypes2[0]));
 			this.dictionary.Remove(NavigatorFilter.GetPdfName());
 		}
