@@ -210,8 +210,9 @@ namespace GemBox.Pdf.Portfolios
 
             // The tree and the cached list are updated together and the version is then synced, so
             // the next read does not rescan.
+            List<KeyValuePair<PdfString, PdfFileSpecification>> itemArray = ItemArray;
             embeddedFiles.Add(keyValuePair);
-            ItemArray.Add(keyValuePair);
+            itemArray.Add(keyValuePair);
             version = embeddedFiles.ModificationCount();
         }
 
@@ -340,7 +341,7 @@ namespace GemBox.Pdf.Portfolios
             public PdfFileSpecification Current => enumerator.Current.Value;
             
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            object IEnumerator.Current => ((IEnumerator) enumerator).Current;
+            object IEnumerator.Current => Current;
 
             public bool MoveNext()
             {
