@@ -159,7 +159,17 @@ namespace GemBox.Pdf.Portfolios
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal PdfPortfolioFolder ParentReference
         {
+            get { return GetFolder(dictionary.GetEntry(ParentKey)); }
             set { dictionary.SetEntry(ParentKey, value?.dictionary.GetWritable(false)); }
+        }
+
+        private static PdfPortfolioFolder GetFolder(object entry)
+        {
+            var entryDictionary = entry as PdfDictionary;
+            if (entryDictionary == null)
+                return null;
+
+            return entryDictionary.State as PdfPortfolioFolder ?? new PdfPortfolioFolder(entryDictionary);
         }
 
         public PdfPortfolioFolder Parent
@@ -178,12 +188,14 @@ namespace GemBox.Pdf.Portfolios
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal PdfPortfolioFolder PrevReference
         {
+            get { return GetFolder(dictionary.GetEntry(FirstKey)); }
             set { dictionary.SetEntry(FirstKey, value?.dictionary.GetWritable(false)); }
         }
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal PdfPortfolioFolder NextReference
         {
+            get { return GetFolder(dictionary.GetEntry(NextKey)); }
             set { dictionary.SetEntry(NextKey, value?.dictionary.GetWritable(false)); }
         }
 
@@ -242,6 +254,11 @@ namespace GemBox.Pdf.Portfolios
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private PdfNumberArrayList FileIndexes
         {
+            get
+            {
+                var array = dictionary.GetEntry(FileIndexesKey) as PdfArray;
+                return array == null ? null : new PdfNumberArrayList(array, (PdfArrayOwner) null);
+            }
             set { dictionary.SetEntry(FileIndexesKey, value?.GetArray().GetWritable(true)); }
         }
 
@@ -295,9 +312,12 @@ namespace GemBox.Pdf.Portfolios
             // Calculate suffixes of embedded file specs to be removed.
 
             var suffixes = new List<int>();
+            suffixes.Add(GetNumber());
             
             var queue = new Queue<PdfPortfolioFolder>();
-            queue.Enqueue(this);
+            PdfPortfolioFolder firstChild = PrevReference;
+            if (firstChild != null)
+                queue.Enqueue(firstChild);
             while (queue.Count > 0)
             {
                 for (PdfPortfolioFolder folder = queue.Dequeue(); folder != null; folder = folder.NextReference)
@@ -310,7 +330,7 @@ namespace GemBox.Pdf.Portfolios
                 }
             }
 
-            // The first number collected is always this folder's own, since it is enqueued first.
+            // The first number collected is always this folder's own, since it is added first.
             if (!removeRoot)
                 suffixes.RemoveAt(0);
 
