@@ -73,7 +73,7 @@ public sealed class PdfPortfolioSortLevelCollection : PdfCollection<PdfPortfolio
 	private protected override PdfBasicObject ConvertToBasicObject(PdfPortfolioSortLevel e) => throw new NotSupportedException();
 
 	/// <inheritdoc/>
-	private protected override PdfPortfolioSortLevel GetItemAt(int index) => new PdfPortfolioSortLevel((PdfName)sortKeys[index], GetIsAscending(index));
+	private protected override PdfPortfolioSortLevel GetItemAt(int index) => new PdfPortfolioSortLevel((PdfName)sortKeys[index].ResolveDirect(), GetIsAscending(index));
 
 	/// <inheritdoc/>
 	private protected override void SetItemAt(int index, PdfPortfolioSortLevel value)
