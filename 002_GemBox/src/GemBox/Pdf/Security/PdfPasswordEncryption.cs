@@ -324,7 +324,7 @@ namespace GemBox.Pdf.Security
             // U must be built before O, because the owner entry is computed from U.
             this.SetRevision(6);
             var u = PdfString.CreateNotEncrypted(PdfStringForm.Literal, PdfEncryption2.BuildUserEntryRevision6(this.documentOpenPassword, key, aes, sha256, sha384, sha512, rng, out var userKeySalt));
-            this.SetO(PdfString.CreateNotEncrypted(PdfStringForm.Literal, PdfEncryption2.BuildOwnerEntryRevision6(this.permissionsPassword, key, u, aes, sha256, sha384, sha512, rng, out var ownerKeySalt)));
+            this.SetO(PdfString.CreateNotEncrypted(PdfStringForm.Literal, PdfEncryption2.BuildOwnerEntryRevision6(this.PermissionsPassword, key, u, aes, sha256, sha384, sha512, rng, out var ownerKeySalt)));
             this.SetU(u);
             this.SetOE(PdfString.CreateNotEncrypted(PdfStringForm.Literal, ownerKeySalt));
             this.SetUE(PdfString.CreateNotEncrypted(PdfStringForm.Literal, userKeySalt));
