@@ -38,7 +38,7 @@ namespace GemBox.Pdf.Text {
 			// Capacity is reserved by character count before encoding, so GetCodeUnitCount must
 			// return the maximum byte count.
 			writer.EnsureCapacity(encoding.GetCodeUnitCount(s.Length));
-			writer.WriteOffset += encoding.EncodeTo(s, writer.Buffer.Bytes, writer.SegmentStart);
+			writer.WriteOffset += encoding.EncodeTo(s, writer.Buffer.Bytes, writer.WriteOffset);
 			// Returns the bytes written since the segment start as a new segment.
 			return writer.TakeSegment();
 		}
