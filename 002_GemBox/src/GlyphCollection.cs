@@ -222,9 +222,12 @@ internal sealed class GlyphCollection : ICollection<PdfTextSpan>, ICollection
                 var boundingBox = textMetrics.GetCachedGlyphRect(glyph.GetFontId(), null);
                 var originalBox = glyph.GetBounds();
 
-                // Character spacing applies before every glyph, including the first, which makes
-                // the first offset relative to a zero start.
-                lastRightBearing += this.GetGraphicsState().GetCharacterSpacing();
+                // Character spacing follows each glyph, so it applies before every glyph except
+                // the first, whose offset is relative to a zero start.
+                if (glyph != this.firstGlyph)
+                {
+                    lastRightBearing += this.GetGraphicsState().GetCharacterSpacing();
+                }
                 if (glyph.GetPreviousSpan()?.GetFontId() == 32)
                 {
                     lastRightBearing += this.GetGraphicsState().GetWordSpacing();
@@ -282,9 +285,9 @@ internal sealed class GlyphCollection : ICollection<PdfTextSpan>, ICollection
             objects.Add(PdfString.Create(lastEncodingId, new ByteSegment(memoryStream.ToArray())));
         }
 
-        // An array is needed only if an adjustment was emitted. Otherwise the single string is
-        // returned on its own, and any later strings in the list are not used.
-        if (hasSpaceObjects)
+        // An array is needed if an adjustment was emitted or more than one string was collected.
+        // Otherwise the single string is returned on its own.
+        if (hasSpaceObjects || objects.Count > 1)
         {
             return new PdfEncodedContentString(PdfArray.Create(objects));
         }
