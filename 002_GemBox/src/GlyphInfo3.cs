@@ -106,7 +106,7 @@ internal sealed class GlyphInfo3
 	private void SetYFirst(double value)
 	{
 		yFirst = value;
-		ValidatePercent(ref xFirst, ResourceStrings.ResolveString(1898192375));
+		ValidatePercent(ref yFirst, ResourceStrings.ResolveString(1898192375));
 	}
 
 	public double GetWeight() => weight;
