@@ -46,8 +46,8 @@ internal sealed class GlyphTable2
 			table.Glyphs = new hgc[count];
 			for (int i = 0; i < table.Glyphs.Length; i++)
 			{
-				// Each glyph offset is passed unchanged to hgc.bier.
-				table.Glyphs[i] = hgc.bier(reader, offsets[i]);
+				// Each glyph offset is relative to the start of this structure.
+				table.Glyphs[i] = hgc.bier(reader, offset + offsets[i]);
 			}
 			return table;
 		}
