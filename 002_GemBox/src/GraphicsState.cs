@@ -630,7 +630,7 @@ internal sealed class GraphicsState : StateBase, IEquatable<GraphicsState>
     }
 
     /// <summary>
-    /// Packs the eighteen boolean flags into bits 0 to 17. Equality and hashing compare this packed
+    /// Packs the twenty boolean flags into bits 0 to 19. Equality and hashing compare this packed
     /// value, so a new boolean field has to get its own bit here.
     /// </summary>
     private int GetFlags()
@@ -656,6 +656,8 @@ internal sealed class GraphicsState : StateBase, IEquatable<GraphicsState>
         result.Set(15, GetMirrored());
         result.Set(16, GetClipped());
         result.Set(17, GetSuppressed());
+        result.Set(18, hidden);
+        result.Set(19, locked);
 
         return (int)result;
     }
