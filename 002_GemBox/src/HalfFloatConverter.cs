@@ -87,7 +87,11 @@ internal static class HalfFloatConverter
         // normalising.
         uint exponent = uint.MaxValue - 13;
 
-        if ((value & 0x7C00) != 0)
+        if ((value & 0x7C00) == 0x7C00)
+        {
+            result = ((value & 0x8000U) << 16) | 0x7F800000U | (mantissa << 13);
+        }
+        else if ((value & 0x7C00) != 0)
         {
             result = ((value & 0x8000U) << 16) | (((((uint)value >> 10) & 0b11111) - 15) + 127) << 23 | (mantissa << 13);
         }
