@@ -288,7 +288,7 @@ sealed class HuffmanEncoder
 			}
 
 			int column = 0;
-			for (int index = indexStart * componentCount; column < 8 && index < t.Length; column++, index += componentCount)
+			for (int index = indexStart * componentCount; column < 8 && index + componentCount <= t.Length; column++, index += componentCount)
 			{
 				var n = x * 8 + column;
 
