@@ -473,8 +473,8 @@ internal sealed class TextOutRecord : WmfRecord2 {
         // give 8 + 4 + 2 + 2 = 16.
         SetByteLength((uint)(8 + (bytes.Length + padding) + 2 + 2));
         base.Write(writer);
-        // A positive stored count is written as is; otherwise the padded byte length is used.
-        writer.Write(GetCharCount() > 0 ? GetCharCount() : (short)(bytes.Length + padding));
+        // A positive stored count is written as is; otherwise the text byte length is used.
+        writer.Write(GetCharCount() > 0 ? GetCharCount() : (short)bytes.Length);
         writer.Write(bytes);
         if (bytes.Length % 2 == 1) {
             writer.Write((byte)0);
