@@ -1202,7 +1202,7 @@ internal sealed partial class IPdfVisitor : ResourceHolder<LayoutItem, ItemWrapp
 
             // A widest run of 12 with 5 runs on the line gives a total of 60, which is fitted to
             // the width before aligning.
-            var total = uniformCellWidth.Value *
+            var total = uniformCellWidth.GetValueOrDefault() *
                     count;
 
             total = fitToWidth(total, out var scale);
