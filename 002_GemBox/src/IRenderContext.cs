@@ -168,6 +168,7 @@ internal sealed partial class IRenderContext : IDisposable, TextContent2
 		}
 		if (!(functionOffsets ?? (functionOffsets = new Dictionary<FunctionEvaluator, int>())).TryGetValue(function, out offset))
 		{
+			offset = samples.Count;
 			BuildFunctionSamples(function);
 			functionOffsets.Add(function, offset);
 		}
