@@ -190,7 +190,7 @@ internal sealed partial class PreGposFeatureProcessor : ShaperBase
     }
 
     /// <summary>
-    /// Walks from the end toward index 0 so that replacing one glyph with several never shifts the
+    /// Walks from the end toward start so that replacing one glyph with several never shifts the
     /// indexes still to be visited.
     /// </summary>
     private static void DecomposeGlyphs(ContentBase content, int start, int length)
@@ -202,7 +202,7 @@ internal sealed partial class PreGposFeatureProcessor : ShaperBase
         // points makes Slice throw ArgumentOutOfRangeException.
         Span<ushort> buffer = stackalloc ushort[16];
         int i = start + length - 1;
-        while (i >= 0)
+        while (i >= start)
         {
             GlyphInfo2 glyph = run[i];
             ShapingContext context = glyph.GetFont().GetFace().GetShapingContext();
