@@ -119,7 +119,7 @@ internal sealed partial class ImageCodec : ImageCodecBase
         GetImageResource(frame, shared, adjustColors, out ImageResource resource, out bool copy);
 
         if (copy)
-            ImageExtensions2.ApplyCopy(resource.GetImage(), action);
+            resource.SetImage(ImageExtensions2.ApplyCopy(resource.GetImage(), action));
         else
             ImageExtensions2.ApplyInPlace(resource.GetImage(), action);
 
@@ -634,6 +634,7 @@ internal sealed partial class ImageCodec : ImageCodecBase
                 horizontalDpi = frame.GetHorizontalDpi();
                 verticalDpi = frame.GetVerticalDpi();
                 rawData = frame.GetRawData();
+                WriteFrameMetadata(0);
                 return;
             }
 
