@@ -38,18 +38,18 @@ internal static class ImageFormats {
     };
 
     private static readonly string[] mimeTypes = new string[12] {
+        "extra-small.eps",
         "extra-small.bmp",
         "extra-small.gif",
+        "extra-small.ico",
         "extra-small.jpg",
         "extra-small.png",
         "extra-small.tif",
         "extra-small.wmp",
-        "extra-small.svg",
-        "extra-small.gememf",
         "extra-small.jp2",
         "extra-small.gemwmf",
-        "extra-small.ico",
-        "extra-small.eps"
+        "extra-small.gememf",
+        "extra-small.svg"
     };
 
     /// <summary>
