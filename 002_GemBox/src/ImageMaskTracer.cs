@@ -315,9 +315,9 @@ static partial class ImageMaskTracer
         var scale = Matrix3x2.Identity;
         if (decoder.GetPixelWidth() != image.Width || decoder.GetPixelHeight() != image.Height)
         {
-            // The division runs on integers before the cast, so a decoded size of 300 against a
-            // declared width of 200 gives a factor of 1, not 1.5.
-            scale = Matrix3x2.CreateScale((float)(decoder.GetPixelWidth() / image.Width), (float)(decoder.GetPixelHeight() / image.Height));
+            // The division runs on floats, so a decoded size of 300 against a
+            // declared width of 200 gives a factor of 1.5.
+            scale = Matrix3x2.CreateScale((float)decoder.GetPixelWidth() / image.Width, (float)decoder.GetPixelHeight() / image.Height);
         }
 
         var frame = new BitmapFrameHolder(decoder, arrayPool);
