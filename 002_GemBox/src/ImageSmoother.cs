@@ -47,7 +47,7 @@ internal static class ImageSmoother
 		var buf1 = temp.Slice(width * 2, width);
 		var t = src[..width];
 		t.CopyTo(buf0);
-		t = src.Slice(width, width);
+		t = src.Slice(stride, width);
 		t.CopyTo(buf1);
 
 		var offset = 0;
