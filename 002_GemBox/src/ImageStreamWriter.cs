@@ -192,11 +192,11 @@ internal sealed class ImageStreamWriter : ImageExporter
         else if (pixelWidth.HasValue)
         {
             width = pixelWidth.Value;
-            height = (int) System.Math.Floor(size.GetHeight() * dpiY / 72d);
+            height = (int) System.Math.Floor(size.GetHeight() * pixelWidth.Value / size.GetWidth() * dpiY / dpiX);
         }
         else if (pixelHeight.HasValue)
         {
-            width = (int) System.Math.Floor(size.GetWidth() * dpiX / 72d);
+            width = (int) System.Math.Floor(size.GetWidth() * pixelHeight.Value / size.GetHeight() * dpiX / dpiY);
             height = pixelHeight.Value;
         }
         else
