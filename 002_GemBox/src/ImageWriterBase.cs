@@ -23,8 +23,8 @@ internal abstract class ImageWriterBase : PdfWriterBase2
         var pageSize = document.GetPage(pageIndex);
         return new SKRect(
             (float)margins.GetLeft(), (float)margins.GetTop(),
-            (float)(pageSize.GetWidth() - (margins.GetLeft() + margins.GetRight())),
-            (float)(pageSize.GetHeight() - (margins.GetTop() + margins.GetBottom())));
+            (float)(pageSize.GetWidth() - margins.GetRight()),
+            (float)(pageSize.GetHeight() - margins.GetBottom()));
     }
 
     protected static SKPicture RecordPicture(IDocumentModel document, int pageIndex, object state)
