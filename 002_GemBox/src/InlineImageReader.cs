@@ -188,7 +188,7 @@ internal sealed class InlineImageReader : PdfParserBase
 		}
 
 		// Operators that the dispatcher does not handle are passed to the writer by name. Operand
-		// positions are cleared either way, even when WriteOperator(string) pushed a literal.
+		// positions are cleared after an operation, but kept when WriteOperator() pushed a literal.
 		if (!OperatorDispatch.TryApplyOperator(writer, pdfOperator, operands))
 		{
 			if ((int)pdfOperator > 0)
@@ -198,6 +198,7 @@ internal sealed class InlineImageReader : PdfParserBase
 			else
 			{
 				WriteOperator();
+				return;
 			}
 		}
 
@@ -352,7 +353,8 @@ internal sealed class InlineImageReader : PdfParserBase
 				if (Peek() != 'I')
 				{
 					data.WriteByte((byte)'E');
-					data.WriteByte((byte)Read());
+					if (Peek() != 'E')
+						data.WriteByte((byte)Read());
 
 					continue;
 				}
@@ -455,6 +457,7 @@ internal sealed class InlineImageReader : PdfParserBase
 		else
 		{
 			WriteOperation(name);
+			operands.Clear();
 		}
 	}
 
