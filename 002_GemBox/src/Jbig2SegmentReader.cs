@@ -49,6 +49,11 @@ internal sealed class Jbig2SegmentReader
     private int declaredLength = -1;
 
     /// <summary>
+    /// The data length read from the last segment header.
+    /// </summary>
+    private int lastDataLength;
+
+    /// <summary>
     /// The segments in the order they were read.
     /// </summary>
     private System.Collections.Generic.List<GeneratorBase> segments = new System.Collections.Generic.List<GeneratorBase>();
@@ -289,6 +294,12 @@ internal sealed class Jbig2SegmentReader
                     segment = new ItemRepeater(this);
                     segment.lkz(header);
                     break;
+                default:
+                    if (!randomAccess)
+                    {
+                        reader.awsp(lastDataLength);
+                    }
+                    continue;
             }
 
             if (!randomAccess)
@@ -527,6 +538,7 @@ internal sealed class Jbig2SegmentReader
         reader.awsm(buffer);
         int length = IndexMath.nfm(buffer);
         header.SetCount(length);
+        lastDataLength = length;
         if (DebugEnabled)
         {
             System.Console.WriteLine(ResourceStrings.ResolveString(1898386165) + length);
