@@ -149,14 +149,14 @@ internal sealed class LevelMeter
     /// <summary>
     /// Raises the peak to the largest absolute value among elements 1, 2 and 4; elements 0 and 3
     /// are ignored, so the span needs at least five entries. The peak never drops here, so a caller
-    /// must reset it with SetPeakLevel. Math.Abs throws on short.MinValue only for int, not short,
+    /// must reset it with SetPeakLevel. Each sample is widened to int before Math.Abs,
     /// so -32768 becomes 32768.
     /// </summary>
     public void UpdatePeak(Span<short> values)
     {
-        int first = Math.Abs(values[1]);
-        int second = Math.Abs(values[2]);
-        int third = Math.Abs(values[4]);
+        int first = Math.Abs((int)values[1]);
+        int second = Math.Abs((int)values[2]);
+        int third = Math.Abs((int)values[4]);
         int max = second > first ? second : first;
         max = third > max ? third : max;
         // Strict comparison keeps the stored peak when a new sample only equals it.
