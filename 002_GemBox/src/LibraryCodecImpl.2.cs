@@ -164,7 +164,7 @@ internal sealed partial class LibraryCodecImpl : ImageCodecBase {
             // Empty options decode the whole frame. Otherwise the requested region is passed as a
             // subset.
             if (!options.IsEmpty()) {
-                sKCodecOptions.Subset = new SkiaSharp.SKRectI(options.GetX(), options.GetY(), options.GetX() + options.GetWidth() - 1, options.GetY() + options.GetHeight() - 1);
+                sKCodecOptions.Subset = new SkiaSharp.SKRectI(options.GetX(), options.GetY(), options.GetX() + options.GetWidth(), options.GetY() + options.GetHeight());
             }
             // Frame 0 keeps the options' default frame index.
             if (frameIndex != 0) {
