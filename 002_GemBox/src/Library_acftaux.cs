@@ -77,7 +77,7 @@ internal sealed partial class TextDecorationRenderer : TextRunBase2, IDrawableEl
 	protected override void AddSegment(in Rect2 _) { 
 		for(int i = 0; i < GetDrawCommands( ).Count; ++ i)  {
 			ItemState fib = GetDrawCommands( )[i];
-			if(follows_path_)
+			if(follows_path_ || !fib.IsVisible( ))
 				fib.GetSamples( ).Dispose();
 			else if(fib.IsVisible( )&& global_pattern_cache_global )
 				global_pattern_cache_other.Release( fib.GetSamples( ) );
