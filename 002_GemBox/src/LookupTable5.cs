@@ -82,7 +82,7 @@ internal sealed class LookupTable5:StructureBase
         writer.Write(BaseIndex());
         // A stored count of zero or less is replaced by the entry array's length, or 0 when there
         // is no array.
-        writer.Write(EntryCount()>0?EntryCount():Entries()!=null?Entries().Length:0);
+        writer.Write((System.Int16)(EntryCount()>0?EntryCount():Entries()!=null?Entries().Length:0));
         writer.Write(GroupCount());
         BinaryWriterExtensions.WriteItem<BoundsRecord>(writer,SubHeader());
         if (Entries()!=null)
