@@ -111,9 +111,17 @@ internal sealed class Lut8Transform : ElementBase, IEquatable<Lut8Transform>
 
 	public override int GetHashCode()
 	{
-		// The arrays are hashed by reference, so equal transforms built from separate arrays can
-		// hash differently.
-		return HashCode.Combine(GetTagType(), GetMatrix(), GetInputChannels(), GetConnectionSpace(), GetOutputChannels());
+		// The arrays are hashed element by element, so equal transforms built from separate arrays
+		// hash alike.
+		var hash = new HashCode();
+		hash.Add(GetTagType());
+		hash.Add(GetMatrix());
+		foreach (var channel in GetInputChannels())
+			hash.Add(channel);
+		hash.Add(GetConnectionSpace());
+		foreach (var channel in GetOutputChannels())
+			hash.Add(channel);
+		return hash.ToHashCode();
 	}
 
 	/// <summary>
