@@ -220,7 +220,7 @@ internal sealed class NameTableRecord : ReservedBase
                         name = reader.lbc(length, Encoding.ASCII);
                     }
 
-                    names[i] = new CodeName(nameIndex, name);
+                    names[i] = new CodeName((ushort)i, name);
                 }
             }
             else if (version > 3)
