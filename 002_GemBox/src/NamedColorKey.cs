@@ -81,7 +81,17 @@ internal readonly struct NamedColorKey : System.IEquatable<NamedColorKey>
     /// <inheritdoc />
     public override int GetHashCode()
     {
-        return System.HashCode.Combine(GetName(), GetFirstTriple(), GetSecondTriple());
+        var hash = new System.HashCode();
+        hash.Add(GetName());
+        foreach (ushort value in System.MemoryExtensions.AsSpan(GetFirstTriple()))
+        {
+            hash.Add(value);
+        }
+        foreach (ushort value in System.MemoryExtensions.AsSpan(GetSecondTriple()))
+        {
+            hash.Add(value);
+        }
+        return hash.ToHashCode();
     }
 
     /// <inheritdoc/>
