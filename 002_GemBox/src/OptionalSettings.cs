@@ -20,12 +20,13 @@ internal sealed partial class OptionalSettings : CloneableBase
     }
 
     /// <summary>
-    /// Copy constructor used by the clone method; it copies every option except the secondary one,
-    /// so a clone starts with that option unset.
+    /// Copy constructor used by the clone method; it copies every option,
+    /// so a clone matches the original.
     /// </summary>
     private OptionalSettings(OptionalSettings other) : this()
     {
         SetPrimaryOption(other.GetPrimaryOption());
+        SetSecondaryOption(other.GetSecondaryOption());
         SetTertiaryOption(other.GetTertiaryOption());
         SetQuaternaryOption(other.GetQuaternaryOption());
         SetQuinaryOption(other.GetQuinaryOption());
