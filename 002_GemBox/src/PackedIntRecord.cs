@@ -19,9 +19,9 @@ internal sealed class PackedIntRecord : TaggedRecord {
     /// Initializes a new instance of the <see cref="PackedIntRecord"/> class.
     /// </summary>
     protected internal PackedIntRecord(int tag, byte[] data, int offset, int length)  : base(tag, data, offset, offset + 8) {
-        // Fields are read in 4-byte steps from offset, e.g. offset 10 gives reads at 10 and 14.
+        // Fields are read in 4-byte steps from offset, e.g. offset 10 gives reads at 10, 14 and 18.
         FirstValue = BinaryRecordBase.alaa(data, offset);
         SecondValue = BinaryRecordBase.alaa(data, offset + 4);
-        ThirdValue = BinaryRecordBase.alaa(data, offset + 4);
+        ThirdValue = BinaryRecordBase.alaa(data, offset + 8);
     }
 }
