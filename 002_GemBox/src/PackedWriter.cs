@@ -35,9 +35,9 @@ internal readonly struct PackedWriter
     public void WriteInt16(short value) => data.WriteInt16(value);
 
     /// <summary>
-    /// Calls WriteInt24 on the buffer, unlike the other 32-bit writers, which call WriteInt32.
+    /// Calls WriteInt32 on the buffer, like the other 32-bit writers.
     /// </summary>
-    public void WriteInt32(int value) => data.WriteInt24(value);
+    public void WriteInt32(int value) => data.WriteInt32(value);
 
     /// <summary>
     /// The unsigned value is reinterpreted bit for bit, so 0xFFFFFFFF is written as -1.
