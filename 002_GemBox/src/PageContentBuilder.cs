@@ -454,12 +454,12 @@ internal sealed class PageContentBuilder : ContentWriterBase, ContentWriter, IDi
 		{
 			var array = (PdfArray)textAdjustment;
 
-			if (array.Count == 1)
+			if (array.Count == 1 && array[0] is PdfNumber number)
 			{
 				var textState = settings.GetGlyphs();
 				// Adjustments are in thousandths of text space, so -250 at size 12 moves by 3
 				// units.
-				double tx = -((PdfNumber)array[0]).Value * textState.GetFontSize() * 0.001;
+				double tx = -number.Value * textState.GetFontSize() * 0.001;
 
 				// Vertical fonts move along y, without horizontal scaling.
 				if (textState.GetFont().HasVerticalMetrics())
