@@ -382,18 +382,19 @@ sealed class PageImageSource : ImageSourceBase2
 
 			// Stretches the drawing non-uniformly to the target size. The smaller axis factor is
 			// reported as scale, which Convert uses to choose the smoothing path.
-			bool needsRescale = size != bounds.Size;
+			bool needsRescale = size != linearTransform.Size || linearTransform.X != 0 || linearTransform.Y != 0;
 			if (needsRescale)
 			{
 				var oldDrawing = result.Drawing;
 				using var dc = result.RenderOpen();
 
-				double xScale = size.Width / bounds.Width;
-				double yScale = size.Height / bounds.Height;
+				double xScale = size.Width / linearTransform.Width;
+				double yScale = size.Height / linearTransform.Height;
 
 				scale = Math.Min(xScale, yScale);
 
 				dc.PushTransform(new ScaleTransform(xScale, yScale));
+				dc.PushTransform(new TranslateTransform(-linearTransform.X, -linearTransform.Y));
 				DrawingFlattener.DrawFlattened(dc, oldDrawing, true);
 			}
 			else
