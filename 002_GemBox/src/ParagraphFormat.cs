@@ -55,6 +55,7 @@ internal sealed class ParagraphFormat : IEquatable<ParagraphFormat>
     private void SetFlowDirection(BidiDirection value)
     {
         flowDirection = value;
+        paragraphProperties = null;
     }
 
     public TextAlign GetAlignment()
@@ -65,6 +66,7 @@ internal sealed class ParagraphFormat : IEquatable<ParagraphFormat>
     private void SetAlignment(TextAlign value)
     {
         alignment = value;
+        paragraphProperties = null;
     }
 
     public double GetIndent()
@@ -75,6 +77,7 @@ internal sealed class ParagraphFormat : IEquatable<ParagraphFormat>
     private void SetIndent(double value)
     {
         indent = value;
+        paragraphProperties = null;
     }
 
     public double GetLineHeight()
@@ -85,15 +88,17 @@ internal sealed class ParagraphFormat : IEquatable<ParagraphFormat>
     private void SetLineHeight(double value)
     {
         lineHeight = value;
+        paragraphProperties = null;
     }
 
     /// <summary>
-    /// Replaces run and paragraph settings together. The cached paragraphProperties is not cleared
+    /// Replaces run and paragraph settings together. The cached paragraphProperties is cleared
     /// here.
     /// </summary>
     internal void Update(Element2 element, double fontSize, LanguageTag language, Brush4 brush, FontCategory2 category, DecorationLine underline, DecorationLine strikethrough, BidiDirection flowDirection, TextAlign alignment, double indent, double lineHeight)
     {
         GetRunInfo().rmn(element, fontSize, language, brush, category, underline, strikethrough);
+        paragraphProperties = null;
         SetFlowDirection(flowDirection);
         SetAlignment(alignment);
         SetIndent(indent);
@@ -102,7 +107,7 @@ internal sealed class ParagraphFormat : IEquatable<ParagraphFormat>
 
     /// <summary>
     /// Returns true only when the value actually changes, so callers can detect a change. The
-    /// cached properties are not rebuilt.
+    /// cached properties are rebuilt on next use.
     /// </summary>
     internal bool TrySetFlowDirection(BidiDirection value)
     {
@@ -181,7 +186,7 @@ internal sealed class ParagraphFormat : IEquatable<ParagraphFormat>
 
     /// <summary>
     /// Built on first call and then cached. Later calls ignore their content and fontSize arguments
-    /// and any later setting changes.
+    /// until a setting changes.
     /// </summary>
     public TextParagraphProperties CreateParagraphProperties(TextContent2 content, double fontSize)
     {
