@@ -41,12 +41,12 @@ internal static class PathBoolean
         if (polygons != null)
             tracer.aotm(polygons);
 
-        // The out variables are reused; any polygons split from the second path are not passed to
-        // the tracer here.
+        // The out variables are reused; the polygons split from the second path are passed to the
+        // tracer when it yields no polylines.
         builder.SplitPath(second, out polylines, out polygons);
 
-        // Assumes the second path always yields polylines; a null here is passed straight through.
-        tracer.aotn(polylines!);
+        // A second path with only closed subpaths yields polygons instead of polylines.
+        tracer.aotn((polylines ?? polygons)!);
 
         TextLineList result1 = new(0), result2 = new(0);
 
