@@ -68,7 +68,13 @@ internal sealed class PathData2 : RecordBase, IEquatable<PathData2>
             while (queue.Count > 0)
             {
                 SegmentHeader header = new SegmentHeader(StreamExtensions5.ReadUInt16(stream));
-                AddSegment(queue, builder, header.segment);
+                int remaining = header.SegmentCount;
+                do
+                {
+                    AddSegment(queue, builder, header.segment);
+                    remaining -= header.segment.SegmentType == PathSegmentType.Bezier ? 3 : 1;
+                }
+                while (remaining > 0 && queue.Count > 0);
             }
         }
         else
