@@ -148,7 +148,7 @@ internal static partial class PdfArrayExtensions {
                         if (i) {
                             // With 0xAB, 0xCD, 0xEF this gives 0xD << 8 | 0xEF = 0xDEF for the
                             // second sample.
-                            yield return (g & 15u) << 4 | h;
+                            yield return (g & 15u) << 8 | h;
                         }
                     }
                     break;
