@@ -1314,7 +1314,7 @@ internal partial class PdfContentRenderer : DrawingContext3 {
 		private PreciseRect bounds;
 
 		public RectangleBounds(PdfRectangle rectangle, in PdfMatrix transform) {
-			bounds = default;
+			bounds = PreciseRect.Invalid;
 			this.rectangle = rectangle;
 			this.transform = transform;
 		}
