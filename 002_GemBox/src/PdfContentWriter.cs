@@ -463,10 +463,10 @@ internal abstract class PdfContentWriter : System.IDisposable {
 						default:
 							// Octal code.
 							int octalCode = b & 7;
-							if (octalCode > 0) {
+							if (b > 0) {
 								b >>= 3;
 								int octalCode1 = b & 7;
-								if (octalCode1 > 0) {
+								if (b > 0) {
 									b >>= 3;
 									int octalCode2 = b & 7;
 									if (octalCode2 > 0) {
