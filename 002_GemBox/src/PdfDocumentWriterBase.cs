@@ -98,9 +98,8 @@ internal abstract class PdfDocumentWriterBase : PdfWriterBase
 
 		if (updateDates)
 		{
-			// Saving stamps the save time as the creation date and clears the modification date.
-			info.CreationDate = this.GetSaveTime();
-			info.ModificationDate = null;
+			// Saving stamps the save time as the modification date and keeps the creation date.
+			info.ModificationDate = this.GetSaveTime();
 		}
 
 		// Objects are collected after the base preparation, so the traversal sees the trailer as
