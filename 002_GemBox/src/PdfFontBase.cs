@@ -471,8 +471,8 @@ internal abstract partial class PdfFontBase : PdfBasicFont
 				{
 					return StandardFontMetrics.GetFontMetrics(standardFont).GetEncoding();
 				}
-				// This assumes a descriptor exists; GetFontDescriptor may return null here.
-				if (FontFlags.IsSymbolic(GetFontDescriptor().GetFontFlags()))
+				// A font with no descriptor is treated as non-symbolic.
+				if (GetFontDescriptor() != null && FontFlags.IsSymbolic(GetFontDescriptor().GetFontFlags()))
 				{
 					return null;
 				}
@@ -484,7 +484,7 @@ internal abstract partial class PdfFontBase : PdfBasicFont
 			{
 				return GetEncodingSource();
 			}
-			if (FontFlags.IsSymbolic(GetFontDescriptor().GetFontFlags()))
+			if (GetFontDescriptor() != null && FontFlags.IsSymbolic(GetFontDescriptor().GetFontFlags()))
 			{
 				return null;
 			}
