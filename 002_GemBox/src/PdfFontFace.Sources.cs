@@ -8,7 +8,7 @@ using GemBox.Pdf.Content.Text;
 internal static class FontResolver
 {
 	private static readonly Regex separatorRegex = RegexFactory.Create(@"\s+|[,-]", RegexOptions.None);
-	private static readonly Regex wordStartRegex = RegexFactory.Create(@"(?<=^|,|\s-)[\p{L}\p{M}]", RegexOptions.None);
+	private static readonly Regex wordStartRegex = RegexFactory.Create(@"(?<=^|,|\s|-)[\p{L}\p{M}]", RegexOptions.None);
 
 	/// <summary>
 	/// Lookup goes from most to least exact: name plus simulation, then the bare name, then a
@@ -37,10 +37,10 @@ internal static class FontResolver
 		// three were given, the values are used as passed.
 		if (familyName == null || weight == null || stretch == null)
 		{
-			name = separatorRegex.Replace(name, string.Empty);
-			// Each word start gets a "*" prefix after separators are removed, so "Times New Roman"
+			// Each word start gets a "*" prefix before separators are removed, so "Times New Roman"
 			// becomes "*Times*New*Roman".
 			name = wordStartRegex.Replace(name, match => "*" + match.Value);
+			name = separatorRegex.Replace(name, string.Empty);
 			// Without an explicit style, italic simulation asks for style 1 and no simulation asks
 			// for 0; weight falls back the same way to 700 or 400.
 			var requestedStyle = new FontStyle2(style.HasValue ? (int)style.Value : ((simulation & FontSimulation.ItalicSimulation) == 0 ? 0 : 1));
