@@ -121,7 +121,7 @@ internal sealed partial class PdfImageDecoder : RasterImageFrame, IDisposable
             if (softMask == null)
                 otherMaskBitsPerComponent = (explicitMask != null || colorKey != null) ? 8 : 0;
             else
-                otherMaskBitsPerComponent = softMask.BitsPerComponent.Value;
+                otherMaskBitsPerComponent = softMask.BitsPerComponent ?? 8;
 
             int componentCountWithMask = (this.colorSpace?.__nc0bcf78b3f6c508c0e268eab() ?? 4) + (otherMaskBitsPerComponent > 0 ? 1 : 0);
             int bufferStride = (Math.Max(this.bitsPerComponent, otherMaskBitsPerComponent) + 7) / 8;
