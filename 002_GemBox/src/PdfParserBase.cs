@@ -671,7 +671,8 @@ internal abstract partial class PdfParserBase : IDisposable
                     // After '#' without two hex digits, the '#' is kept as a literal byte. The
                     // stream steps back one byte so the character read after '#' is parsed again
                     // by the main loop.
-                    this.source.Seek(this.source.GetPosition() - 1L);
+                    if (temp >= 0)
+                        this.source.Seek(this.source.GetPosition() - 1L);
                     break;
                 }
 
