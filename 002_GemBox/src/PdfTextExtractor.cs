@@ -23,6 +23,7 @@ internal sealed class PdfTextExtractor
     /// span began.
     /// </summary>
     private int tagSuspectMarkLength = -1;
+    private int hiddenTagSuspectDepth;
     private double lastXMax;
     /// <summary>
     /// Starts at double.MaxValue so the first Math.Min always picks the current run's space width.
@@ -108,7 +109,7 @@ internal sealed class PdfTextExtractor
             // The gap test needs text on both sides of the join, neither side a special character,
             // and no open hidden span. The first run and anything inside hidden text are never
             // split.
-            if (length > 0 && !TextCharacters.IsSpecialChar(stringBuilder[length - 1]) && !TextCharacters.IsSpecialChar(stringBuilder[length]) &&
+            if (length > 0 && stringBuilder.Length > length && !TextCharacters.IsSpecialChar(stringBuilder[length - 1]) && !TextCharacters.IsSpecialChar(stringBuilder[length]) &&
                 tagSuspectMarkLength < 0)
             {
                 // Using min between the previous and the current width to estimate the space size.
@@ -204,7 +205,7 @@ internal sealed class PdfTextExtractor
                     case PdfContentMarkTagRole.TagSuspect:
                         // Only the first hidden tag-suspect start records a position; nested ones
                         // leave it unchanged.
-                        if (tagSuspectMarkLength < 0 && content.Properties.IsHidden())
+                        if (content.Properties.IsHidden() && hiddenTagSuspectDepth++ == 0)
                         {
                             tagSuspectMarkLength = stringBuilder.Length;
                         }
@@ -247,7 +248,7 @@ internal sealed class PdfTextExtractor
 
                             break;
                         case PdfContentMarkTagRole.TagSuspect:
-                            if (content.Properties.IsHidden())
+                            if (content.Properties.IsHidden() && --hiddenTagSuspectDepth == 0)
                             {
                                 // The text collected inside a hidden tag-suspect span is reversed
                                 // in place when the span closes.
