@@ -83,6 +83,8 @@ internal sealed class PenStyle : RecordBase, System.IEquatable<PenStyle>
         // 28.
         if ((GetFlags() & PenProperties.Transform) > 0)
             size += 24;
+        if ((GetFlags() & PenProperties.StartCap) > 0)
+            size += 4;
         if ((GetFlags() & PenProperties.EndCap) > 0)
             size += 4;
         if ((GetFlags() & PenProperties.Join) > 0)
@@ -153,6 +155,8 @@ internal sealed class PenStyle : RecordBase, System.IEquatable<PenStyle>
         // non-null transform.
         if ((GetFlags() & PenProperties.Transform) > 0)
             GetTransform().WriteTo(stream);
+        if ((GetFlags() & PenProperties.StartCap) > 0)
+            StreamExtensions5.WriteEnum(stream, GetStartCap());
         if ((GetFlags() & PenProperties.EndCap) > 0)
             StreamExtensions5.WriteEnum(stream, GetEndCap());
         if ((GetFlags() & PenProperties.Join) > 0)
@@ -205,7 +209,7 @@ internal sealed class PenStyle : RecordBase, System.IEquatable<PenStyle>
         builder.Append(ResourceStrings.ResolveString(1898432359));
         builder.Append(GetFlags().ToString());
         builder.Append(ResourceStrings.ResolveString(1898432399));
-        builder.Append(GetTransform().ToString());
+        builder.Append(GetTransform());
         builder.Append(ResourceStrings.ResolveString(1898432434));
         builder.Append(GetStartCap().ToString());
         builder.Append(ResourceStrings.ResolveString(1898432478));
