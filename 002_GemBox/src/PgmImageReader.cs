@@ -147,7 +147,12 @@ internal sealed class PgmImageReader : BoundedRangeBase
 	{
 		// Counts every header byte so streamOffset ends up at the start of the pixel data.
 		streamOffset++;
-		return (byte)stream.ReadByte();
+		int value = stream.ReadByte();
+		if (value < 0)
+		{
+			throw new EndOfStreamException();
+		}
+		return (byte)value;
 	}
 
 	private void CheckMagic()
