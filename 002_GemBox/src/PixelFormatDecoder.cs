@@ -124,6 +124,9 @@ internal abstract class PixelFormatDecoder<T0> : ImageDecoder3
                 }
             }
 
+            if (!convertedPaletteSucceeded)
+                throw new InvalidDataException("The frame could not be decoded.");
+
             // Only stride times height bytes are passed on, because a rented array can be longer
             // than asked for. The segment is only valid during the callback, since the array is
             // returned right after.
