@@ -141,9 +141,9 @@ internal sealed partial class PngChunkWriter : IImageEncoder2, IDisposable
 			if (settings.GetBorderStyle().HasValue && use16Bit)
 			{
 				ColorSwatch color = settings.GetBorderStyle().Value;
-				BinaryPrimitives.WriteUInt16LittleEndian(buffer, color.adet);
-				BinaryPrimitives.WriteUInt16LittleEndian(buffer.Slice(2, 2), color.adeu);
-				BinaryPrimitives.WriteUInt16LittleEndian(buffer.Slice(4, 2), color.adev);
+				BinaryPrimitives.WriteUInt16BigEndian(buffer, color.adet);
+				BinaryPrimitives.WriteUInt16BigEndian(buffer.Slice(2, 2), color.adeu);
+				BinaryPrimitives.WriteUInt16BigEndian(buffer.Slice(4, 2), color.adev);
 				WriteChunk(stream, ChunkKind.Transparency, chunkDataBuffer, 0, 6);
 				return;
 			}
@@ -164,7 +164,7 @@ internal sealed partial class PngChunkWriter : IImageEncoder2, IDisposable
 		{
 			if (settings.GetMargin().HasValue && use16Bit)
 			{
-				BinaryPrimitives.WriteUInt16LittleEndian(buffer, settings.GetMargin().Value.__nc912c6dfd966665a62d6b613());
+				BinaryPrimitives.WriteUInt16BigEndian(buffer, settings.GetMargin().Value.__nc912c6dfd966665a62d6b613());
 				WriteChunk(stream, ChunkKind.Transparency, chunkDataBuffer, 0, 2);
 				return;
 			}
