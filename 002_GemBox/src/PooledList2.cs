@@ -201,9 +201,8 @@ internal ref struct PooledList2<T>
         // _set can't be > _dataArray.Length
         if (spanLocal.Length == setLocal)
         {
-            // Doubling from a zero count asks for zero, so an empty list with a zero-length span
-            // gains no room and the later write fails.
-            int capacity = setLocal * 2;
+            // Doubling from a zero count would ask for zero, so at least 16 slots are requested.
+            int capacity = setLocal * 2 > 16 ? setLocal * 2 : 16;
             this.EnsureCapacity(capacity);
             spanLocal = this._dataSpan;
         }
@@ -407,9 +406,12 @@ internal ref struct PooledList2<T>
     /// </param>
     public void Sort(System.Collections.Generic.IComparer<T> comparer)
     {
-        // Lists still backed by a caller span are left unsorted.
+        // Lists still backed by a caller span are sorted through a temporary copy.
         if (this._dataArray == null)
         {
+            T[] temp = this.AsSpan().ToArray();
+            System.Array.Sort<T>(temp, comparer);
+            temp.AsSpan<T>().CopyTo(this._dataSpan);
             return;
         }
 
