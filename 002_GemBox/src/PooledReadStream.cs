@@ -171,9 +171,9 @@ internal sealed class PooledReadStream : System.IO.Stream
          {
             case System.IO.SeekOrigin.Begin : Position = offset ; break ;
             case System.IO.SeekOrigin.Current : Position += offset ; break ;
-            // End is computed as Length minus offset, so a positive offset moves backward from the
+            // End is computed as Length plus offset, so a negative offset moves backward from the
             // end.
-            case System.IO.SeekOrigin.End : Position = Length - offset ; break ;
+            case System.IO.SeekOrigin.End : Position = Length + offset ; break ;
         }
 
         return position ;
@@ -205,7 +205,7 @@ internal sealed class PooledReadStream : System.IO.Stream
         // Maps the target onto the current block; for example at position 100 with block offset
         // 10, a target of 95 gives offset 5.
         offset = target - position + blockPosition ;
-        return offset > -1 && offset < GetBufferSize ();
+        return blockPosition < GetBufferSize () && offset > -1 && offset < GetBufferSize ();
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
