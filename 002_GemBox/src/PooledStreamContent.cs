@@ -73,7 +73,14 @@ internal sealed class PooledStreamContent : DrawingElement, IDisposable, IEquata
             throw new InvalidDataException();
 
         var data = ArrayPool<byte>.Shared.Rent((int)rawDataLength);
-        stream.Read(data, 0, (int)length);
+        var offset = 0;
+        while (offset < (int)length)
+        {
+            var read = stream.Read(data, offset, (int)length - offset);
+            if (read == 0)
+                throw new EndOfStreamException();
+            offset += read;
+        }
         return new PooledStreamContent(kind, generation, rawX2 - 4, rawDataLength, length, data);
     }
 
@@ -132,7 +139,14 @@ internal sealed class PooledStreamContent : DrawingElement, IDisposable, IEquata
 
     public override PooledStreamContent Clone()
     {
-        return new PooledStreamContent(this);
+        var clone = new PooledStreamContent(this);
+        if (buffer != null && !released)
+        {
+            var copy = ArrayPool<byte>.Shared.Rent(buffer.Length);
+            Buffer.BlockCopy(buffer, 0, copy, 0, buffer.Length);
+            clone.SetData(copy);
+        }
+        return clone;
     }
 
     public void Deconstruct(out ElementKind kind, out ushort generation, out uint rawX2, out uint length, out uint objectsStreamOffset, out byte[] data)
