@@ -111,17 +111,21 @@ internal sealed class PostScriptCalculatorCompiler : IOperationVisitor
     private void ILProcessTemporaryOperandStack()
     {
         if (this.operandStackLocal is null)
-        {
             this.operandStackLocal = this.il.DeclareLocal(typeof(PdfPostScriptCalculatorOperandStack));
 
-            this.il.Emit(OpCodes.Newobj, PdfPostScriptCalculatorOperandStack.OperandStackMethods.DefaultConstructor);
-            this.il.Emit(OpCodes.Stloc, this.operandStackLocal);
-        }
-        else
-        {
-            this.il.Emit(OpCodes.Ldloc, this.operandStackLocal);
-            this.il.Emit(OpCodes.Call, PdfPostScriptCalculatorOperandStack.OperandStackMethods.ClearMethod);
-        }
+        Label clearLabel = this.il.DefineLabel();
+        Label endLabel = this.il.DefineLabel();
+        this.il.Emit(OpCodes.Ldloc, this.operandStackLocal);
+        this.il.Emit(OpCodes.Brtrue, clearLabel);
+
+        this.il.Emit(OpCodes.Newobj, PdfPostScriptCalculatorOperandStack.OperandStackMethods.DefaultConstructor);
+        this.il.Emit(OpCodes.Stloc, this.operandStackLocal);
+        this.il.Emit(OpCodes.Br, endLabel);
+
+        this.il.MarkLabel(clearLabel);
+        this.il.Emit(OpCodes.Ldloc, this.operandStackLocal);
+        this.il.Emit(OpCodes.Call, PdfPostScriptCalculatorOperandStack.OperandStackMethods.ClearMethod);
+        this.il.MarkLabel(endLabel);
     }
 
     /// <summary>
