@@ -63,9 +63,12 @@ internal sealed class ProfileSequence : ElementBase, IEquatable<ProfileSequence>
 
 	public override int GetHashCode()
 	{
-		// Hashes the array reference rather than its contents, so two equal sequences with
-		// different arrays can hash differently.
-		return HashCode.Combine(this.GetTagType(), this.GetItems());
+		// Hashes the array contents in order, so equal sequences hash alike.
+		var hash = new HashCode();
+		hash.Add(this.GetTagType());
+		foreach (var item in this.GetItems())
+			hash.Add(item);
+		return hash.ToHashCode();
 	}
 
 #endregion
