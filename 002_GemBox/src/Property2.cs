@@ -332,7 +332,7 @@ readonly struct Property2
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(familyName.GetHashCode(), (int)fontSimulations);
+        return HashCode.Combine(StringComparer.OrdinalIgnoreCase.GetHashCode(familyName), (int)fontSimulations);
     }
 
     public override string ToString()
