@@ -199,19 +199,19 @@ internal abstract class RasterImageFrame
 
 		public void Dispose()
 		{
-			this.pixelBuffer.Dispose();
+			this.pixelBuffer?.Dispose();
 		}
 
 		public override void ReadPixels(Action<ArraySegment<byte>> callback, PixelFormat3 format = PixelFormat3.Default, PixelConverter2 alphaFilter = null, DecodeOptions bounds = default(DecodeOptions), ArrayPool<byte> pool = null)
 		{
-			ArraySegment<byte> source = this.pixelBuffer.bqvr;
+			ArraySegment<byte> source = (this.pixelBuffer != null) ? this.pixelBuffer.bqvr : default(ArraySegment<byte>);
 			PixelConverter2 converter = PixelConverter2.muz(PixelConverter2.muy(this.GetPixelFormat(), format), alphaFilter);
 			// With no conversion and no crop, the stored pixels are handed over directly, with no
 			// copy and no rental.
 			bool flag = converter == null && bounds.vyf();
 			if (flag)
 			{
-				callback(this.pixelBuffer.bqvr);
+				callback(source);
 			}
 			else
 			{
