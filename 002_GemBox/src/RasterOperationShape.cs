@@ -142,9 +142,9 @@ internal sealed partial class RasterOperationShape : Box {
                 int width = Math.Abs(GetWidth());
                 int height = Math.Abs(GetHeight());
                 graphics.GetCanvas().Push();
-                // The scale centre is (width/2, height/2) only, with no X/Y origin added. For
-                // example, width -10 and height 4 mirrors around (5, 2).
-                graphics.GetCanvas().PrependTransform(Matrix3x2.CreateScale(signX, signY, new Vector2(width / 2f, height / 2f)));
+                // The scale centre is (X + width/2, Y + height/2). For example, X 0, Y 0,
+                // width -10 and height 4 mirrors around (5, 2).
+                graphics.GetCanvas().PrependTransform(Matrix3x2.CreateScale(signX, signY, new Vector2(GetX() + width / 2f, GetY() + height / 2f)));
                 graphics.GetCanvas().DrawRectangle(graphics.GetFillStyle(), default(Stroke), new PreciseRect(GetX(), GetY(), width, height));
                 graphics.GetCanvas().Pop();
             }
