@@ -411,9 +411,9 @@ internal sealed partial class RenderCache : DrawingSurfaceBase, IDisposable
 
         DecorationEffect? pen;
 
-        // Pens with solid paint are cached by stroke alone, ignoring matrix and pageTransform; the
-        // first pen built for a stroke is returned for every later transform.
-        if (stroke.GetPaint().GetColorSpace().IsSolid())
+        // Pens with solid paint and an identity page transform are cached by stroke alone,
+        // ignoring matrix; the first pen built for such a stroke is returned for every later matrix.
+        if (stroke.GetPaint().GetColorSpace().IsSolid() && pageTransform.IsIdentity)
         {
             absolutePenCache ??= new Dictionary<Stroke, DecorationEffect>(16);
 
