@@ -77,6 +77,9 @@ internal abstract class RenderedItem
             return 0;
 
         var metrics = lastItem.Metrics();
+        if (metrics.qjm() is null)
+            return 0;
+
         return metrics.qjm().__n0e34baca6f5bb7676b357ab8() + metrics.qjm().__nfbd340a5b52a96b852d09a12() + (metrics.qje() + metrics.qji());
     }
 
