@@ -131,8 +131,15 @@ internal sealed partial class ResamplingStage<TPixel> : AccumulatingStage<TPixel
 					int maxX = Float.GetFloorInt32Value(radiusX, sourceX, left, right);
 
 					// When the clamped window is empty, the buffer keeps the converted pixel from
-					// this row.
-					if (maxY < minY || maxX < minX) continue;
+					// this row, premultiplied to match the row-wide unpremultiply below.
+					if (maxY < minY || maxX < minX) {
+						Vector4 kept = buffer[x];
+						float alpha = kept.W;
+						kept *= alpha;
+						kept.W = alpha;
+						buffer[x] = kept;
+						continue;
+					}
 
 					Vector4 sum = Vector4.Zero;
 
