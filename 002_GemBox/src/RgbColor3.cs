@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// A colour record stored as three bytes plus one reserved byte.
 /// </summary>
-[LayoutAttribute(Size = 12)]
+[LayoutAttribute(Size = 4)]
 internal sealed class RgbColor3 : StructureBase
 {
 	private byte red;
