@@ -113,7 +113,7 @@ partial class LibraryCodecImpl
 
 			if (desValue != srcValue)
 			{
-				int desRowBytes = PixelFormatExtensions.ComputeStride(srcValue.ColorType.GetBytesPerPixel() * 8, imageInfo.Width);
+				int desRowBytes = PixelFormatExtensions.ComputeStride(desValue.ColorType.GetBytesPerPixel() * 8, imageInfo.Width);
 
 				using var desX = PinnedBuffer.Pin(new byte[desRowBytes * imageInfo.Height], 0, out nint desData);
 
