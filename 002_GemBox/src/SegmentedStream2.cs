@@ -28,6 +28,7 @@ internal sealed class SegmentedStream2 : ReadOnlyStream {
                     remaining = -1L;
                     break;
                 }
+                continue;
             }
             int toRead = (int)System.Math.Min((long)count, remaining);
             int read = aGuJKjyjl4hzmUl4d8().Read(buffer, offset, toRead);
@@ -44,7 +45,7 @@ internal sealed class SegmentedStream2 : ReadOnlyStream {
         return requested - count;
     }
     public override int ReadByte() {
-        if (remaining <= 0L) {
+        while (remaining <= 0L) {
             if (remaining == 0L) {
                 if (MoveToNextSegment()) {
                     remaining = -1L;
