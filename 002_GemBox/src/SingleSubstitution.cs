@@ -111,7 +111,8 @@ internal sealed class SingleSubstitution : GlyphLookup2
 
 	/// <summary>
 	/// The caller's own buffer is kept and is grown to at least pitch*channels elements. Adjust
-	/// only supplies the geometry, and then the offset is reset to 0 and the stride to pitch.
+	/// supplies the geometry and the samples, which are copied into the buffer row by row, and
+	/// then the offset is reset to 0 and the stride to pitch.
 	/// </summary>
 	public override PixelFormat4 Position(PixelFormat4 block, int component)
 	{
@@ -140,6 +141,11 @@ internal sealed class SingleSubstitution : GlyphLookup2
 		}
 		}
 		block = Adjust(block, component);
+		object reconstructedData = block.GetValue();
+		for (int line = block.channels - 1; line >= 0; line--)
+		{
+			Array.Copy((Array)reconstructedData, block.precision + line * block.offset, (Array)buffer, line * block.pitch, block.pitch);
+		}
 		block.SetValue(buffer);
 		block.precision = 0;
 		block.offset = block.pitch;
