@@ -121,9 +121,10 @@ internal readonly struct Slice2<T> :
     void IList<T>.RemoveAt(int index) => throw new NotSupportedException();
 
     int IList<T>.IndexOf(T item) {
-        // Array.IndexOf returns an index into the backing array, not into the slice, and returns
-        // -1 when the item is not found.
-        return Array.IndexOf(source.bbpz(), item, start, length);
+        // Array.IndexOf returns an index into the backing array, not into the slice, so it is
+        // shifted back by start. -1 is returned when the item is not found.
+        int index = Array.IndexOf(source.bbpz(), item, start, length);
+        return index >= 0 ? index - start : -1;
     }
 
     void ICollection<T>.Add(T item) => throw new NotSupportedException();
