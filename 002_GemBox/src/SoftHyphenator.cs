@@ -49,7 +49,7 @@ internal sealed class SoftHyphenator
 	public SoftHyphenator()
 		=> _maximumWidth = 0x12;
 
-	private static readonly Regex WordPattern = new(@"\S+", RegexOptions.None);
+	private static readonly Regex WordPattern = new(@"\u00AD", RegexOptions.None);
 
 	private static readonly char[] HyphenChars = { '-', '\u00AD' };
 
@@ -85,8 +85,8 @@ internal sealed class SoftHyphenator
 			_removedPositions!.Clear();
 
 			var text = _text.ToString();
-			// Every non-whitespace run is dropped from the text passed to the hyphenator, and its
-			// start index is recorded so positions can be mapped back to the full text.
+			// Every existing soft hyphen is dropped from the text passed to the hyphenator, and its
+			// index is recorded so positions can be mapped back to the full text.
 			text = WordPattern.Replace(text, (Match match) =>
 			{
 				_removedPositions.Add(match.Index);
