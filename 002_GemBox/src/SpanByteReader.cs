@@ -53,8 +53,8 @@ internal ref struct SpanByteReader
 	}
 
 	/// <summary>
-	/// Signed 16.16 fixed point: 00 01 80 00 gives 1 + 0x8000 as a signed short, which is 1 - 0.5 =
-	/// 0.5.
+	/// Signed 16.16 fixed point: 00 01 80 00 gives 1 + 0x8000 as an unsigned fraction, which is 1 + 0.5 =
+	/// 1.5.
 	/// </summary>
 	public float ReadFixedPoint()
 	{
@@ -66,7 +66,7 @@ internal ref struct SpanByteReader
 		SetPosition(GetPosition() + 4);
 
 		var integerPart = (short) (integerHigh << 8 | integerLow);
-		var fractionPart = (short) (fractionHigh << 8 | fractionLow) / 65536.0f;
+		var fractionPart = (ushort) (fractionHigh << 8 | fractionLow) / 65536.0f;
 
 		return integerPart + fractionPart;
 	}
