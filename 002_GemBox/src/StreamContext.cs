@@ -208,9 +208,9 @@ internal sealed class StreamContext
 		{
 			int num = this.aGuJKjyjl4hzmUl4d8().Read(buffer, offset, count);
 			this.buffer.Write(buffer, offset, num);
-			// A short or empty read marks the end; only then is the buffer complete enough to
+			// An empty read marks the end; only then is the buffer complete enough to
 			// cache.
-			if (num < count || num == 0)
+			if (num == 0 && count > 0)
 			{
 				this.completed = true;
 			}
