@@ -250,7 +250,7 @@ internal static class StreamExtensions2
 
         // When nullTerminated is set, one more byte must be a zero; otherwise this is a mismatch
         // too.
-        if (nullTerminated && stream.ReadByte() != 0)
+        if (index < expected.Length || (nullTerminated && stream.ReadByte() != 0))
         {
             if (stream.CanSeek)
                 stream.Position = startPosition;
