@@ -99,7 +99,7 @@ internal static class StreamExtensions5
 		// Buffers up to 1024 bytes live on the stack; larger ones are heap-allocated to avoid
 		// overflowing the stack.
 		var buffer = length <= 1024 ? stackalloc byte[length] : new byte[length];
-		stream.Read(buffer);
+		stream.ReadExactly(buffer);
 
 		var result = encoding.GetString(buffer);
 
@@ -153,7 +153,7 @@ internal static class StreamExtensions5
 	{
 		if (length == 0) return [];
 		byte[] result = new byte[length];
-		stream.Read(result);
+		stream.ReadExactly(result);
 		return result;
 	}
 
