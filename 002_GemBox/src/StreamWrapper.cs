@@ -14,6 +14,8 @@ internal abstract class StreamWrapper : StreamSource
         /// </summary>
         private NonDisposingStream stream;
 
+        private bool released;
+
         internal void SetParent(StreamWrapper owner)
         {
             parent = owner;
@@ -21,7 +23,7 @@ internal abstract class StreamWrapper : StreamSource
 
         internal override bool IsCompressed()
         {
-            return true;
+            return !released;
         }
 
         /// <summary>
@@ -30,9 +32,11 @@ internal abstract class StreamWrapper : StreamSource
         /// </summary>
         internal override void SetCompressed(bool compressed)
         {
+            released = !compressed;
             if (!compressed)
             {
                 stream?.innerStream.Dispose();
+                stream = null;
                 if (parent != null)
                 {
                     parent.inner = inner;
@@ -47,6 +51,10 @@ internal abstract class StreamWrapper : StreamSource
         /// </summary>
         internal override System.IO.Stream OpenStream()
         {
+            if (released)
+            {
+                return base.OpenStream();
+            }
             if (stream == null)
             {
                 stream = new NonDisposingStream(base.OpenStream());
