@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Text;
 
 /// <summary>
@@ -129,7 +130,7 @@ internal sealed class StringMatcher : ObjectWriter
         if (!input.AsSpan().SequenceEqual(span))
         {
             string text = span.ToString();
-            if (!double.TryParse(text, out double result))
+            if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double result))
             {
                 ReportMismatch(text, input);
             }
