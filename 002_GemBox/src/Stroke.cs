@@ -409,6 +409,11 @@ internal readonly partial struct Stroke : IEquatable<Stroke>, IFormattable
             return obj is StrokeOptions other && this.Equals(other);
         }
 
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(this.Cap, this.Join, this.MiterLimit, this.Dash);
+        }
+
         public string ToString(string format, IFormatProvider provider)
         {
             return string.Format(provider, "{{{0} {1} {2} {3}}}", this.Cap, this.Join, this.MiterLimit.ToString(format, provider), this.Dash.ToString(format, provider));
