@@ -99,17 +99,16 @@ internal sealed partial class SvgDrawingContext2 : DrawingContext3 {
     }
 
     /// <summary>
-    /// A brush is writable as vector markup when it is empty or solid, a pattern with clipping or a
-    /// drawable tile, or a linear or radial gradient whose stops are all solid colors.
+    /// A brush is writable as vector markup when it is empty or solid, a pattern with a drawable
+    /// tile, or a linear or radial gradient whose stops are all solid colors.
     /// </summary>
     private static bool CanWriteBrush(Brush4 brush) {
         if (brush.jep() || brush.jeq().IsSolid()) {
             return true;
         }
         if (brush.jeq() is PatternPaint pattern) {
-            // A pattern with clipping is accepted here even though CanWritePattern may reject it.
-            // WriteBrush then falls through to the gradient cast.
-            return pattern.HasClipping() || CanWritePattern(pattern);
+            // A pattern is accepted only when its tile can be written as a visual brush.
+            return CanWritePattern(pattern);
         }
         if (!((brush.jeq() as LinearGradientBrush) is LinearGradientBrush gradient)) {
             return false;
