@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Numerics;
 using System.Xml;
 
@@ -264,7 +265,7 @@ internal sealed class SvgRewriter
 		// wrapper is not written out.
 		document.LoadXml(ResourceStrings.ResolveString(1898297375) + content + ResourceStrings.ResolveString(1898297437));
 
-		foreach (XmlElement element in document.SelectNodes(ResourceStrings.ResolveString(1898297427))!)
+		foreach (XmlElement element in document.SelectNodes(ResourceStrings.ResolveString(1898297427))!.Cast<XmlElement>().ToList())
 		{
 			if (indexContext.GetSeenKeys().Contains(element.GetAttribute(ResourceStrings.ResolveString(1898283251))))
 			{
