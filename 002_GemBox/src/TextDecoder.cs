@@ -259,8 +259,9 @@ internal abstract class TextDecoder
 			var glyphCMap = font.GetToUnicodeCMap();
 			if (glyphCMap.TryGetFirst(unicodeStr, out var length))
 			{
+				var code = unicodeStr.Slice(0, length);
 				unicodeStr = unicodeStr.Advance(length);
-				if (glyphCMap.TryGetIndex(unicodeStr, out var output))
+				if (glyphCMap.TryGetIndex(code, out var output))
 				{
 					return output;
 				}
