@@ -147,8 +147,8 @@ internal readonly struct TextDecoration
 					DecorationSegment segment = segments[i];
 					x += width;
 					width = segment.GetLength();
-					context.DrawRectangle(stroke.GetPaint(), default(Stroke), new PreciseRect(x, y, width, height));
-					context.DrawRectangle(stroke.GetPaint(), default(Stroke), new PreciseRect(x, y2, width, height));
+					context.DrawRectangle(segment.GetBrush(), default(Stroke), new PreciseRect(x, y, width, height));
+					context.DrawRectangle(segment.GetBrush(), default(Stroke), new PreciseRect(x, y2, width, height));
 				}
 			}
 			return;
