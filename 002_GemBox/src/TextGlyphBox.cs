@@ -19,6 +19,8 @@ internal abstract class TextGlyphBox {
     /// <param name="content">Text state whose font is measured.</param>
     protected TextGlyphBox(TextState content) {
         textState = content;
+        if (content.GetFont() == null)
+            return;
         FontScale = content.GetFont().GetGlyphScale();
         isVertical = content.GetFont().HasVerticalMetrics();
         // The default advance is computed once here in text space: font units times the glyph
@@ -131,7 +133,7 @@ internal abstract class TextGlyphBox {
         if (halfWidth == 0) halfWidth = descriptor.FontBoundingBox?.Width ?? 1000;
         halfWidth /= 2.0;
         rect = new PdfRect(-halfWidth,
-            rect.Bottom, halfWidth,
+            rect.Bottom, halfWidth*2,
             rect.Height);
         var lineTrm = new PdfMatrix(
             lineThickness, 0,
@@ -141,7 +143,7 @@ internal abstract class TextGlyphBox {
             rect.Left*hScaleWidth,
             rect.Bottom*hScale - lineThickness,
             rect.Width*hScaleWidth,
-            rect.Height*hScale - lineThickness,
+            rect.Height*hScale,
             out overlineQuad, out underlineQuad);
     }
 
@@ -172,7 +174,7 @@ internal abstract class TextGlyphBox {
         var font = content.GetFont();
 
         // Without a font or a measurer every glyph rectangle is empty, but the advance is still
-        // computed from the font in the base constructor.
+        // computed from the font, when there is one, in the base constructor.
         if (font == null || !useTextMeasurer)
             return new NullGlyphBox(content);
 
@@ -251,8 +253,8 @@ internal abstract class TextGlyphBox {
             bottom = ChooseExtent(descriptor?.GetDescent(),
                 fontBBox?.Bottom,
                 -0.2/FontScale)*FontScale;
-            // The fallback 500 is scaled here, while a descriptor value is stored unscaled.
-            missingWidth = font.GetFontDescriptor()?.GetMissingWidth() ?? 500*FontScale;
+            // The descriptor value, or the fallback 500, is scaled here like the other widths.
+            missingWidth = (font.GetFontDescriptor()?.GetMissingWidth() ?? 500)*FontScale;
         }
 
         private static double ChooseExtent(double? pdfTop, double? pdfBottom, double fallback) {
