@@ -360,7 +360,7 @@ internal abstract class TextLayoutBase : TextEngine
 
         foreach (var fontFamily in fontFamilyCache.Values)
         {
-            fontFamily.Dispose();
+            fontFamily?.Dispose();
         }
         fontFamilyCache.Clear();
 
