@@ -101,15 +101,15 @@ internal sealed class TextRenderer
 
         // Glyphs from the embedded face are drawn directly; otherwise every character goes through
         // the substitution path.
-        if (font.FaceEntry.IsOpenType())
+        if (faceEntry != null && faceEntry.IsOpenType() && face is CacheEntry cacheFace)
         {
             if (_vertical)
             {
-                DrawVerticalString((PdfType0Font)font, (CacheEntry)face);
+                DrawVerticalString((PdfType0Font)font, cacheFace);
                 return;
             }
 
-            DrawHorizontalString(font, (CacheEntry)face);
+            DrawHorizontalString(font, cacheFace);
             return;
         }
 
