@@ -56,6 +56,7 @@ internal sealed class TiffEncoder : StreamSourceBase
 
 			PixelWriter imageProcessor = new(imageCache.GetOptions(), FaxParameters.Ccitt, width, 1, blackIsZero ? PhotometricInterpretation.WhiteIsZero : PhotometricInterpretation.BlackIsZero);
 			length = imageProcessor.abtf(new PooledReadStream(imageCache, imageStream), length, height, imageConvertBuffer);
+			tagList[ListSearch.awqf<ImageFileDirectoryEntry, ExifTag>(tagList, ExifTag.StripByteCounts)] = new(ExifTag.StripByteCounts, length);
 		}
 
 		if (isGroup3 && badFaxLines > 0)
