@@ -82,7 +82,15 @@ internal sealed class TileGroup : ElementBase, IEquatable<TileGroup>
 
 	public override int GetHashCode()
 	{
-		return HashCode.Combine(GetKey(), GetStartX(), GetStartY(), GetElements());
+		HashCode hashCode = default;
+		hashCode.Add(GetKey());
+		hashCode.Add(GetStartX());
+		hashCode.Add(GetStartY());
+		foreach (CurveSetBase element in GetElements())
+		{
+			hashCode.Add(element);
+		}
+		return hashCode.ToHashCode();
 	}
 
 	private bool HasMismatchedChannels(CurveSetBase element)
