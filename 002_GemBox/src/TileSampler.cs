@@ -67,7 +67,7 @@ internal sealed class TileSampler<T> : TileProcessorBase<T> where T : unmanaged,
 					Int32 diff = j - image.GetWidth();
 
 					ref Vector4 imageRowPixel = ref imageRow[i];
-					T imagePixel = image[j - diff - 1, y];
+					T imagePixel = image[image.GetWidth() - diff - 1, y];
 
 					imageRowPixel = imagePixel.ToVector4();
 				}
