@@ -76,8 +76,8 @@ internal sealed class TiledLayout : ForwardingFilter, ArrayStorage, IDrawingMetr
 		{
 			ServiceLocator.GetCurrent().__ne323b0e8945535e4a4409246(1, ResourceStrings.ResolveString(1898361671) + tileOriginX.ToString() + ResourceStrings.ResolveString(1898437281) + tileOriginY.ToString() + ResourceStrings.ResolveString(1898361734));
 		}
-		tilesX = (int)System.Math.Ceiling((double)(imageOffsetX + source.GetMarginLeft()) / tileWidth);
-		tilesY = (int)System.Math.Ceiling((double)(imageOffsetY + source.GetMarginRight()) / tileHeight);
+		tilesX = (int)System.Math.Ceiling((double)(imageOffsetX + source.GetMarginLeft() - tileOriginX) / tileWidth);
+		tilesY = (int)System.Math.Ceiling((double)(imageOffsetY + source.GetMarginRight() - tileOriginY) / tileHeight);
 	}
 
 	public override int GetWidth()
