@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading;
 using Net.Pkcs11Interop.Common;
 using Net.Pkcs11Interop.HighLevelAPI;
@@ -201,7 +202,7 @@ internal sealed class Token
         {
             foreach (var privInfo in this.PrivateKeys())
             {
-                if (objects.Source().Find(pairInfo => (object)pairInfo.acri() == privInfo) is null)
+                if (!objects.Any(pairInfo => (object)pairInfo.acri() == privInfo))
                     objects.Items().Add(new EncryptionContext(privInfo));
             }
         }
