@@ -7,7 +7,7 @@ internal sealed class GaussianBlurFilter<TPixel> : ProcessorBase2<TPixel> where 
 		: base(cache, frame, processingOptions) {
 		// The kernel size is 2r + 1, always odd with a centre tap, so radius 3 gives 7 taps.
 		int size = options.GetRadius() * 2 + 1;
-		kernel = KernelFactory.CreateLaplacianKernel(size, options.GetSigma());
+		kernel = KernelFactory.CreateGaussianKernel(size, options.GetSigma());
 	}
 
 	#endregion
