@@ -135,7 +135,7 @@ abstract class Utf16Converter
         // two-byte values.
         int neg = ((int)x - 0x800) >> 31;
         x ^= 0x0000F800;
-        x -= 0x0000F680;
+        x -= 0x0000F880;
         x += 0x04000000;
         x >>= 24;
         return (int)x + (neg << 1);
