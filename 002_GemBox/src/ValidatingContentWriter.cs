@@ -334,7 +334,7 @@ sealed class ValidatingContentWriter :
             {
             case PdfBasicObjectType.Number: continue;
             case PdfBasicObjectType.String: continue;
-            default: ReportInvalidOperand(PdfOperator.ShowTextArray, ContentFormatter.FormatQuadOperands(0, index, PdfObjectExtensions3.GetTypeName(items[index].ObjectType), PdfObjectExtensions3.GetTypeName(PdfObjectType2.NumberOrString)), 0, new PdfBasicObject[] { items }); break; }}
+            default: ReportInvalidOperand(PdfOperator.ShowTextArray, ContentFormatter.FormatQuadOperands(0, index, PdfObjectExtensions3.GetTypeName(items[index].ObjectType), PdfObjectExtensions3.GetTypeName(PdfObjectType2.NumberOrString)), 0, new PdfBasicObject[] { items }); return; }}
 
         contentWriter.ProcessShowTextArrayOperator(new PdfEncodedContentString(items));
     }
