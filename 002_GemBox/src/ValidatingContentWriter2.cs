@@ -931,6 +931,7 @@ internal sealed class ValidatingContentWriter2 : IPdfContentWriter, IDisposable
                 // switches the procedure to coloured so that the operator is accepted.
                 if (isColored)
                 {
+                    contentKind = Type3ContentKind.PageDescriptionLevel;
                     writer.SetGlyphWidth(wx, wy);
                     break;
                 }
@@ -938,6 +939,7 @@ internal sealed class ValidatingContentWriter2 : IPdfContentWriter, IDisposable
                 if (fixMode == ContentFixMode.FixInvalid)
                 {
                     isColored = true;
+                    contentKind = Type3ContentKind.PageDescriptionLevel;
                     writer.SetGlyphWidth(wx, wy);
                     break;
                 }
@@ -963,6 +965,7 @@ internal sealed class ValidatingContentWriter2 : IPdfContentWriter, IDisposable
                 // refused.
                 if (!isColored)
                 {
+                    contentKind = Type3ContentKind.PageDescriptionLevel;
                     writer.SetGlyphWidthAndBox(wx, wy, llx, lly, urx, ury);
                     break;
                 }
@@ -970,6 +973,7 @@ internal sealed class ValidatingContentWriter2 : IPdfContentWriter, IDisposable
                 if (fixMode == ContentFixMode.FixInvalid)
                 {
                     isColored = false;
+                    contentKind = Type3ContentKind.PageDescriptionLevel;
                     writer.SetGlyphWidthAndBox(wx, wy, llx, lly, urx, ury);
                     break;
                 }
@@ -2160,12 +2164,12 @@ internal sealed class ValidatingContentWriter2 : IPdfContentWriter, IDisposable
     }
 
     /// <summary>
-    /// Reports the operator when the last stored decision was Report. For any other stored
-    /// decision, it queues the operator for the next flush.
+    /// Reports the operator when no path is pending or the last stored decision was Report.
+    /// Otherwise, it queues the operator for the next flush.
     /// </summary>
     private void EnqueueOrReport(PdfOperator op, PdfBasicObject[] operands)
     {
-        if (lastDecision == OperationDecision.Report)
+        if (lastDecision == OperationDecision.Report || !pathPending)
         {
             ReportInvalidPosition(op, operands);
             return;
@@ -2235,6 +2239,7 @@ internal sealed class ValidatingContentWriter2 : IPdfContentWriter, IDisposable
     /// </summary>
     private void WriteGlyphHeader()
     {
+        contentKind = Type3ContentKind.PageDescriptionLevel;
         if (isColored)
         {
             writer.SetGlyphWidth(0d, 0d);
