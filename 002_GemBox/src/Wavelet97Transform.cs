@@ -227,20 +227,20 @@ internal sealed class Wavelet97Transform : FloatArrayConverter
     }
 
     /// <summary>
-    /// Even phase needs at least 1 sample on the second side, odd phase at least 2, and at least 2
+    /// Even phase needs at least 3 samples on the second side, odd phase at least 4, and at least 4
     /// on the first side in both cases.
     /// </summary>
     public override bool TryMatch(int nOved, int i, int i1)
     {
         if (i1 % 2 == 0)
         {
-            if (nOved >= 2 && i >= 1)
+            if (nOved >= 4 && i >= 3)
             {
                 return true;
             }
             return false;
         }
-        if (nOved >= 2 && i >= 2)
+        if (nOved >= 4 && i >= 4)
         {
             return true;
         }
