@@ -103,11 +103,11 @@ internal sealed class XpsPrintJobWriter : ImageSourceBase2
         }
 
         /// <summary>
-        /// Matches a network queue written as //server/queue; the server part cannot contain a
-        /// slash, so everything after the first one is the queue name.
+        /// Matches a network queue written as //server/queue or \\server\queue; the server part
+        /// cannot contain a slash or backslash, so everything after the first one is the queue name.
         /// </summary>
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        private static readonly Regex printQueueRegex = new Regex("^//(?<qserver>[^/]+)/(?<qname>.+)$", RegexOptions.CultureInvariant | RegexOptions.Compiled);
+        private static readonly Regex printQueueRegex = new Regex(@"^[\\/]{2}(?<qserver>[^\\/]+)[\\/](?<qname>.+)$", RegexOptions.CultureInvariant | RegexOptions.Compiled);
 
         /// <summary>
         /// Indexed by numeric size code, so position matters: code 9 gives ISOA4, code 66 gives
@@ -245,7 +245,7 @@ internal sealed class XpsPrintJobWriter : ImageSourceBase2
 
         /// <summary>
         /// Empty settings leave both names null, which selects the local default queue. A value
-        /// starting with a double backslash must be a full server and queue path or an exception is
+        /// starting with a double backslash or double slash must be a full server and queue path or an exception is
         /// thrown; anything else is a local queue name.
         /// </summary>
         private static void ParseSettings(string settings, out string printerName, out string printQueueName)
@@ -255,14 +255,13 @@ internal sealed class XpsPrintJobWriter : ImageSourceBase2
 
             if (!String.IsNullOrEmpty(settings))
             {
-                // The regex expects forward slashes while this test checks backslashes, so a value
-                // reaching the regex has to satisfy both.
-                if (settings.StartsWith(@"\\", StringComparison.OrdinalIgnoreCase))
+                // Both backslash and forward-slash forms are accepted here and by the regex.
+                if (settings.StartsWith(@"\\", StringComparison.OrdinalIgnoreCase) || settings.StartsWith("//", StringComparison.Ordinal))
                 {
                     var match = printQueueRegex.Match(settings);
                     if (match.Success)
                     {
-                        printerName = match.Groups["qserver"].Value;
+                        printerName = @"\\" + match.Groups["qserver"].Value;
                         printQueueName = match.Groups["qname"].Value;
                     }
                     else
