@@ -52,6 +52,8 @@ internal sealed class YCbCrConverter2 : ArrayBase
 			CopyLayout(this.IntBlocks[component], block);
 			CopyLayout(this.FloatBlocks[component], block);
 			this.IntBlocks[component] = (IntArray)this.BaseMapping.ProcessBlockCopy(this.IntBlocks[component], component);
+			if (formatCode == 4)
+				this.FloatBlocks[component] = (FloatMatrix)this.BaseMapping.ProcessBlockCopy(this.FloatBlocks[component], component);
 		}
 
 		// Format 3 is handled on integer blocks and format 4 on float blocks; any other code
