@@ -714,6 +714,8 @@ internal sealed partial class FlowLayouter {
 		
 		var cache = state.GetSpanCache();
 		
+		cache.Clear();
+		
 		foreach (var entry in spans)
 		{
 			cache.Add(entry.Key, entry.Value);
