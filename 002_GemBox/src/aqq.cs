@@ -122,7 +122,7 @@ internal class GlyphIndexList : FontEncodingMap
         /// e.g. 70000 becomes 4464.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        public override ushort GetGlyph(int index) => (ushort)index;
+        public override ushort this[int index] => (ushort)index;
 
         public override bool TryGetGlyph(int index, out int glyph)
         {
