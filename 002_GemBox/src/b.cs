@@ -271,7 +271,7 @@ internal struct ColorTransform2 : System.IEquatable<ColorTransform2> {
 
 				break;
 			case ColorTransformKind.Comp:
-				hsl.SetHue(1d - hsl.GetHue());
+				hsl.SetHue((hsl.GetHue() + 0.5d) % 1d);
 
 				break;
 			case ColorTransformKind.Inv:
