@@ -266,8 +266,8 @@ internal struct NibbleCursor : IBitSource, IBitCursor
         if (this.shift != 4)
         {
             this.index += 1;
-            // The shift is set to 6 rather than 4, which is the high-nibble position.
-            this.shift = 6;
+            // The shift is set to 4, which is the high-nibble position.
+            this.shift = 4;
         }
     }
 
