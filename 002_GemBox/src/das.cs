@@ -282,7 +282,7 @@ internal sealed partial class GlyphImageDecoder : IPdfImageDecoder
         // The target range follows the sample depth: 65535 for short samples and 255 for byte
         // samples.
         int maxColorValue = this.SampleDepth2() == SampleFormat.Short ? 0xFFFF : 0xFF;
-        scaleContext.Scale = maxColorValue / this.maxValue;
+        scaleContext.Scale = maxColorValue / (float)this.maxValue;
         ImageExtensions2.ApplyInPlace<TPixel>(frame,
             new Action<IGraphicsBuilder>(scaleContext.Apply));
     }
