@@ -58,10 +58,14 @@ internal sealed class FontEncoding2 : EncodingMap
 
 			foreach (var d in this.Entries)
 			{
+				b.Length = 0;
 				GlyphNames.AppendName(d.Value, false, b);
-				// Keys on the last character of the glyph name; two entries ending in the same
-				// character make Add throw.
-				a.Add(b[b.Length - 1], (byte)d.Key);
+				// Keys on the last character of the glyph name; the first entry ending in a given
+				// character keeps it, and names that append nothing are skipped.
+				if (b.Length > 0 && !a.ContainsKey(b[b.Length - 1]))
+				{
+					a.Add(b[b.Length - 1], (byte)d.Key);
+				}
 			}
 
 			StringBuilderPool.bfcp(b);
