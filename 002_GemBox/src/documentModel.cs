@@ -512,7 +512,7 @@ internal sealed class DeferredDrawingContext2 : DrawingContext3
 		// Levels that ApplyPendingEntries already pushed on the real target are counted in
 		// flushedDepth. Their Pop has to reach the target too, or the target's push and pop would
 		// not balance.
-		if (flushedDepth > 0)
+		if (flushedDepth > 0 && entries.IsEmpty())
 		{
 			flushedDepth--;
 			GetTarget().Pop();
