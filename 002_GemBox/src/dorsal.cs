@@ -93,7 +93,7 @@ internal sealed partial class IndicShaper : ShaperBase {
         Span<ushort> glyphIdBuffer = stackalloc ushort[16];
         // Walks backwards so that growing the run at i does not shift the indices still to be
         // visited. Only positions below i move.
-        for (int i = start + length - 1; i >= 0; --i) {
+        for (int i = start + length - 1; i >= start; --i) {
             GlyphInfo2 glyphInfo = glyphRun[i];
             ShapingContext context = glyphInfo.GetFont().GetFace().GetShapingContext();
 
@@ -267,10 +267,9 @@ internal sealed partial class IndicShaper : ShaperBase {
                                 while (basePos < end && IsHalant(glyphRun[basePos])) {
                                     basePos++;
                                 }
-                                // basePos can reach end here. The index is still read, so a
-                                // halant-only tail makes this read the first glyph of the next
-                                // syllable.
-                                ShapingProperties baseProperties = glyphRun[basePos].Properties;
+                                // basePos can reach end here. A halant-only tail then leaves
+                                // the base unset, and no glyph past the syllable is read.
+                                ShapingProperties baseProperties = basePos < end ? glyphRun[basePos].Properties : null;
                                 if (baseProperties == null) {
                                     break;
                                 }
@@ -308,7 +307,7 @@ internal sealed partial class IndicShaper : ShaperBase {
 
                     // A glyph positioned after the base cannot itself be the base once earlier
                     // glyphs exist, so the base steps back one.
-                    if (position < basePos) {
+                    if (position < basePos && basePos < end) {
                         properties = glyphRun[basePos].Properties;
                         if (properties != null && properties.GetPosition() > IndicTables.PositionCategory.Base_C) {
                             basePos--;
