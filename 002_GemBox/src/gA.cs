@@ -442,6 +442,6 @@ internal sealed class StreamOptimizer
 			}
 		}
 		// Ends the codestream with the end of codestream marker.
-		output.WriteInt32(-39);
+		output.WriteBytes(new byte[] { 255, 217 }, 0, 2);
 	}
 }
