@@ -25,10 +25,14 @@ internal sealed class RowCopyHelper
     {
         // Get the source / new row
         IRow newSrcRow = dest.GetRow(destRowNum);
-        // The destination row is removed and recreated before the source is checked. A missing
-        // source row therefore throws only after the destination row has been replaced by an empty
-        // one.
+        // The source is checked before the destination row is removed and recreated, so a missing
+        // source row throws while the destination row is still untouched.
         IRow srcRow = sheet.GetRow(srcRowNum);   
+
+        if (srcRow == null)
+        {
+            throw new ArgumentNullException(StringTable.GetLabel(-535809797));
+        }
 
         // If the row exist in destination, remove it
         if (newSrcRow != null)
@@ -40,10 +44,6 @@ internal sealed class RowCopyHelper
         newSrcRow = dest.CreateRow(destRowNum);
 
         // Loop through source columns to add to new row
-        if (srcRow == null)
-        {
-            throw new ArgumentNullException(StringTable.GetLabel(-535809797));
-        }
         // LastCellNum is one past the last cell, so the bound is exclusive. Missing cells in
         // between are skipped and stay absent in the new row.
         for (int i = srcRow.FirstCellNum; i < srcRow.LastCellNum; i++)
@@ -134,9 +134,10 @@ internal sealed class RowCopyHelper
 
         // Get the source / new row
         IRow newSrcRow = sheet.GetRow(destRowNum);
-        // The source row is not null-checked here; an absent one fails at its first member access
-        // below.
+        // An absent source row is rejected before any row is shifted.
         IRow srcRow = sheet.GetRow(srcRowNum);
+        if (srcRow == null)
+            throw new ArgumentNullException(StringTable.GetLabel(-535809797));
 
         // If the row exist in destination, push down all rows by 1, then create a new row
         if (newSrcRow != null)
