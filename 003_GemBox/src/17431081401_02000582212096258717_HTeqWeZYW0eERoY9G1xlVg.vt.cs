@@ -49,7 +49,7 @@ internal sealed class OffsetFunction : CalcFunctionBase
 					break;
 				case 5:
 					width = ToInt(args[4], row, column);
-					break;
+					goto case 4;
 				}
 				// A size of zero gives this error before any span is built, because IndexSpan
 				// rejects a zero length.
@@ -88,7 +88,8 @@ internal sealed class OffsetFunction : CalcFunctionBase
 		{
 			throw new CodedException(ErrorValue.umw);
 		}
-		return reference.Resolve(rows.GetFirstIndex(), rows.GetLastIndex(), columns.GetFirstIndex(), columns.GetLastIndex());
+		return reference.Resolve((ushort)absoluteRows.GetFirstIndex() - reference.GetRowStart(), (ushort)absoluteRows.GetLastIndex() - reference.GetRowStart(),
+			(ushort)absoluteColumns.GetFirstIndex() - reference.GetColumnStart(), (ushort)absoluteColumns.GetLastIndex() - reference.GetColumnStart());
 	}
 
 	private static ReferenceInfo GetReference(Expression value)
@@ -233,7 +234,7 @@ internal sealed class OffsetFunction : CalcFunctionBase
 			{
 				return true;
 			}
-			if (GetLastIndex() > b)
+			if (start + length - 1 > b)
 			{
 				return true;
 			}
