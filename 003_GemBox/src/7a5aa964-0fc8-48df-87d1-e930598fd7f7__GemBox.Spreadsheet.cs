@@ -239,8 +239,8 @@ internal static class SpreadsheetFunctions2 {
         return text.Substring(start - 1, count);
     }
     /// <summary>
-    /// The start is 1-based and converted to 0-based here. Start and count are not range-checked,
-    /// and an empty text yields newText alone.
+    /// The start is 1-based and converted to 0-based here. For non-empty text, a start below 1 or a
+    /// negative count is a value error, and an empty text yields newText alone.
     /// </summary>
     public static object Replace(System.Collections.Generic.IList<Argument> arguments, DataConverterBase converter) {
         string text = arguments[0].__n5cb75c16bf5a6a085406c1d3(converter);
@@ -249,6 +249,12 @@ internal static class SpreadsheetFunctions2 {
         string newText = arguments[3].__n5cb75c16bf5a6a085406c1d3(converter);
         if (string.IsNullOrEmpty(text)) {
             return newText;
+        }
+        if (start < 0) {
+            throw new GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationException(GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationError.Value, StringTable.GetLabel(-535527173));
+        }
+        if (count < 0) {
+            throw new GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationException(GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationError.Value, StringTable.GetLabel(-535527415));
         }
         // When the start is past the end, newText is appended. For "abc" with start 10, the result
         // is "abc" plus newText.
