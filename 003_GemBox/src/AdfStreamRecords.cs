@@ -43,11 +43,18 @@ internal sealed class ChromaticitySet : ColorSpaceBase, System.IEquatable<Chroma
     }
     public override bool Equals(object obj) { ChromaticitySet set = obj as ChromaticitySet; return set != null && Equals(set); }
     /// <summary>
-    /// Hashes the point array object itself, so two sets with equal but separate arrays may hash
-    /// differently while still comparing equal.
+    /// Hashes the point values rather than the array object, so sets that compare equal hash
+    /// equally.
     /// </summary>
     public override int GetHashCode() {
-        return HashBuilder.bjow<ArrayKind, ColorPrimaries, double[][]>(zym(), Primaries(), ChromaticityPoints());
+        return HashBuilder.bjow<ArrayKind, ColorPrimaries, int>(zym(), Primaries(), PointsHash());
+    }
+    private int PointsHash() {
+        int hash = 17;
+        unchecked {
+            foreach (double[] point in ChromaticityPoints()) foreach (double value in point) hash = hash * 31 + value.GetHashCode();
+        }
+        return hash;
     }
     /// <summary>
     /// Each table holds three (x, y) pairs in the order the points are listed; any primaries
