@@ -13,7 +13,7 @@ internal sealed partial class ArcShapeFactory : kfs
 			bcnc = p;
 			bcnd = q;
 			bcne = r;
-			// Angle of the focus direction relative to the x axis, found from a point one unit to
+			// Angle of the x axis relative to the focus direction, found from a point one unit to
 			// the right of the center.
 			bcnf = ComputeAngle(bcnc, new(bcnc.ayve() + 1f, bcnc.ayvg()), bcnd);
 			bcng = ComputeDistance(bcnc, bcnd);
@@ -45,7 +45,7 @@ internal sealed partial class ArcShapeFactory : kfs
 			var vector2 = o - m;
 			float value = MathF.Atan2(vector.ayvg(), vector.ayve());
 			float value2 = MathF.Atan2(vector2.ayvg(), vector2.ayve());
-			return value2 - value;
+			return value - value2;
 		}
 
 		private float ComputeDistance(euf m, euf n)
