@@ -19,11 +19,11 @@ internal sealed class AreaChartRenderer : SeriesLabelBase
 	internal override ChartElement CreateLayout()
 	{
 		AxisContext axis = new AxisContext() { Definition = ResolveHost().agvu().ptw() };
-		SetupScale(axis);
 
-		// The scale is set up even without a definition; labels and bounds need one.
+		// The scale, labels and bounds all need a definition.
 		if (axis.Definition != null)
 		{
+			SetupScale(axis);
 			ChartModel2 model = (ChartModel2)ResolveHost().agvv();
 			ApplyLabelSettings(axis, model.bvut());
 			BuildLabelInfo(axis, model.bvuv());
@@ -110,7 +110,7 @@ internal sealed class AreaChartRenderer : SeriesLabelBase
 						}
 					}
 
-					if (hasCustomPoints)
+					if (hasCustomPoints && autoSelected)
 					{
 						labelsSize = default(ImageSize);
 						maxTextLength = 0d;
