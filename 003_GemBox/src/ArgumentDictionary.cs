@@ -64,6 +64,9 @@ internal sealed class ArgumentDictionary : Dictionary<string, string>
 			ch1 = amend[idx][0];
 			string name = amend[idx++];
 
+			while (idx < amend.Length && amend[idx].Length == 0)
+				idx++;
+
 			// Resets the buffer that carries this option's value.
 			sb.Length = 0;
 
