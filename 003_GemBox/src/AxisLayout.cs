@@ -63,6 +63,7 @@ internal sealed class AxisLayout : SeriesLabelBase
                     format.aqub(axis.LabelStyle.ond(axis.LabelFont));
                     format.aqtm(axis.LabelAngle == 0 ? TextAlignment.Center : axis.LabelAngle > 0 ? TextAlignment.Left : TextAlignment.Right);
                 };
+                bool restarted = false;
                 for (int index = 0; index < count; index++)
                 {
                     LabeledValue label = labels[index];
@@ -88,11 +89,13 @@ internal sealed class AxisLayout : SeriesLabelBase
                                     }
                                 }
                             }
-                            if (hasDetectedRun)
+                            if (hasDetectedRun && !restarted)
                             {
                                 // A multi-run label whose run carries detector data restarts
-                                // measuring from the first label with unbounded width; index = -1
+                                // measuring once from the first label with unbounded width; index = -1
                                 // becomes 0 after the loop increment.
+                                restarted = true;
+                                axis.Index = 0;
                                 total = default(ImageSize);
                                 maxWidth = 0d;
                                 available = new ImageSize(double.MaxValue, double.MaxValue);
@@ -189,7 +192,7 @@ internal sealed class AxisLayout : SeriesLabelBase
     {
         AxisContext axis = ((ChartModel2)(object)ResolveHost().agvv()).bvuf;
         AxisContext valueAxis = ((ChartModel2)(object)ResolveHost().agvv()).bvug;
-        if (axis.Definition.cehv())
+        if (axis.Definition != null && axis.Definition.cehv())
         {
             double endValue = axis.GetEndValue();
             double majorStep = axis.GetMajorStep().GetStep();
@@ -219,7 +222,7 @@ internal sealed class AxisLayout : SeriesLabelBase
                 };
                 foreach (LabelSet labels in axis.DrawState)
                 {
-                    double nonEmpty = ((IEnumerable<LabeledValue>)labels).Count(label => !string.IsNullOrEmpty(label.GetLabel()));
+                    double nonEmpty = ((IEnumerable<LabeledValue>)labels).Count(label => label != null && !string.IsNullOrEmpty(label.GetLabel()));
                     // Slot width counts only nonempty labels, so horizontal labels re-wrap to the
                     // space actually shared.
                     double slot = nonEmpty != 0d ? axis.__n8f46ca9a91c880aa6d72f76f() / nonEmpty : axis.__n8f46ca9a91c880aa6d72f76f();
