@@ -96,7 +96,7 @@ internal class AxisRenderer : BarPlotter
                     }
                     else if (rotationAngle == 90 || rotationAngle == 270)
                     {
-                        rotatedSize = new ImageSize(labelsSize.GetWidth(), labelsSize.GetHeight());
+                        rotatedSize = new ImageSize(labelsSize.GetHeight(), labelsSize.GetWidth());
                     }
                     else
                     {
@@ -195,9 +195,9 @@ internal class AxisRenderer : BarPlotter
             double labelsMargin = (axis.TickLengthX * 1.5) + 4d;
             foreach (double x in axis.GetMajorStep().EnumeratePositions(min, max, 0))
             {
-                // With reverse order, the label text comes from max minus the position while the
+                // With reverse order, the label text comes from min plus max minus the position while the
                 // drawn position stays unchanged.
-                double position = !axis.Definition.GetReverseOrder() ? x : max - x;
+                double position = !axis.Definition.GetReverseOrder() ? x : min + max - x;
                 xValue = (float)x;
                 string labelText = labelFormat.Format(axis.GetMajorStep().GetLabelValue(position),
                     axis.LabelText, axis.HasCustomScale(), out _);
@@ -226,7 +226,7 @@ internal class AxisRenderer : BarPlotter
                         axis.Shape.GetRight() - axis.LayoutX : axis.Shape.GetRight() - size.GetHeight() - labelsMargin);
                     // On the opposite side, room is also kept for the title unless it is manually
                     // placed.
-                    if (isOpposite && axis.LabelInfo.Settings.ManualLayout == null)
+                    if (isOpposite && axis.LabelInfo != null && axis.LabelInfo.Settings.ManualLayout == null)
                     {
                         vector.X -= (float)axis.LabelInfo.GetExtent();
                     }
