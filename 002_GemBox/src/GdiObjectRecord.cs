@@ -53,7 +53,7 @@ sealed class GdiObjectRecord : DrawingElement, IEquatable<GdiObjectRecord>
     uint num1 = dataSize - 4U;
     if (flag)
       dataSize = StreamExtensions5.ReadUInt32(stream);
-    stream.Read(content.Data(), (int) content.Length(), (int) num1);
+    stream.ReadExactly(content.Data(), (int) content.Length(), (int) num1);
     content.SetLength(content.Length() + num1);
     content.aoeh(content.aoeg() + num1);
     if (flag && (long) content.Length() < (long) content.aoei())

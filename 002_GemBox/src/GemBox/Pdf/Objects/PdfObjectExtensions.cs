@@ -138,10 +138,12 @@ namespace GemBox.Pdf.Objects
 				int? f = a.MatchValue(PdfDictionary.SubtypeRule, e, d);
 				if (f >= 0)
 					return e[f.GetValueOrDefault()];
-				// Unlike the single-role overload, this indexes the array with the match result
-				// directly, so a result of null or -1 here throws instead of yielding None.
+				// As in the single-role overload, a differing alternate-name entry maps to None.
 				if (b && d)
-					return e[a.MatchValue(FlagAltNameRule, e, d).Value];
+				{
+					int? k = a.MatchValue(FlagAltNameRule, e, d);
+					return k == null ? (PdfObjectRole?) null : k == -1 ? PdfObjectRole.None : e[k.GetValueOrDefault()];
+				}
 				int? g = a.MatchValue(PdfDictionary.AltNameRule, e, d);
 
 				return g == null ? (PdfObjectRole?) null : g == -1 ? PdfObjectRole.None : e[g.GetValueOrDefault()];
