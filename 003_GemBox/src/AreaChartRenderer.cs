@@ -161,7 +161,7 @@ internal sealed class AreaChartRenderer : SeriesLabelBase
 		AxisContext axis = ((ChartModel2)ResolveHost().agvv()).bvuf;
 		AxisContext other = ((ChartModel2)ResolveHost().agvv()).bvug;
 
-		if (axis.Definition.cehv())
+		if (axis.Definition != null && axis.Definition.cehv())
 		{
 			double y1 = axis.GetStartValue(), y2 = axis.GetEndValue();
 

@@ -381,8 +381,8 @@ internal sealed class ClipRecordingContext : DrawingContext2 {
 			return;
 		}
 		// Levels already emptied by FlushPending were pushed on the target for real, so they are
-		// popped there first, before any recording level.
-		if (flushedDepth > 0) {
+		// popped there once no recording level pushed after them is left.
+		if (flushedDepth > 0 && clipStack.IsEmpty()) {
 			flushedDepth--;
 			GetTarget().Pop();
 			return;

@@ -111,7 +111,7 @@ internal sealed class CartesianSeriesView : SeriesLabelBase
 								break;
 							}
 						}
-						if (needsReset)
+						if (needsReset && allowOffset)
 						{
 							totalSize = default(ImageSize);
 							allowOffset = false;
@@ -187,7 +187,7 @@ internal sealed class CartesianSeriesView : SeriesLabelBase
 	{
 		AxisContext axis = ((ChartModel2)(object)ResolveHost().agvv()).bvuf;
 		AxisContext crossAxis = ((ChartModel2)(object)ResolveHost().agvv()).bvug;
-		if (!axis.Definition.cehv())
+		if (axis.Definition == null || !axis.Definition.cehv())
 		{
 			PlaceLabelDefault(context, axis);
 			return;

@@ -140,8 +140,9 @@ internal sealed class ChartBuilder3 : SeriesLabelBase
 					// When a measured label has an entry whose two sides are the same detector
 					// with data, measurement restarts from label 0 without the offset bounds;
 					// applyOffset is never set true again, so this happens at most once.
-					if (hasDetectedEntry)
+					if (hasDetectedEntry && applyOffset)
 					{
+						styleContext.Axis.Index = 0;
 						totalSize = default(ImageSize);
 						maxWidth = 0.0;
 						applyOffset = false;
@@ -190,7 +191,7 @@ internal sealed class ChartBuilder3 : SeriesLabelBase
 		AxisContext axis = model.bvuf;
 		_ = model.bvug;
 		ClipRegion plotArea = model.bvui.bbae();
-		if (!axis.Definition.cehv())
+		if (axis.Definition == null || !axis.Definition.cehv())
 		{
 			return;
 		}

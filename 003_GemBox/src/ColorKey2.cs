@@ -53,7 +53,16 @@ internal readonly struct ColorKey2 : IEquatable<ColorKey2>
 	}
 
 	public override int GetHashCode()
-		=> HashBuilder.Combine(GetName(), GetMin(), GetMax());
+	{
+		// Hashes array contents, as Equals compares them; a null alpha hashes like an empty one.
+		var hash = default(HashBuilder);
+		hash.Add(GetName());
+		foreach (ushort value in GetMin().AsSpan())
+			hash.Add(value);
+		foreach (ushort value in GetMax().AsSpan())
+			hash.Add(value);
+		return hash.ToHashCode();
+	}
 
 	public override string ToString()
 		=> GetName();

@@ -11,8 +11,8 @@ internal sealed partial class EllipseRegistration : SolverBase
             this.tss = center;
             this.tst = axisPoint;
             this.tsu = ratio;
-            // The reference point lies one unit along +x from the centre, so the angle is the main
-            // axis measured from the image x axis.
+            // The reference point lies one unit along +x from the centre, so the angle is the image
+            // x axis measured from the main axis.
             this.tsv = ComputeAngle(this.tss, new Point2D(this.tss.apfq() + 1f, this.tss.apfs()), this.tst);
             this.tsw = ComputeDistance(this.tss, this.tst);
             // Minor semi-axis is the main one scaled by the ratio. For example, an axis point at
@@ -39,7 +39,7 @@ internal sealed partial class EllipseRegistration : SolverBase
         {
             Point2D toReference = reference - origin;
             Point2D toTarget = target - origin;
-            return MathF.Atan2(toTarget.apfs(), toTarget.apfq()) - MathF.Atan2(toReference.apfs(), toReference.apfq());
+            return MathF.Atan2(toReference.apfs(), toReference.apfq()) - MathF.Atan2(toTarget.apfs(), toTarget.apfq());
         }
         private float ComputeDistance(Point2D first, Point2D second)
         {

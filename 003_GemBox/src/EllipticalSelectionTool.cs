@@ -24,7 +24,7 @@ internal sealed class EllipticalSelectionTool : ShapeTool
             this.edgePoint = edgePoint;
             this.radiusScale = radiusScale;
             // The reference point lies one unit along +x from the center, so its Atan2 term is
-            // zero and the angle is the edge point's direction from the +x axis.
+            // zero and the angle is minus the edge point's direction from the +x axis.
             angle = ComputeAngle(this.center, new PointVector(this.center.andn() + 1f, this.center.andp()), this.edgePoint);
             radius = ComputeDistance(this.center, this.edgePoint);
             scaledRadius = radius * this.radiusScale;
@@ -54,7 +54,7 @@ internal sealed class EllipticalSelectionTool : ShapeTool
         {
             PointVector first = from - origin;
             PointVector second = to - origin;
-            return MathF.Atan2(second.andp(), second.andn()) - MathF.Atan2(first.andp(), first.andn());
+            return MathF.Atan2(first.andp(), first.andn()) - MathF.Atan2(second.andp(), second.andn());
         }
 
         private float ComputeDistance(PointVector first, PointVector second)

@@ -24,8 +24,8 @@ internal sealed class EllipticalSolverFactory : hab
             this.center = center;
             this.point = point;
             this.ratio = ratio;
-            // The reference point one unit along +x makes the angle measured from the x axis to
-            // the centre-to-point direction.
+            // The reference point one unit along +x makes the angle measured from the
+            // centre-to-point direction to the x axis.
             angle = getAngle(this.center, new kjw(this.center.cggk() + 1f, this.center.cggm()), this.point);
             semiMajorAxis = getDistance(this.center, this.point);
             // Example: centre (0,0), point (2,0), ratio 0.5 gives axes 2 and 1, squares 4 and 1.
@@ -56,7 +56,7 @@ internal sealed class EllipticalSolverFactory : hab
         {
             var ts = b - a;
             var item = c - a;
-            return MathF.Atan2(item.cggm(), item.cggk()) - MathF.Atan2(ts.cggm(), ts.cggk());
+            return MathF.Atan2(ts.cggm(), ts.cggk()) - MathF.Atan2(item.cggm(), item.cggk());
         }
 
         private float getDistance(kjw a, kjw b)

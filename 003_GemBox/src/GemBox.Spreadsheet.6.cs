@@ -663,16 +663,24 @@ internal abstract class ObjectCollectionBase :
 
     /// <summary>
     /// The registry is copy-on-write. Readers always see a complete dictionary, and a new entry is
-    /// published by swapping in a copy.
+    /// published by swapping in a copy, retrying if another registration published first.
     /// </summary>
     internal static void RegisterHelper(HelperFactory factory)
-      => System.Threading.Interlocked.Exchange<System.Collections.Generic.IDictionary<System.Type, HelperFactory>>(ref helperFactories, (System.Collections.Generic.IDictionary<System.Type, HelperFactory>) new System.Collections.Generic.Dictionary<System.Type, HelperFactory>(helperFactories)
+    {
+      System.Collections.Generic.IDictionary<System.Type, HelperFactory> current, updated;
+      do
+      {
+        current = helperFactories;
+        updated = (System.Collections.Generic.IDictionary<System.Type, HelperFactory>) new System.Collections.Generic.Dictionary<System.Type, HelperFactory>(current)
         {
                     {
                         factory.__n286a48b92ad35a8b6b9b708c(),
                         factory
           }
-        });
+        };
+      }
+      while (System.Threading.Interlocked.CompareExchange<System.Collections.Generic.IDictionary<System.Type, HelperFactory>>(ref helperFactories, updated, current) != current);
+    }
 
     [System.Diagnostics.DebuggerBrowsable(
         System.Diagnostics.DebuggerBrowsableState.Never)]

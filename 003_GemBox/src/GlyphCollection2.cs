@@ -427,7 +427,9 @@ internal sealed class GlyphCollection2 : ICollection<TextGlyph>, IEnumerable<Tex
           TextGlyph current = cursor.Current;
           BoundingRect origin = metrics.byam(current.abpi(), null);
           BoundingRect position = current.abpp();
-          offset += this.GetGraphicsState().wnp();
+          // Character spacing follows each glyph, so none applies before the first one.
+          if (current != this.head)
+            offset += this.GetGraphicsState().wnp();
           if (current.abpl()?.abpi() == 32)
             offset += this.GetGraphicsState().wnr();
           // A glyph with a different encoding flushes the pending bytes, so each string keeps a
@@ -467,7 +469,7 @@ internal sealed class GlyphCollection2 : ICollection<TextGlyph>, IEnumerable<Tex
       }
       if (buffer.Length > 0L)
         parts.Add((Value2) GlyphKey.Create(encoding, new ByteSegment(buffer.ToArray())));
-      return hasAdjustments ? new ImageRef(PdfArray2.bxjh<Value2>((IEnumerable<Value2>) parts)) : (parts.Count > 0 ? new ImageRef((GlyphKey) parts[0]) : new ImageRef());
+      return hasAdjustments || parts.Count > 1 ? new ImageRef(PdfArray2.bxjh<Value2>((IEnumerable<Value2>) parts)) : (parts.Count > 0 ? new ImageRef((GlyphKey) parts[0]) : new ImageRef());
     }
     finally
     {

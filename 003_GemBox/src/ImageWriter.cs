@@ -133,9 +133,9 @@ internal sealed class ImageWriter : BoundingBoxWriter
 	}
 
 	/// <summary>
-	/// Requested dimensions are used as given. Missing ones come from size, in points, times dpi
-	/// divided by 72, rounded down. The pair is then shrunk by the same factor if PageMetrics
-	/// reports it is too large.
+	/// Requested dimensions are used as given. With only one given, the other keeps the aspect ratio
+	/// of size; with none, both come from size, in points, times dpi divided by 72, rounded down.
+	/// The pair is then shrunk by the same factor if PageMetrics reports it is too large.
 	/// </summary>
 	internal static void ComputePixelSize(FloatPoint2 size, int? width, int? height, double horizontalResolution, double verticalResolution, out int pixelWidth, out int pixelHeight)
 	{
@@ -147,11 +147,11 @@ internal sealed class ImageWriter : BoundingBoxWriter
 		else if (width.HasValue)
 		{
 			pixelWidth = width.Value;
-			pixelHeight = (int)Math.Floor(size.GetY() * verticalResolution / 72d);
+			pixelHeight = (int)Math.Floor(size.GetY() * width.Value / size.GetX() * verticalResolution / horizontalResolution);
 		}
 		else if (height.HasValue)
 		{
-			pixelWidth = (int)Math.Floor(size.GetX() * horizontalResolution / 72d);
+			pixelWidth = (int)Math.Floor(size.GetX() * height.Value / size.GetY() * horizontalResolution / verticalResolution);
 			pixelHeight = height.Value;
 		}
 		else

@@ -46,7 +46,7 @@ internal static class PixelSmoother
 		Span<uint> sourceRow = source.Slice(0, width);
 		sourceRow.CopyTo(current);
 		// Reads row 1 up front, so the image needs at least 2 rows; the caller guarantees 3.
-		sourceRow = source.Slice(width, width);
+		sourceRow = source.Slice(stride, width);
 		sourceRow.CopyTo(next);
 		int sourceOffset = 0;
 		int destinationOffset = 0;

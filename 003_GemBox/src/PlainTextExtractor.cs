@@ -18,6 +18,8 @@ internal sealed class PlainTextExtractor
 
     private int suspectStart = -1;
 
+    private int suspectDepth;
+
     private string spanText;
 
     private double lastOffset;
@@ -93,7 +95,7 @@ internal sealed class PlainTextExtractor
             }
             double spaceWidth = text.Font.GetFace().GetSpaceWidth(in glyphMatrix);
             // A gap is tested only between two non-space characters and outside a suspect range.
-            if (length > 0 && !CharClass.IsWhiteSpace(this.builder[length - 1]) && !CharClass.IsWhiteSpace(this.builder[length]) && this.suspectStart < 0)
+            if (length > 0 && this.builder.Length > length && !CharClass.IsWhiteSpace(this.builder[length - 1]) && !CharClass.IsWhiteSpace(this.builder[length]) && this.suspectStart < 0)
             {
                 // The gap threshold is the smaller space width of the two runs, e.g. widths 4 and
                 // 6 give 4.
@@ -163,7 +165,7 @@ internal sealed class PlainTextExtractor
                     }
                     return;
                 case MarkAction.TagSuspect:
-                    if (this.suspectStart < 0 && mark.GetProperties().IsSuspect())
+                    if (mark.GetProperties().IsSuspect() && this.suspectDepth++ == 0)
                     {
                         this.suspectStart = this.builder.Length;
                     }
@@ -196,7 +198,7 @@ internal sealed class PlainTextExtractor
                 this.spanText = null;
                 return;
             case MarkAction.TagSuspect:
-                if (started.GetProperties().IsSuspect())
+                if (started.GetProperties().IsSuspect() && --this.suspectDepth == 0)
                 {
                     // The text gathered since the suspect range began is reversed as a whole.
                     TextHelper.Reverse(this.builder, this.suspectStart, this.builder.Length - this.suspectStart);

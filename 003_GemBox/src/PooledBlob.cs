@@ -70,7 +70,7 @@ internal sealed class PooledBlob : DrawingObject, IDisposable, IEquatable<Pooled
         if (size > (uint) int.MaxValue || length > size)
             throw new InvalidDataException();
         byte[] buffer = ArrayPool<byte>.Shared.Rent((int) size);
-        stream.Read(buffer, 0, (int) length);
+        stream.ReadExactly(buffer, 0, (int) length);
         return new PooledBlob(anchor, kind, position - 4U, size, length, buffer);
     }
 
@@ -151,7 +151,14 @@ internal sealed class PooledBlob : DrawingObject, IDisposable, IEquatable<Pooled
 
     public override DrawingObject Clone()
     {
-        return (DrawingObject) new PooledBlob(this);
+        var clone = new PooledBlob(this);
+        if (this.payload != null && !this.disposed)
+        {
+            var copy = ArrayPool<byte>.Shared.Rent(this.payload.Length);
+            Buffer.BlockCopy(this.payload, 0, copy, 0, this.payload.Length);
+            clone.SetPayload(copy);
+        }
+        return (DrawingObject) clone;
     }
 
     public void Deconstruct(out Anchor2 anchor, out ushort kind, out uint position, out uint size, out uint declaredLength, out byte[]? payload)

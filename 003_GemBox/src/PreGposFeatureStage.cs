@@ -89,9 +89,8 @@ internal sealed partial class PreGposFeatureStage : ShaperBase
 
         var endIndex = index + count - 1;
         // Walks backwards because SetCodes can insert glyphs after position i. Going forward would
-        // make the loop visit the new components again. The loop also runs down to 0, not to
-        // index, so glyphs before the range are decomposed too.
-        for (var i = endIndex; i >= 0; i--)
+        // make the loop visit the new components again.
+        for (var i = endIndex; i >= index; i--)
         {
             var glyph = glyphs[i];
             var glyphMap = glyph.GetFont().GetFace().GetGlyphMap();

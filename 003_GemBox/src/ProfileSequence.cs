@@ -52,6 +52,10 @@ internal sealed class ProfileSequence : ColorSpaceBase, IEquatable<ProfileSequen
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(zym(), GetSteps());
+		var hash = new HashCode();
+		hash.Add(zym());
+		foreach (var step in GetSteps())
+			hash.Add(step);
+		return hash.ToHashCode();
 	}
 }

@@ -188,6 +188,13 @@ internal sealed class RecordParser2
 				loader = new fba(this);
 				loader.SetState(header);
 				break;
+			// Other types are not stored; outside plain mode their data is skipped.
+			default:
+				if (!this.isPlain)
+				{
+					this.input.byph(this.lastTrailer);
+				}
+				continue;
 			}
 			// In plain mode every header is collected first and processed after the loop, with the
 			// full record list already built.
@@ -389,6 +396,7 @@ internal sealed class RecordParser2
 		this.input.bype(parts);
 		int trailer = IntegerBitPacking.CombineShortsToInt(parts);
 		header.aend(trailer);
+		this.lastTrailer = trailer;
 		if (Verbose)
 		{
 			Console.WriteLine(StringTable.GetLabel(-535571341) + trailer.ToString());
@@ -519,6 +527,8 @@ internal sealed class RecordParser2
 	private byte[] fallbackData;
 
 	private int version = -1;
+
+	private int lastTrailer;
 
 	private List<GlyphLoaderBase> records = new List<GlyphLoaderBase>();
 

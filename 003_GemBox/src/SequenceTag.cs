@@ -58,8 +58,13 @@ internal sealed class SequenceTag : ColorSpaceBase, IEquatable<SequenceTag> {
     }
 
     public override int GetHashCode() {
-        // Equality is by content, but the hash receives the array object; whether equal tags hash
-        // alike depends on how HashBuilder treats arrays.
-        return HashBuilder.Combine(GetTagKind(), GetSequenceItems());
+        // Equality is by content, so the hash combines the items in order and equal tags hash
+        // alike.
+        var hash = new HashCode();
+        hash.Add(GetTagKind());
+        foreach (var item in GetSequenceItems()) {
+            hash.Add(item);
+        }
+        return hash.ToHashCode();
     }
 }

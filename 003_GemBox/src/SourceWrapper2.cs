@@ -95,6 +95,7 @@ internal abstract class SourceWrapper2 : StreamSource2
     {
         private SourceWrapper2 owner;
         private SourceWrapper2.NonDisposingStream stream;
+        private bool released;
         
         internal RewindingWrapper(StreamSource2 source, SourceWrapper2 owner = null) : base(source)
         {
@@ -103,19 +104,21 @@ internal abstract class SourceWrapper2 : StreamSource2
         
         [SpecialName]
         internal override bool CanSeek2() {
-            return true;
+            return !released;
         }
         
         /// <summary>
-        /// Releasing disposes the real stream and removes this layer from its owner's chain.
-        /// Setting true again does nothing.
+        /// Releasing disposes the real stream and removes this layer from its owner's chain; a
+        /// released layer opens the source directly until set true again.
         /// </summary>
         [SpecialName]
         internal override void SetWriteProtected(bool value)
         {
+            released = !value;
             if (!value)
             {
                 this.stream?.baseStream.Dispose();
+                this.stream = null;
                 if (this.owner != null)
                 {
                     this.owner.inner = this.inner;
@@ -136,6 +139,10 @@ internal abstract class SourceWrapper2 : StreamSource2
         /// </summary>
         internal override Stream OpenStream()
         {
+            if (released)
+            {
+                return base.OpenStream();
+            }
             if (this.stream == null)
             {
                 this.stream = new SourceWrapper2.NonDisposingStream(base.OpenStream());

@@ -34,8 +34,7 @@ internal sealed class TiffEncoder : ContentResult
         // known.
         entries.Add(new TiffDirectoryEntry(TiffTag.StripOffsets, 0));
         entries.Add(new TiffDirectoryEntry(TiffTag.RowsPerStrip, height));
-        // This count is taken before any re-encoding, so a Group 4 encode changes the bytes
-        // written but not this entry.
+        // This count is taken before any re-encoding; a Group 4 encode replaces it below.
         entries.Add(new TiffDirectoryEntry(TiffTag.StripByteCounts, length));
         if (writeResolution)
         {
@@ -66,6 +65,7 @@ internal sealed class TiffEncoder : ContentResult
             buffer = pool.Rent(length);
             gbi encoder = new gbi(configuration.arji(), BitOrder.MostSignificantFirst, width, 1, invert ? OptionTypeFour.WhiteIsZero : OptionTypeFour.BlackIsZero);
             length = encoder.bfhj(new InputStream(configuration, data), length, height, buffer);
+            entries[ListSearch.vrx<TiffDirectoryEntry, TiffTag>(entries, TiffTag.StripByteCounts)] = new TiffDirectoryEntry(TiffTag.StripByteCounts, length);
         }
         if (isGroup3 && badFaxLines > 0)
         {

@@ -67,10 +67,10 @@ internal sealed class TileGridIterator : ForwardingFilter, IBitSet, ICounterSet
             gpx.bjgi().__n88d0b3249285018a13f1e062(1, "Decimating, but height = " + this.x.ToString() + " or width = " + this.y.ToString() + " not exact multiple of step");
         }
 
-        // Tile count is the total extent divided by the step, rounded up. With width 0, fifth
-        // count 10 and step 4, this gives 3 tiles: 0-4, 4-8 and 8-10.
-        this.tilesX = (int)Math.Ceiling((this.width + subiter.GetFifthCount()) / (double)this.xStep);
-        this.tilesY = (int)Math.Ceiling((this.height + subiter.GetSixthCount()) / (double)this.yStep);
+        // Tile count is the extent past the tile origin divided by the step, rounded up. With width
+        // 0, x 0, fifth count 10 and step 4, this gives 3 tiles: 0-4, 4-8 and 8-10.
+        this.tilesX = (int)Math.Ceiling((this.width + subiter.GetFifthCount() - this.x) / (double)this.xStep);
+        this.tilesY = (int)Math.Ceiling((this.height + subiter.GetSixthCount() - this.y) / (double)this.yStep);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Numerics;
 using System.Xml;
 
@@ -211,7 +212,7 @@ internal sealed class TransformedXmlWriter
         var document = new XmlDocument();
         document.LoadXml(StringTable.GetLabel(-535361390) + drawingText + StringTable.GetLabel(-535361328));
 
-        foreach (XmlElement topElement in document.SelectNodes(StringTable.GetLabel(-535361330)))
+        foreach (XmlElement topElement in document.SelectNodes(StringTable.GetLabel(-535361330)).Cast<XmlElement>().ToList())
             if (drawingInfo.UsedNames().Contains(topElement.GetAttribute(StringTable.GetLabel(-535363481))))
                 topElement.ParentNode.RemoveChild(topElement);
 

@@ -1028,7 +1028,7 @@ internal sealed partial class ArcRenderer : Effect
             float _to2 = point2.GetY() - point1.GetY();
             float _to3 = point3.GetX() - point1.GetX();
             float _to4 = point3.GetY() - point1.GetY();
-            return MathF.Atan2(_to4, _to3) - MathF.Atan2(_to2, _to);
+            return MathF.Atan2(_to2, _to) - MathF.Atan2(_to4, _to3);
         }
         private float DistanceBetween(Point2F point1, Point2F point2)
         {

@@ -119,7 +119,13 @@ internal sealed class VectorPath : IDataBlock, IEquatable<VectorPath>
 				// In the long form each 16-bit type's low byte holds the segment, as in the byte
 				// form.
 				var rawSecondHalf = new PointHeader(StreamExtensions.ReadUInt16LE(reader));
-				AddPointWithTypeToPath(positions, writer, rawSecondHalf.segment);
+				int remaining = rawSecondHalf.runCount;
+				do
+				{
+					AddPointWithTypeToPath(positions, writer, rawSecondHalf.segment);
+					remaining -= rawSecondHalf.segment.opcode == PathPointType.Bezier ? 3 : 1;
+				}
+				while (remaining > 0 && positions.Count > 0);
 			}
 		}
 		else
@@ -298,7 +304,7 @@ internal sealed class VectorPath : IDataBlock, IEquatable<VectorPath>
 		public readonly bool isCurveStart;
 
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-		public readonly int reserved;
+		public readonly int runCount;
 
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 		public readonly SegmentHeader segment;
@@ -306,7 +312,7 @@ internal sealed class VectorPath : IDataBlock, IEquatable<VectorPath>
 		public PointHeader(ushort raw)
 		{
 			this.isCurveStart = (raw & 0x8000) != 0;
-			this.reserved = (raw & 0x2F00) >> 8;
+			this.runCount = (raw & 0x2F00) >> 8;
 			// Only the low byte feeds the segment; the high bits carry the other fields.
 			this.segment = new SegmentHeader((byte)raw);
 		}

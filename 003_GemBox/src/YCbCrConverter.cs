@@ -68,6 +68,8 @@ internal sealed class YCbCrConverter : BaseTransformPattern
 			BaseTransformPattern.CopyDimensions(coefficientBlocks[i], block);
 			BaseTransformPattern.CopyDimensions(quantTables[i], block);
 			coefficientBlocks[i] = (IntGrid)source.__n1633054359b358bafe5b841a(coefficientBlocks[i], i);
+			if (rank == 4)
+				quantTables[i] = (FloatBuffer)source.__n1633054359b358bafe5b841a(quantTables[i], i);
 		}
 		if (rank == 3)
 		{

@@ -338,7 +338,8 @@ internal abstract class PdfTree<TKey, TValue> : PdfCollection<KeyValuePair<TKey,
             entries.RemoveAt(index); // PdfValue
         }
 
-        CountCore--;
+        if (count >= 0)
+            count--;
         version++;
 
         if (CountCore == 0)

@@ -128,8 +128,9 @@ internal sealed class PdfXmlMetadataStream : PdfObject, IEnumerable<XElement>
 				return;
 			}
 
-			// Writing raw text replaces the stream content; a null value removes the whole
-			// metadata dictionary instead.
+			// Writing raw text replaces the stream content and drops the cached XML, so the next
+			// access parses the new text; a null value removes the whole metadata dictionary instead.
+			this.InvalidateStreamData();
 			using var stream = this.GetProviderEditableDictionary().ParentStream.Open(Objects.PdfStreamDataMode.Write);
 			using var writer = new StreamWriter(stream, UTF8Encoding.Instance.encoding);
 
@@ -307,7 +308,10 @@ internal sealed class PdfXmlMetadataStream : PdfObject, IEnumerable<XElement>
 				using var stream = dictionary.ParentStream.OpenReadInternal(Objects.PdfStreamDataState.Decoded, Objects.PdfStreamDataOptions.ReadToMemory);
 				using var xmlReader = XmlReader.Create(stream, new() { IgnoreWhitespace = true });
 
-				this.xml = XDocument.Load(xmlReader);
+				var xml = XDocument.Load(xmlReader);
+				if (xml.Root!.Name != xmpmetaName && xml.Root.Name != RDFName)
+					throw new XmlException();
+				this.xml = xml;
 				this.xml.Changing += this.OnXmlChaning;
 			}
 			catch (Exception e)
@@ -345,8 +349,7 @@ internal sealed class PdfXmlMetadataStream : PdfObject, IEnumerable<XElement>
 			if (xml is null) return null;
 
 			var rdf = xml.Element(RDFName);
-			// Accepts rdf:RDF as the root or as a child of x:xmpmeta. If neither exists, the
-			// null-forgiving access throws.
+			// Accepts rdf:RDF as the root or as a child of x:xmpmeta; any other root fails to load.
 			return rdf ?? xml.Element(xmpmetaName)!.Element(RDFName);
 		}
 	}

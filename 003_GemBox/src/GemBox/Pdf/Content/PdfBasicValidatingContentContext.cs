@@ -1102,6 +1102,7 @@ namespace GemBox.Pdf.Content
 					// With colours allowed, d0 is kept as is.
 					if (allowColorOperators)
 					{
+						state = PdfContentContextState.PageDescriptionLevel;
 						context.d0(wx, wy);
 						break;
 					}
@@ -1112,6 +1113,7 @@ namespace GemBox.Pdf.Content
 					{
 						if (type3FontHeaderOperation.Operator == PdfContentOperator.d1)
 						{
+							state = PdfContentContextState.PageDescriptionLevel;
 							PdfContentOperationInfoHelper.Execute(context, type3FontHeaderOperation);
 						}
 						break;
@@ -1137,6 +1139,7 @@ namespace GemBox.Pdf.Content
 				case PdfContentOperationAction.Execute:
 					if (!allowColorOperators)
 					{
+						state = PdfContentContextState.PageDescriptionLevel;
 						context.d1(wx, wy, llx, lly, urx, ury);
 						break;
 					}
@@ -1147,6 +1150,7 @@ namespace GemBox.Pdf.Content
 					{
 						if (type3FontHeaderOperation.Operator == PdfContentOperator.d0)
 						{
+							state = PdfContentContextState.PageDescriptionLevel;
 							PdfContentOperationInfoHelper.Execute(context, type3FontHeaderOperation);
 						}
 						break;
@@ -2507,12 +2511,12 @@ namespace GemBox.Pdf.Content
 		}
 
 		/// <summary>
-		/// Reports when the most recently recorded action is Report. Otherwise the operator is
-		/// queued for replay after the path is painted.
+		/// Reports when no operations are being postponed or the most recently recorded action is
+		/// Report. Otherwise the operator is queued for replay after the path is painted.
 		/// </summary>
 		private void PostponeOrReportOperation(PdfContentOperator @operator, params PdfBasicObject[] operands)
 		{
-			if (currentAction == PdfContentOperationAction.Report)
+			if (currentAction == PdfContentOperationAction.Report || !postponeOperations)
 			{
 				ReportOperation(@operator, operands);
 				return;

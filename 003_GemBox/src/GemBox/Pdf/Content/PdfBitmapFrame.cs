@@ -397,7 +397,7 @@ namespace GemBox.Pdf.Content
 
 				var maxImageSize = checked(maxWidth * maxHeight);
 				var maxBitsPerComponent = softMask != null
-					? softMask.BitsPerComponent.Value
+					? softMask.BitsPerComponent ?? 8
 					: explicitMask != null || colorKeyMask != null ? 8 : 0;
 
 				var maxColorantCount = (colorSpace?.MaxColorantCount ?? 4) + (maxBitsPerComponent > 0 ? 1 : 0);

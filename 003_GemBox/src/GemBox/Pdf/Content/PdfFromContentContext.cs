@@ -379,14 +379,14 @@ namespace GemBox.Pdf.Content
 				case PdfBasicObjectType.Array:
 					PdfArray displacements = (PdfArray)value;
 
-					// A kerning array with a single entry is only a displacement and shows no
+					// A kerning array with a single number is only a displacement and shows no
 					// glyphs, so it moves the text position instead of adding an empty text
 					// element. Example: -250 at size 12 gives 250 * 12 * 0.001 = 3 units.
-					if (displacements.Count == 1)
+					if (displacements.Count == 1 && displacements[0] is PdfNumber displacement)
 					{
 						PdfTextFormatData textData = formatData.Text;
 
-						double width = -((PdfNumber)displacements[0]).Value * textData.Size * 0.001;
+						double width = -displacement.Value * textData.Size * 0.001;
 						if (textData.Font.IsVerticalWritingMode)
 						{
 							textTransform.TranslateVertical(width);

@@ -18,6 +18,7 @@ namespace GemBox.Pdf.Content
 		private int reversedCharsLevel;
 		private string actualText;
 		private int tagSuspectOrderingStartIndex = -1;
+		private int tagSuspectOrderingDepth;
 		private double previousTextEndX;
 		/// <summary>
 		/// Starts at MaxValue so the first comparison takes the current run's space width through
@@ -96,6 +97,7 @@ namespace GemBox.Pdf.Content
 
 				// If logical order detected space between words, add a space char.
 				if (textStartIndex > 0
+					&& sb.Length > textStartIndex
 					&& !PdfCharInfo.IsWhiteSpace(sb[textStartIndex - 1])
 					&& !PdfCharInfo.IsWhiteSpace(sb[textStartIndex])
 					&& tagSuspectOrderingStartIndex < 0)
@@ -162,7 +164,7 @@ namespace GemBox.Pdf.Content
 						case PdfContentMarkTagRole.Span when actualText is null && mark.Properties.ReplacementText is { } replacementText:
 							actualText = replacementText;
 							break;
-						case PdfContentMarkTagRole.TagSuspect when tagSuspectOrderingStartIndex < 0 && mark.Properties.TagSuspectOrdering:
+						case PdfContentMarkTagRole.TagSuspect when mark.Properties.TagSuspectOrdering && tagSuspectOrderingDepth++ == 0:
 							tagSuspectOrderingStartIndex = sb.Length;
 							break;
 					}
@@ -190,7 +192,7 @@ namespace GemBox.Pdf.Content
 
 								actualText = null;
 								break;
-							case PdfContentMarkTagRole.TagSuspect when mark.Properties.TagSuspectOrdering:
+							case PdfContentMarkTagRole.TagSuspect when mark.Properties.TagSuspectOrdering && --tagSuspectOrderingDepth == 0:
 								sb.Reverse(tagSuspectOrderingStartIndex, sb.Length - tagSuspectOrderingStartIndex);
 								tagSuspectOrderingStartIndex = -1;
 								break;

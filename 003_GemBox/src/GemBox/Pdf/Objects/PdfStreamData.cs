@@ -79,7 +79,7 @@ namespace GemBox.Pdf.Objects
 
 				decodedStream.Write(buffer, offset, c);
 
-				if (c < count || c == 0)
+				if (c == 0 && count > 0)
 					readToEnd = true;
 
 				return c;

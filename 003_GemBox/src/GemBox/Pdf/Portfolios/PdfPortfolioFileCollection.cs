@@ -148,11 +148,11 @@ namespace GemBox.Pdf.Portfolios
 
 			var pair = new KeyValuePair<PdfString, PdfFileSpecification>(PdfEmbeddedFileSpecificationTree.CreateKey(item.Name, parentFolder.Id), item);
 
+			// The cache is read before Add, so the new pair is appended once and the cache version
+			// is synced, which skips a full rescan; this relies on Add placing no other change in the tree.
+			var cache = EntriesCache;
 			embeddedFiles.Add(pair);
-
-			// The new pair is appended and the cache version is synced, which skips a full rescan;
-			// this relies on Add placing no other change in the tree.
-			EntriesCache.Add(pair);
+			cache.Add(pair);
 
 			embeddedFilesVersion = embeddedFiles.Version;
 		}
@@ -281,7 +281,7 @@ namespace GemBox.Pdf.Portfolios
 			public void Dispose() => cacheEnumerator.Dispose();
 
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			object IEnumerator.Current => ((IEnumerator)cacheEnumerator).Current;
+			object IEnumerator.Current => Current;
 
 			void IEnumerator.Reset() => ((IEnumerator)cacheEnumerator).Reset();
 		}

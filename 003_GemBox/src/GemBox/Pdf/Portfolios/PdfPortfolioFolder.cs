@@ -314,11 +314,11 @@ namespace GemBox.Pdf.Portfolios
 
 		internal void RemoveFilesAndResetInitialFileNameIfNeeded(bool includeCurrent = true)
 		{
-			// Collects the ids of this folder and every descendant; the first id added is always
-			// this folder's own.
-			var folderIds = new List<int>();
+			// Collects the ids of this folder and every descendant, but not of its following
+			// siblings; the first id added is always this folder's own.
+			var folderIds = new List<int> { Id };
 			var folders = new Queue<PdfPortfolioFolder>();
-			folders.Enqueue(this);
+			folders.Enqueue(Child);
 
 			while (folders.Count > 0)
 			{

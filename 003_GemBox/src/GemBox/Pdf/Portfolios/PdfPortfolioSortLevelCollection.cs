@@ -64,7 +64,7 @@ internal sealed class PdfPortfolioSortLevelCollection : PdfCollection<PdfPortfol
 
 	private protected override PdfBasicObject ConvertBackItem(PdfPortfolioSortLevel item) => throw new NotSupportedException();
 
-	private protected override PdfPortfolioSortLevel GetItem(int index) => new((PdfName)s[index], AscendingGetItem(index));
+	private protected override PdfPortfolioSortLevel GetItem(int index) => new((PdfName)s[index].Direct, AscendingGetItem(index));
 
 	private protected override void SetItem(int index, PdfPortfolioSortLevel item)
 	{

@@ -223,7 +223,7 @@ namespace GemBox.Pdf.Security
 			// U must be computed before O, because Algorithm9 takes U as an input. Swapping these
 			// two calls would produce an O that does not match.
 			var u = PdfString.Create(PdfStringForm.Literal, PdfEncryptionAlgorithms.Algorithm8(documentOpenPassword, k, aes, sha256, sha384, sha512, rng, out var encryptedKey1));
-			O = PdfString.Create(PdfStringForm.Literal, PdfEncryptionAlgorithms.Algorithm9(permissionsPassword,
+			O = PdfString.Create(PdfStringForm.Literal, PdfEncryptionAlgorithms.Algorithm9(PermissionsPassword,
 				k, u, aes, sha256, sha384, sha512, rng, out var encryptedKey));
 			U = u;
 			OE = PdfString.Create(PdfStringForm.Literal, encryptedKey);

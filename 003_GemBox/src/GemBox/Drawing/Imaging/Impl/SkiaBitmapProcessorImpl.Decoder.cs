@@ -168,7 +168,7 @@ namespace GemBox.Drawing.Imaging.Impl
 					var options = new SKCodecOptions(SKZeroInitialized.No);
 
 					if (!rect.IsEmpty)
-						options.Subset = new SKRectI(rect.X, rect.Y, rect.X + rect.Width - 1, rect.Y + rect.Height - 1);
+						options.Subset = new SKRectI(rect.X, rect.Y, rect.X + rect.Width, rect.Y + rect.Height);
 
 					if (frameIndex != 0)
 						options.FrameIndex = frameIndex;

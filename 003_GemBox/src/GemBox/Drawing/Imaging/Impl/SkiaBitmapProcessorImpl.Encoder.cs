@@ -150,9 +150,9 @@ namespace GemBox.Drawing.Imaging.Impl
 					// conversion fails, the unconverted source is encoded instead.
 					if (destinationPixelFormat != sourcePixelFormat)
 					{
-						// Stride is computed from the source color type, which assumes both
-						// layouts use the same bytes per pixel.
-						var tempStride = BitmapPixelFormatExtensions.GetStride(sourcePixelFormat.ColorType.GetBytesPerPixel() * 8, bitmapFrame.Width);
+						// Stride is computed from the destination color type, whose bytes per
+						// pixel can differ from the source's.
+						var tempStride = BitmapPixelFormatExtensions.GetStride(destinationPixelFormat.ColorType.GetBytesPerPixel() * 8, bitmapFrame.Width);
 						var tempBuffer = new byte[tempStride * bitmapFrame.Height];
 
 						using (BitmapProcessorImpl.PinBuffer(tempBuffer, 0, out var tempPtr))

@@ -166,7 +166,11 @@ namespace GemBox.Pdf.Content.IO
                 if (@operator > 0)
                     ReadUnknownOperation((int) @operator);
                 else
+                {
+                    // A literal keyword is kept as a value for the next operation.
                     ReadUnknownOperation();
+                    return;
+                }
             }
 
             operands.Clear();
@@ -279,7 +283,8 @@ namespace GemBox.Pdf.Content.IO
                     if (PeekByte() != 0x49) // I
                     {
                         data.WriteByte(0x45); // E
-                        data.WriteByte((byte) ReadByte());
+                        if (PeekByte() != 0x45) // E
+                            data.WriteByte((byte) ReadByte());
                         continue;
                     }
 
@@ -388,6 +393,7 @@ namespace GemBox.Pdf.Content.IO
                     break;
                 default:
                     UnknownOperation(keyword);
+                    operands.Clear();
                     break;
             }
         }

@@ -393,7 +393,7 @@ namespace GemBox.Pdf.Content.Text
                     }
                     // A Type1 font that is neither embedded nor standard uses StandardEncoding
                     // only when it is not symbolic.
-                    if (!PdfFontDescriptorFlagsHelper.IsSymbolic(this.FontDescriptor.Flags))
+                    if (!PdfFontDescriptorFlagsHelper.IsSymbolic(this.FontDescriptor?.Flags ?? default))
                     {
                         return PdfSimpleFontEncodings.Standard;
                     }
@@ -410,7 +410,7 @@ namespace GemBox.Pdf.Content.Text
                 {
                     return this.GetEmbeddedFontProgramEncoding();
                 }
-                else if (!PdfFontDescriptorFlagsHelper.IsSymbolic(this.FontDescriptor.Flags))
+                else if (!PdfFontDescriptorFlagsHelper.IsSymbolic(this.FontDescriptor?.Flags ?? default))
                 {
                     return PdfSimpleFontEncodings.Standard;
                 }

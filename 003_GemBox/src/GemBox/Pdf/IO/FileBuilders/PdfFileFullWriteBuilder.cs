@@ -70,10 +70,9 @@ namespace GemBox.Pdf.IO.FileBuilders
 
 			if (this.Options.UpdateDateInformation)
 			{
-				// A full write records the build time as the creation date and clears the
-				// modification date.
-				this.Document.Info.CreationDate = this.BuildTime;
-				this.Document.Info.ModificationDate = null;
+				// A full write records the build time as the modification date and keeps the
+				// creation date.
+				this.Document.Info.ModificationDate = this.BuildTime;
 			}
 
 			// Computed last, so objects created by the steps above are included.

@@ -43,6 +43,8 @@ internal abstract class PdfDisplacementCalculator
 	protected PdfDisplacementCalculator(PdfTextFormatData textFormat)
 	{
 		this.textFormat = textFormat;
+		if (textFormat.Font == null)
+			return;
 
 		IsVertical = textFormat.Font!.IsVerticalWritingMode;
 
@@ -117,13 +119,13 @@ internal abstract class PdfDisplacementCalculator
 		width /= 2;
 
 		// According to the PDF spec, vertical glyph rectangle must have an origin at position (0, 0).
-		PdfRect glyphRect = new(-width, rect.Bottom, width, rect.Height);
+		PdfRect glyphRect = new(-width, rect.Bottom, width * 2, rect.Height);
 		PdfMatrix textRenderingMatrix = new(scale, 0, 0, scale, 0, textFormat.Rise);
 
 		// The box is shifted down by one full font size, since vertical glyphs hang below their
-		// origin.
+		// origin; its height is kept.
 		return GetBounds(textRenderingMatrix, textTransform,
-			glyphRect.Left * absFactor, (glyphRect.Bottom * factor) - scale, glyphRect.Width * absFactor, (glyphRect.Height * factor) - scale);
+			glyphRect.Left * absFactor, (glyphRect.Bottom * factor) - scale, glyphRect.Width * absFactor, glyphRect.Height * factor);
 	}
 
 	private PdfQuad GetBounds(PdfMatrix textRenderingMatrix, PdfMatrix textTransform,
