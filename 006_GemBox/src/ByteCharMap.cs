@@ -42,21 +42,22 @@ internal sealed class ByteCharMap : SingleByteEncoding
 
     /// <summary>
     /// Built lazily from the entries: each glyph name is decoded and its last decoded char becomes
-    /// the key, so entries decoding to the same char make Add throw.
+    /// the key; the first entry decoding to a given char keeps it, and names decoding to nothing
+    /// are skipped.
     /// </summary>
     private System.Collections.Generic.Dictionary<char, byte> GetCharCodes()
     {
         if (charCodes == null)
         {
             var codes = new System.Collections.Generic.Dictionary<char, byte>(entries.Count);
-            // The pooled builder is shared across entries without clearing, which is why only the
-            // last char appended is read.
             var builder = StringBuilderPool.btwh(entries.Count);
 
             foreach (var entry in entries)
             {
+                builder.Length = 0;
                 GlyphNameCodec.AppendEncodedName(entry.Value, false, builder);
-                codes.Add(builder[builder.Length - 1], (byte)entry.Key);
+                if (builder.Length > 0 && !codes.ContainsKey(builder[builder.Length - 1]))
+                    codes.Add(builder[builder.Length - 1], (byte)entry.Key);
             }
             StringBuilderPool.btwi(builder);
 

@@ -134,7 +134,7 @@ internal sealed partial class ComplexScriptShaper : ihb
 	/// still to be visited. A decomposition of more than 16 parts would make Slice throw.
 	/// </summary>
 	protected override void ApplyMarkAdjustments(IEntryCollection a, int b, int c)
-	{if (!(a is GlyphSequence glyphs))return;Span<ushort> buffer = stackalloc ushort[16];for (int d = b + c - 1; d >= 0; d--){var style = glyphs[d];var context = style.GetPaint().btbm().bgow();
+	{if (!(a is GlyphSequence glyphs))return;Span<ushort> buffer = stackalloc ushort[16];for (int d = b + c - 1; d >= b; d--){var style = glyphs[d];var context = style.GetPaint().btbm().bgow();
 			// The primary table is tried first, then kcz.cigw(). A glyph missing from both, or
 			// mapped to null, is left as it is.
 			Dictionary<int, int[]> decompositions = jqp.czbr;FontMetrics2 metrics = style.GetTypeface();if (!decompositions.TryGetValue(metrics.qxp(), out int[] parts))
@@ -203,7 +203,7 @@ internal sealed partial class ComplexScriptShaper : ihb
 							if (next.GetIsLocked() || !next.GetIsVertical() || next.GetIsRightToLeft()) break;
 							baseIndex = n;
 							for (; baseIndex < syllableEnd && IsHalant(glyphs[baseIndex]); baseIndex++) { }
-							var found = glyphs[baseIndex].Shadow;
+							var found = baseIndex < syllableEnd ? glyphs[baseIndex].Shadow : null;
 							if (found == null) break;
 							found.acco(jqp.jqv.Base_C);
 							// Clearing this keeps the pre-base move further down from running a
@@ -233,7 +233,7 @@ internal sealed partial class ComplexScriptShaper : ihb
 						}
 					}
 				}
-				if (start >= baseIndex) break;
+				if (start >= baseIndex || baseIndex >= syllableEnd) break;
 				var last = glyphs[baseIndex].Shadow;
 				if (last == null || (int)last.accn() <= 16) break;
 				baseIndex--;

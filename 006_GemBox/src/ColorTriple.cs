@@ -47,7 +47,15 @@ internal readonly struct ColorTriple : IEquatable<ColorTriple> {
         return this.GetName().Equals(other.GetName()) && this.GetPrimaryCodes().AsSpan().SequenceEqual(other.GetPrimaryCodes()) && this.GetSecondaryCodes().AsSpan().SequenceEqual(other.GetSecondaryCodes());
     }
     public override int GetHashCode() {
-        return HashCombiner.Combine(this.GetName(), this.GetPrimaryCodes(), this.GetSecondaryCodes());
+        // The codes are hashed by content, as Equals compares them; null secondary codes hash
+        // like empty ones.
+        var hash = new HashCombiner();
+        hash.Add(this.GetName());
+        foreach (ushort code in this.GetPrimaryCodes().AsSpan())
+            hash.Add(code);
+        foreach (ushort code in this.GetSecondaryCodes().AsSpan())
+            hash.Add(code);
+        return hash.ToHashCode();
     }
     public override string ToString() {
         return this.GetName();

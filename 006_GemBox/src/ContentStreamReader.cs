@@ -186,7 +186,11 @@ internal sealed class ContentStreamReader : ContentParserBase
 			if ((int)op > 0)
 				this.ProcessKeyword((int)op);
 			else
+			{
+				// A null, false or true literal stays as an operand of the next operator.
 				this.ProcessKeyword();
+				return;
+			}
 		}
 
 		// Operands never carry over to the next operator.
@@ -347,7 +351,8 @@ internal sealed class ContentStreamReader : ContentParserBase
 					}
 
 					data.WriteByte((byte)'E');
-					data.WriteByte((byte)this.Read());
+					if (this.Peek() != 'E')
+						data.WriteByte((byte)this.Read());
 				}
 				else
 				{
@@ -372,7 +377,10 @@ internal sealed class ContentStreamReader : ContentParserBase
 		else if (keyword == ResourceStrings.GetString(-1865187463))
 			this.operands.Push(BoolFlag.GetTrue());
 		else
+		{
 			this.WriteOperator(keyword);
+			this.operands.Clear();
+		}
 	}
 
 	private void ProcessKeyword(int code)

@@ -50,8 +50,8 @@ internal sealed class DataTable2
          result.Entries = new IndexTable2[count];
          for (int i = 0; i < result.Entries.Length; i++)
          {
-            // Each entry offset is passed as is, not added to offset, unlike the header offset.
-            result.Entries[i] = IndexTable2.Read(reader, entryOffsets[i]);
+            // Each entry offset, like the header offset, is relative to offset.
+            result.Entries[i] = IndexTable2.Read(reader, offset + entryOffsets[i]);
          }
          return result;
       }

@@ -120,8 +120,9 @@ internal sealed class DeferredDrawingContext : DrawingContextBase
 			return;
 			}
 
-		// Scopes already opened by FlushAll on the target are closed there, one level per Pop.
-		if (flushedDepth > 0)
+		// Scopes already opened by FlushAll on the target are closed there, one level per Pop, once
+		// no deferred scope pushed after them is left.
+		if (flushedDepth > 0 && clipStack.IsEmpty())
 			{
 			flushedDepth--;
 			GetTarget().Pop();

@@ -163,6 +163,9 @@ internal sealed class StrokeSettings2 : IStreamSerializable, IEquatable<StrokeSe
 			// fields count 4 bytes each.
 			a += 24;
 		}
+		if ((GetFlags() & LineFlags.StartCap) != 0) {
+			a += 4;
+		}
 		if ((GetFlags() & LineFlags.EndCap) != 0) {
 			a += 4;
 		}
@@ -265,10 +268,11 @@ internal sealed class StrokeSettings2 : IStreamSerializable, IEquatable<StrokeSe
 	/// is clear are left out entirely, not zero-filled.
 	/// </summary>
 	public void Save(Stream a) {
-		// StartCap has no flag check and is never written; only EndCap and the custom start cap
-		// reach the stream.
 		if ((GetFlags() & LineFlags.Transform) != 0) {
 			GetTransform().WriteTo(a);
+		}
+		if ((GetFlags() & LineFlags.StartCap) != 0) {
+			StreamExtensions6.WriteEnum<CapStyle>(a, GetStartCap());
 		}
 		if ((GetFlags() & LineFlags.EndCap) != 0) {
 			StreamExtensions6.WriteEnum<CapStyle>(a, GetEndCap());
@@ -323,7 +327,7 @@ internal sealed class StrokeSettings2 : IStreamSerializable, IEquatable<StrokeSe
 		a.Append(ResourceStrings.GetString(-1865248776));
 		a.Append(GetFlags().ToString());
 		a.Append(ResourceStrings.GetString(-1865248816));
-		a.Append(GetTransform().ToString());
+		a.Append(GetTransform());
 		a.Append(ResourceStrings.GetString(-1865249227));
 		a.Append(GetStartCap().ToString());
 		a.Append(ResourceStrings.GetString(-1865249247));

@@ -96,7 +96,11 @@ internal static class HalfFloatConverter
         // positive value, for example −15 + 127 = 112.
         uint exp = 0xFFFFFFF2; // -14
 
-        if ((value & 0x7c00) != 0)  // The value is normalized
+        if ((value & 0x7c00) == 0x7c00)  // Infinity or NaN
+        {
+            result = ((uint)(value & 0x8000) << 16) | 0x7F800000 | (mantissa << 13);
+        }
+        else if ((value & 0x7c00) != 0)  // The value is normalized
         {
             result = ((uint)(value & 0x8000) << 16)
                      | (((((uint)value >> 10) & 0x1F) - 15 + 127) << 23)

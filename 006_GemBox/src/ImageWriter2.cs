@@ -177,8 +177,8 @@ internal sealed class ImageWriter2 : BoxWriter
     }
 
     /// <summary>
-    /// Same rules as CalculatePath but in whole pixels; missing dimensions come from imageSize in
-    /// points, e.g. 612 pt at 96 DPI floors to 816 px.
+    /// Same rules as CalculatePath but in whole pixels; with neither dimension given both come from
+    /// imageSize in points, e.g. 612 pt at 96 DPI floors to 816 px.
     /// </summary>
     internal static void ComputePixelSize(
         FloatPoint imageSize, int? width, int? height, double dpiX, double dpiY, out int renderWidth, out int renderHeight)
@@ -191,11 +191,11 @@ internal sealed class ImageWriter2 : BoxWriter
         else if (width.HasValue)
         {
             renderWidth = width.Value;
-            renderHeight = (int)Math.Floor(imageSize.GetY() * dpiY / 72);
+            renderHeight = (int)Math.Floor(imageSize.GetY() * width.Value / imageSize.GetX() * dpiY / dpiX);
         }
         else if (height.HasValue)
         {
-            renderWidth = (int)Math.Floor(imageSize.GetX() * dpiX / 72);
+            renderWidth = (int)Math.Floor(imageSize.GetX() * height.Value / imageSize.GetY() * dpiX / dpiY);
             renderHeight = height.Value;
         }
         else

@@ -179,9 +179,9 @@ internal sealed partial class LoadContext : IRasterSource
 				if (header.GetBitDepth() == 16)
 				{
 					//RGB uses 3 double-byte values.
-					var r = BinaryPrimitives.ReadUInt16LittleEndian(data.Slice(0, 2));
-					var g = BinaryPrimitives.ReadUInt16LittleEndian(data.Slice(2, 2));
-					var b = BinaryPrimitives.ReadUInt16LittleEndian(data.Slice(4, 2));
+					var r = BinaryPrimitives.ReadUInt16BigEndian(data.Slice(0, 2));
+					var g = BinaryPrimitives.ReadUInt16BigEndian(data.Slice(2, 2));
+					var b = BinaryPrimitives.ReadUInt16BigEndian(data.Slice(4, 2));
 					trans.SetTransparentRgb16(new NormalizedVector4SourceK(r, g, b));
 					trans.SetHasTransparency(true);
 				}
@@ -201,7 +201,7 @@ internal sealed partial class LoadContext : IRasterSource
 			{
 				//Grayscale uses 1 double-byte value.
 				if (header.GetBitDepth() == 16)
-					trans.SetTransparentGray16(new NormalizedVector4SourceG(BinaryPrimitives.ReadUInt16LittleEndian(data.Slice(0, 2))));
+					trans.SetTransparentGray16(new NormalizedVector4SourceG(BinaryPrimitives.ReadUInt16BigEndian(data.Slice(0, 2))));
 				else
 					trans.SetTransparentGray8(new NormalizedVector4SourceF(ReadByteSample(data, 0)));
 				trans.SetHasTransparency(true);

@@ -82,7 +82,13 @@ internal sealed class PathRecord : IStreamSerializable, System.IEquatable<PathRe
             while (points.Count > 0)
             {
                 var header = new PathHeader(StreamExtensions6.ReadUInt16(stream));
-                AddSegment(points, figure, header.command);
+                int remaining = header.pointCount;
+                do
+                {
+                    AddSegment(points, figure, header.command);
+                    remaining -= header.command.verb == PathVerb.Bezier ? 3 : 1;
+                }
+                while (remaining > 0 && points.Count > 0);
             }
         }
         else

@@ -162,9 +162,9 @@ internal sealed partial class PixelOperations : ImageEncoderBase, IDisposable
 		{
 			if (paletteImage.bimf() is NormalizedVector4SourceK color && use16Bit)
 			{
-				BinaryPrimitives.WriteUInt16LittleEndian(bytes, color.byrl);
-				BinaryPrimitives.WriteUInt16LittleEndian(bytes.Slice(2, 2), color.byrm);
-				BinaryPrimitives.WriteUInt16LittleEndian(bytes.Slice(4, 2), color.byrn);
+				BinaryPrimitives.WriteUInt16BigEndian(bytes, color.byrl);
+				BinaryPrimitives.WriteUInt16BigEndian(bytes.Slice(2, 2), color.byrm);
+				BinaryPrimitives.WriteUInt16BigEndian(bytes.Slice(4, 2), color.byrn);
 
 				WriteChunk(targetStream, ChunkType2.Transparency, chunkDataBuffer, 0, 6);
 			}
@@ -184,7 +184,7 @@ internal sealed partial class PixelOperations : ImageEncoderBase, IDisposable
 		{
 			if (paletteImage.bimj().HasValue && use16Bit)
 			{
-				BinaryPrimitives.WriteUInt16LittleEndian(bytes, paletteImage.bimj()!.Value.__nfb3270455499623db3f82d12());
+				BinaryPrimitives.WriteUInt16BigEndian(bytes, paletteImage.bimj()!.Value.__nfb3270455499623db3f82d12());
 
 				WriteChunk(targetStream, ChunkType2.Transparency, chunkDataBuffer, 0, 2);
 			}

@@ -14,6 +14,8 @@ internal sealed class PlainTextExtractor
 
     private int tagStart = -1;
 
+    private int tagDepth;
+
     private string spanText;
 
     private double lastRight;
@@ -91,7 +93,7 @@ internal sealed class PlainTextExtractor
             double spaceWidth = cba.qhj.aruw().lpo(startMatrix);
             // A space or hyphen join is considered only between two non-word characters, never at
             // the start or inside a suspected tag.
-            if (length > 0 && !CharClassifier.IsWordChar(builder[length - 1]) && !CharClassifier.IsWordChar(builder[length]) && tagStart < 0)
+            if (length > 0 && builder.Length > length && !CharClassifier.IsWordChar(builder[length - 1]) && !CharClassifier.IsWordChar(builder[length]) && tagStart < 0)
             {
                 // The threshold is the smaller of the previous and current space widths, so a gap
                 // of one narrow space is enough.
@@ -170,7 +172,7 @@ internal sealed class PlainTextExtractor
                         }
                         break;
                     case SpanKind2.TagSuspect:
-                        if (tagStart < 0 && hi.GetProperties().afnr())
+                        if (hi.GetProperties().afnr() && tagDepth++ == 0)
                         {
                             tagStart = builder.Length;
                         }
@@ -203,7 +205,7 @@ internal sealed class PlainTextExtractor
                         }
                         break;
                     case SpanKind2.TagSuspect:
-                        if (hi.GetProperties().afnr())
+                        if (hi.GetProperties().afnr() && --tagDepth == 0)
                         {
                             // A suspected tag is reversed as a whole once it closes, counting from
                             // where it started.

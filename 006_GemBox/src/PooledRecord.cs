@@ -54,7 +54,7 @@ internal sealed class PooledRecord : RecordBase3, System.IDisposable, System.IEq
             throw new System.IO.InvalidDataException();
         }
         byte[] buffer = System.Buffers.ArrayPool<byte>.Shared.Rent((int)size);
-        stream.Read(buffer, 0, (int)count);
+        stream.ReadExactly(buffer, 0, (int)count);
         return new PooledRecord(header, value, offset - 4, size, count, buffer);
     }
 
@@ -128,7 +128,13 @@ internal sealed class PooledRecord : RecordBase3, System.IDisposable, System.IEq
     }
 
     public override RecordBase3 CloneRecord() {
-        return new PooledRecord(this);
+        PooledRecord clone = new PooledRecord(this);
+        if (data != null && !disposed) {
+            byte[] copy = System.Buffers.ArrayPool<byte>.Shared.Rent(data.Length);
+            System.Buffer.BlockCopy(data, 0, copy, 0, data.Length);
+            clone.SetData(copy);
+        }
+        return clone;
     }
 
     public void Deconstruct(out Header header, out ushort value, out uint offset, out uint size, out uint length, out byte[] data) {

@@ -135,23 +135,30 @@ internal sealed class PostScriptIlCompiler2 : IStackMachine
 	}
 
 	/// <summary>
-	/// Gives the constant-argument copy, index and roll paths an empty scratch stack. On first use
-	/// the stack is allocated. Later uses clear it and reuse the same object.
+	/// Gives the constant-argument copy, index and roll paths an empty scratch stack. The emitted
+	/// code allocates the stack while the local is still null at run time, and otherwise clears and
+	/// reuses the same object, so a path that skipped the first use still gets a stack.
 	/// </summary>
 	private void PrepareAuxiliaryStack()
 	{
 		if (auxiliaryStackLocal == null)
 		{
 			auxiliaryStackLocal = il.DeclareLocal(typeof(PdfPostScriptCalculatorOperandStack));
+		}
 
-			il.Emit(System.Reflection.Emit.OpCodes.Newobj, PdfPostScriptCalculatorOperandStack.EmitMethods.Constructor);
-			il.Emit(System.Reflection.Emit.OpCodes.Stloc, auxiliaryStackLocal);
-		}
-		else
-		{
-			il.Emit(System.Reflection.Emit.OpCodes.Ldloc, auxiliaryStackLocal);
-			il.Emit(System.Reflection.Emit.OpCodes.Call, PdfPostScriptCalculatorOperandStack.EmitMethods.Clear);
-		}
+		System.Reflection.Emit.Label clearLabel = il.DefineLabel();
+		System.Reflection.Emit.Label endLabel = il.DefineLabel();
+		il.Emit(System.Reflection.Emit.OpCodes.Ldloc, auxiliaryStackLocal);
+		il.Emit(System.Reflection.Emit.OpCodes.Brtrue, clearLabel);
+
+		il.Emit(System.Reflection.Emit.OpCodes.Newobj, PdfPostScriptCalculatorOperandStack.EmitMethods.Constructor);
+		il.Emit(System.Reflection.Emit.OpCodes.Stloc, auxiliaryStackLocal);
+		il.Emit(System.Reflection.Emit.OpCodes.Br, endLabel);
+
+		il.MarkLabel(clearLabel);
+		il.Emit(System.Reflection.Emit.OpCodes.Ldloc, auxiliaryStackLocal);
+		il.Emit(System.Reflection.Emit.OpCodes.Call, PdfPostScriptCalculatorOperandStack.EmitMethods.Clear);
+		il.MarkLabel(endLabel);
 	}
 
 	/// <summary>

@@ -439,7 +439,7 @@ internal sealed class PostTable : IBinaryLoadable
 						name = reader.ReadString(length, System.Text.Encoding.ASCII);
 					}
 
-					entries[index] = new GlyphNameEntry(nameIndex, name);
+					entries[index] = new GlyphNameEntry((ushort)index, name);
 				}
 			}
 			else if (majorVersion > 3)
@@ -452,9 +452,8 @@ internal sealed class PostTable : IBinaryLoadable
 	}
 
 	/// <summary>
-	/// Searches by the stored name index, not by array position, and returns the first match. The
-	/// result is null when nothing matches or the list is null. The search is linear in the entry
-	/// count.
+	/// Searches by the stored glyph index and returns the first match. The result is null when
+	/// nothing matches or the list is null. The search is linear in the entry count.
 	/// </summary>
 	public string GetGlyphName(int glyphIndex)
 	{

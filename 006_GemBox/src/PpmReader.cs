@@ -214,7 +214,12 @@ internal sealed class PpmReader : TextMetricsBase
     private byte ReadNextByte()
     {
         this.position++;
-        return (byte)this.stream.ReadByte();
+        int value = this.stream.ReadByte();
+        if (value < 0)
+        {
+            throw new EndOfStreamException();
+        }
+        return (byte)value;
     }
 
     private void ReadMagicNumber()

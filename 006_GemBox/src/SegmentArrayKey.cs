@@ -38,5 +38,12 @@ internal sealed class SegmentArrayKey : CurveSetBase, IEquatable<SegmentArrayKey
 		return profileSequenceIdentifierTag != null && this.Equals(profileSequenceIdentifierTag);
 	}
 
-    public override int GetHashCode() => HashCombiner.ufb(GetIdentity(), GetSegments());
+    public override int GetHashCode()
+    {
+        var hash = new HashCode();
+        hash.Add(GetIdentity());
+        foreach (var segment in GetSegments())
+            hash.Add(segment);
+        return hash.ToHashCode();
+    }
 }

@@ -224,9 +224,7 @@ internal sealed class SpacingBox
 	{
 		this.component2 = a;
 
-		// This setter clamps component1 again, not component2, so component2 keeps the value it
-		// was given unchecked.
-		ClampComponent(ref this.component1, "Element B of the transformation matrix");
+		ClampComponent(ref this.component2, "Element B of the transformation matrix");
 	}
 
 	/// <summary>

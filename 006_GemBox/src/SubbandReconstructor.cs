@@ -126,6 +126,10 @@ internal sealed class SubbandReconstructor : BlockTransformBase {
         }
 
         block = ReadBlock(block, component);
+        object reconstructedData = block.GetRawData();
+        for (int line = block.Stride - 1; line >= 0; line--) {
+            System.Array.Copy((System.Array)reconstructedData, block.Offset + line * block.Padding, (System.Array)buffer, line * block.Height, block.Height);
+        }
         block.SetRawData(buffer);
         block.Offset = 0;
         block.Padding = block.Height;

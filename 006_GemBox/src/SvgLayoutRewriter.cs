@@ -245,10 +245,10 @@ internal sealed class SvgLayoutRewriter
         tempDoc.LoadXml(ResourceStrings.GetString(-1864924359) + value + ResourceStrings.GetString(-1864924293));
 
         // Remove elements whose ids are already used.
-        foreach (XmlElement element in tempDoc.SelectNodes(ResourceStrings.GetString(-1864924307)))
+        // The matches are copied to a list first, since removing nodes while the query is still
+        // being read loses its position.
+        foreach (XmlElement element in tempDoc.SelectNodes(ResourceStrings.GetString(-1864924307)).Cast<XmlElement>().ToList())
         {
-            // Removing elements inside the enumeration works because SelectNodes results are taken
-            // as a snapshot here.
             if (this.context.GetUsedIds().Contains(element.GetAttribute(ResourceStrings.GetString(-1864922572))))
             {
                 element.ParentNode.RemoveChild(element);

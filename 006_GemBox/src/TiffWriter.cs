@@ -66,6 +66,7 @@ internal sealed class TiffWriter : ContentStream
 			rbuffer = sharedArrays.Rent(dataLength);
 			var encoder = new ayt(settings.GetPolicy(), DecoderSettings.Raw, widthPixels, 1, blackIsZero ? PhotometricMode.WhiteIsZero : PhotometricMode.BlackIsZero);
 			dataLength = encoder.zvh(new ByteReader(settings, stream), dataLength, heightPixels, rbuffer);
+			tags[ListExtensions.BinarySearch<IfdEntry, Tag>(tags, Tag.StripByteCounts)] = new IfdEntry(Tag.StripByteCounts, dataLength);
 		}
 
 		if (isGroup3 && badFaxLines > 0)

@@ -296,9 +296,9 @@ internal sealed partial class XmlDrawingContext : DrawingContextBase
 	}
 
 	/// <summary>
-	/// A paint counts as supported when it is empty, a solid color, a tintable or well-formed tile
-	/// fill, or a linear or radial gradient whose stops are all solid colors; anything else is
-	/// drawn as outline geometry by the fallback.
+	/// A paint counts as supported when it is empty, a solid color, a well-formed tile fill, or a
+	/// linear or radial gradient whose stops are all solid colors; anything else is drawn as
+	/// outline geometry by the fallback.
 	/// </summary>
 	private static bool IsSupportedPaint(ColorValue2 paint)
 	{
@@ -308,7 +308,7 @@ internal sealed partial class XmlDrawingContext : DrawingContextBase
 		}
 		if ((object)paint.ayke() is CompositeFill compositeFill)
 		{
-			return compositeFill.SupportsTint() || IsSupportedTileFill(compositeFill);
+			return IsSupportedTileFill(compositeFill);
 		}
 		if (!((object)paint.ayke() is DrawingGroupNode group))
 		{

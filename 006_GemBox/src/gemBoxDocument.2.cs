@@ -155,8 +155,8 @@ internal readonly struct UnderlineDecoration {
                     UnderlineDecoration.DecorationSegment part = parts[rectIndex];
                     left += width;
                     width = part.GetWidth();
-                    context.DrawRectangle(pen.chad(), default(Pen2), new Bounds(left, upperTop, width, thickness));
-                    context.DrawRectangle(pen.chad(), default(Pen2), new Bounds(left, lowerTop, width, thickness));
+                    context.DrawRectangle(part.GetShape(), default(Pen2), new Bounds(left, upperTop, width, thickness));
+                    context.DrawRectangle(part.GetShape(), default(Pen2), new Bounds(left, lowerTop, width, thickness));
                 }
             }
         } else {

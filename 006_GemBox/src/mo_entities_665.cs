@@ -186,7 +186,7 @@ internal sealed partial class SkiaCodecSource : ImageEncoder3 {
                 var m = new SKCodecOptions(SKZeroInitialized.Yes);
 
                 if (!d.IsFullFrame())
-                    m.Subset = new SKRectI(d.GetX(), d.GetY(), d.GetX() + d.GetWidth() - 1, d.GetY() + d.GetHeight() - 1);
+                    m.Subset = new SKRectI(d.GetX(), d.GetY(), d.GetX() + d.GetWidth(), d.GetY() + d.GetHeight());
 
                 // The frame index is set only for frames after the first. Frame 0 leaves the
                 // options at their default.

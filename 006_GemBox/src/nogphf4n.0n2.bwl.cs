@@ -55,6 +55,8 @@ internal sealed class YCbCrToRgbConverter : OperationBase
 			// Each integer input plane is replaced by the IntMath result for that component before
 			// conversion.
 			this.IntInputs[i] = (IntegerMatrix)IntMath.Apply(this.IntInputs[i], i);
+			if (colorType == 4)
+				this.FloatInputs[i] = (FloatMatrix)IntMath.Apply(this.FloatInputs[i], i);
 		}
 
 		// Colour type 3 uses integer planes and 4 float planes; one-component data is passed

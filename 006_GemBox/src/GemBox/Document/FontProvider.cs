@@ -23,6 +23,8 @@ namespace GemBox.Document
         protected FontProvider(EvaluationContext p_fi)
         {
             context = p_fi;
+            if (p_fi.GetFont() == null)
+                return;
             scale = p_fi.GetFont().GetWidthTolerance();
             isVertical = p_fi.GetFont().IsStandardFont();
             // ComputeBaseScale reads isVertical, so isVertical must be assigned before this line.
@@ -108,13 +110,13 @@ namespace GemBox.Document
                 emSquare = fontMetrics.FontBoundingBox?.GetHeight() ?? 1000;
             emSquare /= 2;
 
-            DoubleRect r2 = new DoubleRect(-emSquare, rect.GetTop(), emSquare, rect.GetHeight());
+            DoubleRect r2 = new DoubleRect(-emSquare, rect.GetTop(), emSquare * 2, rect.GetHeight());
 
             return BuildQuad(new Matrix(size, 0, 0, size, 0, context.GetRise()), xform,
                 (r2.GetLeft() * ySizeAbs),
                 (r2.GetTop() * ySize) - size,
                 (r2.GetWidth() * ySizeAbs),
-                (r2.GetHeight() * ySize) - size,
+                (r2.GetHeight() * ySize),
                 out p1, out p2);
         }
 
@@ -267,9 +269,9 @@ namespace GemBox.Document
                 // -0.2.
                 ascent = ChooseMetric(fo?.GetAscent(), bbox?.GetTop(), 0.8 / scale) * scale;
                 descent = ChooseMetric(fo?.GetDescent(), bbox?.GetBottom(), -0.2 / scale) * scale;
-                // Without a descriptor the width is 500 × tolerance. For example, tolerance 0.001
-                // gives 0.5.
-                missingWidth = fo?.GetMissingWidth() ?? (500 * scale);
+                // The descriptor's width, or 500 without one, is scaled by tolerance like the other
+                // widths. For example, 500 at tolerance 0.001 gives 0.5.
+                missingWidth = (fo?.GetMissingWidth() ?? 500) * scale;
             }
 
             /// <summary>

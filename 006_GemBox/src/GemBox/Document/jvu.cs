@@ -22,6 +22,7 @@ namespace GemBox.Document
         private bool sequential;
         private bool embedded;
         private int pageCount = -1;
+        private int lastDataLength;
 
         private byte[] fallbackData;
 
@@ -145,6 +146,14 @@ namespace GemBox.Document
                         cRecord = new RepeatedAction(this);
                         cRecord.arub(cHeader);
                         break;
+                    // Other types build no record; outside the embedded layout their body is
+                    // skipped.
+                    default:
+                        if (!embedded)
+                        {
+                            reader.cdcr(lastDataLength);
+                        }
+                        continue;
                 }
 
                 // In the non-embedded layout each segment's body is read straight after its
@@ -399,6 +408,7 @@ namespace GemBox.Document
             int cbSize = ArrayDecoder.atqb(bytes);
 
             a.agnm(cbSize);
+            lastDataLength = cbSize;
             if (DebugLog)
             {
                 System.Console.WriteLine(ResourceStrings.GetString(-1865163998) + cbSize.ToString());
