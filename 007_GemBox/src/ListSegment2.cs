@@ -223,11 +223,12 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 
 	/// <summary>
 	/// Searches the backing buffer only within this segment's range, so a match outside the segment
-	/// is not found.
+	/// is not found. The index found is shifted back by offset, so it is relative to the segment.
 	/// </summary>
 	int IList<T0>.IndexOf(T0 item)
 	{
-		return Array.IndexOf(source.GetBuffer(), item, offset, count);
+		int index = Array.IndexOf(source.GetBuffer(), item, offset, count);
+		return index >= 0 ? index - offset : -1;
 	}
 
 	void ICollection<T0>.Add(T0 item)

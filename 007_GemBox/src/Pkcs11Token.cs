@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using Net.Pkcs11Interop.Common;
 using Net.Pkcs11Interop.HighLevelAPI;
@@ -191,7 +192,7 @@ internal sealed class Pkcs11Token
 		{
 			foreach (var privateKey in this.GetPrivateKeys())
 			{
-				if (this.tokenObjects.GetSourceList().Find(it => it.GetPrivateKey() == privateKey) == null)
+				if (!this.tokenObjects.Any(it => it.GetPrivateKey() == privateKey))
 					this.tokenObjects.GetItemsList().Add(new CryptoContext(privateKey));
 			}
 		}

@@ -163,11 +163,10 @@ ref struct PooledSpanList<T>
 		var count = this.Count();
 		var span = this.span;
 
-		// A full list doubles its capacity before the insert; an empty list with a zero-length
-		// span stays at zero here.
+		// A full list doubles its capacity before the insert, asking for at least 16 slots.
 		if (span.Length == count)
 		{
-			this.EnsureCapacity(count * 2);
+			this.EnsureCapacity(count * 2 > 16 ? count * 2 : 16);
 			span = this.span;
 		}
 
@@ -339,12 +338,17 @@ ref struct PooledSpanList<T>
 	}
 
 	/// <summary>
-	/// Only a list backed by a rented array is sorted; a list on a caller's span is left as it is.
+	/// A list on a caller's span is sorted through a temporary copy.
 	/// </summary>
 	public void Sort(IComparer<T> comparer)
 	{
 		if (this.rawArray == null)
+		{
+			T[] temp = this.AsSpan().ToArray();
+			System.Array.Sort(temp, comparer);
+			temp.AsSpan().CopyTo(this.span);
 			return;
+		}
 
 		System.Array.Sort(this.rawArray, 0, this.Count(), comparer);
 	}

@@ -38,6 +38,8 @@ internal sealed class SegmentedStream : FilterStream
 					_length = -1;
 					break;
 				}
+
+				continue;
 			}
 
 			// Each read is capped at the bytes left in the current segment. For example, with
@@ -62,7 +64,7 @@ internal sealed class SegmentedStream : FilterStream
 
 	public override int ReadByte()
 	{
-		if (_length <= 0)
+		while (_length <= 0)
 		{
 			if (_length == 0)
 			{
