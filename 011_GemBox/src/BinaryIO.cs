@@ -197,7 +197,7 @@ internal static class BinaryIO
 			index++;
 		}
 
-		if (withZeroByte && stream.ReadByte() != 0)
+		if (index < value.Length || (withZeroByte && stream.ReadByte() != 0))
 		{
 			if (stream.CanSeek)
 				stream.Position = readStart;

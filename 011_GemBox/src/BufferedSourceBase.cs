@@ -19,6 +19,8 @@ internal abstract class BufferedSourceBase : FontSource
 
 		private ReplayStream replayStream;
 
+		private bool released;
+
 		internal ReplayRoot(FontSource source, BufferedSourceBase parent = null)
 			: base(source)
 		{
@@ -28,7 +30,7 @@ internal abstract class BufferedSourceBase : FontSource
 		[SpecialName]
 		internal override bool IsBuffered()
 		{
-			return true;
+			return !released;
 		}
 
 		[SpecialName]
@@ -36,9 +38,11 @@ internal abstract class BufferedSourceBase : FontSource
 		{
 			// Turning buffering off closes the real underlying stream and gives the unwrapped
 			// source back to the parent, which drops this root from the chain.
+			released = !buffered;
 			if (!buffered)
 			{
 				replayStream?.baseStream.Dispose();
+				replayStream = null;
 				if (parent != null)
 				{
 					parent.source = source;
@@ -56,6 +60,10 @@ internal abstract class BufferedSourceBase : FontSource
 		{
 			// The first call opens the underlying stream. Later calls rewind the same stream to 0,
 			// so every caller reads it from the start.
+			if (released)
+			{
+				return base.GetStream();
+			}
 			if (replayStream == null)
 			{
 				replayStream = new ReplayStream(base.GetStream());

@@ -1243,8 +1243,8 @@ internal sealed partial class RadialEllipseFilter : ImageProcessorBase
             origin = originPoint;
             target = targetPoint;
             spread = spreadRatio;
-            // Angle from the +x direction to the line from origin to target; origin (0, 0) with
-            // target (0, 10) gives π/2. The plain difference of two Atan2 values lies in (-2π,
+            // Angle from the line from origin to target to the +x direction; origin (0, 0) with
+            // target (0, 10) gives -π/2. The plain difference of two Atan2 values lies in (-2π,
             // 2π), which is fine because only its sine and cosine are used.
             angle = GetAngle(origin, new CurvePoint(origin.bydu() + 1f, origin.bydw()), target);
             // The semi-axis toward target is this distance, and the other semi-axis is that
@@ -1282,7 +1282,7 @@ internal sealed partial class RadialEllipseFilter : ImageProcessorBase
         {
             CurvePoint ab = b - a;
             CurvePoint ac = c - a;
-            return System.MathF.Atan2(ac.bydw(), ac.bydu()) - System.MathF.Atan2(ab.bydw(), ab.bydu());
+            return System.MathF.Atan2(ab.bydw(), ab.bydu()) - System.MathF.Atan2(ac.bydw(), ac.bydu());
         }
 
         private float GetDistance(CurvePoint a, CurvePoint b)

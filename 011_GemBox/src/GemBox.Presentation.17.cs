@@ -374,8 +374,8 @@ internal abstract class DocumentWriterBase : ContentRenderer
         return new SKRect(
             (float)clipRect.uqp(),
             (float)clipRect.uqr(),
-            (float)(pageSize.arej() - (clipRect.uqp() + clipRect.uqt())),
-            (float)(pageSize.arel() - (clipRect.uqr() + clipRect.uqv())));
+            (float)(pageSize.arej() - clipRect.uqt()),
+            (float)(pageSize.arel() - clipRect.uqv()));
     }
 
     protected static SKPicture? RecordPicture(Document2 fileGraphics, int imageIndex, object? state)

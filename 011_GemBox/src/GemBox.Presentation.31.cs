@@ -154,8 +154,13 @@ internal sealed class PgmImageReader : ImageSourceBase
     {
         // position must move in step with the stream, because ReadRegion seeks relative to it.
         position++;
-        // At end of stream ReadByte returns -1, which this cast turns into 0xFF.
-        return (byte)stream.ReadByte();
+        // At end of stream ReadByte returns -1, which ends the header with an error.
+        int value = stream.ReadByte();
+        if (value < 0)
+        {
+            throw new EndOfStreamException();
+        }
+        return (byte)value;
     }
 
     private void ReadMagicNumber()
@@ -189,8 +194,7 @@ internal sealed class PgmImageReader : ImageSourceBase
 
             if (tmp == 0x23)
             {
-                // A '#' comment runs to the next CR or LF. A stream that ends inside a comment
-                // keeps returning 0xFF, so the loop never ends.
+                // A '#' comment runs to the next CR or LF.
                 for (; tmp != 0x0A && tmp != 0x0D; tmp = ReadByte()) ;
             }
             else if (tmp != 0x09 && tmp != 0x0A && tmp != 0x0D && tmp != 0x20)

@@ -611,17 +611,17 @@ internal sealed class LiftingWavelet : WaveletFilter {
 		}
 	}
 	/// <summary>
-	/// An odd derivativeCount requires at least two rows as well as two columns. An even one
-	/// requires only two columns.
+	/// An odd derivativeCount requires at least four rows as well as four columns. An even one
+	/// requires four columns and three rows.
 	/// </summary>
 	public override bool CanTransform(int width, int height, int derivativeCount) {
 		if ((derivativeCount & 1) == 0) {
-			if (width >= 2 && height >= 1) {
+			if (width >= 4 && height >= 3) {
 				return true;
 			}
 			return false;
 		}
-		if (width >= 2 && height >= 2) {
+		if (width >= 4 && height >= 4) {
 			return true;
 		}
 		return false;

@@ -902,7 +902,7 @@ internal sealed class TiffEncoder : ExportContext {
         }
         buffer = null;
         // Only this path re-encodes the data, and it overwrites length with the encoded size;
-        // StripByteCounts was already added with the original length and is not updated.
+        // StripByteCounts is updated to match.
         if (this.bkde().bnxp() == 3 & byteAligned) {
             RenderContext2 context = RenderContext2.bgwl();
             // The rented buffer is sized to the input length, so the encoded output must not
@@ -910,6 +910,7 @@ internal sealed class TiffEncoder : ExportContext {
             buffer = pool.Rent(length);
             eis encoder = new eis(context.bgwy(), Header.Default, width, 1, whiteIsZero ? BufferLayout.WhiteIsZero : BufferLayout.BlackIsZero);
             length = encoder.atcw(new DecodeBuffer(context, data), length, height, buffer);
+            tags[hjy.bnpc<fjp, fhm>(tags, fhm.StripByteCounts)] = new fjp(fhm.StripByteCounts, length);
         }
         // BadFaxLines is only written for Group 3 output.
         if (isGroup3 && badFaxLines > 0) {

@@ -221,9 +221,10 @@ internal sealed class GlyphCollection : ICollection<ObjectNode>, ICollection {
 
             BoundsRect glyphOffsetAfterDrawn = glyph.aand();
 
-            // aiit is added before every glyph, and aiiv is added as well when aamz reports code
-            // 32.
-            adjustmentValue += GetCachedMetrics().aiit();
+            // aiit (character spacing) follows each glyph, so it is added before every glyph but
+            // the first, and aiiv is added as well when aamz reports code 32.
+            if (glyph != firstGlyph)
+                adjustmentValue += GetCachedMetrics().aiit();
             if (glyph.aamz()?.aamw() == 32)
                 adjustmentValue += GetCachedMetrics().aiiv();
 
@@ -282,7 +283,7 @@ internal sealed class GlyphCollection : ICollection<ObjectNode>, ICollection {
                 new ByteSegment(stream.ToArray())));
 
         // If there are multiple parts, then return TJ instruction.
-        if (adjustmentContainsAtLeastOneNonZero)
+        if (adjustmentContainsAtLeastOneNonZero || encodedBytesList.Count > 1)
             return new TextContent(
                 PdfArray.bbxq<PdfValue>(encodedBytesList));
 

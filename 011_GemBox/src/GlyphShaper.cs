@@ -105,7 +105,7 @@ internal sealed partial class GlyphShaper : FeatureShaper
 
         // Holds at most 16 glyph ids; a decomposition longer than that would make Slice throw.
         Span<ushort> buffer = stackalloc ushort[16];
-        for (int index = start + count - 1; index >= 0; index--)
+        for (int index = start + count - 1; index >= start; index--)
         {
             FrameState2 glyph = glyphs[index];
             Element7 font = glyph.GetSource().aulp().brxy();
@@ -285,7 +285,7 @@ internal sealed partial class GlyphShaper : FeatureShaper
                             baseIndex = i;
                             while (baseIndex < syllableEnd && IsHalant(glyphs[baseIndex]))
                                 baseIndex++;
-                            GlyphProperties baseProperties = glyphs[baseIndex].Outline;
+                            GlyphProperties baseProperties = baseIndex < syllableEnd ? glyphs[baseIndex].Outline : null;
                             if (baseProperties == null)
                                 break;
                             baseProperties.aysc(SyllableCategory.Base_C);
@@ -318,7 +318,7 @@ internal sealed partial class GlyphShaper : FeatureShaper
                     }
                 }
 
-                if (syllableStart >= baseIndex)
+                if (syllableStart >= baseIndex || baseIndex >= syllableEnd)
                     break;
                 GlyphProperties lastProperties = glyphs[baseIndex].Outline;
                 // A base whose category ranks above Base_C steps back one glyph.

@@ -579,6 +579,7 @@ internal sealed class Jbig2Document {
     private int stripeHeight = -1;
     private byte[] globalData;
     private int dataLength;
+    private int lastSegmentDataLength;
 
     public void SkipBytes(int pos) {
         this.reader.Skip(pos);
@@ -776,7 +777,10 @@ internal sealed class Jbig2Document {
                     break;
                 }
                 default: {
-                    break;
+                    // Unlisted types build no segment; in sequential layout their data is skipped.
+                    if (!this.hasUnknownPageHeight)
+                        this.reader.Skip(this.lastSegmentDataLength);
+                    continue;
                 }
             }
 
@@ -942,6 +946,7 @@ internal sealed class Jbig2Document {
         this.reader.Read(numArray);
         int num = BigEndian.ToInt32(numArray);
         segmentHeader.SetDataLength(num);
+        this.lastSegmentDataLength = num;
 
         if (Jbig2Document.DebugEnabled)
             Console.WriteLine("Segment Header: Segment Header Length: " + num.ToString());

@@ -105,10 +105,14 @@ internal static class HalfFloatConverter
 				bits = ((uint)value & 0x8000u) << 16;
 			}
 		}
+		else if ((value & 0x7C00) == 0x7C00)
+		{
+			// Exponent 31 is Inf or NaN, so the float exponent is all ones.
+			bits = (((uint)value & 0x8000u) << 16) | 0x7F800000u | (mantissa << 13);
+		}
 		else
 		{
-			// Rebiases the exponent from 15 to 127. This branch also handles exponent 31, giving
-			// float Inf or NaN.
+			// Rebiases the exponent from 15 to 127.
 			bits = (((uint)value & 0x8000u) << 16) | ((((uint)value >> 10) & 0x1Fu) - 15u + 127u << 23) | (mantissa << 13);
 		}
 

@@ -293,7 +293,7 @@ internal static partial class ImageMaskWriter
         // Scale path geometry to the image size if it's composed of multiple images and the size differs.
         var scale = Matrix3x2.Identity;
         if (decoder.Width() != image.mif() || decoder.Height() != image.mih())
-            scale = Matrix3x2.CreateScale((float)(decoder.Width() / image.mif()), (float)(decoder.Height() / image.mih()));
+            scale = Matrix3x2.CreateScale((float)decoder.Width() / image.mif(), (float)decoder.Height() / image.mih());
 
         var bitmap = new bks(decoder, pool);
 

@@ -45,7 +45,7 @@ internal sealed class IndexedRecordTable
 
             for (int i = 0; i < r.Records.Length; i++)
             {
-                r.Records[i] = TableRecord.Read(a, offsets[i]);
+                r.Records[i] = TableRecord.Read(a, b + offsets[i]);
             }
             return r;
         }

@@ -192,7 +192,11 @@ internal sealed class InlineImageReader : ObjectParserBase
             if ((int) op > 0)
                 this.ProcessOperatorName((int) op);
             else
+            {
+                // A null, false or true literal stays as an operand of the next operator.
                 this.ProcessOperatorName();
+                return;
+            }
         }
         // Operands are cleared after every operator, whether or not it was dispatched, so each
         // operator receives only the values that came just before it.
@@ -306,7 +310,8 @@ internal sealed class InlineImageReader : ObjectParserBase
                 if (this.PeekByte() != 'I')
                 {
                     data.WriteByte((byte) 'E');
-                    data.WriteByte((byte) this.ReadByte());
+                    if (this.PeekByte() != 'E')
+                        data.WriteByte((byte) this.ReadByte());
                     continue;
                 }
                 this.ReadByte();
@@ -365,7 +370,10 @@ internal sealed class InlineImageReader : ObjectParserBase
         else if (name == StringTable.bvwc(-1060646232))
             this.operands.Append2(BooleanValue.GetTrue());
         else
+        {
             this.InvokeOperator(name);
+            this.operands.ResetCount();
+        }
     }
 
     private void ProcessOperatorName(int code)

@@ -10,9 +10,9 @@ internal readonly struct Lanczos3Kernel : Brush2 {
 		if (x < 0f)
 			x = -x;
 
-		// The window factor reaches 0 at the radius; at x = 1.5 it is 1 - 2.25/9 = 0.75.
+		// The window factor sinc(x / 3) reaches 0 at the radius.
 		if (x < 3f)
-			return AlphaPremultiplier.Sinc(x) * (1f - x * x / 9f);
+			return AlphaPremultiplier.Sinc(x) * AlphaPremultiplier.Sinc(x / 3f);
 
 		return 0f;
 	}

@@ -1023,9 +1023,9 @@ internal sealed class FontMetrics {
     /// values {0,-7,3,0,5}, the widest is 7.
     /// </summary>
     public void UpdateMaxWidth(System.Span<short> values) {
-        int first = System.Math.Abs(values[1]);
-        int second = System.Math.Abs(values[2]);
-        int fourth = System.Math.Abs(values[4]);
+        int first = System.Math.Abs((int)values[1]);
+        int second = System.Math.Abs((int)values[2]);
+        int fourth = System.Math.Abs((int)values[4]);
         int widest = second > first ? second : first;
         widest = fourth > widest ? fourth : widest;
         if (widest > GetMaxWidth()) {

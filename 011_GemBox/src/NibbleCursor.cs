@@ -73,7 +73,7 @@ internal struct NibbleCursor : IRenderable, ICursorState
 		if (shift != 4)
 		{
 			byteIndex++;
-			shift = 6;
+			shift = 4;
 		}
 	}
 

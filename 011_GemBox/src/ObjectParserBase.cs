@@ -623,8 +623,9 @@ internal abstract partial class ObjectParserBase : IDisposable
 						}
 						nameBuffer.WriteByte((byte)'#');
 						// Only the first character after '#' was consumed, so stepping back one
-						// byte returns to it.
-						source.SetPosition(source.GetPosition() - 1L);
+						// byte returns to it; at the end of input nothing was consumed.
+						if (first >= 0)
+							source.SetPosition(source.GetPosition() - 1L);
 						continue;
 					}
 					// In strict mode each missing hex digit raises an error, and the loop accepts

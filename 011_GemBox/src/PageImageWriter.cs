@@ -145,9 +145,9 @@ internal sealed class PageImageWriter : ImageWriterBase
     }
 
     /// <summary>
-    /// Explicit pixel sizes are used as given, and a missing side is points * dpi / 72, floored.
-    /// For example, 540 pt at 96 dpi gives 720. Unlike ComputeSize, one given side does not rescale
-    /// the other.
+    /// Explicit pixel sizes are used as given. As in ComputeSize, one given side rescales the other
+    /// to keep the aspect ratio; with none given, each side is points * dpi / 72, floored. For
+    /// example, 540 pt at 96 dpi gives 720.
     /// </summary>
     internal static void ComputePixelSize(Size2 a,
         int? b, int? c, double d, double e, out int f, out int g)
@@ -161,13 +161,13 @@ internal sealed class PageImageWriter : ImageWriterBase
         else if (b != null)
         {
             f = (int)b;
-            g = (int)System.Math.Floor(a.bvag() *
-                e / 72.0d);
+            g = (int)System.Math.Floor(a.bvag() * (int)b / a.bvae() *
+                e / d);
         }
         else if (c != null)
         {
-            f = (int)System.Math.Floor(a.bvae() *
-                d / 72.0d);
+            f = (int)System.Math.Floor(a.bvae() * (int)c / a.bvag() *
+                d / e);
             g = (int)c;
         }
         else

@@ -599,6 +599,7 @@ internal sealed class PaginationEngine(IParagraphStore? store, ContentSource sou
         ChartStyleHelpers.ExtractLinkedChart(p);
         p.azmq(exclusions);
         var q = p.azmw();
+        q.Clear();
 
         foreach (var kvp in charts)
             q.Add(kvp.Key, kvp.Value);

@@ -107,6 +107,10 @@ internal sealed class PenRecord : IBinaryRecord, IEquatable<PenRecord> {
 			offset += 24u;
 		}
 
+		if ((GetFlags() & LineProperties.StartCap) != 0) {
+			offset += 4u;
+		}
+
 		if ((GetFlags() & LineProperties.EndCap) != 0) {
 			offset += 4u;
 		}
@@ -195,6 +199,10 @@ internal sealed class PenRecord : IBinaryRecord, IEquatable<PenRecord> {
 			GetTransform().WriteTo(stream);
 		}
 
+		if ((GetFlags() & LineProperties.StartCap) != 0) {
+			BinaryIO.WriteEnum<LineCapType>(stream, GetStartCap());
+		}
+
 		if ((GetFlags() & LineProperties.EndCap) != 0) {
 			BinaryIO.WriteEnum<LineCapType>(stream, GetEndCap());
 		}
@@ -263,7 +271,7 @@ internal sealed class PenRecord : IBinaryRecord, IEquatable<PenRecord> {
 		stringBuilder.Append($", {nameof(GetFlags)}: ");
 		stringBuilder.Append(GetFlags().ToString());
 		stringBuilder.Append($", {nameof(GetTransform)}: ");
-		stringBuilder.Append(GetTransform().ToString());
+		stringBuilder.Append(GetTransform());
 		stringBuilder.Append($", {nameof(GetStartCap)}: ");
 		stringBuilder.Append(GetStartCap().ToString());
 		stringBuilder.Append($", {nameof(GetEndCap)}: ");

@@ -128,7 +128,7 @@ internal sealed class PostTable : ProtectedBase {
                         byte length = reader.bkps();
                         name = reader.bkqn(length, System.Text.Encoding.ASCII);
                     }
-                    names[index] = new GlyphName(nameIndex, name);
+                    names[index] = new GlyphName((ushort)index, name);
                 }
             } else if (majorVersion > 3) {
                 throw new System.NotSupportedException($"{StringTable.bvwc(-1060728308)}{StringTable.bvwc(-1060728313)}{majorVersion}{StringTable.bvwc(-1060721481)}{minorVersion}{StringTable.bvwc(-1060728212)}");

@@ -42,8 +42,14 @@ internal sealed class ProfileSequenceData : DataBase, IEquatable<ProfileSequence
     public override bool Equals(object other) => other is ProfileSequenceData && this.Equals((ProfileSequenceData)other);
 
     /// <summary>
-    /// Hashes the array reference, so sequences that are equal in content but held in different
-    /// arrays can give different hash codes.
+    /// Hashes the elements in order, so sequences that are equal in content give the same hash
+    /// code.
     /// </summary>
-    public override int GetHashCode() => HashCode.Combine(bbzg(), this.GetElements());
+    public override int GetHashCode() {
+        var hash = new HashCode();
+        hash.Add(bbzg());
+        foreach (var element in this.GetElements())
+            hash.Add(element);
+        return hash.ToHashCode();
+    }
 }

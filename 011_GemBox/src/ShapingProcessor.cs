@@ -77,7 +77,7 @@ internal sealed partial class ShapingProcessor : FeatureShaper
 
 		// Walking down from the last index means that when awaw turns position i into several
 		// entries, only positions already visited move.
-		for (int i = start + count - 1; i >= 0; i--)
+		for (int i = start + count - 1; i >= start; i--)
 		{
 			FrameState2 frame = settings[i];
 			Element7 element = frame.GetSource().aulp().brxy();

@@ -415,7 +415,7 @@ internal abstract partial class SimpleFont : FontBase
                         return StandardFontLoader.GetStandardFont(fontSet).GetCharMap();
                     }
 
-                    return FontClassifier.IsSymbolic(GetFontDescriptor().GetFlags()) ? null : Defaults.GetStandardCharMap();
+                    return GetFontDescriptor() is { } descriptor && FontClassifier.IsSymbolic(descriptor.GetFlags()) ? null : Defaults.GetStandardCharMap();
                 }
 
                 return BuildFallbackMetrics();
@@ -426,7 +426,7 @@ internal abstract partial class SimpleFont : FontBase
                     return BuildFallbackMetrics();
                 }
 
-                return FontClassifier.IsSymbolic(GetFontDescriptor().GetFlags()) ? null : Defaults.GetStandardCharMap();
+                return GetFontDescriptor() is { } descriptor && FontClassifier.IsSymbolic(descriptor.GetFlags()) ? null : Defaults.GetStandardCharMap();
 
             case PdfObjectType2.TrueType:
                 return BuildFallbackMetrics();

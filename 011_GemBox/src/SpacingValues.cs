@@ -137,7 +137,7 @@ internal sealed class SpacingValues
 	void SetSecondValue(double value)
 	{
 		secondValue = value;
-		ClampPercent(ref firstValue, Texts.ValueOnTheLeft);
+		ClampPercent(ref secondValue, Texts.ValueOnTheLeft);
 	}
 
 	public double GetThirdValue()

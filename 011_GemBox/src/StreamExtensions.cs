@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// Little-endian stream helpers. Read's return value is ignored, so a short stream leaves the rest
-/// of the buffer zero.
+/// Little-endian stream helpers. In the scalar readers Read's return value is ignored, so a short
+/// stream leaves the rest of the buffer zero.
 /// </summary>
 internal static class StreamExtensions
 {
@@ -119,7 +119,7 @@ internal static class StreamExtensions
 			stackalloc byte[totalBytesCount] :
 			new byte[totalBytesCount];
 
-		stream.Read(buffer);
+		stream.ReadExactly(buffer);
 
 		string value = encoding.GetString(buffer);
 		// The value is cut at its first NUL, which drops fixed-width padding.
@@ -178,7 +178,7 @@ internal static class StreamExtensions
 
 		var bytes = new byte[length];
 
-		stream.Read(bytes);
+		stream.ReadExactly(bytes);
 
 		return bytes;
 	}

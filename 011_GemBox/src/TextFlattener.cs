@@ -22,6 +22,8 @@ internal sealed class TextFlattener
     /// </summary>
     private int suspectStart = -1;
 
+    private int suspectDepth;
+
     private double lastX;
     /// <summary>
     /// Starts at MaxValue so the first run's own space width is the threshold, via the Math.Min
@@ -112,7 +114,7 @@ internal sealed class TextFlattener
 
         // Spacing is decided only between two non-whitespace characters, never at the start of the
         // output and never inside a suspect range that will be reversed later.
-        if (start > 0 &&
+        if (start > 0 && builder.Length > start &&
             !ByteClassifier.IsWhitespace(builder[start - 1]) && !ByteClassifier.IsWhitespace(builder[start]) && suspectStart < 0)
         {
             // The smaller of the two space widths is used, so a gap counts as a word break if it
@@ -188,7 +190,7 @@ internal sealed class TextFlattener
                         break;
 
                     case ContentTag.TagSuspect:
-                        if (suspectStart < 0 && marker.GetProperties().IsReversed())
+                        if (marker.GetProperties().IsReversed() && suspectDepth++ == 0)
                         {
                             suspectStart = builder.Length;
                         }
@@ -224,7 +226,7 @@ internal sealed class TextFlattener
                             break;
 
                         case ContentTag.TagSuspect:
-                            if (marker.GetProperties().IsReversed())
+                            if (marker.GetProperties().IsReversed() && --suspectDepth == 0)
                             {
                                 StringBuilderUtil.Reverse(builder, suspectStart, builder.Length - suspectStart);
                                 suspectStart = -1;

@@ -63,7 +63,7 @@ internal sealed class VariableSizeRecord : WmfRecordBase2
 		writer.Write(this.GetFlags());
 		// A positive stored count wins; otherwise the entry array length is written, or 0 when
 		// entries are null.
-		writer.Write(this.GetCount() > 0 ? this.GetCount() : this.GetEntries() != null ? this.GetEntries().Length : 0);
+		writer.Write((short)(this.GetCount() > 0 ? this.GetCount() : this.GetEntries() != null ? this.GetEntries().Length : 0));
 		writer.Write(this.GetTag());
 		// The header is written even when entries are null.
 		BinaryWriterExtensions.WriteSerializable<RecordHeader2>(writer, this.GetHeader());

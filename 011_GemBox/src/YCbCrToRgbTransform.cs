@@ -60,6 +60,8 @@ internal sealed class YCbCrToRgbTransform : ijp
 			ijp.btzm(btyr[i], node);
 			ijp.btzm(btys[i], node);
 			btyr[i] = (IntPixelGrid)btzg.ApplyTransform(btyr[i], i);
+			if (num == 4)
+				btys[i] = (FloatMatrix)btzg.ApplyTransform(btys[i], i);
 		}
 		// Case 3 works on the integer planes, case 4 on the float planes; other values convert
 		// nothing but still reset the offsets below.

@@ -57,7 +57,7 @@ internal sealed partial class HistogramSampler<T0> : KernelBase<T0> where T0 : u
                         // reads column 7 and x=9 reads column 6.
                         int overflow = x - surface.bzgr();
                         ref System.Numerics.Vector4 reference2 = ref colors[index];
-                        pixel = surface[x - overflow - 1, y];
+                        pixel = surface[surface.bzgr() - overflow - 1, y];
                         reference2 = pixel.__nafa0b46c0af26cfea84d2314();
                     }
                     else

@@ -828,7 +828,7 @@ internal sealed class EntryIndex
 		return values.Values;
 	}
 }
-[SizeAttribute(Size = 12)]
+[SizeAttribute(Size = 4)]
 internal sealed class RgbColor2 : WmfRecordBase2
 {
 	private byte red;

@@ -377,9 +377,12 @@ internal sealed class CharacterMap : CharMapBase
 			StringBuilder sb = StringBuilderPool.awai(Glyphs.Count);
 			foreach (KeyValuePair<int, ByteSegment> item in Glyphs)
 			{
-				_ = sb.Length;
+				sb.Length = 0;
 				NameCodec.AppendEncodedName(item.Value, false, sb);
-				dictionary.Add(sb[sb.Length - 1], (byte)item.Key);
+				if (sb.Length > 0 && !dictionary.ContainsKey(sb[sb.Length - 1]))
+				{
+					dictionary.Add(sb[sb.Length - 1], (byte)item.Key);
+				}
 			}
 			StringBuilderPool.awaj(sb);
 			charCodes = dictionary;
