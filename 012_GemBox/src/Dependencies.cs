@@ -217,7 +217,7 @@ internal static class StreamExtensions2
 		int b;
 
 		// Each byte is compared as a char, so only strings made of chars below 256 can match. If
-		// the stream ends early, the loop simply stops and the method can still report a match.
+		// the stream ends early, this is a mismatch too.
 		while (equalCount < str.Length && (b = stream.ReadByte()) >= 0)
 		{
 			if (b != str[equalCount])
@@ -234,7 +234,7 @@ internal static class StreamExtensions2
 		}
 
 		// With assertEnd set, the text must be followed by a zero byte. That byte is consumed.
-		if (assertEnd && stream.ReadByte() != 0)
+		if (equalCount < str.Length || (assertEnd && stream.ReadByte() != 0))
 		{
 			if (stream.CanSeek)
 			{

@@ -17,7 +17,7 @@ sealed class IndexHeader : BaseRecord
 	{
 		FirstValue = BoxBase.ReadInt32(data, offset);
 		SecondValue = BoxBase.ReadInt32(data, offset + 4);
-		SecondValueCopy = BoxBase.ReadInt32(data, offset + 4);
+		SecondValueCopy = BoxBase.ReadInt32(data, offset + 8);
 	}
 }
 

@@ -690,6 +690,10 @@ CopyInfo(intInputs[i], info);
 CopyInfo(floatInputs[i], info);
 // Each input is refreshed through the layout before any conversion reads it.
 intInputs[i] = (IntGrid)layout.Transform2(intInputs[i], i);
+if (dataType == 4)
+{
+floatInputs[i] = (FloatRectangle)layout.Transform2(floatInputs[i], i);
+}
 }
 // Data type 3 takes the integer grids and 4 the float grids. With one component the input is
 // handed on unconverted.

@@ -578,6 +578,14 @@ internal sealed class TileGroup : BaseKey, IEquatable<TileGroup>
         && Equals(group);
 
     public override int GetHashCode()
-        => HashCode.Combine(GetKind(), GetColumns(), GetRows(), GetTiles());
+    {
+        var hash = new HashCode();
+        hash.Add(GetKind());
+        hash.Add(GetColumns());
+        hash.Add(GetRows());
+        foreach (var tile in GetTiles())
+            hash.Add(tile);
+        return hash.ToHashCode();
+    }
 }
 #nullable disable

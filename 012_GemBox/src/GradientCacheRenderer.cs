@@ -372,10 +372,10 @@ internal sealed partial class GradientCacheRenderer : HandleFactoryBase, IDispos
             return null;
         }
         EffectBase value;
-        // Pens whose brush passes this check are cached by pen alone. The stroke built on the
-        // first call therefore keeps that call's brushTransform and strokeTransform for later
-        // calls with an equal pen. Other pens are also keyed by both transforms.
-        if (pen.hyg().skp().__ne05bca2232fe018a8419eb4a())
+        // Pens whose brush passes this check and whose strokeTransform is the identity are cached
+        // by pen alone. The stroke built on the first call therefore keeps that call's
+        // brushTransform for later calls with an equal pen. Other pens are keyed by both transforms.
+        if (pen.hyg().skp().__ne05bca2232fe018a8419eb4a() && strokeTransform.IsIdentity)
         {
             Dictionary<Pen2, EffectBase> dictionary = penCache;
             if (dictionary == null)

@@ -79,6 +79,9 @@ internal static class HalfFloat {
                 bits = (uint)(half & 32768) << 16;
             }
         }
+        else if ((half & 31744) == 31744) {
+            bits = ((uint)(half & 32768) << 16) | 2139095040U | (mantissa << 13);
+        }
         else {
             bits = ((uint)(half & 32768) << 16) | (((((uint)half >> 10) & 31U) - 15U) + 127U << 23) | (mantissa << 13);
         }

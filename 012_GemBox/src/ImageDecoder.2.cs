@@ -198,7 +198,7 @@ internal sealed partial class ImageDecoder : CodecBase2
 			SKCodecOptions codecOptions = new(SKZeroInitialized.No);
 
 			if (!box.IsEmpty())
-				codecOptions.Subset = new SKRectI(box.GetX(), box.GetY(), box.GetX() + box.GetWidth() - 1, box.GetY() + box.GetHeight() - 1);
+				codecOptions.Subset = new SKRectI(box.GetX(), box.GetY(), box.GetX() + box.GetWidth(), box.GetY() + box.GetHeight());
 
 			// Frame 0 is left as the option's default.
 			if (frameIndex is not 0)

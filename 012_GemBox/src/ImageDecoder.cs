@@ -490,7 +490,7 @@ internal sealed partial class ImageDecoder : CodecBase2
 
                 if (n != c)
                 {
-                    var aa = ImageMath.amor(c.ColorType.GetBytesPerPixel() * 8, s.Width);
+                    var aa = ImageMath.amor(n.ColorType.GetBytesPerPixel() * 8, s.Width);
                     using var zz = PinnedBuffer.PinArray(new byte[aa * s.Height], 0, out var ab);
                     using var ac = new SKPixmap(s.WithColorType(n.ColorType).WithAlphaType(n.AlphaType), ab, aa);
 

@@ -121,12 +121,11 @@ internal sealed partial class RowWindowSampler<TPixel> : ResampleBase<TPixel> wh
             {
                 if (column >= region.ujw())
                 {
-                    // excess is column minus width, so this index is always width - 1. Every
-                    // column past the right edge repeats the last column: width 8, column 10 gives
-                    // excess 2 and index 7.
+                    // Columns past the right edge are mirrored back: width 8, column 10 gives
+                    // excess 2 and index 5.
                     var excess = column - region.ujw();
                     ref var mirroredTarget = ref destination[rightIndex];
-                    pixel = region[column - excess - 1, y];
+                    pixel = region[region.ujw() - excess - 1, y];
                     mirroredTarget = pixel.__nbcf768cb4b3d4dca0cfbd70c();
                 }
                 else

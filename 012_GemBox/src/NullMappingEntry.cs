@@ -218,17 +218,17 @@ internal sealed class NullMappingEntry : ChannelBlender {
         }
     }
     /// <summary>
-    /// Even lengths need a tail overlap of at least 2 and a head overlap of at least 1. Odd lengths
-    /// need at least 2 of each.
+    /// Even lengths need a tail overlap of at least 4 and a head overlap of at least 3. Odd lengths
+    /// need at least 4 of each.
     /// </summary>
     public override bool TryLocate(int tailOverlap, int headOverlap, int length) {
         if (length % 2 == 0) {
-            if (tailOverlap >= 2 && headOverlap >= 1) {
+            if (tailOverlap >= 4 && headOverlap >= 3) {
                 return true;
             }
             return false;
         }
-        if (tailOverlap >= 2 && headOverlap >= 2) {
+        if (tailOverlap >= 4 && headOverlap >= 4) {
             return true;
         }
         return false;

@@ -46,6 +46,7 @@ internal sealed class ParagraphProps : IEquatable<ParagraphProps> {
 
     private void SetAlignment(Paint value) {
         this.alignment = value;
+        this.cachedProperties = null;
     }
 
     public TabStop GetFlowDirection() {
@@ -54,6 +55,7 @@ internal sealed class ParagraphProps : IEquatable<ParagraphProps> {
 
     private void SetFlowDirection(TabStop value) {
         this.flowDirection = value;
+        this.cachedProperties = null;
     }
 
     public double GetIndent() {
@@ -62,6 +64,7 @@ internal sealed class ParagraphProps : IEquatable<ParagraphProps> {
 
     private void SetIndent(double value) {
         this.indent = value;
+        this.cachedProperties = null;
     }
 
     public double GetLineHeight() {
@@ -70,6 +73,7 @@ internal sealed class ParagraphProps : IEquatable<ParagraphProps> {
 
     private void SetLineHeight(double value) {
         this.lineHeight = value;
+        this.cachedProperties = null;
     }
 
     internal void Update(FontFamily2 fontFamily, double fontSize, ColorSpec color, PaletteEntry background, FontStyle fontStyle, LineStyle underline, LineStyle strikethrough, Paint alignment, TabStop flowDirection, double indent, double lineHeight) {
@@ -136,8 +140,8 @@ internal sealed class ParagraphProps : IEquatable<ParagraphProps> {
     }
 
     /// <summary>
-    /// Built on the first call only. Later calls return that same object and ignore their context
-    /// and scale arguments, and later setter calls do not reach it.
+    /// Built on the first call and kept until a setter changes a value. Later calls return that
+    /// same object and ignore their context and scale arguments.
     /// </summary>
     public TextParagraphProperties GetParagraphProperties(FormatContext context, double scale) {
         if (this.cachedProperties == null) {

@@ -37,5 +37,12 @@ internal sealed class ProfileSequenceSet : BaseKey, IEquatable<ProfileSequenceSe
 
     public override bool Equals(object? other) => other is ProfileSequenceSet v && Equals(v);
 
-    public override int GetHashCode() => HashCode.Combine(GetValueKind(), _value);
+    public override int GetHashCode()
+    {
+        var hash = new HashCode();
+        hash.Add(GetValueKind());
+        foreach (var item in _value)
+            hash.Add(item);
+        return hash.ToHashCode();
+    }
 }

@@ -45,7 +45,7 @@ internal sealed class RecordTable2
 
             for (int i = 0; i < entries.Length; i++)
             {
-                entries[i] = TableEntry.Read(source, indexes[i]);
+                entries[i] = TableEntry.Read(source, subtableOffset + indexes[i]);
             }
 
             return table;

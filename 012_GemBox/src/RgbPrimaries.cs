@@ -89,7 +89,7 @@ internal sealed class RgbPrimaries : BaseKey, IEquatable<RgbPrimaries>
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(GetKind(), GetStandard(), GetChromaticities());
+        return HashCode.Combine(GetKind(), GetStandard(), GetChromaticities().Length);
     }
 
     /// <summary>

@@ -131,7 +131,7 @@ internal sealed partial class SkiaCodecImageDecoder : BitmapSourceBase
 				{
 					// SKRectI takes right and bottom edges, so width and height are converted to
 					// inclusive coordinates; a 10x5 region at (2,3) gives (2,3,11,7).
-					options.Subset = new SKRectI(region.GetLeft(), region.GetTop(), region.GetLeft() + region.GetWidth() - 1, region.GetTop() + region.GetHeight() - 1);
+					options.Subset = new SKRectI(region.GetLeft(), region.GetTop(), region.GetLeft() + region.GetWidth(), region.GetTop() + region.GetHeight());
 				}
 
 				if (frameIndex != 0)

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 
 /// <summary>
@@ -152,7 +153,7 @@ internal sealed class TextMatcher : ContentWriter
 		{
 			var actualText = actual.ToString();
 
-			if (double.TryParse(actualText, out var value2) == false)
+			if (double.TryParse(actualText, NumberStyles.Float, CultureInfo.InvariantCulture, out var value2) == false)
 			{
 				this.__ThrowValidationException(actualText, expected);
 			}

@@ -197,8 +197,8 @@ internal readonly struct UnderlineRenderer
 					p1x += pw;
 					pw = arrowGlyph.GetLength();
 
-					context.DrawRectangle(lineStyle.hyg(), default, new RectType(p1x, p1y, pw, proxy2Height));
-					context.DrawRectangle(lineStyle.hyg(), default, new RectType(p1x, p2y, pw, proxy2Height));
+					context.DrawRectangle(arrowGlyph.GetBrush(), default, new RectType(p1x, p1y, pw, proxy2Height));
+					context.DrawRectangle(arrowGlyph.GetBrush(), default, new RectType(p1x, p2y, pw, proxy2Height));
 				}
 			}
 		}

@@ -177,22 +177,25 @@ internal abstract class WrappedStreamSource : FontBase
     {
         WrappedStreamSource owner;
         NonDisposingStream stream;
+        bool released;
 
 
         internal StreamReuseWrapper(FontBase itm, WrappedStreamSource pnt = null) : base(itm) => owner = pnt;
 
 
         [SpecialName]
-        internal override bool IsCached() => true; // Owner pursues the life-time of memory stream.
+        internal override bool IsCached() => !released; // Owner pursues the life-time of memory stream.
 
         [SpecialName]
         internal override void SetCached(bool value)
         {
             // Uncaching disposes the real stream and splices this layer out of its owner,
             // restoring the original inner source.
+            released = !value;
             if (!value)
             {
                 stream?.baseStream.Dispose();
+                stream = null;
 
                 if (owner != null)
                 {
@@ -206,6 +209,8 @@ internal abstract class WrappedStreamSource : FontBase
 
         internal override Stream __nbbe186ded13f264fa86d927b()
         {
+            if (released)
+                return base.__nbbe186ded13f264fa86d927b();
             if (stream == null)
             {
                 stream = new NonDisposingStream(base.__nbbe186ded13f264fa86d927b());
