@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Numerics;
+using System.Text;
 using Xunit;
 
 // Faults a review listed in 002's helpers, each of which a plain run showed.
@@ -60,5 +62,74 @@ public class MendedFaultTests
         while ((b = buffer.TryReadByte()) != -1)
             read.Add(b);
         Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, read);
+    }
+
+    // A half with exponent field 31 got float exponent 143: infinity became 65536 and NaN a finite number.
+    [Fact]
+    public void HalfInfinityAndNaNStayInfinityAndNaN()
+    {
+        Assert.Equal(float.PositiveInfinity, HalfFloatConverter.ConvertToSingle(0x7C00));
+        Assert.Equal(float.NegativeInfinity, HalfFloatConverter.ConvertToSingle(0xFC00));
+        Assert.True(float.IsNaN(HalfFloatConverter.ConvertToSingle(0x7E00)));
+    }
+
+    // Math.Abs(short) throws on -32768.
+    [Fact]
+    public void LevelMeterTakesTheLowestSample()
+    {
+        var meter = new LevelMeter();
+        meter.UpdatePeak(new short[] { 0, short.MinValue, 0, 0, 0 });
+        Assert.Equal(32768, meter.GetPeakLevel());
+    }
+
+    // Insert on an empty list asked for zero room and then wrote past the end; Sort left a list on a
+    // caller's span unsorted.
+    [Fact]
+    public void PooledListInsertsIntoAnEmptyListAndSortsACallerSpan()
+    {
+        var list = default(PooledList2<int>);
+        list.Insert(0, 5);
+        Assert.Equal(new[] { 5 }, list.AsSpan().ToArray());
+        list.Release();
+
+        var data = new[] { 3, 1, 2 };
+        var onSpan = new PooledList2<int>(data, PooledList2<int>.BufferMode.UseAsReferenceData);
+        onSpan.Sort(null);
+        Assert.Equal(new[] { 1, 2, 3 }, data);
+    }
+
+    private sealed class TrickleStream : MemoryStream
+    {
+        public TrickleStream(byte[] data) : base(data) { }
+        public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 1));
+        public override int Read(Span<byte> buffer) => base.Read(buffer[..Math.Min(buffer.Length, 1)]);
+    }
+
+    // A stream that hands out fewer bytes than asked left zeros: the string was cut and the bytes lost.
+    [Fact]
+    public void StringsAndBlocksAreReadWholeFromAStreamThatTricklesBytes()
+    {
+        var stream = new TrickleStream(Encoding.ASCII.GetBytes("ABCDEFG"));
+        Assert.Equal("ABCD", StreamExtensions5.ReadAsciiString(stream, 4));
+        Assert.Equal(new byte[] { 0x45, 0x46, 0x47 }, StreamExtensions5.ReadBytes(stream, 3));
+    }
+
+    private sealed class BytesSource : StreamSource
+    {
+        internal override Uri GetUri() => null;
+        internal override string GetName() => "bytes";
+        internal override DateTime GetLastModified() => default;
+        internal override Stream OpenStream() => new MemoryStream(new byte[] { 7 });
+    }
+
+    // Turning caching off disposed the cached stream but kept it, so the next open rewound a disposed stream.
+    [Fact]
+    public void WrappedSourceOpensAgainAfterCachingIsTurnedOff()
+    {
+        var source = StreamWrapper.Wrap(new BytesSource());
+        source.OpenStream();
+        source.SetCompressed(false);
+        Assert.False(source.IsCompressed());
+        Assert.Equal(7, source.OpenStream().ReadByte());
     }
 }
