@@ -49,11 +49,6 @@ internal sealed class Jbig2SegmentReader
     private int declaredLength = -1;
 
     /// <summary>
-    /// The data length read from the last segment header.
-    /// </summary>
-    private int lastDataLength;
-
-    /// <summary>
     /// The segments in the order they were read.
     /// </summary>
     private System.Collections.Generic.List<GeneratorBase> segments = new System.Collections.Generic.List<GeneratorBase>();
@@ -297,7 +292,7 @@ internal sealed class Jbig2SegmentReader
                 default:
                     if (!randomAccess)
                     {
-                        reader.awsp(lastDataLength);
+                        reader.awsp(header.GetCount());
                     }
                     continue;
             }
@@ -538,7 +533,6 @@ internal sealed class Jbig2SegmentReader
         reader.awsm(buffer);
         int length = IndexMath.nfm(buffer);
         header.SetCount(length);
-        lastDataLength = length;
         if (DebugEnabled)
         {
             System.Console.WriteLine(ResourceStrings.ResolveString(1898386165) + length);
