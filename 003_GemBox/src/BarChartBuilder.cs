@@ -170,7 +170,7 @@ internal sealed class BarChartBuilder : LabelLayoutBase {
 			// Guards against a zero end value. Without it, the division would turn the step into
 			// infinity.
 			var step = categoryAxis.GetEndValue() == 0.0 ? categoryAxis.__nc0b8d37c6f2aec5ff772d7c5() : categoryAxis.__nc0b8d37c6f2aec5ff772d7c5() / categoryAxis.GetEndValue();
-			valueAxis.SetOriginY(area.zpe() - valueAxis.__nc0b8d37c6f2aec5ff772d7c5() - step * (crossCategory.Value - 2.0));
+			valueAxis.SetOriginY(area.zpe() - valueAxis.__nc0b8d37c6f2aec5ff772d7c5() - step * (crossCategory.Value - 1.0));
 		} else if (categoryAxis.Definition.ceid() ^ valueAxis.Definition.cehz() == AxisBoundKind.Maximum) {
 			valueAxis.SetOriginY(area.zpc());
 			categoryAxis.SetOriginY(categoryAxis.__n3e0d2b46ee5544d0a1c75fee() + valueAxis.__nc0b8d37c6f2aec5ff772d7c5());
