@@ -55,9 +55,9 @@ internal sealed class BarChartLayout2 : PlotRendererBase
 			float num10 = 0f;
 			float num11 = 0f;
 			float num12 = 0f;
-			// The sum assumes every series has a point at this index, which throws for shorter
-			// ones before the break below can apply.
-			float num13 = (float)seriesView.Sum((SolverContext v) => v.aood[index].alkc());
+			// The sum covers only the series laid out at this index: it stops at the first shorter
+			// series, matching the break below.
+			float num13 = (float)seriesView.TakeWhile((SolverContext v) => v.aood.Length > index).Sum((SolverContext v) => v.aood[index].alkc());
 			int num14 = 0;
 			foreach (SolverContext series in seriesView)
 			{
