@@ -158,7 +158,7 @@ internal sealed class BezierPath : ISegmentSource
             vertexesBuilder.__n6ceaf8b510c9ee307b0fa68c((Vector2)control1, (Vector2)control2, (Vector2)segmentEnd, true, false);
 
         if (pointArray != null)
-            for (int i = 0; i < pointArray.Length; i += 3)
+            for (int i = usesPointArray ? 1 : 0; i < pointArray.Length; i += 3)
                 vertexesBuilder.__n6ceaf8b510c9ee307b0fa68c((Vector2)pointArray[i], (Vector2)pointArray[i + 1], (Vector2)pointArray[i + 2], true, false);
     }
 
