@@ -362,8 +362,8 @@ internal sealed class FlagsRecord : RecordBase5
     public override void WriteTo(BinaryBitWriter writer)
     {
         writer.WriteBit(GetFlag());
-        // The flag plus seven zero bits fill one byte before the value.
-        writer.WriteBits(0, 7);
+        // The flag plus fifteen zero bits fill two bytes before the value.
+        writer.WriteBits(0, 15);
         writer.Write(GetValue());
         // Trailing zero byte completes the record size expected by readers.
         writer.Write((byte)0);
