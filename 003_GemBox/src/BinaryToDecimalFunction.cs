@@ -75,9 +75,13 @@ internal sealed class BinaryToDecimalFunction : FunctionBase2, IImageMixer
         int num2 = length - 1;
         for (int i = 0; i < length; i++)
         {
-            // Each character must parse as a single integer digit; this does not check that it is
-            // 0 or 1.
-            int num3 = (int)(int.Parse(bin.Substring(i, 1)) * Math.Pow(2.0, (double)num2));
+            // Each character must parse as a single integer digit that is 0 or 1.
+            int digit = int.Parse(bin.Substring(i, 1));
+            if (digit > 1)
+            {
+                throw new FormatException();
+            }
+            int num3 = (int)(digit * Math.Pow(2.0, (double)num2));
             num += num3;
             num2--;
         }
