@@ -79,7 +79,7 @@ internal sealed partial class BitmapPixelSource : edm<PixelFormat>, IDisposable
 	{
 		var bitmap = new Bitmap(m.__nb8e3763dcb8dc3d7f482ebc5(), m.__ne3804684c69c8c97050c30bf(), dfrv.bczr);
 		var rectangle = new Rectangle(0, 0, m.__nb8e3763dcb8dc3d7f482ebc5(), m.__ne3804684c69c8c97050c30bf());
-		var data = bitmap.LockBits(rectangle, ImageLockMode.ReadOnly, bitmap.PixelFormat);
+		var data = bitmap.LockBits(rectangle, ImageLockMode.WriteOnly, bitmap.PixelFormat);
 
 		try
 		{
