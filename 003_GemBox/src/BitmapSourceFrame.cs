@@ -97,7 +97,7 @@ internal sealed class BitmapSourceFrame : PlatformRasterImage<PixelFormat>
         // buffer size.
         var source = BitmapSource.Create(image.GetPixelWidth(),
             image.GetPixelHeight(), image.GetHorizontalResolution(),
-            image.GetVerticalResolution(), MediaPixelFormats.Default,
+            image.GetVerticalResolution(), pixelFormatMap[image.GetImageFormat()],
             palette, dataPtr, data.Count, MediaHelper.CalculateBitmapStride(image.GetImageFormat(), image.GetPixelWidth()));
 
         this.SetSource(source);
