@@ -86,7 +86,7 @@ abstract class BlockTransformStream : System.IO.Stream {
 
 	public int ReadBlock(byte[] arr) => Read(arr, 0, arr.Length);
 
-	public override int Read(byte[] arr, int idx, int count) => ReadCore(arr, idx, count, false);
+	public override int Read(byte[] arr, int idx, int count) => Math.Max(0, ReadCore(arr, idx, count, false));
 
 	private int ReadCore(byte[] arr, int idx, int count, bool isLoadingPadding) {
 		int num = 0;
@@ -177,10 +177,10 @@ abstract class BlockTransformStream : System.IO.Stream {
 		do {
 			num2 = stream.Read(scratch, i, num - i);
 			i += Math.Max(0, num2);
-		} while (num2 != -1 && i < num);
+		} while (num2 > 0 && i < num);
 
 		// A short read is an error only when the logical length says more data should exist.
-		if (num2 == -1 && position + i < length && length < int.MaxValue)
+		if (num2 <= 0 && position + i < length && length < int.MaxValue)
 			throw new System.IO.IOException(StringTable.GetLabel(-535711729));
 
 		Array.Copy(scratch, 0, buffer, 0, i);
@@ -227,7 +227,7 @@ abstract class BlockTransformStream : System.IO.Stream {
 	/// Seeking through this class is not supported, although Seek passes through to the underlying
 	/// stream.
 	/// </summary>
-	public override bool CanSeek => throw new NotSupportedException();
+	public override bool CanSeek => false;
 
 	public override bool CanWrite => throw new NotSupportedException();
 
@@ -263,7 +263,7 @@ abstract class BlockTransformStream : System.IO.Stream {
 			int num2 = count - num;
 			int num3 = Read(arr, idx + num2, num);
 
-			if (-1 == num3)
+			if (num3 <= 0)
 				break;
 
 			num -= num3;
