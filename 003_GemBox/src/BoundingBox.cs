@@ -93,9 +93,15 @@ internal readonly struct BoundingBox : IEquatable<BoundingBox>
 
 	public static BoundingBox Transform(in BoundingBox original, Matrix3x2 matrix)
 	{
+		var min = original.GetMin();
+		var max = original.GetMax();
+		var a = Vector2.Transform(min, matrix);
+		var b = Vector2.Transform(max, matrix);
+		var c = Vector2.Transform(new Vector2(min.X, max.Y), matrix);
+		var d = Vector2.Transform(new Vector2(max.X, min.Y), matrix);
 		return new BoundingBox(
-			Vector2.Transform(original.GetMin(), matrix),
-			Vector2.Transform(original.GetMax(), matrix));
+			Vector2.Min(Vector2.Min(a, b), Vector2.Min(c, d)),
+			Vector2.Max(Vector2.Max(a, b), Vector2.Max(c, d)));
 	}
 
 	public override bool Equals(object obj)
