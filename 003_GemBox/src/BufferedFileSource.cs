@@ -88,12 +88,12 @@ internal sealed class BufferedFileSource : StreamSource3
 
 		Block block;
 		int read = -1;
-		// In writable mode an empty block of the requested size is returned without reading the
-		// stream.
+		// In writable mode the block is also filled from the loaded data in the stream.
 		if (writable)
 		{
+			stream.Position = position;
 			block = Block.Create(size);
-			read = 0;
+			read = StreamIO.Read(stream, block.GetBuffer());
 		}
 		else
 		{
@@ -111,9 +111,9 @@ internal sealed class BufferedFileSource : StreamSource3
 
 	public override void WriteBlock(Block block, long position)
 	{
-		// The position is used as the offset into the block's buffer, and the stream's current
-		// position is where the write lands.
-		stream.Write(block.GetBuffer(), (int)position, block.GetLength());
+		// The stream is moved to the position, and the block's buffer is written from its start.
+		stream.Position = position;
+		stream.Write(block.GetBuffer(), 0, block.GetLength());
 	}
 
 	public override void CopyTo(Stream destination)
