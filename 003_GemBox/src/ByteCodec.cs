@@ -136,7 +136,7 @@ internal sealed class ByteCodec
             }
 
             var bytes = buffer.ToArray();
-            WriteHexDumpRange(bytes, 0, null, index, bytes.Length);
+            WriteHexDumpRange(bytes, 0, Console.OpenStandardOutput(), index, bytes.Length);
         }
     }
 
