@@ -178,7 +178,7 @@ internal sealed class CartesianSeriesView : SeriesLabelBase
 			}
 			else
 			{
-				axis.SetExtentY(axis.LabelInfo.bbai() + size.anzn() + axis.MarginRight / 2.0);
+				axis.SetExtentY((axis.LabelInfo != null ? axis.LabelInfo.bbai() : 0.0) + size.anzn() + axis.MarginRight / 2.0);
 			}
 		}
 	}
@@ -209,7 +209,7 @@ internal sealed class CartesianSeriesView : SeriesLabelBase
 				for (int i = last; i >= 0; i--)
 				{
 					int index = ((!axis.Definition.ceid()) ? i : (last - i));
-					Shape labelShape = labels[index].Style;
+					Shape labelShape = labels[index]?.Style;
 					if (labelShape != null)
 					{
 						ImageSize size = dje_z65QCTSTBABL6HJMYPQQJZA8Z8V4A_ejd.MeasureLayout(labelShape);
