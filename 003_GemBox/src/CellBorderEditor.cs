@@ -529,8 +529,8 @@ internal struct CellText : IEquatable<CellText>
 
 	public override int GetHashCode()
 	{
-		// For a default instance the string is null, so this call would throw.
-		return HashBuilder.Combine(IsRichText().GetHashCode(), IsRichText() ? AsRichText().GetHashCode() : AsString().GetHashCode());
+		// For a default instance the string is null, which hashes as zero.
+		return HashBuilder.Combine(IsRichText().GetHashCode(), IsRichText() ? AsRichText().GetHashCode() : (AsString()?.GetHashCode() ?? 0));
 	}
 
 	public override string ToString()
