@@ -285,14 +285,14 @@ internal sealed class CellFormula
 			case TypeCode.Single:
 			case TypeCode.Double:
 			case TypeCode.Decimal:
-				// Every numeric type is stored as a double, and chars and other objects are stored
-				// as invariant-culture strings, so GetCachedValue can return them.
+				// Every numeric type is stored as a double, and chars and other objects except error
+				// values are stored as invariant-culture strings, so GetCachedValue can return them.
 				cachedValue = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 				return;
 			case TypeCode.Object:
 			case TypeCode.Char:
 			case TypeCode.String:
-				cachedValue = Convert.ToString(value, CultureInfo.InvariantCulture);
+				cachedValue = value is ErrorValue2 ? value : Convert.ToString(value, CultureInfo.InvariantCulture);
 				return;
 			default:
 				// Reached for null (TypeCode.Empty) and DBNull.
