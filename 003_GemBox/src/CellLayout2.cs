@@ -22,14 +22,27 @@ internal static class CellLayout2
                 if (e == 0)
                     e += c[f].Length;
 
-                FillCells(ref f, e, d);
+                FillCells(ref e, b.__n58c4bfddca8571bd8a7177ffe(), d);
                 e = 0;
+            }
+
+            for (int g = 0; g < c[f].Length; g++) {
+                CharsetDetector h = c[f][g] == ' ' ? CreateBlankCell() : CreateCharCell(c[f][g]);
+
+                // A later column puts a blank separator before its cell, so columns stay at even
+                // indexes as AlignCells expects.
+                if (!d.ContainsKey(e + g)) {
+                    d[e + g] = new List<Cell> { h };
+                } else {
+                    d[e + g].Add(CreateBlankCell());
+                    d[e + g].Add(h);
+                }
             }
 
             e += c[f].Length;
         }
 
-        FillCells(ref f, c.Count, d);
+        FillCells(ref e, b.__n58c4bfddca8571bd8a7177ffe(), d);
         TrimTrailingBlankRows(d);
         AlignCells(b, d);
 
@@ -129,7 +142,7 @@ internal static class CellLayout2
             }
         }
 
-        for (int i = 0; i < c.Count; i += 2) {
+        for (int i = 0; i < c.Count * 2; i += 2) {
             int h = b.Count - c[i].GetOffset();
             // Center alignment shifts a column down by half its free rows, other non-left settings
             // by all of them; for example, 4 free rows shift it by 2 when centered.
