@@ -71,9 +71,16 @@ sealed class CellLength
         double value;
         if (double.TryParse(length.Substring(0, length.Length - 2), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
         {
-            // ParseUnit throws on an unknown suffix, even though this method otherwise returns
-            // false on failure.
-            result = new CellLength(value, ParseUnit(length));
+            // ParseUnit throws on an unknown suffix, which is reported here as false.
+            try
+            {
+                result = new CellLength(value, ParseUnit(length));
+            }
+            catch (SpreadsheetException)
+            {
+                result = null;
+                return false;
+            }
             return true;
         }
         else
