@@ -537,6 +537,11 @@ internal sealed partial class CellRangeBorderEditor : StyleAccessor, IFilterStat
     internal override void WriteStyleFormat(StyleOverrides style, CellPartFlags flags)
     {
         ApplyStyle(style, flags, true);
+
+        if ((flags & CellPartFlags.Border) != 0)
+        {
+            WriteBorders(style.GetAlignment());
+        }
     }
 
     internal void ApplyStyle(StyleOverrides style, bool skipBorders)
