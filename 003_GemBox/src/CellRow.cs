@@ -193,7 +193,20 @@ internal sealed class CellRow : System.Collections.Generic.IEnumerable<FormulaRe
                         // at index 0, the length is 0 and nothing is yielded.
                         if (index - 1 - lastSeparator > 0)
                         {
-                            yield return new System.Tuple<string, char>(text.Substring(lastSeparator + 1, index - 1 - lastSeparator), ch);
+                            // A space run followed by a comma or semicolon counts as that comma or semicolon.
+                            var separator = ch;
+                            var next = index;
+                            while (ch == ' ' && next < text.Length && text[next] == ' ')
+                            {
+                                next++;
+                            }
+
+                            if (ch == ' ' && next < text.Length && (text[next] == ',' || text[next] == '\x003B'))
+                            {
+                                separator = text[next];
+                            }
+
+                            yield return new System.Tuple<string, char>(text.Substring(lastSeparator + 1, index - 1 - lastSeparator), separator);
                         }
 
                         lastSeparator = index;
