@@ -275,7 +275,7 @@ internal sealed class ChartBuilder : SeriesLayoutBase
 					break;
 				case ChartType2.Radar:
 				case ChartType2.RadarFilled:
-					new RadarRenderer(ResolveHost()).Render(context);
+					new RadarDecorator(ResolveHost()).Render(context);
 					break;
 				default:
 					throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringTable.GetLabel(-535806075), first.Config.GetStyle()));
