@@ -72,7 +72,7 @@ internal abstract class ChartDataLabelLayout : ChartTextLayout
                 bool hasFrame;
 
                 string defaultTitle = context.Graph.catk ?? StringTable.GetLabel(-535621664);
-                int[] seriesIndices = context.Graph.cati ? ArrayConverter.bphr(context.aood.Select(x => x.GetWidth())) : null;
+                int[] seriesIndices = context.Graph.cati && context.aood != null ? ArrayConverter.bphr(context.aood.Select(x => x.GetWidth())) : null;
                 TextStyle3 defaultStyle = context.Graph.catc.ond(context.Graph.catd);
                 // Point values come from aood when present. Otherwise they come from the config,
                 // and the count follows that source.
@@ -183,6 +183,12 @@ internal abstract class ChartDataLabelLayout : ChartTextLayout
     internal static System.Collections.Generic.IEnumerable<string> GetLabelTexts(SeriesOptions labelOverride, SolverContext point, ChartModel2 series, double value, int pointIndex, int seriesIndex)
     {
         var options = labelOverride ?? point.Graph.casz;
+        // Without any options, all show flags stay at their defaults and no text is produced.
+        if (options == null)
+        {
+            yield break;
+        }
+
         // Points listed in the selected indices get no label at all.
         if (options.GetSelectedIndices().Contains(pointIndex))
         {
