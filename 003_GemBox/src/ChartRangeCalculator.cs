@@ -31,10 +31,10 @@ internal sealed class ChartRangeCalculator : AxisRenderer2
             negativeSum = 0.0;
             foreach (SolverContext series in model.bvuk)
             {
-                // The loop stops at the first series that is too short, so later series are left
-                // out of that point's totals.
+                // A series that is too short is skipped at this point, and later series still
+                // count toward that point's totals.
                 if (series.aood.Length <= index1)
-                    break;
+                    continue;
                 primitive = (DataPoint3)series.aood[index1];
                 if (!primitive.alkd())
                 {
