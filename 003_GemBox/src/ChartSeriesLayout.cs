@@ -59,7 +59,7 @@ internal abstract class ChartSeriesLayout : ChartElementRenderer {
             area.firstIndex = area.lastIndex = System.Math.Min(count, maxRows);
 
             // When entries are cut off, width comes only from the ones that will show.
-            entryWidth = maxRows < count ? System.Linq.Enumerable.Max(System.Linq.Enumerable.Take(entries, maxRows), width) : maxSize.GetWidth();
+            entryWidth = maxRows > 0 && maxRows < count ? System.Linq.Enumerable.Max(System.Linq.Enumerable.Take(entries, maxRows), width) : maxSize.GetWidth();
 
             var areaHeight = area.lastIndex * maxSize.GetHeight() + (area.lastIndex - 1) * 5 + verticalPadding;
             var areaWidth = entryWidth + horizontalPadding;
@@ -215,7 +215,7 @@ internal abstract class ChartSeriesLayout : ChartElementRenderer {
         horizontalGap = 0;
         verticalGap = 0;
 
-        if (layout != null) {
+        if (layout != null && entries.Length > 0) {
             first = System.Linq.Enumerable.First(entries);
             columns = area.lastIndex;
             // Rows are derived the same way as in layout: entries to draw divided by entries per
