@@ -233,15 +233,16 @@ internal sealed class ChunkRewriter {
         maxFragments = 0;
         int fragmentCount;
         for (int sheet = 0; sheet < sheetCount; sheet++) {
-            // A block size of 0 means one fragment per sheet. It is set from the first sheet,
-            // though, and reused for later sheets.
-            if (blockSize == 0) {
-                blockSize = recordCounts[sheet];
+            // A block size of 0 means one fragment per sheet, sized from that sheet's own record
+            // count.
+            int sheetBlock = blockSize;
+            if (sheetBlock == 0) {
+                sheetBlock = Math.Max(1, recordCounts[sheet]);
             }
             int remaining = recordCounts[sheet];
             // For example, 25 records with a block size of 10 give 3 fragments of 10, 10 and 5
             // records.
-            fragmentCount = (int) Math.Ceiling((double) remaining / (double) blockSize);
+            fragmentCount = Math.Max(1, (int) Math.Ceiling((double) remaining / (double) sheetBlock));
             if (fragmentCount > maxFragments) {
                 maxFragments = fragmentCount;
             }
@@ -251,7 +252,7 @@ internal sealed class ChunkRewriter {
             int groupStart = 0;
             record = 0;
             for (int fragment = 0; fragment < fragmentCount; fragment++) {
-                int blockLength = blockSize > remaining ? remaining : blockSize;
+                int blockLength = sheetBlock > remaining ? remaining : sheetBlock;
                 int left = blockLength;
                 if (fragment == 0) {
                     // Only fragment 0 carries the real sheet header, minus its 2 trailing bytes;
