@@ -119,8 +119,8 @@ internal sealed class ChunkedDeflateStream : System.IO.Stream
         // Never reads past the chunk; e.g. count 100 with 30 left reads 30 and then fetches the
         // next chunk in the loop.
         int toRead = System.Math.Min(count, chunkRemaining);
-        chunkRemaining -= toRead;
         int totalRead = input.Read(buffer, offset, toRead);
+        chunkRemaining -= totalRead;
         long inputLength = input.Length;
         int lastRead = 0;
         offset += totalRead;
@@ -135,8 +135,8 @@ internal sealed class ChunkedDeflateStream : System.IO.Stream
             if (offset >= inputLength || offset >= count)
                 return totalRead;
             toRead = System.Math.Min(count - totalRead, chunkRemaining);
-            chunkRemaining -= toRead;
             lastRead = input.Read(buffer, offset, toRead);
+            chunkRemaining -= lastRead;
             if (lastRead == 0)
                 return totalRead;
             totalRead += lastRead;
