@@ -132,9 +132,8 @@ static class CodecExtensions
 		Guard.MustBeGreaterThanOrEqualTo(rowIndex, 0, StringTable.GetLabel(-535614463));
 		Guard.MustBeLessThan(rowIndex, frame.GetHeight(), StringTable.GetLabel(-535614463));
 
-		// The row comes from the owning image's root frame, not from this frame, even though the
-		// bounds were checked against this frame's height.
-		return frame.Owner.Image.RootFrame.GetRowMemory(rowIndex);
+		// The row comes from this frame, whose height the bounds were checked against.
+		return frame.GetRowMemory(rowIndex);
 	}
 	#endregion
 }
