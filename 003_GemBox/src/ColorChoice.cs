@@ -115,7 +115,9 @@ internal abstract class ColorChoice : IEquatable<ColorChoice> {
     }
 
     protected virtual int ComputeHashCode() {
-        return (int)GetKind();
+        // Hashes the resolved ARGB value, as the RGB subclasses do, so choices that resolve to
+        // the same colour hash alike.
+        return (int)DefaultColorProvider.dbmy(Resolve(null).umf());
     }
 
     /// <summary>
