@@ -58,7 +58,7 @@ internal sealed class CompressedRowCache2 : CachedCellList
 
 					blockIndex = header.GetWidth() / 100;
 					buffer = new MemoryStream();
-					deflate = new DeflateStream(buffer, CompressionMode.Compress, true);
+					deflate = new DeflateStream(buffer, System.IO.Compression.CompressionMode.Compress, true);
 					writer = new BinaryBitWriter(new BinaryWriter(deflate));
 				}
 
@@ -90,7 +90,7 @@ internal sealed class CompressedRowCache2 : CachedCellList
 			return;
 
 		using (var buffer = new MemoryStream(data))
-		using (var deflate = new DeflateStream(buffer, CompressionMode.Decompress, true))
+		using (var deflate = new DeflateStream(buffer, System.IO.Compression.CompressionMode.Decompress, true))
 		{
 			var records = new ContentReader(RecordStreamReader.ReadRecords(deflate));
 
