@@ -19,7 +19,7 @@ internal sealed class ConditionalAggregateFunctions
         registry.Register(ResourceStrings.GetString(-569349260), 3, int.MaxValue, SumIf, ParameterTypes.FromIndex(2), null);
         registry.Register(ResourceStrings.GetString(-569348060), 2, 3, Average, ParameterTypes.ForIndices(new int[] { 1 }), null);
         registry.Register(ResourceStrings.GetString(-569348012), 3, int.MaxValue, AverageIf, ParameterTypes.FromIndex(2), null);
-        registry.Register(ResourceStrings.GetString(-568989837), 3, int.MaxValue, MaxIf, ParameterTypes.ForIndices(new int[] { 2 }), ResourceStrings.GetString(-569347859));
+        registry.Register(ResourceStrings.GetString(-568989837), 3, int.MaxValue, MaxIf, ParameterTypes.FromIndex(2), ResourceStrings.GetString(-569347859));
         registry.Register(ResourceStrings.GetString(-568989842), 3, int.MaxValue, MinIf, ParameterTypes.FromIndex(2), ResourceStrings.GetString(-569347859));
     }
 
