@@ -98,12 +98,17 @@ internal sealed class CreatePenIndirectRecord : WmfRecord2
         var dash = GetPenStyle() & PenStyleMask;
 
         DashPattern dashPattern;
+        var strokeColor = GetPenColor();
         switch (dash)
         {
-            // Unknown styles draw solid lines, as the null and cosmetic styles do.
+            // Unknown styles draw solid lines, as the cosmetic style does. The null style draws
+            // nothing, so it gets the empty color, as a null brush does.
             default:
+                dashPattern = default;
+                break;
             case ItemKind.PS_NULL:
                 dashPattern = default;
+                strokeColor = Brush3.EmptyColor;
                 break;
             case ItemKind.PS_COSMETIC:
                 dashPattern = default;
@@ -163,7 +168,7 @@ internal sealed class CreatePenIndirectRecord : WmfRecord2
 
         // Only the X width is used, clamped to at least 1, so a zero-width pen is drawn one unit
         // wide. The height is ignored, and the miter limit is fixed at 10.
-        var result = new Pen(GetPenColor(), Math.Max(1.0f, GetPenWidth().X), endCapStyle, joinStyle, 10, dashPattern);
+        var result = new Pen(strokeColor, Math.Max(1.0f, GetPenWidth().X), endCapStyle, joinStyle, 10, dashPattern);
         context.AddObject(result);
     }
 }
