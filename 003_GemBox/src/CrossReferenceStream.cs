@@ -314,9 +314,9 @@ internal sealed partial class CrossReferenceStream : FontSourceBase, IReferenceP
     internal void SetTable(ResultCollection value, int count)
     {
         table = value;
-        // A non-negative count means the size is taken from the table. A negative count is stored
-        // as given and is rejected by Load if no index is present.
-        size = ((count >= 0) ? table.aofh() : count);
+        // A non-negative count is stored as given. A negative count means the size is taken from
+        // the table.
+        size = ((count >= 0) ? count : table.aofh());
     }
 
     internal bool TryGetEntry(int objectNumber, out XRefEntry entry)
