@@ -67,7 +67,7 @@ internal sealed class CurveNode : QuadTreeNode
 
 	public override ControlPoint __nedd05a0c2b98e91cd937255a()
 	{
-		return startCurve;
+		return endCurve;
 	}
 
 	/// <summary>
