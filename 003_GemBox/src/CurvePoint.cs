@@ -69,7 +69,7 @@ internal readonly struct CurvePoint : IEquatable<CurvePoint>
     }
 
     /// <summary>
-    /// Equality looks at coordinates only, yet the hash also mixes in Curve, so points on different
+    /// Equality and the hash look at coordinates only, so points on different
     /// curves compare equal.
     /// </summary>
     public static bool operator ==(in CurvePoint a, in CurvePoint b)
@@ -84,7 +84,7 @@ internal readonly struct CurvePoint : IEquatable<CurvePoint>
 
     public override int GetHashCode()
     {
-        return X.GetHashCode() ^ Y.GetHashCode() ^ Curve.GetHashCode();
+        return X.GetHashCode() ^ Y.GetHashCode();
     }
 
     public override bool Equals(object obj)
