@@ -59,7 +59,7 @@ internal sealed class DataBarFormatter : RangeCellMatcher
                 else
                 {
                     // special case when values include negative numbers and axis position is Automatic
-                    this.zeroPosition = Math.Abs(minimumCellValue) / (maximumCellValue - minimumCellValue);
+                    this.zeroPosition = maximumCellValue <= 0 ? 1 : Math.Abs(minimumCellValue) / (maximumCellValue - minimumCellValue);
                 }
                 break;
 
