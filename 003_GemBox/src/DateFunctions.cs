@@ -261,7 +261,7 @@ internal static class DateFunctions
         if (upperUnit == StringTable.GetLabel(-535533045))
         {
             int months = (endDate.Month < startDate.Month) ? (endDate.Month + (12 - startDate.Month)) : (endDate.Month - startDate.Month);
-            return (months - ((endDate.Day < startDate.Day) ? 1 : 0));
+            return (((months - ((endDate.Day < startDate.Day) ? 1 : 0)) + 12) % 12);
         }
         if (upperUnit == StringTable.GetLabel(-535533052))
         {
