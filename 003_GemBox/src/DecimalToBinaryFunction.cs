@@ -53,9 +53,9 @@ internal sealed class DecimalToBinaryFunction : MultiArgFunction, IImageMixer {
 		if (text.Length > MaxDigits) {
 			text = text.Substring(text.Length - MaxDigits);
 		}
-		// The result is not padded to the places count. Places only rejects results that are
+		// The result is padded with leading zeros to the places count. Places rejects results that are
 		// longer.
-		return text.Length > digits ? ErrorValue.umy : new StringPtg(text);
+		return text.Length > digits ? ErrorValue.umy : new StringPtg(places is null ? text : text.PadLeft(digits, '0'));
 	}
 
 	public override Expression Evaluate(int row, int column, Expression number) => Evaluate(row, column, number, null);
