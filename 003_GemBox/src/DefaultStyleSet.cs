@@ -114,7 +114,7 @@ internal sealed class DefaultStyleSet : ChunkBase<DefaultStyleSet> {
 	public override DefaultStyleSet Clone() {
 		var styleSet = new DefaultStyleSet();
 		styleSet.SetColors(this.GetColors().Clone());
-		styleSet.Theme = this.Theme.Clone();
+		styleSet.Theme = this.Theme?.Clone();
 		styleSet.SetNumberFormats(this.GetNumberFormats().Clone());
 		styleSet.SetText(this.GetText().Clone());
 		styleSet.SetFills(this.GetFills().Clone());
