@@ -41,10 +41,12 @@ internal sealed class DefinedNameCollection : KeyedCollection<ScopedName, Define
 		{
 			int num = IndexOf(base[item.cqha()]);
 			base.RemoveItem(num);
-			// Removing the old entry shifts later items left by one, so the target index is moved
-			// down to match. If the old entry sat after the target, this shifts the insert one
-			// place earlier than asked.
-			index--;
+			// Removing the old entry shifts later items left by one, so a target index after the
+			// old entry is moved down to match.
+			if (num < index)
+			{
+				index--;
+			}
 		}
 		base.InsertItem(index, item);
 		item.deps = this;
