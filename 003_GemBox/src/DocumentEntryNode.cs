@@ -41,8 +41,8 @@ internal sealed class DocumentEntryNode
 
 	protected override bool IsDirectory()
 	{
-		// Reports true here as well as from IsDocument.
-		return true;
+		// A document entry is not a directory.
+		return false;
 	}
 
 	#endregion
