@@ -75,7 +75,9 @@ internal sealed partial class DocumentStream2 : RootStorage, IIndexedCollection,
 	{
 		try {
 			if (srcFileArg != null) {
-				srcStream = new FileStream(srcFileArg.FullName, FileMode.Open, FileAccess.ReadWrite);
+				// Read access is enough: the data source copies the whole file into memory and the
+				// stream is closed once the tables are loaded.
+				srcStream = new FileStream(srcFileArg.FullName, FileMode.Open, FileAccess.Read);
 				dataSource = new BufferedFileSource(srcStream, writeArg);
 			}
 			else {
