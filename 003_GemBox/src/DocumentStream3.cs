@@ -98,6 +98,11 @@ internal sealed class DocumentStream3 : MemoryStream
         }
     }
 
+    public override void WriteByte(byte value)
+    {
+        this.WriteByte((int)value);
+    }
+
     /// <summary>
     /// Writes the given bytes
     /// </summary>
