@@ -331,7 +331,7 @@ internal abstract class DoubleVector : IEquatable<DoubleVector>, IStructuralEqua
 		DoubleVector vector = other as DoubleVector;
 		if (vector != null)
 		{
-			return ValuesEqual(vector);
+			return GetCount() == vector.GetCount() && ValuesEqual(vector);
 		}
 		IList<double> list = other as IList<double>;
 		if (list != null && NumberFormat == null && Context == null && list.Count == GetCount())
