@@ -940,7 +940,7 @@ internal static partial class DrawingMlWriter
 		writer.WriteStartElement(elementName);
 		if (data.Count > 0)
 		{
-			WriteParagraph(writer, data[0], context, "pPr", null, false);
+			WriteParagraph(writer, data[0], context, "defPPr", null, false);
 
 			for (var i = 1; i < data.Count; i++)
 			{
