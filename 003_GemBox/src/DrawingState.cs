@@ -25,6 +25,7 @@ internal sealed class DrawingState
 		content = runs != null ? runs.Clone(worksheet.Parent) : source.content;
 		name = source.name;
 		locked = source.locked;
+		margin = source.margin;
 
 		if (source.position != null)
 		{
