@@ -16,13 +16,17 @@ internal abstract class ElementNode : TreeNode
         {
             var a = w.sus();
             var b = a as ElementNode;
+            var e = w;
             while (a != null && b == null)
             {
+                w = a as TreeNode;
                 a = ((IParent)a).GetChildren().bhhv;
                 b = a as ElementNode;
             }
             if (b != null)
                 return b;
+            if (w != e)
+                continue;
 
             var c = w.yyw().GetOwner() as TreeNode;
             w = c;
@@ -33,7 +37,7 @@ internal abstract class ElementNode : TreeNode
     }
 
     /// <summary>
-    /// Forward counterpart; the inner loop assumes each non-element sibling leads to an element.
+    /// Forward counterpart; non-element siblings without elements are passed over.
     /// </summary>
     public ElementNode FindNextElement()
     {
@@ -42,16 +46,21 @@ internal abstract class ElementNode : TreeNode
         do
         {
             var a = w.sur();
+            var e = w;
             if (a != null)
             {
                 var b = a as ElementNode;
-                while (b == null)
+                while (a != null && b == null)
                 {
+                    w = a as TreeNode;
                     a = ((IParent)a).GetChildren().bhhx;
                     b = a as ElementNode;
                 }
-                return b;
+                if (b != null)
+                    return b;
             }
+            if (w != e)
+                continue;
 
             var c = w.yyw().GetOwner() as TreeNode;
             w = c;
