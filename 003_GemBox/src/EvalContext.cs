@@ -72,7 +72,7 @@ internal sealed class EvalContext
 		if (externalSheet == null || externalSheet.afav() == null)
 		{
 			targetEvaluator = evaluator;
-			firstIndex = workbook.GetSheetIndex(externalSheet.afaw());
+			firstIndex = ((externalSheet == null) ? currentSheetIndex : workbook.GetSheetIndex(externalSheet.afaw()));
 			if (externalSheet is RangeRef rangeRef)
 			{
 				string lastSheetName = rangeRef.beon();
