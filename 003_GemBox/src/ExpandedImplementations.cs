@@ -378,7 +378,7 @@ internal sealed class RotationHandler : TransformHandler
         scaleX = Math.Sqrt(Math.Abs(det));
 
         // An overflowing or NaN product fails here before a is modified.
-        if (MathUtil2.IsNotFinite(scaleX))
+        if (MathUtil2.IsNotFinite(scaleX) || scaleX == 0)
         {
             positions = default;
             return false;
