@@ -131,8 +131,8 @@ internal sealed class ExtTextOutRecord : WmfRecord2
 	{
 		int num = (this.CharacterSpacing == null) ? 0 : this.CharacterSpacing.Length;
 		byte[] bytes = this.GetEncoding().GetBytes(this.GetText() ?? string.Empty);
-		// 22 is the fixed part of the record added to the text and spacing byte counts.
-		this.SetByteSize((uint)(22 + bytes.Length + num));
+		// 22 is the fixed part of the record (14 when no rectangle is written) added to the text and spacing byte counts.
+		this.SetByteSize((uint)((((this.GetOptions() & (auq.ETO_OPAQUE | auq.ETO_CLIPPED)) != 0) ? 22 : 14) + bytes.Length + num));
 		base.Write(bw);
 		bw.Write(this.GetY());
 		bw.Write(this.GetX());
