@@ -814,7 +814,8 @@ internal sealed class PathCombiner
 		convertContext.Convert(clip, out pathsClosed, out pathsOpen);
 
 		// Note: Clip paths may only be closed.
-		clipper.AddClip(pathsClosed);
+		if (pathsClosed is not null)
+			clipper.AddClip(pathsClosed);
 
 		// Execute boolean operation with specified mode.
 		pathsClosed = new PathsD();
