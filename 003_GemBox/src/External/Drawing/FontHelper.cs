@@ -56,7 +56,7 @@ namespace External.Drawing
 
         public static FontWeight FontWeightFromStyle(XFontStyle style)
         {
-            switch (style)
+            switch (style & XFontStyle.BoldItalic)
             {
                 case XFontStyle.Regular:
                     return FontWeights.Normal;
