@@ -31,8 +31,11 @@ namespace External.Encryption {
 
                         // Read the decrypted bytes from the decrypting stream
                         // and place them in a byte array.
-                        plaintext = new byte[ciphertext.Length];
-                        csDecrypt.Read(plaintext, 0, plaintext.Length);
+                        plaintext = new byte[length];
+                        int total = 0, read;
+                        while (total < plaintext.Length && (read = csDecrypt.Read(plaintext, total, plaintext.Length - total)) > 0) {
+                            total += read;
+                        }
                     }
                 }
             }
