@@ -433,7 +433,7 @@ namespace External.Fixed.Content
 		}
 
 		/// <summary>
-		/// Freezing only enables hash caching in GetHashCode.
+		/// Freezing makes the state read-only and enables hash caching in GetHashCode.
 		/// </summary>
 		public void Freeze()
 		{
@@ -447,6 +447,8 @@ namespace External.Fixed.Content
 
 		void SetFieldValue<T>(ref T field, T value)
 		{
+			if (this.isFrozen)
+				throw new InvalidOperationException("The state is frozen and cannot be modified.");
 			field = value;
 		}
 
