@@ -127,7 +127,7 @@ namespace External.Fixed.StructureRecognition {
                 // to the right one so the content stays centred.
                 left = DoubleComparer.Equals(actual.Left, actual.Right) ? right : Math.Min(actual.Left, newBounds.Left);
             } else if (adjustRight) {
-                left = Math.Round(actual.Left);
+                left = actual.Left;
                 right = DoubleComparer.Equals(actual.Right, actual.Left) ? left : Math.Min(actual.Right, newBounds.Right);
             } else {
                 left = actual.Left;
