@@ -53,14 +53,14 @@ namespace External.Fixed.StructureRecognition
                 Order(ref index1, ref index2);
                 values[GetIndex(index1, index2)] = value;
                 // The cached minimum is only updated while it is valid. Raising a non-minimum
-                // entry keeps the cache correct, and clearing the minimum's own cell with NaN
-                // resets the cache for a lazy rescan.
+                // entry keeps the cache correct, and overwriting the minimum's own cell with NaN
+                // or a value that is not smaller resets the cache for a lazy rescan.
                 if (!double.IsNaN(minValue)) {
                     if (value < minValue) {
                         minValue = value;
                         minRow = index1;
                         minColumn = index2;
-                    } else if (double.IsNaN(value) && index1 == minRow && index2 == minColumn) {
+                    } else if (index1 == minRow && index2 == minColumn) {
                         minValue = double.NaN;
                         minRow = -1;
                         minColumn = -1;
