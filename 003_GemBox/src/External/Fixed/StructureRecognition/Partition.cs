@@ -13,7 +13,7 @@ namespace External.Fixed.StructureRecognition
     /// </summary>
     /// <typeparam name="T">Type of item in list.</typeparam>
     /// <typeparam name="P">Type of partition.</typeparam> 
-    internal abstract class Partition<T, P>
+    internal abstract partial class Partition<T, P>
         where P : Partition<T, P>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
