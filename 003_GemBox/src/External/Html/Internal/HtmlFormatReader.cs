@@ -66,6 +66,7 @@ namespace External.Html.Internal
         private HtmlText ReadRawText(string tagName)
         {
             string endElementTag = "</" + tagName + ">";
+            FormatUtility.ResetText(stringBuilder);
             while (true)
             {
                 stringBuilder.Append((char)charReader.Current);
@@ -156,7 +157,10 @@ namespace External.Html.Internal
             {
                 if (charReader.Current == '>')
                     if (FormatUtility.EndsWith(stringBuilder, "]]", StringComparison.Ordinal))
+                    {
+                        charReader.ReadNext();
                         return new HtmlCData(stringBuilder.ToString(0, stringBuilder.Length - 2));
+                    }
                 stringBuilder.Append((char)charReader.Current);
             }
             return new HtmlCData(stringBuilder.ToString());
@@ -176,6 +180,9 @@ namespace External.Html.Internal
             FormatUtility.SkipWhitespace(charReader, true);
             FormatUtility.ResetText(stringBuilder);
             ReadRawTextToDelimiter();
+            // Read closing delimiter.
+            if (charReader.Current == '>')
+                charReader.ReadNext();
             string data;
             if (stringBuilder.Length > 0 && stringBuilder[stringBuilder.Length - 1] == '?')
                 data = stringBuilder.ToString(0, stringBuilder.Length - 1);
@@ -315,7 +322,7 @@ namespace External.Html.Internal
                     case 2:
                         {
                             if (charReader.Current == '-')
-                                if (FormatUtility.EndsWith(stringBuilder, "--", StringComparison.OrdinalIgnoreCase))
+                                if (FormatUtility.EndsWith(stringBuilder, "<!-", StringComparison.OrdinalIgnoreCase))
                                     return HtmlNodeType.Comment;
                             break;
                         }
