@@ -33,10 +33,14 @@ namespace External.Html.Internal
                 if (kvp.Value == string.Empty)
                     continue;
                 indentedTextWriter.Write("=\"");
-                // The value is written as it is, with no encoding of quotes.
-                indentedTextWriter.Write(kvp.Value);
+                // The value is written with ampersands, quotes and angle brackets encoded.
+                indentedTextWriter.Write(EncodeAttributeValue(kvp.Value));
                 indentedTextWriter.Write('"');
             }
+        }
+        private static string EncodeAttributeValue(string value)
+        {
+            return value?.Replace("&", "&amp;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;");
         }
         private void WriteInnerNodes(HtmlElement element)
         {
