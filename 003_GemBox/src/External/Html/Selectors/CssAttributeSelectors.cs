@@ -36,10 +36,14 @@ namespace External.Html.Selectors
 				return new CssSimpleSelector(CssSpecificity.Attribute, text, (HtmlElement element) => element.GetAttributeOrDefault(CssAttributeSelectors.RemoveOperator(name), string.Empty).StartsWith(value, StringComparison.OrdinalIgnoreCase));
 			case '~':
 				return new CssSimpleSelector(CssSpecificity.Attribute, text, (HtmlElement element) => FormatUtility.ContainsWord(element.GetAttributeOrDefault(CssAttributeSelectors.RemoveOperator(name), string.Empty), value, StringComparison.OrdinalIgnoreCase));
-			// Here "|" is matched as exact case-insensitive equality, with the operator removed
+			// Here "|" is matched as case-insensitive equality or a value-plus-hyphen prefix, with the operator removed
 			// from the name.
 			case '|':
-				return new CssSimpleSelector(CssSpecificity.Attribute, text, (HtmlElement element) => string.Equals(element.GetAttributeOrDefault(CssAttributeSelectors.RemoveOperator(name), string.Empty), value, StringComparison.OrdinalIgnoreCase));
+				return new CssSimpleSelector(CssSpecificity.Attribute, text, (HtmlElement element) =>
+				{
+					string attr = element.GetAttributeOrDefault(CssAttributeSelectors.RemoveOperator(name), string.Empty);
+					return string.Equals(attr, value, StringComparison.OrdinalIgnoreCase) || attr.StartsWith(value + "-", StringComparison.OrdinalIgnoreCase);
+				});
 			}
 			// Without an operator character the whole name is the attribute, and an absent
 			// attribute compares as an empty string.
