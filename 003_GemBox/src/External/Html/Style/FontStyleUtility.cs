@@ -208,15 +208,10 @@ namespace External.Html.Style
 					// joined with single spaces.
 					string fontFamilyValue = s;
 
-					while (StyleUtility.TrySkipSeparator(cssValue, ref position, ','))
+					while (StyleUtility.TrySkipSeparator(cssValue, ref position, ',') || StyleUtility.SkipWhitespace(cssValue, ref position))
 					{
 						if (!TryReadFontFamily(cssValue, ref position, out s))
 							break;
-
-						// If serif or sans-serif appears after a comma, the whole value is dropped
-						// and nothing is set.
-						if (s == "serif" || s == "sans-serif")
-							return;
 
 						fontFamilyValue += ' ' + s;
 					}
