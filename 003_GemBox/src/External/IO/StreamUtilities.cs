@@ -77,11 +77,14 @@ namespace External.IO
 			// If stream is seekable, read all at once.
 			if (stream.CanSeek)
 			{
+				stream.Seek(0, SeekOrigin.Begin);
 				var bytes = new byte[stream.Length];
-				// Assumes one Read fills the buffer; the position is not reset first, so a stream
-				// left partway through leaves the tail of the buffer as zeros.
-				stream.Read(bytes, 0, bytes.Length);
-				return new MemoryStream(bytes, 0, bytes.Length, false);
+				// Reads from the start until the buffer is full or the stream ends.
+				var total = 0;
+				int read;
+				while (total < bytes.Length && (read = stream.Read(bytes, total, bytes.Length - total)) > 0)
+					total += read;
+				return new MemoryStream(bytes, 0, total, false);
 			}
 			
 			// Else copy to memory stream.
