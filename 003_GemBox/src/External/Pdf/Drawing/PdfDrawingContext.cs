@@ -230,6 +230,7 @@ internal sealed class PdfDrawingContext : DrawingContext
 		if (isComp)
 		{
 			bool hasVsPua = false;
+			string actualText = text;
 			// The content buffer is used as scratch space for the glyph indices. The text is read
 			// back and the buffer is cut back to idx before any operator is written.
 			int idx = this.content.Length;
@@ -259,7 +260,7 @@ internal sealed class PdfDrawingContext : DrawingContext
 			if (hasVsPua)
 			{
 				// Add ActualText element.
-				this.content.AppendLine("/Span <</ActualText " + PdfEncoders.ToStringLiteral(text, PdfStringEncoding.PDFDocEncoding, null) + ">>");
+				this.content.AppendLine("/Span <</ActualText " + PdfEncoders.ToStringLiteral(actualText, PdfStringEncoding.PDFDocEncoding, null) + ">>");
 				this.content.AppendLine("BDC");
 			}
 
@@ -944,7 +945,7 @@ internal sealed class PdfDrawingContext : DrawingContext
 			{
 				if (!Color.Equals(color, this.realizedPenColor, true))
 				{
-					this.RealizeColor(pen.Color, true);
+					this.RealizeColor(color, true);
 
 					double newOpacity = color.PdfOpacity;
 					if (newOpacity != this.realizedPenColor.PdfOpacity)
