@@ -63,16 +63,16 @@ namespace External.Rendering.DocumentObjectModel {
                 ParagraphElement previous = paragraphElement.Previous;
                 if (previous != null) {
                     var previousLeaf = previous as ParagraphElementLeaf;
-                    // Unlike GetNextLeaf, this loop never checks for null: descending into an
-                    // empty container makes Elements.Last null, and the next pass then throws
-                    // instead of skipping that container.
-                    while (previousLeaf == null) {
+                    // As in GetNextLeaf, descending into an empty container makes Elements.Last
+                    // null, and the search then climbs to the parent, skipping that container.
+                    while (previous != null && previousLeaf == null) {
                         previous = ((IParagraphElementsContainer)previous).Elements.Last;
                         previousLeaf = previous as ParagraphElementLeaf;
                     }
                     // The nearest preceding leaf is the deepest last descendant of the nearest
                     // previous sibling, found at the lowest ancestor level that has one.
-                    return previousLeaf;
+                    if (previousLeaf != null)
+                        return previousLeaf;
                 }
                 // With no previous sibling at this level, the search moves one level up and tries
                 // the parent's previous sibling.
