@@ -57,6 +57,10 @@ namespace External.Rendering {
             if (renderer == null || bounds.Size != lastFormattedSize) {
                 var parms = new RendererParameters(documentRenderer, chartBounds, chart);
                 renderer = GetChartRenderer(chart, parms);
+                if (renderer == null) {
+                    drawingContext.Pop();
+                    return;
+                }
 
                 // Init runs before Format, and both must run before Draw.
                 renderer.Init();
