@@ -32,7 +32,9 @@ namespace External.Rendering.Extensions
                     if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "Map")
                         (string.IsNullOrEmpty(xmlReader["CodeRange"])
                             ? mapsWithoutCodeRanges
-                            : mapsWithCodeRanges).Add(new FontFamilyMap(xmlReader["CodeRange"], xmlReader["FontName"]));
+                            : mapsWithCodeRanges).Add(new FontFamilyMap(
+                                string.IsNullOrEmpty(xmlReader["CodeRange"]) ? "0000-FFFF" : xmlReader["CodeRange"],
+                                xmlReader["FontName"]));
 
                 mapsWithoutCodeRanges.AddRange(mapsWithCodeRanges);
                 return mapsWithoutCodeRanges.ToArray();
