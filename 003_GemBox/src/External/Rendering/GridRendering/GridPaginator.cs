@@ -188,7 +188,7 @@ namespace External.Rendering.GridRendering
 
         private static bool FitToPages(GridRowColumn[] items, int maxPageCount, double largestPageLength, out IList<int[]> pages, out double newLargestPageLength)
         {
-            newLargestPageLength = largestPageLength;
+            newLargestPageLength = 0.0;
 
             var automaton = new GridPaginatorAutomaton(items, respectBreaks: false);
             var length = 0.0;
@@ -204,7 +204,7 @@ namespace External.Rendering.GridRendering
                 // lets each pass make progress.
                 if (length + item.Length >= largestPageLength)
                 {
-                    if (length < newLargestPageLength)
+                    if (length > newLargestPageLength)
                         newLargestPageLength = length;
 
                     var pushedNext = automaton.PushNextPage();
@@ -229,6 +229,9 @@ namespace External.Rendering.GridRendering
                     automaton.PushNext();
                 }
             }
+
+            if (length > newLargestPageLength)
+                newLargestPageLength = length;
 
             //We must not have a page with only headers
             if (automaton.HasAnyNonHeader)
