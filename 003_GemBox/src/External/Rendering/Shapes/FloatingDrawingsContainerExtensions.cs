@@ -116,7 +116,10 @@ namespace External.Rendering.Shapes
             {
                 drawingObject.Render(drawingContext, documentRenderer, fieldInfos);
                 if (drawingObject.RemoveFromContainerAfterRendering)
-                    floatingDrawingsContainer.FloatingDrawings.Remove(drawingObject);
+                {
+                    floatingDrawingsContainer?.FloatingDrawings.Remove(drawingObject);
+                    otherFloatingDrawingsContainer?.FloatingDrawings.Remove(drawingObject);
+                }
             }
         }
 
