@@ -47,8 +47,18 @@ internal sealed class FibonacciFunction : FunctionBase2, IImageMixer
 			return cache[n];
 		}
 		// Each entry is n plus the entry for n - 2. For example, 4 gives 4 + 2 + 0 = 6.
-		BigNumber result = BigNumber.FromInt64(n).Add(GetFibonacci(n - 2));
-		cache.Add(n, result);
+		int start = n;
+		while (start > 0 && !cache.ContainsKey(start))
+		{
+			start -= 2;
+		}
+		BigNumber result = start > 0 ? cache[start] : BigNumber.Zero;
+		for (int k = start; k < n; )
+		{
+			k += 2;
+			result = BigNumber.FromInt64(k).Add(result);
+			cache.Add(k, result);
+		}
 		return result;
 	}
 
