@@ -68,6 +68,11 @@ internal sealed class FileFormatDetector
             // or InvalidDataException if Stream data is corrupt or unreadable.
             return null;
         }
+        finally
+        {
+            if (stream.CanSeek)
+                stream.Position = 0;
+        }
     }
 
     private static LoadOptions GetForCdf(Stream stream)
