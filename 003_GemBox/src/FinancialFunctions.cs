@@ -227,19 +227,26 @@ internal static class FinancialFunctions {
 		return System.Math.Pow(1 + rate / np, np) - 1;
 	}
 	public static double PaymentAmount(double rate, double nper, double pv, double fv, int type) {
-		// Rate zero makes this a zero-over-zero division. With type 1 each payment is divided by
+		if (rate == 0) {
+			return -(pv + fv) / nper;
+		}
+		// Rate zero would make this a zero-over-zero division, so it is handled above. With type 1 each payment is divided by
 		// one more (1 + rate), since it is paid a period earlier.
 		return -(rate * (pv * System.Math.Pow(1 + rate, nper) + fv) / ((1 + rate * type) * (System.Math.Pow(1 + rate, nper) - 1)));
 	}
 	public static double PrincipalPart(double rate, double per, double nper, double pv, double fv, int type) {
-		// The principal part of period per is rate times the balance left after per - 1 payments.
+		// The interest part of period per is rate times the balance left after per - 1 payments;
+		// the principal part is the rest of the payment.
 		double ppmt = FutureValueCore(rate, per - 1, PaymentAmount(rate, nper, pv, fv, type), pv, type) * rate;
 		if (type == 1) {
 			ppmt /= 1 + rate;
 		}
-		return ppmt;
+		return PaymentAmount(rate, nper, pv, fv, type) - ppmt;
 	}
 	public static double FutureValueCore(double rate, double per, double pmt, double pv, int type) {
+		if (rate == 0) {
+			return -(pv + pmt * per);
+		}
 		return -(pv * System.Math.Pow(1 + rate, per) + pmt * (1 + rate * type) * (System.Math.Pow(1 + rate, per) - 1) / rate);
 	}
 	public static double PresentValueCore(double rate, double nper, double pmt, double fv, int type) {
