@@ -49,7 +49,7 @@ internal sealed class FloatDecomposition
 			ps ps = new ps(bits) & MantissaMask;
 			int shift = 64 - ps.qjh();
 			significand = ps << shift;
-			exponent = (num & 2047) - 1023 - shift;
+			exponent = 1 - 1023 - (shift - 11);
 		}
 		else
 		{
