@@ -405,7 +405,7 @@ internal static class FormulaFunctions
 		double number;
 		double divisor;
 		bool negative;
-		number = Math.Abs(arguments[0].GetNumber(context));
+		number = arguments[0].GetNumber(context);
 		divisor = arguments[1].GetNumber(context);
 		negative = divisor < 0.0;
 		if (divisor == 0.0)
@@ -413,6 +413,7 @@ internal static class FormulaFunctions
 			throw new SpreadsheetCalculationException(SpreadsheetCalculationError.DivideByZero, StringTable.GetLabel(-535529051));
 		}
 		divisor = Math.Abs(divisor);
+		number = negative ? (-number) : number;
 		number -= divisor * (int)Math.Floor(number / divisor);
 		return negative ? (-number) : number;
 	}
@@ -426,14 +427,14 @@ internal static class FormulaFunctions
 			exactNumber = (decimal)arguments[0].GetNumber(context);
 			if (exactNumber == 0.0m)
 			{
-				return 2;
+				return 0;
 			}
 			return (int)WorkbookHelpers.RoundToMultiple(exactNumber, (exactNumber >= decimal.Zero) ? 2.0m : -2.0m, true);
 		}
 		number = arguments[0].GetNumber(context);
 		if (number == 0.0)
 		{
-			return 2;
+			return 0;
 		}
 		return (int)WorkbookHelpers.RoundToMultiple(number, number >= 0.0 ? 2.0 : (-2.0), true);
 	}
@@ -597,7 +598,7 @@ internal static class FormulaFunctions
 		MidpointRounding mode;
 		if (multiple % 1.0 == 0.0)
 		{
-			mode = MidpointRounding.ToEven;
+			mode = MidpointRounding.AwayFromZero;
 		}
 		else
 		{
@@ -834,9 +835,9 @@ internal static class FormulaFunctions
 		}
 		object[,] values;
 		values = new object[rows, columns];
-		for (column = 0; column < columns; column++)
+		for (row = 0; row < rows; row++)
 		{
-			for (row = 0; row < rows; row++)
+			for (column = 0; column < columns; column++)
 			{
 				values[row, column] = current;
 				current += step;
