@@ -99,7 +99,7 @@ internal sealed class FormulaTokenizer2
             case '<':
                 // Looks one character past '<'. On no match, the default case steps back so that
                 // only '<' is consumed.
-                switch (formula[position++])
+                switch (++position <= formula.Length ? formula[position - 1] : '\0')
                 {
                     case '=':
                         SetCurrentToken(new IndexedValue(FormulaTokenType.OperatorCompare, ComparisonOperator.LessOrEqual, position - 2));
@@ -115,7 +115,7 @@ internal sealed class FormulaTokenizer2
             case '>':
                 // Same one-character lookahead as for '<'. Without '=', the extra character is
                 // given back.
-                if (formula[position++] == '=')
+                if (++position <= formula.Length && formula[position - 1] == '=')
                 {
                     SetCurrentToken(new IndexedValue(FormulaTokenType.OperatorCompare, ComparisonOperator.GreaterOrEqual, position - 2));
                     return;
@@ -283,7 +283,7 @@ internal sealed class FormulaTokenizer2
     /// </summary>
     private void SkipBrackets()
     {
-        while (position < formula.Length)
+        while (position + 1 < formula.Length)
         {
             char ch = formula[++position];
 
