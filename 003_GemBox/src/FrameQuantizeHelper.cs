@@ -52,7 +52,7 @@ internal static class FrameQuantizeHelper
 			// subtracted from source coordinates.
 			int top = interest.aswu();
 			int left = interest.aswx();
-			for (y = interest.aswj(); y < interest.aswn(); y++)
+			for (y = interest.aswj(); y < top + interest.aswn(); y++)
 			{
 				System.Span<TPixel> sourceRow = pixels.cfkg(y);
 				System.Span<byte> destinationRow = destination.bajx(y - top);
