@@ -385,8 +385,10 @@ internal sealed class AesCipher {
             using(ICryptoTransform decryptor = abte.CreateDecryptor(key, null)) {
                 using(MemoryStream stream = new MemoryStream(cipherText, cipherStart, cipherLength)) {
                     using(CryptoStream crypto = new CryptoStream(stream, decryptor, CryptoStreamMode.Read)) {
-                        plainText = new byte[cipherText.Length];
-                        crypto.Read(plainText, 0, plainText.Length);
+                        plainText = new byte[cipherLength];
+                        int read = 0, n;
+                        while(read < plainText.Length && (n = crypto.Read(plainText, read, plainText.Length - read)) > 0)
+                            read += n;
                     }
                 }
             }
