@@ -410,12 +410,12 @@ internal static class SpreadsheetFunctions {
         if (conditions.RowCount() == 1 && conditions.ColumnCount() == 1) {
             if (ValueConverter.tiz(conditions[0, 0], converter)) {
                 if (trueError == null) {
-                    return trueValues;
+                    return ReplaceEmpty(trueValues, 0);
                 }
                 return new ArrayResult((object)trueError);
             }
             if (falseError == null) {
-                return falseValues;
+                return ReplaceEmpty(falseValues, 0);
             }
             return new ArrayResult((object)falseError);
         }
@@ -502,7 +502,7 @@ internal static class SpreadsheetFunctions {
             if (allScalar) {
                 if (condition.RowCount() != 1 || condition.ColumnCount() != 1) {
                     allScalar = false;
-                } else if (ValueConverter.tiz(condition, converter)) {
+                } else if (ValueConverter.tiz(condition[0, 0], converter)) {
                     return value;
                 }
             }
