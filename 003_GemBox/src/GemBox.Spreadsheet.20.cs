@@ -107,11 +107,12 @@ internal sealed partial class PropertyList : SerializableBase<PropertyList>
 
 	public override void Serialize(System.IO.BinaryWriter a)
 	{
-		// Only the items are written here; no ird marker follows them.
+		// The items are written first, and the ird marker follows them.
 		foreach (hpg item in GetItems())
 		{
 			item.Serialize(a);
 		}
+		a.Write(ird.aile());
 	}
 }
 internal sealed partial class LineFormatBinding : aw, fph<LineFormatData>, ddu<LineFormatData>
