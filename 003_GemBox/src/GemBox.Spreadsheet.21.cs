@@ -111,7 +111,7 @@ internal static partial class TextTokenizer {
                     // pending word there. For example, a marker at index 4 moves both to 19.
                     sht += 15;
                     shr = sht;
-                    return HandleCharacter() || Next();
+                    return Scan();
                 case 3:
                     shj = -1;
                     return YieldBreak();
@@ -263,12 +263,14 @@ internal static partial class TextTokenizer {
         }
 
         private bool YieldSoftHyphen() {
+            shr = sht + 1;
             shk = new TextToken(gbe.apvl(-16229973), false);
             shj = 9;
             return true;
         }
 
         private bool YieldNonBreakingHyphen() {
+            shr = sht + 1;
             shk = new TextToken(gbe.apvl(-16230018), false);
             shj = 11;
             return true;
