@@ -12,7 +12,7 @@ internal sealed class ElementGroupBuilder : CursorBase<BuilderKey, ElementNode, 
         ElementNode node;
         node = new ElementNode(qqb());
         node.imm().euk(qqb().dxj() ? ToggleState.True : ToggleState.False);
-        node.imm().euk((CursorContext)new BoundsRecord(cursor.msf(), cursor.msf(), (OptionFlag)0, (OptionFlag)0));
+        node.imm().euk((CursorContext)new BoundsRecord(cursor.mse(), cursor.msf(), (OptionFlag)0, (OptionFlag)0));
         qqe(node);
     }
     public override void Reset() {
