@@ -665,22 +665,16 @@ internal sealed class LittleEndianHelper : BinaryHelperBase
     }
     public static byte[] ReadExactBytes(System.IO.Stream stream, int count)
     {
-        // The buffer is already zero after allocation, so the loop below changes nothing.
         byte[] buffer = new byte[count];
-        int read = stream.Read(buffer, 0, buffer.Length);
-        // When the stream gives no bytes at all, a zero-filled buffer of count bytes comes back
-        // instead of an exception. A single Read that returns only part of count throws, even if
-        // more data would arrive on a later call.
-        if (read == 0)
+        int read = 0;
+        // Keeps reading until count bytes have arrived; the stream ending first throws.
+        while (read < count)
         {
-            for (int i = 0; i < buffer.Length; i++)
-            {
-                buffer[i] = 0;
-            }
-            return buffer;
+            int chunk = stream.Read(buffer, read, count - read);
+            if (chunk == 0)
+                throw new EndOfStreamException();
+            read += chunk;
         }
-        else if (read != count)
-            throw new EndOfStreamException();
         return buffer;
     }
     /// <summary>
