@@ -559,9 +559,11 @@ internal sealed class SumTermsFunction : OperatorBase, IImageMixer
             if (result.Length != 0 && secondNumber > 0)
                 result.Append('+');
 
-            // A coefficient of 1 or -1 is not written, so only the suffix shows; note -1 therefore
-            // loses its minus sign.
-            if (secondNumber != 1d && secondNumber != -1d)
+            // A coefficient of 1 or -1 is not written, so only the suffix shows; -1 keeps its minus
+            // sign.
+            if (secondNumber == -1d)
+                result.Append('-');
+            else if (secondNumber != 1d)
             {
                 if (IsWholeNumber(secondNumber))
                     result.Append((int)secondNumber);
