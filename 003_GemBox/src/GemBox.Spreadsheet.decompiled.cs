@@ -718,7 +718,17 @@ internal sealed class StreamPayload : ExprNode, IEquatable<StreamPayload>
 
   public override Brush3 __n74dace269a45bbcb225e6e06() => (Brush3) this.GetContent();
 
-  public override void WriteTo(Stream stream) => this.GetContent().WriteRgba(stream);
+  public override void WriteTo(Stream stream) => StreamPayload.WriteBgra(this.GetContent(), stream);
+
+  private static void WriteBgra(ArgbColor color, Stream stream)
+  {
+    using (MemoryStream buffer = new MemoryStream(4))
+    {
+      color.WriteRgba(buffer);
+      byte[] rgba = buffer.ToArray();
+      stream.Write(new byte[4] { rgba[2], rgba[1], rgba[0], rgba[3] }, 0, 4);
+    }
+  }
 
   public override string ToString()
   {
