@@ -380,7 +380,7 @@ internal sealed class StreamIO
         int read;
         while (true)
         {
-            read = stream.Read(buffer, offset + total, count - total - offset);
+            read = stream.Read(buffer, offset + total, count - total);
             total += read;
             if (stream.Position == stream.Length)
             {
