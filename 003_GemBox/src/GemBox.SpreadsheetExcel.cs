@@ -879,7 +879,7 @@ internal sealed class SheetXmlWriter : PartWriterBase
         sheetProtection.WriteSlot04(protection.AllowFormattingCells ? 1 : 0);
         sheetProtection.WriteSlot05(protection.AllowFormattingColumns ? 1 : 0);
         sheetProtection.WriteSlot06(protection.AllowFormattingRows ? 1 : 0);
-        sheetProtection.WriteSlot05(protection.AllowInsertingColumns ? 1 : 0);
+        sheetProtection.WriteSlot07(protection.AllowInsertingColumns ? 1 : 0);
         sheetProtection.WriteSlot08(protection.AllowInsertingRows ? 1 : 0);
         sheetProtection.WriteSlot09(protection.AllowInsertingHyperlinks ? 1 : 0);
         sheetProtection.WriteSlot10(protection.AllowDeletingColumns ? 1 : 0);
