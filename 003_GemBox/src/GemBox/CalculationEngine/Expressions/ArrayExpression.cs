@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Text;
 
 namespace GemBox.CalculationEngine.Expressions
@@ -82,7 +83,7 @@ namespace GemBox.CalculationEngine.Expressions
             return Elements;
         }
 
-        private bool Equals(ArrayExpression other) => Equals(Elements, other.Elements);
+        private bool Equals(ArrayExpression other) => Elements == null || other.Elements == null ? ReferenceEquals(Elements, other.Elements) : Elements.SequenceEqual(other.Elements);
 
         public override bool Equals(object obj)
         {
