@@ -44,7 +44,7 @@ internal sealed class PngFilterReadOnlyStream : BufferedReadOnlyStream {
 			new MemoryStream(p, offset, lineLength * height));
 		
 		for (int i = 0; i < height; i++) {
-			stream.Read(p, offset, bytesPerLine);
+			stream.Read(p, offset + 1, bytesPerLine);
 			offset += lineLength;
 		}
 	}
