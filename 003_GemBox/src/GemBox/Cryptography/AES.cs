@@ -22,8 +22,9 @@ internal sealed class AES
         // The output is sized to the whole buffer, not to count, so trailing bytes past the
         // decrypted span stay zero.
         dataOut = new byte[data.Length];
-        // A single read may return fewer bytes than requested; the count is discarded.
-        _ = cs.Read(dataOut, 0, dataOut.Length);
+        // A single read may return fewer bytes than requested, so reading repeats until the stream ends.
+        int total = 0, read;
+        while (total < dataOut.Length && (read = cs.Read(dataOut, total, dataOut.Length - total)) > 0) total += read;
         return dataOut;
     }
     internal byte[] AESEncrypt(byte[] data, byte[] key)
