@@ -44,8 +44,8 @@ namespace GemBox.Cryptography.Impl.BouncyCastle
         IStreamCalculator ISignatureFactory.CreateCalculator() => new DefaultSignatureCalculator(CreateSigner(forSigning: true));
 
         /// <summary>
-        /// The same calculator type is used for verification; only the signer's mode differs.
+        /// A verifier calculator is used for verification, with the signer in verify mode.
         /// </summary>
-        IStreamCalculator IVerifierFactory.CreateCalculator() => new DefaultSignatureCalculator(CreateSigner(forSigning: false));
+        IStreamCalculator IVerifierFactory.CreateCalculator() => new DefaultVerifierCalculator(CreateSigner(forSigning: false));
     }
 }
