@@ -45,8 +45,9 @@ internal abstract class BitmapFrame
         if (pixelFormat is BitmapPixelFormat.Default)
             pixelFormat = this.PixelFormat;
 
-        // Width and Height stay the source's even when rect crops the pixels.
-        return Create(Width, Height, pixelFormat, pixels,
+        // Width and Height follow rect when it crops the cloned pixels.
+        bool cropped = clonePixels && !rect.IsEmpty;
+        return Create(cropped ? rect.Width : Width, cropped ? rect.Height : Height, pixelFormat, pixels,
             pixelFormat.IsPalettized() ? this.Palette : null,
             pixelFormat.GetUnderlyingColorSpaceType() == this.PixelFormat.GetUnderlyingColorSpaceType() ? this.ColorProfile : null,
             this.DpiX, this.DpiY,
