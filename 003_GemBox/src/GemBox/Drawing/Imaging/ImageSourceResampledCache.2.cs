@@ -33,10 +33,10 @@ namespace GemBox.Drawing.Imaging
 					return dataKey;
 
 				ImageFormat dataFormat = imageSource.DataFormat;
-				// Negative formats, vector formats and images whose own DPI is above the target
+				// Negative formats, vector formats and images whose own DPI is at or below the target
 				// are never resampled and are not cached.
 				if ((int) dataFormat < 0 || dataFormat == ImageFormat.Wmf || dataFormat == ImageFormat.Emf ||
-					dataFormat == ImageFormat.Svg || imageSource.Dpi > dpi)
+					dataFormat == ImageFormat.Svg || imageSource.Dpi <= dpi)
 					return dataKey;
 
 				TDataKey resampledDataKey;
