@@ -61,7 +61,7 @@ internal static class ImagingExtensions
   /// Offers the caller's buffer as the first suitable rental so pixels can be read straight into
   /// it.
   /// </summary>
-  private protected sealed class BufferArrayPool : ArrayPool<byte>
+  private sealed class BufferArrayPool : ArrayPool<byte>
   {
     private readonly byte[] buffer;
     private readonly ArrayPool<byte> arrayPool;
