@@ -620,28 +620,6 @@ namespace GemBox.Drawing.Imaging.Impl
 				SetPalette(currentBitmap, bitmapFrame.Palette);
 				SetColorProfile(currentBitmap, bitmapFrame.ColorProfile);
 
-				// The first frame is kept to be saved on Dispose. Later frames are appended to it
-				// through SaveAdd.
-				if (nativeBitmap == null)
-				{
-					nativeBitmap = currentBitmap;
-				}
-				else
-				{
-					if (nativeBitmap.FrameDimensionsList.Length == 1)
-					{
-						var saveFlagParameter = new EncoderParameters(2);
-						saveFlagParameter.Param[0] = new EncoderParameter(Encoder.SaveFlag, 18L);
-						saveFlagParameter.Param[1] = new EncoderParameter(Encoder.Quality, 2L);
-					}
-					else
-					{
-						var saveFlagParameter = new EncoderParameters(1);
-						saveFlagParameter.Param[0] = new EncoderParameter(Encoder.SaveFlag, 23L);
-						nativeBitmap.SaveAdd(currentBitmap, saveFlagParameter);
-					}
-				}
-
 				int stride = BitmapPixelFormatExtensions.GetStride(Image.GetPixelFormatSize(sourcePixelFormat), width);
 
 				// Same rule as the decoder. Pixels transfer directly from the pinned buffer when
@@ -690,6 +668,29 @@ namespace GemBox.Drawing.Imaging.Impl
 					{
 						if (bitmapData != null)
 							currentBitmap.UnlockBits(bitmapData);
+					}
+				}
+
+				// Once its pixels are written, the first frame is kept to be saved on Dispose. Later
+				// frames are appended to it through SaveAdd.
+				if (nativeBitmap == null)
+				{
+					nativeBitmap = currentBitmap;
+				}
+				else
+				{
+					if (nativeBitmap.FrameDimensionsList.Length == 1)
+					{
+						var saveFlagParameter = new EncoderParameters(2);
+						saveFlagParameter.Param[0] = new EncoderParameter(Encoder.SaveFlag, 18L);
+						saveFlagParameter.Param[1] = new EncoderParameter(Encoder.Quality, 2L);
+						nativeBitmap.SaveAdd(currentBitmap, saveFlagParameter);
+					}
+					else
+					{
+						var saveFlagParameter = new EncoderParameters(1);
+						saveFlagParameter.Param[0] = new EncoderParameter(Encoder.SaveFlag, 23L);
+						nativeBitmap.SaveAdd(currentBitmap, saveFlagParameter);
 					}
 				}
 			}
@@ -1141,11 +1142,11 @@ namespace GemBox.Drawing.Imaging.Impl
 		/// </summary>
 		public override bool TryMerge(MergeImageOptions options)
 		{
+			if (!options.BitmapFrameContainerToAdd.TryGetAs<GdiPlusBitmapFrame>(out var frame))
+				return false;
+
 			return TryExecuteOperation(options.BitmapFrameContainer, drawInitialImage: false, options.BitmapFrameContainer.BitmapFrame.Width, options.BitmapFrameContainer.BitmapFrame.Height, (Graphics graphics, Bitmap bitmap, Bitmap _, Rectangle _) =>
 			{
-				if (!options.BitmapFrameContainerToAdd.TryGetAs<GdiPlusBitmapFrame>(out var frame))
-					return false;
-
 				graphics.DrawImage(bitmap, 0, 0, bitmap.Width, bitmap.Height);
 				graphics.DrawImage(frame.Bitmap, 0, 0, frame.Width, frame.Height);
 
