@@ -218,16 +218,16 @@ namespace GemBox.Drawing.Imaging.Impl
 			if (!options.BitmapFrameContainerToAdd.TryGetAs(out SkiaBitmapFrame bitmapToAdd))
 				return false;
 
-			// Uses the base bitmap's size as the added frame's source rectangle, so the added
-			// frame is read over that same area.
-			var bitmapArea = new SKRect(0, 0, bitmap.Width, bitmap.Height);
+			// Uses the added bitmap's own size as its source rectangle, so the whole added
+			// frame is read.
+			var bitmapArea = new SKRect(0, 0, bitmapToAdd.Bitmap.Width, bitmapToAdd.Bitmap.Height);
 
 			canvas.DrawBitmap(bitmapToAdd.Bitmap, bitmapArea, resultArea, paint);
 
 			return true;
 		});
 
-		public override bool TryResize(ResizeImageOptions options) => ExecuteOperation(options.BitmapFrameContainer, true, options.TargetWidth, options.TargetHeight, (canvas, bitmap, paint, resultArea) =>
+		public override bool TryResize(ResizeImageOptions options) => ExecuteOperation(options.BitmapFrameContainer, false, options.TargetWidth, options.TargetHeight, (canvas, bitmap, paint, resultArea) =>
 		{
 			var sourceArea = new SKRect(0, 0, bitmap.Width, bitmap.Height);
 
