@@ -75,7 +75,7 @@ namespace GemBox.Drawing.Imaging.Jpeg2000 {
         [Description("UUID Info box (superbox)")]
         uinf = ('u' << 24) | ('i' << 16) | ('n' << 8) | 'f',
         [Description("UUID List box")]
-        ulst = ('u' << 24) | ('c' << 16) | ('s' << 8) | 't',
+        ulst = ('u' << 24) | ('l' << 16) | ('s' << 8) | 't',
         [Description("URL box")]
         url = ('u' << 24) | ('r' << 16) | ('l' << 8) | 0x20,
         /// <summary>
