@@ -164,7 +164,8 @@ namespace GemBox.Drawing.Imaging
 					case JpegMarkerCode.APP2:
 						if (stream.ReadByteString(iccApp2Header, true))
 						{
-							CopyApplicationSegmentParameters(ref ICCStream, jpegSegment.Length, iccApp2Header.Length);
+							stream.Position += 2; // Chunk sequence number and chunk count.
+							CopyApplicationSegmentParameters(ref ICCStream, jpegSegment.Length, iccApp2Header.Length + 2);
 						}
 						break;
 					// APP14
@@ -532,7 +533,7 @@ namespace GemBox.Drawing.Imaging
 				{
 					JpegMarkerCode.APP1 => hasXmp && Stream.ReadByteString(xmpApp1Header, true),
 					JpegMarkerCode.APP2 => hasICC && Stream.ReadByteString(iccApp2Header, true),
-					JpegMarkerCode.APP14 => hasTransform && Stream.ReadByteString(adobeApp14Header, false),
+					JpegMarkerCode.APP14 => false,
 					_ => false
 				};
 
