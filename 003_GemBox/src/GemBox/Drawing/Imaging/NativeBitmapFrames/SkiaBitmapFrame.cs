@@ -84,7 +84,7 @@ namespace GemBox.Drawing.Imaging.NativeBitmapFrames
 			var imageInfo = new SKImageInfo(bitmapFrame.Width, bitmapFrame.Height, this.BitmapPixelFormatAdjusted.PixelFormat.ColorType, this.BitmapPixelFormatAdjusted.PixelFormat.AlphaType);
 
 			// Release the pinned pixels once the bitmap no longer uses them.
-			skBitmap.InstallPixels(imageInfo, gcHandle.AddrOfPinnedObject(), bytes / bitmapFrame.Height, (address, context) => gcHandle.Free(), null);
+			skBitmap.InstallPixels(imageInfo, gcHandle.AddrOfPinnedObject() + pixels.Offset, bytes / bitmapFrame.Height, (address, context) => gcHandle.Free(), null);
 
 			this.Bitmap = skBitmap;
 
