@@ -350,8 +350,9 @@ namespace GemBox.Drawing.Imaging.Pdf
 
 		private static void LoadRgba64(IPdfImage image, BitmapFrame bitmapFrame, BitmapPixelFormat pixelFormat, IPdfImageLoadOptions options, ArrayPool<byte> arrayPool)
 		{
-			// Below version 15 the frame is reduced to 8-bit Bgra32 handling.
-			if (options.Version >= 15)
+			// Below version 15, or without transparency allowed, the frame is reduced to 8-bit
+			// Bgra32 handling.
+			if (options.Version >= 15 && options.AllowTransparency)
 			{
 				image.SetColorSpace(ColorSpaceType.Rgb, null, bitmapFrame.ColorProfile);
 				image.SetBitsPerComponent(16);
