@@ -49,7 +49,7 @@ namespace GemBox.Drawing.Imaging.Pixels
 			set => BitConverter.TryWriteBytes(new Span<byte>(this.bytes, this.offset, 2), value);
 		}
 
-		public void MoveNext() => this.offset += 4;
+		public void MoveNext() => this.offset += 2;
 
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0}) (0b{1})", this.Channel,
 			PixelFormatter.ToBinString(this.bytes[this.offset + 1], 8) + "_" + PixelFormatter.ToBinString(this.bytes[this.offset], 8));
