@@ -79,7 +79,7 @@ namespace GemBox.Drawing.Imaging
 				}
 			}
 
-			GetNativePixelFormatConverter(this.pixelFormat)?.Convert(buffer.Array, buffer.Offset, width, height);
+			GetNativePixelFormatConverter(this.pixelFormat)?.Convert(buffer.Array, buffer.Offset, rect.IsEmpty ? width : rect.Width, rect.IsEmpty ? height : rect.Height);
 			return true;
 		}
 
