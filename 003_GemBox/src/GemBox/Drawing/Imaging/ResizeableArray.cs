@@ -89,9 +89,8 @@ internal class ResizeableArray<T> : IResizeableArray<T>
         // Copy over the contents.
 
         var newArray = ArrayPool.Rent(newSize);
-        // BlockCopy counts bytes, so these copies are only correct when T is a single-byte
-        // primitive.
-        Buffer.BlockCopy(Value.Array, Value.Offset, newArray, 0, Value.Count);
+        // Array.Copy counts elements, so these copies are correct for any T.
+        Array.Copy(Value.Array, Value.Offset, newArray, 0, Value.Count);
         
         // The old array is returned only after its contents have been copied out.
         this.ReturnArray();
@@ -116,7 +115,7 @@ internal class ResizeableArray<T> : IResizeableArray<T>
     // Copy.
 
     int copySize = Math.Min(Value.Count, clone.Value.Count);
-    Buffer.BlockCopy(Value.Array!, Value.Offset, clone.Value.Array!, 0, copySize);
+    Array.Copy(Value.Array!, Value.Offset, clone.Value.Array!, 0, copySize);
 
     return clone;
   }
