@@ -111,7 +111,7 @@ namespace GemBox.Drawing.Text {
 					CanonicalFontFamily canonicalFontFamily = canonicalTypeface.FontFamily;
 					FontFamilyIdentifier wpfId = canonicalFontFamily.GetWpfId(isForTypeface ? canonicalTypeface.FontDirectoryUriIndex : canonicalFontFamily.FontDirectoryUriIndex);
 					if (!wpfId.IsEmpty) {
-						if (i == 0) {
+						if (familyNames.Length == 0) {
 							baseUri = wpfId.BaseUri;
 							familyNames.Append(wpfId.FamilyName).Append(',');
 						} else if (wpfId.BaseUri == baseUri) {
