@@ -333,6 +333,8 @@ namespace GemBox.Drawing.Text.Fonts
 					blob.Dispose();
 					face.Dispose();
 				}
+				else
+					harfBuzzBlob = blob;
 			}
 
 			return harfBuzzFace;
