@@ -171,7 +171,7 @@ namespace GemBox.Drawing.Text.Fonts.IO {
 		/// Hashed case-insensitively to match Equals. Null parts are skipped rather than hashed.
 		/// </summary>
 		public override int GetHashCode() {
-			int hashCode = StringComparer.OrdinalIgnoreCase.GetHashCode(Name);
+			int hashCode = (Name != null) ? StringComparer.OrdinalIgnoreCase.GetHashCode(Name) : 0;
 			
 			if(this.version != null)
 				hashCode = Hash.Multiply(hashCode) + StringComparer.OrdinalIgnoreCase.GetHashCode(this.version);
