@@ -59,7 +59,7 @@ namespace GemBox.Drawing.Text.Fonts.IO
                             // Replace ~ with &HOME;.
                             if (dir.StartsWith("~/", StringComparison.Ordinal))
                                 dir = Path.Combine(
-                                    Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
+                                    Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
                                     dir[2..]);
 
                             // Ensure the path has ending slash.
