@@ -17,7 +17,7 @@ namespace GemBox.Drawing.Text.Fonts.IO
             {
                 // There are many possible directory locations.
                 // For OSX, check:
-                Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Library/Fonts/"),
+                Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Library/Fonts/"),
                 "/Library/Fonts/",
                 "/Network/Library/Fonts/",
                 "/System/Library/Fonts/",
