@@ -276,7 +276,7 @@ namespace GemBox.Drawing.Text.Fonts.TrueTypeOpen.Tables
         /// <summary>
         /// Nothing in OS/2 depends on glyph ids, so the subset is a plain copy.
         /// </summary>
-        internal override TrueTypeOpenFontTable CreateSubset(ICollection<ushort> glyphs) => this.MemberwiseClone();
+        internal override TrueTypeOpenFontTable CreateSubset(ICollection<ushort> glyphs) => (TrueTypeOpenFontTable)this.MemberwiseClone();
 
         internal override void Subset(TrueTypeOpenFontTable table, ICollection<ushort> glyphs)
         {
