@@ -32,7 +32,7 @@ namespace GemBox.Drawing.Text.Fonts.TrueTypeOpen.Tables
 
         internal sealed override uint Write(TrueTypeOpenWriter writer, out uint? checkSum) => this.data.Write(writer, out checkSum);
 
-        internal sealed override TrueTypeOpenFontTable CreateSubset(ICollection<ushort> glyphs) => this.MemberwiseClone();
+        internal sealed override TrueTypeOpenFontTable CreateSubset(ICollection<ushort> glyphs) => (TrueTypeOpenFontTable)this.MemberwiseClone();
 
         internal sealed override void Subset(TrueTypeOpenFontTable table, ICollection<ushort> glyphs)
         {
