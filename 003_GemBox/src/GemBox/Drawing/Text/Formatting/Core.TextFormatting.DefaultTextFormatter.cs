@@ -85,7 +85,7 @@ namespace GemBox.Drawing.Text.Formatting
 
 			// https://www.w3.org/TR/css-sizing-3/#line-sizing
 			// https://www.w3.org/TR/css-sizing-3/#line-stretch
-			do
+			while (loop)
 			{
 				// Zero means the next run is not plain characters, such as an object, an end of
 				// line or an end of paragraph, and it is handled by the else branch.
@@ -161,7 +161,6 @@ namespace GemBox.Drawing.Text.Formatting
 					}
 				}
 			}
-			while (loop);
 
 			// Ensure textHeight and textBaseline are calculated at least once.
 			if (currentMetrics.TextHeight == 0)
