@@ -275,7 +275,7 @@ namespace GemBox.Drawing.Text
                         " for 135 out of 279 (19 out of 116 Windows) font files.");
                 }
 
-                return rightSideBearings;
+                return rightSideBearings ?? ZeroGlyphMetricsProvider.Instance;
             }
         }
 
