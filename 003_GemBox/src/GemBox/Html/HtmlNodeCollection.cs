@@ -26,9 +26,11 @@ namespace GemBox.Html
 		}
 		
 		internal HtmlNodeCollection(HtmlNode parent, IList<HtmlNode> items)
-			: base(items)
+			: this(parent)
 		{
 			this.parent = parent;
+			foreach(HtmlNode item in items)
+				this.Add(item);
 		}
 		
 		protected override void SetItem(int index, HtmlNode item)
