@@ -244,7 +244,10 @@ internal sealed class OpenXmlAgileEncryption
     using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptTransform, CryptoStreamMode.Read))
     {
       decryptedBytes = new byte[sourceBytes.Length];
-      cryptoStream.Read(decryptedBytes, 0, decryptedBytes.Length);
+      int totalRead = 0;
+      int read;
+      while (totalRead < decryptedBytes.Length && (read = cryptoStream.Read(decryptedBytes, totalRead, decryptedBytes.Length - totalRead)) > 0)
+        totalRead += read;
     }
 
     decryptedByteCount = decryptedBytes.Length;
