@@ -1,6 +1,7 @@
 using GemBox.Cryptography.Xml;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -40,7 +41,7 @@ namespace GemBox.Packaging.Cryptography
 			foreach (var part in package.Parts)
 			{
 				if (part.ContentType == PackageInfo.Relationships.ContentType)
-					relationshipPartNames.Add(part.DisplayName);
+					relationshipPartNames.Add(part.Name);
 			}
 			return relationshipPartNames;
 		}
@@ -147,8 +148,8 @@ namespace GemBox.Packaging.Cryptography
 			}
 
 			var signatureTimeWriter = new SignatureTimeWriter(cryptographyProperties.SignatureTime);
-			// The time is written in UTC form with a literal Z, so the caller's DateTime is
-			// expected to already be UTC.
+			// The time is written in UTC form with a literal Z; a local DateTime is converted to
+			// UTC first.
 			idPackageObject.SignatureProperties.Add(new SignatureProperty("idSignatureTime", "#signatureId", signatureTimeWriter.WriteSignatureTime));
 
 			return idPackageObject;
@@ -302,7 +303,8 @@ namespace GemBox.Packaging.Cryptography
 				writer.WriteEndElement();
 
 				writer.WriteStartElement("Value", PackageInfo.DigitalSignature.NamespaceUri);
-				writer.WriteString(signatureTime.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'"));
+				var utcTime = signatureTime.Kind == DateTimeKind.Local ? signatureTime.ToUniversalTime() : signatureTime;
+				writer.WriteString(utcTime.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture));
 				writer.WriteEndElement();
 
 				writer.WriteEndElement();
