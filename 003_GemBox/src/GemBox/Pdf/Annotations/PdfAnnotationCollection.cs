@@ -370,7 +370,7 @@ namespace GemBox.Pdf.Annotations
 			for (int index = 0; index < itemsCount; index++)
 			{
 				var annotation = this[index];
-				if (annotation.AnnotationType is PdfAnnotationType.Redact)
+				if (annotation?.AnnotationType is PdfAnnotationType.Redact)
 				{
 					var redactionAnnotation = (PdfRedactionAnnotation)annotation;
 
@@ -401,7 +401,7 @@ namespace GemBox.Pdf.Annotations
 				for (int index = 0; index < itemsCount; index++)
 				{
 					var annotation = this[index];
-					if (annotation.AnnotationType is PdfAnnotationType.Redact)
+					if (annotation?.AnnotationType is PdfAnnotationType.Redact)
 					{
 						var redactionAnnotation = (PdfRedactionAnnotation)annotation;
 
