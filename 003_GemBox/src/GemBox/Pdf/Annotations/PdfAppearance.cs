@@ -1015,6 +1015,9 @@ namespace GemBox.Pdf.Annotations
 
                     if (triggerObj.ObjectType == PdfBasicObjectType.Stream)
                     {
+                        if (value == null)
+                            return;
+
                         ap[entryInfo] = triggerDir = PdfDictionary.Create(1);
                     }
                     else
@@ -1026,10 +1029,21 @@ namespace GemBox.Pdf.Annotations
                 }
                 else
                 {
+                    if (value == null)
+                        return;
+
                     ap[entryInfo] = triggerDir = PdfDictionary.Create(1);
                 }
 
-                triggerDir[state.value] = value.Dictionary.ParentStream.IndirectParent;
+                if (value == null)
+                {
+                    if (triggerDir.Remove(state.value) && triggerDir.Count == 0 && ap.Remove(entryInfo.Key) && ap.Count == 0)
+                        this.AP = null;
+                }
+                else
+                {
+                    triggerDir[state.value] = value.Dictionary.ParentStream.IndirectParent;
+                }
             }
         }
 
