@@ -269,7 +269,7 @@ namespace GemBox.Pdf.Annotations
 
 					// Skipped when the requested color equals the template color, since the copy
 					// already looks right.
-					if (hasColor && colorRgb != templateColorRgb)
+					if (hasColor && templateHasColor && colorRgb != templateColorRgb)
 					{
 						var color = colorRgb.ToColor();
 						var appearanceContent = templateAppearance.Content;
