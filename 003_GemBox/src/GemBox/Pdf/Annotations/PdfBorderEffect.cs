@@ -10,7 +10,7 @@ namespace GemBox.Pdf.Annotations
 	internal sealed class PdfBorderEffect : PdfObject
 	{
 		private static readonly PdfDictionaryEntryInfo SEntryInfo = new PdfDictionaryEntryInfo("S", PdfValueTypes.Name, 395, PdfVersion.PDF_1_0, PdfValueOptions.Optional);
-		private static readonly PdfDictionaryEntryInfo IEntryInfo = new PdfDictionaryEntryInfo("I", PdfValueTypes.Name, 395, PdfVersion.PDF_1_0, PdfValueOptions.Optional);
+		private static readonly PdfDictionaryEntryInfo IEntryInfo = new PdfDictionaryEntryInfo("I", PdfValueTypes.Number, 395, PdfVersion.PDF_1_0, PdfValueOptions.Optional);
 		private static readonly PdfName SName = PdfName.Intern("S");
 		private static readonly PdfName CName = PdfName.Intern("C");
 
