@@ -159,12 +159,11 @@ namespace GemBox.Pdf.Annotations
         }
 
         /// <summary>
-        /// Created on first use; QuadsBounds relies on this field and fails until Quads has been
-        /// read once.
+        /// Created on first use; QuadsBounds creates it too when Quads has not been read yet.
         /// </summary>
         public PdfCollection<PdfQuad> Quads => quads ??= new PdfQuadCollection(PdfArrayProvider.Create(this, QuadPointsEntryInfo), this);
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal PdfRect QuadsBounds => quads.Bounds;
+        internal PdfRect QuadsBounds => ((PdfQuadCollection)Quads).Bounds;
 
         internal override PdfAnnotation CreateClone(PdfRectangle bounds) => Create(bounds);
         internal override void CloneMembers(PdfAnnotation source)
