@@ -47,9 +47,9 @@ namespace GemBox.Pdf.Annotations
 			var icon = Icon;
 			var document = Document;
 
-			// For the default Sound icon, or without a document, the existing appearance is left
+			// For an unknown icon, or without a document, the existing appearance is left
 			// as it is.
-			if (icon != PdfSoundIcon.Sound && document != null)
+			if (icon != PdfSoundIcon.Unknown && document != null)
 			{
 				Clear();
 
