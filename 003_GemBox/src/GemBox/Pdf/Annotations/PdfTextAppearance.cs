@@ -370,7 +370,7 @@ namespace GemBox.Pdf.Annotations
 					if (this.SetStrokeAlpha(this.formatData.Fill.Alpha, forceWrite: true))
 						set = true;
 
-					if (this.SetStrokeWidth(0.02 * this.formatData.Text.Size, forceWrite: true))
+					if (this.SetStrokeWidth(0.02 * size, forceWrite: true))
 						set = true;
 				}
 				else
@@ -498,7 +498,7 @@ namespace GemBox.Pdf.Annotations
 
 			var provider = this;
 
-			using (var writeStream = new MemoryStream())
+			using (Stream writeStream = this.contents!.Open(PdfStreamDataMode.Write, PdfStreamDataState.Decoded, PdfStreamDataOptions.Default))
 			using (var context = new PdfToBasicContentContext(new PdfContentWriter(provider, writeStream, new PdfContentWriterSettings() { CharBeforeOperation = ' ', MinCompressionSize = Int32.MaxValue }), resources))
 			{
 				var toContentContext = new PdfTextAppearanceToContentContext(
