@@ -453,7 +453,7 @@ namespace GemBox.Pdf.Content {
         }
 
         internal Objects.PdfArray ToArray() =>
-            Objects.PdfObjectExtensions.GetArray(new PdfNumberCollection(Objects.PdfArray.Create(6), null) { m11, m12, m21, m22, offsetX, offsetY });
+            Objects.PdfObjectExtensions.GetArray(new PdfNumberCollection(Objects.PdfArray.Create(6), null) { M11, m12, m21, M22, offsetX, offsetY });
 
         /// <summary>
         /// Gets the normalized rotate value.
