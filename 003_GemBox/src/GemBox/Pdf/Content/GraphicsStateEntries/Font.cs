@@ -42,9 +42,9 @@ namespace GemBox.Pdf.Content.GraphicsStateEntries
 		public void SetFormatValue(PdfContentFormat format, PdfBasicObject value)
 		{
 			PdfArray valueArray = (PdfArray)value;
-			// Element 0 must be an indirect object, which is what GetFormatValue writes whenever
-			// the font can be made indirect.
-			format.Text.SetFont(PdfBasicFont.FromDictionaryInternal((PdfDictionary)((PdfIndirectObject)valueArray[0]).Value!), ((PdfNumber)valueArray[1].Direct).Value);
+			// Element 0 is an indirect object when GetFormatValue could make the font indirect,
+			// otherwise it is the font dictionary itself.
+			format.Text.SetFont(PdfBasicFont.FromDictionaryInternal((PdfDictionary)valueArray[0].Direct!), ((PdfNumber)valueArray[1].Direct).Value);
 		}
 
 		public bool Equals(PdfBasicObject? x, PdfBasicObject? y)
@@ -55,7 +55,7 @@ namespace GemBox.Pdf.Content.GraphicsStateEntries
 		public int GetHashCode(PdfBasicObject obj)
 		{
 			PdfArray objArray = (PdfArray)obj;
-			return HashCode.Combine(((PdfIndirectObject)objArray[0]).GetHashCode(), PdfDoubleComparer.Default.GetHashCode(((PdfNumber)objArray[1]).Value));
+			return HashCode.Combine(objArray[0].GetHashCode(), PdfDoubleComparer.Default.GetHashCode(((PdfNumber)objArray[1]).Value));
 		}
 
 		private static bool Equals(PdfArray x, PdfArray y)
