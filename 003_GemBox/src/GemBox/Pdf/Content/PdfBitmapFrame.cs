@@ -1460,8 +1460,8 @@ namespace GemBox.Pdf.Content
 			{
 				if (bitsPerComponent < 8)
 				{
-					ExtendBitsPerComponentTo8(p, offset, width, height, 3, bitsPerComponent);
-					ConvertExtendedBitsPerComponentTo8(p, offset, width * height, 3, bitsPerComponent);
+					ExtendBitsPerComponentTo8(p, offset, width, height, colorSpace.ColorantCount, bitsPerComponent);
+					ConvertExtendedBitsPerComponentTo8(p, offset, width * height, colorSpace.ColorantCount, bitsPerComponent);
 					bitsPerComponent = 8;
 				}
 
