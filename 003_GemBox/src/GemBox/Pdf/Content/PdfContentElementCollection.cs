@@ -678,6 +678,10 @@ namespace GemBox.Pdf.Content
             ValidateContained(first);
             ValidateContained(last);
 
+            for (var element = first; !ReferenceEquals(element, last); element = element.Next)
+                if (element == null)
+                    throw new ArgumentException("The first and last elements are not contained in the collection in that order.", nameof(last));
+
             // The group is inserted right before first, so it sits where the range began.
             var group = AddGroup(first);
 
@@ -691,7 +695,7 @@ namespace GemBox.Pdf.Content
             Remove(first);
             group.Elements.AddFirst(first);
 
-            while (second != null)
+            while (second != null && !ReferenceEquals(current, last))
             {
                 var previous = current;
                 current = second;
@@ -997,6 +1001,9 @@ namespace GemBox.Pdf.Content
 
                 element.nextOrFirst.previousOrLast = element;
                 element.previousOrLast.nextOrFirst = element;
+
+                if (ReferenceEquals(this.head, containedElement))
+                    this.head = element;
             }
 
             containedElement.Invalidate();
