@@ -48,9 +48,9 @@ internal struct PdfContentElementGroup : IEnumerable<PdfContentElement>
     }
 
     /// <summary>
-    /// Returns the first content element in this group.
+    /// Returns the only content element in this group, or <see langword="null"/> if the group holds more than one element.
     /// </summary>
-    public PdfContentElement? Single => Start;
+    public PdfContentElement? Single => Start == End ? Start : null;
 
     /// <summary>
     /// Returns the first text element in this group, or <see langword="null"/> if the group contains no text.
