@@ -177,7 +177,7 @@ sealed class PdfContentResources : PdfObject, IPdfContentResourcesProvider
 		foreach (var sourceEntry in sourceDictionary)
 		{
 			// Non-dictionary entries such as ProcSet are not merged.
-			if (sourceEntry.Value is not PdfDictionary sourceResource)
+			if (sourceEntry.Value.Direct is not PdfDictionary sourceResource)
 				continue;
 
 			PdfDictionary resource;
