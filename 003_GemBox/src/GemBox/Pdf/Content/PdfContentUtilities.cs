@@ -34,10 +34,10 @@ namespace GemBox.Pdf.Content
 					// is fully consumed.
 					formContent.BeginEdit();
 
-					// The transform for nested elements composes the outer placement, the form
-					// matrix and the form item's own transform, which puts inner elements in the
-					// same space as outer ones.
-					foreach (var innerContentItem in GetContents<TContentElement>(formContent, contentElementType, contentEnumerator.Transform * formContentItem.Form.Transform * formContentItem.transform))
+					// The transform for nested elements composes the form matrix, the form item's
+					// own transform, its placement and the outer transform, in that order, which
+					// puts inner elements in the same space as outer ones.
+					foreach (var innerContentItem in GetContents<TContentElement>(formContent, contentElementType, formContentItem.Form.Transform * formContentItem.transform * contentEnumerator.Transform * transform))
 						yield return innerContentItem;
 
 					formContent.EndEdit(false);
