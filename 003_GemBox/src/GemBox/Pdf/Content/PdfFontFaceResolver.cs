@@ -36,7 +36,7 @@ namespace GemBox.Pdf.Content
             }
 
             // If some of the metadata is missing DWrite parsing will be used.
-            if (familyName == null || weight == null || stretch == null)
+            if (familyName == null || style == null || weight == null || stretch == null)
             {
                 // Rearange: first rearange by removing regular keywords, then by adding spaces before uppercase letters that were not part of acronyms
                 string postScriptNameRearanged = spaceInserter.Replace(regularSuffixRemover.Replace(postScriptName, string.Empty), m => " " + m.Value);
