@@ -411,7 +411,7 @@ namespace GemBox.Pdf.Content
                         continue;
                     default:
                         this.InvalidOperation(PdfContentOperator.TJ, Messages.OperandArrayItemInvalidType(0, i, arrayItem.ObjectType.ToPdfString(), (PdfValueTypes.Number | PdfValueTypes.String).ToPdfString()), 0, array);
-                        break;
+                        return;
                 }
             }
             this.context.ShowKernedText(new PdfEncodedContentString(array));
