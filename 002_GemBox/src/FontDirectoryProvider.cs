@@ -36,9 +36,9 @@ internal sealed class FontDirectoryProvider : SystemFontLocator
                         var directory = reader.Value;
                         if (!string.IsNullOrEmpty(basePath))
                             directory = Path.Combine(basePath, directory);
-                        // A two-character prefix is replaced with the user's Documents folder.
+                        // A two-character prefix is replaced with the user's home folder.
                         if (directory.StartsWith(ResourceStrings.ResolveString(1898187947), StringComparison.Ordinal))
-                            directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), directory.Substring(2));
+                            directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), directory.Substring(2));
                         // A trailing separator keeps equality checks against the defaults
                         // consistent.
                         if (!directory.EndsWith('/'))

@@ -218,7 +218,7 @@ internal static partial class FontTableReader
 			int glyph = compositeGlyphs[index];
 			paths[glyph] = bdhe(paths, reader);
 		}
-		int bitmapLength = (glyphCount + 7) / 8;
+		int bitmapLength = (glyphCount + 31) / 32 * 4;
 		byte[] hasBounds = ExpandBits(reader.lbb(bitmapLength));
 		for (ushort glyph = 0; glyph < glyphCount; glyph = (ushort)(glyph + 1))
 		{

@@ -111,8 +111,8 @@ internal sealed class DeflateReadStream : System.IO.Stream
 
         // Never reads past the current block, so remaining stays at or above zero here.
         int gap = System.Math.Min(count, remaining);
-        remaining -= gap;
         int length = source.Read(buffer, offset, gap);
+        remaining -= length;
         long baseStreamLength = source.Length;
 
         int localRead = 0;
@@ -132,8 +132,8 @@ internal sealed class DeflateReadStream : System.IO.Stream
             }
 
             gap = System.Math.Min(count - length, remaining);
-            remaining -= gap;
             localRead = source.Read(buffer, offset, gap);
+            remaining -= localRead;
 
             if (localRead == 0)
             {

@@ -209,7 +209,7 @@ internal sealed partial class LibraryCodecImpl : ImageCodecBase {
                 SkiaSharp.SKImageInfo info = sKCodec.Info.WithColorType(colorFormat.ColorType);
                 SkiaSharp.SKBitmap sKBitmap = new SkiaSharp.SKBitmap(info.WithAlphaType(colorFormat.AlphaType));
                 try {
-                    if (sKCodec.GetPixels(sKBitmap.Info, sKBitmap.GetPixels()) != SkiaSharp.SKCodecResult.Success) {
+                    if (sKCodec.GetPixels(sKBitmap.Info, sKBitmap.GetPixels(), new SkiaSharp.SKCodecOptions(frameIndex)) != SkiaSharp.SKCodecResult.Success) {
                         return null;
                     }
                     SkiaSharp.SKPixmap sKPixmap = sKBitmap.PeekPixels();

@@ -33,9 +33,9 @@ internal static class FontResolver
 			if (face != null)
 				return face;
 		}
-		// Variant resolution runs only when family, weight or stretch is still unknown; when all
-		// three were given, the values are used as passed.
-		if (familyName == null || weight == null || stretch == null)
+		// Variant resolution runs only when family, style, weight or stretch is still unknown;
+		// when all four were given, the values are used as passed.
+		if (familyName == null || style == null || weight == null || stretch == null)
 		{
 			// Each word start gets a "*" prefix before separators are removed, so "Times New Roman"
 			// becomes "*Times*New*Roman".

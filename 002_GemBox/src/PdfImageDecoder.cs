@@ -1400,8 +1400,8 @@ internal sealed partial class PdfImageDecoder : RasterImageFrame, IDisposable
         {
             if (bitsPerComponent < 8)
             {
-                UnpackBits(imageData, offset, imageWidth, imageHeight, 3, bitsPerComponent);
-                ScaleTo8Bit(imageData, offset, imageWidth * imageHeight, 3, bitsPerComponent);
+                UnpackBits(imageData, offset, imageWidth, imageHeight, colorSpace.ColorantCount, bitsPerComponent);
+                ScaleTo8Bit(imageData, offset, imageWidth * imageHeight, colorSpace.ColorantCount, bitsPerComponent);
                 bitsPerComponent = 8;
             }
 

@@ -712,7 +712,7 @@ internal sealed class CubicPathGeometry : PathGeometry2
 		}
 		if (points != null)
 		{
-			for (int i = 0; i < points.Length; i += 3)
+			for (int i = isPointArray ? 1 : 0; i < points.Length; i += 3)
 			{
 				builder.__n030b24ccc171a68ad6a6c9e0((System.Numerics.Vector2)points[i], (System.Numerics.Vector2)points[i + 1], (System.Numerics.Vector2)points[i + 2], true, false);
 			}

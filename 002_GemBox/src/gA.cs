@@ -230,12 +230,14 @@ internal sealed class StreamOptimizer
 		maxTilePartCount = 0;
 		for (int tile = 0; tile < tileCount; tile++)
 		{
-			if (packetsPerTilePart == 0)
-				packetsPerTilePart = packetCounts[tile];
+			// Zero packets per part means one part per tile, sized from that tile's own count.
+			int tilePackets = packetsPerTilePart;
+			if (tilePackets == 0)
+				tilePackets = Math.Max(1, packetCounts[tile]);
 
 			int remainingPackets = packetCounts[tile];
 			// Example: 10 packets at 4 per part gives 3 parts holding 4, 4 and 2 packets.
-			int partCount = (int)Math.Ceiling((double)remainingPackets / (double)packetsPerTilePart);
+			int partCount = Math.Max(1, (int)Math.Ceiling((double)remainingPackets / (double)tilePackets));
 			maxTilePartCount = partCount > maxTilePartCount ? partCount : maxTilePartCount;
 			tileParts[tile] = new byte[partCount][];
 			int firstPacket = 0;
@@ -243,7 +245,7 @@ internal sealed class StreamOptimizer
 			int packet = 0;
 			for (int part = 0; part < partCount; part++)
 			{
-				int partPackets = packetsPerTilePart > remainingPackets ? remainingPackets : packetsPerTilePart;
+				int partPackets = tilePackets > remainingPackets ? remainingPackets : tilePackets;
 				if (part == 0)
 					buffer.Write(tileHeaders[tile], 0, tileHeaders[tile].Length - 2);
 				else

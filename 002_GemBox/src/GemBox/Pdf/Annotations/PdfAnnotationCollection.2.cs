@@ -684,7 +684,7 @@ namespace GemBox.Pdf.Annotations
 			for (int i = 0, count = this.Count; i < count; i++)
 			{
 				var annotation = this[i];
-				if (annotation.AnnotationType == PdfAnnotationType.Redact)
+				if (annotation?.AnnotationType == PdfAnnotationType.Redact)
 				{
 					var redaction = (PdfRedactionAnnotation)annotation;
 					var redactAnnotationQuads = redaction.Quads;
@@ -719,7 +719,7 @@ namespace GemBox.Pdf.Annotations
 				for (int i = 0, count = this.Count; i < count; i++)
 				{
 					var annotation = this[i];
-					if (annotation.AnnotationType == PdfAnnotationType.Redact)
+					if (annotation?.AnnotationType == PdfAnnotationType.Redact)
 					{
 						var redaction = (PdfRedactionAnnotation)annotation;
 

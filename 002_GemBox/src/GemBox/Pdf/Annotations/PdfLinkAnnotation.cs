@@ -195,9 +195,8 @@ namespace GemBox.Pdf.Annotations
 
 		internal PdfRect GetBounds()
 		{
-			// This reads the backing field, so Quads must have been accessed first or the field is
-			// still null.
-			return quads.GetBoundingRect();
+			// Goes through Quads, which creates the backing field if it has not been read yet.
+			return ((QuadCollection)Quads).GetBoundingRect();
 		}
 
 		internal override PdfAnnotation __n27bdad41d2f2891dbea46bf5(PdfRectangle bounds)

@@ -370,7 +370,7 @@ namespace GemBox.Pdf.Content {
 			return result;
 		}
 		internal PdfArray ToPdfArray() {
-			PdfCollection values = new ColorValues(6) { this.scaleX, this.skewY, this.skewX, this.scaleY, this.offsetX, this.offsetY };
+			PdfCollection values = new ColorValues(6) { this.M11, this.skewY, this.skewX, this.M22, this.offsetX, this.offsetY };
 			return PdfObjectExtensions.GetArray(values);
 		}
 		/// <summary>
