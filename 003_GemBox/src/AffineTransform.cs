@@ -551,7 +551,7 @@ internal struct AffineTransform : IEquatable<AffineTransform>
 
     internal PdfArray2 ToMatrix()
     {
-        return PdfObjectExtensions.GetArray(new ListKinds(6) { this.m11, this.m12, this.m21, this.m22, this.offsetX, this.offsetY });
+        return PdfObjectExtensions.GetArray(new ListKinds(6) { this.GetScaleX(), this.m12, this.m21, this.GetScaleY(), this.offsetX, this.offsetY });
     }
 
     /// <summary>

@@ -168,7 +168,7 @@ internal sealed class AxisLayout : SeriesLabelBase
             }
             else
             {
-                axis.__n00beed2b3d19a252e868c05d(axis.LabelInfo.bbak() + rotated.anzp() + axis.MarginRight / 2d);
+                axis.__n00beed2b3d19a252e868c05d((axis.LabelInfo != null ? axis.LabelInfo.bbak() : 0d) + rotated.anzp() + axis.MarginRight / 2d);
             }
             // Rotated labels may take at most half the region height.
             if (axis.__nc0b8d37c6f2aec5ff772d7c5() > region.zot() / 2d)

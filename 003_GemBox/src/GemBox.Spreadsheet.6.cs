@@ -167,9 +167,9 @@ internal static partial class PackedTableReader
         for (var i = 0; i < compositeIndices.Count; ++i)
             glyphs[compositeIndices[i]] = bcbx(glyphs, reader);
 
-        // One bit per glyph, rounded up to whole bytes. For example, 10 glyphs need 2 bytes, and
-        // the 6 spare bits are ignored.
-        var bitmapLength = (glyphCount + 7) / 8;
+        // One bit per glyph, rounded up to whole 4-byte words. For example, 10 glyphs need 4 bytes,
+        // and the 22 spare bits are ignored.
+        var bitmapLength = (glyphCount + 31) / 32 * 4;
         var hasBox = ExpandBits(reader.ReadBytesUpTo(bitmapLength));
         for (var index = (ushort) 0; index < glyphCount; ++index)
         {
@@ -187,7 +187,7 @@ internal static partial class PackedTableReader
         }
 
         // The instruction bytes are read in glyph order, and DataLength was set by ReadGlyph for
-        // each simple glyph.
+        // each simple glyph and each composite glyph that has instructions.
         reader.BaseStream().Position = instructionStart;
         for (var i = 0; i < slots.Length; ++i)
         {
@@ -490,12 +490,13 @@ internal sealed class IdentifierIndexBuilder
     {
         System.Collections.IEnumerator values = byName.Values.GetEnumerator();
         // The array is sized by the highest index added, and each header is placed at its GetKind
-        // slot.
+        // slot; an index-255 header beyond that size stays by name only.
         var dsTableArray = new SectionHeader[maxIndex + 1];
         while (values.MoveNext())
         {
             var dstable = (SectionHeader)values.Current;
-            dsTableArray[dstable.GetKind()] = dstable;
+            if (dstable.GetKind() < dsTableArray.Length)
+                dsTableArray[dstable.GetKind()] = dstable;
         }
 
         return new IdentifierTable(dsTableArray, byName);

@@ -32,11 +32,11 @@ internal sealed class StackedValueRangeCalculator : AxisRenderer
 			double negativeSum = 0.0;
 			foreach (SolverContext item2 in model.bvuk)
 			{
-				// Stops at the first series that is too short for this category; series after it
-				// are not summed for that index.
+				// A series that is too short for this category is skipped; series after it are
+				// still summed for that index.
 				if (item2.aood.Length <= i)
 				{
-					break;
+					continue;
 				}
 				DataPoint3 point = (DataPoint3)item2.aood[i];
 				if (!point.alkd())

@@ -671,11 +671,11 @@ internal class AxisRenderer2 : BarPlotter
             ImageSize cy = GetRotatedBounds(plotXAxis.MarginTop, plotXAxis.MarginRight, plotXAxis.LabelAngle);
 
             // An overlay label keeps the larger of its offset and the rotated height, rather than
-            // adding them. In the other branch LabelInfo is dereferenced without a null check.
+            // adding them. Without LabelInfo no offset is added.
             if (plotXAxis.LabelInfo != null && plotXAxis.LabelInfo.Placement.IsOverlay())
                 plotXAxis.SetExtent(Math.Max(plotXAxis.LabelInfo.GetOffset(), cy.GetHeight() + plotXAxis.MarginRight / 2d));
             else
-                plotXAxis.SetExtent(plotXAxis.LabelInfo.GetOffset() + cy.GetHeight() + plotXAxis.MarginRight / 2d);
+                plotXAxis.SetExtent((plotXAxis.LabelInfo != null ? plotXAxis.LabelInfo.GetOffset() : 0d) + cy.GetHeight() + plotXAxis.MarginRight / 2d);
         }
     }
 

@@ -24,7 +24,7 @@ internal sealed class ZLibReadOnlyStream : ReadOnlyTransformStream {
 		
 		return new DeflateStream(
 			new BytesPrependedReadOnlyStream(buffer, bytesRead, stream),
-			CompressionMode.Decompress, leaveOpen);
+			System.IO.Compression.CompressionMode.Decompress, leaveOpen);
 	}
 
 	/// <summary>
@@ -63,7 +63,7 @@ internal sealed class ZLibReadOnlyStream : ReadOnlyTransformStream {
 			: throw new InvalidDataException("Invalid zlib stream header.");
 
 	private static DeflateStream CreateDeflate(Stream stream, bool leaveOpen)
-		=> new DeflateStream(stream, CompressionMode.Decompress, leaveOpen);
+		=> new DeflateStream(stream, System.IO.Compression.CompressionMode.Decompress, leaveOpen);
 
 	/// <summary>
 	/// bytesRead is set even on failure, so callers can replay the bytes that were consumed.

@@ -363,12 +363,7 @@ namespace GemBox.Spreadsheet
         [Description("XML box")] xml = (int) ('x' << 24 | 'm' << 16 | 'l' << 8 | ' '),
         [Description("UUID box")] uuid = (int) ('u' << 24 | 'u' << 16 | 'i' << 8 | 'd'),
         [Description("UUID Info box (superbox)")] uinf = (int) ('u' << 24 | 'i' << 16 | 'n' << 8 | 'f'),
-        /// <summary>
-        /// The constant is built from 'u','c','s','t' although the member is named ulst, so
-        /// matching by name and matching by value give different results; go by the value when
-        /// comparing against file data.
-        /// </summary>
-        [Description("UUID List box")] ulst = (int) ('u' << 24 | 'c' << 16 | 's' << 8 | 't'),
+        [Description("UUID List box")] ulst = (int) ('u' << 24 | 'l' << 16 | 's' << 8 | 't'),
         [Description("URL box")] url = (int) ('u' << 24 | 'r' << 16 | 'l' << 8 | ' '),
         [Description("JPX Reader Requirements box (required)")] rreq = (int) ('r' << 24 | 'r' << 16 | 'e' << 8 | 'q'),
         [Description("JPX Codestream Header box (superbox)")] jpch = (int) ('j' << 24 | 'p' << 16 | 'c' << 8 | 'h'),

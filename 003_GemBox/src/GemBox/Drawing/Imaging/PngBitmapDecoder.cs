@@ -696,7 +696,7 @@ namespace GemBox.Drawing.Imaging
 								break;
 
 							case 16:
-								if (options.Version >= 15)
+								if (options.Version >= 15 && options.AllowTransparency)
 									ReadTruecolorWithAlpha16(image, arrayPool);
 								else
 									ReadTruecolorWithAlpha(image, options, arrayPool,

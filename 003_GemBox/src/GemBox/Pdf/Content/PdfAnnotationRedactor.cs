@@ -21,8 +21,9 @@ internal static class PdfAnnotationRedactor
         var annotationCollection = page.Annotations;
         foreach (var annotation in annotationCollection)
         {
-            // Redact annotations are kept because they define the regions themselves.
-            if (annotation.AnnotationType == PdfAnnotationType.Redact)
+            // Redact annotations are kept because they define the regions themselves; null items
+            // (non-dictionary entries) are skipped.
+            if (annotation == null || annotation.AnnotationType == PdfAnnotationType.Redact)
                 continue;
 
             var bounds = annotation.Bounds;

@@ -63,10 +63,10 @@ namespace GemBox.Spreadsheet.Rendering
 					if (start < i)
 						yield return new Text(text.Substring(start, i - start), isBreakBefore);
 					yield return new AlignmentTab(TabAlignment.Right, TabLeader.Spaces, TabPositioningBase.Indent);
-					// This moves i past the marker, and the loop increment then adds one more, so
-					// the character right after the marker is skipped.
-					i += FillColumn.Length;
-					start = i;
+					// This moves i to the marker's last character, so the loop increment lands on
+					// the character right after the marker and it is classified as usual.
+					i += FillColumn.Length - 1;
+					start = i + 1;
 				}
 
 				if (symbol != null || isEastAsianChar)
@@ -117,11 +117,9 @@ namespace GemBox.Spreadsheet.Rendering
 						case '\u00AD':
 
 							if (start < i)
-							{
 								yield return new Text(text.Substring(start, i - start), isBreakBefore);
-								start = i + 1;
-							}
 
+							start = i + 1;
 							yield return new Text("\u00AD", false);
 							isBreakBefore = false;
 
@@ -129,11 +127,9 @@ namespace GemBox.Spreadsheet.Rendering
 						case '‑':
 
 							if (start < i)
-							{
 								yield return new Text(text.Substring(start, i - start), isBreakBefore);
-								start = i + 1;
-							}
 
+							start = i + 1;
 							yield return new Text("‑", false);
 							isBreakBefore = false;
 

@@ -225,7 +225,7 @@ namespace GemBox.Drawing.Imaging.Impl
 
 					try
 					{
-						if (nativeCodec.GetPixels(bitmap.Info, bitmap.GetPixels()) != SKCodecResult.Success)
+						if (nativeCodec.GetPixels(bitmap.Info, bitmap.GetPixels(), new SKCodecOptions(frameIndex)) != SKCodecResult.Success)
 							return null;
 
 						using (var peekedPixels = bitmap.PeekPixels())

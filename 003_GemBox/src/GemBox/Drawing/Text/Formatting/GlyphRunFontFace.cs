@@ -297,7 +297,8 @@ namespace GemBox.Drawing.Text.Formatting
         /// </summary>
         public bool Equals(GlyphRunFontFace other)
         {
-            return (Typeface != null ? other.Typeface != null && Typeface.Id.Equals(other.Typeface.Id) : other.Typeface == null)
+            return other != null
+                && (Typeface != null ? other.Typeface != null && Typeface.Id.Equals(other.Typeface.Id) : other.Typeface == null)
                 && DeviceFontName == other.DeviceFontName;
         }
 
@@ -314,7 +315,7 @@ namespace GemBox.Drawing.Text.Formatting
             }
             else
             {
-                hash = DeviceFontName.GetHashCode();
+                hash = DeviceFontName?.GetHashCode() ?? 0;
             }
 
             return Hash.Scramble(hash);

@@ -24,7 +24,7 @@ namespace GemBox.Spreadsheet.CalculationEngine.Functions
 			parser.RegisterFunction("SUMIFS", 3, int.MaxValue, SumIfs, ParametersInfo.EverySecondSpillableParameter(2));
 			parser.RegisterFunction("AVERAGEIF", 2, 3, AverageIf, ParametersInfo.FromSpillableParameters(1));
 			parser.RegisterFunction("AVERAGEIFS", 3, int.MaxValue, AverageIfs, ParametersInfo.EverySecondSpillableParameter(2));
-			parser.RegisterFunction("MAXIFS", 3, int.MaxValue, MaxIfs, ParametersInfo.FromSpillableParameters(2), "_xlfn.");
+			parser.RegisterFunction("MAXIFS", 3, int.MaxValue, MaxIfs, ParametersInfo.EverySecondSpillableParameter(2), "_xlfn.");
 			parser.RegisterFunction("MINIFS", 3, int.MaxValue, MinIfs, ParametersInfo.EverySecondSpillableParameter(2), "_xlfn.");
 		}
 

@@ -241,9 +241,9 @@ namespace GemBox.Spreadsheet.CalculationEngine.Functions
                     // When the end day is earlier, a month is counted as a fixed 31 days.
                     return d2.Day >= d1.Day ? d2.Day - d1.Day : d2.Day + (31 - d1.Day);
                 case "YM":
-                    return (d2.Month >= d1.Month
+                    return ((d2.Month >= d1.Month
                         ? d2.Month - d1.Month
-                        : d2.Month + (12 - d1.Month)) - (d2.Day < d1.Day ? 1 : 0);
+                        : d2.Month + (12 - d1.Month)) - (d2.Day < d1.Day ? 1 : 0) + 12) % 12;
                 case "YD":
                     // When the end day of the year is earlier, a year is counted as a fixed 365
                     // days.

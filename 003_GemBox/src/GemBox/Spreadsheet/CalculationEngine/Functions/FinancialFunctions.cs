@@ -255,8 +255,11 @@ namespace GemBox.Spreadsheet.CalculationEngine.Functions
 		/// </summary>
 		public static double CalculatePMT(double rate, int nper, double pv, double fv, int type)
 		{
-			// For rate 0 this formula divides zero by zero and gives NaN. For rate 0.1, nper 2, pv
-			// 100 and type 0, the result is -(0.1 * 121) / 0.21 ≈ -57.62.
+			// For rate 0 the formula would divide zero by zero, so the payment is -(pv + fv) / nper.
+			// For rate 0.1, nper 2, pv 100 and type 0, the result is -(0.1 * 121) / 0.21 ≈ -57.62.
+			if (rate == 0)
+				return -(pv + fv) / nper;
+
 			return (-rate * (pv * Math.Pow(1 + rate, nper) + fv)) / ((1 + rate * type) * (Math.Pow(1 + rate, nper) - 1));
 		}
 
@@ -295,6 +298,9 @@ namespace GemBox.Spreadsheet.CalculationEngine.Functions
 		{
 			// Money paid out and money received have opposite signs, so a positive pv gives a
 			// negative future value.
+			if (rate == 0)
+				return -(pv + pmt * nper);
+
 			return -(pv * Math.Pow(1 + rate, nper) + pmt * (1 + rate * type) * (Math.Pow(1 + rate, nper) - 1) / rate);
 		}
 

@@ -84,7 +84,7 @@ namespace GemBox.Drawing.Text.Fonts.TrueTypeOpen.Tables
             return writer.Length;
         }
 
-        internal override TrueTypeOpenFontTable CreateSubset(ICollection<ushort> glyphs) => this.MemberwiseClone();
+        internal override TrueTypeOpenFontTable CreateSubset(ICollection<ushort> glyphs) => (TrueTypeOpenFontTable)this.MemberwiseClone();
 
         internal override void Subset(TrueTypeOpenFontTable table, ICollection<ushort> glyphs)
         {
