@@ -32,7 +32,7 @@ internal readonly struct EcPoint : IEquatable<EcPoint>
 	/// Equality compares only X and Y; Curve is never compared.
 	/// </summary>
 	public static bool operator ==(in EcPoint a, in EcPoint b) => a.X == b.X && a.Y == b.Y;public static bool operator !=(in EcPoint a, in EcPoint b) => a.X != b.X || a.Y != b.Y;
-	public override int GetHashCode() => X.GetHashCode() ^ Y.GetHashCode() ^ Curve.GetHashCode();
+	public override int GetHashCode() => X.GetHashCode() ^ Y.GetHashCode();
 	public override bool Equals(object a) { if (a is EcPoint b) return X == b.X && Y == b.Y; return false; }
 	/// <summary>
 	/// When a is true, the compressed form keeps only X behind a prefix chosen by Y's parity.

@@ -68,7 +68,7 @@ internal sealed class XmlNodeWriter
 			if (!string.IsNullOrEmpty(attribute.Value))
 			{
 				writer.Write(ResourceStrings.GetString(-1865043599));
-				writer.Write(attribute.Value);
+				writer.Write(attribute.Value.Replace("&", "&amp;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;"));
 				writer.Write('"');
 			}
 		}

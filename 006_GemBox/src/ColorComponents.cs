@@ -256,7 +256,7 @@ internal abstract class ColorComponents : IEquatable<ColorComponents>, IStructur
 	bool IStructuralEquatable.Equals(object obj, IEqualityComparer comparer)
 	{
 		if (obj is ColorComponents other)
-			return ValuesEqual(other);
+			return ComponentCount() == other.ComponentCount() && ValuesEqual(other);
 
 		// A plain list counts as equal only when this colour has no pattern and no metadata, and
 		// the counts and values match.

@@ -143,9 +143,9 @@ internal sealed class ExtTextOutRecord : WmfRecord2
 	{
 		int dx = this.CharSpacing != null ? this.CharSpacing.Length : 0;
 		byte[] strBuffer = this.GetTextEncoding().GetBytes(this.GetText() ?? String.Empty);
-		// The length is set before base.WriteTo, which writes it. It is 22 plus the encoded text
-		// plus the spacing bytes.
-		this.SetByteLength((uint)(22 + strBuffer.Length + dx));
+		// The length is set before base.WriteTo, which writes it. It is 22 (14 when no rectangle is
+		// written) plus the encoded text plus the spacing bytes.
+		this.SetByteLength((uint)(((this.GetOptions() & (dlp.ETO_CLIPPED | dlp.ETO_OPAQUE)) != 0 ? 22 : 14) + strBuffer.Length + dx));
 
 		base.WriteTo(writer);
 		writer.Write(this.GetX());

@@ -148,7 +148,7 @@ internal sealed class ExpressionTokenizer
                 break;
             case '<':
                 // After '<', the next character decides between "<=", "<>" and a plain "<".
-                switch (expression[GetPosition()])
+                switch (GetPosition() < expression.Length ? expression[GetPosition()] : '\0')
                 {
                     case '=':
                         {
@@ -170,7 +170,7 @@ internal sealed class ExpressionTokenizer
                 }
                 break;
             case '>':
-                if (expression[GetPosition()] == '=')
+                if (GetPosition() < expression.Length && expression[GetPosition()] == '=')
                 {
                     SetPosition(GetPosition() + 1);
                     SetCurrent(new ResolvedEntry(ObjectReference2.OperatorCompare, BinaryOperator.GreaterOrEqual, GetPosition() - 2));

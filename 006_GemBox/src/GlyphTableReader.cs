@@ -230,9 +230,9 @@ internal static partial class GlyphTableReader
 			int glyphIndex = composites[i];
 			shapes[glyphIndex] = ReadCompositeGlyph(shapes, reader);
 		}
-		// One bit per glyph, most significant bit first. For example, 10 glyphs take 2 bytes,
-		// which expand to 16 flags; the last 6 are ignored.
-		int bboxBitmapSize = (numGlyphs + 7) / 8;
+		// One bit per glyph, most significant bit first, padded to 4-byte words. For example, 10
+		// glyphs take 4 bytes, which expand to 32 flags; the last 22 are ignored.
+		int bboxBitmapSize = (numGlyphs + 31) / 32 * 4;
 		byte[] hasBounds = ExpandBits(reader.ReadBytesUpTo(bboxBitmapSize));
 		if (hasBounds.Length < numGlyphs)
 		{

@@ -207,6 +207,7 @@ internal sealed class HtmlTreeBuilder
 			// CDATA ends at "]]>"; the two brackets are removed from the text.
 			if (reader.bglu() == 62 && XmlTextHelper.EndsWithText(buffer, "]]", StringComparison.Ordinal))
 			{
+				reader.bglw();
 				return new TextContent(buffer.ToString(0, buffer.Length - 2));
 			}
 			buffer.Append((char)reader.bglu());

@@ -110,11 +110,12 @@ internal abstract class ItemList : IEquatable<ItemList>
 	}
 
 	/// <summary>
-	/// Hash uses only the category, so equal items also hash equal.
+	/// Hash comes from the built ARGB value, as in the RGB and HSL items, so equal items also
+	/// hash equal.
 	/// </summary>
 	protected virtual int __nc0cbde02407da8aebe6b6433()
 	{
-		return (int)GetCategory();
+		return (int)dje_zSSEPM7ALHRD98HX3EACQCG6UXAWA_ejd.FromArgb(Build(null).ToArgb());
 	}
 
 	public bool Equals(ItemList a)

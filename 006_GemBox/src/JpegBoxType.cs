@@ -49,7 +49,7 @@ internal enum JpegBoxType
 	[System.ComponentModel.Description("UUID Info box (superbox)")]
 	uinf = 1969843814,
 	[System.ComponentModel.Description("UUID List box")]
-	ulst = 1969451892,
+	ulst = 1970041716,
 	[System.ComponentModel.Description("URL box")]
 	url = 1970433056,
 	/// <summary>

@@ -88,9 +88,9 @@ internal static class MathFunctionRegistry
 
 	public static object Mod(IList<DataValue> arguments, EvaluationContext2 context)
 	{
-		// The result takes the sign of the divisor only, since the dividend is made positive
-		// first. Example: MOD(-7, 3) gives 1 and MOD(7, -3) gives -1.
-		double num = Math.Abs(arguments[0].GetNumber(context));
+		// The result takes the sign of the divisor. Example: MOD(-7, 3) gives 2 and MOD(7, -3)
+		// gives -2.
+		double num = arguments[0].GetNumber(context);
 		double num2 = arguments[1].GetNumber(context);
 		bool flag = num2 < 0.0;
 		// A zero divisor throws instead of producing NaN.
@@ -99,6 +99,7 @@ internal static class MathFunctionRegistry
 			throw new ApplicationException(ResourceStrings.GetString(-1865328700));
 		}
 		num2 = Math.Abs(num2);
+		num = flag ? (-num) : num;
 		num -= num2 * (int)Math.Floor(num / num2);
 		if (flag)
 		{

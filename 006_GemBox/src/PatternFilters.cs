@@ -60,7 +60,9 @@ internal static class PatternFilters {
             return XmlTextHelper.ContainsWord( node.GetAttributeOr( TrimLast( Pattern ), string.Empty ), Value, StringComparison.OrdinalIgnoreCase );
         }
         internal bool MatchEqual(ConfigNode node) {
-            return string.Equals( node.GetAttributeOr( TrimLast( Pattern ), string.Empty ), Value, StringComparison.OrdinalIgnoreCase );
+            // The dash operator matches the value itself or the value followed by a hyphen.
+            var attribute = node.GetAttributeOr( TrimLast( Pattern ), string.Empty );
+            return string.Equals( attribute, Value, StringComparison.OrdinalIgnoreCase ) || attribute.StartsWith( Value + "-", StringComparison.OrdinalIgnoreCase );
         }
         internal bool MatchPrefix(ConfigNode node) {
             return node.GetAttributeOr( TrimLast( Pattern ), string.Empty ).StartsWith( Value, StringComparison.OrdinalIgnoreCase );

@@ -17,7 +17,7 @@ internal sealed partial class PdfBorderEffectDictionary : CidSystemInfoBase
     static PdfBorderEffectDictionary()
     {
         StyleKey = new PdfKeyDescriptor(ResourceStrings.GetString(-1865222272), PdfObjectType2.Name, 395, PdfVersion.PDF_1_0, PdfRequirement.Optional, default(PdfRequirement?));
-        IntensityKey = new PdfKeyDescriptor(ResourceStrings.GetString(-1865224082), PdfObjectType2.Name, 395, PdfVersion.PDF_1_0, PdfRequirement.Optional, default(PdfRequirement?));
+        IntensityKey = new PdfKeyDescriptor(ResourceStrings.GetString(-1865224082), PdfObjectType2.Number, 395, PdfVersion.PDF_1_0, PdfRequirement.Optional, default(PdfRequirement?));
         NoEffectName = Utf8Sequence.Intern(ResourceStrings.GetString(-1865222272));
         CheckedName = Utf8Sequence.Intern(ResourceStrings.GetString(-1865220367));
         // Registers a factory so an existing PdfDictionary can be wrapped in this type.

@@ -242,7 +242,7 @@ internal sealed partial class SkiaCodecSource : ImageEncoder3 {
             var i = c.Info.WithColorType(e.ColorType);
 
             using (var d = new SKBitmap(i.WithAlphaType(e.AlphaType))) {
-                if (c.GetPixels(d.Info, d.GetPixels()) != SKCodecResult.Success)
+                if (c.GetPixels(d.Info, d.GetPixels(), new SKCodecOptions(a)) != SKCodecResult.Success)
                     return null;
 
                 using (var g = d.PeekPixels()) {
