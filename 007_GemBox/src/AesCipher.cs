@@ -18,9 +18,11 @@ internal sealed class AesCipher
 		ICryptoTransform transform = aes.CreateDecryptor(key, null);
 		using MemoryStream memoryStream = new MemoryStream(data, offset, count);
 		using CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Read);
-		// The result is sized from the whole data array, not from count.
-		result = new byte[data.Length];
-		cryptoStream.Read(result, 0, result.Length);
+		// The result is sized from count, and reading repeats because one Read may return less.
+		result = new byte[count];
+		int read = 0, n;
+		while (read < result.Length && (n = cryptoStream.Read(result, read, result.Length - read)) > 0)
+			read += n;
 		return result;
 	}
 
