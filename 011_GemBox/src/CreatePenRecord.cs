@@ -101,8 +101,9 @@ internal sealed class CreatePenRecord : WmfRecordBase
         };
 
         // Only the X width is used, raised to at least 1, so a zero-width pen still strokes one
-        // unit wide. The miter limit is fixed at 10.
-        var stroke = new StrokeStyle2(GetPenColor(), Math.Max(1f, GetPenWidth().X), cap, join, 10, dash);
+        // unit wide. The miter limit is fixed at 10. The null style draws nothing, so it gets the
+        // empty color.
+        var stroke = new StrokeStyle2(style == PenStyleFlags.PS_NULL ? default : GetPenColor(), Math.Max(1f, GetPenWidth().X), cap, join, 10, dash);
         context.rrq(stroke);
     }
 }

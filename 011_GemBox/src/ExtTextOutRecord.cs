@@ -154,9 +154,9 @@ internal sealed class ExtTextOutRecord : WmfRecordBase
 	{
 		int num = ((Spacing != null) ? Spacing.Length : 0);
 		byte[] bytes = GetTextEncoding().GetBytes(GetText() ?? string.Empty);
-		// 22 bytes cover the fixed fields plus the header. This assumes a clip rectangle is
-		// present, whether or not one is actually written.
-		SetSize((uint)(22 + bytes.Length + num));
+		// 22 bytes cover the fixed fields plus the header and the clip rectangle; 14 when no
+		// rectangle is written.
+		SetSize((uint)((((GetOptions() & (ExtTextOutOptions.ETO_OPAQUE | ExtTextOutOptions.ETO_CLIPPED)) != 0) ? 22 : 14) + bytes.Length + num));
 		base.Write(bw);
 		bw.Write(GetX());
 		bw.Write(GetY());

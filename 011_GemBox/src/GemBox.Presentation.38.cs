@@ -428,13 +428,16 @@ internal abstract class ContainerNode : gdd
             if (sibling != null)
             {
                 ContainerNode result = sibling as ContainerNode;
-                while (result == null)
+                while (sibling != null && result == null)
                 {
                     sibling = ((fms)(object)sibling).Elements.Last;
                     result = sibling as ContainerNode;
                 }
 
-                return result;
+                if (result != null)
+                {
+                    return result;
+                }
             }
 
             if (!(node.atzm().vwg() is gdd parent))

@@ -187,7 +187,7 @@ internal static partial class Woff2Parser
 			glyphs[num5] = ReadCompositeGlyph(glyphs, reader);
 		}
 
-		byte[] array = ExpandBits(reader.ReadBytes((numGlyphs + 7) / 8));
+		byte[] array = ExpandBits(reader.ReadBytes((numGlyphs + 31) / 32 * 4));
 		for (ushort num6 = 0; num6 < numGlyphs; num6++)
 		{
 			GlyphHeader entry = entries[num6];

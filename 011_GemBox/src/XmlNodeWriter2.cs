@@ -33,11 +33,11 @@ internal sealed class XmlNodeWriter2
             _indentedWriter.Write(item.Key);
 
             // An attribute with a null or empty value is written as a bare name, with no equals
-            // sign or quotes. Values are written as given, without escaping.
+            // sign or quotes. A double quote in the value is written as &quot;.
             if (!string.IsNullOrEmpty(item.Value))
             {
                 _indentedWriter.Write("=\"");
-                _indentedWriter.Write(item.Value);
+                _indentedWriter.Write(item.Value.Replace("\"", "&quot;"));
                 _indentedWriter.Write('"');
             }
         }

@@ -586,7 +586,7 @@ internal sealed class AnnotationCollection3 : ItemCollectionBase<hie>
         for (int i = 0; i < count; i++) {
             hie annotation = this[i];
 
-            if (annotation.__ne4deb69d6c81fcf14ac379dc() == AnnotationFlags.Redact) {
+            if (annotation?.__ne4deb69d6c81fcf14ac379dc() == AnnotationFlags.Redact) {
                 PdfWidgetAnnotation redaction = (PdfWidgetAnnotation)annotation;
                 var widgets = redaction.GetWidgets();
 
@@ -616,7 +616,7 @@ internal sealed class AnnotationCollection3 : ItemCollectionBase<hie>
             for (index = 0; index < count; index++) {
                 hie item = this[index];
 
-                if (item.__ne4deb69d6c81fcf14ac379dc() == AnnotationFlags.Redact) {
+                if (item?.__ne4deb69d6c81fcf14ac379dc() == AnnotationFlags.Redact) {
                     PdfWidgetAnnotation redaction = (PdfWidgetAnnotation)item;
                     // Applied before removal, while the redaction is still attached to the page.
                     redaction.ApplyBoundingBox(group);
