@@ -69,7 +69,7 @@ internal sealed class BitmapImageData : PixelConversionBase<System.Drawing.Imagi
     protected override bool WritePixels(SizeProvider size, System.ArraySegment<byte> pixels, int length) {
         System.Drawing.Bitmap target = new System.Drawing.Bitmap(size.__nd1569754624ce12720fb649a(), size.__nc4425950c3b940b7b2d63ac9(), alul.akux);
         System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(0, 0, size.__nd1569754624ce12720fb649a(), size.__nc4425950c3b940b7b2d63ac9());
-        System.Drawing.Imaging.BitmapData data = target.LockBits(bounds, System.Drawing.Imaging.ImageLockMode.ReadOnly, target.PixelFormat);
+        System.Drawing.Imaging.BitmapData data = target.LockBits(bounds, System.Drawing.Imaging.ImageLockMode.WriteOnly, target.PixelFormat);
         try {
             // When the packed length equals stride * height, the rows line up with the bitmap
             // memory and one block copy is enough.

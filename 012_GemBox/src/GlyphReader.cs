@@ -199,9 +199,9 @@ internal static partial class GlyphReader
 			int index = list[(int)num9];
 			array[index] = GlyphReader.ReadCompositeGlyph(array, reader);
 		}
-		// One bit per glyph, rounded up to whole bytes. For example, 10 glyphs use 2 bytes, giving
-		// 16 flags, of which the last 6 are ignored.
-		int num10 = (num + 7) / 8;
+		// One bit per glyph, rounded up to whole 4-byte words. For example, 10 glyphs use 4 bytes,
+		// giving 32 flags, of which the last 22 are ignored.
+		int num10 = (num + 31) / 32 * 4;
 		byte[] array5 = GlyphReader.ExpandBits(reader.angj(num10));
 		for (ushort k = 0; k < num; k++)
 		{

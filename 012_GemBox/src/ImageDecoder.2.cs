@@ -237,7 +237,7 @@ internal sealed partial class ImageDecoder : CodecBase2
 		}
 
 		/// <summary>
-		/// Decodes the first frame into the requested colour layout, re-encodes it as PNG and wraps
+		/// Decodes the given frame into the requested colour layout, re-encodes it as PNG and wraps
 		/// the result in a new reader that owns the new data and codec.
 		/// </summary>
 		internal override ImageReader? CreatePngFrame(int frameIndex, PixelFormat2 pixelFormat)
@@ -251,7 +251,7 @@ internal sealed partial class ImageDecoder : CodecBase2
 			SKImageInfo codecInfo = codec.Info;
 			codecInfo = codecInfo.WithColorType(colorKey.ColorType);
 			using SKBitmap recolorSourceBitmap = new(codecInfo.WithAlphaType(colorKey.AlphaType));
-			if (codec.GetPixels(recolorSourceBitmap.Info, recolorSourceBitmap.GetPixels()) != SKCodecResult.Success)
+			if (codec.GetPixels(recolorSourceBitmap.Info, recolorSourceBitmap.GetPixels(), new SKCodecOptions(frameIndex)) != SKCodecResult.Success)
 				return null;
 
 			using SKPixmap recolorSourcePixmap = recolorSourceBitmap.PeekPixels();

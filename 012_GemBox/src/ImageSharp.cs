@@ -893,7 +893,7 @@ internal sealed class ZlibReadStream : Stream
 
         // leaveOpen is true, so disposing this stream leaves the caller's stream open.
         // DeflateStream reads raw deflate, which is why the zlib header has to be skipped first.
-        _decompressionStream = new DeflateStream(_baseStream, CompressionMode.Decompress, true);
+        _decompressionStream = new DeflateStream(_baseStream, System.IO.Compression.CompressionMode.Decompress, true);
     }
 
     public override bool CanRead => true;

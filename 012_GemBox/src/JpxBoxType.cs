@@ -53,7 +53,7 @@ internal enum JpxBoxType
     [Description("UUID Info box (superbox)")]
     uinf = 1969843814,
     [Description("UUID List box")]
-    ulst = 1969451892,
+    ulst = 1970041716,
     [Description("URL box")]
     url = 1970433056,
     [Description("JPX Reader Requirements box (required)")]

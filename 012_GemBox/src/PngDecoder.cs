@@ -321,7 +321,7 @@ sealed partial class PngDecoder : CodecFrameBase<PixelFormatInfo2>, IJpegInfo {
 		// widened after unpacking.
 		converter = GetConverter(pixelFormat);
 		if (converter != null) {
-			converter.Convert(buffer.Array, buffer.Offset, width, height);
+			converter.Convert(buffer.Array, buffer.Offset, layout.IsIdentity() ? width : layout.GetWidth(), layout.IsIdentity() ? height : layout.GetHeight());
 		}
 		return true;
 	}
@@ -808,7 +808,7 @@ sealed partial class PngDecoder : CodecFrameBase<PixelFormatInfo2>, IJpegInfo {
 						});
 						break;
 					case 16:
-						if (options.GetPdfVersion() >= 15) {
+						if (options.GetPdfVersion() >= 15 && options.PreservesTransparency()) {
 							WriteTruecolorAlpha16(writer, pool);
 						} else {
 							WriteTruecolorAlpha(writer, options, pool, (decoder, minimumSize, bufferPool) => {

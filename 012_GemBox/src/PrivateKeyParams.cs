@@ -72,7 +72,7 @@ internal readonly struct PrivateKeyParams : IEquatable<PrivateKeyParams>
     }
 
     /// <summary>
-    /// Equality ignores the curve, while the hash includes it.
+    /// Equality and the hash ignore the curve.
     /// </summary>
     public static bool operator ==(in PrivateKeyParams lhs, in PrivateKeyParams rhs)
     {
@@ -86,7 +86,7 @@ internal readonly struct PrivateKeyParams : IEquatable<PrivateKeyParams>
 
     public override int GetHashCode()
     {
-        return xCoord.GetHashCode() ^ yCoord.GetHashCode() ^ curve.GetHashCode();
+        return xCoord.GetHashCode() ^ yCoord.GetHashCode();
     }
 
     public override bool Equals(object? obj)

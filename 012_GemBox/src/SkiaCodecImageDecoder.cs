@@ -179,7 +179,7 @@ internal sealed partial class SkiaCodecImageDecoder : BitmapSourceBase
 		}
 
 		/// <summary>
-		/// Converts by decoding frame 0 into the requested format and re-encoding as PNG; the new
+		/// Converts by decoding the given frame into the requested format and re-encoding as PNG; the new
 		/// source owns that PNG data and codec.
 		/// </summary>
 		internal override ImageFrameSource CreateFrameFromKey(int frameIndex, PixelFormatKind kind)
@@ -191,7 +191,7 @@ internal sealed partial class SkiaCodecImageDecoder : BitmapSourceBase
 				var bitmap = new SKBitmap(info.WithAlphaType(format.AlphaType));
 				try
 				{
-					if (skiaCodec.GetPixels(bitmap.Info, bitmap.GetPixels()) != SKCodecResult.Success) return null; using (var pixmap = bitmap.PeekPixels())
+					if (skiaCodec.GetPixels(bitmap.Info, bitmap.GetPixels(), new SKCodecOptions(frameIndex)) != SKCodecResult.Success) return null; using (var pixmap = bitmap.PeekPixels())
 					{
 						// The PNG data is disposed here only when no codec can be created;
 						// otherwise the new source disposes it.

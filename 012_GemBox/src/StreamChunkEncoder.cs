@@ -254,12 +254,14 @@ internal sealed class StreamChunkEncoder
 
         for (int i = 0; i < tileCount; i++)
         {
-            if (packetsPerPart == 0) packetsPerPart = packetCounts[i];
+            // Zero packets per part means one part per tile, sized from that tile's own count.
+            int tilePackets = packetsPerPart;
+            if (tilePackets == 0) tilePackets = Math.Max(1, packetCounts[i]);
 
             byte[] arr;
             int packet, combinedIndex, combinedBytes, segmentLength, k, remainingInPart;
             int toAdd = packetCounts[i];
-            int parts = (int)Math.Ceiling(toAdd / (double)packetsPerPart);
+            int parts = Math.Max(1, (int)Math.Ceiling(toAdd / (double)tilePackets));
 
             maxTileParts = parts > maxTileParts ? parts : maxTileParts;
             tileParts[i] = new byte[parts][];
@@ -270,7 +272,7 @@ internal sealed class StreamChunkEncoder
             for (k = 0; k < parts; k++)
             {
                 int partCount;
-                var count = packetsPerPart > toAdd ? toAdd : packetsPerPart;
+                var count = tilePackets > toAdd ? toAdd : tilePackets;
                 remainingInPart = count;
 
                 if (k == 0)

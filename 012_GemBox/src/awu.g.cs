@@ -475,8 +475,8 @@ internal sealed class ChunkedDeflateStream : System.IO.Stream {
 				return 0;
 		}
 		int toRead = Math.Min(count, remaining);
-		remaining -= toRead;
 		int total = source.Read(buffer, offset, toRead);
+		remaining -= total;
 		long length = source.Length;
 		int read = 0;
 		offset += total;
@@ -488,8 +488,8 @@ internal sealed class ChunkedDeflateStream : System.IO.Stream {
 			if (offset >= length || offset >= count)
 				return total;
 			toRead = Math.Min(count - total, remaining);
-			remaining -= toRead;
 			read = source.Read(buffer, offset, toRead);
+			remaining -= read;
 			if (read == 0)
 				return total;
 			total += read;
