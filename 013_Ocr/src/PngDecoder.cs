@@ -898,7 +898,7 @@ internal sealed partial class PngDecoder : ImageDecoder<PngPixelFormat>, IPngDec
                         SetParamsForTrueWAlpha8(imageParams, renderingDescription, pool, FilterFactory.Instance.ReadRgba8, FilterFactory.Instance.ReadRgba8Raw);
                         break;
                     case 16:
-                        if (renderingDescription.GetPdfVersion() >= 15)
+                        if (renderingDescription.GetPdfVersion() >= 15 && renderingDescription.SupportsSoftMasks())
                         {
                             SetParamsForTrueWAlpha16(imageParams, pool);
                         }
