@@ -1,0 +1,112 @@
+using System;
+using System.Buffers;
+using System.IO;
+using System.Linq;
+using System.Numerics;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using Xunit;
+
+// Faults a review listed in 003's files in the build, each of which a plain run showed. The classes are
+// internal and 003 names no friend test assembly (its internal ImageFormat would hide System.Drawing's in
+// the other tests), so they are reached by reflection.
+public class MendedFaultTests
+{
+    private static readonly Assembly Lib = typeof(GemBox.Spreadsheet.ExcelFile).Assembly;
+    private const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+    private static Type TypeOf(string name) => Lib.GetType(name, true);
+    private static object New(Type type, params object[] args) => Activator.CreateInstance(type, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, args, null);
+    private static object Call(object target, string name, params object[] args) => Invoke(target.GetType(), target, name, All | BindingFlags.InvokeMethod, args);
+    private static object Call(Type type, string name, params object[] args) => Invoke(type, null, name, All | BindingFlags.InvokeMethod, args);
+    private static object Get(object target, string name, params object[] index) => Invoke(target.GetType(), target, name, All | BindingFlags.GetProperty, index);
+    private static void Set(object target, string name, params object[] indexAndValue) => Invoke(target.GetType(), target, name, All | BindingFlags.SetProperty, indexAndValue);
+
+    private static object Invoke(Type type, object target, string name, BindingFlags flags, object[] args)
+    {
+        try { return type.InvokeMember(name, flags, null, target, args); }
+        catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+    }
+
+    // Only two corners were transformed, so a rotated box was a line.
+    [Fact]
+    public void RotatedBoundingBoxEnclosesAllFourCorners()
+    {
+        var type = TypeOf("BoundingBox");
+        var rotated = Call(type, "Transform", New(type, 0f, 0f, 1f, 1f), Matrix3x2.CreateRotation((float)(Math.PI / 4)));
+        Vector2 min = (Vector2)Call(rotated, "GetMin"), max = (Vector2)Call(rotated, "GetMax");
+        Assert.Equal(-0.7071, min.X, 3);
+        Assert.Equal(0.7071, max.X, 3);
+        Assert.Equal(1.4142, max.Y, 3);
+    }
+
+    // Growing with kept contents and cloning counted bytes, so an int array kept a quarter of its elements.
+    [Fact]
+    public void ResizeableArrayOfIntsKeepsEveryElement()
+    {
+        var type = TypeOf("GemBox.Drawing.Imaging.ResizeableArray`1").MakeGenericType(typeof(int));
+        var array = type.GetMethod("Create", new[] { typeof(int), typeof(ArrayPool<int>) }).Invoke(null, new object[] { 4, ArrayPool<int>.Create() });
+        var segment = (ArraySegment<int>)Get(array, "Value");
+        for (int i = 0; i < 4; i++)
+            segment.Array[segment.Offset + i] = i + 1;
+        Assert.Equal(new[] { 1, 2, 3, 4 }, ((ArraySegment<int>)Get(Call(array, "Clone", new object[] { null }), "Value")).ToArray());
+        Call(array, "Resize", 5000, true);
+        Assert.Equal(new[] { 1, 2, 3, 4 }, ((ArraySegment<int>)Get(array, "Value")).Take(4).ToArray());
+    }
+
+    // A file stream read partway came back shifted, its tail zeros.
+    [Fact]
+    public void ReadAllReadsASeekableStreamFromTheStart()
+    {
+        var path = Path.GetTempFileName();
+        var data = Enumerable.Range(1, 20).Select(i => (byte)i).ToArray();
+        File.WriteAllBytes(path, data);
+        using (var stream = File.OpenRead(path))
+        {
+            stream.Read(new byte[4], 0, 4);
+            var all = (MemoryStream)TypeOf("External.IO.StreamUtilities").GetMethod("ReadAll", new[] { typeof(Stream) }).Invoke(null, new object[] { stream });
+            Assert.Equal(data, all.ToArray());
+        }
+        File.Delete(path);
+    }
+
+    // Raising the minimum's own cell kept the old minimum in the cache.
+    [Fact]
+    public void DistanceMatrixMinimumFollowsARaisedMinimum()
+    {
+        var matrix = New(TypeOf("External.Fixed.StructureRecognition.DistanceMatrix"), 3);
+        Set(matrix, "Item", 0, 1, 1.0);
+        Set(matrix, "Item", 0, 2, 5.0);
+        Set(matrix, "Item", 1, 2, 7.0);
+        Assert.Equal(1.0, Get(matrix, "MinValue"));
+        Set(matrix, "Item", 1, 0, 10.0);
+        Assert.Equal(5.0, Get(matrix, "MinValue"));
+        Assert.Equal(0, Get(matrix, "MinRow"));
+        Assert.Equal(2, Get(matrix, "MinColumn"));
+    }
+
+    // A frozen state, its hash cached, still took changes.
+    [Fact]
+    public void FrozenDrawingStateRefusesChanges()
+    {
+        var state = New(TypeOf("External.Fixed.Content.DrawingState"));
+        Set(state, "Transform", TypeOf("External.Fixed.Content.Matrix").GetField("Identity").GetValue(null));
+        Call(state, "Freeze");
+        int hash = state.GetHashCode();
+        Assert.Throws<InvalidOperationException>(() => Set(state, "LineWidth", 2.0));
+        Assert.Equal(0.0, Get(state, "LineWidth"));
+        Assert.Equal(hash, state.GetHashCode());
+    }
+
+    // A slice at an offset came back as long as the whole array, padded with zeros.
+    [Fact]
+    public void AesDecryptsASliceToItsOwnLength()
+    {
+        var aes = TypeOf("External.Encryption.AES");
+        var key = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+        var plain = Enumerable.Range(100, 32).Select(i => (byte)i).ToArray();
+        var cipher = (byte[])Call(New(aes), "AESEncrypt", plain, key);
+        var package = new byte[8].Concat(cipher).ToArray();
+        Assert.Equal(plain, Call(New(aes), "AESDecrypt", package, 8, cipher.Length, key));
+    }
+}
