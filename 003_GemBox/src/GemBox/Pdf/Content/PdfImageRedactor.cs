@@ -244,9 +244,9 @@ namespace GemBox.Pdf.Content
 		private static PdfImage CreateRedactedMask(PdfImage image, Byte[,] redactionMask, ArrayPool<Byte> arrayPool)
 		{
 			var imageVersion = (PdfVersion?)image.Document.Version;
-			// Soft masks are used when the document version is above 1.4 or unknown; otherwise a
+			// Soft masks are used when the document version is 1.4 or above or unknown; otherwise a
 			// plain mask is used.
-			var isSoftMaskSupported = imageVersion is null || imageVersion > PdfVersion.Version1_4;
+			var isSoftMaskSupported = imageVersion is null || imageVersion >= PdfVersion.Version1_4;
 			var imageWidth = image.Width;
 			var imageHeight = image.Height;
 
@@ -518,7 +518,7 @@ namespace GemBox.Pdf.Content
 			}
 			catch (NotSupportedException)
 			{
-				return;
+				throw;
 			}
 			finally
 			{
