@@ -475,18 +475,23 @@ namespace GemBox.Pdf.Content
 							const string ICCSignature = "ICC_PROFILE\0";
 							int pdfColorProfileOffset = 0;
 							int pdfColorProfileLength = pdfColorProfile.Length;
+							const int ICCChunkCapacity = 65535 - 12 - 2 - 2;
+							int iccChunkCount = (pdfColorProfileLength + ICCChunkCapacity - 1) / ICCChunkCapacity;
+							int iccChunkNumber = 0;
 							while (pdfColorProfileLength > 0)
 							{
 								stream.WriteByte(0xFF);
 								stream.WriteByte(0xE2);
-								// One APP2 segment holds at most 65535 - 12 - 2 = 65521 profile
-								// bytes, because the 16-bit length covers itself and the
-								// signature.
-								int segmentLength = Math.Min(pdfColorProfileLength, 65535 - ICCSignature.Length - 2);
-								// The chunk sequence number and count bytes are not written; the
-								// length holds only the length field, the signature and the data.
-								stream.WriteUInt16BE((ushort) (2 + ICCSignature.Length + segmentLength));
+								// One APP2 segment holds at most 65535 - 12 - 2 - 2 = 65519 profile
+								// bytes, because the 16-bit length covers itself, the
+								// signature and the chunk sequence number and count bytes.
+								int segmentLength = Math.Min(pdfColorProfileLength, ICCChunkCapacity);
+								// The length holds the length field, the signature, the chunk
+								// sequence number and count bytes, and the data.
+								stream.WriteUInt16BE((ushort) (2 + ICCSignature.Length + 2 + segmentLength));
 								stream.WriteByteString(ICCSignature);
+								stream.WriteByte((byte)++iccChunkNumber);
+								stream.WriteByte((byte)iccChunkCount);
 								stream.Write(pdfColorProfile, pdfColorProfileOffset, segmentLength);
 								pdfColorProfileOffset += segmentLength;
 								pdfColorProfileLength -= segmentLength;
