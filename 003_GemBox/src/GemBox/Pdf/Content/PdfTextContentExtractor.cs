@@ -7,7 +7,7 @@ namespace GemBox.Pdf.Content
 {
 	/// <summary>
 	/// Walks a single pass over the content elements and yields text runs with the transform in
-	/// effect for each. Marked sections are consumed directly from the shared top-level enumerator.
+	/// effect for each. Marked sections are consumed directly from the enumerator of the collection that contains them.
 	/// </summary>
 	internal struct PdfTextContentExtractor
 	{
@@ -42,12 +42,13 @@ namespace GemBox.Pdf.Content
 
 		private IEnumerable<TextContentNode> VisitElements(PdfContentElementCollection elements, PdfMatrix transform)
 		{
-			using var enumerator = elements.GetEnumerator();
+			using IEnumerator<PdfContentElement> enumerator = elements.GetEnumerator();
+			var nested = new PdfTextContentExtractor(enumerator);
 			while (enumerator.MoveNext())
 			{
 				var element = enumerator.Current;
 
-				foreach (var node in this.VisitElement(element, transform))
+				foreach (var node in nested.VisitElement(element, transform))
 					yield return node;
 			}
 		}
