@@ -238,6 +238,9 @@ namespace GemBox.Pdf.Content
 
 		private void ExtractText(IList<IList<PdfContentStringTransformed>> lines)
 		{
+			if (lines.Count == 0)
+				return;
+
 			this.textBuilderRtl = new TextBuilder(StringBuilderCache.Acquire(16), new List<IPdfGlyph>());
 			// The character buffer is sized for the longest line and kept for later calls if it is
 			// already large enough.
@@ -255,6 +258,7 @@ namespace GemBox.Pdf.Content
 			{
 				this.currentLine = line;
 				this.currentLineCharacterCount = 0;
+				this.currentLineCharacterIndex = 0;
 
 				IEnumerable<PdfContentCharTransformed> texts;
 				switch (options.Order)
@@ -314,7 +318,7 @@ namespace GemBox.Pdf.Content
 					return !ReferenceEquals(previousCharacter.Collection, currentCharacter.Collection);
 
 				case PdfTextOrder.Reading:
-					flush = true;
+					flush = false;
 					if (previousCharacter == null)
 						return true;
 
@@ -345,7 +349,7 @@ namespace GemBox.Pdf.Content
 			this.outputHorizontalPos = leftMostPos;
 			this.sourceHorizontalPos = leftMostPos;
 
-			for (this.currentLineCharacterIndex = 0; this.currentLineCharacterIndex < this.currentLineCharacterCount; this.currentLineCharacterIndex++)
+			for (; this.currentLineCharacterIndex < this.currentLineCharacterCount; this.currentLineCharacterIndex++)
 			{
 				this.currentCharacter = this.currentLineCharacters[this.currentLineCharacterIndex];
 
