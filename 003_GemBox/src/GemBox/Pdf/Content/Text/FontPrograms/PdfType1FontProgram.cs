@@ -20,7 +20,7 @@ namespace GemBox.Pdf.Content.Text.FontPrograms
 		}
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private static readonly Regex encodingRegex = RegexHelper.Create("^dup\\s+(?<code>\\d+)\\s*/(?<name>\\w+)\\s+put$", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.CultureInvariant);
+		private static readonly Regex encodingRegex = RegexHelper.Create("(?<=^|\\r)dup\\s+(?<code>\\d+)\\s*/(?<name>\\w+)\\s+put(?=\\r|$)", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.CultureInvariant);
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private Defined<PdfSimpleFontEncoding?> encoding;
