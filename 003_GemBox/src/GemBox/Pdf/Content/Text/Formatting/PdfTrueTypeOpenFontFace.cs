@@ -34,6 +34,7 @@ namespace GemBox.Pdf.Content.Text.Formatting
 		/// </summary>
 		private readonly Dictionary<int, PdfBasicFontCharacterCodeAndWidth> cache = [];
 		private readonly HashSet<int> glyphs = [];
+		private readonly HashSet<int> replacementTextKeys = [];
 		private PdfSimpleFont? simpleFont;
 		private PdfType0Font? compositeFont;
 		private PdfCIDFont? cidFont;
@@ -214,6 +215,7 @@ namespace GemBox.Pdf.Content.Text.Formatting
 					return false;
 				}
 
+				addReplacementText = this.replacementTextKeys.Contains(key);
 				return true;
 			}
 
@@ -257,6 +259,7 @@ namespace GemBox.Pdf.Content.Text.Formatting
 				width = characterCodeAndWidth.Width;
 
 				CheckExistingCacheEntry(glyph, chars, ref characterCodeAndWidth, out addReplacementText);
+				addReplacementText = addReplacementText || this.replacementTextKeys.Contains(key);
 
 				return characterCodeAndWidth.Font;
 			}
@@ -315,7 +318,16 @@ namespace GemBox.Pdf.Content.Text.Formatting
 		{
 			// Try reusing the same glyph cache entry for BMP glyph.
 			if (isBmp && this.cache.TryGetValue(glyph, out var characterCodeAndWidth))
+			{
+				// A glyph entry that already carries characters maps to other text than this char.
+				bool hadChars = !characterCodeAndWidth.HasEmptyChars;
 				CheckExistingCacheEntry(glyph, chars, ref characterCodeAndWidth, out addReplacementText);
+				if (hadChars)
+				{
+					addReplacementText = true;
+					this.replacementTextKeys.Add(key);
+				}
+			}
 			else
 			{
 				addReplacementText = false;
