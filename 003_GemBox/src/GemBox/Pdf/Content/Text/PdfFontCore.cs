@@ -390,10 +390,10 @@ namespace GemBox.Pdf.Content.Text {
             (this.cidToGidMap = PdfCIDToGIDMap.FromNameOrStream(this.CIDToGIDMapEntry));
 
         /// <summary>
-        /// Glyph 0 is returned when there is no CID-to-GID map at all, so callers get a defined
-        /// index instead of null.
+        /// When there is no CID-to-GID map at all, the mapping is identity and the CID itself is
+        /// returned as the glyph index.
         /// </summary>
-        internal ushort GetGlyphIndex(int cid) => this.CIDToGIDMap is { } cidToGidMap ? cidToGidMap[cid] : (ushort)0;
+        internal ushort GetGlyphIndex(int cid) => this.CIDToGIDMap is { } cidToGidMap ? cidToGidMap[cid] : (ushort)cid;
 
         protected override PdfFontProgram GetEmbeddedFontProgram() {
             var fontFile = this.FontDescriptor.FontFile2;
@@ -457,9 +457,8 @@ namespace GemBox.Pdf.Content.Text {
             // The entry is required, so a missing or non-array value makes the cast or FromArray
             // fail rather than yielding a default matrix.
             get => PdfMatrix.FromArray((PdfArray)this.dictionary[FontMatrixEntryInfo]);
-            // An identity matrix removes the entry instead of writing it, so only non-identity
-            // matrices are stored.
-            set => this.dictionary[FontMatrixEntryInfo] = value == PdfMatrix.Identity ? null as PdfBasicObject : value.ToArray();
+            // The entry is required, so every matrix, identity included, is stored.
+            set => this.dictionary[FontMatrixEntryInfo] = value.ToArray();
         }
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
