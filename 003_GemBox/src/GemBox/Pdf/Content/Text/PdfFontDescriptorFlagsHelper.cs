@@ -5,10 +5,10 @@ namespace GemBox.Pdf.Content.Text
 		public static bool IsSymbolic(this PdfFontDescriptorFlags value) => (value & PdfFontDescriptorFlags.Symbolic) != 0;
 
 		/// <summary>
-		/// Clearing never removes the Symbolic bit: false only adds Nonsymbolic, so flags that
-		/// already have Symbolic keep it.
+		/// Sets exactly one of Symbolic and Nonsymbolic and removes the other, so the two are
+		/// never set together.
 		/// </summary>
-		public static PdfFontDescriptorFlags SetSymbolic(this PdfFontDescriptorFlags flags, bool value) => value ? flags | PdfFontDescriptorFlags.Symbolic : flags | PdfFontDescriptorFlags.Nonsymbolic;
+		public static PdfFontDescriptorFlags SetSymbolic(this PdfFontDescriptorFlags flags, bool value) => value ? (flags & ~PdfFontDescriptorFlags.Nonsymbolic) | PdfFontDescriptorFlags.Symbolic : (flags & ~PdfFontDescriptorFlags.Symbolic) | PdfFontDescriptorFlags.Nonsymbolic;
 
 		public static bool Is(this PdfFontDescriptorFlags field, PdfFontDescriptorFlags value) => (field & value) == value;
 
