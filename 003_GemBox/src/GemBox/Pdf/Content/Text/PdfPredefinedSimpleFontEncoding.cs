@@ -50,6 +50,7 @@ namespace GemBox.Pdf.Content.Text
                     if (charCount > 0)
                     {
                         var ch = builder[builder.Length - 1];
+                        builder.Remove(previousLength, charCount - 1);
                         // When several codes produce the same character, the lowest code keeps it
                         // for encoding.
                         if (!this.charToByteMap.ContainsKey(ch))
