@@ -158,7 +158,7 @@ internal sealed class PdfSignatureLock : PdfObject
     /// Gets the permission that the document's original author was granted when using the certification signature.
     /// <c>null</c> when the document contains no certification signature.
     /// </summary>
-    public PdfUserAccessPermissions? AuthorPermission => TransformMethod == PdfSignatureReferenceTransformMethod.DocMDP ? TransformParams.Permission : null;
+    public PdfUserAccessPermissions? AuthorPermission => TransformMethod == PdfSignatureReferenceTransformMethod.DocMDP ? TransformParams?.Permission : null;
 
     /// <summary>
     /// Gets the set of locked fields. <c>null</c> if the signed field is not locked.
