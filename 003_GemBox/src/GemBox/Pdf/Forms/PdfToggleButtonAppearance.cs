@@ -234,7 +234,7 @@ internal sealed class PdfToggleButtonAppearance : PdfFieldAppearance
                 PdfAppearance.DrawTextAndIcon(content, size, styleText,
                     textPlacement: PdfTextPlacement.Center,
                     textPadding: borderPadding,
-                    scaleCondition: fontSize != 0 ? PdfScaleCondition.TooBig | PdfScaleCondition.TooSmall : default,
+                    scaleCondition: fontSize == 0 ? PdfScaleCondition.TooBig | PdfScaleCondition.TooSmall : default,
                     scaleTextWidth: true,
                     iconAlignment: PdfIconFit.CenterAlignment,
                     textAlignment: PdfIconFit.CenterAlignment,
