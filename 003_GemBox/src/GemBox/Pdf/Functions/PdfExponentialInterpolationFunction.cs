@@ -118,7 +118,17 @@ namespace GemBox.Pdf.Functions
             {
                 // With N of 0, x^0 is 1, so the result is always C1 and is coerced once here
                 // instead of per call.
-                this.c1 = range != null ? range.Coerce(function.C1.ToArray<double>()) : function.C1;
+                var c1 = function.C1;
+                if (c1 == null)
+                {
+                    // A missing C1 defaults to 1.0 for every output.
+                    var ones = new double[range != null ? range.Length : function.C0?.Count ?? 1];
+                    for (var i = 0; i < ones.Length; i++)
+                        ones[i] = 1.0;
+                    c1 = ones;
+                }
+
+                this.c1 = range != null ? range.Coerce(c1.ToArray<double>()) : c1;
             }
 
             protected override void CalculateInternal(double[] input, double[] output)
