@@ -278,7 +278,7 @@ namespace GemBox.Pdf.Functions
             Operator switch
             {
                 PdfPostScriptCalculatorOperator.Number =>
-                    IsInteger ? Integer : Number,
+                    IsInteger ? (object)Integer : Number,
                 PdfPostScriptCalculatorOperator.Expression =>
                     ToNativeArray(),
                 var operation => operation,
