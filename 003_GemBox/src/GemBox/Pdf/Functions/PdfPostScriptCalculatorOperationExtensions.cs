@@ -53,7 +53,7 @@ namespace GemBox.Pdf.Functions
                 // parameterless open delegates.
                 var mi = methodInfosForOperators[i];
                 // Only binding methods without parameters.
-                if (mi.GetParameters().Length == 0)
+                if (mi != null && mi.GetParameters().Length == 0)
                     result[i] = (Action<IPdfPostScriptContext>)Delegate.CreateDelegate(
                         typeof(Action<IPdfPostScriptContext>), null, mi);
             }
