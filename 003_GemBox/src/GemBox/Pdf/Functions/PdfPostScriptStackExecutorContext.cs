@@ -220,9 +220,11 @@ namespace GemBox.Pdf.Functions
 
         public void Atan()
         {
-            var operand = (double)this.stack.Pop();
-            // The result is turned back into degrees: 1 atan gives 45.
-            this.stack.Push(Math.Atan(operand) / RadianCoefficient);
+            var operand2 = (double)this.stack.Pop();
+            var operand1 = (double)this.stack.Pop();
+            // The result is turned back into degrees: 1 1 atan gives 45.
+            var angle = Math.Atan2(operand1, operand2) / RadianCoefficient;
+            this.stack.Push(angle < 0.0 ? angle + 360.0 : angle);
         }
 
         public void Exp()
