@@ -315,7 +315,13 @@ namespace GemBox.Pdf.Functions
 
         public void Atan()
         {
-            this.OptimizeOne((a) => Math.Atan((double)a) / RadianCoefficient);
+            this.OptimizeTwo((a, b) =>
+            {
+                var angle = Math.Atan2((double)a, (double)b) / RadianCoefficient;
+                if (angle < 0)
+                    angle += 360;
+                return angle;
+            });
         }
 
         public void Exp()
@@ -495,9 +501,9 @@ namespace GemBox.Pdf.Functions
 
         public void Pop()
         {
-            // Pushes nothing itself; RemoveOperations(2) pops two more entries beyond the operator
-            // and literal that OptimizeOne already took off.
-            this.OptimizeOne((_) => this.RemoveOperations(2));
+            // Pushes nothing itself; the operator and literal that OptimizeOne already took off
+            // are simply dropped.
+            this.OptimizeOne((_) => { });
         }
 
         public void Exch()
