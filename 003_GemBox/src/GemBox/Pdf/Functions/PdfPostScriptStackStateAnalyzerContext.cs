@@ -215,6 +215,7 @@ namespace GemBox.Pdf.Functions
         public void Atan()
         {
             PopFromStack();
+            PopFromStack();
             PushToStack(PdfPostScriptStackDataType.Real);
         }
 
