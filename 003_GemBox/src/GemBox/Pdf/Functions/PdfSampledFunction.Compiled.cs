@@ -148,13 +148,13 @@ namespace GemBox.Pdf.Functions
                 double distance0 = f0 - index0;
                 // The per-dimension insets are only used by the cubic evaluators, which compare
                 // them with the encode bounds. The combined inset addresses the sample itself.
-                int inset0 = index0 * range.Length;
+                int inset0 = index0;
 
                 // f1
                 double f1 = size1.Coerce(encode1.Interpolate(domain1.Coerce(input[1])));
                 int index1 = Floor(f1, encode1);
                 double distance1 = f1 - index1;
-                int inset1 = index1 * range.Length;
+                int inset1 = index1;
                 int inset = index0 * offset0 + index1 * offset1;
 
                 // Output
@@ -218,19 +218,19 @@ namespace GemBox.Pdf.Functions
                 double f0 = size0.Coerce(encode0.Interpolate(domain0.Coerce(input[0])));
                 int index0 = Floor(f0, encode0);
                 double distance0 = f0 - index0;
-                int inset0 = index0 * range.Length;
+                int inset0 = index0;
 
                 // f1
                 double f1 = size1.Coerce(encode1.Interpolate(domain1.Coerce(input[1])));
                 int index1 = Floor(f1, encode1);
                 double distance1 = f1 - index1;
-                int inset1 = index1 * range.Length;
+                int inset1 = index1;
 
                 // f2
                 double f2 = size2.Coerce(encode2.Interpolate(domain2.Coerce(input[2])));
                 int index2 = Floor(f2, encode2);
                 double distance2 = f2 - index2;
-                int inset2 = index2 * range.Length;
+                int inset2 = index2;
                 int inset = index0 * offset0 + index1 * offset1 + index2 * offset2;
 
                 // Output
@@ -303,7 +303,7 @@ namespace GemBox.Pdf.Functions
                     double f = size[i].Coerce(encode[i].Interpolate(domain[i].Coerce(input[i])));
                     int index = Floor(f, encode[i]);
                     distances[i] = f - index;
-                    indices[i] = index * range.Length;
+                    indices[i] = index;
                     startIndex += index * outputIndex;
                     offsets[i] = outputIndex;
 
@@ -421,7 +421,7 @@ namespace GemBox.Pdf.Functions
 
             protected override double Interpolate(double distance0, int startIndex, int outputIndex)
             {
-                return CubicInterpolate(samples, new(encode0, offset0, distance0, startIndex), startIndex, outputIndex);
+                return CubicInterpolate(samples, new(encode0, offset0, distance0, startIndex / offset0), startIndex, outputIndex);
             }
         }
 
@@ -495,13 +495,13 @@ namespace GemBox.Pdf.Functions
                     return LinearInterpolateValue(distances[inputIndex], r1, r2);
                 }
 
-                // indices hold the index times the output count, so this bound check matches
-                // CubicInterpolate only when there is a single output.
+                // indices hold the sample index in each dimension, so this bound check matches
+                // CubicInterpolate.
                 double r0 = indices[inputIndex] > encodeI.YMin
                     ? InterpolateInternal(startIndex - offset)
                     : 2 * r1 - r2;
 
-                double r3 = indices[inputIndex] < encodeI.YMax - encodeI.YMin - 1
+                double r3 = indices[inputIndex] < encodeI.YMax - 1
                     ? InterpolateInternal(index + offset)
                     : 2 * r2 - r1;
 
