@@ -75,6 +75,11 @@ namespace GemBox.Pdf.Functions
         {
             if (n == 0)
                 return;
+            if (n < 0 || n > this.top + 1)
+                throw new InvalidPdfPostScriptCalculatorOperationException(
+                    PdfPostScriptCalculatorErrorType.rangecheck,
+                    "A numeric operand's value is outside the range expected by an operator—for example, a negative number appears where a nonnegative number is required.",
+                    624);
             // p is brought into 0..n-1, so rolling by -1 in 3 equals rolling by 2.
             p %= n;
             if (p < 0)
