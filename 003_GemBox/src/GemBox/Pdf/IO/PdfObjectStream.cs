@@ -230,7 +230,10 @@ namespace GemBox.Pdf.IO
 				if (firstEntry.Position != 0)
 				{
 					// Assure object stream begins with an object, and not a comment.
-					this.entries[0] = new(firstEntry.ObjectNumber, 0);
+					for (int i = 0; i < this.entries.Length; i++)
+					{
+						this.entries[i] = new(this.entries[i].ObjectNumber, this.entries[i].Position - firstEntry.Position);
+					}
 				}
 
 				for (int i = 0; i < this.entries.Length; i++)
