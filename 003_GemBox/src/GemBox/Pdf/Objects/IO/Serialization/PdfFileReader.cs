@@ -235,9 +235,9 @@ namespace GemBox.Pdf.Objects.IO.Serialization
 
                 if (securityHandler.Transform(PdfStreamDataMode.Read, currentObjectId, data, offset, count, null, out var decryptedData, out var decryptedOffset, out var decryptedCount))
                 {
-                    // When the handler decrypts in place, the original segment already holds the
-                    // plaintext.
-                    if (decryptedData != data)
+                    // When the handler decrypts in place without moving the segment, the original
+                    // segment already holds the plaintext.
+                    if (decryptedData != data || decryptedOffset != offset || decryptedCount != count)
                         return ReplaceLastBufferedString(value, decryptedData, decryptedOffset, decryptedCount);
                 }
             }
@@ -431,6 +431,10 @@ namespace GemBox.Pdf.Objects.IO.Serialization
                         // Skips entries without parsing them; they are read on demand by position.
                         SetReaderPosition(Position + maxEntryLength);
                     }
+                }
+                else
+                {
+                    SetReaderPosition(Position + (long)maxEntryLength * subsection.Count);
                 }
             }
 
