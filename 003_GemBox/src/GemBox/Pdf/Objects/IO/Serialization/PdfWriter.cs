@@ -501,11 +501,11 @@ internal abstract class PdfWriter : IDisposable
                                         // digits so the digit is not read as part of the escape.
                                         // Example: byte 1 followed by '5' is written as \0015.
                                         int octal8th = (ch & 0x7);
-                                        if (octal8th > 0)
+                                        if (ch > 0x7)
                                         {
                                             ch >>= 3;
                                             int octal64th = (ch & 0x7);
-                                            if (octal64th > 0)
+                                            if (ch > 0)
                                             {
                                                 ch >>= 3;
                                                 int octal512th = (ch & 0x7);
@@ -543,7 +543,7 @@ internal abstract class PdfWriter : IDisposable
                                                 WriteByte((byte)'0');
                                             }
 
-                                            WriteByte((byte)'0');
+                                            WriteByte((byte)(octal8th + 48));
                                         }
                                         break;
                                     }
