@@ -40,9 +40,9 @@ internal abstract class PdfWriterSettings
     {
         this.endOfLine = endOfLine;
         this.numberMaxFractionalDigits = numberMaxFractionalDigits;
-        // Example: 3 fractional digits give "#.###", so 1.5 prints as "1.5" with no trailing
+        // Example: 3 fractional digits give "0.###", so 1.5 prints as "1.5" with no trailing
         // zeros.
-        this.numberFormat = "#." + new string('#', numberMaxFractionalDigits);
+        this.numberFormat = "0." + new string('#', numberMaxFractionalDigits);
 
         EscapeNonPrintableCharactersInNames = escapeNonPrintableCharactersInNames;
         UppercaseHexadecimalDigits = uppercaseHexadecimalDigits;
