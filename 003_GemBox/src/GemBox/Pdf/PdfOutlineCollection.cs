@@ -626,10 +626,11 @@ namespace GemBox.Pdf
 				// Under an outline parent, the sign of Count marks whether that parent is open or
 				// closed. The change is applied to the magnitude so a closed parent stays
 				// negative, for example -2 with +1 becomes -3.
-				VisibleCount = VisibleCount + deltaCount * (VisibleCount >= 0 ? 1 : -1);
+				var isOpen = VisibleCount >= 0;
+				VisibleCount = VisibleCount + deltaCount * (isOpen ? 1 : -1);
 				// Only an open parent passes the change up, so counts above a closed item stay
 				// unaffected.
-				if (VisibleCount > 0)
+				if (isOpen)
 					Parent?.ParentCollection?.UpdateVisibleCount(deltaCount);
 			}
 			else
