@@ -111,9 +111,9 @@ namespace GemBox.Pdf.Portfolios
 					if (detachedRootFolder == null)
 					{
 						rootFolder = PdfPortfolioFolder.CreateRoot();
-						// Assumes the portfolio dictionary is already inside a document; Document
-						// is dereferenced here without a null check.
-						Document.Dictionary.VerifyOrSetTopmostIndirectDescendantsParent(dictionary.ParentStream.IndirectParent);
+						// Registers the new root folder's indirect object with the document, when the
+						// portfolio is already inside one, so the folder can reach the document.
+						Document?.Dictionary.VerifyOrSetTopmostIndirectDescendantsParent(rootFolder.Dictionary.IndirectParent);
 						detachedRootFolder = rootFolder;
 					}
 
