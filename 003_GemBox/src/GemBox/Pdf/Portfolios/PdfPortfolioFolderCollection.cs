@@ -276,8 +276,7 @@ namespace GemBox.Pdf.Portfolios
 			// descendants.
 			parentFolder.RemoveFilesAndResetInitialFileNameIfNeeded(false);
 
-			// Each child's Next and Parent are cleared, but the parent's Child entry is not
-			// changed here.
+			// Each child's Next and Parent are cleared, and then the parent's Child entry.
 			for (var item = parentFolder.Child; item != null;)
 			{
 				var next = item.Next;
@@ -285,6 +284,8 @@ namespace GemBox.Pdf.Portfolios
 				item.ParentEntry = null;
 				item = next;
 			}
+
+			parentFolder.Child = null;
 
 			// Count is set directly, since it can't be recounted through the chain.
 			CountCore = 0;
