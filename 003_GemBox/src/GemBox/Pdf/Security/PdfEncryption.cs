@@ -28,7 +28,7 @@ internal class PdfEncryption : PdfObject
         {
             // A Filter of Standard gets the password subclass; any other filter gets the base
             // class, which throws when asked for a security handler.
-            return dictionary[FilterEntryInfo]!.Equals(StandardName) ? new PdfPasswordEncryption(dictionary) : new(dictionary);
+            return dictionary[FilterEntryInfo]!.Equals(StandardName) ? new PdfPasswordEncryption(dictionary) : new PdfEncryption(dictionary);
         }
         else
         {
