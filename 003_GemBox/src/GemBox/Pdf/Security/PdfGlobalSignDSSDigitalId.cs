@@ -20,8 +20,8 @@ namespace GemBox.Pdf.Security
     internal sealed class PdfGlobalSignDSSDigitalId : PdfDigitalId
     {
         /// <summary>
-        /// TLS 1.2 is added to the process-wide protocol set only while logging in and is removed
-        /// again afterwards.
+        /// TLS 1.2 is added to the process-wide protocol set only while a request to the service
+        /// is made and is removed again afterwards.
         /// </summary>
         private const SecurityProtocolType securityProtocol = SecurityProtocolType.Tls12;
 
@@ -32,6 +32,8 @@ namespace GemBox.Pdf.Security
         private const int maxRetryCount = 5;
 
         private static readonly Encoding utf8Encoding = new UTF8Encoding(false);
+
+        private static readonly object securityProtocolLock = new object();
 
         private readonly X509Certificate2Collection clientCertificates;
 
@@ -162,20 +164,8 @@ namespace GemBox.Pdf.Security
         /// </summary>
         private void Login()
         {
-            var currentSecurityProtocol = ServicePointManager.SecurityProtocol;
-            ServicePointManager.SecurityProtocol = currentSecurityProtocol | securityProtocol;
-
-            try
-            {
-                var statusCode = Get("/login", loginRequestJson, out var webResponse);
-                authorization = "Bearer " + ToResponse<LoginResponse>(statusCode, webResponse).access_token;
-            }
-            finally
-            {
-                // Puts the process-wide protocol setting back even when login throws, so other
-                // connections keep the value they had.
-                ServicePointManager.SecurityProtocol = currentSecurityProtocol;
-            }
+            var statusCode = Get("/login", loginRequestJson, out var webResponse);
+            authorization = "Bearer " + ToResponse<LoginResponse>(statusCode, webResponse).access_token;
         }
 
         /// <summary>
@@ -313,7 +303,28 @@ namespace GemBox.Pdf.Security
             return ToResponse<TResponse>(statusCode, webResponse);
         }
 
+        /// <summary>
+        /// Every request (login, identity, sign, timestamp and the others) is made with TLS 1.2
+        /// added; the process-wide setting is put back afterwards, even when the request throws.
+        /// </summary>
         private HttpStatusCode Get(string endpoint, string requestBodyJson, out WebResponse webResponse)
+        {
+            lock (securityProtocolLock)
+            {
+                var currentSecurityProtocol = ServicePointManager.SecurityProtocol;
+                ServicePointManager.SecurityProtocol = currentSecurityProtocol | securityProtocol;
+                try
+                {
+                    return GetCore(endpoint, requestBodyJson, out webResponse);
+                }
+                finally
+                {
+                    ServicePointManager.SecurityProtocol = currentSecurityProtocol;
+                }
+            }
+        }
+
+        private HttpStatusCode GetCore(string endpoint, string requestBodyJson, out WebResponse webResponse)
         {
             var request = CreateWebRequest(new Uri(baseUrl + endpoint));
             // Login sends the client certificate, and every other call sends the bearer token
@@ -342,7 +353,15 @@ namespace GemBox.Pdf.Security
                     requestStreamWriter.Write(requestBodyJson);
             }
 
-            webResponse = request.GetResponse();
+            try
+            {
+                webResponse = request.GetResponse();
+            }
+            catch (WebException ex) when (ex.Status == WebExceptionStatus.ProtocolError && ex.Response != null)
+            {
+                webResponse = ex.Response;
+            }
+
             return GetStatusCode(webResponse);
         }
 
