@@ -41,9 +41,8 @@ internal sealed class PdfStandardRC4SecurityHandler : PdfStandardSecurityHandler
 
 	protected internal override byte[] DecryptStream(PdfIndirectObjectIdentifier id, PdfCryptFilter? cryptFilter, byte[] bytes, int index, int count, out int outIndex, out int outCount)
 	{
-		// A crypt filter switches to the file key; without one, the key is derived for each
-		// object.
-		rc4.Key = cryptFilter is null ? ComputeObjectEncryptionKey(id) : fileEncryptionKey;
+		// The key is derived for each object, with or without a crypt filter.
+		rc4.Key = ComputeObjectEncryptionKey(id);
 		rc4.Transform(bytes, index, count);
 		outIndex = index;
 		outCount = count;
@@ -53,7 +52,7 @@ internal sealed class PdfStandardRC4SecurityHandler : PdfStandardSecurityHandler
 
 	protected internal override byte[] EncryptStream(PdfIndirectObjectIdentifier id, PdfCryptFilter? cryptFilter, byte[] bytes, int index, int count, out int outIndex, out int outCount)
 	{
-		rc4.Key = cryptFilter is null ? ComputeObjectEncryptionKey(id) : fileEncryptionKey;
+		rc4.Key = ComputeObjectEncryptionKey(id);
 
 		EnsureBufferSize(count);
 		rc4.Transform(bytes, index, buffer, 0, count);
