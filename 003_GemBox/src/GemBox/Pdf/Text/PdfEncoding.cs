@@ -132,7 +132,7 @@ internal abstract class PdfEncoding : IPdfEncoding, IPdfTrustedEncoding
 	/// <paramref name="s"/> or <paramref name="bytes"/> is <c>null</c>.
 	/// </exception>
 	/// <exception cref="ArgumentOutOfRangeException">
-	/// <paramref name="byteIndex"/> is less than zero or greater than or equal to the length of <paramref name="bytes"/>.
+	/// <paramref name="byteIndex"/> is less than zero, greater than the length of <paramref name="bytes"/>, or equal to it while <paramref name="s"/> is not empty.
 	/// </exception>
 	public virtual int GetBytes(string s, byte[] bytes, int byteIndex)
 	{
@@ -141,9 +141,9 @@ internal abstract class PdfEncoding : IPdfEncoding, IPdfTrustedEncoding
 		if (bytes == null)
 			throw new ArgumentNullException(nameof(bytes));
 
-		// byteIndex must point inside the array, so an empty array is rejected even when the
+		// byteIndex must point inside the array, except that it may equal the array length when the
 		// string is empty.
-		if (byteIndex < 0 || byteIndex >= bytes.Length)
+		if (byteIndex < 0 || byteIndex > bytes.Length || (byteIndex == bytes.Length && s.Length != 0))
 			throw new ArgumentOutOfRangeException(nameof(byteIndex), byteIndex, GemBox.Messages.ArgumentOutOfRange(0, bytes.Length - 1));
 		// Single-byte encodings write exactly one byte per character, so the capacity is checked
 		// up front; multi-byte encodings rely on the underlying encoding to throw.
