@@ -267,8 +267,8 @@ namespace GemBox.Spreadsheet.CalculationEngine.Functions
             DateTime dateTime = parameters[0].EvaluateAsDateTime(context);
             var timeSpan = dateTime.TimeOfDay;
 
-            // Milliseconds above 500 round up, so 59.6 seconds returns 60.
-            return timeSpan.Milliseconds > 500 ? timeSpan.Seconds + 1 : timeSpan.Seconds;
+            // Milliseconds above 500 round up, so 59.6 seconds carries into the next minute and returns 0.
+            return timeSpan.Milliseconds > 500 ? (timeSpan.Seconds + 1) % 60 : timeSpan.Seconds;
         }
 
         public static object Time(IList<Expression> parameters, ExpressionContext context)
