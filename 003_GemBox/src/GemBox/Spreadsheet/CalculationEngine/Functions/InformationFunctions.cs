@@ -125,6 +125,7 @@ namespace GemBox.Spreadsheet.CalculationEngine.Functions
 								return e.Error == SpreadsheetCalculationError.NotAvailable;
 
 							case IsFunctionType.IsError:
+							case IsFunctionType.IsNonText:
 								return true;
 
 							case IsFunctionType.IsEven:
