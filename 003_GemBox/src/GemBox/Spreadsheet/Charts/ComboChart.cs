@@ -325,8 +325,8 @@ namespace GemBox.Spreadsheet.Charts
 				catAxis.czkm(valAxis.czkl() + 1);
 				catAxis.czkk(false);
 
-				chart.dgen = valAxis;
-				chart.dgem = catAxis;
+				chart.dgem = valAxis;
+				chart.dgen = catAxis;
 			}
 		}
 	}
