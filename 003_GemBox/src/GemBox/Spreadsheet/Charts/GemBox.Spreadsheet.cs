@@ -483,7 +483,7 @@ namespace GemBox.Spreadsheet.Charts
             // Filled radar charts draw each series as an area, so the default format is an area
             // fill instead of a line. If the series has no collection, the condition is false and
             // a line format is used.
-            if (this.SeriesCollection?.OwnerChart().RadarStyleType == RadarStyleType.Filled)
+            if (this.SeriesCollection?.OwnerChart()?.RadarStyleType == RadarStyleType.Filled)
                 return ChartFillFactory.CreateAreaFormat(this.GetColorIndex().GetValueOrDefault(this.Index));
 
             // This uses the same color index fallback as the marker, so a series' line and its
