@@ -11,8 +11,8 @@ internal class DataValidationResolverHelper
 		if (cell.Value == null && dataValidation.IgnoreBlank)
 			return true;
 
-		// A rule with no formulas fails every non-blank cell, even for type None.
-		if (dataValidation.Formula1 == null && dataValidation.Formula2 == null)
+		// A rule with no formulas fails every non-blank cell, except for type None.
+		if (dataValidation.Type != DataValidationType.None && dataValidation.Formula1 == null && dataValidation.Formula2 == null)
 			return false;
 
 		switch (dataValidation.Type)
