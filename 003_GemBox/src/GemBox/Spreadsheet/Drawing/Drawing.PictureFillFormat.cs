@@ -106,11 +106,9 @@ public sealed class PictureFillFormat : FillFormat
 	///</summary>
 	public double StretchLeft
 	{
-		// Stretch values are reported only when TileAsTexture is stored as exactly false. If
-		// TileAsTexture is unset, this reads 0 even though the TileAsTexture property then reports
-		// false. Tiling values treat unset as false, so this asymmetry matters when changing
-		// either rule.
-		get => this.GetPictureData().GetData<double?>(a => a.TileAsTexture == false ? a.StretchLeft : (double?) null).GetValueOrDefault();
+		// Stretch values are reported only when TileAsTexture is false. An unset TileAsTexture
+		// counts as false, as it does for the tiling values.
+		get => this.GetPictureData().GetData<double?>(a => !a.TileAsTexture.GetValueOrDefault() ? a.StretchLeft : (double?) null).GetValueOrDefault();
 		// The setter writes whatever the mode, so a value stored while tiling is on becomes
 		// visible once TileAsTexture is set to false.
 		set => this.GetPictureData().SetData<double?>(GemBox.DrawingML.PictureFillFormatData.StretchLeftSet, value);
@@ -122,7 +120,7 @@ public sealed class PictureFillFormat : FillFormat
 	///</summary>
 	public double StretchRight
 	{
-		get => this.GetPictureData().GetData<double?>(a => a.TileAsTexture == false ? a.StretchRight : (double?) null).GetValueOrDefault();
+		get => this.GetPictureData().GetData<double?>(a => !a.TileAsTexture.GetValueOrDefault() ? a.StretchRight : (double?) null).GetValueOrDefault();
 		set => this.GetPictureData().SetData<double?>(GemBox.DrawingML.PictureFillFormatData.StretchRightSet, value);
 	}
 
@@ -132,7 +130,7 @@ public sealed class PictureFillFormat : FillFormat
 	///</summary>
 	public double StretchTop
 	{
-		get => this.GetPictureData().GetData<double?>(a => a.TileAsTexture == false ? a.StretchTop : (double?) null).GetValueOrDefault();
+		get => this.GetPictureData().GetData<double?>(a => !a.TileAsTexture.GetValueOrDefault() ? a.StretchTop : (double?) null).GetValueOrDefault();
 		set => this.GetPictureData().SetData<double?>(GemBox.DrawingML.PictureFillFormatData.StretchTopSet, value);
 	}
 
@@ -142,7 +140,7 @@ public sealed class PictureFillFormat : FillFormat
 	///</summary>
 	public double StretchBottom
 	{
-		get => this.GetPictureData().GetData<double?>(a => a.TileAsTexture == false ? a.StretchBottom : (double?) null).GetValueOrDefault();
+		get => this.GetPictureData().GetData<double?>(a => !a.TileAsTexture.GetValueOrDefault() ? a.StretchBottom : (double?) null).GetValueOrDefault();
 		set => this.GetPictureData().SetData<double?>(GemBox.DrawingML.PictureFillFormatData.StretchBottomSet, value);
 	}
 
