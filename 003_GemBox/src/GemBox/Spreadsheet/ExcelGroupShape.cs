@@ -187,7 +187,7 @@ namespace GemBox.Spreadsheet
 		/// <summary>
 		/// Gets the fill formatting for a group shape drawing.
 		/// </summary>
-		public FillFormat Fill { get => FillFormat.Create(CreateFormatAccessor().GetFill()); [param: AllowNull] set => ((FormatDataStore<FillFormatData>) CreateFormatAccessor().GetFill()).SetData(value?.Data); }
+		public FillFormat Fill { get => FillFormat.Create(CreateFormatAccessor().GetFill()); [param: AllowNull] set => new FormatFieldProxy(this).SetFillData(value?.Data); }
 
 		/// <summary>
 		/// Gets the lines formatting for a group shape drawing.
