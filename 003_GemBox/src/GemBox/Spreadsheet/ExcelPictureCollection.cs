@@ -392,6 +392,7 @@ namespace GemBox.Spreadsheet
 				catch (ArgumentException)
 				{
 					// If not bitmap, then assume it is vector.
+					pictureStream.Position = 0;
 					GetVectorPictureSize(pictureStream, unit, out width, out height);
 				}
 			}
