@@ -152,6 +152,12 @@ namespace GemBox.Spreadsheet
             // For example, "$A1" becomes "A1" with columnAbsolute set.
             var cellReference = GetCellRowColumnReferenceType(reference, out rowAbsolute, out columnAbsolute);
 
+            if (cellReference.Length == 0)
+            {
+                isColumnOnlyReference = false;
+                return null;
+            }
+
             // Add defaults for first and last cells.
             if (firstCell)
                 cellReference = ConstructCellRowColumnReference(cellReference, 0, 0, out isColumnOnlyReference);
@@ -234,6 +240,9 @@ namespace GemBox.Spreadsheet
             var columnIndex = ParseR1C1ColumnIndex(reference,
                 firstCell ? 0 : 16383,
                  sourceCell.Column.Index, out columnAbsolute);
+
+            if (rowIndex < 0 || columnIndex < 0)
+                return null;
 
             return new ExcelCell(referenceSheet.Rows[rowIndex], columnIndex);
         }
@@ -436,7 +445,7 @@ namespace GemBox.Spreadsheet
             }
 
             // After a comma the first part must be a special item, as in "T[[#Data],[Col]]".
-            if (specifierPrefix != '#' ||
+            if (specifierPrefix != '#' || range == null ||
                 !TryGetColumnRange(reference, ref tableNameLength, table, out var columnRange))
                 return null;
 
