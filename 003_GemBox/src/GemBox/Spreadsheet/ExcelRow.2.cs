@@ -1,6 +1,6 @@
 namespace GemBox.Spreadsheet
 {
-	public sealed class ExcelRow : ExcelColumnRowBase
+	public sealed partial class ExcelRow : ExcelColumnRowBase
 	{
 		/// <summary>
 		/// Cell indexer restricted to one row, between the two column bounds.
