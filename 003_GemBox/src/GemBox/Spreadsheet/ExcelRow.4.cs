@@ -13,7 +13,7 @@ namespace GemBox.Spreadsheet
 	/// <remarks>
 	/// <para>See <b><see href="T_GemBox_Spreadsheet_ExcelRow_Remarks1">Remarks</see></b> section of <see cref="ExcelRowCollection"/> class.</para>
 	/// </remarks>
-	public sealed class ExcelRow : ExcelColumnRowBase
+	public sealed partial class ExcelRow : ExcelColumnRowBase
 	{
 		#region Nested Types
 
