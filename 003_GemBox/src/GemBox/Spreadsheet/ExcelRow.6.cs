@@ -3,7 +3,7 @@ namespace GemBox.Spreadsheet;
 /// <summary>
 /// Represents a row in the worksheet.
 /// </summary>
-public sealed class ExcelRow : ExcelColumnRowBase
+public sealed partial class ExcelRow : ExcelColumnRowBase
 {
     private sealed class RowCellCollection : CellCollectionBase
     {
