@@ -3,7 +3,7 @@ namespace GemBox.Spreadsheet
     /// <summary>
     /// Represents a row in a spreadsheet.
     /// </summary>
-    public sealed class ExcelRow : ExcelColumnRowBase
+    public sealed partial class ExcelRow : ExcelColumnRowBase
     {
         /// <summary>
         /// Private view over this row's cells, bounded by the given start and end.
