@@ -897,6 +897,8 @@ namespace GemBox.Spreadsheet {
             // Validates rowIndex against the row limit before anything is modified.
             __n4ebab4e323ead29acd4234db(rowIndex);
 
+            RowData sourceRowData = sourceRow == null ? null : (RowData)sourceRow.crcc().__nfc113327d3ab5b9350822a73();
+
             // Dependent structures are shifted before the row list grows.
             crxv(rowIndex, rowCount);
 
@@ -913,8 +915,8 @@ namespace GemBox.Spreadsheet {
             for (int i = rowCount - 1; i >= 0; i--) {
                 // Every new row gets its own deep copy of the source row data. A source with no
                 // data leaves the new rows unallocated.
-                if (sourceRow != null && sourceRow.crcc().__nfc113327d3ab5b9350822a73() != null)
-                    derk[rowIndex + i] = new RowData(crxe(), sourceRow.crcd(), (RowData)sourceRow.crcc().__nfc113327d3ab5b9350822a73());
+                if (sourceRowData != null)
+                    derk[rowIndex + i] = new RowData(crxe(), sourceRow.crcd(), sourceRowData);
             }
 
             if (crxe().Parent.AutomaticFormulaUpdate)
