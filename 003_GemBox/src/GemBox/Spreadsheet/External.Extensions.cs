@@ -133,7 +133,8 @@ namespace GemBox.Spreadsheet
 			{
 				var sheetIndex = preservationData.ExternalSheetIndexesList[externSheetIndex];
 
-				if (preservationData.SupBookSelfReferencingLinks[sheetIndex.SupbookIndex])
+				if (sheetIndex.SupbookIndex < preservationData.SupBookSelfReferencingLinks.Count
+					&& preservationData.SupBookSelfReferencingLinks[sheetIndex.SupbookIndex])
 				{
 					var index = sheetIndex.SheetIndex;
 					if (index < excelFile.Worksheets.Count)
