@@ -80,7 +80,7 @@ internal sealed class DataBarLayout : ShapeBase
             // Values are scaled so each category's total spans plotSize. For example, with a
             // plotSize of 200, the values 30 and 10 become 150 and 50, stacked from 0 to 150 and
             // from 150 to 200. A zero total leaves the values unscaled.
-            float sum = (float) seriesArray.Sum(series => series.aood[index].alkc());
+            float sum = (float) seriesArray.TakeWhile(series => series.aood.Length > index).Sum(series => series.aood[index].alkc());
 
             foreach (SolverContext series in seriesArray)
             {
