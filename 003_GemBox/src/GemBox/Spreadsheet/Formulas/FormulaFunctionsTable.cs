@@ -57,7 +57,7 @@ namespace GemBox.Spreadsheet.Formulas
 			this.AddFunction(6, "MIN", FormulaTokenCode.Ref1, FormulaTokenClass.Variable);
 			this.AddFunction(7, "MAX", FormulaTokenCode.Ref1, FormulaTokenClass.Variable);
 			this.AddFunction(8, "ROW", FormulaTokenCode.Ref1, FormulaTokenClass.Variable);
-			this.AddFunction(9, "COLUMN", FormulaTokenCode.Ref1, FormulaTokenClass.Variable, 1);
+			this.AddFunction(9, "COLUMN", FormulaTokenCode.Ref1, FormulaTokenClass.Variable);
 			this.AddFunction(10, "NA", FormulaTokenCode.Ref2, FormulaTokenClass.Variable, 0);
 			this.AddFunction(11, "NPV", FormulaTokenCode.Ref2, FormulaTokenClass.Variable);
 			this.AddFunction(12, "STDEV", FormulaTokenCode.Ref1, FormulaTokenClass.Variable);
@@ -182,7 +182,7 @@ namespace GemBox.Spreadsheet.Formulas
 			this.AddFunction(215, "DBCS", FormulaTokenCode.Ref2, FormulaTokenClass.Variable, 1);
 			this.AddFunction(197, "CONCATENATE", FormulaTokenCode.Ref2, FormulaTokenClass.Variable);
 			this.AddFunction(219, "ADDRESS", FormulaTokenCode.Ref2, FormulaTokenClass.Variable);
-			this.AddFunction(221, "ISEVEN", FormulaTokenCode.Ref2, FormulaTokenClass.Variable, 0);
+			this.AddFunction(221, "ISEVEN", FormulaTokenCode.Ref2, FormulaTokenClass.Variable, 1);
 			this.AddFunction(222, "ISODD", FormulaTokenCode.Ref2, FormulaTokenClass.Variable);
 			this.AddFunction(227, "MEDIAN", FormulaTokenCode.Ref1, FormulaTokenClass.Variable);
 			this.AddFunction(229, "SINH", FormulaTokenCode.Ref2, FormulaTokenClass.Variable, 1);
