@@ -683,6 +683,7 @@ namespace GemBox.Spreadsheet.Html
 			switch (value)
 			{
 				case "border":
+				case "solid":
 				case "ridge":
 				case "outset":
 					res = LineStyle.Thin;
