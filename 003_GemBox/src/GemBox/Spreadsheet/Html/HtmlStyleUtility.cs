@@ -213,7 +213,7 @@ namespace GemBox.Spreadsheet.Html
 				if (fontItalic == true)
 					sb.Append("font-style:italic;");
 				else
-					sb.Append("font-style:none;");
+					sb.Append("font-style:normal;");
 
 			// Only one text-decoration value is written, and strikeout wins over underline. When
 			// one of them is null and the other is false, nothing is written.
@@ -349,7 +349,7 @@ namespace GemBox.Spreadsheet.Html
 
 			styles.AppendFormat("font-family:{0};", textFormat.Font);
 
-			styles.AppendFormat("font-size:{0}pt;", textFormat.Size.To(LengthUnit.Point));
+			styles.AppendFormat(CultureInfo.InvariantCulture, "font-size:{0}pt;", textFormat.Size.To(LengthUnit.Point));
 
 			if (textFormat.Fill is Drawing.SolidFillFormat fill)
 			{
