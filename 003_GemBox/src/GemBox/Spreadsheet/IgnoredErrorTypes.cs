@@ -40,6 +40,6 @@ namespace GemBox.Spreadsheet
 		ListDataValidation = 1 << 8,
 
 		/// <summary> All.</summary>
-		All = EvaluationError | CalculatedColumn | TwoDigitTextYear | NumberStoredAsText | Formula | FormulaRange | UnlockedFormula | EmptyCellReference
+		All = EvaluationError | CalculatedColumn | TwoDigitTextYear | NumberStoredAsText | Formula | FormulaRange | UnlockedFormula | EmptyCellReference | ListDataValidation
 	}
 }
