@@ -223,12 +223,12 @@ namespace GemBox.Spreadsheet
                         if (evenFooter != "false")
                         {
                             // When odd/even pages are enabled only by the footer, EvenHeader is
-                            // taken from hf.Footer and not from hf.Header. This is done only the
+                            // taken from hf.Header. This is done only the
                             // first time.
                             if (!hf.DifferentOddEven)
                             {
                                 hf.DifferentOddEven = true;
-                                hf.EvenHeader = hf.Footer;
+                                hf.EvenHeader = hf.Header;
                             }
                             hf.EvenFooter = ReadHeaderFooter(reader, "style:footer-left");
                         }
