@@ -1498,7 +1498,7 @@ namespace GemBox.Spreadsheet
 					valueType = "date";
 					// The literal separators keep the date format fixed whatever the current
 					// culture's separators are. The time of day is kept only to whole seconds.
-					attributeValue = ((DateTime)val).ToString(@"yyyy'-'MM'-'dd'T'HH':'mm':'ss");
+					attributeValue = ((DateTime)val).ToString(@"yyyy'-'MM'-'dd'T'HH':'mm':'ss", CultureInfo.InvariantCulture);
 					break;
 
 				default: // This handles all invalid types.
