@@ -102,7 +102,8 @@ namespace GemBox.Spreadsheet.OpenDocument
 			{
 				if (numberFormat.Contains('%'))
 					WritePercentageStyle(writer, numberFormat, name);
-				else if (numberFormat.Contains('e') || numberFormat.Contains('E'))
+				else if ((numberFormat.Contains('e') || numberFormat.Contains('E')) &&
+					FitsNumberFormat(numberFormat, supportedNumberFormatCharacters))
 					WriteScientific(writer, numberFormat, name);
 				else if (numberFormat.Contains('?'))
 					WriteFraction(writer, numberFormat, name);
@@ -167,6 +168,8 @@ namespace GemBox.Spreadsheet.OpenDocument
 			}
 
 			var fractionParts = fraction.Trim().Split('/');
+			if (fractionParts.Length < 2)
+				throw new UnsupportedNumberFormatException();
 			// Numerator width is the length of the text before '/', e.g. "??/??" gives 2.
 			var minNumeratorDigits = fractionParts[0].Length;
 
