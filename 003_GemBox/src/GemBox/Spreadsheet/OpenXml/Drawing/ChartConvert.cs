@@ -654,7 +654,7 @@ namespace GemBox.Spreadsheet.OpenXml.Drawing
 			{
 				cachedReference.Levels.Add(new CachedReferenceValue<T>.Level<T>
 				{
-					Points = new List<CachedReferenceValue<T>.Point<T>>(Enumerable.Range(0, pointsCount)
+					Points = new List<CachedReferenceValue<T>.Point<T>>(Enumerable.Range(pointsCount, cachedReference.Count - pointsCount)
 						.Select(i => new CachedReferenceValue<T>.Point<T> {Index = i}))
 				});
 			}
