@@ -504,14 +504,6 @@ internal sealed class ChartXmlWriter
 
         ChartConvert.WriteSeriesText(writer, series.Name, series.DisplayName, this.packageContext, this.worksheet);
 
-        if (series.HasDataPoints)
-        {
-            foreach (var dataPoint in series.DataPoints)
-            {
-                WriteDataPoint(writer, dataPoint);
-            }
-        }
-
         var shapeFormatData = series.ShapeFormatProvider.GetField();
 
         if (shapeFormatData != null)
@@ -529,6 +521,14 @@ internal sealed class ChartXmlWriter
         {
             foreach (var tag in preservedTagsBefore)
             {
+                if (tag == "dPt" && series.HasDataPoints)
+                {
+                    foreach (var dataPoint in series.DataPoints)
+                    {
+                        WriteDataPoint(writer, dataPoint);
+                    }
+                }
+
                 if (!string.IsNullOrEmpty(preservedData[tag]))
                 {
                     writer.WriteRaw(preservedData[tag]);
@@ -586,11 +586,9 @@ internal sealed class ChartXmlWriter
                 }
                 else if (chart.CategoryLabelsReference != null && chart.AllCategoryValuesDates)
                 {
-                    // Dates become serial day numbers counted from 1899-12-30. For example,
-                    // 1900-01-01 gives 2.0. The 1904 date system is not applied here.
-                    var baseTicks = new DateTime(1899, 12, 30).Ticks;
-
-                    var values = chart.GetCategoryCellsFromReference().Select(cell => (double?) new TimeSpan(cell.DateTimeValue.Ticks - baseTicks).TotalDays);
+                    // Dates become serial day numbers in the chart's own date system, either the
+                    // 1900 or the 1904 one.
+                    var values = chart.GetCategoryCellsFromReference().Select(cell => (double?) Utilities.GetEncodedDateTime(cell.DateTimeValue, chart.Use1904Date));
 
                     ChartConvert.WriteNumberReferenceOrLiteral
                         (writer, chart.CategoryLabelsReference, values, this.packageContext, this.worksheet, chart.AxesCore?.Date?.NumberFormat);
