@@ -455,9 +455,9 @@ namespace GemBox.Spreadsheet.OpenXml.Drawing
                         foreach (DashStop dash in outline.Dashes)
                         {
                             writer.WriteStartElement("a:ds");
-                            // The dash attributes are written with an "a:" prefix.
-                            writer.WriteAttribute("a:d", DrawingConvert.ToPercentage(dash.DashLength));
-                            writer.WriteAttribute("a:sp", DrawingConvert.ToPercentage(dash.SpaceLength));
+                            // The dash attributes are written without a prefix.
+                            writer.WriteAttribute("d", DrawingConvert.ToPercentage(dash.DashLength));
+                            writer.WriteAttribute("sp", DrawingConvert.ToPercentage(dash.SpaceLength));
                             writer.WriteEndElement();
                         }
                     }
@@ -859,8 +859,8 @@ namespace GemBox.Spreadsheet.OpenXml.Drawing
                 WriteTextParagraphProperties(writer, list[0], partWriter, "a:defPPr");
                 for (int i = 1; i < list.Count; i++)
                 {
-                    // The element name is built without the "a:" prefix that "a:defPPr" carries.
-                    WriteTextParagraphProperties(writer, list[i], partWriter, "lvl" + i + "pPr");
+                    // The element name is built with the same "a:" prefix that "a:defPPr" carries.
+                    WriteTextParagraphProperties(writer, list[i], partWriter, "a:lvl" + i + "pPr");
                 }
             }
 
@@ -1061,7 +1061,7 @@ namespace GemBox.Spreadsheet.OpenXml.Drawing
             // must keep matching underlying values for this cast to give the right level.
             if (pictureContent.CompressionType != TextPictureCompressionType.None)
             {
-                writer.WriteAttribute("a:cstate", XEnumSerializer.Serialize((ImageCompressionLevel)pictureContent.CompressionType));
+                writer.WriteAttribute("cstate", XEnumSerializer.Serialize((ImageCompressionLevel)pictureContent.CompressionType));
             }
 
             var fragment = pictureContent.Tag as PreservedOpenXmlFragment;
