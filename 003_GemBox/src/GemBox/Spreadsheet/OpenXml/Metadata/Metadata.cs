@@ -118,18 +118,22 @@ internal class Metadata {
 	}
 
 	/// <summary>
-	/// Always appends a new FutureMetadata entry even if an XLDAPR one exists, so ValueIndex 0
-	/// points at the first block of whichever XLDAPR entry is found first by name.
+	/// Reuses an existing XLDAPR FutureMetadata entry when present, appending a new block to it, so
+	/// ValueIndex points at that new block.
 	/// </summary>
 	private int AddDynamicArrayFormula() {
-		this.FutureMetadata.Add(CreateDynamicArrayFutureMetadata());
+		var futureMetadata = this.FutureMetadata.FirstOrDefault((fm) => fm.Name == DynamicArrayPropertiesName);
+		if (futureMetadata == null)
+			this.FutureMetadata.Add(futureMetadata = CreateDynamicArrayFutureMetadata());
+		else
+			futureMetadata.Bks.Add(CreateDynamicArrayFutureMetadata().Bks[0]);
 		var metadataTypeIndex = this.GetOrCreateDynamicArrayMetadataType();
 
 		var newMetadataBlockRecord = new MetadataBlock();
 		// TypeIndex is stored 1-based, so type position 0 is written as t="1".
 		newMetadataBlockRecord.MetadataRecords.Add(new CellMetadataRecord {
 			TypeIndex = metadataTypeIndex + 1,
-			ValueIndex = 0
+			ValueIndex = futureMetadata.Bks.Count - 1
 		});
 
 		this.CellMetadata.Bks.Add(newMetadataBlockRecord);
