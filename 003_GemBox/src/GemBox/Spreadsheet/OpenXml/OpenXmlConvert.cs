@@ -123,10 +123,10 @@ namespace GemBox.Spreadsheet.OpenXml
 		{
 			switch (value)
 			{
-				case PivotFieldDisplayFormat.PercentageOfDifference:
-				case PivotFieldDisplayFormat.PercentageOfColumn:
-				case PivotFieldDisplayFormat.PercentageOfRow:
-				case PivotFieldDisplayFormat.PercentageOfTotal:
+				case PivotFieldDisplayFormat.PercentageOfParent:
+				case PivotFieldDisplayFormat.PercentageOfParentColumn:
+				case PivotFieldDisplayFormat.PercentageOfParentRow:
+				case PivotFieldDisplayFormat.PercentageOfRunningTotal:
 				case PivotFieldDisplayFormat.RankAscending:
 				// The enum member name is RankDecending while its file text is "rankDescending";
 				// keep both spellings as they are.
@@ -436,7 +436,7 @@ namespace GemBox.Spreadsheet.OpenXml
 			// Check if relationshipTarget is an URI to file.
 			if (!Uri.TryCreate(relationshipTarget, UriKind.Absolute, out Uri uri) || !uri.IsFile)
 				return relationshipTarget;
-			return uri.AbsolutePath;
+			return uri.LocalPath;
 		}
 
 		/// <summary>
