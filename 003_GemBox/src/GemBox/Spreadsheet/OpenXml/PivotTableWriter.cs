@@ -1017,7 +1017,7 @@ namespace GemBox.Spreadsheet.OpenXml
                                                     bool beginningAsterisk = stringValue.StartsWith("*");
                                                     bool endingAsterisk = stringValue.EndsWith("*");
 
-                                                    if (beginningAsterisk && endingAsterisk)
+                                                    if (beginningAsterisk && endingAsterisk && stringValue.Length > 1)
                                                     {
                                                         stringValue1 = stringValue.Substring(1, stringValue.Length - 2);
                                                         return "captionContains";
@@ -1064,7 +1064,7 @@ namespace GemBox.Spreadsheet.OpenXml
                                                     bool beginningAsterisk = stringValue.StartsWith("*");
                                                     bool endingAsterisk = stringValue.EndsWith("*");
 
-                                                    if (beginningAsterisk && endingAsterisk)
+                                                    if (beginningAsterisk && endingAsterisk && stringValue.Length > 1)
                                                     {
                                                         stringValue1 = stringValue.Substring(1, stringValue.Length - 2);
                                                         return "captionNotContains";
