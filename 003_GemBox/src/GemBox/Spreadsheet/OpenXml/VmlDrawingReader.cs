@@ -22,10 +22,10 @@ namespace GemBox.Spreadsheet.OpenXml
 
 			// Shape, group and background start tags are rebuilt without the slash; the flag
 			// records whether the last match was self-closing.
-			vmlDrawing = Regex.Replace(vmlDrawing, @"<v:(shape|group|background)([^>]*)/?>", m =>
+			vmlDrawing = Regex.Replace(vmlDrawing, @"<v:(shape|group|background)([^>]*?)/?>", m =>
 			{
 				closeTagRequired = !m.Value.EndsWith("/>");
-				return String.Concat("<", m.Groups[1].Value, m.Groups[2].Value, closeTagRequired ? "" : "/", ">");
+				return String.Concat("<v:", m.Groups[1].Value, m.Groups[2].Value, closeTagRequired ? "" : "/", ">");
 			});
 
 			this.reader = new StringReader(vmlDrawing);
