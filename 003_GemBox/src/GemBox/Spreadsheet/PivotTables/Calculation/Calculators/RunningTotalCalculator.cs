@@ -23,9 +23,9 @@ namespace GemBox.Spreadsheet.PivotTables.Calculation.Calculators
 		public override object Calculate(RowColumnVector vector)
 		{
 			BaseFieldContext.BaseFieldPosition fieldPosition = this.baseFieldContext.GetBaseFieldPosition(vector);
-			// Outer and Base positions have no running total and yield null.
+			// Outer and Unknown positions have no running total and yield null.
 			if (fieldPosition == BaseFieldContext.BaseFieldPosition.Outer
-				|| fieldPosition == BaseFieldContext.BaseFieldPosition.Base) return null;
+				|| fieldPosition == BaseFieldContext.BaseFieldPosition.Unknown) return null;
 
 			PivotCacheItem baseFieldItem = this.baseFieldContext.GetCurrentBaseFieldPivotCacheItem(vector);
 
