@@ -51,7 +51,7 @@ namespace GemBox.Spreadsheet.PivotTables.Calculation
         public void CalculateAll()
         {
             // Filters are prepared before any vector is built, and EndApply must run afterwards;
-            // the early return below skips EndApply.
+            // the early return below also runs EndApply.
             foreach (var filter in pivotTableContext.Filters())
                 filter.BeginApply();
 
@@ -61,7 +61,11 @@ namespace GemBox.Spreadsheet.PivotTables.Calculation
             // Without row or column vectors there is nothing to lay out, and existing cells are
             // left as they were.
             if (rowVectors.Count == 0 || columnVectors.Count == 0)
+            {
+                foreach (var filter in pivotTableContext.Filters())
+                    filter.EndApply();
                 return;
+            }
 
             // Label columns are one more than the deepest run of NextCell separators; for example,
             // a vector with two inner NextCell labels needs 3 columns.
