@@ -472,7 +472,7 @@ namespace GemBox.Spreadsheet.PivotTables.Calculation
       }
       if (dataField == null)
       {
-        dataField = field.PivotTable.DataFields.First();
+        dataField = field.PivotTable.DataFields.FirstOrDefault();
       }
       string dataFieldName;
       // Otherwise names follow "<item> Sum of <source>"; automatic subtotals prefer the data
