@@ -744,7 +744,7 @@ namespace GemBox.Spreadsheet.Rendering
         /// </summary>
         private static void LoadIcons()
         {
-            ExcelFileConverterHelper.iconCache = new Dictionary<string, MemoryStream>();
+            Dictionary<string, MemoryStream> cache = new Dictionary<string, MemoryStream>();
             using (Stream manifestResourceStream = typeof(ExcelWorksheetConverter).Assembly.GetManifestResourceStream("GemBox.Spreadsheet.Resources.ConditionalIcons.zip"))
             {
                 using (ZipArchive zipArchive = new ZipArchive(true, manifestResourceStream, false))
@@ -758,11 +758,12 @@ namespace GemBox.Spreadsheet.Rendering
                             // cache.
                             MemoryStream stream2 = new MemoryStream();
                             StreamHelper.CopyStream(stream1, (Stream)stream2);
-                            ExcelFileConverterHelper.iconCache[entry.FullName.Substring(0, entry.FullName.LastIndexOf('.'))] = stream2;
+                            cache[entry.FullName.Substring(0, entry.FullName.LastIndexOf('.'))] = stream2;
                         }
                     }
                 }
             }
+            ExcelFileConverterHelper.iconCache = cache;
         }
 
         public static CellDataBar ConvertDataBar(EvaluatedDataBar dataBar)
