@@ -167,9 +167,9 @@ namespace GemBox.Spreadsheet.SpreadsheetML {
             if (width > 0)
                 digitWidth = LengthUnitConverter.ToColumnWidthFromPixels(LengthUnitConverter.ConvertToDevicePixel(width, LengthUnit.Point), this.worksheet.Parent.MaximumDigitWidth);
 
-            // Span is not added, so a following unindexed column sits right after this element's
-            // first column, not after its span.
-            columnCount = index;
+            // Span is added, so a following unindexed column sits right after this element's
+            // span.
+            columnCount = index + span;
 
             var format = Context.StyleSheet[style];
             // Converts to 0-based [index-1, index+span-1], capped at the format's last column;
@@ -189,7 +189,7 @@ namespace GemBox.Spreadsheet.SpreadsheetML {
             if (height > 0)
                 height = LengthUnitConverter.Convert(height, LengthUnit.Point, LengthUnit.Twip);
 
-            rowCount = index;
+            rowCount = index + span;
             var format = Context.StyleSheet[style];
             worksheet.Rows.SetMultipleColumnsRows(index - 1, index + span - 1, SpreadsheetMLWriteOptions.LimitationsInternal.MaxRows - 1,
                                                   !autoFitWidth, (int) height, 0, false, hidden, format);
