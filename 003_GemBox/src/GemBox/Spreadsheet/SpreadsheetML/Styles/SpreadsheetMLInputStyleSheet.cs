@@ -166,7 +166,7 @@ namespace GemBox.Spreadsheet.SpreadsheetML.Styles
 				int index = 0;
 				var xfStyle = cellStyleXfs.FirstOrDefault(item => (item.Name == name));
 				if (xfStyle != null)
-					index = cellStyleXfs.IndexOf(xfStyle);
+					index = xfStyle.XfId ?? 0;
 
 				var cellFormat = GetItem(cellFormats, ref index);
 				if (cellFormat == null)
