@@ -529,15 +529,15 @@ namespace GemBox.Spreadsheet.SpreadsheetML.Styles
             switch (format)
             {
                 case "Currency":
-                    return "&quot;$&quot;#,##0.00_);[Red]\\(&quot;$&quot;#,##0.00\\)";
+                    return "\"$\"#,##0.00_);[Red]\\(\"$\"#,##0.00\\)";
                 case "Euro Currency":
                     return "[$€-2]\\ #,##0.00_);[Red]\\([$€-2]\\ #,##0.00\\)";
                 case "Yes/No":
-                    return "&quot;Yes&quot;;&quot;Yes&quot;;&quot;No&quot;";
+                    return "\"Yes\";\"Yes\";\"No\"";
                 case "True/False":
-                    return "&quot;True&quot;;&quot;True&quot;;&quot;False&quot;";
+                    return "\"True\";\"True\";\"False\"";
                 case "On/Off":
-                    return "&quot;On&quot;;&quot;On&quot;;&quot;Off&quot;";
+                    return "\"On\";\"On\";\"Off\"";
             }
 
             while (format.StartsWith("[ENG]"))
