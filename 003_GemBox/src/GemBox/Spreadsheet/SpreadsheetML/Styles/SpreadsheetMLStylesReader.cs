@@ -76,7 +76,7 @@ namespace GemBox.Spreadsheet.SpreadsheetML.Styles
                 numbers.Add(0, new NumberData
                                {
                                    FormatId = 0,
-                                   FormatCode = "General "
+                                   FormatCode = "General"
                                });
             }
         }
@@ -179,7 +179,7 @@ namespace GemBox.Spreadsheet.SpreadsheetML.Styles
             return new ProtectionData
                    {
                        Hidden = protection.AttributeAsBoolean("HideFormula", false),
-                       Locked = protection.AttributeAsBoolean("Protected", false)
+                       Locked = protection.AttributeAsBoolean("Protected", true)
                    };
         }
 
@@ -305,10 +305,10 @@ namespace GemBox.Spreadsheet.SpreadsheetML.Styles
             int textRotation;
             if (alignment.TryGetAttribute("Rotate", out textRotation))
             {
-                // Negative rotations are moved up by 180. For example, -45 becomes 135, so the
+                // Negative rotations are mapped to 90 minus the angle. For example, -45 becomes 135, so the
                 // stored value stays non-negative.
                 if (textRotation < 0)
-                    textRotation += 180;
+                    textRotation = 90 - textRotation;
 
                 result.TextRotation = textRotation;
             }
