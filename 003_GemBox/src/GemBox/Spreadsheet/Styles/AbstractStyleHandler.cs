@@ -265,7 +265,7 @@ namespace GemBox.Spreadsheet.Styles
 		{
 			// The flags name the parts that come from the new value. Every part whose flag is off
 			// is carried over from the current format.
-			if ((flags & CellFormatFlags.All) != 0)
+			if ((flags & CellFormatFlags.All) != CellFormatFlags.All)
 			{
 				var sourceFormat = this.CellFormatHolder.Item;
 				// This is read before the holder is replaced, because TransferFormat has to know
