@@ -33,7 +33,7 @@ namespace GemBox.Spreadsheet.Styles
 		public static bool TryCreate(string? name, out Style style)
 		{
 			style = null;
-			if (styles.TryGetValue(name, out var existingStyle))
+			if (name != null && styles.TryGetValue(name, out var existingStyle))
 				style = new Style(existingStyle);
 			return style != null;
 		}
