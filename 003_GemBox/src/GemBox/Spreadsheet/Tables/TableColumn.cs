@@ -122,7 +122,7 @@ public sealed class TableColumn
 			{
 				case TotalsRowFunction.None: GetTotalsCell().Formula = null; break;
 				case TotalsRowFunction.Custom: break;
-				default: GetTotalsCell().Formula = string.Format(CultureInfo.InvariantCulture, "SUBTOTAL({0},{1}[{2}])", (int)totalsRowFunction, Parent.Name, Name); break;
+				default: GetTotalsCell().Formula = string.Format(CultureInfo.InvariantCulture, "=SUBTOTAL({0},{1}[{2}])", (int)totalsRowFunction, Parent.Name, Name); break;
 			}
 		}
 	}
