@@ -97,6 +97,8 @@ namespace GemBox.Spreadsheet
 		private static IDisposable CreateGdiFont(ExcelFont font, out System.Drawing.Font gdiFont)
 		{
 			FontFamily gdiFontFamily = null;
+			PrivateFontCollection memoryFontCollection = null;
+			List<GCHandle> memoryFontHandles = null;
 
 			try
 			{
@@ -113,9 +115,9 @@ namespace GemBox.Spreadsheet
 				{
 					// In .NET Core on Linux such fonts cannot be found.
 					// Use memory fonts instead.
-					using (var privateFontCollection = new PrivateFontCollection())
+					var privateFontCollection = memoryFontCollection = new PrivateFontCollection();
 					{
-						var handles = new List<GCHandle>();
+						var handles = memoryFontHandles = new List<GCHandle>();
 
 						try
 						{
@@ -148,9 +150,15 @@ namespace GemBox.Spreadsheet
 						}
 						finally
 						{
-							// The pinned handles are freed as soon as the family has been picked,
-							// even on failure.
-							FreeMemoryFont(handles);
+							// On failure the collection and the pinned handles are released at once;
+							// otherwise they live as long as the returned font.
+							if (gdiFontFamily == null)
+							{
+								privateFontCollection.Dispose();
+								FreeMemoryFont(handles);
+								memoryFontCollection = null;
+								memoryFontHandles = null;
+							}
 						}
 					}
 				}
@@ -168,6 +176,9 @@ namespace GemBox.Spreadsheet
 				familyFontPair => {
 					familyFontPair.Key.Dispose();
 					familyFontPair.Value.Dispose();
+					memoryFontCollection?.Dispose();
+					if (memoryFontHandles != null)
+						FreeMemoryFont(memoryFontHandles);
 				},
 				new KeyValuePair<FontFamily, System.Drawing.Font>(gdiFontFamily, gdiFont));
 		}
