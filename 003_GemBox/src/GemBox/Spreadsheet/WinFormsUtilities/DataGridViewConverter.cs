@@ -461,7 +461,8 @@ namespace GemBox.Spreadsheet.WinFormsUtilities
 
                     // This replaces the cell that UpdateRowCells created for this position. Any
                     // fill pattern registered for the old cell stops applying.
-                    dataGridView[dataGridViewColumnIndex, dataGridViewRowIndex] = cell;
+                    if (dataGridViewRowIndex >= 0)
+                        dataGridView[dataGridViewColumnIndex, dataGridViewRowIndex] = cell;
                 }
             }
         }
@@ -1126,10 +1127,10 @@ namespace GemBox.Spreadsheet.WinFormsUtilities
 
                 if (cell.ImageLayout == DataGridViewImageCellLayout.Normal)
                 {
-                    hOff = (column.ExtentEmuVisible - ((long)image.Size.Height << 12)) / 2;
-                    vOff = (row.ExtentEmuVisible - ((long)image.Size.Width << 12)) / 2;
-                    width = (column.ExtentEmuVisible + ((long)image.Size.Height << 12)) / 2;
-                    height = (row.ExtentEmuVisible + ((long)image.Size.Width << 12)) / 2;
+                    hOff = (column.ExtentEmuVisible - ((long)image.Size.Width << 12)) / 2;
+                    vOff = (row.ExtentEmuVisible - ((long)image.Size.Height << 12)) / 2;
+                    width = (column.ExtentEmuVisible + ((long)image.Size.Width << 12)) / 2;
+                    height = (row.ExtentEmuVisible + ((long)image.Size.Height << 12)) / 2;
                 }
                 else
                 {
