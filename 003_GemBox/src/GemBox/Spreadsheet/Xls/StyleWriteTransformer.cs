@@ -81,7 +81,7 @@ namespace GemBox.Spreadsheet.Xls
 			// Must run after TransferStyleAttributes, because it replaces any number format copied
 			// from the source.
 			targetStyle.DataFormat = targetWorkbook.GetCreationHelper()
-				.CreateDataFormat().GetFormat("mm/dd/yyyy");
+				.CreateDataFormat().GetFormat(DefaultDateFormat);
 
 			this.generalDateTimeCellStyleCache[sourceStyle] = targetStyle;
 			return targetStyle;
