@@ -150,7 +150,7 @@ namespace GemBox.Spreadsheet.Xls
 				this.targetFile.RemoveSheetAt(sheetViewIndex);
 
 			// Moved sheets still carry their loaded names, so every name is reapplied by position.
-			for (int i = 0; i < this.sourceFile.Worksheets.Count; i++)
+			for (int i = 0; i < sheetsCount; i++)
 				this.targetFile.SetSheetName(i, this.sourceFile.Worksheets[i].Name);
 		}
 
@@ -279,7 +279,9 @@ namespace GemBox.Spreadsheet.Xls
 
 		private void TransferActiveWorksheet()
 		{
-			targetFile.SetActiveSheet(sourceFile.Worksheets.ActiveWorksheet.Index);
+			int activeIndex = sourceFile.Worksheets.ActiveWorksheet.Index;
+			if (activeIndex < targetFile.NumberOfSheets)
+				targetFile.SetActiveSheet(activeIndex);
 		}
 
 		private void TransferCodeName()
