@@ -378,9 +378,6 @@ namespace GemBox.Spreadsheet.Xls
 			var startIndex = 0;
 			foreach (FontSpec characters in formattedStringProvider.GetTextRuns())
 			{
-				if (startIndex + characters.GetName().Length == 82)
-					continue;
-
 				if (characters.HasFont())
 					hssfRichTextString.ApplyFont(startIndex, startIndex + characters.GetName().Length, (IFontProperties) styleTransformer.TransformFont(characters.GetFont().GetFontData()));
 
@@ -612,7 +609,7 @@ namespace GemBox.Spreadsheet.Xls
 		}
 
 		/// <summary>
-		/// Missing middle rows are created first so the loops below can index them. Only the
+		/// Missing rows below the anchor are created first so the loops below can index them. Only the
 		/// perimeter is styled: the first row right of the anchor, the whole last row, and the left
 		/// and right cells of the middle rows. A null style means nothing was written for the
 		/// anchor, so nothing is copied.
@@ -622,7 +619,7 @@ namespace GemBox.Spreadsheet.Xls
 			if (style == null)
 				return;
 
-			for (int i = mergedRange.FirstRowIndex + 1; i < mergedRange.LastRowIndex; i++)
+			for (int i = mergedRange.FirstRowIndex + 1; i <= mergedRange.LastRowIndex; i++)
 			{
 				if (targetSheet.GetRow(i) == null)
 					targetSheet.CreateRow(i);
