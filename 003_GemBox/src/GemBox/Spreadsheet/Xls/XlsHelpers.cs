@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using External.NPOI.HSSF.UserModel;
 using External.NPOI.SS.UserModel;
 using External.NPOI.HSSF.Util;
@@ -63,7 +64,7 @@ namespace GemBox.Spreadsheet.Xls
 			double number;
 			// Any string that parses as a double becomes a number, so "12.5" becomes 12.5 and
 			// "abc" stays a string.
-			if (double.TryParse(str, out number))
+			if (double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number))
 				return number;
 
 			return str;
