@@ -844,13 +844,13 @@ internal class BinaryStylesWriter : BinaryPartWriter
 		}
 
 		// Write Size.
-		if (fontData.Size.HasValue)
+		if (fontData.SizeTwip.HasValue)
 		{
-			// The size is cast to uint straight from Size, with no unit conversion.
+			// The size is written in twips.
 			props.Add(new XFProp
 			{
 				Type = 36,
-				Property = (uint) fontData.Size.Value
+				Property = (uint) fontData.SizeTwip.Value
 			});
 		}
 
