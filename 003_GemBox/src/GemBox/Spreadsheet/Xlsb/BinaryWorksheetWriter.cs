@@ -459,6 +459,9 @@ namespace GemBox.Spreadsheet.Xlsb
 				case ValueType.Empty:
 					return new BrtFmlaNum { Value = 0 };
 
+				case ValueType.Error:
+					return new BrtFmlaError { Value = (byte)value };
+
 				default:
 					throw new NotSupportedException(valueType.ToString());
 			}
@@ -501,6 +504,9 @@ namespace GemBox.Spreadsheet.Xlsb
 
 				case ValueType.Empty:
 					return new BrtCellBlank();
+
+				case ValueType.Error:
+					return new BrtCellError { Error = (byte)value };
 
 				default:
 					throw new NotSupportedException(valueType.ToString());
