@@ -2145,7 +2145,7 @@ namespace GemBox.Spreadsheet
 				if (definedName.LocalSheetIndex != -1) globalName = false;
 
 				// Names scoped to a sheet index beyond the sheet count are dropped.
-				if (globalName || localSheetIndex <= sheets.Count)
+				if (globalName || localSheetIndex < sheets.Count)
 					WriteDefinedName(writer, definedName.Value, definedName.LocalSheetIndex, definedName.Name, globalName);
 			}
 
