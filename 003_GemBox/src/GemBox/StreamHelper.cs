@@ -31,7 +31,9 @@ namespace GemBox
 				if (stream.Position != 0)
 					stream.Position = 0;
 
-				stream.Read(bytes, 0, bytes.Length);
+				int offset = 0, read;
+				while (offset < bytes.Length && (read = stream.Read(bytes, offset, bytes.Length - offset)) > 0)
+					offset += read;
 
 				return bytes;
 			}
