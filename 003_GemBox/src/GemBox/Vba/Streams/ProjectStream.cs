@@ -220,7 +220,7 @@ namespace GemBox.Vba.Streams
 
             // Every non-empty line is taken as a window record until a blank line or the end of
             // the text.
-            while (true)
+            while (index < lines.Length)
             {
                 ProjectStream.GetString(lines[index++], out var key, out var value);
                 if (string.IsNullOrEmpty(key))
