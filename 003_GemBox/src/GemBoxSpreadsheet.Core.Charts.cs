@@ -484,7 +484,7 @@ internal abstract class AxisRenderer4 : dje_z65QCTSTBABL6HJMYPQQJZA8Z8V4A_ejd
         if (context.HasCustomScale() && context.Definition.cegp() && (double.IsNaN(context.Definition.cegx()) || double.IsNaN(context.Definition.cegz())))
         {
             start = min;
-            end = max;
+            end = double.IsNaN(context.Definition.cegz()) ? max : RoundEndDate(context, max);
             return;
         }
         double step = double.IsNaN(context.Definition.cehd()) ? ComputeAutoStep(min, max) : context.Definition.cehd();
