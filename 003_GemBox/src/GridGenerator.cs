@@ -124,10 +124,10 @@ internal sealed class GridGenerator : TestBase
 					var x = gridX + row * stepY + col * stepX;
 					var y = gridY + row * stepX - col * stepY;
 
-					if (((x + patternWidth) >> 8) <= 0 || (x >> 8) >= regionWidth
-						|| ((y + patternHeight) >> 8) <= 0 || (y >> 8) >= regionHeight)
+					if ((x >> 8) + patternWidth <= 0 || (x >> 8) >= regionWidth
+						|| (y >> 8) + patternHeight <= 0 || (y >> 8) >= regionHeight)
 					{
-						skipMap.SetPixel(row, col, 1);
+						skipMap.SetPixel(col, row, 1);
 					}
 				}
 			}
@@ -173,7 +173,7 @@ internal sealed class GridGenerator : TestBase
 
 			for (var col = 0; col < gridWidth; col++)
 			{
-				if (!enableSkip || skipMap.GetPixel(row, col) != 1)
+				if (!enableSkip || skipMap.GetPixel(col, row) != 1)
 				{
 					if (grayValues[cell] < 0 || grayValues[cell] >= patterns.GetLevelCount())
 					{
