@@ -72,15 +72,16 @@ internal sealed class GridOverlayRenderer : OverlayRenderer {
     }
     /// <summary>
     /// Draws a line across the cross range at start, start + step, and so on, up to end. A step of
-    /// zero or less never terminates the loop. Repeated float addition drifts, so the line at end
-    /// can be lost. For example, ten additions of 0.1f from 0 give about 1.0000001, which exceeds
-    /// an end of 1.
+    /// zero or less never terminates the loop. Each position is computed from start and the line
+    /// index in double, then narrowed to float, so step error does not accumulate across lines and
+    /// the line at end is kept.
     /// </summary>
     private static void DrawLinesAtInterval(bool horizontalLines, float start, float end, float step, float crossStart, float crossEnd, Pen pen, System.Numerics.Matrix3x2 transform, DrawingContext2 context) {
         // One two-point buffer is reused for every line. The transform rewrites it in place, so
         // all four coordinates must be set again on each pass.
         System.Numerics.Vector2[] points = new System.Numerics.Vector2[2];
-        for (float value = start; value <= end; value += step) {
+        for (long index = 0; (float)(start + index * (double)step) <= end; index++) {
+            float value = (float)(start + index * (double)step);
             ref System.Numerics.Vector2 startForX = ref points[0];
             // The flag swaps roles. For vertical lines, value is X and the cross range spans Y.
             // For horizontal lines, value is Y and the cross range spans X.
