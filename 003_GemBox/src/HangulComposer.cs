@@ -76,19 +76,19 @@ internal sealed partial class HangulComposer : ShaperBase
 
                         // The helpers return the index to continue from, because merging glyphs
                         // shrinks the collection under the loop.
-                        j = ProcessSyllable(text, character, j);
+                        j = ProcessSyllable(text, character, j + start) - start;
                         break;
 
                     case 2:
-                        j = ComposeSyllable(text, character, j, type);
+                        j = ComposeSyllable(text, character, j + start, type) - start;
                         break;
 
                     case 4:
-                        HandleToneMark(text, character, j);
+                        HandleToneMark(text, character, j + start);
                         break;
 
                     case 5:
-                        j = ProcessIsolatedToneMark(text, character, j);
+                        j = ProcessIsolatedToneMark(text, character, j + start) - start;
                         break;
                 }
             }
@@ -103,26 +103,26 @@ internal sealed partial class HangulComposer : ShaperBase
                 switch (GetCharacterType(glyphs[i + start].bnud()))
                 {
                     case 1:
-                        glyphs.EnableMatch(i, HangulComposer.leadingJamoFeature);
+                        glyphs.EnableMatch(i + start, HangulComposer.leadingJamoFeature);
                         break;
 
                     case 2:
-                        glyphs.EnableMatch(i, HangulComposer.vowelJamoFeature);
+                        glyphs.EnableMatch(i + start, HangulComposer.vowelJamoFeature);
                         break;
 
                     case 3:
-                        glyphs.EnableMatch(i, HangulComposer.trailingJamoFeature);
+                        glyphs.EnableMatch(i + start, HangulComposer.trailingJamoFeature);
                         break;
 
                     case 4:
-                        glyphs.EnableMatch(i, HangulComposer.leadingJamoFeature);
-                        glyphs.EnableMatch(i, HangulComposer.vowelJamoFeature);
+                        glyphs.EnableMatch(i + start, HangulComposer.leadingJamoFeature);
+                        glyphs.EnableMatch(i + start, HangulComposer.vowelJamoFeature);
                         break;
 
                     case 5:
-                        glyphs.EnableMatch(i, HangulComposer.leadingJamoFeature);
-                        glyphs.EnableMatch(i, HangulComposer.vowelJamoFeature);
-                        glyphs.EnableMatch(i, HangulComposer.trailingJamoFeature);
+                        glyphs.EnableMatch(i + start, HangulComposer.leadingJamoFeature);
+                        glyphs.EnableMatch(i + start, HangulComposer.vowelJamoFeature);
+                        glyphs.EnableMatch(i + start, HangulComposer.trailingJamoFeature);
                         break;
                 }
             }
