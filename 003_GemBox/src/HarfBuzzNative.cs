@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 internal static class HarfBuzzNative
 {
@@ -68,16 +69,17 @@ internal static class HarfBuzzNative
     {
         // On DllNotFoundException the next entry point is tried; any other exception passes
         // through and leaves the index unchanged.
-        while (currentIndex < setPtemFunctions.Length)
+        int index;
+        while ((index = Volatile.Read(ref currentIndex)) < setPtemFunctions.Length)
         {
             try
             {
-                setPtemFunctions[currentIndex](a, b);
+                setPtemFunctions[index](a, b);
                 break;
             }
             catch (DllNotFoundException)
             {
-                currentIndex++;
+                Interlocked.CompareExchange(ref currentIndex, index + 1, index);
             }
         }
         // Reached with the index past the end only when every entry point has failed, and every
