@@ -74,9 +74,9 @@ internal sealed class HtmlExporter2 : IDisposable
             string text;
             ExcelCell targetCell;
             string anchor = HtmlExporter2.GetTarget(keyValuePair.Value, out text, out targetCell);
-            // When the whole file is exported, only links whose target is on the same sheet are
-            // kept; a range export keeps every resolved link.
-            if (targetCell != null && (this.writer.bwzd().SelectionType != SelectionType.EntireFile || targetCell.Worksheet == sourceSheets[keyValuePair.Key]))
+            // When the whole file is exported, every resolved link is kept; a range export keeps
+            // only links whose target is on the same sheet.
+            if (targetCell != null && (this.writer.bwzd().SelectionType == SelectionType.EntireFile || targetCell.Worksheet == sourceSheets[keyValuePair.Key]))
             {
                 this.writer.bwzf(targetCell, anchor);
                 // Links to another sheet are prefixed with that sheet's name before the separator
