@@ -207,14 +207,12 @@ internal sealed partial class HtmlSpreadsheetLoader
     private void ProcessHyperlink(FontFamilyInfo data)
     {
         string text = data.GetElement().GetAttribute(StringTable.GetLabel(-535819533), null);
-        if (string.IsNullOrEmpty(text)) {
-            return;
+        if (!string.IsNullOrEmpty(text)) {
+            GemBox.Spreadsheet.ExcelCell currentCell = this.writer.GetCurrentCell();
+
+            currentCell.Hyperlink.IsExternal = true;
+            currentCell.Hyperlink.Location = text;
         }
-
-        GemBox.Spreadsheet.ExcelCell currentCell = this.writer.GetCurrentCell();
-
-        currentCell.Hyperlink.IsExternal = true;
-        currentCell.Hyperlink.Location = text;
 
         this.inlineDepth++;
         this.ProcessChildren(data);
@@ -346,7 +344,7 @@ internal sealed partial class HtmlSpreadsheetLoader
 
     private void ProcessTableCell(FontFamilyInfo data)
     {
-        GemBox.Spreadsheet.ExcelCell currentCell = this.writer.GetCurrentCell();
+        GemBox.Spreadsheet.ExcelCell currentCell = this.tableScope == HtmlSpreadsheetLoader.TableScope.TableRow ? null : this.writer.GetCurrentCell();
         HtmlSpreadsheetLoader.TableScope previousScope = this.tableScope;
 
         if (this.tableScope == HtmlSpreadsheetLoader.TableScope.TableRow)
@@ -360,6 +358,7 @@ internal sealed partial class HtmlSpreadsheetLoader
             // Span attributes default to 1.0 and are truncated to int. A span of 1 by 1 creates no
             // merge.
             this.writer.MergeCells((int)data.GetElement().GetAttribute(StringTable.GetLabel(-535505162), 1.0), (int)data.GetElement().GetAttribute(StringTable.GetLabel(-535365996), 1.0));
+            currentCell = this.writer.GetCurrentCell();
 
             StyleImporter.ApplyCellLayout(currentCell, data);
             StyleImporter.ApplyCellStyle(currentCell, data);
