@@ -508,7 +508,7 @@ internal readonly struct TableRecord
 
 	public TableRecord(ByteReader stream, long offset)
 	{
-		_tag = stream.ReadUInt16();
+		_tag = ((uint)stream.ReadUInt16() << 16) | stream.ReadUInt16();
 		var relOffset = stream.ReadUShort();
 		var currentPosition = stream.BaseStream().Position;
 		// The table is found at offset plus the 16-bit relative offset, measured from the start
