@@ -100,7 +100,7 @@ internal sealed class DoubleFormatter
 				sb.Append('.');
 				sb.Append(digits, 1, digitsCount - 1);
 			}
-			sb.Append('E');
+			sb.Append("E-");
 			AppendExponent(sb, -exponent);
 			return;
 		}
