@@ -60,13 +60,16 @@ internal sealed class InternalRateFunction : NumericFunction {
         int index = 0;
         foreach (double value in values) {
             if (value < 0d) {
-                negativeSum += value / Math.Pow(1d + rateA + rateB, index++);
+                negativeSum += value / Math.Pow(1d + rateB, index);
             }
+            index++;
         }
+        index = 0;
         foreach (double value in values) {
             if (value > 0d) {
-                positiveSum += value * Math.Pow(1d + rateA, periods - index++);
+                positiveSum += value * Math.Pow(1d + rateA, periods - index);
             }
+            index++;
         }
         if (positiveSum != 0d && negativeSum != 0d) {
             result = Math.Pow(-positiveSum / negativeSum, 1d / periods) - 1d;
