@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using System.Net;
 using System.Globalization;
 using GemBox.Spreadsheet;
 using GemBox.Spreadsheet.NumberFormatParser;
@@ -135,7 +136,7 @@ internal abstract class HtmlExporter
 			{
 				strmWrap.WriteRaw(
 					string.Format(CultureInfo.InvariantCulture, StringTable.GetLabel(-535503006),
-									i + 1, Workbook.Worksheets[i].Name, activeSheet));
+									i + 1, WebUtility.HtmlEncode(Workbook.Worksheets[i].Name), activeSheet));
 			}
 		}
 
@@ -555,7 +556,7 @@ internal abstract class HtmlExporter
 				continue;
 
 			strmWrap.WriteRaw(string.Format(CultureInfo.InvariantCulture, StringTable.GetLabel(-535502178), activeSheet, i + 1));
-			cellScripts.AppendFormat(CultureInfo.InvariantCulture, StringTable.GetLabel(-535502125), cellIndex, Workbook.Worksheets[i].Name);
+			cellScripts.AppendFormat(CultureInfo.InvariantCulture, StringTable.GetLabel(-535502125), cellIndex, EscapeScriptString(Workbook.Worksheets[i].Name));
 			cellScripts.AppendFormat(CultureInfo.InvariantCulture, StringTable.GetLabel(-535502096), cellIndex, Workbook.Worksheets[i].TabColor.IsEmpty ? StringTable.GetLabel(-535502318) : Workbook.Worksheets[i].TabColor.GetHexString(6));
 			cellIndex++;
 		}
@@ -570,6 +571,23 @@ internal abstract class HtmlExporter
 
 		foreach (int label in FramesetScriptLabels)
 			strmWrap.WriteRaw(StringTable.GetLabel(label));
+	}
+
+	private static string EscapeScriptString(string value)
+	{
+		if (string.IsNullOrEmpty(value))
+			return value;
+
+		var sb = new StringBuilder(value.Length);
+		foreach (char c in value)
+		{
+			if (c == '\\' || c == '"' || c == '\'' || c == '<' || c == '>' || c == '&' || c < ' ' || c == '\u2028' || c == '\u2029')
+				sb.AppendFormat(CultureInfo.InvariantCulture, "\\u{0:x4}", (int)c);
+			else
+				sb.Append(c);
+		}
+
+		return sb.ToString();
 	}
 
 	private static void WriteDocumentProperties(XmlWriter2 strmWrap, string title, Dictionary<string, string> docProperties)
