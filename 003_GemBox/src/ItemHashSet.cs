@@ -60,15 +60,14 @@ internal sealed class ItemHashSet {
         // Probing starts at the hash modulo the table length, runs to the end, then wraps to index
         // 0. Add grows the table first, so a free slot normally exists.
         int startIndex = node.GetHashCode() % table.Length;
+        int freeIndex = -1;
         for (int i = startIndex; i < table.Length; i++) {
             DependencyNode current = table[i];
             if (System.Object.ReferenceEquals(current, node))
                 return false;
 
-            if (current == null) {
-                table[i] = node;
-                return true;
-            }
+            if (current == null && freeIndex < 0)
+                freeIndex = i;
         }
 
         for (int j = 0; j < startIndex; j++) {
@@ -76,10 +75,13 @@ internal sealed class ItemHashSet {
             if (System.Object.ReferenceEquals(current, node))
                 return false;
 
-            if (current == null) {
-                table[j] = node;
-                return true;
-            }
+            if (current == null && freeIndex < 0)
+                freeIndex = j;
+        }
+
+        if (freeIndex >= 0) {
+            table[freeIndex] = node;
+            return true;
         }
 
         throw new System.InvalidOperationException(StringTable.GetLabel(-535697406));
