@@ -210,7 +210,7 @@ internal sealed class SubStream : Stream
     public override int Read(byte[] buffer, int offset, int count)
     {
         if (limit >= 0L && position >= limit)
-            return -1;
+            return 0;
 
         // A negative limit means no bound. Otherwise a read is cut at limit - position; e.g. limit
         // 100, position 90 and count 50 read at most 10.
