@@ -49,6 +49,9 @@ internal sealed class LengthPrefixedString
         if (stringLengthInChars == 0)
             return true;
 
+        if (stringLengthInChars < 0 || stringLengthInChars > (bytes.Length - stringStart) / 2)
+            return false;
+
         var nextStart = stringStart + (stringLengthInChars * 2);
         if (nextStart > bytes.Length)
             return false;
