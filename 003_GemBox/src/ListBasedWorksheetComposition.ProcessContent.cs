@@ -923,9 +923,9 @@ internal sealed class SheetPrintBuilder : IPropertyHolder {
                     target.Add(CreateCell(cell, totalColumns - position, remainingRows));
                 } else {
                     // Columns without a cell use the column's template from the editor, falling
-                    // back to ActiveCell. The editor is indexed by sheet column here, not by
-                    // visible position.
-                    target.Items.Add(column < grid.GetBorderEditor().Count ? grid.GetBorderEditor()[column].DataSource : grid.ActiveCell);
+                    // back to ActiveCell. The editor is indexed by visible position here, not by
+                    // sheet column.
+                    target.Items.Add(position - 1 < grid.GetBorderEditor().Count ? grid.GetBorderEditor()[position - 1].DataSource : grid.ActiveCell);
                 }
             }
             column++;
