@@ -195,7 +195,16 @@ internal sealed class LocalizedText : ColorSpaceBase, IEquatable<LocalizedText>
             languageLow >= 'a' && languageLow <= 'z' &&
             countryHigh >= 'A' && countryHigh <= 'Z' &&
             countryLow >= 'A' && countryLow <= 'Z')
-            return new CultureInfo(new String(new [] { (Char)languageHigh, (Char)languageLow, '-', (Char)countryHigh, (Char)countryLow }));
+        {
+            try
+            {
+                return new CultureInfo(new String(new [] { (Char)languageHigh, (Char)languageLow, '-', (Char)countryHigh, (Char)countryLow }));
+            }
+            catch (ArgumentException)
+            {
+                // Letters that form no known culture are treated like no culture.
+            }
+        }
 
         return null;
     }
