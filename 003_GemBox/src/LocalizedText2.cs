@@ -237,7 +237,7 @@ internal sealed class LocalizedText2
 	/// <summary>
 	/// Returns the mapped name for the full lower-case tag, else for its two-letter prefix. If
 	/// neither is found, it logs the culture and its neutral culture and returns an empty string.
-	/// The fallback step requires a tag of at least two characters.
+	/// A tag shorter than two characters that has no full-tag entry returns an empty string.
 	/// </summary>
 	public static string GetCultureDisplayName(CultureInfo culture)
 	{
@@ -245,6 +245,11 @@ internal sealed class LocalizedText2
 		var result = cultureNames.TryGetValue(languageTag, out var name) ? name : null;
 		if (result == null)
 		{
+			if (languageTag.Length < 2)
+			{
+				return string.Empty;
+			}
+
 			result = cultureNames.TryGetValue(languageTag.Substring(0, 2), out name) ? name : null;
 			if (result == null)
 			{
