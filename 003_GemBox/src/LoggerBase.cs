@@ -275,8 +275,8 @@ internal abstract class LoggerBase
 			
 			// The last flattened value counts as an exception only when its type is exactly
 			// Exception, so a derived exception type is formatted as plain text. A null last value
-			// throws here.
-			if (rev[rev.Length - 1].GetType() == typeof(Exception))
+			// is formatted as plain text too.
+			if (rev[rev.Length - 1]?.GetType() == typeof(Exception))
 				Write(idReason, string.Format(System.Globalization.CultureInfo.InvariantCulture, format, rev), (Exception)rev[rev.Length - 1]);
 			else
 				Write(idReason, string.Format(System.Globalization.CultureInfo.InvariantCulture, format, rev));
@@ -299,13 +299,15 @@ internal abstract class LoggerBase
 	
 	/// <summary>
 	/// Only these exact array types are expanded, one level deep, with elements boxed; any other
-	/// array or value is added whole. A null argument throws at GetType.
+	/// array or value is added whole. A null argument is added as it is.
 	/// </summary>
 	private ArrayList ExpandObject(object obj)
 	{
 		ArrayList a = [];
 		
-		if (obj.GetType() == typeof(byte[]))
+		if (obj == null)
+			a.Add(obj);
+		else if (obj.GetType() == typeof(byte[]))
 		{
 			byte[] arr = (byte[])obj;
 
