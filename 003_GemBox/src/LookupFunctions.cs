@@ -61,7 +61,7 @@ internal static class LookupFunctions
     {
         var index = (int)arguments[0].__n5450ee31ef7e70a7d511aa90(converter);
 
-        if (index >= arguments.Count)
+        if (index < 1 || index >= arguments.Count)
             throw new SpreadsheetCalculationException(SpreadsheetCalculationError.Value, StringTable.GetLabel(-535531082));
 
         return arguments[index].Evaluate(converter);
@@ -908,7 +908,7 @@ internal static class LookupFunctions
                 throw new SpreadsheetCalculationException(SpreadsheetCalculationError.Value, StringTable.GetLabel(-535530201));
             var minValue = (int)minimum;
             var maxValue = (int)maximum;
-            generateValue = () => random.Next(minValue, maxValue);
+            generateValue = () => random.Next(minValue, maxValue == int.MaxValue ? maxValue : maxValue + 1);
         }
         else
         {
