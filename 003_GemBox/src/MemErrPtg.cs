@@ -10,7 +10,7 @@ internal sealed class MemErrPtg : External.NPOI.SS.Formula.PTG.OperandPtg {
     protected MemErrPtg() {
     }
     public MemErrPtg(int sheetIndex, int referenceIndex) {
-        this.sheetIndex = 0;
+        this.sheetIndex = sheetIndex;
         this.referenceIndex = referenceIndex;
     }
     /// <summary>
