@@ -160,7 +160,7 @@ internal sealed class MemPtgGroup : OperandPtg, ExtraPtgBase
 		[SpecialName]
 		public override int Size()
 		{
-			return 5;
+			return 7;
 		}
 
 		[SpecialName]
