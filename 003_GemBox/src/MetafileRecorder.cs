@@ -350,6 +350,10 @@ internal sealed class MetafileRecorder : DrawingSurfaceBase, global::System.IDis
             global::System.IO.MemoryStream imageStream = new global::System.IO.MemoryStream(image.betv());
             ChartModel model = this.bmqg().GetConverter().cukq(imageStream);
             value = this.CreateBitmapRecord(model, imageStream, bounds, transform);
+            if (value is null)
+            {
+                return;
+            }
             this.imageRecords.Add((image, transform), value);
         }
         records.Add(value);
