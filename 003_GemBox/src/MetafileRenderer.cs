@@ -7,6 +7,7 @@ internal static class MetafileRenderer
 {
     public static void DrawImageElement(DrawingContext2 context, Series image, ClipRegion bounds, RenderOptions2 options)
     {
+        ClipRegion clipBounds = bounds;
         ClipPath crop = image.Crop;
         bool hasCrop = crop != default(ClipPath);
         // A crop that does not intersect the bounds means nothing would be drawn, so the method
@@ -19,7 +20,7 @@ internal static class MetafileRenderer
         context.Push();
         if (hasCrop)
         {
-            context.IntersectClip(bounds);
+            context.IntersectClip(clipBounds);
         }
         object dataKey = image.DataKey;
         ImageSource imageSource = context.GetImageSource(dataKey);
