@@ -363,7 +363,7 @@ internal sealed class NamedEntryTable : Hashtable
         b.SetId(1L);
         b.SetErrorCode(2L);
         b.SetPayload(a);
-        Add(new CustomPropertyData(b));
+        base[1L] = new CustomPropertyData(b);
     }
 
     /// <summary>
