@@ -161,6 +161,7 @@ internal sealed class NamedValueCollection : CollectionBase<PdfEntry>
 		// Set replaces any entry already under this key instead of failing.
 		var key = NamedItemRegistry.CreateName(value, this.bookmark.GetLevel());
 		this.bookmark.GetOwnerDocument().GetNamedItems().Set(key, valueFormula);
+		this.dictionaryCount = -1;
 
 		return valueFormula;
 	}
@@ -220,10 +221,11 @@ internal sealed class NamedValueCollection : CollectionBase<PdfEntry>
 		else
 		{
 			var keyValue = new KeyValuePair<GlyphKey, PdfEntry>(NamedItemRegistry.CreateName(item.GetName(), this.bookmark.GetLevel()), item);
+			var keyValues = this.Entries;
 			dictionary.Add(keyValue);
 			// The cache is updated together with the dictionary, and the count refreshed, so the
 			// next read does not rebuild it.
-			this.Entries.Add(keyValue);
+			keyValues.Add(keyValue);
 
 			this.dictionaryCount = dictionary.GetCount();
 		}
