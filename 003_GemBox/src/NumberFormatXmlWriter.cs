@@ -120,8 +120,8 @@ internal sealed class NumberFormatXmlWriter
         bool useCommaSeparator;
         ParseNumberPattern(parts[0], out integerPlaces, out decimalPlaces, out useCommaSeparator);
 
-        // Counts every character after the 'E', so a sign is included: "0.00E+00" gives 3.
-        int exponentDigits = parts[1].Length;
+        // Counts the characters after the 'E' apart from a sign: "0.00E+00" gives 2.
+        int exponentDigits = parts[1].TrimStart('+', '-').Length;
 
         writer.WriteStartElement("numFmt");
         writer.WriteAttributeString("numFmtId", id);
@@ -208,9 +208,9 @@ internal sealed class NumberFormatXmlWriter
         if (symbol == null)
             throw new InvalidFormatError();
 
-        // Takes only the first match, which is a single '0' or '#', or one run of '?'; for
-        // "$#,##0.00" the number pattern is just "#", giving 0 integer and 0 decimal places.
-        string numberPattern = Regex.Match(format, @"0|#|\?+").Groups[0].Value;
+        // Takes the first run that starts with '0', '#' or '?' and continues with those or ',' and
+        // '.'; for "$#,##0.00" the number pattern is "#,##0.00", giving 1 integer and 2 decimal places.
+        string numberPattern = Regex.Match(format, @"[0#?][0#?,.]*").Groups[0].Value;
         if (string.IsNullOrEmpty(numberPattern))
             throw new InvalidFormatError();
 
