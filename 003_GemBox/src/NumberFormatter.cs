@@ -230,7 +230,7 @@ internal static class NumberFormatter
 		// Without a separate whole part the integer is folded into the numerator; 1.5 over 2 gives
 		// 3/2.
 		if (fractionFormatInfo.HasWholePart())
-			numerator += (int)(denominator * (Math.Truncate(d)));
+			numerator = (d < 0 ? -numerator : numerator) + (int)(denominator * (Math.Truncate(d)));
 
 		string numberPart;
 
