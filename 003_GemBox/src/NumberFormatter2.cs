@@ -80,6 +80,8 @@ internal sealed class NumberFormatter2 : IFormatter
 		for (int i = 0; i < format.Length; i++)
 		{
 			char c = format[i];
+			if (c == ';')
+				break;
 			if (c == '.')
 				afterDecimalPoint = true;
 			else if (afterDecimalPoint && (c == '0' || c == '#' || c == '?'))
