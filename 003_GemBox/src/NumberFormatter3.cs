@@ -180,9 +180,13 @@ internal class NumberFormatter3
         }
 
         // Some parse results depend on the value (general fallback, failed date pattern). Whatever
-        // is cached here is then reused for later values with the same text.
+        // is cached here is then reused for later values with the same text, so the shared integer
+        // and decimal formatters are not cached.
         formatter = ParseFormat(cellValue, formatIndex, text);
-        formatCache[text] = formatter;
+        if (formatter != integerFormatter && formatter != decimalFormatter)
+        {
+            formatCache[text] = formatter;
+        }
         return formatter;
     }
 
@@ -200,8 +204,9 @@ internal class NumberFormatter3
         // having '-' after its '$'.
         string text = colorRegex.Replace(format, string.Empty);
         System.Text.RegularExpressions.MatchCollection matchCollection = System.Text.RegularExpressions.Regex.Matches(text, localePattern);
-        foreach (System.Text.RegularExpressions.Match item in matchCollection)
+        for (int i = matchCollection.Count - 1; i >= 0; i--)
         {
+            System.Text.RegularExpressions.Match item = matchCollection[i];
             string localeToken = item.Value;
             int start = localeToken.IndexOf('$') + 1;
             int end = localeToken.IndexOf('-');
@@ -437,7 +442,8 @@ internal class NumberFormatter3
         text = stringBuilder.ToString();
         ValueFormatter4 formatter;
         // A pattern the ElapsedTimeFormatter constructor rejects falls back to the general format
-        // for this value, and GetFormatter then caches that fallback.
+        // for this value, and GetFormatter caches that fallback unless it is the shared integer or
+        // decimal formatter.
         try
         {
             formatter = new ElapsedTimeFormatter(text);
@@ -730,7 +736,7 @@ internal class NumberFormatter3
     /// </summary>
     public void ReplaceGeneralFormat(ValueFormatter4 formatter)
     {
-        System.Collections.IEnumerator enumerator = formatCache.Keys.GetEnumerator();
+        System.Collections.IEnumerator enumerator = new System.Collections.ArrayList(formatCache.Keys).GetEnumerator();
         while (enumerator.MoveNext())
         {
             string text = (string)enumerator.Current;
