@@ -20,7 +20,7 @@ internal sealed class Numerics2
         int noOfHolidays = CountHolidays(startSerial, endSerial, holidayDays);
 
         // The cast truncates toward zero, so fractional serials lose their time part here.
-        return (int)(endSerial - startSerial + 1.0) - noOfSaturdays - noOfSundays - noOfHolidays;
+        return (int)(endSerial - startSerial + (startSerial <= endSerial ? 1.0 : -1.0)) - noOfSaturdays - noOfSundays - noOfHolidays;
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ internal sealed class Numerics2
                 count++;
         }
 
-        return startSerial < endSerial ? count : -count;
+        return startSerial <= endSerial ? count : -count;
     }
 
     private int CountHolidays(double startSerial, double endSerial, double[] holidayDays)
@@ -80,7 +80,7 @@ internal sealed class Numerics2
             if (IsInRange(less, more, holidayDays[i]) && !IsWeekend(holidayDays[i]))
                 count++;
 
-        return startSerial < endSerial ? count : -count;
+        return startSerial <= endSerial ? count : -count;
     }
 
     private bool IsWeekend(double serial)
