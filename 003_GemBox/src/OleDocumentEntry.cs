@@ -172,7 +172,7 @@ using System.Runtime.CompilerServices;
           }
           var output = new MemoryStream();
           ByteCodec.Dump(data, 0L, output, 0);
-          text = output.ToString();
+          text = System.Text.Encoding.UTF8.GetString(output.ToArray());
         }
         else
         {
