@@ -105,7 +105,7 @@ internal sealed partial class PdfText
     /// <param name="startIndex">The zero-based starting character position of a substring in this object.</param>
     public PdfText Subtext(int startIndex)
     {
-        if (startIndex < 0 || this.offset + startIndex > this.count)
+        if (startIndex < 0 || startIndex > this.count)
             throw new ArgumentOutOfRangeException(nameof(startIndex));
 
         return new PdfText(this.offset + startIndex, this.count - startIndex, this.chars, this.glyphs);
@@ -121,7 +121,7 @@ internal sealed partial class PdfText
         if (startIndex < 0)
             throw new ArgumentOutOfRangeException(nameof(startIndex));
 
-        if (this.offset + startIndex + length > this.count)
+        if (length < 0 || length > this.count - startIndex)
             throw new ArgumentOutOfRangeException(nameof(length));
 
         return new PdfText(this.offset + startIndex, length, this.chars, this.glyphs);
@@ -134,9 +134,9 @@ internal sealed partial class PdfText
         // matches never overlap.
         while ((index = this.chars.IndexOf(text, this.offset + lastMatch, this.count - lastMatch, comparisonType)) >= 0)
         {
-            yield return new PdfText(this.offset + index, text.Length, this.chars, this.glyphs);
+            yield return new PdfText(index, text.Length, this.chars, this.glyphs);
 
-            lastMatch = index + text.Length;
+            lastMatch = index - this.offset + text.Length;
         }
     }
 
