@@ -185,8 +185,8 @@ internal abstract class PdfDisplacementCalculator
 			PdfFontDescriptor descriptor = this.simpleFont.FontDescriptor!;
 			PdfRectangle? bbox = descriptor?.FontBBox ?? (this.simpleFont as PdfType3Font)?.FontBBox;
 
-			ascent = bbox?.Top ?? descriptor!.Ascent.GetValueOrDefault();
-			descent = bbox?.Bottom ?? descriptor!.Descent.GetValueOrDefault();
+			ascent = bbox?.Top ?? descriptor?.Ascent.GetValueOrDefault() ?? 0;
+			descent = bbox?.Bottom ?? descriptor?.Descent.GetValueOrDefault() ?? 0;
 			missingWidth = this.simpleFont.FontDescriptor?.MissingWidth ?? 0;
 		}
 
