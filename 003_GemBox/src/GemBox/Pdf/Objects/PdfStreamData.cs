@@ -197,15 +197,13 @@ namespace GemBox.Pdf.Objects
 								// The decoded copy is dropped unless caching was requested.
 								if ((options & PdfStreamDataOptions.CacheDecoded) == 0)
 									decodedSource = null;
-
-								encodeStream.Flush();
-								outputStream.Position = 0;
-
-								var memoryDataSource = PdfStreamMemoryDataSource.FromStream(outputStream);
-								source = memoryDataSource;
-
-								parentStream.Length = memoryDataSource.Value.Count;
 							}
+
+							// The encoder is closed first, so its final bytes are in the output.
+							var memoryDataSource = PdfStreamMemoryDataSource.FromArray(outputStream.ToArray());
+							source = memoryDataSource;
+
+							parentStream.Length = memoryDataSource.Value.Count;
 						}
 					}
 
