@@ -160,6 +160,10 @@ namespace GemBox.Spreadsheet.CalculationEngine.Functions
 
 		private static IEnumerable<ExcelCell> IterateMatchingIfsCells(IList<Expression> parameters, ExpressionContext context)
 		{
+			// The values come first and range/criteria pairs follow, so an even count cannot be paired.
+			if (parameters.Count % 2 == 0)
+				throw new SpreadsheetCalculationException(SpreadsheetCalculationError.Value, "Invalid argument count.");
+
 			var spreadsheetContext = (SpreadsheetExpressionContext)context;
 			// For the IFS forms the first parameter holds the values, and range/criteria pairs
 			// start at index 1.
