@@ -279,9 +279,9 @@ namespace GemBox.Spreadsheet.CalculationEngine.Functions
 			// that balance is the negated future value, with the payment taken from PMT.
 			var result = CalculateFV(rate, per - 1, CalculatePMT(rate, nper, pv, fv, type), pv, type) * rate;
 			// With payments due at the start of the period, the balance is reached one period
-			// earlier, so the interest is discounted by (1 + rate).
+			// earlier, so the interest is discounted by (1 + rate); the first period carries none.
 			if (type == 1)
-				result /= (1 + rate);
+				result = per == 1 ? 0.0 : result / (1 + rate);
 			return result;
 		}
 
