@@ -602,8 +602,8 @@ internal sealed class ColorTreeBuilder : DocumentProcessor {
 		: base(path, context)
 	{
 		FilterSettings filterSettings = new FilterSettings();
-		// A colour scheme is read into twelve slots by child order; more than twelve child
-		// elements overflow this array.
+		// A colour scheme is read into twelve slots by child order; child elements after the
+		// twelfth, such as an extension list, are skipped.
 		filterSettings.SetItems(new Brush3[12]);
 		settings = filterSettings;
 	}
@@ -673,6 +673,10 @@ internal sealed class ColorTreeBuilder : DocumentProcessor {
 		{
 			// Colours are stored by their position in the scheme, not by element name, so the
 			// child order sets which slot each colour fills.
+			if (index == settings.GetItems().Length)
+			{
+				continue;
+			}
 			settings.GetItems()[index++] = ReadColor(child);
 		}
 	}
