@@ -155,15 +155,16 @@ internal static class HarfBuzzFontSupport
 	/// </summary>
 	public static void SetFontPtem(nint font, float ptem)
 	{
-		while (currentIndex < setters.Length)
+		int index;
+		while ((index = System.Threading.Volatile.Read(ref currentIndex)) < setters.Length)
 		{
 			try
 			{
-				setters[currentIndex](font, ptem);
+				setters[index](font, ptem);
 			}
 			catch (DllNotFoundException)
 			{
-				currentIndex++;
+				System.Threading.Interlocked.CompareExchange(ref currentIndex, index + 1, index);
 				continue;
 			}
 			return;

@@ -188,7 +188,14 @@ internal sealed partial class GlobalSignDigitalId : PdfDigitalId
             webRequest.Method = ResourceStrings.ResolveString(1898324879);
         }
 
-        response = webRequest.GetResponse();
+        try
+        {
+            response = webRequest.GetResponse();
+        }
+        catch (WebException ex) when (ex.Status == WebExceptionStatus.ProtocolError && ex.Response != null)
+        {
+            response = ex.Response;
+        }
         return GetStatusCode(response);
     }
 

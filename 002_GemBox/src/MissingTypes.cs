@@ -291,6 +291,7 @@ internal sealed class EncodingMap2 : EncodingMap
                     // Only the last appended char is recorded, so a multi-char glyph name
                     // contributes one char to this code.
                     char symbol = builder[builder.Length - 1];
+                    builder.Remove(length, builder.Length - length - 1);
                     if (!codes.ContainsKey(symbol))
                         codes.Add(symbol, (byte)code);
                     appended = true;

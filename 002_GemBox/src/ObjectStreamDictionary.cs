@@ -231,7 +231,8 @@ internal sealed partial class ObjectStreamDictionary : PdfBasicNode
 			// to the header length.
 			var location = entries[0];
 			if (location.GetOffset() != 0L)
-				entries[0] = new(location.GetObjectNumber(), 0L);
+				for (var i = 0; i < entries.Length; i++)
+					entries[i] = new(entries[i].GetObjectNumber(), entries[i].GetOffset() - location.GetOffset());
 			for (var i = 0; i < entries.Length; i++)
 				WriteEntry(entries[i], writer);
 			writer.WriteEolIfNeeded();

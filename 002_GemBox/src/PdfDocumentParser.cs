@@ -250,7 +250,7 @@ internal sealed class PdfDocumentParser : PdfParseContext
 			int length2;
 			if (filter.TryLoadFilteredData(PdfStreamDataMode.Read, currentObjectId, buffer, start, length, null, GetParseOptions().Lenient, out data2, out offset, out length2))
 			{
-				if (data2 != buffer)
+				if (data2 != buffer || offset != start || length2 != length)
 				{
 					return AppendBytes(data, data2, offset, length2);
 				}

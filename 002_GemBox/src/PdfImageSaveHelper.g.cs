@@ -554,13 +554,17 @@ internal static class PdfImageEncoder
 				var iccProfile = ResourceStrings.ResolveString(1898136192);
 				var iccOffset = 0;
 				length = extraBytes.Length;
+				var chunkCount = (length + 0xFFFF - iccProfile.Length - 4 - 1) / (0xFFFF - iccProfile.Length - 4);
+				var chunkNumber = 0;
 				while (length > 0)
 				{
 					outputStream.WriteByte(255);
 					outputStream.WriteByte(226);
-					chunkLength = Math.Min(length, 0xFFFF - iccProfile.Length - 2);
-					StreamExtensions2.WriteUInt16BigEndian(outputStream, (ushort) (2 + iccProfile.Length + chunkLength));
+					chunkLength = Math.Min(length, 0xFFFF - iccProfile.Length - 4);
+					StreamExtensions2.WriteUInt16BigEndian(outputStream, (ushort) (2 + iccProfile.Length + 2 + chunkLength));
 					StreamExtensions2.WriteAsciiString(outputStream, iccProfile);
+					outputStream.WriteByte((byte) ++chunkNumber);
+					outputStream.WriteByte((byte) chunkCount);
 					outputStream.Write(extraBytes, iccOffset, chunkLength);
 					iccOffset += chunkLength;
 					length -= chunkLength;

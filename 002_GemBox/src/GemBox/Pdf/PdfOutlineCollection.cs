@@ -749,11 +749,12 @@ public sealed partial class PdfOutlineCollection : PdfCollection<PdfOutline>
     {
         if (this.HasParentOutline())
         {
-            this.SetCount(this.GetFullCount() + update * (this.GetFullCount() >= 0 ? +1 : -1));
+            var isOpen = this.GetFullCount() >= 0;
+            this.SetCount(this.GetFullCount() + update * (isOpen ? +1 : -1));
 
-            // The change reaches the grandparent collection only while this level's count is
-            // positive. With a non-positive count, ancestors do not see it.
-            if (this.GetFullCount() > 0)
+            // The change reaches the grandparent collection only while this level is open (its
+            // count was not negative before the change). With a negative count, ancestors do not see it.
+            if (isOpen)
                 this.OwnerOutline?.ParentCollection?.AdjustCount(update);
         }
         else

@@ -355,7 +355,7 @@ public sealed partial class PdfSampledFunction : PdfFunction
         double prev1Sample = axis.Index > axis.Mapping.GetTargetFirst() ? samples[baseIndex - axis.Stride + channelIndex] : (2d * sample) - nextSample;
         // On the last cell there is no sample after next, so it is extrapolated the same way from
         // the other side.
-        double nextNext = axis.Index < axis.Mapping.GetTargetLast() - axis.Mapping.GetTargetFirst() - 1d ? samples[nextIndex + axis.Stride + channelIndex] : (2d * nextSample) - sample;
+        double nextNext = axis.Index < axis.Mapping.GetTargetLast() - 1d ? samples[nextIndex + axis.Stride + channelIndex] : (2d * nextSample) - sample;
 
         return InterpolateCubic(axis.Fraction, prev1Sample, sample, nextSample, nextNext);
     }
@@ -374,7 +374,7 @@ public sealed partial class PdfSampledFunction : PdfFunction
             return InterpolateLinear(second.Fraction, sample, nextSample);
 
         double prev1Sample = second.Index > second.Mapping.GetTargetFirst() ? InterpolateCubic1D(samples, first, baseIndex - second.Stride, channelIndex) : (2d * sample) - nextSample;
-        double nextNext = second.Index < second.Mapping.GetTargetLast() - second.Mapping.GetTargetFirst() - 1d ? InterpolateCubic1D(samples, first, nextIndex + second.Stride, channelIndex) : (2d * nextSample) - sample;
+        double nextNext = second.Index < second.Mapping.GetTargetLast() - 1d ? InterpolateCubic1D(samples, first, nextIndex + second.Stride, channelIndex) : (2d * nextSample) - sample;
 
         return InterpolateCubic(second.Fraction, prev1Sample, sample, nextSample, nextNext);
     }
@@ -393,7 +393,7 @@ public sealed partial class PdfSampledFunction : PdfFunction
             return InterpolateLinear(third.Fraction, sample, nextSample);
 
         double prev1Sample = third.Index > third.Mapping.GetTargetFirst() ? InterpolateCubic2D(samples, first, second, baseIndex - third.Stride, channelIndex) : (2d * sample) - nextSample;
-        double nextNext = third.Index < third.Mapping.GetTargetLast() - third.Mapping.GetTargetFirst() - 1d ? InterpolateCubic2D(samples, first, second, nextIndex + third.Stride, channelIndex) : (2d * nextSample) - sample;
+        double nextNext = third.Index < third.Mapping.GetTargetLast() - 1d ? InterpolateCubic2D(samples, first, second, nextIndex + third.Stride, channelIndex) : (2d * nextSample) - sample;
 
         return InterpolateCubic(third.Fraction, prev1Sample, sample, nextSample, nextNext);
     }
@@ -535,7 +535,7 @@ public sealed partial class PdfSampledFunction : PdfFunction
         }
 
         protected override double Evaluate(double fraction, int baseIndex, int channelIndex) =>
-            InterpolateCubic1D(SampleData, new AxisSample(EncodeMapping, Stride, fraction, baseIndex), baseIndex, channelIndex);
+            InterpolateCubic1D(SampleData, new AxisSample(EncodeMapping, Stride, fraction, baseIndex / Stride), baseIndex, channelIndex);
     }
 
     private abstract partial class TwoInputEvaluator : DoubleInputBase
@@ -585,12 +585,12 @@ public sealed partial class PdfSampledFunction : PdfFunction
             double positionX = FirstSampleRange.Clamp(FirstEncode.Map(FirstDomain.Clamp(args[0])));
             int cellX = GetCellIndex(positionX, FirstEncode);
             double fractionX = positionX - cellX;
-            int indexX = cellX * Ranges.Length;
+            int indexX = cellX;
 
             double positionY = SecondSampleRange.Clamp(SecondEncode.Map(SecondDomain.Clamp(args[1])));
             int cellY = GetCellIndex(positionY, SecondEncode);
             double fractionY = positionY - cellY;
-            int indexY = cellY * Ranges.Length;
+            int indexY = cellY;
 
             // Each axis adds its own cell times its stride, so one flat index addresses the first
             // channel of the corner sample.
@@ -687,17 +687,17 @@ public sealed partial class PdfSampledFunction : PdfFunction
             double positionX = FirstSampleRange.Clamp(FirstEncode.Map(FirstDomain.Clamp(args[0])));
             int cellX = GetCellIndex(positionX, FirstEncode);
             double fractionX = positionX - cellX;
-            int indexX = cellX * Ranges.Length;
+            int indexX = cellX;
 
             double positionY = SecondSampleRange.Clamp(SecondEncode.Map(SecondDomain.Clamp(args[1])));
             int cellY = GetCellIndex(positionY, SecondEncode);
             double fractionY = positionY - cellY;
-            int indexY = cellY * Ranges.Length;
+            int indexY = cellY;
 
             double positionZ = ThirdSampleRange.Clamp(ThirdEncode.Map(ThirdDomain.Clamp(args[2])));
             int cellZ = GetCellIndex(positionZ, ThirdEncode);
             double fractionZ = positionZ - cellZ;
-            int indexZ = cellZ * Ranges.Length;
+            int indexZ = cellZ;
 
             int baseIndex = (cellX * StrideX) + (cellY * StrideY) + (cellZ * StrideZ);
 
@@ -838,7 +838,7 @@ public sealed partial class PdfSampledFunction : PdfFunction
 
             // Neighbours outside the table are extrapolated as in the fixed-size cubic helpers.
             double prev1Sample = indexes[dimension] > mapping.GetTargetFirst() ? Evaluate(fractions, indexes, strides, baseIndex - stride, dimension, channelIndex) : (2d * sample) - nextSample;
-            double nextNext = indexes[dimension] < mapping.GetTargetLast() - mapping.GetTargetFirst() - 1d ? Evaluate(fractions, indexes, strides, nextIndex + stride, dimension, channelIndex) : (2d * nextSample) - sample;
+            double nextNext = indexes[dimension] < mapping.GetTargetLast() - 1d ? Evaluate(fractions, indexes, strides, nextIndex + stride, dimension, channelIndex) : (2d * nextSample) - sample;
 
             return InterpolateCubic(fractions[dimension], prev1Sample, sample, nextSample, nextNext);
         }

@@ -127,9 +127,9 @@ namespace GemBox.Pdf.Text {
 		/// <exception cref="ArgumentNullException"><paramref name="bytes"/> is null.</exception>
 		public virtual int EncodeTo(ReadOnlySpan<char> s, byte[] bytes, int byteIndex) {
 			Guard.ThrowIfNull(bytes, nameof(bytes));
-			// An empty array is always rejected because no index is valid in it, even for an empty
-			// string.
-			if (byteIndex < 0 || byteIndex >= bytes.Length)
+			// byteIndex must point inside the array, except that it may equal the array length when
+			// the string is empty.
+			if (byteIndex < 0 || byteIndex > bytes.Length || (byteIndex == bytes.Length && s.Length != 0))
 				throw new ArgumentOutOfRangeException(nameof(byteIndex), byteIndex, FormatHelpers.FormatPairValues(0, bytes.Length - 1));
 			// The check assumes one byte per character, e.g. 10 characters at index 5 need 15
 			// bytes; multi-byte encodings skip it.

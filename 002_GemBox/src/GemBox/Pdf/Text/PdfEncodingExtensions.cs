@@ -15,7 +15,7 @@ namespace GemBox.Pdf.Text {
 			Guard.ThrowIfNull(encoding, nameof(encoding));
 
 			// The array is sized exactly from GetByteCount, so an empty string gives an empty
-			// array, which EncodeTo then rejects because index 0 is out of range.
+			// array, which EncodeTo accepts at index 0.
 			byte[] result = new byte[encoding.GetByteCount(s)];
 			encoding.EncodeTo(s, result, 0);
 			return result;
