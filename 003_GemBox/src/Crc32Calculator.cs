@@ -74,7 +74,8 @@ internal sealed class Crc32Calculator
 		try
 		{
 			byte[] buffer = new byte[stream.Length];
-			stream.Read(buffer, 0, buffer.Length);
+			for (int offset = 0, read; offset < buffer.Length && (read = stream.Read(buffer, offset, buffer.Length - offset)) > 0;)
+				offset += read;
 			// Closes the caller's stream on success.
 			stream.Close();
 			return (long)ComputeCrc(ref buffer);

@@ -283,8 +283,8 @@ internal static class DateFunctions
     {
         DateTime date = arguments[0].__n9e37abbd5dda943b3b68ba93(converter);
         TimeSpan timeOfDay = date.TimeOfDay;
-        // Milliseconds above 500 round up, which can return 60 for a time such as 59.6 seconds.
-        return ((timeOfDay.Milliseconds > 500) ? (timeOfDay.Seconds + 1) : timeOfDay.Seconds);
+        // Milliseconds above 500 round up, so 59.6 seconds carries into the next minute and returns 0.
+        return ((timeOfDay.Milliseconds > 500) ? (timeOfDay.Seconds + 1) % 60 : timeOfDay.Seconds);
     }
 
     public static object EvalTime(IList<Argument> arguments, DataConverterBase converter)

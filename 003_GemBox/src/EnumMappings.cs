@@ -85,13 +85,13 @@ internal static class EnumMappings
 
     /// <summary>
     /// True for the display formats that are computed relative to other items. Difference, Percent
-    /// and PercentageOfRunningTotal are not in this set.
+    /// and RunTotal are not in this set.
     /// </summary>
     public static bool IsComputedDisplayFormat(PivotTables.PivotFieldDisplayFormat type)
     {
         switch (type)
         {
-            case PivotTables.PivotFieldDisplayFormat.RunTotal:
+            case PivotTables.PivotFieldDisplayFormat.PercentageOfRunningTotal:
             case PivotTables.PivotFieldDisplayFormat.PercentageOfParent:
             case PivotTables.PivotFieldDisplayFormat.PercentageOfParentColumn:
             case PivotTables.PivotFieldDisplayFormat.PercentageOfParentRow:
@@ -302,15 +302,15 @@ internal static class EnumMappings
     }
 
     /// <summary>
-    /// Non-absolute strings and non-file URIs come back unchanged. For file URIs the AbsolutePath
-    /// is returned, which keeps percent-escapes such as %20 and drops any host part.
+    /// Non-absolute strings and non-file URIs come back unchanged. For file URIs the LocalPath
+    /// is returned.
     /// </summary>
     public static string ToLocalPathIfFile(string hyperlinkAddress)
     {
         if (!Uri.TryCreate(hyperlinkAddress, UriKind.Absolute, out Uri uri) || !uri.IsFile)
             return hyperlinkAddress;
 
-        return uri.AbsolutePath;
+        return uri.LocalPath;
     }
 
     /// <summary>

@@ -239,7 +239,7 @@ internal static class FinancialFunctions {
 		// the principal part is the rest of the payment.
 		double ppmt = FutureValueCore(rate, per - 1, PaymentAmount(rate, nper, pv, fv, type), pv, type) * rate;
 		if (type == 1) {
-			ppmt /= 1 + rate;
+			ppmt = per == 1 ? 0 : ppmt / (1 + rate);
 		}
 		return PaymentAmount(rate, nper, pv, fv, type) - ppmt;
 	}

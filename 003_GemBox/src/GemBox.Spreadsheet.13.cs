@@ -84,11 +84,10 @@ internal static class FlagsExtensions {
         return (flags & FontFlags.Symbolic) != 0;
     }
     public static FontFlags WithSymbolic(this FontFlags flags, bool symbolic) {
-        // This only sets a bit and never clears the opposite flag. Calling it on flags that
-        // already have one of the two bits can leave both set.
+        // Sets one of the two bits and clears the other, so both are never set together.
         if(!symbolic)
-            return flags | FontFlags.Nonsymbolic;
-        return flags | FontFlags.Symbolic;
+            return (flags & ~FontFlags.Symbolic) | FontFlags.Nonsymbolic;
+        return (flags & ~FontFlags.Nonsymbolic) | FontFlags.Symbolic;
     }
     public static bool HasAllFlags(this FontFlags flags, FontFlags required) {
         // An empty required set always returns true.

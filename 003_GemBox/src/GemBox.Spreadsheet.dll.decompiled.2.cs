@@ -347,7 +347,8 @@ internal sealed class StreamIO
     public static byte[] ReadAllBytes(Stream stream)
     {
         byte[] array = new byte[stream.Length];
-        stream.Read(array, 0, (int)stream.Length);
+        for (int offset = 0, read; offset < array.Length && (read = stream.Read(array, offset, array.Length - offset)) > 0;)
+            offset += read;
         return array;
     }
 

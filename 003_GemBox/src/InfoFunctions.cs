@@ -89,6 +89,7 @@ internal static partial class InfoFunctions
 				case InfoType.IsNa:
 					return ex.Error == SpreadsheetCalculationError.NotAvailable;
 				case InfoType.IsError:
+				case InfoType.IsNonText:
 					return true;
 				case InfoType.IsEven:
 				case InfoType.IsOdd:

@@ -490,9 +490,9 @@ internal sealed class PivotFieldNode
             return new CellValueBuilder().WithValue(itemValue + StringTable.GetLabel(-535622646) + SubtotalHelper.GetCalculationName(calculationType.Value)).Build();
         }
 
-        // With no data field passed, the label uses the first data field. This throws if the table
+        // With no data field passed, the label uses the first data field, or none if the table
         // has no data fields.
-        dataField = dataField ?? field.PivotTable.DataFields.First();
+        dataField = dataField ?? field.PivotTable.DataFields.FirstOrDefault();
         
         string caption = field.Subtotals == PivotFieldSubtotalTypes.Automatic && !string.IsNullOrEmpty(dataField.CustomCaption) ? 
             dataField.CustomCaption : 

@@ -53,7 +53,11 @@ internal sealed class PivotTableBuilder3
 
 		// An empty axis yields no table body, and the previous output is left as it is.
 		if (rows.Count == 0 || columns.Count == 0)
+		{
+			foreach (var filter in layout.GetFilters())
+				filter.__n605b629a89b75c25ff42492a();
 			return;
+		}
 
 		// One label column plus one for each extra cell a row label spans. A table without row
 		// fields gets no label column unless it has the column-only layout.

@@ -862,7 +862,7 @@ internal sealed class PivotTableWriter : ImagePartWriter
                                 string s = (string)customFilter.Value;
                                 bool b2 = StringHelper.cuzz(s, '*');
                                 bool b3 = StringHelper.cuzx(s, '*');
-                                if (b2 && b3)
+                                if (b2 && b3 && s.Length > 1)
                                 {
                                     // A value with an asterisk at both ends loses both asterisks
                                     // before it is stored. Example: "*abc*" becomes "abc". A
@@ -904,7 +904,7 @@ internal sealed class PivotTableWriter : ImagePartWriter
                                 string s = (string)customFilter.Value;
                                 bool b2 = StringHelper.cuzz(s, '*');
                                 bool b3 = StringHelper.cuzx(s, '*');
-                                if (b2 && b3)
+                                if (b2 && b3 && s.Length > 1)
                                 {
                                     value1 = s.Substring(1, s.Length - 2);
                                     return StringTable.GetLabel(-535065827);

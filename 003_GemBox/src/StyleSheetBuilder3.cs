@@ -210,12 +210,12 @@ internal sealed class StyleSheetBuilder3
 
     
     /// <summary>
-    /// A missing attribute reads as false for both flags.
+    /// A missing attribute reads as false for the first flag and as true for the second.
     /// </summary>
     private static NullableBoolPair ReadProtection(XElementHandle element) {
         var protection = new NullableBoolPair();
         protection.SetVisible(element.davu(StringTable.GetLabel(-535163551), false));
-        protection.SetEnabled(element.davu(StringTable.GetLabel(-535163757), false));
+        protection.SetEnabled(element.davu(StringTable.GetLabel(-535163757), true));
         return protection;
     }
     
@@ -357,11 +357,11 @@ internal sealed class StyleSheetBuilder3
         
         if (element.TryGetAttribute<int>(StringTable.GetLabel(-535543976), out var rotation))
         {
-            // Negative rotations are moved up by 180. Example: -45 becomes 135. Values that are 0
-            // or higher are passed on unchanged.
+            // Negative rotations are mapped to 90 minus the angle. Example: -45 becomes 135. Values
+            // that are 0 or higher are passed on unchanged.
             if (rotation < 0)
             {
-                rotation += 180;
+                rotation = 90 - rotation;
             }
             
             alignment.SetRotation(rotation);

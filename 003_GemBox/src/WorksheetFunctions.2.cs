@@ -50,9 +50,9 @@ internal static class WorksheetFunctions {
 
     public static object EvaluateIndex(System.Collections.Generic.IList<IFormulaArgument> arguments, IEvaluationContext context) {
         // The first argument is a 1-based choice number, so argument i is returned directly.
-        // Values below 1 are not rejected here.
+        // Values below 1 are rejected like values past the last argument.
         int index=(int)arguments[0].__n25af53179427787786f81d8e(context);
-        if(index>=arguments.Count) throw new GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationException(GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationError.Value, StringTable.avjf(247160021));
+        if(index<1 || index>=arguments.Count) throw new GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationException(GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationError.Value, StringTable.avjf(247160021));
         return arguments[index].__n37c000fd07ed2d9b700784dc(context);
     }
 
@@ -695,9 +695,9 @@ internal static class WorksheetFunctions {
         if(wholeNumbers) {
             if(minimum%1!=0 || maximum%1!=0) throw new GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationException(GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationError.Value, StringTable.avjf(247161666));
             int lower=(int)minimum,upper=(int)maximum;
-            // Random.Next treats its upper bound as exclusive, so the maximum itself is never
-            // produced. Example: bounds 1 and 3 yield only 1 or 2.
-            nextValue=()=>random.Next(lower,upper);
+            // Random.Next treats its upper bound as exclusive, so one is added to include the
+            // maximum. Example: bounds 1 and 3 yield 1, 2 or 3.
+            nextValue=()=>random.Next(lower,upper==int.MaxValue?upper:upper+1);
         } else {
             double span=maximum-minimum;
             // NextDouble is in [0,1), so values fall in [minimum, maximum).

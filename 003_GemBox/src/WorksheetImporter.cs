@@ -249,9 +249,9 @@ internal sealed class WorksheetImporter
                 this.worksheet.Parent.MaximumDigitWidth
             );
 
-        // minIndex remembers this element's start index. The next element without an index then
-        // defaults to this index plus 1.
-        minIndex = index;
+        // minIndex remembers this element's last index. The next element without an index then
+        // defaults to this index plus span plus 1.
+        minIndex = index + span;
 
         StyleOverrides style = this.GetContext().GetStyles()[styleId];
 
@@ -301,7 +301,7 @@ internal sealed class WorksheetImporter
                 LengthUnit.Twip
             );
 
-        minIndex = index;
+        minIndex = index + span;
 
         // Without a style id, the row gets a null style. Columns always look up the id, even when
         // it is empty.

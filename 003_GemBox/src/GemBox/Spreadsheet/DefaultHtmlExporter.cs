@@ -163,7 +163,7 @@ namespace GemBox.Spreadsheet
                 if(fontDataItalic)
                     style.Append("font-style:italic;");
                 else
-                    style.Append("font-style:none;");
+                    style.Append("font-style:normal;");
             }
             if(underlineOrStrikeStyle)
             {//If font have underline or strikeout or both

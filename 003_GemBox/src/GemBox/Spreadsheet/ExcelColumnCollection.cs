@@ -714,14 +714,17 @@ namespace GemBox.Spreadsheet {
 			}
 
 			this.__n4ebab4e323ead29acd4234db(index);
+
+			DefaultColumnSettings sourceColumnData = source == null ? null : (DefaultColumnSettings)source.crcc().__nfc113327d3ab5b9350822a73();
+
 			this.crxv(index, count);
 
 			// insert the columns and the styles from the source
 			for (int i = count - 1; i >= 0; --i) {
 				// insert the columns and the styles from the source
 				DefaultColumnSettings cSource;
-				if (source != null && source.crcc().__nfc113327d3ab5b9350822a73() != null) {
-					cSource = (DefaultColumnSettings)source.crcc().__nfc113327d3ab5b9350822a73();
+				if (sourceColumnData != null) {
+					cSource = sourceColumnData;
 					DefaultColumnSettings column;
 
 					if (!isNewData) {

@@ -109,7 +109,7 @@ namespace GemBox.Pdf.Functions
         public void Sqrt() { OnPop(1); OnPush(1); }
         public void Sin() { OnPop(1); OnPush(1); }
         public void Cos() { OnPop(1); OnPush(1); }
-        public void Atan() { OnPop(1); OnPush(1); }
+        public void Atan() { OnPop(2); OnPush(1); }
         public void Exp() { OnPop(2); OnPush(1); }
         public void Ln() { OnPop(1); OnPush(1); }
         public void Log() { OnPop(1); OnPush(1); }

@@ -407,7 +407,7 @@ namespace GemBox.Pdf.Functions
                 : 2 * f1 - f2;
 
             // At the upper edge, f3 = 2*f2 - f1 keeps the slope of the last interval.
-            double f3 = dim1.Index < dim1.Encode.YMax - dim1.Encode.YMin - 1
+            double f3 = dim1.Index < dim1.Encode.YMax - 1
                 ? samples[index + dim1.Offset + outputIndex]
                 : 2 * f2 - f1;
 
@@ -440,7 +440,7 @@ namespace GemBox.Pdf.Functions
                 ? CubicInterpolate(samples, dim1, startIndex - dim2.Offset, outputIndex)
                 : 2 * f1 - f2;
 
-            double f3 = dim2.Index < dim2.Encode.YMax - dim2.Encode.YMin - 1
+            double f3 = dim2.Index < dim2.Encode.YMax - 1
                 ? CubicInterpolate(samples, dim1, index + dim2.Offset, outputIndex)
                 : 2 * f2 - f1;
 
@@ -473,7 +473,7 @@ namespace GemBox.Pdf.Functions
                 ? BiCubicInterpolate(samples, dim1, dim2, startIndex - dim3.Offset, outputIndex)
                 : 2 * r1 - r2;
 
-            double r3 = dim3.Index < dim3.Encode.YMax - dim3.Encode.YMin - 1
+            double r3 = dim3.Index < dim3.Encode.YMax - 1
                 ? BiCubicInterpolate(samples, dim1, dim2, index + dim3.Offset, outputIndex)
                 : 2 * r2 - r1;
 

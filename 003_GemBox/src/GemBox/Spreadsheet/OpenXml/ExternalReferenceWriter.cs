@@ -106,7 +106,7 @@ namespace GemBox.Spreadsheet.OpenXml
 				if (localSheetIndex != -1)
 					isGlobalVar = false;
 
-				if (isGlobalVar || localSheetIndex <= this.cachedExcelFile.Worksheets.Count)
+				if (isGlobalVar || localSheetIndex < this.cachedExcelFile.Worksheets.Count)
 					this.WriteDefinedName(writer, definedName.Value, localSheetIndex, definedName.Name, isGlobalVar);
 			}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using HSSFSheet = GemBox.Spreadsheet.External.NPOI.HSSF.UserModel.HSSFSheet;
 using POIDv = GemBox.Spreadsheet.External.NPOI.HSSF.UserModel.HSSFDataValidation;
@@ -150,7 +151,7 @@ namespace GemBox.Spreadsheet.Xls
                 return DateTime.FromOADate(value);
 
             double valueFromFormula;
-            if(double.TryParse(formula, out valueFromFormula) && IsValidOADate(valueFromFormula))
+            if(double.TryParse(formula, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out valueFromFormula) && IsValidOADate(valueFromFormula))
                 return DateTime.FromOADate(valueFromFormula);
 
             return defaultValue;

@@ -539,7 +539,7 @@ namespace GemBox.Spreadsheet.Xlsb
 					case 28: format.Font = format.Font ?? new FontData(); format.Font.Italic = (byte) value > 0; break;
 					case 29: format.Font = format.Font ?? new FontData(); format.Font.StrikeThrough = (byte) value > 0; break;
 					case 34: format.Font = format.Font ?? new FontData(); format.Font.Charset = (byte) value; break;
-					case 36: format.Font = format.Font ?? new FontData(); format.Font.Size = (uint) value; break;
+					case 36: format.Font = format.Font ?? new FontData(); format.Font.SizeTwip = (int) (uint) value; break;
 					case 37: format.Font = format.Font ?? new FontData(); format.Font.Scheme = BinaryStylesConvert.ToScheme((byte) (int) value); break;
 					case 38: format.Number = format.Number ?? new NumberData(); format.Number.FormatCode = (string) value; break;
 					case 41: format.Number = format.Number ?? new NumberData(); format.Number.FormatId = (ushort) value; break;

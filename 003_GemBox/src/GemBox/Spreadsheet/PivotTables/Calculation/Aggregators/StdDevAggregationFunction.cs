@@ -47,7 +47,9 @@ namespace GemBox.Spreadsheet.PivotTables.Calculation.Aggregators
 			// to m2.
 			double delta = this.mean - sf.mean;
 			uint newCnt = this.count + sf.count;
-			// Two empty partials give 0 / 0, so mean becomes NaN.
+			if (newCnt == 0)
+				return;
+			// Two empty partials return above, so the division below never sees 0 / 0.
 			this.mean = (this.mean * this.count + sf.mean * sf.count) / newCnt;
 			// The product of the counts is in uint and can wrap before the cast to double.
 			this.m2 += sf.m2 + delta * delta * ((double) (this.count * sf.count) / newCnt);
