@@ -81,9 +81,9 @@ internal abstract class ByteReaderFactory : EncodingKind2, ByteReader3
 	{
 		ArgumentValidator.ThrowIfNull(bytes, ResourceStrings.GetString(-1864745398));
 
-		// byteIndex must point inside the array, so an empty array always throws here, even for
-		// empty chars.
-		if (byteIndex < 0 || byteIndex >= bytes.Length)
+		// byteIndex must point inside the array, except that it may equal the array length when
+		// chars is empty.
+		if (byteIndex < 0 || byteIndex > bytes.Length || (byteIndex == bytes.Length && chars.Length != 0))
 		{
 			throw new ArgumentOutOfRangeException(ResourceStrings.GetString(-1864745282), byteIndex, StringFormatter.FormatRange(0, bytes.Length - 1));
 		}

@@ -5,15 +5,15 @@ internal static class FlagExtensions2
         return ((gap & BarcodeFlags.Symbolic) != 0);
     }
     /// <summary>
-    /// Only ORs a flag in. Neither branch clears the opposite flag, so both can end up set.
+    /// Sets one of the two flags and clears the other, so both never end up set.
     /// </summary>
     public static BarcodeFlags WithSymbolic(this BarcodeFlags gap, bool value)
     {
         if (!value)
         {
-            return (gap | BarcodeFlags.Nonsymbolic);
+            return ((gap & ~BarcodeFlags.Symbolic) | BarcodeFlags.Nonsymbolic);
         }
-        return (gap | BarcodeFlags.Symbolic
+        return ((gap & ~BarcodeFlags.Nonsymbolic) | BarcodeFlags.Symbolic
         );
     }
     public static bool HasAllFlags(this BarcodeFlags gap, BarcodeFlags value)

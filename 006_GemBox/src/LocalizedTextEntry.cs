@@ -136,7 +136,14 @@ internal sealed class LocalizedTextEntry : CurveSetBase, IEquatable<LocalizedTex
 			third >= 'A' && third <= 'Z' &&
 			fourth >= 'A' && fourth <= 'Z')
 		{
-			return new CultureInfo(new string(new char[] { (char)first, (char)second, '-', (char)third, (char)fourth }));
+			try
+			{
+				return new CultureInfo(new string(new char[] { (char)first, (char)second, '-', (char)third, (char)fourth }));
+			}
+			catch (ArgumentException)
+			{
+				// Letters that form no known culture are treated like no culture.
+			}
 		}
 
 		return null;

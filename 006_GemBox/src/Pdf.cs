@@ -261,7 +261,7 @@ internal sealed partial class CrossReferenceParser : StatefulBase
 			int count = segment.waz - segment.way;
 			if (decoder.TryDecodeBlock(FileAccessMode.Read, currentKey, buffer, offset, count, null, GetReaderOptions().allowReuse, out var decoded, out var decodedIndex, out var decodedLength))
 			{
-				if (decoded != buffer)
+				if (decoded != buffer || decodedIndex != offset || decodedLength != count)
 				{
 					return bxfb(segment, decoded, decodedIndex, decodedLength);
 				}

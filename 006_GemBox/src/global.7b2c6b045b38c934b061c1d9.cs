@@ -93,9 +93,9 @@ internal sealed class PreviewRenderer : SeedingBase
                 {
                     int cellX = gridX + row * stepY + column * stepX;
                     int cellY = gridY + row * stepX - column * stepY;
-                    if (cellX + tileWidth >> 8 <= 0L || cellX >> 8 >= seedA || cellY + tileHeight >> 8 <= 0L || cellY >> 8 >= seedB)
+                    if ((cellX >> 8) + tileWidth <= 0L || cellX >> 8 >= seedA || (cellY >> 8) + tileHeight <= 0L || cellY >> 8 >= seedB)
                     {
-                        skipMap.SetPixel(row, column, 1L);
+                        skipMap.SetPixel(column, row, 1L);
                     }
                 }
             }
@@ -134,7 +134,7 @@ internal sealed class PreviewRenderer : SeedingBase
             int y = gridY + m * stepX;
             for (int n = 0; n < gridWidth; n++)
             {
-                if (!skipEnabled || skipMap.GetPixel(m, n) != 1)
+                if (!skipEnabled || skipMap.GetPixel(n, m) != 1)
                 {
                     int grayValue = grayValues[index];
                     if (grayValue < 0 || grayValue >= tileSet.GetTileCount())
