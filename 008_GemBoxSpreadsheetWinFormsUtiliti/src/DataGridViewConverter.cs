@@ -440,7 +440,8 @@ namespace GemBox.Spreadsheet.WinFormsUtilities
 				var rowIndex = fromCell.Row.Index - cellRange.FirstRowIndex - (columnHeaders ? 1 : 0);
 				var columnIndex = fromCell.Column.Index - cellRange.FirstColumnIndex;
 				// The image cell replaces the text cell that AddRows created at that position.
-				dataGridView[columnIndex, rowIndex] = imageCell;
+				if (rowIndex >= 0)
+					dataGridView[columnIndex, rowIndex] = imageCell;
 			}
 		}
 
