@@ -649,11 +649,12 @@ internal sealed partial class PdfItemList : EnumerableView<OutlineItem>
     {
         if (IsNested())
         {
-            SetCountValue(GetCountValue() + (delta * (GetCountValue() >= 0 ? 1 : -1)));
+            bool isOpen = GetCountValue() >= 0;
+            SetCountValue(GetCountValue() + (delta * (isOpen ? 1 : -1)));
 
-            // The change is passed up to the owning item's list only while the stored count is
-            // positive.
-            if (GetCountValue() > 0)
+            // The change is passed up to the owning item's list only while the stored count was
+            // not negative before the change (the item is open).
+            if (isOpen)
                 ArrayObject?.Parent?.AdjustCount(delta);
         }
         else

@@ -647,7 +647,7 @@ internal sealed class CrossReferenceParser : RegionMapper
                 StreamAccess.Read, currentObjectId, data, originalOffset,
                 originalCount, null, GetOptions().IsLenient, out byte[] updatedData, out int updatedOffset, out int updatedCount))
             {
-                if (updatedData != data)
+                if (updatedData != data || updatedOffset != originalOffset || updatedCount != originalCount)
                 {
                     return ReplaceSlice(slice, updatedData, updatedOffset, updatedCount);
                 }

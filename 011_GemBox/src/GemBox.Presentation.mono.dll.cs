@@ -372,6 +372,8 @@ internal sealed class DrawingContextCache : DrawingContextBase, System.IDisposab
 		else {
 			System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(data.uhq());
 			record = CreateBitmapRecord(ExporterRegistry.butg.ReadDocument(memoryStream), memoryStream, rect, transform);
+			if (record == null)
+				return;
 			bitmapRecords.Add((data, transform), record);
 		}
 		records.Add((EmfRecord)record);

@@ -37,19 +37,19 @@ internal sealed partial class HangulComposer : FeatureShaper {
                     // Only glyphs with format code 0 are handed on. Others still change the state
                     // but get no action.
                     if (glyph.GetFormatCode() == 0) {
-                        index = ProcessLeadingJamo(run, glyph, index);
+                        index = ProcessLeadingJamo(run, glyph, index + start) - start;
                     }
                     break;
                 case 2:
                     // May return an earlier index after merging, and the loop then continues right
                     // after the merged glyph.
-                    index = ComposeSyllable(run, glyph, index, category);
+                    index = ComposeSyllable(run, glyph, index + start, category) - start;
                     break;
                 case 4:
-                    PlaceToneMark(run, glyph, index);
+                    PlaceToneMark(run, glyph, index + start);
                     break;
                 case 5:
-                    index = ProcessSyllable(run, glyph, index);
+                    index = ProcessSyllable(run, glyph, index + start) - start;
                     break;
                 }
             }
@@ -63,22 +63,22 @@ internal sealed partial class HangulComposer : FeatureShaper {
             }
             switch (GetCategory(glyphs[index + start].GetStatus())) {
             case 1:
-                glyphs.ReplaceAt(index, LeadingJamoFeature);
+                glyphs.ReplaceAt(index + start, LeadingJamoFeature);
                 break;
             case 2:
-                glyphs.ReplaceAt(index, VowelJamoFeature);
+                glyphs.ReplaceAt(index + start, VowelJamoFeature);
                 break;
             case 3:
-                glyphs.ReplaceAt(index, TrailingJamoFeature);
+                glyphs.ReplaceAt(index + start, TrailingJamoFeature);
                 break;
             case 4:
-                glyphs.ReplaceAt(index, LeadingJamoFeature);
-                glyphs.ReplaceAt(index, VowelJamoFeature);
+                glyphs.ReplaceAt(index + start, LeadingJamoFeature);
+                glyphs.ReplaceAt(index + start, VowelJamoFeature);
                 break;
             case 5:
-                glyphs.ReplaceAt(index, LeadingJamoFeature);
-                glyphs.ReplaceAt(index, VowelJamoFeature);
-                glyphs.ReplaceAt(index, TrailingJamoFeature);
+                glyphs.ReplaceAt(index + start, LeadingJamoFeature);
+                glyphs.ReplaceAt(index + start, VowelJamoFeature);
+                glyphs.ReplaceAt(index + start, TrailingJamoFeature);
                 break;
             }
         }

@@ -520,19 +520,24 @@ internal static class ImageEncoder {
 				bytesLeftToWrite = iccProfile.Length;
 				iccProfileIdentifier = StringTable.bvwc(-1061106562);
 				iccProfileOffset = 0;
+				int iccChunkCount = (bytesLeftToWrite + 65535 - iccProfileIdentifier.Length - 4 - 1) / (65535 - iccProfileIdentifier.Length - 4);
+				int iccChunkNumber = 0;
 				while (bytesLeftToWrite > 0) {
 					outputStream.WriteByte((byte)0xFF);
 					outputStream.WriteByte((byte)0xE2); // APP2 segment.
 
 					// Each APP2 chunk is capped so the 16-bit length field, which counts itself (2
-					// bytes) plus the identifier and payload, never exceeds 65535; a profile
-					// larger than one chunk is split across several consecutive APP2 segments.
-					bytesToWrite = Math.Min(bytesLeftToWrite, 65535 - iccProfileIdentifier.Length - 2);
+					// bytes) plus the identifier, the chunk number and count bytes and payload,
+					// never exceeds 65535; a profile larger than one chunk is split across
+					// several consecutive APP2 segments.
+					bytesToWrite = Math.Min(bytesLeftToWrite, 65535 - iccProfileIdentifier.Length - 4);
 
 					// 2 number of bytes for profile length.
-					BinaryIO.biii(outputStream, (ushort)(2 + iccProfileIdentifier.Length + bytesToWrite));
+					BinaryIO.biii(outputStream, (ushort)(2 + iccProfileIdentifier.Length + 2 + bytesToWrite));
 
 					BinaryIO.bijd(outputStream, iccProfileIdentifier);
+					outputStream.WriteByte((byte)++iccChunkNumber);
+					outputStream.WriteByte((byte)iccChunkCount);
 					outputStream.Write(iccProfile, iccProfileOffset, bytesToWrite);
 
 					iccProfileOffset += bytesToWrite;

@@ -217,7 +217,8 @@ internal sealed partial class PdfStreamObject : PendingOperation2
 
             var first = this.entries[0];
             if (first.GetOffset() != 0L)
-                this.entries[0] = new XrefEntry(first.GetObjectNumber(), 0L);
+                for (int i = 0; i < this.entries.Length; i++)
+                    this.entries[i] = new XrefEntry(this.entries[i].GetObjectNumber(), this.entries[i].GetOffset() - first.GetOffset());
 
             for (int i = 0; i < this.entries.Length; i++)
                 WriteEntry(this.entries[i], writer);

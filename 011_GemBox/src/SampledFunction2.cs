@@ -398,7 +398,7 @@ internal sealed partial class SampledFunction2 : Colorant
 
         // At the high end there is no second sample ahead, so the same reflection gives a phantom
         // point. For example, with value=10 and valueNext=14 the phantom valueN is 18.
-        if (tValueWrap.Index < tValueWrap.Domain.GetToMax() - tValueWrap.Domain.GetToMin() - 1)
+        if (tValueWrap.Index < tValueWrap.Domain.GetToMax() - 1)
             valueN = samples[indexNext + tValueWrap.Stride + offset];
         else
             valueN = 2 * valueNext - value;
@@ -429,7 +429,7 @@ internal sealed partial class SampledFunction2 : Colorant
 
         double valueN;
 
-        if (tValueWrapT.Index < tValueWrapT.Domain.GetToMax() - tValueWrapT.Domain.GetToMin() - 1)
+        if (tValueWrapT.Index < tValueWrapT.Domain.GetToMax() - 1)
             valueN = InterpolateCubic1D(samples, tValueWrapU, indexNext + tValueWrapT.Stride, offset);
         else
             valueN = 2 * valueNext - value;
@@ -460,7 +460,7 @@ internal sealed partial class SampledFunction2 : Colorant
 
         double valueN;
 
-        if (tValueWrapR.Index < tValueWrapR.Domain.GetToMax() - tValueWrapR.Domain.GetToMin() - 1)
+        if (tValueWrapR.Index < tValueWrapR.Domain.GetToMax() - 1)
             valueN = InterpolateCubic2D(samples, tValueWrapU, tValueWrapV, indexNext + tValueWrapR.Stride, offset);
         else
             valueN = 2 * valueNext - value;
@@ -602,10 +602,10 @@ internal sealed partial class SampledFunction2 : Colorant
             // domain mapping into grid coordinates, then RangeX. The whole part of the result
             // picks the cell and the remainder is the fraction.
             double x0 = RangeX.klm(DomainX.Map(bigz.klm(input[0])));
-            int i = SampledFunction2.GetCellIndex(x0, DomainX), i0 = i * bihr.Length;
+            int i = SampledFunction2.GetCellIndex(x0, DomainX), i0 = i;
 
             double x1 = RangeY.klm(DomainY.Map(biha.klm(input[1])));
-            int j = SampledFunction2.GetCellIndex(x1, DomainY), j0 = j * bihr.Length;
+            int j = SampledFunction2.GetCellIndex(x1, DomainY), j0 = j;
 
             // Offset of the cell's lowest corner in the flat sample table, found by adding each
             // axis index times that axis's stride.
@@ -780,7 +780,7 @@ internal sealed partial class SampledFunction2 : Colorant
             else
                 valueP = 2 * value - valueNext;
 
-            if (indices[dimension] < domain.GetToMax() - domain.GetToMin() - 1)
+            if (indices[dimension] < domain.GetToMax() - 1)
                 valueN = Evaluate(fractions, indices, strides, index2 + indexOffset, dimension, component);
             else
                 valueN = 2 * valueNext - value;
@@ -950,13 +950,13 @@ internal sealed partial class SampledFunction2 : Colorant
                 return true;
 
             double x0 = RangeX.klm(DomainX.Map(bihh.klm(input[0])));
-            int i = SampledFunction2.GetCellIndex(x0, DomainX), i0 = i * bihr.Length;
+            int i = SampledFunction2.GetCellIndex(x0, DomainX), i0 = i;
 
             double x1 = RangeY.klm(DomainY.Map(bihi.klm(input[1])));
-            int j = SampledFunction2.GetCellIndex(x1, DomainY), j0 = j * bihr.Length;
+            int j = SampledFunction2.GetCellIndex(x1, DomainY), j0 = j;
 
             double x2 = RangeZ.klm(DomainZ.Map(bihj.klm(input[2])));
-            int k = SampledFunction2.GetCellIndex(x2, DomainZ), k0 = k * bihr.Length;
+            int k = SampledFunction2.GetCellIndex(x2, DomainZ), k0 = k;
 
             // Corner offset for the 3D cell, found by adding each axis index times its stride, as
             // in the 2D form.

@@ -788,10 +788,10 @@ internal abstract class ContentWriterBase2 : System.IDisposable
                                     continue;
                                 default:
                                     int b3 = b2 & 7;
-                                    if (b3 > 0)
+                                    if (b2 > 7)
                                     {
                                         int b4 = b2 >> 3, b5 = b4 & 7;
-                                        if (b5 > 0)
+                                        if (b4 > 0)
                                         {
                                             int b6 = b4 >> 3, b7 = b6 & 7;
                                             if (b7 > 0)
@@ -834,7 +834,7 @@ internal abstract class ContentWriterBase2 : System.IDisposable
                                             WriteByte(48);
                                         }
 
-                                        WriteByte(48);
+                                        WriteByte(((byte)(b3 + 48)));
                                     }
 
                                     break;
