@@ -101,7 +101,14 @@ namespace GemBox.Imaging
 
             if ('a' <= b && b <= 'z' && 'a' <= b2 && b2 <= 'z' && 'A' <= b3 && b3 <= 'Z' && 'A' <= b4 && b4 <= 'Z')
             {
-                return new($"{(char)b}{(char)b2}-{(char)b3}{(char)b4}");
+                try
+                {
+                    return new($"{(char)b}{(char)b2}-{(char)b3}{(char)b4}");
+                }
+                catch (ArgumentException)
+                {
+                    // Letters that form no known culture are treated like no culture.
+                }
             }
 
             return null;
