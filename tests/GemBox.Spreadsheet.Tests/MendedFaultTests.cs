@@ -1,5 +1,6 @@
 using System;
 using System.Buffers;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Numerics;
@@ -108,5 +109,52 @@ public class MendedFaultTests
         var cipher = (byte[])Call(New(aes), "AESEncrypt", plain, key);
         var package = new byte[8].Concat(cipher).ToArray();
         Assert.Equal(plain, Call(New(aes), "AESDecrypt", package, 8, cipher.Length, key));
+    }
+
+    // A name scoped to a removed sheet was written with a localSheetId past the last sheet.
+    [Fact]
+    public void NameOfARemovedSheetIsNotWritten()
+    {
+        GemBox.Spreadsheet.Tests.Free.Use();
+        var file = new GemBox.Spreadsheet.ExcelFile();
+        file.Worksheets.Add("Kept");
+        file.Worksheets.Add("Removed");
+        file.DefinedNames.AddDefinedName("Total", "Removed!$A$1+1", 1);
+        file.Worksheets.Remove(1);
+        var stream = new MemoryStream();
+        file.Save(stream, GemBox.Spreadsheet.SaveOptions.XlsxDefault);
+        stream.Position = 0;
+        Assert.Equal(0, GemBox.Spreadsheet.ExcelFile.Load(stream, GemBox.Spreadsheet.LoadOptions.XlsxDefault).DefinedNames.Count);
+    }
+
+    // A second dynamic array formula added a duplicate XLDAPR entry and pointed at the first one's block.
+    [Fact]
+    public void DynamicArrayFormulaPointsAtItsOwnBlock()
+    {
+        var metadata = New(TypeOf("GemBox.Spreadsheet.OpenXml.Metadata.Metadata"));
+        int first = (int)Call(metadata, "GetOrAddDynamicArrayFormula");
+        Set(Call(metadata, "GetDynamicArrayProperties", first + 1), "Dynamic", false);
+        int second = (int)Call(metadata, "GetOrAddDynamicArrayFormula");
+        Assert.Equal(first + 1, second);
+        Assert.True((bool)Get(Call(metadata, "GetDynamicArrayProperties", second + 1), "Dynamic"));
+        Assert.Single((IEnumerable)Get(metadata, "FutureMetadata"));
+    }
+
+    private sealed class ChunkedFileStream : FileStream
+    {
+        public ChunkedFileStream(string path) : base(path, FileMode.Open, FileAccess.Read) { }
+        public override int Read(byte[] array, int offset, int count) => base.Read(array, offset, Math.Min(count, 7));
+    }
+
+    // A stream that hands out its data in chunks came back with only the first chunk, the rest zeros.
+    [Fact]
+    public void ToArrayReadsAChunkedStreamWhole()
+    {
+        var path = Path.GetTempFileName();
+        var data = Enumerable.Range(1, 20).Select(i => (byte)i).ToArray();
+        File.WriteAllBytes(path, data);
+        using (var stream = new ChunkedFileStream(path))
+            Assert.Equal(data, Call(TypeOf("GemBox.StreamHelper"), "ToArray", stream));
+        File.Delete(path);
     }
 }
