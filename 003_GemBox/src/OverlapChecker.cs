@@ -61,11 +61,11 @@ internal sealed class OverlapChecker
 		{
 			return false;
 		}
-		// Also false when the first range starts at or before the second in both axes and reaches
-		// its start corner, so such an arrangement is not reported as an overlap.
+		// Also true when the first range starts at or before the second in both axes and reaches
+		// its start corner, so such an arrangement is reported as an overlap.
 		if (cr1.Second() <= cr2.Second() && cr1.Third() <= cr2.Third() && cr1.Fourth() >= cr2.Second() && cr1.Fifth() >= cr2.Third())
 		{
-			return false;
+			return true;
 		}
 		return true;
 	}
