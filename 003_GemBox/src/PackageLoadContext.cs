@@ -336,9 +336,9 @@ using GemBox.Spreadsheet.PivotTables;
                 // each is joined to the same leading text before the format lookup; when neither
                 // prefix matches, the lookup gets null and the file extension decides.
                 var excelPictureFormat = ExcelPicture.crsk(
-                    fileMetadata.StartsWith(StringTable.GetLabel(-535065364), StringComparison.OrdinalIgnoreCase) ?
+                    fileMetadata?.StartsWith(StringTable.GetLabel(-535065364), StringComparison.OrdinalIgnoreCase) == true ?
                         StringTable.GetLabel(-535607933) + fileMetadata.Substring(8) :
-                        fileMetadata.StartsWith(StringTable.GetLabel(-535792173), StringComparison.OrdinalIgnoreCase) ?
+                        fileMetadata?.StartsWith(StringTable.GetLabel(-535792173), StringComparison.OrdinalIgnoreCase) == true ?
                             StringTable.GetLabel(-535607933) + fileMetadata.Substring(6) :
                             null);
                 if (excelPictureFormat != null)
