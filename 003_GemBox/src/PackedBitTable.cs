@@ -113,8 +113,8 @@ internal sealed class PackedBitTable : Table3 {
 
 	private int type_from_hdr(int a) {
 		int size = GetBitWidth(a);
-		// Division binds before addition and the comparison comes last, so any nonzero width gives
-		// 1 and width 0 gives 0, the failing case.
-		return size / 8 + size % 8 > 0 ? 1 : 0;
+		// Rounds the width up to whole bytes, so widths 1 to 8 give 1, 9 to 16 give 2 and width 0
+		// gives 0, the failing case.
+		return size / 8 + (size % 8 > 0 ? 1 : 0);
 	}
 }
