@@ -36,7 +36,7 @@ internal sealed class ParentLayout : TextLayoutBase {
         // With no host size, the plot area minus padding and the title block is used; if that is
         // still empty, the size becomes unbounded.
         if (available.IsEmpty()) {
-            ChartModel2 chart = ResolveHost().GetElement() as ChartModel2 ?? fallbackContext.GetElement() as ChartModel2;
+            ChartModel2 chart = ResolveHost().GetElement() as ChartModel2 ?? fallbackContext?.GetElement() as ChartModel2;
             if (chart != null) {
                 // These reads are kept for their side effect before the plot bounds are queried.
                 _ = chart.ChartArea;
