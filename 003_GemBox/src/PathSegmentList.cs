@@ -105,7 +105,7 @@ internal sealed partial class PathSegmentList : IEnumerable<SizeValue>, IEnumera
 		}
 		// A null mode skips the copy, leaving whatever custom data the holder already has as the
 		// base for the edit.
-		if (mode.HasValue)
+		if (mode.HasValue && mode.Value != DashType.Custom)
 		{
 			((IDataSeries<DashList<SizeValue>>)this.holder).SetData(new DashList<SizeValue>((IEnumerable<SizeValue>)presets[(int)mode.Value]));
 		}
