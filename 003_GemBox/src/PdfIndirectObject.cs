@@ -139,7 +139,7 @@ internal sealed class PdfIndirectObject : ICollectionItem
             DetachStream(true);
             // Before the cross-reference is dropped, its generation is copied into the cache so
             // GetGeneration still returns it afterwards.
-            if (!HasCachedGeneration() && !CrossReference.brnx())
+            if (!HasCachedGeneration() && CrossReference is not null && !CrossReference.brnx())
             {
                 var w = CrossReference.broa();
                 if (w >= 0 && CrossReference.degh.cyzz()[w] is PdfCrossReferenceEntry b)
