@@ -1082,7 +1082,7 @@ internal sealed partial class PictureSorter : ResourceHolder
 		xmlWriter.WriteAttributeString(borderStyleAttributeName, border_style + FormatColor(border.LineColor));
 		// A double line also writes the widths of its inner and outer lines, from 4 and 9 times
 		// the base width.
-		if (border.LineStyle == LineStyle.DoubleLine)
+		if (border.LineStyle == LineStyle.DoubleLine && borderColorAttributeName != borderStyleAttributeName)
 			xmlWriter.WriteAttributeString(borderColorAttributeName,
 				string.Format(CultureInfo.InvariantCulture, StringTable.GetLabel(-535092598), this.FormatBorderWidth(4),
 					this.FormatBorderWidth(9)));
