@@ -6,6 +6,9 @@ internal abstract class PinnableMemory<T> : System.Buffers.MemoryManager<T> wher
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private System.Runtime.InteropServices.GCHandle handle;
 
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    private int pinCount;
+
     protected abstract object GetPinnedObject();
 
     protected PinnableMemory()
@@ -14,12 +17,13 @@ internal abstract class PinnableMemory<T> : System.Buffers.MemoryManager<T> wher
 
     public override unsafe System.Buffers.MemoryHandle Pin(int elementIndex = 0)
     {
-        // Pins only once; repeated Pin calls share the handle, and the first Unpin frees it for
-        // all.
+        // Pins only once; repeated Pin calls share the handle, and the last matching Unpin frees
+        // it.
         if (!handle.IsAllocated)
         {
             handle = System.Runtime.InteropServices.GCHandle.Alloc(GetPinnedObject(), System.Runtime.InteropServices.GCHandleType.Pinned);
         }
+        pinCount++;
         void* pointer = System.Runtime.CompilerServices.Unsafe.Add<T>(handle.AddrOfPinnedObject().ToPointer(), elementIndex);
         System.Buffers.IPinnable pinnable = this;
         // The returned MemoryHandle holds no GCHandle of its own; disposing it calls back into
@@ -29,7 +33,10 @@ internal abstract class PinnableMemory<T> : System.Buffers.MemoryManager<T> wher
 
     public override void Unpin()
     {
-        if (handle.IsAllocated)
+        if (handle.IsAllocated && --pinCount <= 0)
+        {
+            pinCount = 0;
             handle.Free();
+        }
     }
 }
