@@ -131,6 +131,10 @@ internal abstract class PlotRendererBase : StrokeBuilderBase
         // span's outline.
         foreach (SolverContext series in model.PlotSeries)
         {
+            if (series.PlotAreaCoveringSpans == null)
+            {
+                continue;
+            }
             foreach (DataPoint3 point in series.PlotAreaCoveringSpans)
             {
                 context.DrawRectangle(point.Fill, default(Pen), point.Bounds);
@@ -138,6 +142,10 @@ internal abstract class PlotRendererBase : StrokeBuilderBase
         }
         foreach (SolverContext series2 in model.PlotSeries)
         {
+            if (series2.PlotAreaCoveringSpans == null)
+            {
+                continue;
+            }
             foreach (DataPoint3 point2 in series2.PlotAreaCoveringSpans)
             {
                 if (point2.BorderPen.GetWidth() > 0.0 && !point2.BorderPen.IsInvisible())
