@@ -79,6 +79,14 @@ internal class ProcessingMatrix
 				obj.cells[j][k] = cells[j][k];
 			}
 		}
+		if (rowValues != null)
+		{
+			obj.rowValues = new object[columnCount];
+			for (int m = 0; m < columnCount; m++)
+			{
+				obj.rowValues[m] = rowValues[m];
+			}
+		}
 		if (columnValues != null)
 		{
 			obj.columnValues = new object[rowCount];
