@@ -2,11 +2,16 @@ using System;
 
 internal sealed class RandomFunction : FunctionBase
 {
+	private static readonly Random SharedRandom = new Random();
+
 	/// <summary>
-	/// A new generator on each call, so every evaluation gives a fresh value in [0, 1).
+	/// A single shared generator, so every evaluation gives a fresh value in [0, 1).
 	/// </summary>
 	public override Expression ComputeNow(int targetRow, int targetCol)
 	{
-		return new NumberValue(new Random().NextDouble());
+		lock (SharedRandom)
+		{
+			return new NumberValue(SharedRandom.NextDouble());
+		}
 	}
 }
