@@ -112,6 +112,12 @@ internal class ReferenceParser : CalculationOptions2
 
   private static ExcelCell ParseA1Cell(string text, ExcelWorksheet worksheet, bool isFirst, out bool rowAbsolute, out bool columnAbsolute, out bool rowMissing, out bool columnMissing)
   { string name = StripDollarSigns(text, out rowAbsolute, out columnAbsolute);
+    if (string.IsNullOrEmpty(name))
+    { rowMissing = false;
+      columnMissing = false;
+      return null;
+    }
+
     // Missing parts of the first corner default to row 1 or column A, and missing parts of the
     // last corner default to the sheet maximum. So "A:B" on its own covers whole columns, and
     // "2:3" covers whole rows.
@@ -380,7 +386,7 @@ internal class ReferenceParser : CalculationOptions2
 
     // With ',', the first item must be a special item such as "#Data". After it comes one column,
     // or a column range joined by ':'.
-    if (firstMarker != '#' || !TryParseColumnSpecifier(reference, ref bracketIndex, table, out CellRange firstColumn))
+    if (firstMarker != '#' || range == null || !TryParseColumnSpecifier(reference, ref bracketIndex, table, out CellRange firstColumn))
     { return null;
     }
 
