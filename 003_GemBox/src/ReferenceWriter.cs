@@ -97,9 +97,9 @@ internal class ReferenceWriter : IFormulaWriter
     {
         if (reference.IsForeign())
         {
-            // FindFileUri returns null when the target is in neither map, and text.Length would
-            // then throw.
-            string text = FindFileUri(reference.File, reference.Owner());
+            // FindFileUri returns null when the target is in neither map; an empty path is used
+            // then, so the brackets still mark the reference as one to another workbook.
+            string text = FindFileUri(reference.File, reference.Owner()) ?? string.Empty;
             string fileName = System.IO.Path.GetFileName(text);
             return text.Substring(0, text.Length - fileName.Length) + StringTable.GetLabel(-535625516) + fileName + StringTable.GetLabel(-535623915);
         }
