@@ -66,9 +66,9 @@ internal sealed class RenderState : IDisposable
 
     public void Dispose()
     {
-        // The buffer field is never assigned here. If it is still null, this call throws before
-        // the stream and images are disposed.
-        this.GetBuffer().Dispose();
+        // The buffer field is never assigned here. If it is still null, it is skipped and
+        // the stream and images are still disposed.
+        this.GetBuffer()?.Dispose();
         this.GetStream()?.GetBuffer()?.Dispose();
         if (this.GetImages() != null)
         {
