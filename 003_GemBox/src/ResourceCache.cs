@@ -423,7 +423,15 @@ internal sealed class ResourceCache : EncodingBase
 
         private protected override bool ContainsItem(T item)
         {
-            return this.items.Contains(item);
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                if (EqualityComparer<T>.Default.Equals(this.GetItem(i), item))
+                {
+                    return true;
+                }
+            }
+
+            return false;
         }
 
 
