@@ -79,9 +79,9 @@ internal sealed class RichValueCollector
             ExcelCell cell;
             int cellValueIndex;
             StringHelper.cuzm(kvp, out cell, out cellValueIndex);
-            // Each cell index shifts down by the number of used indexes below it; with used {1,
-            // 4}, index 5 becomes 3.
-            this.GetCellIndexMap()[cell] = cellValueIndex - this.GetUsedIndexes().Count(usedIndex => usedIndex < cellValueIndex);
+            // Each cell index shifts down by the number of unused indexes below it; with used {1,
+            // 4}, index 5 becomes 2.
+            this.GetCellIndexMap()[cell] = this.GetUsedIndexes().Count(usedIndex => usedIndex < cellValueIndex);
         }
     }
 }
