@@ -53,12 +53,12 @@ internal sealed class RoundFormatFunction : IFunctionArgs, CalcFunctionBase, IFu
             if (digits < 0)
             {
                 value /= (decimal)Math.Pow(10.0, (double)-digits);
-                // Math.Round on decimal uses banker's rounding, so 12.5 becomes 12.
-                value = Math.Round(value, 0);
+                // Midpoints round away from zero, so 12.5 becomes 13.
+                value = Math.Round(value, 0, MidpointRounding.AwayFromZero);
                 value *= (decimal)Math.Pow(10.0, (double)-digits);
             }
             else
-                value = Math.Round(value, digits);
+                value = Math.Round(value, digits, MidpointRounding.AwayFromZero);
             // The format string gains the digit count only when digits is positive; the no-commas
             // branch formats with the current culture, the other with the invariant culture.
             return new StringPtg(noCommas.HasValue && noCommas.Value ? value.ToString(digits > 0 ? StringTable.GetLabel(-535600478) + digits : StringTable.GetLabel(-535703713)) : value.ToString(digits > 0 ? StringTable.GetLabel(-535600406) + digits : StringTable.GetLabel(-535693347), CultureInfo.InvariantCulture));
