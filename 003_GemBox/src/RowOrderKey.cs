@@ -64,8 +64,12 @@ internal struct RowOrderKey
 		{
 			return 1;
 		}
-		// Equal secondary keys give 1, so this method never returns 0.
-		if (lhs.GetSecondaryKey() >= rhs.GetSecondaryKey())
+		// Equal secondary keys give 0.
+		if (lhs.GetSecondaryKey() == rhs.GetSecondaryKey())
+		{
+			return 0;
+		}
+		if (lhs.GetSecondaryKey() > rhs.GetSecondaryKey())
 		{
 			return 1;
 		}
