@@ -107,6 +107,10 @@ internal sealed class RuleParser : ProcessingMatrix {
 
                 // Numbers are taken in fixed order: start level, start column, network, end level,
                 // end column.
+                if (startingMatchX && !int.TryParse(term, out value) && GetParameterIndex(term) != -1)
+                {
+                    startingMatchX = false;
+                }
                 if (startingMatchX)
                 {
                     try
