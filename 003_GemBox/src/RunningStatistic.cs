@@ -75,7 +75,11 @@ internal sealed class RunningStatistic : INodeLink
         double delta = (this.mean - statistic.mean);
         uint total = (this.count + statistic.count);
 
-        // If both sides are empty, total is zero and the mean becomes NaN.
+        // If both sides are empty, total is zero and there is nothing to merge.
+        if (total == 0)
+        {
+            return;
+        }
         this.mean = ((this.mean * this.count) + (statistic.mean * statistic.count)) / total;
         this.sumOfSquares += (statistic.sumOfSquares + (((delta * delta) * this.count) * statistic.count) / total);
         // The count is updated last because the lines above still need the old counts.
