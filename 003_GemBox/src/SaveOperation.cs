@@ -156,12 +156,13 @@ internal abstract class SaveOperation : StepRunner {
 		var book = file.agkg().defs;
 		
 		file.agle(null, null);
-		// This cast assumes Writer was created through the encrypting path in CreateWriter. Only
-		// call it when the same flag was set.
-		var util = (EncryptedWriter) Writer;
+		// Writer is only an encrypting writer when CreateWriter took the encrypting path and the
+		// provider returned one; otherwise there are no encrypted contents to complete.
+		var util = Writer as EncryptedWriter;
 
-		using (var contents = util.bvnw(GetContext().aoen().qsy()))
-			util.bvny(version.__n8c1508d6c2e89b50e1ec8088(contents));
+		if (util != null)
+			using (var contents = util.bvnw(GetContext().aoen().qsy()))
+				util.bvny(version.__n8c1508d6c2e89b50e1ec8088(contents));
 
 		book?.bekt(null);
 	}
