@@ -83,7 +83,7 @@ internal sealed class SegmentedMemoryList<T0> : amw<T0>, System.Collections.Gene
 		}
 		public override System.Buffers.MemoryHandle Pin(int elementIndex = 0) {
 			owner.EnsureNotReleased();
-			return owner.source[index].Pin();
+			return owner.source[index].Slice(elementIndex).Pin();
 		}
 		public override void Unpin() {
 			// Pin returns its handle from the tile, so there is no unpin bookkeeping here and this
