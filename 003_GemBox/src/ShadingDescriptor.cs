@@ -75,10 +75,10 @@ internal class ShadingDescriptor
 	protected void SetFunction(ShadingFunctionKind value)
 	{
 		function = value;
-		// A function kind allowing just one component count fixes the count; KeyBits is the value
-		// passed, which SetColorComponents then checks against ValidLengths.
+		// A function kind allowing just one component count fixes the count; that single valid
+		// length is the value passed to SetColorComponents.
 		if (function.ValidLengths.Length == 1)
-			SetColorComponents(function.KeyBits);
+			SetColorComponents(function.ValidLengths[0]);
 	}
 
 	public ShadingColorSpace GetColorSpace()
