@@ -327,7 +327,8 @@ internal sealed class SheetXmlWriter2 : ImagePartWriter
 				if (row.adda()[j] == null)
 					continue;
 
-				lastColumnIndex = j;
+				if (j > lastColumnIndex)
+					lastColumnIndex = j;
 
 				if (firstColumnIndex < 0 || j < firstColumnIndex)
 					firstColumnIndex = j;
