@@ -37,8 +37,9 @@ internal sealed class SignedShortArrayValue : RationalBase<short>
 			if (val >= short.MinValue && val <= short.MaxValue)
 			{
 				this.SetArray(new short[1] { (short)val });
+				return true;
 			}
-			return true;
+			return false;
 		}
 		return false;
 	}
