@@ -576,9 +576,9 @@ internal static class SpreadsheetConverter
         // Offsets are in EMU and are converted to points, for example 12700 EMU becomes 1 pt.
         long offsetRow = anchorCell.coei();
 
-        return new AnchorOffset(row, LengthUnitConverter.Convert(offsetColumn, LengthUnit.Emu, LengthUnit.Point),
+        return new AnchorOffset(row, LengthUnitConverter.Convert(offsetRow, LengthUnit.Emu, LengthUnit.Point),
             column,
-            LengthUnitConverter.Convert(offsetRow, LengthUnit.Emu, LengthUnit.Point));
+            LengthUnitConverter.Convert(offsetColumn, LengthUnit.Emu, LengthUnit.Point));
     }
 
     public static HyperlinkTarget CreateHyperlink(SpreadsheetHyperlink hyperlink, DocumentElement actionHandler)
