@@ -477,6 +477,10 @@ internal static class StatisticalFunctions
 
 	private static object Small(IList<double> values, int k)
 	{
+		if (k < 1 || k > values.Count)
+		{
+			throw new SpreadsheetCalculationException(SpreadsheetCalculationError.Number, StringTable.GetLabel(-535527985));
+		}
 		return values.OrderBy(value => value).ToList()[k - 1];
 	}
 
