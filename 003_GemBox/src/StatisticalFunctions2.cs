@@ -637,15 +637,21 @@ internal static class StatisticalFunctions2
 
     /// <summary>
     /// Fifteen-term Maclaurin series for erf. The largest factorial used is 14!, about 8.7e10,
-    /// which exceeds int range, so the int product wraps.
+    /// which exceeds int range, so it is accumulated as a double.
     /// </summary>
     public static double ErrorFunction(double value)
     {
         double sum = 0.0;
+        double factorial = 1.0;
         for (int n = 0; n < 15; n++)
         {
+            if (n > 0)
+            {
+                factorial *= n;
+            }
+
             double numerator = Math.Pow(-1.0, n) * Math.Pow(value, 2.0 * n + 1.0);
-            int denominator = Factorial(n) * (2 * n + 1);
+            double denominator = factorial * (2 * n + 1);
 
             sum += numerator / denominator;
         }
