@@ -81,8 +81,8 @@ internal static partial class StreamExtensions {
     /// written.
     /// </summary>
     internal static void WritePaddedString(this Stream stream, string value, System.Text.Encoding encoding, int byteCount, int padding) {
-        int total = byteCount + padding;
-        var buffer = ArrayPool<byte>.Shared.Rent(total);
+        int total = Math.Max(0, byteCount + padding);
+        var buffer = ArrayPool<byte>.Shared.Rent(Math.Max(byteCount, total));
         encoding.GetBytes(value, 0, value.Length, buffer, 0);
         for (int index = byteCount; index < total; index++) buffer[index] = 0;
         stream.Write(buffer, 0, total);
