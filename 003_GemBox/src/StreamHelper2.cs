@@ -224,8 +224,12 @@ internal static class StreamHelper2 {
 	public static string ReadUtf8ToEnd(this System.IO.Stream stream) {
 		System.IO.MemoryStream memory = stream as System.IO.MemoryStream;
 		if (memory != null) {
-			// ToArray returns the whole contents regardless of Position.
-			return utf8.GetString(memory.ToArray());
+			// ToArray returns the whole contents regardless of Position, so decoding starts at
+			// Position and the stream is advanced past what was decoded.
+			byte[] all = memory.ToArray();
+			int start = (int)System.Math.Min(memory.Position, all.Length);
+			memory.Position += all.Length - start;
+			return utf8.GetString(all, start, all.Length - start);
 		}
 		// Capacity is preset from Length when the stream is seekable; only the written Count is
 		// decoded, not the whole buffer.
