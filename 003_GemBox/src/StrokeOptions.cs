@@ -136,7 +136,7 @@ internal sealed class StrokeOptions
 		}
 		if (GetEffect() != EmptyVector.Value)
 		{
-			stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "/BorderTranslation ({0:G17}, {1:G17})", GetEffect());
+			stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "/BorderTranslation ({0:G17})", GetEffect());
 		}
 		return StringBuilderPool.ToStringAndRelease(stringBuilder);
 	}
