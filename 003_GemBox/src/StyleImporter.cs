@@ -538,9 +538,9 @@ internal static class StyleImporter
 					if (!TryGetFontSize(node, out var value))
 						return null;
 
-					// An em width multiplies the font size value by the factor before the pixel
-					// thresholds are applied.
-					return GetLineStyleFromWidth(value*num);
+					// An em width converts the font size from twips to pixels and multiplies it by
+					// the factor before the pixel thresholds are applied.
+					return GetLineStyleFromWidth(LengthUnitConverter.Convert(value, LengthUnit.Twip, LengthUnit.Pixel)*num);
 				};
 		}
 
@@ -998,7 +998,7 @@ internal static class StyleImporter
 
 		text=StringBuilderPool.clfm(stringBuilder);
 		// One pair of surrounding double quotes is removed.
-		if (text[0] == '"' && text[text.Length-1] == '"' && text.Length>=2)
+		if (text.Length>=2 && text[0] == '"' && text[text.Length-1] == '"')
 			text=text.Substring(1, text.Length-2);
 
 		string special;
