@@ -158,7 +158,7 @@ internal static class SubsetSearch
 		/// </summary>
 		private static bool TrySplit(ContextBase[] items, int pagesCount, double maxLength, out IList<int[]> pages, out double newLength)
 		{
-			newLength = maxLength;
+			newLength = 0.0;
 			SubsetCursor cursor = new SubsetCursor(items, false);
 			double length = 0.0;
 			while (true)
@@ -172,7 +172,7 @@ internal static class SubsetSearch
 				// closed run becomes the next candidate maximum.
 				if (length + item.GetLength() >= maxLength)
 				{
-					if (length < newLength)
+					if (length > newLength)
 					{
 						newLength = length;
 					}
