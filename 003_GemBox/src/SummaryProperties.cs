@@ -116,9 +116,10 @@ internal sealed class SummaryProperties : IBrushTarget
     private void ReadTitle(Reader reader)
     {
         uint length = reader.ReadUInt32();
+        string? value = reader.cghh(length, Encoding.UTF8, 1);
         if (length > 40U)
             return;
-        this.SetTitle(reader.cghh(length, Encoding.UTF8, 1));
+        this.SetTitle(value);
     }
 
     private void ReadManagerOrCodePage(Reader reader)
@@ -133,7 +134,7 @@ internal sealed class SummaryProperties : IBrushTarget
                 this.SetCodePage(new CodePageId?((CodePageId) reader.ReadUInt32()));
                 break;
             default:
-                this.SetManager(reader.cghh(length, Encoding.Unicode, 1));
+                this.SetManager(reader.cghh(length, Encoding.Unicode, 2));
                 break;
         }
     }
