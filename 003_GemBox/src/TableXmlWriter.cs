@@ -115,7 +115,7 @@ internal sealed class TableXmlWriter : ImagePartWriter
 		writer.Attribute("ref", _table.Range.Name);
 		writer.Attribute("headerRowCount", (_table.HasHeaderRow ? 1 : 0).ToString(CultureInfo.InvariantCulture));
 		if (_table.HasTotalsRow)
-			writer.Attribute("totalsRowShown", "1");
+			writer.Attribute("totalsRowCount", "1");
 
 		foreach (var item in _tableInfo.UnknownAttributes)
 		{
