@@ -15,7 +15,7 @@ internal sealed class TempFileHelper {
         }
         // The random part is a non-negative 31-bit number; if that name already exists, the method
         // retries recursively.
-        string path = prefix + NextRandomNumber().ToString() + suffix;
+        string path = Path.Combine(tempDirectory, prefix + NextRandomNumber().ToString() + suffix);
         if (File.Exists(path)) {
             path = CreateTempFile(prefix, suffix).FullName;
         }
