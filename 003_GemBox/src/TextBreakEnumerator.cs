@@ -454,23 +454,43 @@ internal ref struct TextBreakEnumerator
 	/// </summary>
 	private int FindPriorNonWhitespace(int from)
 	{
+		var index = this.ToCharIndex(from);
 		if (from > 0)
 		{
-			var cls = CodePoint.benl(CodePoint.benu(this.value, from - 1, out int count));
+			var cls = CodePoint.benl(CodePoint.benu(this.value, index - 1, out int count));
 			if (cls == PageKind.MandatoryBreak || cls == PageKind.CarriageReturn || cls == PageKind.LineFeed)
-				from -= count;
+			{
+				from--;
+				index -= count;
+			}
 		}
 
 		while (from > 0)
 		{
-			var cls = CodePoint.benl(CodePoint.benu(this.value, from - 1, out int count));
+			var cls = CodePoint.benl(CodePoint.benu(this.value, index - 1, out int count));
 			if (cls != PageKind.Space)
 				break;
 
-			from -= count;
+			from--;
+			index -= count;
 		}
 
 		return from;
+	}
+
+	/// <summary>
+	/// Returns the char offset in the <see cref="value"/> of the given code point position.
+	/// </summary>
+	private int ToCharIndex(int position)
+	{
+		var index = 0;
+		for (var i = 0; i < position && index < this.value.Length; i++)
+		{
+			CodePoint.benu(this.value, index, out int count);
+			index += count;
+		}
+
+		return index;
 	}
 
 	#endregion Private methods
