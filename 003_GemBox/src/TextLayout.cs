@@ -89,12 +89,15 @@ internal abstract partial class TextLayout
 		}
 
 		// The final run reaches the end of the text and keeps the last direction found.
-		if (start != text.Length && current.HasValue)
+		if (start != text.Length)
 		{
 			string runText = text.Substring(start, text.Length - start);
-			bool isBreakChar = current.Value == BidiClass.ParagraphSeparator || current.Value == BidiClass.SegmentSeparator || current.Value == BidiClass.WhiteSpace;
+			bool isBreakChar = current.HasValue && (current.Value == BidiClass.ParagraphSeparator || current.Value == BidiClass.SegmentSeparator || current.Value == BidiClass.WhiteSpace);
 			CharsetDetector run = new CharsetDetector(runText, isBreakChar, null);
-			run.SetBidiClass(current.Value);
+			if (current.HasValue)
+			{
+				run.SetBidiClass(current.Value);
+			}
 			yield return run;
 		}
 	}
