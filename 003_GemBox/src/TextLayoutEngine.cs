@@ -969,9 +969,10 @@ internal sealed partial class TextLayoutEngine : drr<StyleRoot, aju, bn>
 
         available -= GetEndIndent();
         double extra = available - vjb;
-        // The room is divided across the gaps between count elements, hence count - 1. When the
-        // line has a single element, count - 1 is 0 and the double division gives infinity, which
-        // Math.Max keeps.
+        // The room is divided across the gaps between count elements, hence count - 1. A line
+        // with a single element has no gap and gets no extra spacing.
+        if (count < 2)
+            return 0d;
         return Math.Max(0d, extra / (count - 1) - 0.001);
     }
 
