@@ -170,7 +170,7 @@ internal sealed class TextRuns : IEquatable<TextRuns>, IEnumerable<FontSpec>
             }
             else if (current.GetStartIndex() == index)
             {
-                current.SetFormat(current.GetFormat() ?? value.Copy2());
+                current.SetFormat(current.GetFormat() ?? (value != null ? value.Copy2() : null));
                 found = true;
                 break;
             }
