@@ -70,12 +70,12 @@ internal struct ThresholdKey : IEquatable<ThresholdKey>
     }
 
     /// <summary>
-    /// Hashes the raw threshold, so two keys that Equals treats as equal can still hash
-    /// differently.
+    /// Hashes the threshold rounded to 6 decimals, so keys that Equals treats as equal
+    /// hash the same.
     /// </summary>
     public override int GetHashCode()
     {
-        return HashBuilder.bjow((int)mode, index.GetHashCode(), threshold.GetHashCode());
+        return HashBuilder.bjow((int)mode, index.GetHashCode(), Math.Round(threshold, 6).GetHashCode());
     }
 
     public override string ToString()
