@@ -155,6 +155,10 @@ internal sealed class TileLayout
 					}
 				}
 			}
+			if ((this.order == PageOrder.DownThenOver ? this.columnIndex * this.rows.Count + this.rowIndex : this.rowIndex * this.columns.Count + this.columnIndex) >= this.max)
+			{
+				return false;
+			}
 			this.current = new GridBorderRenderer(this.grid, this.rows[this.rowIndex], this.columns[this.columnIndex]);
 			return true;
 		}
