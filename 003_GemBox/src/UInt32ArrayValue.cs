@@ -54,8 +54,17 @@ internal sealed class UInt32ArrayValue : ColorSpaceBase, IEquatable<UInt32ArrayV
 
     public override int GetHashCode()
     {
-        // The hash uses the array reference, not its contents. Two Equal instances built from
-        // different arrays can therefore hash differently.
-        return HashBuilder.Combine<ArrayKind, uint[]>(GetArrayKind(), GetValues());
+        // The hash uses the array contents, so Equal instances built from different arrays
+        // hash the same.
+        unchecked
+        {
+            int hash = GetArrayKind().GetHashCode();
+            foreach (uint item in GetValues())
+            {
+                hash = (hash * 31) + (int)item;
+            }
+
+            return hash;
+        }
     }
 }
