@@ -353,7 +353,9 @@ internal static partial class ValueConverter
 		{
 			double num = 1E+17;
 			// Keeps 17 decimal places by truncation; values too large for decimal throw.
-			result = decimal.ToDouble(decimal.Truncate((decimal)value * (decimal)num) / (decimal)num);
+			decimal d = (decimal)value;
+			decimal whole = decimal.Truncate(d);
+			result = decimal.ToDouble(whole + decimal.Truncate((d - whole) * (decimal)num) / (decimal)num);
 		}
 		return result;
 	}
