@@ -47,7 +47,7 @@ internal sealed class ValueConverter3 {
         }
         if (!grid.GetIsRowMajor()) {
             if (grid.IsColumnSet(row) && grid.IsRowSet(column)) {
-                return grid.GetRow(grid.GetRowCount(), grid.GetSheetCount());
+                return grid.GetRow(row, column);
             }
             throw CodedException.CreateDefault();
         }
