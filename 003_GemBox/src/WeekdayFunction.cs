@@ -44,16 +44,16 @@ internal sealed class WeekdayFunction : CalcFunctionBase {
 			switch (returnType) {
 			// Returns number from 1 to 7, where Sunday is 1.
 			case 1:
-				result = dayOfWeek;
+				result = dayOfWeek + 1;
 				break;
 			// Returns number from 0 to 6, where Monday is 0.
 			case 3:
-				result = (dayOfWeek + 6 - 1) % 7;
+				result = (dayOfWeek + 6) % 7;
 				break;
-			// Returns number from 1 to 7, where last day of the week (11: Monday, ..., 17: Sunday) is 7.
+			// Returns number from 1 to 7, where first day of the week (11: Monday, ..., 17: Sunday) is 1.
 			case >= 11 and <= 17:
-				// For 12 (Tuesday first) and a Tuesday, dayOfWeek 2 gives (2+6-2)%7+1 = 7.
-				result = (dayOfWeek + 6 - (returnType - 10)) % 7 + 1;
+				// For 12 (Tuesday first) and a Tuesday, dayOfWeek 2 gives (2+7-2)%7+1 = 1.
+				result = (dayOfWeek + 7 - (returnType - 10)) % 7 + 1;
 				break;
 			default:
 				return ErrorValue.umy;
