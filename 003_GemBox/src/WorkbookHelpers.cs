@@ -50,10 +50,10 @@ internal static partial class WorkbookHelpers
 
 		Int32 b = 1;
 
-		// Int32 overflows silently above 12!, wrapping in an unchecked context.
+		// Int32 overflows above 12!; checked arithmetic throws instead of wrapping.
 		for (Int32 c = 1; c <= a; c++)
 		{
-			b *= c;
+			b = checked(b * c);
 		}
 
 		return b;
