@@ -134,10 +134,11 @@ internal sealed class WorkbookNameResolver : SheetNameResolver {
         // This reuses an existing internal entry that covers exactly this one sheet. Only when
         // none exists are a new reference and a new entry appended, keeping their indexes in sync.
         foreach (SheetInfo info in GetExternalRefs().Where(item => item.GetReference() is InternalReference)) {
-            int entryIndex = entryIndexes[info];
-            ExternSheetEntry entry = GetNameTable().GetEntries()[entryIndex];
-            if (entry.GetFirstSheetIndex() == sheetIndex && entry.GetLastSheetIndex() == sheetIndex) {
-                return entryIndex;
+            for (int entryIndex = 0; entryIndex < GetNameTable().GetEntries().Count; entryIndex++) {
+                ExternSheetEntry entry = GetNameTable().GetEntries()[entryIndex];
+                if (info.Equals(GetExternalRefs()[(int)entry.GetSupBookIndex()]) && entry.GetFirstSheetIndex() == sheetIndex && entry.GetLastSheetIndex() == sheetIndex) {
+                    return entryIndex;
+                }
             }
         }
 
