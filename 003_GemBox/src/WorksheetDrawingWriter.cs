@@ -1729,7 +1729,7 @@ internal sealed partial class WorksheetDrawingWriter : DocumentProcessor
             if (this.IsGroup())
             {
                 // A group's position comes from its edges and size, not from an anchor element.
-                this.SetPosition(new ExcelDrawingPosition(worksheet, this.GetWidthValue(), this.GetHeightValue(), this.GetLeftEdge(), this.GetTopEdge()));
+                this.SetPosition(new ExcelDrawingPosition(worksheet, this.GetLeftEdge(), this.GetTopEdge(), this.GetWidthValue(), this.GetHeightValue()));
             }
 
             if (this.GetDrawing() != null && this.GetPosition() != null)
