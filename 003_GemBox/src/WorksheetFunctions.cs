@@ -13,7 +13,7 @@ internal sealed class WorksheetFunctions
 		table.Register(StringTable.GetLabel(-535702155), 3, int.MaxValue, SumRangeValues, IndexRangeSet.EvenFrom(2), null);
 		table.Register(StringTable.GetLabel(-535704027), 2, 3, AverageValues, IndexRangeSet.FromArray(new int[] { 1 }), null);
 		table.Register(StringTable.GetLabel(-535703979), 3, int.MaxValue, AverageRangeValues, IndexRangeSet.EvenFrom(2), null);
-		table.Register(StringTable.GetLabel(-535533451), 3, int.MaxValue, MaxValue, IndexRangeSet.FromArray(new int[] { 2 }), StringTable.GetLabel(-535703828));
+		table.Register(StringTable.GetLabel(-535533451), 3, int.MaxValue, MaxValue, IndexRangeSet.EvenFrom(2), StringTable.GetLabel(-535703828));
 		table.Register(StringTable.GetLabel(-535533470), 3, int.MaxValue, MinValue, IndexRangeSet.EvenFrom(2), StringTable.GetLabel(-535703828));
 	}
 
@@ -183,6 +183,11 @@ internal sealed class WorksheetFunctions
 	private static IEnumerable<object> GetMultiCriteriaValues(IList<Argument> arguments, DataConverterBase converter)
 	{
 		CellEvaluator evaluator = (CellEvaluator)converter;
+		// After the value range, arguments must come in range and criterion pairs.
+		if (arguments.Count % 2 == 0)
+		{
+			throw new global::GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationException(global::GemBox.Spreadsheet.CalculationEngine.SpreadsheetCalculationError.Value, StringTable.GetLabel(-535532641));
+		}
 		LazyCellRange valueRange = GetRange(arguments[0], evaluator, isSingleValue: true);
 		List<LazyCellRange> ranges = GetCriteriaRanges(arguments, evaluator, 1);
 		List<Criterion> criteria = GetCriteria(arguments, evaluator, 2);
