@@ -1093,9 +1093,9 @@ internal sealed class WorksheetLoader : AssetLoader
             switch (record)
             {
                 case WindowRecord mergedCell:
-                    // GetSubrangeAbsolute receives start row, end row, start column, end column in
-                    // that order here, which differs from AddSelectedRanges.
-                    this.worksheet.Cells.GetSubrangeAbsolute(mergedCell.GetStartRow(), mergedCell.GetEndRow(), mergedCell.GetStartColumn(), mergedCell.GetEndColumn()).ApplyMerge(false);
+                    // GetSubrangeAbsolute receives start row, start column, end row, end column in
+                    // that order here, as in AddSelectedRanges.
+                    this.worksheet.Cells.GetSubrangeAbsolute(mergedCell.GetStartRow(), mergedCell.GetStartColumn(), mergedCell.GetEndRow(), mergedCell.GetEndColumn()).ApplyMerge(false);
                     break;
                 case MergeCellsEndRecord _:
                     return;
