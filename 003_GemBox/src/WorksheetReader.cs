@@ -1935,7 +1935,7 @@ internal sealed partial class WorksheetReader : DocumentProcessor
                 bool isControls = this.ReadFormControls(element);
 
                 if (this.adco() && !isControls)
-                    this.adcr(value);
+                    this.dataStore.GetFormatOptions()[localName] = this.adcr(value);
             }
         }
     }
