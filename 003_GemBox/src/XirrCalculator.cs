@@ -135,7 +135,7 @@ internal static class XirrCalculator {
 		double d = 0;
 
 		foreach (var flow in flows) {
-			d += flow.Amount * Math.Pow(1 + rate, -(flow.Date - start).Days / 365d);
+			d += -(flow.Date - start).Days / 365d * flow.Amount * Math.Pow(1 + rate, -(flow.Date - start).Days / 365d - 1);
 		}
 
 		return d;
