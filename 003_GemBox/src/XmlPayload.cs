@@ -59,6 +59,10 @@ internal sealed class XmlPayload : XmlPayloadBase<XmlPayload>
 			{
 				length--;
 			}
+			else
+			{
+				break;
+			}
 		}
 		using (MemoryStream memoryStream = new MemoryStream(data, 0, length))
 		{
