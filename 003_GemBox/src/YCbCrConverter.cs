@@ -78,6 +78,8 @@ internal sealed class YCbCrConverter : BaseTransformPattern
 				// With one component there is nothing to mix, so the source plane is reused as the
 				// output.
 				auxBlocks[component] = coefficientBlocks[component];
+				block.ahfd = coefficientBlocks[component].ahfd;
+				block.ahfe = coefficientBlocks[component].ahfe;
 			}
 			else
 			{
@@ -91,6 +93,8 @@ internal sealed class YCbCrConverter : BaseTransformPattern
 			if (componentCount == 1)
 			{
 				auxTables[component] = quantTables[component];
+				block.ahfd = quantTables[component].ahfd;
+				block.ahfe = quantTables[component].ahfe;
 			}
 			else
 			{
@@ -101,8 +105,11 @@ internal sealed class YCbCrConverter : BaseTransformPattern
 		}
 		// The converted arrays are packed from index 0, so the offset is cleared and ahfe is set
 		// to ahfb to match.
-		block.ahfd = 0;
-		block.ahfe = block.ahfb;
+		if (componentCount != 1)
+		{
+			block.ahfd = 0;
+			block.ahfe = block.ahfb;
+		}
 		return block;
 	}
 
