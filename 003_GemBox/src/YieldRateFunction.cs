@@ -71,7 +71,7 @@ internal sealed class YieldRateFunction : CalcFunctionBase
 		// y0 is the balance at rate 0 and y1 the balance at the guess, which together seed the
 		// secant iteration.
 		y0 = pv + pmt * nper + fv;
-		y1 = pv * f + pmt * (1 / rate + type) * (f - 1) + fv;
+		y1 = y;
 		iter = 0;
 		x0 = 0;
 		x1 = rate;
