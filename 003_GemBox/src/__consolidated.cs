@@ -79,7 +79,7 @@ internal sealed class TextFormField : FormFieldBase
 
     internal string GetStoredText()
     {
-        return TextFormField.ValueToString((Value2)base.detb);
+        return TextFormField.ValueToString((Value2)this.RawValue);
     }
 
     /// <summary>
