@@ -326,7 +326,7 @@ internal struct PointValue : IEquatable<PointValue>, IFormattable
     internal void Normalize(double value)
     {
         expression = default;
-        constant = NumericLiteral.Validate(constant);
+        constant = NumericLiteral.Validate(value);
     }
 
     internal void Evaluate(IEvaluator evaluator, Span<double> baseOffset)
