@@ -8,19 +8,19 @@ internal sealed class TagKind
 {
 	private static TagKind[] values;
 	
-	public static readonly TagKind Unknown = new TagKind(0x00, "#N/A");
+	public static readonly TagKind Unknown = new TagKind(0x00, "#NULL!");
 	
-	public static readonly TagKind Boolean = new TagKind(0x07, "#VALUE!");
+	public static readonly TagKind Boolean = new TagKind(0x07, "#DIV/0!");
 	
-	public static readonly TagKind Integer = new TagKind(0x0F, "#NUM!");
+	public static readonly TagKind Integer = new TagKind(0x0F, "#VALUE!");
 	
 	public static readonly TagKind Real = new TagKind(0x17, "#REF!");
 	
-	public static readonly TagKind Text = new TagKind(0x1D, "#DIV/0!");
+	public static readonly TagKind Text = new TagKind(0x1D, "#NAME?");
 	
-	public static readonly TagKind Date = new TagKind(0x24, "#NAME?");
+	public static readonly TagKind Date = new TagKind(0x24, "#NUM!");
 	
-	public static readonly TagKind Binary = new TagKind(0x2A, "#NULL!");
+	public static readonly TagKind Binary = new TagKind(0x2A, "#N/A");
 	
 	/// <summary>
 	/// The unchecked sbyte cast makes the value negative, so GetNumber returns a negative int while
