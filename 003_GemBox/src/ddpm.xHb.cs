@@ -180,11 +180,10 @@ internal sealed class FileLinkEntry : IBrushTarget
 			length = writer.BaseStream.Position;
 			this.GetIdList().UnbindStyle(writer);
 			length2 = writer.BaseStream.Position;
-			// Steps back 4 bytes to overwrite that length slot. Writing a long here writes 8
-			// bytes, so the patch spills 4 bytes into the start of the list, which is why the
-			// position is restored after.
+			// Steps back 4 bytes to overwrite that length slot with a 4-byte value, then
+			// restores the position after.
 			writer.BaseStream.Position = length - 4;
-			writer.Write(length2 - length);
+			writer.Write((int)(length2 - length));
 			writer.BaseStream.Position = length2;
 		}
 		if(this.GetTargetKind() == HyperlinkTargetType.File)
