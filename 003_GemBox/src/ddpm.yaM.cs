@@ -126,9 +126,8 @@ internal readonly struct ValueSlice<T0> : IEnumerable<T0> where T0 : struct
 	/// <returns>Returns read-only array buffer segment.</returns>
 	public ValueSlice<T0> Slice(int offset, int count)
 	{
-		// The offset is taken from the start of the underlying array, not from this slice's
-		// offset, so slicing a slice does not stack offsets.
-		return new ValueSlice<T0>(this.values, offset, count);
+		// The offset is taken relative to this slice's offset, so slicing a slice stacks offsets.
+		return new ValueSlice<T0>(this.values, this.offset + offset, count);
 	}
 
 	public IEnumerator<T0> GetEnumerator()
