@@ -103,12 +103,11 @@ internal static class PdfObjectExtensions
             else if (true == i)
                 return e;
 
-            // In alternate mode with d set, the alternate secondary key is looked up but its
-            // result is not used, so e is returned whatever it holds.
+            // In alternate mode with d set, the alternate secondary key is consulted instead.
             if (b && d)
             {
-                a.arax(alternateSecondaryKey, f, d);
-                return e;
+                var i3 = a.arax(alternateSecondaryKey, f, d);
+                return i3 == null ? (CryptParams?)null : (false == i3 ? CryptParams.None : e);
             }
 
             var i2 = a.arax(PdfDictionary2.aqzq, f, d);
