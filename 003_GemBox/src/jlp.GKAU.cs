@@ -59,9 +59,9 @@ internal sealed class BitBltRecord : CroppedImageRecord
 
     public override void Write(BinaryWriter binaryWriter)
     {
-        // The record size is 24 plus the image data length; with no image it is 24 plus 2 for the
+        // The record size is 22 plus the image data length; with no image it is 22 plus 2 for the
         // placeholder short written below, so the size always matches the bytes written.
-        this.SetByteSize((uint)(24 + ((this.GetImageData() == null) ? 2 : this.GetImageData().__nb9d1a7802542f0356cbb9202())));
+        this.SetByteSize((uint)(22 + ((this.GetImageData() == null) ? 2 : this.GetImageData().__nb9d1a7802542f0356cbb9202())));
         base.Write(binaryWriter);
         binaryWriter.Write((uint)(int)this.GetImageSource());
         binaryWriter.Write(this.GetCropTop());
