@@ -127,8 +127,18 @@ internal sealed class PoissonFunction : TripleArgFunction
 
 	private double Probability(int x, double mean)
 	{
-		// Factorial throws ArgumentException beyond 20, which the CodedException handler does not
-		// catch, so x above 20 fails with an exception.
+		// Factorial only covers 0 through 20, so for x above 20 the term is built up step by step.
+		if (x > 20)
+		{
+			double term = System.Math.Exp(-mean);
+			for (int i = 1; i <= x; i++)
+			{
+				term *= mean / i;
+			}
+
+			return term;
+		}
+
 		return System.Math.Pow(mean, x) * System.Math.Exp(-mean) / Factorial(x);
 	}
 
