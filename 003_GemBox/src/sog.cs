@@ -308,7 +308,7 @@ internal sealed class CmsSignerInfo {
     }
     public byte[] GetAttributeValue(string oid, bool signed) {
         EncodedAttribute attribute = FindAttribute(oid, signed);
-        if (attribute.GetRawData() != null) {
+        if (attribute != null && attribute.GetRawData() != null) {
             return attribute.GetRawData()[0];
         }
         return null;
@@ -376,7 +376,11 @@ internal readonly struct ComparisonKey : System.IEquatable<ComparisonKey> {
         return false;
     }
     public override int GetHashCode() {
-        return HashBuilder.Combine<KeyPart, Entry2[]>(GetPrimaryKey(), GetItems());
+        System.HashCode itemsHash = new System.HashCode();
+        foreach (Entry2 item in GetItems()) {
+            itemsHash.Add(item);
+        }
+        return HashBuilder.Combine<KeyPart, int>(GetPrimaryKey(), itemsHash.ToHashCode());
     }
 }
 internal sealed class CellValueSequences {
