@@ -414,7 +414,11 @@ using GemBox.Spreadsheet;
             List<int> levels = new List<int>();
             PdfBookmark current;
             Queue<PdfBookmark> queue = new Queue<PdfBookmark>();
-            queue.Enqueue(this);
+            levels.Add(GetLevel());
+            if (PreviousSibling != null)
+            {
+                queue.Enqueue(PreviousSibling);
+            }
             while (queue.Count > 0)
             {
                 for (current = queue.Dequeue(); current != null; current = current.NextSibling)
