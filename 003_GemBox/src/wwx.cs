@@ -661,9 +661,9 @@ internal sealed class SectorChain : System.Collections.Generic.IEnumerable<Block
                 currentSector = owner.storage.__n78d791500c7cfb98ed3159ba(currentSector);
                 return true;
             }
-            catch (System.IO.IOException)
+            catch (System.IO.IOException c)
             {
-                return false;
+                throw new ChainException(c.Message);
             }
         }
         public void Dispose()
