@@ -342,9 +342,9 @@ internal sealed partial class CdpPageSession : IDisposable
 			return;
 		}
 
-		// Continue only when the handler's Uri renders as exactly the paused URL text. Anything
-		// else is downloaded here and fulfilled instead.
-		if (eventArgs.Uri?.ToString() == url)
+		// Continue only when the handler's Uri equals the parsed paused URL or renders as exactly
+		// the paused URL text. Anything else is downloaded here and fulfilled instead.
+		if ((uri is not null && eventArgs.Uri == uri) || eventArgs.Uri?.ToString() == url)
 		{
 			await this.SendFetchContinueCommand(requestId, cancellationToken).ConfigureAwait(false);
 			return;
