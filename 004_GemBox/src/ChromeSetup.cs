@@ -63,6 +63,8 @@ internal sealed class ChromeSetup
 
 	private static bool isExecutablePathResolved;
 
+	private static string resolvedSourcePath;
+
 	public static bool IsUnixPlatform() => Environment.OSVersion.Platform == PlatformID.Unix;
 
 	public async Task PrepareAsync(CancellationToken ct)
@@ -192,10 +194,13 @@ internal sealed class ChromeSetup
 
 	public async Task<string> ResolveExecutablePathAsync(string executablePath, CancellationToken ct)
 	{
-		// Once a path has been resolved, later calls return the path they were given unchanged and
-		// skip the checks, even if they pass a different path.
-		if (!IsUnixPlatform() || isExecutablePathResolved)
+		// Once a path has been resolved, later calls skip the checks: the path that was resolved
+		// gives its temp-folder copy, a different path is returned unchanged.
+		if (!IsUnixPlatform())
 			return executablePath;
+
+		if (isExecutablePathResolved)
+			return executablePath == resolvedSourcePath ? Path.Combine(GetTempDirectory(), Path.GetFileName(executablePath)!) : executablePath;
 
 		var hasPermissions = await HasExecutePermissionsAsync(executablePath, ct).ConfigureAwait(false);
 
@@ -209,6 +214,7 @@ internal sealed class ChromeSetup
 		// in the temp folder are overwritten.
 		CopyDirectory(Path.GetDirectoryName(executablePath)!, GetTempDirectory());
 
+		string sourcePath = executablePath;
 		executablePath = Path.Combine(GetTempDirectory(), Path.GetFileName(executablePath)!);
 
 		hasPermissions = await HasExecutePermissionsAsync(executablePath, ct).ConfigureAwait(false);
@@ -230,6 +236,7 @@ internal sealed class ChromeSetup
 		// Only a successful fallback sets this flag; a path that was already executable is checked
 		// again on every call.
 		isExecutablePathResolved = true;
+		resolvedSourcePath = sourcePath;
 
 		return executablePath;
 	}
