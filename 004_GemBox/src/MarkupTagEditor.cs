@@ -28,9 +28,9 @@ internal sealed class MarkupTagEditor
         {
             Logger.Log("HTML is valid.");
 
-            // When the markup has an html tag and regex insertion is off, the css is not added at
-            // all.
-            if (!shouldInsertWithRegex) return inputHtml;
+            // When the markup has an html tag and regex insertion is off, the style goes after the
+            // head or html tag.
+            if (!shouldInsertWithRegex) return inputHtml.Insert(ObtainStartOfHead(inputHtml), "<style>" + css + "</style>");
             return HtmlRegex.Replace(inputHtml, "$0<head><style>" + css + "</style></head>");
         }
 
@@ -68,7 +68,7 @@ internal sealed class MarkupTagEditor
         var stringToInsert =
             "<style>@page{size:" +
             width.ToString(CultureInfo.InvariantCulture) + "in " +
-            height.ToString(CultureInfo.InvariantCulture) + "in " +
+            height.ToString(CultureInfo.InvariantCulture) + "in;margin:" +
             UnitConverter.PointsToInches(padding.Top).ToString(CultureInfo.InvariantCulture) + "in " +
             UnitConverter.PointsToInches(padding.Right).ToString(CultureInfo.InvariantCulture) + "in " +
             UnitConverter.PointsToInches(padding.Bottom).ToString(CultureInfo.InvariantCulture) + "in " +
@@ -120,6 +120,8 @@ internal sealed class MarkupTagEditor
 
     private static readonly Regex AvInsertRegex = new Regex(@"<\s*av-insert\b", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
+    private static readonly Regex AvInsertTagRegex = new Regex(@"<\s*\/?\s*av-insert\b[^>]*>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+
     /// <summary>
     /// Matches mustache-style markers such as opening, closing or section forms of av-insert inside
     /// double braces, non-greedily up to the first closing braces.
@@ -133,9 +135,8 @@ internal sealed class MarkupTagEditor
 
     public string StripTags(string input)
     {
-        // Only the opening '<' and tag name are removed, so any attributes and the closing '>' of
-        // an av-insert tag stay in the text.
-        input = AvInsertRegex.Replace(input, string.Empty);
+        // Opening and closing av-insert tags are removed whole, attributes and closing '>' included.
+        input = AvInsertTagRegex.Replace(input, string.Empty);
         input = AvMustacheRegex.Replace(input, "");
         return input;
     }
