@@ -444,7 +444,7 @@ namespace Xrm
 			}
 			set
 			{
-				this.SetAttributeValue<System.Nullable<int>>("StateCode", "statecode", value);
+				this.SetAttributeValue<Microsoft.Xrm.Sdk.OptionSetValue>("StateCode", "statecode", value);
 			}
 		}
 
