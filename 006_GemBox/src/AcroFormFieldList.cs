@@ -112,7 +112,7 @@ internal sealed class AcroFormFieldList : CidSystemInfoBase
 	public override string ToString()
 	{
 		// Calling ToString builds both child collections if they do not exist yet.
-		return string.Format((IFormatProvider)null, ResourceStrings.GetString(-1864708482), Kids().Count, Parent, Items().Count);
+		return string.Format((IFormatProvider)null, ResourceStrings.GetString(-1864708482), Kids().Count, HasParentEntry() ? GetDictionary().GetInheritableValue(ParentInfo) : null, Items().Count);
 	}
 
 	private sealed class ChildItemCollection : OwnedEntryCollection<PdfFormItem>
