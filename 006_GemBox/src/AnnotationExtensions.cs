@@ -125,18 +125,18 @@ internal static class AnnotationExtensions
 		if (useNameKey)
 		{
 			isSet = dictionary.bxsj(PdfDictionary.SubtypeKey, name, inherit);
-			if (!isSet.HasValue)
-				return null;
-
 			if (isSet.GetValueOrDefault())
 				return flag;
 
-			// With alternate and inherit set, the inheritable name key is looked up and the flag
-			// is returned whatever that lookup yields.
+			// With alternate and inherit set, the inheritable name key is looked up and its
+			// result decides the flag.
 			if (alternate && inherit)
 			{
-				dictionary.bxsj(InheritableNameKey, name, inherit);
-				return flag;
+				isSet = dictionary.bxsj(InheritableNameKey, name, inherit);
+				if (!isSet.HasValue)
+					return null;
+
+				return isSet.GetValueOrDefault() ? flag : AccessFlags.None;
 			}
 
 			isSet = dictionary.bxsj(PdfDictionary.NameKey, name, inherit);
@@ -169,9 +169,11 @@ internal static class AnnotationExtensions
 			if (alternate && inherit)
 			{
 				index = dictionary.bxsj(InheritableNameKey, flags, inherit);
-				// This branch indexes flags with the lookup result directly, so it relies on that
-				// result being a valid index.
-				return flags[index.Value];
+				// A missing result reads as null and an index of -1 reads as None.
+				if (!index.HasValue)
+					return null;
+
+				return index.Value == -1 ? AccessFlags.None : flags[index.Value];
 			}
 
 			index = dictionary.bxsj(PdfDictionary.NameKey, flags, inherit);
