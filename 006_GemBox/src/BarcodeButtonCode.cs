@@ -36,9 +36,9 @@ internal sealed partial class BarcodeElement : DrawableBase2<BarcodeElement2> {
 
     double CaptionSpace()
     {
-        // When the caption is shown no extra space is reserved; the space goes only to barcodes
-        // without a caption.
-        if (GetElement().ShowCaption())
+        // When the caption is hidden no extra space is reserved; the space goes only to barcodes
+        // with a caption.
+        if (!GetElement().ShowCaption())
             return 0;
 
         var t = GetElement().Symbology();
@@ -69,12 +69,12 @@ internal sealed partial class BarcodeElement : DrawableBase2<BarcodeElement2> {
     }
     
     protected override void DrawContent(DrawContext2 context, ExtentHolder extent, DrawOptions2 options, Bounds bounds, bool redraw) {
-        SizeD size = writer.Measure();
         if (GetElement().ShowCaption()) {
             // The caption font size equals the caption gap, which is margin / 6.
             writer.SetCaptionFont(context.GetFontProvider().CreateFont(ResourceStrings.GetString(-1865414398), false, false, CaptionGap()));
         }
-        // The bounds are set from the size measured before the caption font is assigned.
+        SizeD size = writer.Measure();
+        // The bounds are set from the size measured after the caption font is assigned.
         SetBounds(new Bounds(new Vector2(0, 0), size));
     }
 
