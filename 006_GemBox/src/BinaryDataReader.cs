@@ -106,7 +106,7 @@ internal sealed class BinaryDataReader : global::System.IO.BinaryReader {
 	/// </summary>
 	public string ReadNullTerminatedString(global::System.Text.Encoding encoding) {
 		var arrayPool = global::System.Buffers.ArrayPool<byte>.Shared;
-		// The rented buffer has at least 1024 bytes, and no bounds check is made against it.
+		// The rented buffer has at least 1024 bytes, and is replaced by a larger one when full.
 		var buffer = arrayPool.Rent(1024);
 
 		try {
@@ -117,6 +117,13 @@ internal sealed class BinaryDataReader : global::System.IO.BinaryReader {
 
 				if (b == '\0')
 					break;
+
+				if (i == buffer.Length) {
+					var larger = arrayPool.Rent(buffer.Length * 2);
+					global::System.Buffer.BlockCopy(buffer, 0, larger, 0, i);
+					arrayPool.Return(buffer);
+					buffer = larger;
+				}
 
 				buffer[i++] = b;
 			}
