@@ -64,7 +64,14 @@ internal sealed class BinaryStream {
     public byte[] ReadBytes(int count)
     {
         byte[] result = new byte[count];
-        stream.Read(result, 0, count);
+        int total = 0;
+        while (total < count)
+        {
+            int read = stream.Read(result, total, count - total);
+            if (read <= 0)
+                throw new System.IO.EndOfStreamException();
+            total += read;
+        }
         return result;
     }
 
