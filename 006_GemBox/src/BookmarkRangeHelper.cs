@@ -192,10 +192,8 @@ internal static partial class BookmarkRangeHelper
             endBookmark.RemoveFromParent();
         }
 
-        start = strippedRange.InsertRange(start, newElementsList);
-        // The return value is the position after the insertion, not a range, even though the
-        // signature names a range.
-        return start.InsertRange(newElementsList, importContext, null).GetAfter();
+        // The return value is the range of the inserted elements.
+        return start.InsertRange(newElementsList, importContext, null);
     }
 
     /// <summary>
