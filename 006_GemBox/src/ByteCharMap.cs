@@ -82,7 +82,7 @@ internal sealed class ByteCharMap : SingleByteEncoding
     [System.Runtime.CompilerServices.SpecialName]
     internal override char[] GetSpecialChars()
     {
-        System.Collections.Generic.Dictionary<char, byte>.KeyCollection keys = charCodes.Keys;
+        System.Collections.Generic.Dictionary<char, byte>.KeyCollection keys = GetCharCodes().Keys;
         char[] chars = new char[keys.Count];
 
         keys.CopyTo(chars, 0);
