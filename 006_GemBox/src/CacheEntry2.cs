@@ -582,7 +582,7 @@ internal sealed partial class CacheEntry2 : CidSystemInfoBase
             if (index < 0 || index > num)
                 throw new ArgumentOutOfRangeException(ResourceStrings.GetString(-1864736797), (object) index, StringFormatter.FormatRange((object) 0, (object) PairCount()));
             // The first pair can only be added once FileLocation is set.
-            if (num == 0 && _owner.FileLocation == null)
+            if (num == 0 && FindFileName((PdfDictionary?) _owner._dictionary.GetInheritableValue(EmbeddedFilesKey), out _) == null)
                 throw new InvalidOperationException(ResourceStrings.GetString(-1864736940));
 
             var namesArray = GetOrCreateNamesArray();
