@@ -183,7 +183,7 @@ internal sealed partial class CacheSession : CidSystemInfoBase
             return;
         }
 
-        if (GetViews().Length == 1)
+        if (modes.Length == 1)
         {
             if (modes[0] == FolderViewMode.Tile || modes[0] == FolderViewMode.Hidden)
             {
