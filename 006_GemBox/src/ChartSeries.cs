@@ -64,7 +64,7 @@ internal sealed class ChartSeries
         // Removing the header bytes.
         dataList.RemoveRange(0, 5);
 
-        this.SetVersion((moduleCount - 21 - 8) / 4 + 1);  // Converting from module count to version.
+        this.SetVersion((moduleCount - 21) / 4 + 1);  // Converting from module count to version.
 
         // Each bit contains one module.
         var bitQueue = new Queue<bool>(8 * dataList.Count);
