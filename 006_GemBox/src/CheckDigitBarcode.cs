@@ -40,7 +40,7 @@ internal sealed class CheckDigitBarcode : ValidatedText, IBarcodeEncoder
         // gives 2*1 + 1*2 = 4.
         for(int i = this.stringValue.Length - 1; i >= 0; i--)
         {
-            if(weight == 10)
+            if(weight == 11)
                 weight = 1;
 
             if(this.stringValue[i] != '-')
@@ -62,7 +62,7 @@ internal sealed class CheckDigitBarcode : ValidatedText, IBarcodeEncoder
 
             for(int i = value.Length - 1; i >= 0; i--)
             {
-                if(weight == 9)
+                if(weight == 10)
                     weight = 1;
 
                 if(value[i] != '-')
