@@ -239,7 +239,17 @@ internal sealed class Code39Encoder
             }
             catch {
                 object replacement = extendedMap[current.ToString()];
-                expanded += replacement.ToString();
+                if (replacement == null) {
+                    if (extended) {
+                        Fail(ResourceStrings.GetString(-1865224706));
+                    }
+                    else {
+                        Fail(ResourceStrings.GetString(-1865224750));
+                    }
+                }
+                else {
+                    expanded += replacement.ToString();
+                }
             }
         }
         text = expanded;
