@@ -186,11 +186,11 @@ internal abstract class ColorComponents : IEquatable<ColorComponents>, IStructur
 			text.AppendFormat(CultureInfo.InvariantCulture, ResourceStrings.GetString(-1864696786), this[i]);
 
 		// The component format is expected to end in a two-character separator. Without a pattern,
-		// that trailing separator is cut off. With zero components and no pattern, the length
-		// would go negative.
+		// that trailing separator is cut off. With zero components and no pattern, nothing is
+		// cut off.
 		if (Pattern != null)
 			text.AppendFormat(CultureInfo.InvariantCulture, ResourceStrings.GetString(-1864696384), Pattern.ToString());
-		else
+		else if (ComponentCount() != 0)
 			text.Length -= 2;
 
 		return StringBuilderPool.ToStringAndRelease(text);
