@@ -68,6 +68,8 @@ internal sealed class ColorCoordinates : IEquatable<ColorCoordinates>
         // Setting the same value again keeps the cached HSB and byte values.
         if (value != red)
         {
+            if (!double.IsNaN(hue))
+                GetRed();
             hue = saturation = brightness = double.NaN;
             redByte = -1;
             red = value;
@@ -88,6 +90,8 @@ internal sealed class ColorCoordinates : IEquatable<ColorCoordinates>
     {
         if (value != green)
         {
+            if (!double.IsNaN(hue))
+                GetGreen();
             hue = saturation = brightness = double.NaN;
             greenByte = -1;
             green = value;
@@ -108,6 +112,8 @@ internal sealed class ColorCoordinates : IEquatable<ColorCoordinates>
     {
         if (value != blue)
         {
+            if (!double.IsNaN(hue))
+                GetBlue();
             hue = saturation = brightness = double.NaN;
             blueByte = -1;
             blue = value;
@@ -127,6 +133,8 @@ internal sealed class ColorCoordinates : IEquatable<ColorCoordinates>
         if (value != hue)
         {
             // A changed HSB channel makes RGB and the RGB bytes stale.
+            if (!double.IsNaN(red))
+                GetHue();
             red = green = blue = double.NaN;
             redByte = greenByte = blueByte = -1;
             hue = value;
@@ -144,6 +152,8 @@ internal sealed class ColorCoordinates : IEquatable<ColorCoordinates>
     {
         if (value != saturation)
         {
+            if (!double.IsNaN(red))
+                GetSaturation();
             red = green = blue = double.NaN;
             redByte = greenByte = blueByte = -1;
             saturation = value;
@@ -161,6 +171,8 @@ internal sealed class ColorCoordinates : IEquatable<ColorCoordinates>
     {
         if (value != brightness)
         {
+            if (!double.IsNaN(red))
+                GetBrightness();
             red = green = blue = double.NaN;
             redByte = greenByte = blueByte = -1;
             brightness = value;
