@@ -143,7 +143,7 @@ internal sealed class CompObjData : IStyleVisitor
 			}
 			else
 			{
-				SetUnicodeClipboardFormat(reader.ReadFixedString(marker, Encoding.Unicode, 1));
+				SetUnicodeClipboardFormat(reader.ReadFixedString(marker, Encoding.Unicode, 2));
 			}
 		}
 	}
