@@ -41,7 +41,7 @@ internal static class ComparisonFieldExpander
 		// mapped back onto the original instruction elements.
 		var cr1Range = GetRangeHavingInstructionPositions(ifFieldResult.GetFirstRange(), importMap);
 		var cr2Range = GetRangeHavingInstructionPositions(ifFieldResult.GetSecondRange(), importMap);
-		var crIfRange = GetRangeHavingInstructionPositions(ifFieldResult.GetThirdRange(), importMap);
+		var crIfRange = ifFieldResult.GetThirdRange() == null ? null : GetRangeHavingInstructionPositions(ifFieldResult.GetThirdRange(), importMap);
 
 		ContentRange resultRange;
 		if (Compare(field, cr1Range, cr2Range, crIfRange))
