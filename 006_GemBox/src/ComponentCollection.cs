@@ -12,7 +12,11 @@ internal sealed class ComponentCollection : Collection<AddressHeader>
     /// Header collection that subscribes to each item's change notification and raises Changed for
     /// adds, removes and item edits.
     /// </summary>
-    internal ComponentCollection(IList<AddressHeader> list) : base(list) { }
+    internal ComponentCollection(IList<AddressHeader> list) : base(list)
+    {
+        foreach (var item in this.Items)
+            item.AddChangedHandler(OnItemChanged);
+    }
 
     internal ComponentCollection() { }
 
@@ -289,6 +293,7 @@ internal sealed class ComponentCollection : Collection<AddressHeader>
     /// <param name="name">Name of the document property.</param>
     public bool RemoveByName(string name)
     {
+        var removed = false;
         var i = 0;
         var count = this.Count;
         AddressHeader property = null;
@@ -299,14 +304,15 @@ internal sealed class ComponentCollection : Collection<AddressHeader>
             if (string.Equals(property.Name, name, StringComparison.OrdinalIgnoreCase))
             {
                 this.RemoveItemCore(i, true);
+                removed = true;
                 count--;
             }
             else
                 i++;
         }
 
-        // This returns true whenever the collection was not empty, even when no name matched.
-        return (property != null);
+        // This returns true only when at least one entry was removed.
+        return removed;
     }
 
     /// <summary>
@@ -315,6 +321,7 @@ internal sealed class ComponentCollection : Collection<AddressHeader>
     /// <param name="id">ID of the built-in document property.</param>
     public bool RemoveByKey(MailHeaderField id)
     {
+        var removed = false;
         var i = 0;
         var count = this.Count;
         AddressHeader property = null;
@@ -325,15 +332,15 @@ internal sealed class ComponentCollection : Collection<AddressHeader>
             if (property.GetField() == id)
             {
                 this.RemoveItemCore(i, true);
+                removed = true;
                 count--;
             }
             else
                 i++;
         }
 
-        // As with RemoveByName, the result reflects a non-empty collection, not whether anything
-        // was removed.
-        return (property != null);
+        // As with RemoveByName, the result reflects whether anything was removed.
+        return removed;
     }
 
     /// <summary>
