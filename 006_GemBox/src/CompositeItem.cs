@@ -82,7 +82,7 @@ internal abstract class CompositeItem : ITableItem
 
         // Calculate vertical insets.
         double top = Math.Min(margin.GetTop(), size.GetTop());
-        double bottom = margin.GetBottom();
+        double bottom = Math.Min(margin.GetBottom(), size.GetBottom());
         // The bottom inset never exceeds the top inset, so the arranged rectangle is not pushed
         // further from the bottom edge than from the top.
         if (bottom > top)
