@@ -137,6 +137,6 @@ internal sealed class CompositeShape : Brush3, fqq, hpr {
         return this.segments;
     }
     private static void CreatePositionError() {
-        new System.InvalidOperationException(ResourceStrings.GetString(-1865258310));
+        throw new System.InvalidOperationException(ResourceStrings.GetString(-1865258310));
     }
 }
