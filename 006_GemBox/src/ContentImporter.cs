@@ -2808,7 +2808,7 @@ internal abstract partial class ContentImporter : IDocumentPackage
             PreservedInline pi = AddPreserved(instructionText, InlineKind.Run);
             // pi is null when IsFinalized is false. The drawing data is copied onto the preserved
             // inline when it is present.
-            if (inline is PreservedDrawingElement de && de.GetDrawingData() != null)
+            if (pi != null && inline is PreservedDrawingElement de && de.GetDrawingData() != null)
             {
                 pi.DrawingData = de.GetDrawingData();
             }
@@ -3267,7 +3267,7 @@ internal abstract partial class ContentImporter : IDocumentPackage
         }
 
         // Preferred widths are compared column by column. When both tables run out of grid columns
-        // at the same index the check ends; when only the first does, the merge is refused.
+        // at the same index the check ends; when only one does, the merge is refused.
         for (j = 0; j < colsCountCur; j++)
         {
             if (table.Columns.Count < j + 1)
@@ -3276,6 +3276,11 @@ internal abstract partial class ContentImporter : IDocumentPackage
                 {
                     break;
                 }
+                return false;
+            }
+
+            if (next.Columns.Count < j + 1)
+            {
                 return false;
             }
 
