@@ -147,24 +147,35 @@ internal abstract class ContentRangeVisitor : ElementVisitor
 
     private void VisitElement(Element element)
     {
-        EnterElement(element);
-        OnElementEntered(element);
+        bool entered = EnterElement(element);
+        if (entered)
+        {
+            OnElementEntered(element);
+        }
+
         if (element is IContentElement contentElement)
         {
             foreach (ElementCollection collection in contentElement.Content)
             {
-                VisitCollection(collection);
+                if (VisitCollection(collection))
+                {
+                    break;
+                }
             }
         }
 
         // Field instruction elements are walked only when the visitor was created with
         // searchBehindFields.
-        if (element is Field field && searchBehindFields)
+        if (element is Field field && searchBehindFields && state != WalkState.End)
         {
             VisitCollection(field.InstructionElements);
         }
 
-        OnElementLeft(element);
+        if (entered)
+        {
+            OnElementLeft(element);
+        }
+
         // Leaving runs after the children are visited, so an end placed after an element's content
         // is seen only after all of its content.
         LeaveElement(element);
