@@ -584,7 +584,7 @@ internal sealed class ContentRenderer2
             
             advance = h1.byjr(advance);
             
-            m1.byjp(((h2 - advance.X() + h1.byiw()) * j + dg + (ch == 32 ? wordSpacing : 0)) * c);
+            m1.byjp(((h2 - advance.X()) * j + dg + (ch == 32 ? wordSpacing : 0)) * c);
         }
 
         if (lc)
