@@ -42,7 +42,7 @@ internal sealed partial class ContentTableView : DocumentHandle
 
     internal override DocumentHandle Parent()
     {
-        if (nestedView == null)
+        if (nestedView == null || czfe == null)
         {
             return base.Parent();
         }
@@ -89,6 +89,7 @@ internal sealed partial class ContentTableView : DocumentHandle
                     }
                     catch (aum)
                     {
+                        nestedView = null;
                     }
                 }
             }
