@@ -144,15 +144,15 @@ internal sealed class DataReaderHelpers
 		byte[] array2 = new byte[1];
 		stream.Read(array2, 0, array2.Length);
 		int num = array[0];
-		// A byte is never negative, so this test is always true and the text is always read as
-		// UTF-16.
-		if (array2[0] >= 0)
+		// The flag byte is read as signed; a negative flag marks single-byte text, any other
+		// value UTF-16.
+		if ((sbyte)array2[0] >= 0)
 		{
 			num *= 2;
 		}
 		byte[] array3 = new byte[num];
 		stream.Read(array3, 0, array3.Length);
-		if (array2[0] >= 0)
+		if ((sbyte)array2[0] >= 0)
 		{
 			return System.Text.Encoding.Unicode.GetString(array3);
 		}
