@@ -402,7 +402,7 @@ internal sealed partial class DecodeParmsKey : PdfObjectBase, IDrawingSurface
 		{
 			// Transparency comes from a soft mask, a color-key array, or a stencil-image mask.
 			// Otherwise it falls back to the in-data soft mask flag.
-			if (!Dictionary.ContainsKey(MaskKey.GetName()) || GetMask() is not PdfArray && !Mask.IsStencilMask())
+			if (!Dictionary.ContainsKey(MaskKey.GetName()) || GetMask() is not PdfArray && !(GetMask() is DecodeContext2 maskStream && new DecodeParmsKey(maskStream.GetDictionary()).IsStencilMask()))
 			{
 				return GetSoftMaskInData() != 0;
 			}
