@@ -154,13 +154,13 @@ internal sealed class DirectoryEntry : IStyleVisitor
         if (GetChildren() != null)
         {
             // The length is back-patched: the stream seeks 4 bytes before the children, writes
-            // childrenEnd - childrenStart there, then returns to the end. The overload chosen for
-            // a long decides how many bytes that write takes.
+            // childrenEnd - childrenStart there, then returns to the end. The length is written as
+            // an int so that it fills exactly the 4-byte placeholder.
             long childrenStart = writer.BaseStream.Position;
             GetChildren().Visit(writer);
             long childrenEnd = writer.BaseStream.Position;
             writer.BaseStream.Position = childrenStart - 4;
-            writer.Write(childrenEnd - childrenStart);
+            writer.Write((int)(childrenEnd - childrenStart));
             writer.BaseStream.Position = childrenEnd;
         }
 
