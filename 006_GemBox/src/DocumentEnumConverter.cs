@@ -416,7 +416,7 @@ internal static class DocumentEnumConverter
 		"bottom" => SingleBorderType.Bottom,
 		"right" => SingleBorderType.Right,
 		"insideH" => SingleBorderType.InsideHorizontal,
-		"bar" => SingleBorderType.InsideVertical,
+		"insideV" => SingleBorderType.InsideVertical,
 		_ => null,
 	};
 
