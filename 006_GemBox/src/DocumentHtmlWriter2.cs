@@ -482,7 +482,7 @@ internal sealed class DocumentHtmlWriter2
 
 	private void WriteFormFieldAttributes(Field field)
 	{
-		if (field.FormData.Enabled)
+		if (!field.FormData.Enabled)
 			this.fileWriter.WriteAttribute(ResourceStrings.GetString(-1865287764), (string)null);
 
 		if (!string.IsNullOrEmpty(field.FormData.Name))
