@@ -325,7 +325,7 @@ internal sealed partial class DocumentPartLoader : IDisposable
 
 			this.contentCache.Add(key, value);
 		}
-		else if (createResult && value.Item2 == null)
+		else if (createResult && value.Item2 == null && value.Item1 != null)
 		{
 			if (value.Item1.IsExternal)
 			{
@@ -519,7 +519,10 @@ internal sealed partial class DocumentPartLoader : IDisposable
 			renderedData = bridge.Combine(workbookData, content, false, markerMap != null ? new Func<int, int>(index => markerMap.GetEntries()[index].GetIndex()) : null);
 		}
 
-		this.GetReferencedParts().Add(key, true);
+		if (!this.GetReferencedParts().ContainsKey(key))
+		{
+			this.GetReferencedParts().Add(key, true);
+		}
 		HostBridge.GetInstance().GetBridge().Assign(content, renderedData ?? chartData);
 
 		var result = new Chart(this.GetDocumentModel(), content);
