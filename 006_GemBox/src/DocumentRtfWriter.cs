@@ -1037,11 +1037,11 @@ internal sealed partial class DocumentRtfWriter : RtfBodyWriter
                 break;
         }
 
-        // The command is written with no argument; StartAt itself is not emitted.
+        // The command is written with StartAt as its argument; a start of one is not written.
         if (settings.StartAt != 1)
         {
             Writer().WriteCommand(valueType ? (settings.GetNoteType() == NoteType.Footnote ? ResourceStrings.GetString(-1864907849) : ResourceStrings.GetString(-1864907848)) :
-                (settings.GetNoteType() == NoteType.Footnote ? ResourceStrings.GetString(-1864907864) : ResourceStrings.GetString(-1864907880)));
+                (settings.GetNoteType() == NoteType.Footnote ? ResourceStrings.GetString(-1864907864) : ResourceStrings.GetString(-1864907880)), settings.StartAt);
         }
 
         if (settings.Numbering != NoteNumbering.Default)
