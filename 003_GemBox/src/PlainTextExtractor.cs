@@ -22,6 +22,8 @@ internal sealed class PlainTextExtractor
 
     private string spanText;
 
+    private int spanDepth;
+
     private double lastOffset;
 
     /// <summary>
@@ -161,6 +163,7 @@ internal sealed class PlainTextExtractor
                         if (data != null)
                         {
                             this.spanText = data;
+                            this.spanDepth = this.marks.Count;
                         }
                     }
                     return;
@@ -185,8 +188,8 @@ internal sealed class PlainTextExtractor
                 this.reversedDepth--;
                 return;
             case MarkAction.Span:
-                // A span without replacement text leaves the buffer unchanged.
-                if (started.GetProperties().ActualText == null)
+                // A span without replacement text, or a nested one, leaves the buffer unchanged.
+                if (started.GetProperties().ActualText == null || this.marks.Count + 1 != this.spanDepth)
                 {
                     return;
                 }
