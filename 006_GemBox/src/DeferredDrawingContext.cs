@@ -44,8 +44,13 @@ internal sealed class DeferredDrawingContext : DrawingContextBase
 
 	public override void Close()
 		{
-		// Any open scope is flushed first, so its drawing is not lost.
-		FlushState(CurrentState);
+		// Every open scope is popped and flushed first, so its drawing is not lost.
+		while (CurrentState != null)
+			{
+			var state = CurrentState;
+			clipStack.PopState();
+			FlushState(state);
+			}
 		GetTarget().Close();
 		}
 
