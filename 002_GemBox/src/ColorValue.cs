@@ -81,6 +81,8 @@ internal sealed class ColorValue : System.IEquatable<ColorValue>
         if (value != red)
         {
             // Any RGB change makes HSL stale. Only this channel's byte cache is cleared.
+            if (!double.IsNaN(hue))
+                GetRed();
             hue = saturation = lightness = double.NaN;
             redByte = -1;
             this.red = value;
@@ -101,6 +103,8 @@ internal sealed class ColorValue : System.IEquatable<ColorValue>
     {
         if (value != green)
         {
+            if (!double.IsNaN(hue))
+                GetGreen();
             hue = saturation = lightness = double.NaN;
             greenByte = -1;
             this.green = value;
@@ -121,6 +125,8 @@ internal sealed class ColorValue : System.IEquatable<ColorValue>
     {
         if (value != blue)
         {
+            if (!double.IsNaN(hue))
+                GetBlue();
             hue = saturation = lightness = double.NaN;
             blueByte = -1;
             this.blue = value;
@@ -141,6 +147,8 @@ internal sealed class ColorValue : System.IEquatable<ColorValue>
         if (value != hue)
         {
             // An HSL change makes all RGB doubles and bytes stale.
+            if (!double.IsNaN(red))
+                GetHue();
             red = green = blue = double.NaN;
             redByte = greenByte = blueByte = -1;
             this.hue = value;
@@ -158,6 +166,8 @@ internal sealed class ColorValue : System.IEquatable<ColorValue>
     {
         if (value != saturation)
         {
+            if (!double.IsNaN(red))
+                GetSaturation();
             red = green = blue = double.NaN;
             redByte = greenByte = blueByte = -1;
             this.saturation = value;
@@ -175,6 +185,8 @@ internal sealed class ColorValue : System.IEquatable<ColorValue>
     {
         if (value != lightness)
         {
+            if (!double.IsNaN(red))
+                GetLightness();
             red = green = blue = double.NaN;
             redByte = greenByte = blueByte = -1;
             this.lightness = value;

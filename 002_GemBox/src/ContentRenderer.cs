@@ -489,7 +489,7 @@ sealed class ContentRenderer
 			// The advance is the glyph width through the font matrix, minus the translation, times
 			// size, plus character spacing, plus word spacing for code 32, all times horizontal
 			// scaling.
-			textMatrix.TranslateX(((advance - start + fontMatrix.OffsetX) * fontSize + characterSpacing + (code == 32 ? wordSpacing : 0)) * horizontalScaling);
+			textMatrix.TranslateX(((advance - start) * fontSize + characterSpacing + (code == 32 ? wordSpacing : 0)) * horizontalScaling);
 		}
 
 		if (pushed)

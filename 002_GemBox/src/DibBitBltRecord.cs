@@ -70,9 +70,9 @@ internal sealed class DibBitBltRecord : CroppedImageDrawing
     /// <inheritdoc />
     public override void Write(BinaryWriter writer)
     {
-        // Length covers 24 bytes of fixed fields plus the image size, or 2 bytes for the
+        // Length covers 22 bytes of fixed fields plus the image size, or 2 bytes for the
         // placeholder word when there is no image.
-        SetByteLength((uint)(24 + (ImageData() == null ? 2 : ImageData().GetSize())));
+        SetByteLength((uint)(22 + (ImageData() == null ? 2 : ImageData().GetSize())));
 
         base.Write(writer);
 

@@ -198,7 +198,7 @@ internal sealed class CompositePath : DrawOptions, IScalableFontSource, IItemLis
 
 	private static void CreatePositionNotFoundError()
 	{
-		new InvalidOperationException(ResourceStrings.ResolveString(1898439330));
+		throw new InvalidOperationException(ResourceStrings.ResolveString(1898439330));
 	}
 }
 

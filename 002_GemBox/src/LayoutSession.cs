@@ -66,12 +66,12 @@ internal sealed class LayoutSession : IDisposable
 	}
 
 	/// <summary>
-	/// The buffer is always disposed. The layout state's pixel data and each pending slot's buffer
-	/// are disposed only when present, because either may be null.
+	/// The buffer, the layout state's pixel data and each pending slot's buffer are disposed only
+	/// when present, because any of them may be null; the buffer field is never assigned here.
 	/// </summary>
 	public void Dispose()
 	{
-		GetBuffer().Dispose();
+		GetBuffer()?.Dispose();
 
 		GetLayoutState()?.GetPixelData()?.Dispose();
 		if (GetPendingItems() != null)

@@ -47,7 +47,7 @@ internal sealed partial class PdfCrossReferenceStream : XrefSection {
     /// instead of the base lookup.
     /// </summary>
     internal override XrefSection GetNewestSection() {
-        if (previousXRef == null) {
+        if (previousXRef == null || Previous == null) {
             return base.GetNewestSection();
         }
         return Previous.GetNewestSection();
@@ -81,6 +81,7 @@ internal sealed partial class PdfCrossReferenceStream : XrefSection {
                         previousXRef = OpenStream(GetDocument().GetInfo().GetHeaderOffset() + previousOffset.Value, objectTable, false);
                         previousXRef.Release();
                     } catch (InvalidXRefException) {
+                        previousXRef = null;
                     }
                 }
             }

@@ -17,6 +17,7 @@ internal sealed class PdfTextExtractor
     private readonly StringBuilder stringBuilder;
     private int reversedCharsMarksCount;
     private string markSpan;
+    private int markSpanDepth;
     private readonly Stack<PdfContentMark> startMarks = new Stack<PdfContentMark>();
     /// <summary>
     /// -1 means no hidden tag-suspect span is open; otherwise this is the builder length where that
@@ -199,6 +200,7 @@ internal sealed class PdfTextExtractor
                         if ((markSpan is null) && content.Properties.ActualText is not null)
                         {
                             markSpan = content.Properties.ActualText;
+                            markSpanDepth = startMarks.Count;
                         }
 
                         break;
@@ -231,9 +233,9 @@ internal sealed class PdfTextExtractor
                             reversedCharsMarksCount--;
                             break;
                         case PdfContentMarkTagRole.Span:
-                            // markSpan can belong to an outer span, so a nested span that also has
-                            // ActualText ends it early here.
-                            if (content.Properties.ActualText is not null)
+                            // markSpan can belong to an outer span, so only the span that set it
+                            // ends it; a nested span with ActualText leaves it open.
+                            if (content.Properties.ActualText is not null && startMarks.Count + 1 == markSpanDepth)
                             {
                                 stringBuilder.Append(markSpan);
 

@@ -16,6 +16,8 @@ internal abstract class PinnedMemoryManager<T> : MemoryManager<T> where T : stru
 {
 	private GCHandle handle;
 
+	private int pinCount;
+
 	protected abstract object GetPinnedObject();
 
 	protected PinnedMemoryManager()
@@ -24,22 +26,24 @@ internal abstract class PinnedMemoryManager<T> : MemoryManager<T> where T : stru
 
 	public override unsafe MemoryHandle Pin(int elementIndex = 0)
 	{
-		// One pinned handle is allocated on the first pin and shared by later pins until Unpin
-		// frees it.
+		// One pinned handle is allocated on the first pin and shared by later pins until the last
+		// matching Unpin frees it.
 		if (!handle.IsAllocated)
 		{
 			handle = GCHandle.Alloc(GetPinnedObject(), GCHandleType.Pinned);
 		}
 		// The pointer is offset by whole elements of T, not bytes. Passing this instance as the
 		// pinnable means disposing the returned handle calls Unpin.
+		pinCount++;
 		void* pointer = Unsafe.Add<T>((void*)handle.AddrOfPinnedObject(), elementIndex);
 		return new MemoryHandle(pointer, default(GCHandle), this);
 	}
 
 	public override void Unpin()
 	{
-		if (handle.IsAllocated)
+		if (handle.IsAllocated && --pinCount <= 0)
 		{
+			pinCount = 0;
 			handle.Free();
 		}
 	}

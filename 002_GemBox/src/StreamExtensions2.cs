@@ -311,12 +311,17 @@ internal static class StreamExtensions2
 
     /// <summary>
     /// MemoryStream.ToArray copies the whole contents whatever the current Position, so a
-    /// MemoryStream is always decoded from its start.
+    /// MemoryStream is decoded from its Position and advanced past what was decoded.
     /// </summary>
     public static string ReadUtf8ToEnd(this Stream stream)
     {
         if (stream is MemoryStream memoryStream)
-            return Utf8Encoding.GetString(memoryStream.ToArray());
+        {
+            byte[] all = memoryStream.ToArray();
+            int start = (int)Math.Min(memoryStream.Position, all.Length);
+            memoryStream.Position += all.Length - start;
+            return Utf8Encoding.GetString(all, start, all.Length - start);
+        }
 
         // Presizing from Length avoids regrowing the copy; non-seekable streams start with zero
         // capacity.

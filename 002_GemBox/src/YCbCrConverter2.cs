@@ -61,7 +61,11 @@ internal sealed class YCbCrConverter2 : ArrayBase
 		if (formatCode == 3)
 		{
 			if (this.ComponentCount == 1)
+			{
 				this.ConvertedIntBlocks[index] = this.IntBlocks[index];
+				block.precision = this.IntBlocks[index].precision;
+				block.offset = this.IntBlocks[index].offset;
+			}
 			else
 				this.ConvertedIntBlocks = ConvertToRgb(this.IntBlocks);
 
@@ -72,7 +76,11 @@ internal sealed class YCbCrConverter2 : ArrayBase
 		if (formatCode == 4)
 		{
 			if (this.ComponentCount == 1)
+			{
 				this.ConvertedFloatBlocks[index] = this.FloatBlocks[index];
+				block.precision = this.FloatBlocks[index].precision;
+				block.offset = this.FloatBlocks[index].offset;
+			}
 			else
 				this.ConvertedFloatBlocks = ConvertToRgb(this.FloatBlocks);
 
@@ -81,8 +89,11 @@ internal sealed class YCbCrConverter2 : ArrayBase
 		}
 
 		// Precision is reset and offset is set to pitch after conversion.
-		block.precision = 0;
-		block.offset = block.pitch;
+		if (this.ComponentCount != 1)
+		{
+			block.precision = 0;
+			block.offset = block.pitch;
+		}
 		return block;
 	}
 

@@ -396,7 +396,12 @@ internal sealed class DeferredDrawingContext2 : DrawingContext3
 	/// <inheritdoc />
 	public override void Close()
 	{
-		FlushEntry(CurrentEntry);
+		while (CurrentEntry != null)
+		{
+			DeferredEntry entry = CurrentEntry;
+			entries.PopEntry();
+			FlushEntry(entry);
+		}
 		GetTarget().Close();
 	}
 

@@ -318,13 +318,19 @@ namespace GemBox.Pdf.Security
 
             /// <summary>
             /// Searches only the cache, so items that have never been read (null slots) never
-            /// match. AddValidationInfo relies on Contains for certificates. For CRLs and OCSP
-            /// responses it compares raw bytes through Any, which enumerates and therefore decodes
-            /// every item.
+            /// match. AddValidationInfo relies on Contains for certificates, which decodes every
+            /// item first. For CRLs and OCSP responses it compares raw bytes through Any, which
+            /// enumerates and therefore decodes every item.
             /// </summary>
             private protected override int IndexOfItem2(T item) => decodedItems.IndexOf(item);
 
-            private protected override bool ContainsItem(T item) => decodedItems.Contains(item);
+            private protected override bool ContainsItem(T item)
+            {
+                for (int i = 0; i < decodedItems.Count; i++)
+                    if (EqualityComparer<T>.Default.Equals(GetItem(i), item))
+                        return true;
+                return false;
+            }
 
             private protected override void OnValidating2(int index, T item, bool allowNull) => Guard.ThrowIfNull(item, nameof(item));
 
