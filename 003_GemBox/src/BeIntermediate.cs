@@ -295,7 +295,11 @@ internal sealed class ClipRecordingContext : DrawingContext2 {
 	}
 
 	public override void Close() {
-		FlushEntry(Current);
+		while (Current != null) {
+			ClipEntry entry = Current;
+			clipStack.Pop2();
+			FlushEntry(entry);
+		}
 		GetTarget().Close();
 	}
 

@@ -185,6 +185,6 @@ internal sealed class CanvasGroup : Canvas, IPathSampler, ISegmentList
 
     private static void ReportMissingSegment()
     {
-        _ = new InvalidOperationException(StringTable.GetLabel(-535608093));
+        throw new InvalidOperationException(StringTable.GetLabel(-535608093));
     }
 }

@@ -48,10 +48,10 @@ internal sealed class PivotFieldStore : IPivotItemCollection
         }
     }
 
-    public bool IsEmpty
+    public bool IsEmpty()
     {
         // With no fields this is true, because All over an empty sequence returns true.
-        get { return this.collections.Values.All(collection => collection.IsEmpty); }
+        return this.collections.Values.All(collection => collection.IsEmpty());
     }
 
     public INodeLink Find(PivotFieldSelection selection, Predicate<ChartContext> predicate = null)

@@ -97,7 +97,14 @@ internal sealed class BinaryStream
     public byte[] ReadBytes(int count)
     {
         var result = new byte[count];
-        this.stream.Read(result, 0, count);
+        var total = 0;
+        while (total < count)
+        {
+            var read = this.stream.Read(result, total, count - total);
+            if (read <= 0)
+                throw new EndOfStreamException();
+            total += read;
+        }
         return result;
     }
 

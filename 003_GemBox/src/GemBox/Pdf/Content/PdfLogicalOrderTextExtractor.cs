@@ -17,6 +17,7 @@ namespace GemBox.Pdf.Content
 		private readonly StringBuilder sb;
 		private int reversedCharsLevel;
 		private string actualText;
+		private int actualTextDepth;
 		private int tagSuspectOrderingStartIndex = -1;
 		private int tagSuspectOrderingDepth;
 		private double previousTextEndX;
@@ -163,6 +164,7 @@ namespace GemBox.Pdf.Content
 						// override it.
 						case PdfContentMarkTagRole.Span when actualText is null && mark.Properties.ReplacementText is { } replacementText:
 							actualText = replacementText;
+							actualTextDepth = markStack.Count;
 							break;
 						case PdfContentMarkTagRole.TagSuspect when mark.Properties.TagSuspectOrdering && tagSuspectOrderingDepth++ == 0:
 							tagSuspectOrderingStartIndex = sb.Length;
@@ -181,9 +183,9 @@ namespace GemBox.Pdf.Content
 							case PdfContentMarkTagRole.ReversedChars:
 								reversedCharsLevel--;
 								break;
-							// Replacement text is written once, at the end of its span, in place
-							// of the skipped glyphs.
-							case PdfContentMarkTagRole.Span when mark.Properties.ReplacementText is not null:
+							// Replacement text is written once, at the end of the span that set it,
+							// in place of the skipped glyphs.
+							case PdfContentMarkTagRole.Span when mark.Properties.ReplacementText is not null && markStack.Count + 1 == actualTextDepth:
 								sb.Append(actualText);
 
 								// Handle reversed chars.

@@ -392,7 +392,13 @@ internal sealed class PdfDocumentSecurityStore : PdfObject
 
 		private protected override bool ContainsItem(T item)
 		{
-			return this.items.Contains(item);
+			for (int i = 0; i < this.items.Count; i++)
+			{
+				if (EqualityComparer<T>.Default.Equals(this.GetItem(i), item))
+					return true;
+			}
+
+			return false;
 		}
 
 		private protected override void VerifyItem(int index, T item, bool replace)
