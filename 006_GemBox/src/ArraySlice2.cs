@@ -72,12 +72,12 @@ internal readonly struct ArraySlice2<T0> : IEnumerable<T0>, IEnumerable where T0
         AsSpan().CopyTo(destination.GetSpan());
     }
     /// <summary>
-    /// The start is taken from the start of the underlying array, not from this slice's offset;
-    /// Slice(2, 3) on a slice at offset 5 views elements 2 to 4.
+    /// The start is taken relative to this slice's offset; Slice(2, 3) on a slice at offset 5
+    /// views elements 7 to 9.
     /// </summary>
     public ArraySlice2<T0> Slice(int start, int length)
     {
-        return new ArraySlice2<T0>(array, start, length);
+        return new ArraySlice2<T0>(array, offset + start, length);
     }
 
     public IEnumerator<T0> GetEnumerator()

@@ -123,10 +123,12 @@ internal sealed class CompObjData : IStyleVisitor
 	private void ReadAnsiProgId(BinaryDataReader reader)
 	{
 		uint length = reader.ReadUInt32();
-		// Only lengths up to 40 are read as a prog id. Longer lengths leave it unset.
+		// The prog id is always read past, so the fields after it stay aligned; lengths over 40
+		// leave it unset.
+		string progId = reader.ReadFixedString(length, Encoding.UTF8, 1);
 		if (length <= 40)
 		{
-			SetAnsiProgId(reader.ReadFixedString(length, Encoding.UTF8, 1));
+			SetAnsiProgId(progId);
 		}
 	}
 

@@ -68,9 +68,9 @@ internal sealed class DibBitBltRecord : BitBltRecordBase
 
     public override void Write(System.IO.BinaryWriter a)
     {
-        // Example: with no bitmap the length is 24 + 2 = 26, where the 2 covers the extra reserved
+        // Example: with no bitmap the length is 22 + 2 = 24, where the 2 covers the extra reserved
         // short written below.
-        this.SetByteLength((uint) (24 + (this.GetBitmap() == null ? 2 : this.GetBitmap().GetSize() )));
+        this.SetByteLength((uint) (22 + (this.GetBitmap() == null ? 2 : this.GetBitmap().GetSize() )));
 
         base.Write(a);
 

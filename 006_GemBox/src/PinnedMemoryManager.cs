@@ -19,13 +19,15 @@ internal abstract class PinnedMemoryManager<T> : MemoryManager<T> where T : stru
     }
 
     /// <summary>
-    /// The backing object is pinned lazily on the first Pin, and later calls reuse the same handle.
+    /// The backing object is pinned lazily on the first Pin, and later calls reuse the same handle
+    /// until the last matching Unpin frees it.
     /// GCHandle.Alloc with Pinned throws for objects that are not blittable.
     /// </summary>
     public override MemoryHandle Pin(int elementIndex = 0)
     {
         if (!pinHandle.IsAllocated)
             pinHandle = GCHandle.Alloc(CreateBackingObject(), GCHandleType.Pinned);
+        pinCount++;
 
         unsafe
         {
@@ -39,10 +41,16 @@ internal abstract class PinnedMemoryManager<T> : MemoryManager<T> where T : stru
     public override void Unpin()
     {
         // Calling this when nothing is pinned does nothing.
-        if (pinHandle.IsAllocated)
+        if (pinHandle.IsAllocated && --pinCount <= 0)
+        {
+            pinCount = 0;
             pinHandle.Free();
+        }
     }
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private GCHandle pinHandle;
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private int pinCount;
 }

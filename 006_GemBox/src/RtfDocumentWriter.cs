@@ -943,7 +943,7 @@ internal sealed partial class RtfDocumentWriter : RtfWriterBase
 		}
 		if (noteSettings.StartAt != 1)
 		{
-			cnyt().bdth(isSepTag ? ((noteSettings.cwws() == NoteType.Footnote) ? StringTable.ajnl(926678106) : StringTable.ajnl(926678121)) : ((noteSettings.cwws() == NoteType.Footnote) ? StringTable.ajnl(926678137) : StringTable.ajnl(926678921)));
+			cnyt().bdth(isSepTag ? ((noteSettings.cwws() == NoteType.Footnote) ? StringTable.ajnl(926678106) : StringTable.ajnl(926678121)) : ((noteSettings.cwws() == NoteType.Footnote) ? StringTable.ajnl(926678137) : StringTable.ajnl(926678921)), noteSettings.StartAt);
 		}
 		// The default numbering writes nothing.
 		if (noteSettings.Numbering != default(NoteNumbering))

@@ -188,10 +188,10 @@ internal static partial class StreamExtensions6
 
     internal static void WriteEncodedString(this System.IO.Stream stream, string text, Encoding encoding, int byteCount, int padding)
     {
-        var totalLength = byteCount + padding;
+        var totalLength = Math.Max(0, byteCount + padding);
         // Rent may hand back a larger array than requested; only the first totalLength bytes are
         // written, so the extra tail never reaches the stream.
-        var buffer = ArrayPool<byte>.Shared.Rent(totalLength);
+        var buffer = ArrayPool<byte>.Shared.Rent(Math.Max(byteCount, totalLength));
 
         encoding.GetBytes(
             text, 0, text.Length, buffer, 0);
