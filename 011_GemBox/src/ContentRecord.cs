@@ -88,11 +88,12 @@ internal sealed class ContentRecord : IPendingOperation
 	private void ReadOwner(ExtendedBinaryReader reader)
 	{
 		uint length = reader.ReadUInt32();
-		// Owner text longer than 40 is not read, which leaves Owner unset and the reader
-		// positioned just after the length.
+		// Owner text is always read past, so the fields after it stay aligned; text longer than 40
+		// leaves Owner unset.
+		string owner = reader.ReadFixedString(length, Encoding.UTF8, 1);
 		if (length <= 40)
 		{
-			SetOwner(reader.ReadFixedString(length, Encoding.UTF8, 1));
+			SetOwner(owner);
 		}
 	}
 	private void ReadComment(ExtendedBinaryReader reader)
@@ -108,7 +109,7 @@ internal sealed class ContentRecord : IPendingOperation
 			}
 			else
 			{
-				SetComment(reader.ReadFixedString(length, Encoding.Unicode, 1));
+				SetComment(reader.ReadFixedString(length, Encoding.Unicode, 2));
 			}
 		}
 	}

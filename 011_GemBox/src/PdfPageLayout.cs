@@ -138,9 +138,9 @@ internal sealed partial class PdfPageLayout : ObjectBase {
 			return;
 		}
 
-		// When exactly one view is stored and the first requested view is Tile or Hidden, it goes
-		// straight into the view entry with no details dictionary.
-		if (GetViews().Length == 1) {
+		// When exactly one view is requested and it is Tile or Hidden, it goes straight into the
+		// view entry with no details dictionary.
+		if (realViews.Length == 1) {
 			if (realViews[0] == FolderViewMode.Tile || realViews[0] == FolderViewMode.Hidden) {
 				_dictionary.SetValue(ViewKey, EnumMapper.ToInvCode(realViews[0]));
 				_dictionary.Remove(ViewDetailsKey.GetName());

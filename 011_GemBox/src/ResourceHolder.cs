@@ -57,9 +57,9 @@ internal sealed class ResourceHolder : IDisposable
 	}
 	public void Dispose()
 	{
-		GetBuffer().Dispose();
-		// Signature, its buffer and each entry buffer may be null; the main buffer is assumed
-		// present.
+		// The main buffer field is never assigned here, so it may be null, as may the signature,
+		// its buffer and each entry buffer.
+		GetBuffer()?.Dispose();
 		GetSignature()?.GetBuffer()?.Dispose();
 		if (GetEntries() != null)
 		{

@@ -49,10 +49,11 @@ internal struct SortKey
         if (x.GetPrimary() < y.GetPrimary())
             return 1;
 
-        // Equal secondary values also return 1, so two keys that are fully equal never compare as
-        // 0 and Compare(x, x) is 1; a sort that expects 0 for equal items sees an inconsistent
-        // order.
-        if (x.GetSecondary() >= y.GetSecondary())
+        // Equal secondary values give 0.
+        if (x.GetSecondary() == y.GetSecondary())
+            return 0;
+
+        if (x.GetSecondary() > y.GetSecondary())
             return 1;
 
         return -1;

@@ -15,6 +15,7 @@ internal sealed class TextFlattener
 
     private int reversedDepth;
     private string spanText;
+    private int spanDepth;
 
     /// <summary>
     /// Index in the output where a reversed suspect tag began, or -1 when none is open; while it is
@@ -185,6 +186,7 @@ internal sealed class TextFlattener
                             if (actualText != null)
                             {
                                 spanText = actualText;
+                                spanDepth = markers.Count;
                             }
                         }
                         break;
@@ -213,8 +215,8 @@ internal sealed class TextFlattener
 
                         case ContentTag.Span:
                             // The popped start marker, not the end marker, decides whether
-                            // replacement text is written.
-                            if (marker.GetProperties().ActualText != null)
+                            // replacement text is written; only the span that set it writes it.
+                            if (marker.GetProperties().ActualText != null && markers.Count + 1 == spanDepth)
                             {
                                 builder.Append(spanText);
                                 if (reversedDepth % 2 == 1)

@@ -595,7 +595,8 @@ internal sealed partial class Visitor : CollectionLayoutBase<dgf, elb, dnl> {
 		double f = d - gtu;
 		// With no spaces on the line, the slack is spread over the gaps between the items from guf
 		// to gug. b counts those items, so there are b - 1 gaps. For example, 5 items and 40 slack
-		// give 9.999 per item.
+		// give 9.999 per item. A single item has no gap and gets no extra spacing.
+		if (b < 2) return 0d;
 		return System.Math.Max(0d, f / (b - 1) - 0.001);
 	}
 	private bool IsJustifiable() {

@@ -70,6 +70,8 @@ internal sealed class YCbCrToRgbTransform : ijp
 			if (btzf == 1)
 			{
 				btyt[component] = btyr[component];
+				node.bxqr = btyr[component].bxqr;
+				node.bxqs = btyr[component].bxqs;
 			}
 			else
 			{
@@ -85,6 +87,8 @@ internal sealed class YCbCrToRgbTransform : ijp
 			if (btzf == 1)
 			{
 				btyu[component] = btys[component];
+				node.bxqr = btys[component].bxqr;
+				node.bxqs = btys[component].bxqs;
 			}
 			else
 			{
@@ -95,8 +99,11 @@ internal sealed class YCbCrToRgbTransform : ijp
 		}
 		// The output arrays hold only the pixels from offset zero, so the offset resets and the
 		// length becomes one row width.
-		node.bxqr = 0;
-		node.bxqs = node.bxqp;
+		if (btzf != 1)
+		{
+			node.bxqr = 0;
+			node.bxqs = node.bxqp;
+		}
 		return node;
 	}
 

@@ -348,7 +348,11 @@ internal sealed partial class OutlineItem3 : ObjectBase
 	{
 		List<int> levels = new List<int>();
 		Queue<OutlineItem3> queue = new Queue<OutlineItem3>();
-		queue.Enqueue(this);
+		levels.Add(GetLevel());
+		if (RawFirstChild is OutlineItem3 firstChild)
+		{
+			queue.Enqueue(firstChild);
+		}
 		while (queue.Count > 0)
 		{
 			for (OutlineItem3 item = queue.Dequeue(); item != null; item = item.RawNextSibling)
@@ -360,7 +364,7 @@ internal sealed partial class OutlineItem3 : ObjectBase
 				}
 			}
 		}
-		// Index 0 is this item's own level, because this item is queued first. It must be dropped
+		// Index 0 is this item's own level, because it is added first. It must be dropped
 		// before the sort changes the order.
 		if (!includeSelf)
 		{
