@@ -469,24 +469,36 @@ internal ref struct LineBreakEnumerator
 	
 	private int FindPriorNonWhitespace(int beforeOffset)
 	{
+		// beforeOffset counts code points; charIndex is the matching char offset in text.
+		int charIndex = 0;
+		for (int i = 0; i < beforeOffset && charIndex < text.Length; i++)
+		{
+			CodePointSource.ReadAt(text, charIndex, out int length);
+			charIndex += length;
+		}
+		
 		// A preceding hard line break is not part of the line.
 		if (beforeOffset > 0)
 		{
 			// Classes here are unmapped, and only one hard-break character is dropped before
 			// trailing spaces are skipped.
-			var c = CodePointSource.ReadAt(text, beforeOffset - 1, out int charLength);
+			var c = CodePointSource.ReadAt(text, charIndex - 1, out int charLength);
 			var beforeClass = CodePointSource.GetLineBreakClass(c);
 			if (beforeClass == LineBreakCode.BK || beforeClass == LineBreakCode.CR || beforeClass == LineBreakCode.LF)
-				beforeOffset -= charLength;
+			{
+				beforeOffset--;
+				charIndex -= charLength;
+			}
 		}
 		
 		// Skip trailing spaces.
 		while (beforeOffset > 0)
 		{
-			var c = CodePointSource.ReadAt(text, beforeOffset - 1, out int charLength);
+			var c = CodePointSource.ReadAt(text, charIndex - 1, out int charLength);
 			if (CodePointSource.GetLineBreakClass(c) != LineBreakCode.SP)
 				break;
-			beforeOffset -= charLength;
+			beforeOffset--;
+			charIndex -= charLength;
 		}
 		return beforeOffset;
 	}

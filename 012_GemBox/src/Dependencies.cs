@@ -306,7 +306,10 @@ internal static class StreamExtensions2
 		var memoryStream = stream as MemoryStream;
 		if (memoryStream != null)
 		{
-			return StrictUTF8.GetString(memoryStream.ToArray());
+			byte[] all = memoryStream.ToArray();
+			int start = (int)Math.Min(memoryStream.Position, all.Length);
+			memoryStream.Position += all.Length - start;
+			return StrictUTF8.GetString(all, start, all.Length - start);
 		}
 		else
 		{

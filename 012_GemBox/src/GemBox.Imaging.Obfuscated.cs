@@ -702,6 +702,8 @@ if (dataType == 3)
 if (componentCount == 1)
 {
 intOutputs[component] = intInputs[component];
+info.Samples = intInputs[component].Samples;
+info.Offset = intInputs[component].Offset;
 }
 else
 {
@@ -715,6 +717,8 @@ if (dataType == 4)
 if (componentCount == 1)
 {
 floatOutputs[component] = floatInputs[component];
+info.Samples = floatInputs[component].Samples;
+info.Offset = floatInputs[component].Offset;
 }
 else
 {
@@ -724,8 +728,11 @@ info.IsSigned = floatInputs[component].IsSigned;
 info.SetPayload(floatOutputs[component].GetPayload());
 }
 // The converted arrays are filled from index 0, so the start offset is reset.
+if (componentCount != 1)
+{
 info.Samples = 0;
 info.Offset = info.Channels;
+}
 return info;
 }
 public override ImageInfo Convert(ImageInfo info, int component)
