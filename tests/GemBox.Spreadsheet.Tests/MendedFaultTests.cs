@@ -140,6 +140,16 @@ public class MendedFaultTests
         Assert.Single((IEnumerable)Get(metadata, "FutureMetadata"));
     }
 
+    // Error codes were paired with the wrong labels, so a #DIV/0! cell was read as #VALUE!.
+    [Fact]
+    public void ErrorCodesGiveTheirStandardLabels()
+    {
+        var type = TypeOf("TagKind");
+        Assert.Equal("#NULL!", Call(Call(type, "FromCode", (byte)0x00), "GetLabel"));
+        Assert.Equal("#DIV/0!", Call(Call(type, "FromCode", (byte)0x07), "GetLabel"));
+        Assert.Equal("#N/A", Call(Call(type, "FromCode", (byte)0x2A), "GetLabel"));
+    }
+
     private sealed class ChunkedFileStream : FileStream
     {
         public ChunkedFileStream(string path) : base(path, FileMode.Open, FileAccess.Read) { }
