@@ -291,13 +291,13 @@ internal static partial class DocumentStylesWriter
         {
             // A table can span more grid columns than it has Column objects. For a column with no
             // Column object, the style comes from the first cell whose grid column index equals
-            // it, and First throws if no such cell exists.
+            // it, and no style is written if no such cell exists.
             for (int columnIndex = 0; columnIndex < table.clxv(); columnIndex++)
             {
                 if (table.Columns.Count <= columnIndex)
                 {
-                    global::GemBox.Document.Tables.TableCell columnCell = table.Rows.SelectMany(DocumentStylesWriter.ElementPredicateCache.RowCellsSelector ?? (DocumentStylesWriter.ElementPredicateCache.RowCellsSelector = new global::System.Func<global::GemBox.Document.Tables.TableRow, global::System.Collections.Generic.IEnumerable<global::GemBox.Document.Tables.TableCell>>(DocumentStylesWriter.ElementPredicateCache.Instance.GetRowCells))).First(sc => sc.clys() == columnIndex);
-                    if (global::TableWriter.bbzg(writer, context, $"{namePrefix}{StringTable.bmyr(1684926242)}{index}", columnCell))
+                    global::GemBox.Document.Tables.TableCell columnCell = table.Rows.SelectMany(DocumentStylesWriter.ElementPredicateCache.RowCellsSelector ?? (DocumentStylesWriter.ElementPredicateCache.RowCellsSelector = new global::System.Func<global::GemBox.Document.Tables.TableRow, global::System.Collections.Generic.IEnumerable<global::GemBox.Document.Tables.TableCell>>(DocumentStylesWriter.ElementPredicateCache.Instance.GetRowCells))).FirstOrDefault(sc => sc.clys() == columnIndex);
+                    if (columnCell != null && global::TableWriter.bbzg(writer, context, $"{namePrefix}{StringTable.bmyr(1684926242)}{index}", columnCell))
                     {
                         index++;
                     }
