@@ -384,7 +384,7 @@ internal static class DocumentValueCodec
 
 		if (value.StartsWith("schemeColor(", StringComparison.Ordinal))
 		{
-			value = value.Substring(8);
+			value = value.Substring(12).TrimEnd(')');
 
 			if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var index))
 				return -1;
@@ -397,7 +397,7 @@ internal static class DocumentValueCodec
 		}
 		else if (value.StartsWith("schemeIndex(", StringComparison.Ordinal))
 		{
-			value = value.Substring(10);
+			value = value.Substring(12).TrimEnd(')');
 
 			if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var index))
 				return -1;
@@ -957,11 +957,11 @@ internal static class DocumentValueCodec
 			};
 		}
 
-		if (value.StartsWith("Graphic for", StringComparison.Ordinal))
+		if (value.StartsWith("Graphic for ", StringComparison.Ordinal))
 		{
 			return new DrawingMetadata
 			{
-				Title = value.Substring(7)
+				Title = value.Substring(12)
 			};
 		}
 
@@ -1289,7 +1289,7 @@ internal static class DocumentValueCodec
 								double sweepAngle = angles.GetY().GetValue() / 60000.0;
 								double startRadians = startAngle * Math.PI / 180.0;
 
-								long arcStart = (long)(360.0 - startAngle * 65536.0);
+								long arcStart = (long)((360.0 - startAngle) * 65536.0);
 								long arcSweep = (long)(-sweepAngle * 65536.0);
 								// The centre lies one radius back from the current point along the
 								// start angle, scaled separately on each axis. For a start of 0°
