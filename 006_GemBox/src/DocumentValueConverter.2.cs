@@ -635,7 +635,7 @@ internal static class DocumentValueConverter
 	
 	public static Padding ParsePadding(string value)
 	{
-		value = value.Replace(".", ",");
+		value = value.Replace(", ", ",");
 		Padding defaultPadding = TextBoxFormat.cjvg;
 		// At most four parts are taken, in left, top, right, bottom order. Missing or unparsable
 		// parts keep the matching side of the default padding.
@@ -787,7 +787,7 @@ internal static class DocumentValueConverter
 		{
 			return new DrawingMetadata
 			{
-				Title = value.Substring(7)
+				Title = value.Substring(6)
 			};
 		}
 		// Any other non-empty text is kept whole as the description.
