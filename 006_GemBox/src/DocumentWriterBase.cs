@@ -1636,8 +1636,8 @@ internal abstract partial class DocumentWriterBase : ExportContext2
     }
 
     /// <summary>
-    /// False when the cell ends in a paragraph that is anything other than a single floating-table
-    /// text box ending in a table, or in a content control whose last block is not a paragraph.
+    /// False when the cell ends in a paragraph that is a single floating-table text box ending in
+    /// a table, or in a content control whose last block is not a paragraph.
     /// </summary>
     static bool HasValidCellEnding(GemBox.Document.Tables.TableCell tableCell)
     {
@@ -1650,7 +1650,7 @@ internal abstract partial class DocumentWriterBase : ExportContext2
         GemBox.Document.Block lastBlock = tableCell.Blocks[tableCell.Blocks.Count - 1];
         GemBox.Document.Paragraph paragraph = lastBlock as GemBox.Document.Paragraph;
         if (paragraph != null) {
-            return paragraph.Inlines.Count == 1 && (textBox = paragraph.Inlines[0] as GemBox.Document.TextBox) != null && textBox.GetFloatingTableProperties() != null && textBox.Blocks.LastOrDefault() is GemBox.Document.Tables.Table;
+            return !(paragraph.Inlines.Count == 1 && (textBox = paragraph.Inlines[0] as GemBox.Document.TextBox) != null && textBox.GetFloatingTableProperties() != null && textBox.Blocks.LastOrDefault() is GemBox.Document.Tables.Table);
         }
         GemBox.Document.CustomMarkups.BlockContentControl blockContentControl = lastBlock as GemBox.Document.CustomMarkups.BlockContentControl;
         if (blockContentControl != null) {
