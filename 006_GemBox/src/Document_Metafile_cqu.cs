@@ -106,7 +106,7 @@ internal sealed class ElementDocument
                     }
                 }
         }
-        catch (global::System.IO.EndOfStreamException) { }
+        catch (global::System.IO.EndOfStreamException) when (GetHeaderElement() is not null) { }
 
         var header = GetHeaderElement();
         // When the stored Reserved value is zero, the bounds are taken from the last window extent
@@ -137,10 +137,11 @@ internal sealed class ElementDocument
         // The checksum is stored in Reserved before writing so the header written out carries it.
         header.SetReserved(header.ComputeChecksum());
 
-        // An end record is appended only when none exists, so saving twice does not add a second
-        // one.
-        if (!global::System.Linq.Enumerable.Any(global::System.Linq.Enumerable.OfType<global::EndOfFileRecord>(GetElements())))
-            GetElements().Add(new global::EndOfFileRecord());
+        // Any existing end record is moved to the end of the list, and one is appended only when
+        // none exists, so saving twice does not add a second one.
+        var endRecord = global::System.Linq.Enumerable.FirstOrDefault(global::System.Linq.Enumerable.OfType<global::EndOfFileRecord>(GetElements())) ?? new global::EndOfFileRecord();
+        GetElements().RemoveAll(e => e is global::EndOfFileRecord);
+        GetElements().Add(endRecord);
 
         using (var writer = new global::HeaderWriter(stream))
         {
@@ -267,7 +268,7 @@ internal sealed class ElementDocument
         AddShapeRect(new global::Bounds(left, top, right, bottom), radius);
 
     internal global::IBinarySerializable AddShapeRect(global::System.Numerics.Vector2 location, global::SizeD size, int radius) =>
-        AddShapeRect(new global::Bounds(location.X, location.Y, size.GetWidth(), size.GetHeight()), radius);
+        AddShapeRect(new global::Bounds(location.X, location.Y, location.X + size.GetWidth(), location.Y + size.GetHeight()), radius);
 
     internal global::IBinarySerializable AddShapeRect(global::Bounds bounds, int radius)
     {
