@@ -1248,9 +1248,11 @@ internal sealed partial class DocxLoader : PackageLoaderBase
 				if (comments.TryGetValue(paragraphId, out comment) && comment != null)
 				{
 					comment.Resolved = child.GetBoolean(StringResources.GetString(1436305801), false);
-					if (child[StringResources.GetString(1436305822)] != null)
+					Comment parent;
+					if (child[StringResources.GetString(1436305822)] != null &&
+						comments.TryGetValue(int.Parse(child[StringResources.GetString(1436305822)], NumberStyles.HexNumber, CultureInfo.InvariantCulture), out parent))
 					{
-						comment.ReplyTo = comments[int.Parse(child[StringResources.GetString(1436305822)], NumberStyles.HexNumber, CultureInfo.InvariantCulture)];
+						comment.ReplyTo = parent;
 					}
 				}
 			}
