@@ -76,10 +76,12 @@ internal sealed partial class DocxPackageReader
 					{
 						comment.Resolved = item.agii(StringTable.bhao(-1629943772), false);
 
-						if (item[StringTable.bhao(-1629943761)] != null)
-							comment.ReplyTo = this.awfh[int.Parse(item[StringTable.bhao(-1629943761)],
+						Comment parent;
+						if (item[StringTable.bhao(-1629943761)] != null
+							&& this.awfh.TryGetValue(int.Parse(item[StringTable.bhao(-1629943761)],
 								NumberStyles.HexNumber,
-								CultureInfo.InvariantCulture)];
+								CultureInfo.InvariantCulture), out parent))
+							comment.ReplyTo = parent;
 					}
 				}
 			}
