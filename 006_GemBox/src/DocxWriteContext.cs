@@ -385,6 +385,7 @@ internal sealed partial class DocxWriteContext
             {
                 stream = converted;
                 format = PictureContentType.Png;
+                contentType = "image/png";
             }
         }
 
@@ -393,8 +394,8 @@ internal sealed partial class DocxWriteContext
         {
             string partName;
             this.GetImagePartName(this.imageParts.Count + 1, ContentTypeMapper.arnz(format), out str, out partName);
-            // The content type passed to the part is still derived from the original contentType
-            // argument, not the converted format.
+            // The content type passed to the part is derived from contentType, which names PNG
+            // after a conversion.
             this.imageParts.Add(stream, entry = this.GetDocumentPackage().CreateObject(partName, contentType, stream.WriteTo, ContentTypeMapper.arny(ContentTypeMapper.aroa(contentType))));
         }
 
@@ -559,7 +560,7 @@ internal sealed partial class DocxWriteContext
             str = "/word/drawings/" + text;
         }
 
-        fileName = text;
+        fileName = str.Substring(6);
         partName = str;
     }
 
