@@ -126,8 +126,8 @@ internal sealed partial class DrawingLayoutHelper
 						RequestFontFallback();
 					}
 					// A surrogate pair is kept whole by consuming both halves; a high surrogate as
-					// the last character would read past the end.
-					if (char.IsHighSurrogate(c))
+					// the last character is taken alone.
+					if (char.IsHighSurrogate(c) && index + 1 < text.Length)
 					{
 						wordBuilder.Append(text[index]);
 						wordBuilder.Append(text[index + 1]);
