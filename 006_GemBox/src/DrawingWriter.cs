@@ -824,7 +824,7 @@ internal sealed class DrawingWriter : DrawingElementWriter2
             foreach (string extension in context.GetExtensions())
                 writer.WriteRawContent(extension);
 
-        if (isSvg)
+        if (isSvg && content != null)
             WriteSvgExtension(writer, content, owner);
 
         if (onlineVideo != null)
