@@ -60,10 +60,10 @@ internal sealed class ElementTextSpan : StyleSpan, IValueProvider
         // Offsets past the text give an empty slice rather than throwing.
         var tempPosition = new ElementTextSpan(GetElement(), text.Length >= offset ? text.Substring(0, offset) : string.Empty);
 
-        tempPosition.SetAtStart(true);
-        // The left piece always starts the element and ends it only when the cut is at the end, a
+        tempPosition.SetAtStart(IsAtStart());
+        // The left piece starts the element only when this span does and ends it only when the cut is at the end, a
         // case returned earlier.
-        tempPosition.SetAtEnd(offset == text.Length);
+        tempPosition.SetAtEnd(IsAtEnd() && offset == text.Length);
 
         return tempPosition;
     }
@@ -75,8 +75,8 @@ internal sealed class ElementTextSpan : StyleSpan, IValueProvider
             return this;
         var tempPosition = new ElementTextSpan(GetElement(), text.Length >= offset ? text.Substring(offset) : string.Empty);
 
-        tempPosition.SetAtStart(offset == 0);
-        tempPosition.SetAtEnd(true);
+        tempPosition.SetAtStart(IsAtStart() && offset == 0);
+        tempPosition.SetAtEnd(IsAtEnd());
 
         return tempPosition;
     }
@@ -89,8 +89,8 @@ internal sealed class ElementTextSpan : StyleSpan, IValueProvider
         // throw.
         var tempPosition = new ElementTextSpan(GetElement(), text.Length >= offset ? text.Substring(offset, length) : string.Empty);
 
-        tempPosition.SetAtStart(offset == 0);
-        tempPosition.SetAtEnd(offset + length == text.Length);
+        tempPosition.SetAtStart(IsAtStart() && offset == 0);
+        tempPosition.SetAtEnd(IsAtEnd() && offset + length == text.Length);
 
         return tempPosition;
     }
