@@ -367,7 +367,7 @@ internal static class ElementTreeExtensions
                 return elementPath[i] > otherPath[i];
         }
 
-        return elementPath.Count < otherPath.Count;
+        return elementPath.Count > otherPath.Count;
     }
 
     /// <summary>
