@@ -114,8 +114,8 @@ internal sealed class EmbeddedBitmap : BinaryRecord2
 		this.SetBitDepth(reader.ReadByte());
 		// The row stride is width times bit depth rounded up to whole 16-bit words, then expressed
 		// in bytes. For example, width 10 at depth 1 gives (10 + 15) >> 4 << 1 = 2 bytes. That
-		// stride is multiplied by the value returned by GetBearingX.
-		int count = (this.GetWidth() * (int)this.GetBitDepth() + 15 >> 4 << 1) * (int)this.GetBearingX();
+		// stride is multiplied by the value returned by GetHeight.
+		int count = (this.GetWidth() * (int)this.GetBitDepth() + 15 >> 4 << 1) * (int)this.GetHeight();
 		this.SetImageData(reader.ReadBytes(count));
 	}
 
