@@ -77,6 +77,14 @@ internal sealed class EncodedString : CopyableValue<EncodedString> {
         if (GetTruncateOnOverflow() && text.Length > maxLength) {
             string truncated = text.Substring(0, maxLength);
             byte[] bytes = encoding.GetBytes(truncated);
+            while (bytes.Length > maxLength && truncated.Length > 0) {
+                int cut = truncated.Length - 1;
+                if (cut > 0 && char.IsLowSurrogate(truncated[cut]) && char.IsHighSurrogate(truncated[cut - 1])) {
+                    cut--;
+                }
+                truncated = truncated.Substring(0, cut);
+                bytes = encoding.GetBytes(truncated);
+            }
             if (bytes.Length > maxLength) {
                 System.Runtime.CompilerServices.DefaultInterpolatedStringHandler defaultInterpolatedStringHandler = new System.Runtime.CompilerServices.DefaultInterpolatedStringHandler(55, 2);
                 defaultInterpolatedStringHandler.AppendLiteral(ResourceStrings.GetString(-1865159931));
