@@ -241,7 +241,11 @@ internal sealed class EncryptedPackageReader
 				var cryptoStream = new CryptoStream(input, decryptor, CryptoStreamMode.Read);
 				try {
 					result = new byte[data.Length];
-					cryptoStream.Read(result, 0, result.Length);
+					int total = 0;
+					int read = 0;
+					while (total < result.Length && (read = cryptoStream.Read(result, total, result.Length - total)) > 0) {
+						total += read;
+					}
 				} finally {
 					cryptoStream.Dispose();
 				}
