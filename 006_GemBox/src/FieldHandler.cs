@@ -141,12 +141,12 @@ internal static partial class FieldHandler
 				}
 
 				string map;
-				switch (name)
+				switch (name.ToLowerInvariant())
 				{
-					case "_DocComments":
+					case "_doccomments":
 						map = "dc:description";
 						break;
-					case "_DocSubject":
+					case "_docsubject":
 						map = "dc:subject";
 						break;
 					default:
