@@ -561,9 +561,9 @@ static partial class FieldPart
     {
         string defaultFormat;
         string instruction = field.GetInstructionText();
-        instruction = instruction.Replace(@"\#", String.Empty);
+        instruction = instruction.Replace(@"\#", @"\@");
         string expression = instruction;
-        defaultFormat = @"General";
+        defaultFormat = @"G";
 
         int formatEndIndex = instruction.IndexOf(@"\@", StringComparison.Ordinal);
         if (formatEndIndex >= 0)
