@@ -733,12 +733,12 @@ internal static class FieldUtilities {
 
             if (elements.Count > 0) {
                 span = new ContentSpan(elements[0].Content.Start, elements[elements.Count - 1].Content.End, elements[elements.Count - 1].Content.End);
-            } else if (parentField.InstructionElements.Count == 1) {
+            } else if (parentField.InstructionElements.Count == 0) {
                 span = new ContentSpan(parentField.Content.Start, parentField.Content.Start, parentField.Content.Start);
             } else {
                 GemBox.Document.ContentPosition position = index > 0
                     ? parentField.InstructionElements[index - 1].Content.End
-                    : parentField.InstructionElements[index + 1].Content.Start;
+                    : parentField.InstructionElements[index].Content.Start;
                 span = new ContentSpan(position, position, position);
             }
         } else {
