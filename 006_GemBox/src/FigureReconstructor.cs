@@ -418,7 +418,7 @@ internal sealed partial class NumberingImporter : IDocumentPackage
 			// The importer is created only once the part stream is open. Related parts are
 			// registered before reading, so picture bullets can resolve their references.
 			NumberingImporter self = new NumberingImporter(loader);
-			loader.AppendRelatedParts(ResourceStrings.GetString(-1865001374), self.GetBlocks());
+			loader.AppendRelatedParts(id, self.GetBlocks());
 			ElementReader2.ReadWith(stream, self.ReadNumbering);
 			result = self.numbering;
 		});
