@@ -43,10 +43,11 @@ sealed class FlattenedBlockList : IList<Block>
 			// Replacement keeps the old block's position inside its own parent collection, not the
 			// flat index.
 			var tqt = this[a];
-			var wFXm = tqt.GetParentCollection().IndexOf(tqt);
+			var parentObj = tqt.GetParentCollection();
+			var wFXm = parentObj.IndexOf(tqt);
 
-			tqt.GetParentCollection().RemoveInternal(tqt);
-			tqt.GetParentCollection().InsertInternal(wFXm, value);
+			parentObj.RemoveInternal(tqt);
+			parentObj.InsertInternal(wFXm, value);
 		}
 	}
 
