@@ -27,6 +27,6 @@ internal readonly ref struct FloatMatrixSpan
     public float this[int r, int c]
     {
         // There is no bounds check here: the index goes straight into the span's memory.
-        [MethodImpl(MethodImplOptions.AggressiveInlining)] get => Unsafe.Add(ref MemoryMarshal.GetReference(values), r * rowCount + c);
+        [MethodImpl(MethodImplOptions.AggressiveInlining)] get => Unsafe.Add(ref MemoryMarshal.GetReference(values), r * columnCount + c);
     }
 }
