@@ -141,12 +141,13 @@ internal sealed class FloatingLayoutPlacer
       GemBox.Document.FloatingLayout result;
       if (layouts.TryGetValue(a, out result))
       {
-        var l = Math.Min(result.HorizontalPosition.Value, b.GetReal());
-        var t = Math.Min(result.VerticalPosition.Value, b.GetImaginary());
-        var r = Math.Max(result.HorizontalPosition.Value + result.Size.Width, b.GetReal() + b.GetPhase());
-        var bo = Math.Max(result.VerticalPosition.Value + result.Size.Height, b.GetImaginary() + b.GetMagnitude());
+        var l = Math.Min(result.HorizontalPosition.Value, b.GetReal() + c.X);
+        var t = Math.Min(result.VerticalPosition.Value, b.GetImaginary() + c.Y);
+        var r = Math.Max(result.HorizontalPosition.Value + result.Size.Width, b.GetReal() + c.X + b.GetPhase());
+        var bo = Math.Max(result.VerticalPosition.Value + result.Size.Height, b.GetImaginary() + c.Y + b.GetMagnitude());
 
         b = new LayoutRect(l, t, r - l, bo - t);
+        c = default(System.Numerics.Vector2);
       }
 
       // The stored position is always page-absolute: the rect's origin plus the caller's offset,
