@@ -245,6 +245,7 @@ internal sealed partial class FloatingObjectBuilder
         if (transform.GetM22() < 0)
             pictureTransform.FlipVertical = true;
 
+        pngStream.Position = 0;
         CreateFloatingImage(outline, pngStream, pictureTransform);
     }
 
