@@ -161,7 +161,7 @@ internal sealed partial class FloatingTextBoxBuilder {
         double scaleX, scaleY;
         transform.GetScale(out scaleX, out scaleY);
         if (scaleX != 0d && scaleY != 0d) {
-            fontSize = scaleY / scaleX;
+            fontSize *= scaleY / scaleX;
         }
         target = font.GetEncoding() as TargetSet;
         if (target != null) {
