@@ -17,8 +17,21 @@ internal sealed class FontFile2 : GlyphContext
    /// Offset 0 means a standalone font file, not a face inside a collection.
    /// </summary>
    public FontFile2(string path, long offset)
-      : this(kau.chuq(path), path, offset)
+      : this(ReadHeader(path, offset), path, offset)
    {
+   }
+
+   private static kau ReadHeader(string path, long offset)
+   {
+      if (offset == 0L)
+      {
+         return kau.chuq(path);
+      }
+      using (var stream = System.IO.File.OpenRead(path))
+      {
+         stream.Position = offset;
+         return kau.chuq(stream);
+      }
    }
 
    internal FontFile2(kau header, string path, long offset)
