@@ -99,15 +99,16 @@ internal struct FormulaValue2 : System.IEquatable<FormulaValue2>
 
 	/// <summary>
 	/// Walks backwards from index while entries are numbers, never going below min. Example:
-	/// numbers at 3 and 4 with index 4 and min 2 return 5 - 2 + 1 = 2 when entry 2 is a string. The
+	/// numbers at 3 and 4 with index 4 and min 2 return 4 - 2 = 2 when entry 2 is a string. The
 	/// value must be an array.
 	/// </summary>
 	internal int CountNumericRun(int index, int min)
 	{
 		var array = (PdfArray)this.value;
+		int start = index;
 		while (index >= min && array[index].GetObjectType() == PdfObjectType.Number)
 			index--;
-		return index - min + 1;
+		return start - index;
 	}
 
 	/// <summary>
