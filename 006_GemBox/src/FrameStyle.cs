@@ -267,6 +267,9 @@ internal sealed class FrameStyle
         if (this.GetAsciiFontName() == null)
             this.SetAsciiFontName(style.GetAsciiFontName());
 
+        if (this.GetFontColor() == null)
+            this.SetFontColor(style.GetFontColor());
+
         if (this.GetHeaderName() == null)
             this.SetHeaderName(style.GetHeaderName());
 
