@@ -53,7 +53,7 @@ internal sealed partial class DrawingConverter : InlineConverter
 
 		// state.Link is set by ReadMetadata while the children are read, so this check must come
 		// after the loop.
-		if (state.Link != null)
+		if (state.Link != null && drawingElement != null)
 		{
 			var link = state.Link;
 			link.DisplayInlines.Add(drawingElement);
@@ -579,8 +579,10 @@ internal sealed partial class DrawingConverter : InlineConverter
 		if (string.IsNullOrEmpty(containerContext.Name))
 			return null;
 
-		// Enumerable.First throws InvalidOperationException when no block matches the name.
-		var binding = context.GetBlocks().First(containerContext.MatchRelationshipTarget);
+		// No preserved group is created when no block matches the name.
+		FontKey4 binding;
+		if (!CollectionHelper.TryFindFirst<FontKey4>(context.GetBlocks(), new Func<FontKey4, bool>(containerContext.MatchRelationshipTarget), out binding))
+			return null;
 
 		var relationship = ContentConverter.Convert(context.GetStyleCatalog(), binding);
 
@@ -2023,8 +2025,9 @@ internal sealed partial class DrawingConverter : InlineConverter
 
 			if (Result != null)
 			{
-				Result.Layout = new GemBox.Document.FloatingLayout(new GemBox.Document.HorizontalPosition(state.PositionRectangle.GetTop(), GemBox.Document.LengthUnit.Point, GemBox.Document.HorizontalPositionAnchor.TopLeftCorner),
-					new GemBox.Document.VerticalPosition(state.PositionRectangle.GetRight(), GemBox.Document.LengthUnit.Point, GemBox.Document.VerticalPositionAnchor.TopLeftCorner), new GemBox.Document.Size(state.PositionRectangle.GetBottom(), state.PositionRectangle.GetLeft(), GemBox.Document.LengthUnit.Point));
+				var rect = state.PositionRectangle ?? new PageMargins2();
+				Result.Layout = new GemBox.Document.FloatingLayout(new GemBox.Document.HorizontalPosition(rect.GetTop(), GemBox.Document.LengthUnit.Point, GemBox.Document.HorizontalPositionAnchor.TopLeftCorner),
+					new GemBox.Document.VerticalPosition(rect.GetRight(), GemBox.Document.LengthUnit.Point, GemBox.Document.VerticalPositionAnchor.TopLeftCorner), new GemBox.Document.Size(rect.GetBottom(), rect.GetLeft(), GemBox.Document.LengthUnit.Point));
 				Result.Layout.Transform = state.Transform;
 
 				if (Converter.context.IsFinalized())
