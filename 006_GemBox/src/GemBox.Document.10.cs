@@ -364,7 +364,7 @@ internal sealed class CommandTableWriter : XmlDocumentWriterBase, IWriter<Extern
 		context = a;
 	}
 
-	public void Write2(External.Office.Doc.CommandTable a)
+	public void Write(External.Office.Doc.CommandTable a)
 	{
 		commandTable = a;
 		writer.WriteStartElement(ResourceStrings.GetString(-1865399581), ResourceStrings.GetString(-1865399575), ResourceStrings.GetString(-1865399585));
@@ -867,15 +867,15 @@ internal abstract class LineSegmentBuilder
 	}
 
 	/// <summary>
-	/// Mirrors GetForwardRun, walking back from b + c with bjmm and stopping once it passes b.
+	/// Mirrors GetForwardRun, walking back from b with bjmm and stopping once it passes b - c.
 	/// </summary>
 	private ResourceKey GetBackwardRun(LayoutSettings3 a, int b, int c, out int d)
 	{
 		ResourceKey result = null;
 		d = 0;
-		int num = b + c;
+		int num = b;
 		int num2 = num;
-		while (num2 >= b)
+		while (num2 > b - c)
 		{
 			TextRun2 textRun = a.bjmm(num2);
 			if (num2 == num)
