@@ -84,7 +84,17 @@ internal sealed class RawData : CurveSetBase, System.IEquatable<RawData>
 
 	public override int GetHashCode()
 	{
-		return HashCombiner.ufb<CurveKind, byte[], bool>(GetIdentity(), GetData(), IsText());
+		return HashCombiner.ufb<CurveKind, int, bool>(GetIdentity(), ComputeDataHash(GetData()), IsText());
+	}
+
+	private static int ComputeDataHash(byte[] bytes)
+	{
+		int hash = 17;
+		foreach (byte b in bytes)
+		{
+			hash = unchecked(hash * 31 + b);
+		}
+		return hash;
 	}
 }
 internal sealed class BiDictionary<T0, T1> where T0 : struct where T1 : struct
