@@ -771,14 +771,14 @@ internal sealed class CompoundFileHeader : StreamHeaderBase
 
     /// <summary>
     /// The byte-order mark at offset 28 is read first because it decides how every multi-byte field
-    /// that follows is read. FF FE means little-endian; anything else is treated as big-endian.
+    /// that follows is read. FE FF means little-endian; anything else is treated as big-endian.
     /// </summary>
     private void ReadHeader()
     {
         RenderOptions reader = (RenderOptions)sizeLimits;
         byte[] byteOrder = new byte[2];
         reader.ReadBytes(byteOrder, 28L);
-        if (byteOrder[0] == 255 && byteOrder[1] == 254)
+        if (byteOrder[0] == 254 && byteOrder[1] == 255)
         {
             reader.SetBigEndian(false);
         }
