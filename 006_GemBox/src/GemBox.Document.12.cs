@@ -219,7 +219,7 @@ internal sealed partial class ResourceHolder2(Channel stream) : IDisposable
 			subXmlReader = subXmlReader.comx() ? subXmlReader.czfe : null;
 		}
 
-		crossReferenceParser.GetReaderOptions().aeco();
+		crossReferenceParser?.GetReaderOptions().aeco();
 
 		if (isDisposing)
 			GetOwner().Dispose();
