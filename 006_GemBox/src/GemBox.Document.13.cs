@@ -681,7 +681,7 @@ internal sealed class FatTableWriter : AllocationBase
             // only for FAT sectors beyond 109.
             difatSectorCount = (fatSectorCount <= 109)
                 ? 0
-                : (uint)Math.Ceiling(((fatSectorCount - 109) * 4.0) / (DocumentContext.GetStyleSheet().GetSectorSize() - 1));
+                : (uint)Math.Ceiling((fatSectorCount - 109) / (double)(DocumentContext.GetStyleSheet().GetSectorSize() / 4 - 1));
         }
         while (difatSectorCountPrevious != difatSectorCount);
 
