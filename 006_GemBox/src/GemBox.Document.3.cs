@@ -239,7 +239,7 @@ internal static class DocumentConverter {
 			if (string.IsNullOrEmpty(text) && value is DateTime dateTime) {
 				text = dateTime.ToUniversalTime().ToString(ResourceStrings.GetString(-1865338715), CultureInfo.InvariantCulture);
 			}
-			if (text != null) {
+			if (!string.IsNullOrEmpty(text)) {
 				properties.BuiltIn[builtInProperty.Value] = text;
 				return;
 			}
