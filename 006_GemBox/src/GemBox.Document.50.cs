@@ -365,6 +365,8 @@ internal sealed class PathList : System.Collections.Generic.IList<PathShape2>
         {
             paths.Add(PathShape2.btyh((PdfArray)ArrayAccessor.cxvy(a, i, PathShape2.defaultArrayType), b));
         }
+
+        paths.ForEach(AttachOwner);
     }
 
     internal PdfArray ToArray()
@@ -393,6 +395,8 @@ internal sealed class PathList : System.Collections.Generic.IList<PathShape2>
         {
             paths.Add(PathShape2.btyj((PdfArray)ArrayAccessor.cxvy(a, i, PathShape2.defaultArrayType), b));
         }
+
+        paths.ForEach(AttachOwner);
     }
 
     internal PdfArray ToPathData(double a)
