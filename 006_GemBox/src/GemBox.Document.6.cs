@@ -654,12 +654,12 @@
         }
         
         public double ToDegrees() {
-            // 36000 units per degree here. Example: 5400000 gives 150.
-            return (((double)(this.Value)) / 36000);
+            // 60000 units per degree. Example: 5400000 gives 90.
+            return (((double)(this.Value)) / 60000);
         }
         
         public double ToPercent() {
-            // Derived from ToDegrees times ten. Example: 36000 gives 1 degree and 10.
+            // Derived from ToDegrees times ten. Example: 60000 gives 1 degree and 10.
             return (this.ToDegrees() * 10);
         }
         
