@@ -125,7 +125,8 @@ internal static class MimeHeaderCodec {
         HeaderCodec2.SkipCfws(reader, true);
         HeaderCodec2.ReadHeaderToken(reader, mediaType, TokenKind.Atom, false, true, false);
         // The second read appends to the same builder, so the media type is kept as one string.
-        if (reader.GetEndIndex() == '\\' && reader.CanRelease() && reader.GetEndIndex() == '/') {
+        if (reader.GetEndIndex() == '/' && reader.CanRelease()) {
+            mediaType.Append('/');
             HeaderCodec2.ReadHeaderToken(reader, mediaType, TokenKind.Atom, false, true, false);
         }
         HeaderCodec2.SkipCfws(reader, false);
@@ -351,6 +352,7 @@ internal static class MimeHeaderCodec {
             HeaderCodec2.SkipWhitespace(reader, false);
             if (reader.GetEndIndex() >= 0) {
                 if (reader.GetEndIndex() == ',') {
+                    reader.CanRelease();
                     continue;
                 }
                 throw new System.FormatException(ResourceStrings.GetString(-1865060256));
@@ -471,6 +473,9 @@ internal static class MimeHeaderCodec {
             }
             else {
                 HeaderCodec2.SkipCfws(reader, false);
+                if (HeaderCodec2.IsDigit(reader.GetEndIndex()) || reader.GetEndIndex() == '.') {
+                    text.Append((char)reader.GetEndIndex());
+                }
             }
         }
         while (reader.CanRelease());
