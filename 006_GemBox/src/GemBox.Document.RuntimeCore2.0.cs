@@ -142,12 +142,18 @@ internal sealed class SystemFontCatalog : dmj, IStyleCollection, drm
                 .Where(static path => System.IO.Directory.Exists(path))
                 .ToArray();
 
-            // The scan is lazy and recursive. Directory access errors surface while LoadFonts
-            // enumerates, outside its per-file try block. Extensions are compared ignoring case,
+            // The scan is lazy and recursive. Subfolders that cannot be read are skipped while
+            // LoadFonts enumerates. Extensions are compared ignoring case,
             // so upper-case file names also match.
             files = existing
                 .SelectMany(static path =>
-                    System.IO.Directory.EnumerateFiles(path, ResourceStrings.GetString(-1865260576), System.IO.SearchOption.AllDirectories))
+                    System.IO.Directory.EnumerateFiles(path, ResourceStrings.GetString(-1865260576), new System.IO.EnumerationOptions
+                    {
+                        RecurseSubdirectories = true,
+                        IgnoreInaccessible = true,
+                        MatchType = System.IO.MatchType.Win32,
+                        AttributesToSkip = 0
+                    }))
                 .Where(static path =>
                     System.IO.Path.GetExtension(path).Equals(ResourceStrings.GetString(-1865260586), System.StringComparison.OrdinalIgnoreCase) ||
                     System.IO.Path.GetExtension(path).Equals(ResourceStrings.GetString(-1865260581), System.StringComparison.OrdinalIgnoreCase) ||
@@ -269,10 +275,10 @@ internal static class FieldWriter
 
                 case 'A':
                 case 'a':
-                    // Substring(i - 1, 5) throws when fewer than five characters remain from the
-                    // token start. An "a" or "A" near the end of the format can therefore raise
-                    // ArgumentOutOfRangeException.
-                    if (format.Substring(i - 1, 5).Equals(ResourceStrings.GetString(-1864974942), System.StringComparison.OrdinalIgnoreCase))
+                    // The marker is compared only when at least five characters remain from the
+                    // token start, so an "a" or "A" near the end of the format is kept as text.
+                    if (i + 4 <= format.Length &&
+                        format.Substring(i - 1, 5).Equals(ResourceStrings.GetString(-1864974942), System.StringComparison.OrdinalIgnoreCase))
                     {
                         WriteElement(writer, ResourceStrings.GetString(-1864974637), null, null, null);
                         // This skips past the five-character marker. The loop's own i++ covers the
