@@ -76,9 +76,10 @@ namespace GemBox.Document
 
 		public bool Remove(Bookmark item)
 		{
-			if (this.Contains(item))
+			var index = this.IndexOf(item);
+			if (index >= 0)
 			{
-				this.RemoveAt(this.IndexOf(item));
+				this.RemoveAt(index);
 				return true;
 			}
 			return false;
