@@ -8,7 +8,7 @@ namespace GemBox.Document
 	/// <summary>
 	/// Represents a bookmark end.
 	/// </summary>
-	public sealed class BookmarkEnd : Inline
+	public sealed partial class BookmarkEnd : Inline
 	{
 		#region Fields
 
