@@ -75,7 +75,7 @@ namespace GemBox.Document
                 var manufacturer = cewq.Substring(1, 5);
                 var product = cewq.Substring(6, 5);
 
-                if (manufacturer.EndsWith(ResourceStrings.GetString(-1865239765)) || manufacturer.EndsWith(ResourceStrings.GetString(-1865226131)) || manufacturer.EndsWith(ResourceStrings.GetString(-1865239791)) && int.Parse(product) <= 999)
+                if ((manufacturer.EndsWith(ResourceStrings.GetString(-1865239765)) || manufacturer.EndsWith(ResourceStrings.GetString(-1865226131)) || manufacturer.EndsWith(ResourceStrings.GetString(-1865239791))) && int.Parse(product) <= 999)
                 {
                     compressed += manufacturer.Substring(0, 2);
                     compressed += product.Substring(2, 3);
