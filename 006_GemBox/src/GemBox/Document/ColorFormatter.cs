@@ -71,7 +71,7 @@ namespace GemBox.Document
                     return "rotate(270deg)";
 
                 case TableCellTextDirection.TopToBottom:
-                    return "rotate(180deg)";
+                    return "rotate(90deg)";
             }
 
             return null;
@@ -101,28 +101,28 @@ namespace GemBox.Document
                 "top",
                 builder,
                 innerBorders?.clsm(SingleBorderType.Top) ??
-                outerBorders.clsm(topNullable && useInner ? SingleBorderType.Top : SingleBorderType.Horizontal));
+                outerBorders?.clsm(topNullable && useInner ? SingleBorderType.Top : SingleBorderType.Horizontal));
 
             // Bottom.
             AppendBorder(
                 "bottom",
                 builder,
                 innerBorders?.clsm(SingleBorderType.Bottom) ??
-                outerBorders.clsm(bottomNullable && useInner ? SingleBorderType.Bottom : SingleBorderType.Horizontal));
+                outerBorders?.clsm(bottomNullable && useInner ? SingleBorderType.Bottom : SingleBorderType.Horizontal));
 
             // Left.
             AppendBorder(
                 "left",
                 builder,
                 innerBorders?.clsm(SingleBorderType.Left) ??
-                outerBorders.clsm(leftNullable && useInner ? SingleBorderType.Left : SingleBorderType.Vertical));
+                outerBorders?.clsm(leftNullable && useInner ? SingleBorderType.Left : SingleBorderType.Vertical));
 
             // Right.
             AppendBorder(
                 "right",
                 builder,
                 innerBorders?.clsm(SingleBorderType.Right) ??
-                outerBorders.clsm(rightNullable && useInner ? SingleBorderType.Right : SingleBorderType.Vertical));
+                outerBorders?.clsm(rightNullable && useInner ? SingleBorderType.Right : SingleBorderType.Vertical));
 
             return builder.ToString();
         }
