@@ -3,7 +3,7 @@ namespace GemBox.Document
     /// <summary>
     /// Represents a document comment start.
     /// </summary>
-    public sealed class CommentStart : Inline
+    public sealed partial class CommentStart : Inline
     {
         private readonly Comment comment;
 
