@@ -209,9 +209,9 @@ namespace GemBox.Document
 		{
 			ArgumentValidator.ThrowIfNull(range, ResourceStrings.GetString(-1865331887));
 
-			// When the parent is the document itself, the range is prepared against a copy of it
-			// rather than against the document being inserted into.
-			var elements = range.GetCloneableElementRangeForInsertHelper((this.parent.ElementType == ElementType.DocumentModel) ? (DocumentModel) this.parent.CreateCopy(null) : this.parent.Document, out var context);
+			// When the parent is the document itself, the range is prepared against that document,
+			// which is the document being inserted into.
+			var elements = range.GetCloneableElementRangeForInsertHelper((this.parent.ElementType == ElementType.DocumentModel) ? (DocumentModel) this.parent : this.parent.Document, out var context);
 
 			return InsertElements(elements, context, null).Anchor();
 		}
