@@ -30,9 +30,9 @@ namespace GemBox.Document
             }
             if (this.IsDetaching())
             {
-                // Detaching takes the element out of its parent before the removal hook runs.
-                element.ParentCollection.ckrr(element);
+                // Detaching runs the removal hook before taking the element out of its parent.
                 this.OnElementRemoving(element);
+                element.ParentCollection.ckrr(element);
                 return;
             }
             this.ClearContent(element);
@@ -127,7 +127,7 @@ namespace GemBox.Document
 
         protected override int ComputeEnd(int index, bool hasOffset, int offset, bool inclusive)
         {
-            if (hasOffset)
+            if (!hasOffset)
             {
                 if (index == 0 && this.bjut().Count > 1)
                 {
