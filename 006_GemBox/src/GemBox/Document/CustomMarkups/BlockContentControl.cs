@@ -9,7 +9,7 @@ namespace GemBox.Document.CustomMarkups
 	/// <summary>
 	/// Represents a block content control element within the document.
 	/// </summary>
-	public class BlockContentControl : Block, IContentElement, IContentControl, IMarkupContentControl
+	public partial class BlockContentControl : Block, IContentElement, IContentControl, IMarkupContentControl
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="BlockContentControl"/> class.
