@@ -1662,9 +1662,13 @@ namespace GemBox.Document
 				return new Color?(new Color((byte)0, Color.Black));
 			}
 			// Any value not matched above is read as hex after dropping its first character. A
-			// malformed or empty value throws from int.Parse, and the defaultColor argument is
-			// never used.
-			return new Color?(new Color(int.Parse(value.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture)));
+			// malformed, null or empty value returns the defaultColor argument.
+			int rgb;
+			if (string.IsNullOrEmpty(value) || !int.TryParse(value.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgb))
+			{
+				return defaultColor;
+			}
+			return new Color?(new Color(rgb));
 		}
 
 		public static string FormatColor(this Color value)
