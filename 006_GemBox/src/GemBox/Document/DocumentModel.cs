@@ -201,7 +201,7 @@ namespace GemBox.Document
 		internal void SetStyleImplementation(TextStyle value)
 		{
 			IFormatSource<TextStyle> source = value;
-			Format.ReplaceSource<TextStyle, IFormatSource<TextStyle>>(implementation, ref source);
+			Format.ReplaceSource<TextStyle, IFormatSource<TextStyle>>(source, ref implementation);
 		}
 
 		internal void AssignStyle(IFormatSource<TextStyle> source, ref TextStyle style)
