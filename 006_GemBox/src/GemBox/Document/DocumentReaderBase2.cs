@@ -111,7 +111,7 @@ namespace GemBox.Document
 
 		protected virtual void ReleaseResources(bool isDisposing)
 		{
-			if (isDisposing)
+			if (isDisposing && isOwned)
 			{
 				// The package is released only on explicit disposal.
 				GetPackage().Dispose();
