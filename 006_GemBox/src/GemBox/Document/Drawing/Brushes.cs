@@ -514,10 +514,8 @@ namespace GemBox.Document.Drawing
 							{
 								// Only a fully white gray byte (255) becomes true; any other gray
 								// level, including near-white values from lossy sources, reads as
-								// false. The row stride reuses the first dimension, so this
-								// indexing matches the buffer layout only for square matrices such
-								// as 8 by 8.
-								alphaMatrix[i, j] = pixels[segment.Offset + i * frame.__n1436947845479ea5a069846f() + j] == 255;
+								// false. The row stride is the second dimension, the frame width.
+								alphaMatrix[i, j] = pixels[segment.Offset + i * frame.__n340ff2d6081c18e10392f956() + j] == 255;
 							}
 						}
 					}
