@@ -183,7 +183,7 @@ namespace GemBox.Document.Drawing
 		private double GetFloatingHeight(PageSetup pageSetup)
 		{
 			VerticalPosition verticalPosition = this.Layout.GetFloatingLayout().GetVerticalPosition();
-			// Only Page, TopMargin and BottomMargin are scaled here. Example: page height 792 and
+			// Page, TopMargin, BottomMargin and Margin are scaled here. Example: page height 792 and
 			// value 0.25 give 198.
 			if (verticalPosition.Value > 0)
 			{
@@ -200,6 +200,10 @@ namespace GemBox.Document.Drawing
 
 					case VerticalPositionAnchor.BottomMargin:
 						relativeHeight = pageSetup.PageMargins.Bottom;
+						break;
+
+					case VerticalPositionAnchor.Margin:
+						relativeHeight = pageSetup.PageHeight - (pageSetup.PageMargins.Top + pageSetup.PageMargins.Bottom);
 						break;
 
 					default:
