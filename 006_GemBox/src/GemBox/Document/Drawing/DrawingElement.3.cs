@@ -166,7 +166,7 @@ namespace GemBox.Document.Drawing
 
         private double GetDrawingHeight(PageSetup pageSetup)
         {
-            // Only Page, TopMargin and BottomMargin scale the height; any other anchor, or a value
+            // Only Page, TopMargin, BottomMargin and Margin scale the height; any other anchor, or a value
             // of zero or less, keeps the stored height.
             var verticalPosition = layout.GetFloatingLayout().GetVerticalPosition();
             if (verticalPosition.Value > 0)
@@ -182,6 +182,9 @@ namespace GemBox.Document.Drawing
                         break;
                     case VerticalPositionAnchor.BottomMargin:
                         baseValue = pageSetup.PageMargins.Bottom;
+                        break;
+                    case VerticalPositionAnchor.Margin:
+                        baseValue = pageSetup.PageHeight - (pageSetup.PageMargins.Top + pageSetup.PageMargins.Bottom);
                         break;
                     default:
                         return layout.Size.Height;
