@@ -360,9 +360,10 @@ namespace GemBox.Document.Drawing
                     {
                         width = drawingItem.GetTransformation().GetWidth();
                         height = drawingItem.GetTransformation().GetHeight();
+                        // The measured sizes are already in points.
+                        unit = LengthUnit.Point;
 
-                        // The layout keeps its width and stores the height converted from the
-                        // caller's unit to points.
+                        // The layout keeps its width and stores the measured height in points.
                         layout.Size = new Size(layout.Size.Width, LengthUnitConverter.Convert(height, unit, LengthUnit.Point));
                     }
 
