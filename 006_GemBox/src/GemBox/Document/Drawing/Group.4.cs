@@ -230,11 +230,11 @@ namespace GemBox.Document.Drawing
 
 			// ยง20.4.2.20 group-position: "Starting horizontal position in the children's coordinate space".
 			var minHorizontalPositionDrawing =
-				this.FindDrawingWithComparer((d1, d2) => ((FloatingLayout) d1.Layout).HorizontalPosition.Value.CompareTo(((FloatingLayout) d2.Layout).HorizontalPosition.Value));
+				this.FindDrawingWithComparer((d1, d2) => (((FloatingLayout) d1.Layout).HorizontalPosition.Value + GetDrawingSize(d1).Width).CompareTo(((FloatingLayout) d2.Layout).HorizontalPosition.Value + GetDrawingSize(d2).Width));
 
 			// ยง20.4.2.20 group-position: "Starting vertical position in the children's coordinate space".
 			var minVerticalPositionDrawing =
-				this.FindDrawingWithComparer((d1, d2) => ((FloatingLayout) d1.Layout).VerticalPosition.Value.CompareTo(((FloatingLayout) d2.Layout).VerticalPosition.Value));
+				this.FindDrawingWithComparer((d1, d2) => (((FloatingLayout) d1.Layout).VerticalPosition.Value + GetDrawingSize(d1).Height).CompareTo(((FloatingLayout) d2.Layout).VerticalPosition.Value + GetDrawingSize(d2).Height));
 
 			// For 'Group' drawing element calculate its size.
 			var minHorizontalPositionGroupDrawing = minHorizontalPositionDrawing as Group;
@@ -253,6 +253,12 @@ namespace GemBox.Document.Drawing
 				((FloatingLayout) minHorizontalPositionDrawing.Layout).HorizontalPosition.Value + drawingSize.Width,
 				((FloatingLayout) minVerticalPositionDrawing.Layout).VerticalPosition.Value + drawingSizeOffset.Height
 			);
+		}
+
+		private static Size GetDrawingSize(DrawingElement drawing)
+		{
+			var group = drawing as Group;
+			return group != null && !group.IsCustomSize ? group.ComputeContentSize() : drawing.Layout.Size;
 		}
 
 		/// <summary>
