@@ -143,7 +143,7 @@ namespace GemBox.Document.Drawing
 		}
 		internal void SetRoundJoin(bool a)
 		{
-			JoinType = a ? PenJoinType.Miter : PenJoinType.Round;
+			JoinType = a ? PenJoinType.Round : PenJoinType.Miter;
 		}
 
 		public override string ToString()
