@@ -130,10 +130,10 @@ namespace GemBox.Document.Drawing
         public double Transparency
         {
             // Transparency is read and written through the fixed alpha-modulation slot
-            // (AlphaModFix), not the AlphaMod slot below. When unset it reads as 1, so an
-            // untouched picture reports 1 rather than 0.
-            get => bitmapEffects.GetValue<double?>(BitmapEffects.AlphaModFixGet).GetValueOrDefault(1d);
-            set => bitmapEffects.SetValue<double?>(BitmapEffects.AlphaModFixSet, value);
+            // (AlphaModFix), not the AlphaMod slot below. The slot holds opacity and reads as 1
+            // when unset, so an untouched picture reports a transparency of 0.
+            get => 1d - bitmapEffects.GetValue<double?>(BitmapEffects.AlphaModFixGet).GetValueOrDefault(1d);
+            set => bitmapEffects.SetValue<double?>(BitmapEffects.AlphaModFixSet, 1d - value);
         }
     }
 }
