@@ -466,6 +466,10 @@ namespace GemBox.Document.Drawing
 			value.Add(TilingScaleY.GetHashCode());
 			value.Add(TilingAlignment.GetHashCode());
 			value.Add(TilingMirrorType.GetHashCode());
+			value.Add(CropLeft.GetHashCode());
+			value.Add(CropRight.GetHashCode());
+			value.Add(CropTop.GetHashCode());
+			value.Add(CropBottom.GetHashCode());
 
 			return value.ToHashCode();
 		}
@@ -474,7 +478,7 @@ namespace GemBox.Document.Drawing
 
 		/// <summary>
 		/// PictureContent is compared by reference, so two brushes holding separately loaded copies
-		/// of the same image are not equal. Crop values take no part in equality or hashing.
+		/// of the same image are not equal.
 		/// </summary>
 		internal bool IsEqualTo(PictureFillBrush? other) =>
 			(ReferenceEquals(this, other)) || (other != null &&
@@ -491,7 +495,11 @@ namespace GemBox.Document.Drawing
 			TilingOffsetY == other.TilingOffsetY &&
 			TilingScaleY == other.TilingScaleY &&
 			TilingAlignment == other.TilingAlignment &&
-			TilingMirrorType == other.TilingMirrorType);
+			TilingMirrorType == other.TilingMirrorType &&
+			CropLeft == other.CropLeft &&
+			CropRight == other.CropRight &&
+			CropTop == other.CropTop &&
+			CropBottom == other.CropBottom);
 
 		internal override Brush CloneBrush()
 		{
