@@ -14,7 +14,7 @@ namespace GemBox.Document.Drawing
 	// http://msdn.microsoft.com/en-us/library/documentformat.openxml.drawing.presetgeometry.aspx
 	// ยง17.3.3.7 wsp (Shape)
 	// http://msdn.microsoft.com/en-us/library/documentformat.openxml.drawing.wordprocessing.shape.aspx
-	public class Shape : DrawingElement, IFillable, IOutlineable
+	public partial class Shape : DrawingElement, IFillable, IOutlineable
 	{
 		// ยง17.3.3.4 prstGeom
 		// http://msdn.microsoft.com/en-us/library/documentformat.openxml.drawing.presetgeometry.aspx
