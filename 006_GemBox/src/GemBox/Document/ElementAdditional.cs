@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace GemBox.Document;
 
-public sealed class EditableRangeEnd : Inline
+public sealed partial class EditableRangeEnd : Inline
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	public override ElementType ElementType
@@ -60,7 +60,7 @@ public sealed class EditableRangeEnd : Inline
 	}
 }
 
-public sealed class EditableRangeStart : Inline
+public sealed partial class EditableRangeStart : Inline
 {
 	/// <summary>
 	/// Both indexes stay null until set; null is a valid state and is copied as is.
