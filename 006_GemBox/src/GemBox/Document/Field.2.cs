@@ -397,7 +397,7 @@ namespace GemBox.Document
 		{
 			foreach (FieldSwitch fieldSwitch in FieldSwitch.ParseInstructionText(this.GetInstructionText()))
 			{
-				if (fieldSwitch.GetElementType() == SwitchCategory.General && string.Equals(fieldSwitch.GetSwitchName(), "Data", StringComparison.OrdinalIgnoreCase))
+				if (fieldSwitch.GetElementType() == SwitchCategory.General && string.Equals(fieldSwitch.GetSwitchName(), "MERGEFORMAT", StringComparison.OrdinalIgnoreCase))
 					return true;
 			}
 
