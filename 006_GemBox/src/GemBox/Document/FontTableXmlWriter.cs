@@ -48,7 +48,7 @@ namespace GemBox.Document
 					writer.WriteEndElement();
 
 					writer.WriteStartElement(ResourceStrings.GetString(-1865225572), ResourceStrings.GetString(-1865398906), ResourceStrings.GetString(-1865396802));
-					// This cast maps fn.ff by position in FontFamilyType, from auto = 0 to swiss =
+					// This cast maps fn.ff by position in FontFamilyType, from auto = 0 to decorative =
 					// 5. Any other value prints as its number.
 					writer.WriteAttributeString(ResourceStrings.GetString(-1865225572), ResourceStrings.GetString(-1865397158), ResourceStrings.GetString(-1865396802), ((FontFamilyType)fn.ff).ToString());
 					writer.WriteEndElement();
@@ -122,11 +122,11 @@ namespace GemBox.Document
 		protected enum FontFamilyType
         {
             auto,
-            decorative,
-            modern,
             roman,
+            swiss,
+            modern,
             script,
-            swiss
+            decorative
         }
 	}
 }
