@@ -4,7 +4,7 @@ namespace GemBox.Document
     {
         public CommentEnd(DocumentModel document, Comment comment) : base(document)
         {
-            comment = comment;
+            this.comment = comment;
             this.Comment.Attach(this);
         }
 
