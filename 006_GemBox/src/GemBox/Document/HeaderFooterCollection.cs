@@ -192,7 +192,7 @@ namespace GemBox.Document
 		{
 			var hf = this[type];
 			// A missing element counts as valid.
-			return hf == null || hf.HasDeletedContentChanges();
+			return hf == null || !hf.HasDeletedContentChanges();
 		}
 
 		#region Protected methods
