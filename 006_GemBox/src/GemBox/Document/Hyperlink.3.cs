@@ -66,8 +66,10 @@ namespace GemBox.Document
 		/// <summary>
 		/// Display inlines start empty; screen tip, target frame and the bookmark flag are copied.
 		/// </summary>
-		Hyperlink(DocumentModel document, Hyperlink source) : this(document, source.address, System.Array.Empty<Inline>())
+		Hyperlink(DocumentModel document, Hyperlink source) : base(document)
 		{
+			this.address = source.address;
+			DisplayInlines = new InlineCollection(this);
 			this.IsBookmarkLink = source.IsBookmarkLink;
 			this.ScreenTip = source.ScreenTip;
 			this.TargetFrame = source.TargetFrame;
