@@ -46,10 +46,10 @@ namespace GemBox.Document
 		{
 			if (contentPosition.Parent is Table table)
 			{
-				if (!first)
+				if (first)
 				{
-					// The last position of a range ends at a table's first row, and the first
-					// position starts at its last row, so the rows adjoin the cut edge.
+					// The first position of a range starts at a table's first row, and the last
+					// position ends at its last row, so the rows adjoin the cut edge.
 					return table.Rows[0];
 				}
 
