@@ -237,7 +237,7 @@ namespace GemBox.Document.MailMerging
         }
 
         /// <summary>
-        /// Looks only at the direct children of the collection. Nested elements are not visited.
+        /// Searches the collection and all nested elements, including field instructions and results.
         /// </summary>
         private static IEnumerable<Field> FindMergeFields(ElementCollection collection)
         {
@@ -246,6 +246,19 @@ namespace GemBox.Document.MailMerging
                 if (element.ElementType == ElementType.Field && ((Field)element).FieldType == FieldType.MergeField)
                 {
                     yield return (Field)element;
+                }
+                else if (element.ElementType == ElementType.Field)
+                {
+                    foreach (var nested in FindMergeFields(((Field)element).InstructionElements))
+                        yield return nested;
+                    foreach (var nested in FindMergeFields(((Field)element).ResultElements))
+                        yield return nested;
+                }
+                else if (element is IContentElement contentElement)
+                {
+                    foreach (var nestedCollection in contentElement.Content)
+                        foreach (var nested in FindMergeFields(nestedCollection))
+                            yield return nested;
                 }
             }
         }
