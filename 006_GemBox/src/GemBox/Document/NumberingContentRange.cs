@@ -116,7 +116,7 @@ namespace GemBox.Document
 
 			// Sections are merged first, so the paragraphs at contentIndices[1] are then joined
 			// inside the merged section.
-			if ((element is DocumentModel doc) && doc.Sections.Count > 0)
+			if ((element is DocumentModel doc) && index < doc.Sections.Count)
 				this.MergeElements(doc.Sections[index]);
 		}
 
