@@ -329,12 +329,15 @@ namespace GemBox.Document
 		}
 
 		/// <summary>
-		/// Only the content reference is carried over, so the copy shares the same DrawingPicture.
-		/// Its layout comes from the base constructor, and Clone sets its revision.
+		/// The content reference, crop and padding are carried over, so the copy shares the same
+		/// DrawingPicture. Its layout comes from the base constructor, and Clone sets its revision.
 		/// </summary>
 		private Picture(DocumentModel document, Picture picture)
 			: this(document, picture.drawingPicture)
 		{
+			this.padding = picture.padding;
+			this.cropLeft = picture.cropLeft;
+			this.cropTop = picture.cropTop;
 		}
 
 		static Picture()
