@@ -342,11 +342,12 @@ namespace GemBox.Document
 
 		/// <summary>
 		/// Passes the source's blob by reference instead of reloading it, so the copy and the
-		/// source share image data. No layout is passed on here.
+		/// source share image data. Only the padding is copied; no layout is passed on here.
 		/// </summary>
 		private Picture(DocumentModel document, Picture source)
 			: this(document, source.loadedPicture)
 		{
+			relativePadding = source.relativePadding;
 		}
 
 		#region Private
