@@ -416,6 +416,16 @@ namespace GemBox.Document
 				// Skips the 4-byte length. The data must contain a zero byte after it to mark the
 				// end of the text.
 				int start = offset + 4;
+				if (encoding.CodePage == 1200)
+				{
+					// UTF-16 text ends at a zero character on a 2-byte boundary.
+					int end = start;
+					while (data[end] != 0 || data[end + 1] != 0)
+					{
+						end += 2;
+					}
+					return encoding.GetString(data, start, end - start);
+				}
 				return encoding.GetString(data, start, Array.IndexOf(data, (byte)0, start) - start);
 			}
 
