@@ -137,7 +137,7 @@ namespace GemBox.Document
 
                 // The coverage sequence is checked from offset 0, so the glyph at j is also tested
                 // against the first coverage.
-                if (!PatternChecks.MatchCoverageSequence(context, coverages, 0))
+                if (coverages.Length > length || !PatternChecks.MatchCoverageSequence(context, coverages, 0))
                 {
                     return false;
                 }
