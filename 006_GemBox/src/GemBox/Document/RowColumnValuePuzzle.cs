@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace GemBox.Document
 {
@@ -48,12 +49,12 @@ namespace GemBox.Document
 								state = 2;
 							break;
 						default:
-							// Any other token is a value. Parsing uses the current culture, and
+							// Any other token is a value. Parsing uses the invariant culture, and
 							// the FormatException is turned into an ArgumentException.
 							float value1;
 							try
 							{
-								value1 = Single.Parse(token);
+								value1 = Single.Parse(token, CultureInfo.InvariantCulture);
 							}
 							catch (FormatException)
 							{
@@ -138,7 +139,7 @@ namespace GemBox.Document
 						}
 					}
 					else
-						this.__n6a502fc09d2ea791a36e035b(Single.Parse(element.__ncf015f57facec75eb80c0f98().__n6cef86b170417ed919a3684d(ResourceStrings.GetString(-1865205791))));
+						this.__n6a502fc09d2ea791a36e035b(Single.Parse(element.__ncf015f57facec75eb80c0f98().__n6cef86b170417ed919a3684d(ResourceStrings.GetString(-1865205791)), CultureInfo.InvariantCulture));
 				}
 
 			}
