@@ -311,7 +311,7 @@ namespace GemBox.Document.Tables
 		internal override Style CreateCopy()
 		{
 			var newStyle = new TableStyle(Name);
-			CopyPropertiesFrom(newStyle);
+			newStyle.CopyPropertiesFrom(this);
 
 			return newStyle;
 		}
@@ -604,8 +604,8 @@ namespace GemBox.Document.Tables
 			var hBandingRowIndex = row.GetRowIndex();
 			if (helper.HasFirstRow() && hBandingRowIndex > 0)
 				hBandingRowIndex--;
-			// bandedRowSize must be non-zero here, since this division has no guard.
-			var rowGroupIndex = hBandingRowIndex / bandedRowSize;
+			// A non-positive band size yields -1 instead of dividing by zero.
+			var rowGroupIndex = bandedRowSize > 0 ? hBandingRowIndex / bandedRowSize : -1;
 
 			switch (formatType)
 			{
