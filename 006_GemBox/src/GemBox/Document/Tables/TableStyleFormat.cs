@@ -188,15 +188,24 @@ namespace GemBox.Document.Tables
 
         /// <summary>
         /// This replaces all five data objects with new empty ones and keeps FormatType. The new
-        /// objects are not given the document here, and Document is read from the table data.
+        /// objects are given the current document, since Document is read from the table data.
         /// </summary>
         public override void ClearFormatting()
         {
+            var document = Document;
             tableFormat = new TableFormatData();
             tableRowFormat = new RowFormatData();
             tableCellFormat = new CellFormatData();
             paragraphFormat = new ParagraphFormatData();
             characterFormat = new CharacterFormatData();
+            if (document != null)
+            {
+                tableFormat.DocumentOrNull = document;
+                tableRowFormat.DocumentOrNull = document;
+                tableCellFormat.DocumentOrNull = document;
+                paragraphFormat.DocumentOrNull = document;
+                characterFormat.DocumentOrNull = document;
+            }
         }
 
         /// <summary>
