@@ -64,7 +64,7 @@ namespace GemBox.Document.Tracking
                 // setup.
                 if (GetSectionProperties().GetPageSetup() != null)
                 {
-                    GetSectionProperties().GetPageSetup().Owner = null;
+                    GetSectionProperties().GetPageSetup().Owner = this;
                 }
             }
         }
