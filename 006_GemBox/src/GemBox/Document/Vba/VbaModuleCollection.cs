@@ -89,8 +89,8 @@ namespace GemBox.Document.Vba
 
             // The copy is a clone, so later edits to the source module do not affect it.
             SheetDefinition copyVbaModule = vbaModule.GetData().CloneFor(false, null, null);
-            // Unlike Add, this path does not mark the project modified, so its stored bytes are
-            // kept.
+            // Like Add, this path marks the project modified, which discards its stored bytes.
+            GetProject().SetModified(true);
             GetList().Attach(new TextValue2(), copyVbaModule);
 
             return new VbaModule(GetProject(), copyVbaModule);
