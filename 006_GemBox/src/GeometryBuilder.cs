@@ -19,7 +19,7 @@ internal sealed class GeometryBuilder {
         var fillRule = fillMode == FillMode2.Alternate ? FillRule.EvenOdd : FillRule.NonZero;
         tessellator.Combine(operation, fillRule, outerContours, innerContours);
         // Sized for every contour, but contours with fewer than two points are skipped, so the
-        // trailing slots stay null.
+        // array is trimmed to the filled slots before returning.
         var result = new Brush3[outerContours.Count + innerContours.Count];
         var resultIndex = 0;
         for (var contourIndex = 0; contourIndex < outerContours.Count; ++contourIndex) {
@@ -42,6 +42,7 @@ internal sealed class GeometryBuilder {
                 result[resultIndex++] = new PolygonGeometry(coordinates);
             }
         }
+        Array.Resize(ref result, resultIndex);
         return result;
     }
 
