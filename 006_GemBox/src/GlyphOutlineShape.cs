@@ -86,9 +86,11 @@ internal sealed class GlyphOutlineShape : DrawableBase
                 PathShape.TransformInPlace(ref path, in pathTransform);
                 var emScale = fontSize / 72f;
                 ztb().cgkq(node.bhyw(), this, ref path, pathScale, emScale);
-                PathShape.TransformInPlace(ref path, in transform);
                 scaledPath = scaledOutlines.GetOrAdd(fontSize, path);
             }
+
+            scaledPath = PathShape.ClonePath(scaledPath);
+            PathShape.TransformInPlace(ref scaledPath, in transform);
 
             var points = scaledPath.GetPoints();
             var indices = scaledPath.GetIndices();
@@ -139,7 +141,7 @@ internal sealed class GlyphOutlineShape : DrawableBase
                     // midpoint.
                     if (!points[previousIndex].zux)
                     {
-                        segmentStart = (current + previous) * 0.5f;
+                        segmentStart = (current + SkewIf(flipY * points[previousIndex].zuw + position, position, oblique)) * 0.5f;
                         context.__nb0c926a6880f740b9459881e(segmentStart);
                     }
 
