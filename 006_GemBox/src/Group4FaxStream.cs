@@ -20,9 +20,9 @@ internal sealed class Group4FaxStream : eu
 	private System.Buffers.IMemoryOwner<byte>? offsets;
 
 	/// <summary>
-	/// Fixed code bits and bit lengths, in table order.
+	/// Fixed bit lengths and code bits, in table order.
 	/// </summary>
-	private static readonly (uint Code, uint Length)[] pass_codes =
+	private static readonly (uint Length, uint Code)[] pass_codes =
 	{
 		( 0b00000111, 3 ),
 		( 0b00000110, 3 ),
