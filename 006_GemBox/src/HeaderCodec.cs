@@ -759,6 +759,8 @@ internal static class HeaderCodec
     public static void WriteParameter(string text, Stream stream, Encoding encoding, bool forceEncode, ref int lineLength, int maxLineLength)
     {
         RecordCollection words = HeaderCodec.SplitWords(text, encoding, forceEncode, maxLineLength);
+        if (words.Count == 0)
+            return;
 
         SegmentWriter writer;
         switch (words.GetMaxVersion())
