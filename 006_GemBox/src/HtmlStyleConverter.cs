@@ -404,7 +404,7 @@ internal static partial class HtmlStyleConverter {
                     // The clamp is needed because the percentage is not bounded here, and the HSL
                     // conversion expects luminance within the range 0 to 1.
                     luminance = System.Math.Max(System.Math.Min(luminance, 1d), 0d);
-                    color = GemBox.Document.Color.FromHsl(hue, saturation, luminance);
+                    color = new GemBox.Document.Color(color.GetAlpha(), GemBox.Document.Color.FromHsl(hue, saturation, luminance));
                 }
                 else if (name == ResourceStrings.GetString(-1865019347)) {
                     color.ToHsl(out hue, out saturation, out luminance);
@@ -595,14 +595,14 @@ internal static partial class HtmlStyleConverter {
                 else if (name == ResourceStrings.GetString(-1865019318)) {
                     string content = child.ReadAllText();
                     // The same text is parsed twice, once for the string value and once for the
-                    // drawing object. context is not null-checked here.
+                    // drawing object.
                     ElementReader2.ReadWith(content, inner => style.SetTitle(inner.ReadTextCompact()));
-                    ElementReader2.ReadWith(content, inner => style.OutlinePen = DrawingConverter.ReadPen(inner, context.GetThemeColors()));
+                    ElementReader2.ReadWith(content, inner => style.OutlinePen = DrawingConverter.ReadPen(inner, context?.GetThemeColors()));
                 }
                 else if (name == ResourceStrings.GetString(-1865019388)) {
                     string content = child.ReadAllText();
                     ElementReader2.ReadWith(content, inner => style.SetAuthor(inner.ReadTextCompact()));
-                    ElementReader2.ReadWith(content, inner => style.FillBrush = DrawingConverter.ReadFirstBrush(inner, context.GetThemeColors()));
+                    ElementReader2.ReadWith(content, inner => style.FillBrush = DrawingConverter.ReadFirstBrush(inner, context?.GetThemeColors()));
                 }
                 else if (name == ResourceStrings.GetString(-1865019270)) {
                     style.SetSubject(child.ReadTextCompact());
@@ -1636,14 +1636,14 @@ internal static partial class HtmlStyleConverter {
     public static GemBox.Document.TextBox ExtractTextBoxBackground(GemBox.Document.TextBox textBox)
     {
         // FindFirstParagraph can return null, for example when the box has no paragraph and no
-        // table with a first cell. The code below dereferences the result without checking.
+        // table with a first cell. In that case no background or border is taken.
         GemBox.Document.Paragraph paragraph = FindFirstParagraph(textBox);
         System.Nullable<GemBox.Document.Color> background = null;
-        if (!paragraph.ParagraphFormat.BackgroundColor.IsEmpty) {
+        if (paragraph != null && !paragraph.ParagraphFormat.BackgroundColor.IsEmpty) {
             background = paragraph.ParagraphFormat.BackgroundColor;
         }
 
-        System.Nullable<GemBox.Document.SingleBorder> border = paragraph.ParagraphFormat.Borders?.GetBorder(GemBox.Document.SingleBorderType.Top);
+        System.Nullable<GemBox.Document.SingleBorder> border = paragraph?.ParagraphFormat.Borders?.GetBorder(GemBox.Document.SingleBorderType.Top);
         // A border is kept only when all four sides equal the top side, because a single outline
         // cannot show borders that differ per side.
         if (border.HasValue && !LengthUnitHelpers.AreBordersEqual(paragraph.ParagraphFormat.Borders, border.Value, new GemBox.Document.SingleBorderType[] { GemBox.Document.SingleBorderType.Top, GemBox.Document.SingleBorderType.Right, GemBox.Document.SingleBorderType.Bottom, GemBox.Document.SingleBorderType.Left })) {
