@@ -149,7 +149,7 @@ internal sealed class InlineCollectionView : IList<Inline>
             return;
         }
 
-        this.elements.Insert(this.IndexOf(inlineAtIndex), item);
+        this.elements.Insert(this.elements.IndexOf(inlineAtIndex), item);
     }
 
     public void RemoveAt(int index)
