@@ -62,8 +62,8 @@ internal static class InlineReaders
 			key = name;
 
 		// An empty or missing href falls back to the name attribute; if both are empty, key is
-		// null or empty and this indexing throws.
-		bool isBookmarkLink = key[0] == '#';
+		// null or empty and the link is not treated as a bookmark link.
+		bool isBookmarkLink = !string.IsNullOrEmpty(key) && key[0] == '#';
 
 		// A leading '#' marks a link to a bookmark in the same document; the '#' is dropped so the
 		// key holds the bookmark name alone, e.g. "#top" becomes "top".
