@@ -47,7 +47,7 @@ internal class ItemNodeBase
 		SetSource(format.GetSource());
 		// Lists are copied into new List instances, so later changes to either instance's list do
 		// not affect the other. The elements themselves are shared.
-		SetRuns(new List<NamedStyle2>(format.GetRuns()));
+		SetRuns(format.GetRuns() == null ? null : new List<NamedStyle2>(format.GetRuns()));
 		SetLineHeight(format.GetLineHeight());
 		SetLayoutEngine(format.GetLayoutEngine());
 		SetFontSize(format.GetFontSize());
