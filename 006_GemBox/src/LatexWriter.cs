@@ -99,7 +99,7 @@ internal sealed class LatexWriter
     /// </summary>
     private void WriteUnicodeChar(char ch)
     {
-        WriteCommand(@"\u", (ch > 0x7FFF) ? (ch - 0x10000) : ch);
+        WriteCommand("u", (ch > 0x7FFF) ? (ch - 0x10000) : ch);
         _writer.Write('?');
     }
 
