@@ -50,7 +50,7 @@ internal static partial class LayoutEngine
                         // If either vertical edge moved less than one average pitch, the big pitch
                         // is treated as still inside the region, and the average is added once
                         // more to total so later averages are not skewed.
-                        if (Math.Abs(bounds.bail() - previous.bail()) / average < 1d || Math.Abs(bounds.baij() - previous.baij()) / average < 1d)
+                        if (Math.Abs(bounds.baii() - previous.baii()) / average < 1d || Math.Abs(bounds.baik() - previous.baik()) / average < 1d)
                         {
                             total += average;
                         }
@@ -1048,6 +1048,7 @@ internal static partial class LayoutEngine
         for (int j = 0; j < list2.Count; j++)
         {
             list = list2[j];
+            row = a.crsb()[j];
             list.Sort(SortComparers.OwnerLeftTopComparison ?? (SortComparers.OwnerLeftTopComparison = new Comparison<BlockElement>(SortComparers.Instance.CompareOwnerLeftTop)));
             num5 = 0;
             for (int k = 0; k < list.Count; k++)
@@ -1092,8 +1093,7 @@ internal static partial class LayoutEngine
                 {
                     if (array[n] <= 1)
                     {
-                        // row is null only while no row so far has had a block; those rows then
-                        // get no filler cells.
+                        // row is the current row, so each row gets its own filler cells.
                         if (row != null)
                         {
                             NodeCollection<TableCellElement> cells3 = row.crsb();
@@ -1129,7 +1129,7 @@ internal static partial class LayoutEngine
 
     /// <summary>
     /// Creates a cell from the block's points, lays it out to get its real bounds, and attaches
-    /// rulings on its edges as borders. b is passed to SetRowSpan and c to SetColumnSpan, while the
+    /// rulings on its edges as borders. b is passed to SetColumnSpan and c to SetRowSpan, as the
     /// caller passes the column count then the row count.
     /// </summary>
     private static TableCellElement CreateCell(Bounds a, int b, int c, BlockElement d, IEnumerable<CollinearLineGroup> e)
@@ -1154,8 +1154,8 @@ internal static partial class LayoutEngine
         }
         Bounds bounds = cell.Layout(new AnchorLayer(0.0, 0.0, 0.0, 0.0));
         cell.crsd(bounds);
-        cell.SetRowSpan(b);
-        cell.SetColumnSpan(c);
+        cell.SetRowSpan(c);
+        cell.SetColumnSpan(b);
         cell.UpdateAlignment();
         AssignBorders(cell.GetBorders(), cell.__n6bd29240b28e685670d75ea6(), e);
         return cell;
