@@ -297,7 +297,7 @@ internal sealed class LayoutTableLoader : BuilderBase
                             {
                                 var lastValue = rows[rowIndex][byteIndex];
 
-                                for (var bit = 7; bit >= padding; bit--)
+                                for (var bit = 7; bit >= (padding == 0 ? 0 : 8 - padding); bit--)
                                 {
                                     var lastMask = (short)(1 << bit);
                                     var lastPixel = (lastValue & lastMask) >> bit;
