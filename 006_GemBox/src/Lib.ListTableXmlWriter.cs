@@ -226,20 +226,20 @@ internal sealed class ListTableXmlWriter : XmlDocumentWriterBase, IWriter<Extern
 	#region Helper Methods (3) 
 
 	/// <summary>
-	/// Control characters 1 to 8 become %1 to %8, and character 0 becomes %10. The output contains
+	/// Control characters 0 to 8 become %1 to %9. The output contains
 	/// no control characters, so the order of the replacements does not change the result.
 	/// </summary>
 	private string ConvertTemplate(string template) {
 		return template
-			.Replace('\x0000'.ToString(), "%10")
-			.Replace('\x0001'.ToString(), "%1")
-			.Replace('\x0002'.ToString(), "%2")
-			.Replace('\x0003'.ToString(), "%3")
-			.Replace('\x0004'.ToString(), "%4")
-			.Replace('\x0005'.ToString(), "%5")
-			.Replace('\x0006'.ToString(), "%6")
-			.Replace('\x0007'.ToString(), "%7")
-			.Replace('\x0008'.ToString(), "%8");
+			.Replace('\x0000'.ToString(), "%1")
+			.Replace('\x0001'.ToString(), "%2")
+			.Replace('\x0002'.ToString(), "%3")
+			.Replace('\x0003'.ToString(), "%4")
+			.Replace('\x0004'.ToString(), "%5")
+			.Replace('\x0005'.ToString(), "%6")
+			.Replace('\x0006'.ToString(), "%7")
+			.Replace('\x0007'.ToString(), "%8")
+			.Replace('\x0008'.ToString(), "%9");
 	}
 
 	/// <summary>
