@@ -150,7 +150,7 @@ internal sealed class TextLine : LineLayout, IEnumerable<Glyph>
     /// </summary>
     internal void ReverseRunPositions()
     {
-        double x = GetParagraphProperties().GetFormat().GetDirection() == BidiDirection.LeftToRight ? 0d : -Ascent();
+        double x = 0d;
         foreach (int index in GetRunOrder())
         {
             Glyph glyph = glyphs[index];
