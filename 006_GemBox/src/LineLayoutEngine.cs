@@ -2082,7 +2082,7 @@ internal sealed partial class LineLayoutEngine : LayoutEngineBase<fe, ft, rm>
     /// </summary>
     private LayoutStatus MeasureLineBreak()
     {
-        if (this.cru != LayoutPass.Document)
+        if (this.cru != LayoutPass.Document && this.cuq())
         {
             this.csl = this.csl.ftq();
         }
@@ -2111,7 +2111,7 @@ internal sealed partial class LineLayoutEngine : LayoutEngineBase<fe, ft, rm>
         }
         var next = this.csl.ftq();
         var previous = this.csl.ftr();
-        if (!this.IsTextOrField(previous.ftm()) || !this.IsTextOrField(next.ftm()))
+        if (next == null || !this.IsTextOrField(previous.ftm()) || !this.IsTextOrField(next.ftm()))
         {
             return LayoutStatus.Fit;
         }
@@ -2125,8 +2125,10 @@ internal sealed partial class LineLayoutEngine : LayoutEngineBase<fe, ft, rm>
         // The next element is measured tentatively from the saved state. If it fits, nothing
         // breaks and the hyphen takes no width.
         this.csl = next;
+        var savedAdvance = this.lastAdvance;
         var status = this.MeasureElement(next.ftm(), false);
         this.RestoreState(savedIterator, savedSpaceCount, savedWidth, savedX, savedLineWidth, savedSpacing);
+        this.lastAdvance = savedAdvance;
         if (status == LayoutStatus.Fit)
         {
             return LayoutStatus.Fit;
