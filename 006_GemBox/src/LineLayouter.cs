@@ -2088,9 +2088,9 @@ internal sealed partial class LineLayouter : LayoutEngineBase<ContentRoot, Layou
 
     private LayoutResult MeasureLineBreak()
     {
-        // Measuring moves past the break here, so the next line starts after it. Rendering
-        // advances in its own loop.
-        if (phase != LayoutPhase.Render)
+        // With wrapping on, measuring moves past the break here, so the next line starts after it.
+        // Rendering advances in its own loop.
+        if (phase != LayoutPhase.Render && IsWrapEnabled())
         {
             position = position.Next();
         }
