@@ -172,12 +172,13 @@ internal readonly struct ListSlice<T0> : System.IEquatable<ListSlice<T0>>, Syste
         throw new System.NotSupportedException();
     }
     /// <summary>
-    /// Searches only the window. Array.IndexOf returns a buffer-absolute index, so a match at
-    /// buffer position offset + k comes back as offset + k, not k.
+    /// Searches only the window. Array.IndexOf returns a buffer-absolute index, which is turned
+    /// back into a slice-relative one, so a match at buffer position offset + k comes back as k.
     /// </summary>
     int System.Collections.Generic.IList<T0>.IndexOf(T0 item)
     {
-        return System.Array.IndexOf<T0>(items.llq(), item, offset, count);
+        int index = System.Array.IndexOf<T0>(items.llq(), item, offset, count);
+        return index >= 0 ? index - offset : -1;
     }
     void System.Collections.Generic.ICollection<T0>.Add(T0 item)
     {
