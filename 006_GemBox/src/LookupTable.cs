@@ -143,15 +143,12 @@ internal sealed class LookupTable : IEquatable<LookupTable> {
         Guard.ccmt(GetValues().Any((float[] row) => row.Length != GetColumnCount()), ResourceStrings.GetString(-1865154600),
             ResourceStrings.GetString(-1865154613));
 
-        // The expected row count is the average of each size raised to the dimension count, using
-        // integer division. With sizes {2, 2, 2} this gives (8+8+8)/3 = 8 rows; it equals the
-        // product of the sizes only when all sizes match.
-        int expected = 0;
+        // The expected row count is the product of the sizes of all input dimensions. With sizes
+        // {2, 2, 2} this gives 2*2*2 = 8 rows.
+        int expected = 1;
         for (int i = 0; i < GetDataLength(); i++) {
-            expected += (int)System.Math.Pow(GetData()[i], GetDataLength());
+            expected *= GetData()[i];
         }
-
-        expected /= GetDataLength();
 
         Guard.ccms(GetValues().Length == expected, ResourceStrings.GetString(-1865154600), ResourceStrings.GetString(-1865155054));
     }
