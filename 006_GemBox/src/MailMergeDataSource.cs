@@ -523,9 +523,9 @@ internal sealed class MailMergeDataSource : IMailMergeDataSource
 
                 foreach (var p in type.GetProperties())
                 {
-                    // Only public readable, non-indexed properties are kept. Add throws if two of
-                    // them differ only by case.
-                    if (p.GetGetMethod() != null && p.GetIndexParameters().Length == 0)
+                    // Only public readable, non-indexed properties are kept. If two of them share a
+                    // name ignoring case, the first one listed is kept.
+                    if (p.GetGetMethod() != null && p.GetIndexParameters().Length == 0 && !properties.ContainsKey(p.Name))
                     {
                         properties.Add(p.Name, p);
                     }
