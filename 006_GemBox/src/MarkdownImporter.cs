@@ -74,9 +74,25 @@ internal sealed partial class MarkdownImporter
 		lines = new Queue<string>();
 
 		int index = 0;
+		char openFenceChar = '\0';
+		int openFenceLength = 0;
 		while (index < allLines.Count)
 		{
 			string current = allLines[index];
+			if (openFenceLength > 0)
+			{
+				if (IsFenceClose(current.AsSpan(), openFenceChar, openFenceLength))
+					openFenceLength = 0;
+				lines.Enqueue(current);
+				index++;
+				continue;
+			}
+			if (TryParseFence(current.AsSpan(), out openFenceChar, out openFenceLength))
+			{
+				lines.Enqueue(current);
+				index++;
+				continue;
+			}
 			// Definitions are pulled out before block parsing, so a reference may be used above
 			// the line that defines it. Footnotes are tested first because "[^x]: ..." would also
 			// match the link reference form.
@@ -673,7 +689,7 @@ internal sealed partial class MarkdownImporter
 			// A lone marker with no closer later on the line is not emphasis. The method then
 			// returns false and the caller appends it as text.
 			int singleEnd = text.Slice(position + 1).IndexOf(marker);
-			if (singleEnd >= 0)
+			if (singleEnd > 0)
 			{
 				FlushText(inlines, buffer, bold, italic, strikethrough);
 				AppendInlines(inlines, text.Slice(position + 1, singleEnd), bold, true, strikethrough);
