@@ -68,10 +68,24 @@ internal sealed partial class MarkdownParser
         queue = new Queue<string>();
 
         int i = 0;
+        bool inFence = false; char fenceCh = '\0'; int fenceLen = 0;
         while (i < allLines.Count)
         {
             string line = allLines[i];
-            if (TryParseFootnoteDefinition(line.AsSpan(), out string fnLabel, out string fnFirst))
+            if (inFence)
+            {
+                // Lines inside a fenced code block are kept as they are.
+                if (IsClosingFence(line.AsSpan(), fenceCh, fenceLen)) inFence = false;
+                queue.Enqueue(line);
+                i++;
+            }
+            else if (TryParseCodeFence(line.AsSpan(), out fenceCh, out fenceLen))
+            {
+                inFence = true;
+                queue.Enqueue(line);
+                i++;
+            }
+            else if (TryParseFootnoteDefinition(line.AsSpan(), out string fnLabel, out string fnFirst))
             {
                 // The index moves past the definition line before continuation lines are
                 // collected. Otherwise the definition line would be read again as its own
@@ -537,14 +551,14 @@ internal sealed partial class MarkdownParser
         // ~~…~~ (strikethrough)
         if (c == '~')
         {
-            // Strikethrough is triggered by a single '~'. "~~x~~" parses as an empty strike span,
-            // then "x", then another empty strike span.
-            int idx = input.Slice(i + 1).IndexOf('~');
+            // An opening "~~" pairs with the next "~~", and a single '~' pairs with the next '~'.
+            int n = i + 1 < input.Length && input[i + 1] == '~' ? 2 : 1;
+            int idx = input.Slice(i + n).IndexOf((n == 2 ? @"~~" : @"~").AsSpan());
             if (idx >= 0)
             {
                 FlushText(inlines, buf, bold, italic, strike);
-                ParseInlines(inlines, input.Slice(i + 1, idx), bold, italic, true);
-                i += 1 + idx + 1;
+                ParseInlines(inlines, input.Slice(i + n, idx), bold, italic, true);
+                i += n + idx + n;
                 return true;
             }
         }
