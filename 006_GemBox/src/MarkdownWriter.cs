@@ -339,7 +339,7 @@ internal sealed class MarkdownWriter
 
 		// Expects one separator character after "Heading", as in "Heading 2", which gives 2.
 		// Levels outside 1 to 6 are treated as ordinary paragraphs.
-		if (int.TryParse(name.Substring(8), out int level) && level >= 1 && level <= 6)
+		if (name.Length > 8 && int.TryParse(name.Substring(8), out int level) && level >= 1 && level <= 6)
 			return level;
 
 		return 0;
