@@ -338,7 +338,7 @@ internal static class MatrixExtensions {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public static bool IsWithinDistance(this in System.Numerics.Vector2 point, in System.Numerics.Vector2 other, float distance) {
         float squaredLength = (point - other).LengthSquared();
-        if (squaredLength < distance) {
+        if (distance >= 1f && squaredLength < distance) {
             return true;
         }
         return squaredLength < distance * distance;
