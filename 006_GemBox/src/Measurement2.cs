@@ -24,6 +24,6 @@ internal struct Measurement2 : IEquatable<Measurement2>
 
 	public override int GetHashCode()
     {
-		return HashCombiner.ufb(GetMagnitude().GetHashCode(), HashExtensions.SafeHashCode(GetUnit()));
+		return HashExtensions.SafeHashCode(GetUnit());
 	}
 }
