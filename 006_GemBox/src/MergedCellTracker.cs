@@ -75,7 +75,7 @@ internal sealed partial class MergedCellTracker
             {
                 if (properties.GetHorizontalMerge() == MergeState.Continue && multi != null)
                 {
-                    multi.ColumnSpan += properties.GetColumnSpan();
+                    multi.ColumnSpan += properties.GetColumnSpan() - 1;
                     if (cellFormat != null)
                     {
                         AssignBorder(
