@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-internal static class MetadataWriter
+internal static partial class MetadataWriter
 {
     /// <summary>
     /// The newline is set before saving so the stored bytes do not depend on the platform's line
