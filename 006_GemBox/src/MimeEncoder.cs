@@ -92,6 +92,8 @@ internal sealed class MimeEncoder
 				case CharacterSet.Latin:
 					SetEncoding(Latin1);
 					break;
+				case CharacterSet.Custom:
+					break;
 				default:
 					SetEncoding(Utf8);
 					break;
@@ -267,9 +269,9 @@ internal sealed class MimeEncoder
 		UpdateCharsetLevel(target.GetCharsetLevel());
 		GetQuoteIndices().AddRange(target.GetQuoteIndices());
 		// Characters lying between the two fragments are added to the length, as are the target's
-		// encoded characters.
+		// characters.
 		int offset = GetGap(this, target);
-		SetLength(GetLength() + (offset + target.GetEncodedLength()));
+		SetLength(GetLength() + (offset + target.GetLength()));
 		encodedCharCount += target.encodedCharCount;
 		encodedByteCount += target.encodedByteCount;
 	}
