@@ -98,9 +98,9 @@ sealed class NamedItemCollection4 : System.Collections.Generic.IEnumerable<TextV
 
 	public void Clear3()
     {
-        // Only the links are cleared here; the model registrations stay in place.
-        foreach (TextValue2 shape in GetItems())
-            shape.SetSource(null);
+        // Each item is removed through Remove2, so its model registrations and link are cleared.
+        foreach (TextValue2 shape in GetItems().ToList())
+            Remove2(shape);
 
         GetItems().Clear();
     }
@@ -144,9 +144,8 @@ sealed class NamedItemCollection4 : System.Collections.Generic.IEnumerable<TextV
 
     public void RemoveAt2(int index)
     {
-		// Removes only the list entry; the model registrations and the item's source are left
-		// unchanged.
-		GetItems().RemoveAt(index);
+		// Removes the list entry together with its model registrations and the item's source.
+		Remove2(GetItems()[index]);
     }
 
     public bool TryGetByName(string id, out TextValue2 shape)
