@@ -27,7 +27,7 @@ internal abstract class NamedTableBase : IFilterSource, IPositioningTable, IPixe
 	#endregion
 	#region Constructors
 
-    public NamedTableBase(ILookupTable inner) : base(inner)
+    public NamedTableBase(ILookupTable inner)
     {
         this.Inner = inner;
     }
