@@ -46,9 +46,9 @@ internal sealed class NumberFormatter
 
         string[] strings;
         if (isLower)
-            strings = new string[] { "CXXX", "cxxx", "CXL", "cxl", "CXX", "cxx", "CX", "cx", "CD", "cd", "XL", "xl", "XC" };
+            strings = new string[] { "m", "cm", "d", "cd", "c", "xc", "l", "xl", "x", "ix", "v", "iv", "i" };
         else
-            strings = new string[] { "CCCC", "cccc", "CCC", "ccc", "CC", "cc", "C", "c", "CD", "cd", "XL", "xl", "XC" };
+            strings = new string[] { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
 
         int[] romanNumeralMaxParts = new int[] { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
 
