@@ -157,14 +157,18 @@ internal sealed class ObjectMatrix : Grid, CompiledNode, IEnumerable<object>
     /// </summary>
     private static bool LazyEquals(Func<object> x, Func<object> y)
     {
+        bool xRead = false;
         try
         {
             var vx = x();
+            xRead = true;
             var vy = y();
             return vx == null && vy == null || vx != null && vx.Equals(vy);
         }
         catch (Exception ix)
         {
+            if (xRead)
+                return false;
             try
             {
                 // Only evaluated to learn whether the second side also throws.
