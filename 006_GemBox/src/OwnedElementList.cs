@@ -197,10 +197,10 @@ internal sealed class OwnedElementList : IList<LocalizedNamedItem>
 		// Look for an item with a matching localized name.
 		foreach (var item in this)
 		{
-			var names = item.LocalizedNames;
-			if (names != null)
+			var localNames = item.LocalizedNames;
+			if (localNames != null)
 			{
-				foreach (var keyValue in names)
+				foreach (var keyValue in localNames)
 				{
 					if (name.Equals(keyValue.Value, StringComparison.OrdinalIgnoreCase))
 					{
