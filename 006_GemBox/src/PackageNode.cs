@@ -237,7 +237,7 @@ internal abstract class PackageNode
 						// File URIs are written from their local path with backslashes and a fixed
 						// prefix rather than as a URI.
 						if (targetUri.IsFile)
-							writer.WriteAttributeString(ResourceStrings.GetString(-1865389440), ResourceStrings.GetString(-1865391950) + targetUri.AbsolutePath.Replace('/', '\\'));
+							writer.WriteAttributeString(ResourceStrings.GetString(-1865389440), ResourceStrings.GetString(-1865391950) + targetUri.LocalPath.Replace('/', '\\'));
 						else
 							writer.WriteAttributeString(ResourceStrings.GetString(-1865389440), relationship.apwg().ToString());
 					}
