@@ -129,8 +129,9 @@ internal sealed class PageCacheCollection : EntryCollectionBase<CacheEntry2>
 		var pair = new KeyValuePair<ByteSequence, CacheEntry2>(EntryMap.CreateKey(entry.GetName(), context.GetOwnerIndex()), entry);
 		// The map and the cached list are both updated and the version is taken afterwards, so the
 		// next read keeps this list instead of rescanning.
+		var current = CurrentEntries;
 		map.Add(pair);
-		CurrentEntries.Add(pair);
+		current.Add(pair);
 		version = map.GetVersion();
 	}
 
