@@ -357,7 +357,7 @@ internal sealed partial class PageRangeResolver
         {
             return new List<ContentPosition>();
         }
-        DrawOptions2 edgeItem = FindEdgeItem(group.azkj(), false);
+        DrawOptions2 edgeItem = FindEdgeItem(group.azkj(), forward);
         return !(edgeItem is TableBlock) ? new List<ContentPosition>() : GetEdgePositions(edgeItem, forward);
     }
     private static List<ContentPosition> GetEdgePositions(DrawOptions2 item, bool forward)
