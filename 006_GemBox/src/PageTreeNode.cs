@@ -252,6 +252,7 @@ internal partial class PageTreeNode : CidSystemInfoBase
 			{
 				required = hug.bstp(required, PdfVersion.PDF_1_6);
 			}
+			if (this.GetEntryDictionary() != null)
 			using (PdfDictionary.KeyCollection2.KeyEnumerator enumerator = this.GetEntryDictionary().GetKeys().GetKeyEnumerator())
 			{
 				while (enumerator.MoveNext())
