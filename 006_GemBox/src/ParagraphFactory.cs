@@ -21,6 +21,8 @@ internal static class ParagraphFactory
           break;
         previousLength = length;
         length += ((Run) paragraph.Inlines[index]).Text.Length;
+        if (length < frame.nmg())
+          ++index;
       }
       Paragraph framedParagraph = new Paragraph(context.bycj());
       DocumentModel document = context.bycj();
@@ -167,10 +169,11 @@ internal static class ParagraphFactory
       {
         OutlineLevel? outlineLevel1 = outlineLevel2;
         OutlineLevel outlineLevel = OutlineLevel.BodyText;
-        // Numbering is skipped only when the attribute explicitly asks for body text. Otherwise
+        // Numbering is skipped when the attribute asks for body text or the paragraph is at body
+        // text level. Otherwise
         // the paragraph's current outline level picks the list level, so Level1 maps to list level
         // 0.
-        if (!(outlineLevel1.GetValueOrDefault() == outlineLevel & outlineLevel1.HasValue))
+        if (!(outlineLevel1.GetValueOrDefault() == outlineLevel & outlineLevel1.HasValue) && paragraph.ParagraphFormat.OutlineLevel != outlineLevel)
         {
           int levelIndex = (int) paragraph.ParagraphFormat.OutlineLevel - 1;
           ListLevelFormat listLevelFormat = context.CurrentListStyle.ListLevelFormats[levelIndex];
