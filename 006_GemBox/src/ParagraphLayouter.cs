@@ -78,7 +78,15 @@ internal sealed partial class ParagraphLayouter
 		{
 			SpecialCharacter breakCharacter = FindPageOrColumnBreak(paragraph.Inlines);
 			if (breakCharacter != null)
+			{
+				BlockSink outerBlocks = currentBlocks;
+				ContentElementWrapper outerElements = currentElements;
+				currentBlocks = blocks;
+				currentElements = null;
 				LayoutPageBreak(breakCharacter.CharacterType == SpecialCharacterType.PageBreak, breakCharacter);
+				currentBlocks = outerBlocks;
+				currentElements = outerElements;
+			}
 
 			return;
 		}
@@ -250,7 +258,7 @@ internal sealed partial class ParagraphLayouter
 		ElementCollection siblings = dje_z75WV94Z7VG572ACHW9SE5_ejd.GetParentCollection(currentParagraph);
 
 		bool followedByParagraph = last != null
-			&& index + 1 < siblings.Count && siblings[index + 1] is Paragraph;
+			&& index + 1L < siblings.Count && siblings[index + 1] is Paragraph;
 
 		if (followedByParagraph)
 		{
@@ -313,11 +321,11 @@ internal sealed partial class ParagraphLayouter
 	{
 		IEnumerable<Inline> ordered;
 
-		// Note the second test: if any floating shape exists the original order is kept, so the
-		// reordering below only ever runs when no inline is a floating shape.
+		// Note the second test: if no floating shape exists the original order is kept, so the
+		// reordering below only runs when a break and a floating shape are both present.
 		if (!inlines.Any(t => t is SpecialCharacter u
 				   && (u.CharacterType == SpecialCharacterType.ColumnBreak || u.CharacterType == SpecialCharacterType.PageBreak))
-			|| inlines.Any(t => t is Shape v && v.Layout.IsFloating))
+			|| !inlines.Any(t => t is Shape v && v.Layout.IsFloating))
 		{
 			ordered = inlines;
 		}
@@ -522,7 +530,7 @@ internal sealed partial class ParagraphLayouter
 
 		if (previousNoSpace && currentNoSpace)
 		{
-			previous.EnsureStyle().cblt(0);
+			previous.EnsureStyle().cblv(0);
 			current.EnsureStyle().cblt(0);
 			previous.EnsureStyle().cblx(0);
 			current.EnsureStyle().cbmb(0);
