@@ -346,9 +346,8 @@ internal static class ParagraphParser
             {
                 System.Nullable<FrameSpec> frame;
                 paragraphProperties = ReadParagraphProperties(reader, styles, out level, out frame);
-                // A frame is stored under styleName, so a null styleName with a frame present
-                // would use a null dictionary key.
-                if (frame.HasValue)
+                // A frame is stored under styleName, so it is kept only for a named block.
+                if (frame.HasValue && styleName != null)
                 {
                     styles.GetParagraphStyles()[styleName] = frame.Value;
                 }
