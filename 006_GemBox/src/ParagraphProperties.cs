@@ -372,7 +372,7 @@ internal sealed class ParagraphProperties : SelfBound<ParagraphProperties>
         // Source and style are hashed so Equals-equal objects hash alike; the tolerant double
         // comparison can still give different hashes.
         var hash = default(HashBuilder);
-        hash.Add(GetSource().GetHashCode());
+        hash.Add(GetSource()?.GetHashCode());
         hash.Add(GetParagraphStyle()?.GetHashCode());
         hash.Add(flags.GetHashCode());
         hash.Add(GetAlignment().GetHashCode());
@@ -438,6 +438,9 @@ internal sealed class ParagraphProperties : SelfBound<ParagraphProperties>
             return Clone();
 
         var clone = new ParagraphProperties();
+        // Raw flags are copied first, so the flag-backed values set below from the format take
+        // precedence.
+        clone.flags = flags;
         clone.SetAlignment(format.Alignment);
         clone.SetOutlineLevel(format.OutlineLevel);
         clone.SetLeftIndent(format.GetLeftIndentation());
@@ -460,9 +463,6 @@ internal sealed class ParagraphProperties : SelfBound<ParagraphProperties>
         clone.SetSource(GetSource());
         clone.SetSuppressOverlap(GetSuppressOverlap());
         clone.SetSuppressLineNumbers(GetSuppressLineNumbers());
-        // Raw flags overwrite the flag-backed values set above from the format, such as
-        // keep-lines, snap-to-grid and suppress options.
-        clone.flags = flags;
         clone.SetTabs(GetTabs());
         clone.SetBorders(GetBorders());
         clone.SetTextDirection(GetTextDirection());
