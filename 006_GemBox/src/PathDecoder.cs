@@ -244,12 +244,14 @@ internal sealed class PathDecoder
               long y8;
               long x9;
               long y9;
-              // The pen position is not updated here, so a following relative command still
-              // offsets from the earlier pen position.
+              // The pen is left at the curve end, so a following relative command offsets from
+              // that point.
               parser.ReadValues(out x8, out y8, out x9, out y9);
               SizePair controlPoint = this.ToPoint(x8, y8);
               SizePair endPoint = this.ToPoint(x9, y9);
               pathData.QuadraticBezierTo(controlPoint, endPoint);
+              currentX = x9;
+              currentY = y9;
             }
             while (PathDecoder.HasMoreValues(parser));
           }
