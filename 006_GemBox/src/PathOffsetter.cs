@@ -160,8 +160,8 @@ internal sealed class PathOffsetter
 		if( groups.Count == 0 ) return;
 
 		PathRenderer clipper = new PathRenderer();
-		clipper.yzd( GetReverseSolution() );
-		clipper.yzf( GetPreserveCollinear() != groups[ 0 ].isReversed );
+		clipper.yzd( GetReverseSolution() != groups[ 0 ].isReversed );
+		clipper.yzf( GetPreserveCollinear() );
 
 		clipper.CurrentState = SolutionTree;
 
@@ -183,8 +183,8 @@ internal sealed class PathOffsetter
 		if( groups.Count == 0 ) return;
 
 		PathRenderer clipper = new PathRenderer();
-		clipper.yzd( GetReverseSolution() );
-		clipper.yzf( GetPreserveCollinear() != groups[ 0 ].isReversed );
+		clipper.yzd( GetReverseSolution() != groups[ 0 ].isReversed );
+		clipper.yzf( GetPreserveCollinear() );
 
 		clipper.CurrentState = SolutionTree;
 		
@@ -761,8 +761,8 @@ internal sealed class PathOffsetter
 						break;
 					default:
 						int delta = ( int )Math.Ceiling( groupDelta );
-						LongRect point = new LongRect( p[ 0 ].cetc - delta, p[ 0 ].cetd - delta, p[ 0 ].cetc - delta,
-						                     p[ 0 ].cetd - delta );
+						LongRect point = new LongRect( p[ 0 ].cetc - delta, p[ 0 ].cetd - delta, p[ 0 ].cetc + delta,
+						                     p[ 0 ].cetd + delta );
 						poly.outputPath = point.GetCorners();
 						poly.outputPath = NumericUtils.bjkd( poly.outputPath, p[ 0 ].cete );
 						break;
@@ -787,6 +787,8 @@ internal sealed class PathOffsetter
 					OffsetOpenJoined( poly, p );
 				else
 					OffsetOpenPath( poly, p );
+
+				capStyle = poly.capStyle;
 			}
 		}
 
