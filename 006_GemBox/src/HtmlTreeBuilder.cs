@@ -172,8 +172,8 @@ internal sealed class HtmlTreeBuilder
 			}
 			while (reader.bglw())
 			{
-				// Here the comment ends only at "]>", and two characters are dropped from the end.
-				if (reader.bglu() == 62 && XmlTextHelper.EndsWithText(buffer, "]", StringComparison.Ordinal))
+				// Here the comment ends only at "-->", and two characters are dropped from the end.
+				if (reader.bglu() == 62 && XmlTextHelper.EndsWithText(buffer, "--", StringComparison.Ordinal))
 				{
 					reader.bglw();
 					return new HtmlBogusComment(buffer.ToString(0, buffer.Length - 2));
