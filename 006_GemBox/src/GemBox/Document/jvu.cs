@@ -61,8 +61,8 @@ namespace GemBox.Document
                         cRecord = new bjk(this, false);
                         cRecord.arub(cHeader);
                         break;
-                    // These segment types are recognised but build no record here; cRecord stays
-                    // null and reaches the code below.
+                    // These segment types are recognised but build no record here; they are
+                    // skipped like the unlisted types.
                     case 5:
                     case 1:
                     case 2:
@@ -76,7 +76,7 @@ namespace GemBox.Document
                     case 47:
                     case 52:
                     case 53:
-                        break;
+                        goto default;
                     // Type 49 is skipped before anything is added, so it leaves no entry in the
                     // segment list.
                     case 49:
