@@ -27,7 +27,9 @@ internal sealed class AesCipher2
 			// The result is sized to the whole input array rather than to count, so bytes past the
 			// decrypted data stay zero.
 			result = new byte[data.Length];
-			cryptoStream.Read(result, 0, result.Length);
+			int total = 0, read;
+			while (total < result.Length && (read = cryptoStream.Read(result, total, result.Length - total)) > 0)
+				total += read;
 		}
 		return result;
 	}

@@ -288,9 +288,7 @@ internal static class MatrixExtensions
     public static bool IsWithinDistance(this in System.Numerics.Vector2 p1, in System.Numerics.Vector2 p2, float epsilon)
     {
         float distanceSquared = (p1 - p2).LengthSquared();
-        // The squared distance is compared with both epsilon and epsilon squared, so for epsilon <
-        // 1 the looser bound (epsilon itself) decides.
-        return distanceSquared < epsilon || distanceSquared < epsilon * epsilon;
+        return distanceSquared < epsilon * epsilon;
     }
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public static System.Numerics.Vector2 NormalizeOr(this in System.Numerics.Vector2 vector, in System.Numerics.Vector2 unitVector)

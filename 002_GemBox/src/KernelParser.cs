@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Parses a kernel spec: column and row range tokens pick targets, and the next number is assigned
@@ -44,7 +45,7 @@ internal sealed class KernelParser : RotatableGrid
             float value;
             try
             {
-                value = float.Parse(token);
+                value = float.Parse(token, CultureInfo.InvariantCulture);
             }
             catch (FormatException)
             {
@@ -106,7 +107,7 @@ internal sealed class KernelParser : RotatableGrid
             }
             if (unsetCount != 0)
             {
-                SetTag(float.Parse(arguments.GetDefaults().GetValue(ResourceStrings.ResolveString(1898359837))));
+                SetTag(float.Parse(arguments.GetDefaults().GetValue(ResourceStrings.ResolveString(1898359837)), CultureInfo.InvariantCulture));
                 return;
             }
 

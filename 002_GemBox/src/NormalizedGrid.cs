@@ -188,19 +188,14 @@ internal sealed class NormalizedGrid : IEquatable<NormalizedGrid>
         Guard2.RequireFalse(
             Rows().Any(HasWrongLength), ResourceStrings.ResolveString(1898411967), ResourceStrings.ResolveString(1898411948));
 
-        // The expected row count is the sum of each lut entry raised to the power lookupSize,
-        // divided by lookupSize, using integer division. Example: lut {2,2,2} gives (8+8+8)/3 = 8
-        // rows.
-        var maxWith = 0;
+        // The expected row count is the product of the lut entries. Example: lut {2,2,2} gives
+        // 2*2*2 = 8 rows.
+        var maxWith = 1;
 
         for (var i = 0; i < LookupSize(); i++)
         {
-            // Math.Pow returns a double that is truncated to int before being added. Large entries
-            // with a high exponent can exceed the range of int.
-            maxWith += (int)Math.Pow(Lookup()[i], LookupSize());
+            maxWith *= Lookup()[i];
         }
-
-        maxWith /= LookupSize();
 
         Guard2.RequireTrue(
             Rows().Length == maxWith, ResourceStrings.ResolveString(1898411967), ResourceStrings.ResolveString(1898411973));

@@ -257,7 +257,7 @@ internal sealed class GroupDecoder : GeneratorBase
 							if (column == rowBytes - 1L)
 							{
 								short lastByte = rows[row][column];
-								for (int bit = 7; bit >= remainder; bit--)
+								for (int bit = 7; bit >= (remainder == 0 ? 0 : 8 - remainder); bit--)
 								{
 									short mask = (short)(1 << bit);
 									long pixel = (lastByte & mask) >> bit;

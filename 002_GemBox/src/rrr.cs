@@ -584,7 +584,7 @@ internal sealed class TextState : CacheableItem<TextState>
         // zero. Otherwise the state's own size is used.
         if (!(scaleX == 0d) && !(scaleY == 0d))
         {
-            return GetAscentForSize(scaleY / scaleX);
+            return GetAscentForSize(fontSize * scaleY / scaleX);
         }
         return GetAscentForSize(fontSize);
     }

@@ -200,6 +200,7 @@ namespace GemBox.Pdf.Security
                     if (!GetStreamFilterName().Equals(GetEmbeddedFileFilterName()))
                         version = PdfVersionCodec.Max(version, PdfVersion.PDF_1_6);
 
+                    if (GetCryptFilterDictionary() != null)
                     foreach (PdfName key in GetCryptFilterDictionary().Keys)
                     {
                         if (GetCryptFilter(key).GetMethod() == CryptFilterMethod.AESV2)
