@@ -63,15 +63,11 @@ internal sealed class NameCollection : IEnumerable<NamedItem>, IEnumerable
         this.Add5(item, new NameDefinition(name, null, type));
     }
 
-    /// <summary>
-    /// Detaches every item before emptying the list, but leaves the container and registry key sets
-    /// untouched, unlike Remove3.
-    /// </summary>
     public void Clear2()
     {
-        foreach (NamedItem item in this.Items)
+        foreach (NamedItem item in this.Items.ToList())
         {
-            item.SetDefinition(null);
+            this.Remove3(item);
         }
         this.Items.Clear();
     }
@@ -113,12 +109,9 @@ internal sealed class NameCollection : IEnumerable<NamedItem>, IEnumerable
         item.SetDefinition(null);
     }
 
-    /// <summary>
-    /// Removes only the list entry; the item keeps its definition and its keys stay registered.
-    /// </summary>
     public void RemoveAt2(int index)
     {
-        this.Items.RemoveAt(index);
+        this.Remove3(this.Items[index]);
     }
 
     public bool TryGetItem(string name, out NamedItem value)

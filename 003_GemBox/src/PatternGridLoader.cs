@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Fills a ProcessingMatrix from a whitespace-separated spec: 'c' tokens pick columns, 't' tokens
@@ -43,7 +44,7 @@ internal sealed class PatternGridLoader : ProcessingMatrix
 				default:
 					try
 					{
-						value = float.Parse(token);
+						value = float.Parse(token, CultureInfo.InvariantCulture);
 					}
 					catch (FormatException)
 					{
@@ -116,7 +117,7 @@ internal sealed class PatternGridLoader : ProcessingMatrix
 			}
 			if (unsetCount != 0)
 			{
-				SetDefaultValue(float.Parse(arguments.GetParent().FindValue(StringTable.GetLabel(-535657603))));
+				SetDefaultValue(float.Parse(arguments.GetParent().FindValue(StringTable.GetLabel(-535657603)), CultureInfo.InvariantCulture));
 				return;
 			}
 
