@@ -90,7 +90,7 @@ internal sealed partial class BookmarkRangeRemover : ContentRangeRemover {
         }
         MergeAdjacent(parent, index);
         GemBox.Document.DocumentModel document = parent as GemBox.Document.DocumentModel;
-        if (document != null && document.Sections.Count > 0) {
+        if (document != null && index < document.Sections.Count) {
             // After sections are merged, paragraphs inside the merged section at the second path
             // level are joined too; this needs a start path of at least three levels.
             MergeSectionContent(document.Sections[index]);

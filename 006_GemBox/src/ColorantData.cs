@@ -27,5 +27,10 @@ internal sealed class ColorantData : CurveSetBase, IEquatable<ColorantData> {
 
   public override bool Equals(object other) => other is ColorantData colorant && this.Equals(colorant);
 
-  public override int GetHashCode() => HashCombiner.ufb<CurveKind, byte[]>(this.GetIdentity(), this.ColorantBytes());
+  public override int GetHashCode() {
+    var hash = new HashCode();
+    hash.Add(this.GetIdentity());
+    hash.AddBytes(this.ColorantBytes());
+    return hash.ToHashCode();
+  }
 }

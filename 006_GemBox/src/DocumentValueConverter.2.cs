@@ -313,7 +313,7 @@ internal static class DocumentValueConverter
 		}
 		if (value.StartsWith("9548f39d#", StringComparison.Ordinal))
 		{
-			value = value.Substring(8);
+			value = value.Substring(9);
 			if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var index))
 			{
 				return -1;
@@ -328,7 +328,7 @@ internal static class DocumentValueConverter
 		}
 		if (value.StartsWith("46837dce-ff3b#", StringComparison.Ordinal))
 		{
-			value = value.Substring(10);
+			value = value.Substring(14);
 			if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var index))
 			{
 				return -1;

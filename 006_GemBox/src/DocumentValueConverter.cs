@@ -192,7 +192,7 @@ internal static class DocumentValueConverter {
             value = value.Substring(1);
         if (value.StartsWith("swatchClr-", System.StringComparison.Ordinal))
         {
-            value = value.Substring(8);
+            value = value.Substring(10);
             if (!int.TryParse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int swatchIndex))
                 return -1;
             return swatchIndex;
@@ -203,7 +203,7 @@ internal static class DocumentValueConverter {
         }
         else if (value.StartsWith("themeTint", System.StringComparison.Ordinal))
         {
-            value = value.Substring(10);
+            value = value.Substring(9);
             if (!int.TryParse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int tintIndex))
                 return -1;
             return tintIndex;
@@ -406,9 +406,8 @@ internal static class DocumentValueConverter {
     }
     public static Padding ParsePadding(string value)
     {
-        // "pt" is turned into a separator so that "1pt 2pt" splits the same way as "1, 2". The
-        // empty pieces this leaves do not parse, and they fall back to the matching default side.
-        value = value.Replace("pt", ", ");
+        // ", " is turned into a single separator so that "1pt, 2pt" splits the same way as "1pt,2pt".
+        value = value.Replace(", ", ",");
         // There are at most four parts, in the order left, top, right, bottom. Missing sides keep
         // the default padding.
         string[] parts = value.Split(ValueSeparators, 4);
@@ -515,7 +514,7 @@ internal static class DocumentValueConverter {
         {
             return new GemBox.Document.Drawing.DrawingMetadata()
             {
-                Title = value.Substring(7)
+                Title = value.Substring(6)
             };
         }
         else

@@ -1111,8 +1111,10 @@ internal sealed partial class DocxPackageReader : DocumentReaderBase2
                             // A missing resolved flag means false.
                             comment.Resolved = item.cpgk(ResourceStrings.GetString(-1864993301), false);
 
-                            if (item[ResourceStrings.GetString(-1864993328)] != null)
-                                comment.ReplyTo = commentsByParagraph[int.Parse(item[ResourceStrings.GetString(-1864993328)], System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture)];
+                            GemBox.Document.Comment parent;
+                            if (item[ResourceStrings.GetString(-1864993328)] != null
+                                && commentsByParagraph.TryGetValue(int.Parse(item[ResourceStrings.GetString(-1864993328)], System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture), out parent))
+                                comment.ReplyTo = parent;
                         }
                     }
                 }

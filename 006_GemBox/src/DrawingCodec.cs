@@ -1198,7 +1198,7 @@ internal static class DrawingCodec
                                     // The written start and sweep are scaled by 65536 and
                                     // truncated toward zero. The sweep is negated, so a positive
                                     // input sweep is written as a negative number.
-                                    long vmlStart = (long)(360 - startAngle * 65536),
+                                    long vmlStart = (long)((360 - startAngle) * 65536),
                                          vmlSweep = (long)(-sweepAngle * 65536);
 
                                     // The arc starts at the current point, so the centre is found

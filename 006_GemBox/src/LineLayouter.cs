@@ -2137,8 +2137,10 @@ internal sealed partial class LineLayouter : LayoutEngineBase<ContentRoot, Layou
         // Trial-measures the segment after the hyphen. State is saved first and restored
         // afterwards, so the trial leaves no trace whether it fits or not.
         position = next;
+        Length savedElementWidth = lastElementWidth;
         LayoutResult result = MeasureElement(next.Current(), false);
         RestoreState(savedPosition, savedBreakCursor, savedSpaceCount, savedBreakSpaceCount, savedBreakTextWidth, savedTextWidth, savedX, savedBreakLineWidth, savedLineWidth, savedPendingSpace, savedLastSpace);
+        lastElementWidth = savedElementWidth;
         // If the next segment still fits on this line, the hyphen stays invisible and no break is
         // made.
         if (result == LayoutResult.Fitted)

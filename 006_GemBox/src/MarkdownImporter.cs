@@ -713,7 +713,7 @@ internal sealed partial class MarkdownImporter
 			}
 
 			int tildeEnd = text.Slice(position + 1).IndexOf('~');
-			if (tildeEnd >= 0)
+			if (tildeEnd > 0)
 			{
 				FlushText(inlines, buffer, bold, italic, strikethrough);
 				AppendInlines(inlines, text.Slice(position + 1, tildeEnd), bold, italic, true);

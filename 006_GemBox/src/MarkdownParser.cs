@@ -539,7 +539,7 @@ internal sealed partial class MarkdownParser
         {
             // A single marker pairs with the next same character, so "2*3*4" italicizes "3".
             int idx = input.Slice(i + 1).IndexOf(c);
-            if (idx >= 0)
+            if (idx > 0)
             {
                 FlushText(inlines, buf, bold, italic, strike);
                 ParseInlines(inlines, input.Slice(i + 1, idx), bold, true, strike);

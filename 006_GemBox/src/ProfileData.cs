@@ -29,5 +29,10 @@ internal sealed class ProfileData : CurveSetBase, IEquatable<ProfileData> {
 
   public override bool Equals(object other) => other is ProfileData profile && this.Equals(profile);
 
-  public override int GetHashCode() => HashCombiner.ufb<CurveKind, byte[]>(this.GetIdentity(), this.ProfileBytes());
+  public override int GetHashCode() {
+    var hash = new HashCode();
+    hash.Add(this.GetIdentity());
+    hash.AddBytes(this.ProfileBytes());
+    return hash.ToHashCode();
+  }
 }

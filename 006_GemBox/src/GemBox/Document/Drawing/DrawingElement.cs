@@ -173,8 +173,10 @@ namespace GemBox.Document.Drawing
                     case VerticalPositionAnchor.BottomMargin:
                         coefficient = pageSetup.PageMargins.Bottom;
                         break;
-                    // There is no Margin case on this axis, so anchors other than Page, TopMargin
-                    // and BottomMargin keep the layout height.
+                    case VerticalPositionAnchor.Margin:
+                        coefficient = pageSetup.PageHeight - (pageSetup.PageMargins.Top + pageSetup.PageMargins.Bottom);
+                        break;
+                    // Any other anchor keeps the layout height.
                     default:
                         return layout.Size.Height;
                 }

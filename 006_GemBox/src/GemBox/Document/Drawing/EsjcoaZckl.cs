@@ -211,6 +211,18 @@ namespace GemBox.Document.Drawing {
 			var tileMirrorTypesValue = this.TilingMirrorType;
 			hashCode.Add(tileMirrorTypesValue.GetHashCode());
 
+			doubleValue = this.CropLeft;
+			hashCode.Add(doubleValue.GetHashCode());
+
+			doubleValue = this.CropRight;
+			hashCode.Add(doubleValue.GetHashCode());
+
+			doubleValue = this.CropTop;
+			hashCode.Add(doubleValue.GetHashCode());
+
+			doubleValue = this.CropBottom;
+			hashCode.Add(doubleValue.GetHashCode());
+
 			return hashCode.ToHashCode();
 		}
 
@@ -218,8 +230,7 @@ namespace GemBox.Document.Drawing {
 
 		/// <summary>
 		/// PictureContent is compared by reference, so two brushes that load the same picture into
-		/// separate contents are not equal. The crop rectangle is not compared here and is not
-		/// hashed either.
+		/// separate contents are not equal.
 		/// </summary>
 		internal bool IsEqualTo(PictureBrush? other) =>
 			this == other || other != null
@@ -236,7 +247,11 @@ namespace GemBox.Document.Drawing {
 				&& this.TilingOffsetY == other.TilingOffsetY
 				&& this.TilingScaleY == other.TilingScaleY
 				&& this.TilingAlignment == other.TilingAlignment
-				&& this.TilingMirrorType == other.TilingMirrorType;
+				&& this.TilingMirrorType == other.TilingMirrorType
+				&& this.CropLeft == other.CropLeft
+				&& this.CropRight == other.CropRight
+				&& this.CropTop == other.CropTop
+				&& this.CropBottom == other.CropBottom;
 
 		internal override Brush CreateClone() {
 

@@ -193,11 +193,11 @@ namespace GemBox.Document.Drawing
             if (content.Count == 0)
                 return new Size(0, 0);
 
-            // The width is the largest horizontal offset among the items plus the width of that
-            // item; for example, an item at 40pt that is 30pt wide gives 70pt. The height is found
-            // the same way vertically.
-            var leftmostItem = GetXMostItem((item, rightmost) => item.Layout.GetFloatingLayout().GetHorizontalPosition().Value - rightmost.Layout.GetFloatingLayout().GetHorizontalPosition().Value);
-            var topmostItem = GetXMostItem((item, lowest) => item.Layout.GetFloatingLayout().GetVerticalPosition().Value - lowest.Layout.GetFloatingLayout().GetVerticalPosition().Value);
+            // The width is the largest horizontal offset plus width among the items; for example,
+            // an item at 40pt that is 30pt wide gives 70pt. The height is found the same way
+            // vertically.
+            var leftmostItem = GetXMostItem((item, rightmost) => (item.Layout.GetFloatingLayout().GetHorizontalPosition().Value + GetItemSize(item).Width).CompareTo(rightmost.Layout.GetFloatingLayout().GetHorizontalPosition().Value + GetItemSize(rightmost).Width));
+            var topmostItem = GetXMostItem((item, lowest) => (item.Layout.GetFloatingLayout().GetVerticalPosition().Value + GetItemSize(item).Height).CompareTo(lowest.Layout.GetFloatingLayout().GetVerticalPosition().Value + GetItemSize(lowest).Height));
 
             var leftmostItemGroup = leftmostItem as Group;
             // Nested groups without a custom size contribute their recomputed content size, so the
@@ -208,6 +208,12 @@ namespace GemBox.Document.Drawing
 
             return new Size(((FloatingLayout)leftmostItem.Layout).HorizontalPosition.Value + leftmostItemContentSize.Width,
                             ((FloatingLayout)topmostItem.Layout).VerticalPosition.Value + topmostItemContentSize.Height);
+        }
+
+        private static Size GetItemSize(DrawingElement item)
+        {
+            var itemGroup = item as Group;
+            return itemGroup != null && !itemGroup.IsCustomSize ? itemGroup.GetContentSize() : item.Layout.Size;
         }
 
         private DrawingElement GetXMostItem(Comparison<DrawingElement> comparer)

@@ -416,10 +416,10 @@ namespace GemBox.Document.Tables
             if (banding.RemoveFirstRow && rowIndex > 0)
                 rowIndex--;
 
-            // A RowBandSize of zero throws DivideByZeroException. Example with a header row and
+            // A RowBandSize of zero gives group -1 instead of dividing. Example with a header row and
             // RowBandSize 2: rows 1 and 2 shift to 0 and 1, giving group 0, which is the odd band.
             // Rows 3 and 4 shift to 2 and 3, giving group 1, which is the even band.
-            int rowBandGroupIndex = rowIndex / rowBandSize;
+            int rowBandGroupIndex = rowBandSize > 0 ? rowIndex / rowBandSize : -1;
 
             switch (formatType)
             {
@@ -475,7 +475,7 @@ namespace GemBox.Document.Tables
                 columnIndex--;
 
             int columnBandGroupIndex = columnIndex / columnBandSize;
-            int rowBandGroupIndex = rowIndex / rowBandSize;
+            int rowBandGroupIndex = rowBandSize > 0 ? rowIndex / rowBandSize : -1;
 
             switch (formatType)
             {
