@@ -156,10 +156,9 @@ internal static class MimeHeaderSerializer {
         MimeTokens.SkipCFWS(reader, true);
         MimeTokens.ReadToken(reader, stringBuilder4, TokenKind.Atom, false, true, false);
 
-        // After a backslash, Advance moves past it, and the second token is read only if a '/'
-        // follows; otherwise the backslash is dropped and reading goes on at the current
-        // character.
-        if (reader.GetSecondaryCode() == '\\' && reader.Advance() && reader.GetSecondaryCode() == '/') {
+        // After a '/', Advance moves past it and the subtype is appended to the same builder.
+        if (reader.GetSecondaryCode() == '/' && reader.Advance()) {
+            stringBuilder4.Append('/');
             MimeTokens.ReadToken(reader, stringBuilder4, TokenKind.Atom, false, true, false);
         }
 
@@ -400,6 +399,7 @@ internal static class MimeHeaderSerializer {
                 if (reader.GetSecondaryCode() != ',') {
                     throw new FormatException("Invalid MIME header. Unexpected token.");
                 }
+                reader.Advance();
                 continue;
             }
             break;
@@ -528,6 +528,9 @@ internal static class MimeHeaderSerializer {
             }
             else {
                 MimeTokens.SkipCFWS(reader, false);
+                if (MimeTokens.IsDigit(reader.GetSecondaryCode()) || reader.GetSecondaryCode() == '.') {
+                    stringBuilder.Append((char) reader.GetSecondaryCode());
+                }
             }
         } while (reader.Advance());
 

@@ -502,6 +502,8 @@ internal sealed class MimeEncodingState
                 case CharacterClass.Latin:
                     SetEncoding(LatinEncoding);
                     break;
+                case CharacterClass.Custom:
+                    break;
                 default:
                     SetEncoding(Utf8Encoding);
                     break;
@@ -668,7 +670,7 @@ internal sealed class MimeEncodingState
         GetQuotedPositions().AddRange(other.GetQuotedPositions());
         // Includes the characters between the two runs, so the combined length spans from this
         // offset to the end of other.
-        SetLength(GetLength() + (CalculateGap(this, other) + other.GetEncodedLength()));
+        SetLength(GetLength() + (CalculateGap(this, other) + other.GetLength()));
         encodedCharCount += other.encodedCharCount;
         encodedByteCount += other.encodedByteCount;
     }
