@@ -101,8 +101,7 @@ internal partial class EncryptionDictionary : ObjectBase {
 				version = ValueExtensions.Max(version, PdfVersion.PDF_1_5);
 				if (!GetStreamFilterName().Equals(GetEmbeddedFilterName()))
 					version = ValueExtensions.Max(version, PdfVersion.PDF_1_6);
-				// Reading crypt filters here assumes the dictionary is present whenever the value
-				// is 4.
+				if (GetCryptFilters() != null)
 				foreach (BinarySequence name in GetCryptFilters().GetKeys())
 					if (GetCryptFilter(name).GetCryptMethod() == CryptMethod.AESV2) {
 						version = ValueExtensions.Max(version, PdfVersion.PDF_1_6);

@@ -931,7 +931,7 @@ internal sealed class CompoundFileFatWriter : FileAllocationBase
 		{
 			previousDifatCount = difatSectorCount;
 			fatSectorCount = (uint)Math.Ceiling((double)(kuc.Count * 4) / kue.kvn().bvsk()) + difatSectorCount;
-			difatSectorCount = (fatSectorCount <= 109) ? 0 : (uint)Math.Ceiling((double)((fatSectorCount - 109) * 4) / (kue.kvn().bvsk() - 1));
+			difatSectorCount = (fatSectorCount <= 109) ? 0 : (uint)Math.Ceiling((fatSectorCount - 109) / (double)(kue.kvn().bvsk() / 4 - 1));
 		} while (previousDifatCount != difatSectorCount);
 		firstSector = AllocateDifatSectors(difatSectorCount);
 		// Table sectors start at the current next sector, after any index sectors just allocated.

@@ -104,11 +104,9 @@ internal sealed class ItemCollection2 : IEnumerable<Element3>, IEnumerable
 
 	public void Clear3()
 	{
-		// Unbinds every element but leaves the owner's theme, options and project entries in
-		// place.
-		foreach (Element3 item in this.GetItems())
+		foreach (Element3 item in this.GetItems().ToList())
 		{
-			item.tkm(null);
+			this.Remove4(item);
 		}
 		this.GetItems().Clear();
 	}
@@ -149,8 +147,7 @@ internal sealed class ItemCollection2 : IEnumerable<Element3>, IEnumerable
 
 	public void RemoveAt2(int index)
 	{
-		// Only drops the list entry; the element stays bound and its owner registrations remain.
-		this.GetItems().RemoveAt(index);
+		this.Remove4(this.GetItems()[index]);
 	}
 
 	public bool TryGet(string name, out Element3 element)

@@ -3018,9 +3018,9 @@ internal sealed class LineLayoutEngine : ban<aok, atx, aln>
 
 	private ItemResult LayoutLineBreak()
 	{
-		// During measurement a line break moves past itself, so the next line starts after the
-		// break. During render the caller advances past the break.
-		if (this.mode != LayoutMode.Render)
+		// During measurement with padding on, a line break moves past itself, so the next line
+		// starts after the break. During render the caller advances past the break.
+		if (this.mode != LayoutMode.Render && this.IsPaddingEnabled())
 		{
 			this.current = this.current.hlv();
 		}
@@ -3059,7 +3059,7 @@ internal sealed class LineLayoutEngine : ban<aok, atx, aln>
 		adr next = this.current.hlv();
 		adr previous = this.current.hlw();
 		// A soft hyphen only counts when it stands between two word parts.
-		if (!this.IsWordPart(previous.hlq()) || !this.IsWordPart(next.hlq()))
+		if (next == null || !this.IsWordPart(previous.hlq()) || !this.IsWordPart(next.hlq()))
 		{
 			return ItemResult.Placed;
 		}
@@ -3071,10 +3071,12 @@ internal sealed class LineLayoutEngine : ban<aok, atx, aln>
 		this.SaveState(out savedNode, out savedBreak, out savedSpaces, out savedSpacesSinceBreak, out savedWidthSinceBreak, out savedTextWidth, out savedX, out savedExtent, out savedLineWidth, out savedPending, out savedLastSpace, out savedSkip);
 
 		this.current = next;
+		po savedItemWidth = this.lastItemWidth;
 		// The next word part is laid out as a trial. If it fits, the hyphen stays hidden, and the
 		// state is rolled back in either case.
 		ItemResult nextResult = this.LayoutItem(next.hlq(), false);
 		this.RestoreState(savedNode, savedBreak, savedSpaces, savedSpacesSinceBreak, savedWidthSinceBreak, savedTextWidth, savedX, savedExtent, savedLineWidth, savedPending, savedLastSpace, savedSkip);
+		this.lastItemWidth = savedItemWidth;
 		if (nextResult == ItemResult.Placed)
 		{
 			return ItemResult.Placed;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 internal sealed class MatrixSpecReader : GridBase {
@@ -40,7 +41,7 @@ internal sealed class MatrixSpecReader : GridBase {
 				default:
 					float value;
 					try {
-						value = float.Parse(token);
+						value = float.Parse(token, CultureInfo.InvariantCulture);
 					}
 					catch (FormatException) {
 						throw new ArgumentException(StringTable.GetString(-1060672925) + token);
@@ -83,7 +84,7 @@ internal sealed class MatrixSpecReader : GridBase {
 					if (CellStates[row][column] == 0)
 						unsetCount++;
 			if (unsetCount != 0)
-				SetDefaultValue(float.Parse(options.GetParent().GetValue(StringTable.GetString(-1060673010))));
+				SetDefaultValue(float.Parse(options.GetParent().GetValue(StringTable.GetString(-1060673010)), CultureInfo.InvariantCulture));
 			else {
 				SetDefaultValue(GetCellValue(0, 0));
 				switch (CellStates[0][0]) {

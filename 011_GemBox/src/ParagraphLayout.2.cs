@@ -3053,7 +3053,7 @@ internal sealed partial class ParagraphLayout : wr<afk, brh, bgc>
 	/// </summary>
 	private LayoutResult MeasureColumnBreak()
 	{
-		if (this.riy != LayoutMode.rhi)
+		if (this.riy != LayoutMode.rhi && this.ShouldWrapText())
 		{
 			this.rjp = this.rjp.kmh();
 		}
@@ -3110,15 +3110,17 @@ internal sealed partial class ParagraphLayout : wr<afk, brh, bgc>
 		}
 		aua nextPosCompObj = this.rjp.kmh();
 		aua prevPosCompObj = this.rjp.kmi();
-		if (!this.IsWordContent(prevPosCompObj.kmc()) || !this.IsWordContent(nextPosCompObj.kmc()))
+		if (nextPosCompObj == null || !this.IsWordContent(prevPosCompObj.kmc()) || !this.IsWordContent(nextPosCompObj.kmc()))
 		{
 			return LayoutResult.rhm;
 		}
 		this.SaveState(out aua savedPosition, out aua savedBreak, out int savedGridCount, out int savedBreakGridCount, out double savedBreakWidth, out double savedContentWidth, out double savedX, out double savedBreakSpace, out double savedLineWidth, out double savedGridWidth, out double savedLastGridWidth, out bool savedTrailingSpace);
 		// The next element is measured only as a test; state is restored right after.
 		this.rjp = nextPosCompObj;
+		var savedLastWidth = this.rku;
 		LayoutResult currPosCompObjRc = this.MeasureElement(nextPosCompObj.kmc(), false);
 		this.RestoreState(savedPosition, savedBreak, savedGridCount, savedBreakGridCount, savedBreakWidth, savedContentWidth, savedX, savedBreakSpace, savedLineWidth, savedGridWidth, savedLastGridWidth, savedTrailingSpace);
+		this.rku = savedLastWidth;
 		if (currPosCompObjRc == LayoutResult.rhm)
 		{
 			return LayoutResult.rhm;

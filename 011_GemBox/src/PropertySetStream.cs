@@ -107,6 +107,16 @@ internal sealed class PropertySetStream
         {
             // Skip the 4 byte length and read up to the terminating null.
             int start = offset + sizeof(uint);
+            if (encoding.CodePage == 1200)
+            {
+                // UTF-16 text ends at a zero character on a 2-byte boundary.
+                int end = start;
+                while (bytes[end] != 0 || bytes[end + 1] != 0)
+                {
+                    end += 2;
+                }
+                return encoding.GetString(bytes, start, end - start);
+            }
             return encoding.GetString(bytes, start, Array.IndexOf<byte>(bytes, 0, start) - start);
         }
 

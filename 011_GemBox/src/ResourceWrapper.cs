@@ -123,9 +123,8 @@ internal sealed partial class ResourceWrapper : IDisposable {
             }
         }
 
-        // Assumes a cross-reference parser has been set; with none this throws
-        // NullReferenceException.
-        xref.GetOptions().bcsi();
+        // Skips the parser step when no parser was set.
+        xref?.GetOptions().bcsi();
 
         // The base stream is disposed only on request, so Release(false) leaves it open for its
         // owner.

@@ -18,11 +18,11 @@ namespace GemBox.Presentation
         {
             Source source = (Source)bglg;
             byte[] byteOrderMark = new byte[2];
-            // Checks the two bytes at offset 28 before any other field is read. Only FF FE selects
+            // Checks the two bytes at offset 28 before any other field is read. Only FE FF selects
             // false; every other pair selects true.
             source.beuf(byteOrderMark, 28);
 
-            if (byteOrderMark[0] == 255 && byteOrderMark[1] == 254)
+            if (byteOrderMark[0] == 254 && byteOrderMark[1] == 255)
             {
                 source.ntt(false);
             }
