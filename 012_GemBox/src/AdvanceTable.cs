@@ -1,6 +1,7 @@
 #nullable disable
 
 using System;
+using System.Globalization;
 
 #pragma warning disable CA1045, CA1806
 
@@ -65,9 +66,8 @@ internal sealed class AdvanceTable : RangeBase
 
 			try
 			{
-				// float.Parse follows the current culture, so the decimal separator depends on it.
 				// A non-number is reported together with the token text.
-				value = float.Parse(token);
+				value = float.Parse(token, CultureInfo.InvariantCulture);
 			}
 			catch (FormatException)
 			{
@@ -145,7 +145,7 @@ internal sealed class AdvanceTable : RangeBase
 			// which must then parse as a float.
 			if (unsetCount != 0)
 			{
-				__n25afa1dfb4768d1d3d9ce60c(float.Parse(options.GetParent().__ndba2066f7e00ff2461472576(StringResources.GetString(1104380350))));
+				__n25afa1dfb4768d1d3d9ce60c(float.Parse(options.GetParent().__ndba2066f7e00ff2461472576(StringResources.GetString(1104380350)), CultureInfo.InvariantCulture));
 				return;
 			}
 

@@ -115,8 +115,8 @@ internal sealed class CachedOutlineRenderer : DrawableElement
 					}
 				}
 
-				// The key is the pixel size alone, so the stored outline keeps the world matrix of
-				// the draw that built it.
+				// The key is the pixel size alone, so the world matrix is applied to a copy of the
+				// stored outline on each draw.
 				if (outlineCache.TryGetValue(pixelSize, out GlyphData outline) == false)
 				{
 					GlyphData h = GlyphData.Clone(glyph);
@@ -138,12 +138,13 @@ internal sealed class CachedOutlineRenderer : DrawableElement
 						scaleVector,
 						point);
 
-					GlyphData.TransformPoints(ref h, in worldMatrix);
-
 					// If another thread stored an outline for this size first, that one is used
 					// and h is dropped.
 					outline = outlineCache.GetOrAdd(pixelSize, h);
 				}
+
+				outline = GlyphData.Clone(outline);
+				GlyphData.TransformPoints(ref outline, in worldMatrix);
 
 				IList<ced> shapes = outline.GetPoints();
 				IReadOnlyList<ushort> indices = outline.GetContourEnds();
@@ -205,7 +206,7 @@ internal sealed class CachedOutlineRenderer : DrawableElement
 
 						if (!shapes[l].xxh)
 						{
-							blot = (arcless + prev) * 0.5f;
+							blot = (arcless + asvfjo(ovs * shapes[l].xxg + leftBottom, leftBottom, flag)) * 0.5f;
 							target.QuadraticTo(blot);
 						}
 

@@ -504,7 +504,7 @@ internal static class GeometryExtensions
     public static bool IsWithinDistance(this in Vector2 firstPoint, in Vector2 secondPoint, float tolerance)
     {
         float diff = (firstPoint - secondPoint).LengthSquared();
-        if (diff < tolerance)
+        if (tolerance >= 1f && diff < tolerance)
             return true;
 
         return diff < tolerance * tolerance;

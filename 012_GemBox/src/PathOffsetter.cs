@@ -903,6 +903,7 @@ internal sealed class PathOffsetter
             {
                 OffsetOpenPath(group, path);
             }
+            endType = group.endType;
         }
         // The group's output moves into the shared result and is cleared, so the next Execute
         // starts empty for this group.
