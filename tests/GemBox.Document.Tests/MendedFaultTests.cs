@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Xunit;
@@ -25,5 +26,30 @@ public class MendedFaultTests
         Assert.Equal(2, decoded.GetVersion());
         Assert.Equal(25, decoded.GetRows().Count);
         Assert.True(decoded.GetRows()[3][5]);
+    }
+
+    // The numeral tables did not match the values 1000, 900, ... 1, so 1 came out as "XC".
+    [Fact]
+    public void RomanNumberingGivesRomanNumerals()
+    {
+        Assert.Equal("MCMXCIV", NumberFormatter.FormatNumber(1994, "ROMAN+", "0"));
+        Assert.Equal("iv", NumberFormatter.FormatNumber(4, "roman+", "0"));
+    }
+
+    // A non-ASCII character was written with two backslashes, an escaped backslash and text instead of \u.
+    [Fact]
+    public void NonAsciiTextIsWrittenAsUnicodeControlWord()
+    {
+        var output = new StringWriter();
+        new LatexWriter(output).WriteText("a\u00e9", false);
+        Assert.Equal("a\\u233?", output.ToString());
+    }
+
+    // The hash used the array reference, so equal data in another array was not found in a set.
+    [Fact]
+    public void EqualRawDataIsFoundInHashSet()
+    {
+        var set = new HashSet<RawData> { new RawData(new byte[] { 1, 2, 3 }, true) };
+        Assert.True(set.Contains(new RawData(new byte[] { 1, 2, 3 }, true)));
     }
 }
