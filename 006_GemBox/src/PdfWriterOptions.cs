@@ -190,6 +190,8 @@ internal sealed partial class PdfWriterOptions : AssetLoader, IPageSetup {
             page.SetMediaBox(size.Width(), size.Height());
             page.GetContent().DrawObject(image, default(Point2D));
         }
+        SetBatchSize(count);
+        SetBatchOffset(firstOffset);
     }
     int IPageSetup.GetVersionNumber() {
         // A missing version maps to int.MaxValue so that version checks against it always pass.
