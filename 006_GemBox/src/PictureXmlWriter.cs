@@ -45,6 +45,7 @@ internal sealed class PictureXmlWriter : XmlAttributeWriterBase, IWriter<Picture
 				// type.
 				var shape = (External.Office.Drawing.Shape)picture.ShapeContainer.Children[0];
 				var ae = picture.ShapeContainer.ExtractOptions();
+				imageDataElement.RemoveAllAttributes();
 				var pictureFrameType = new External.Office.Drawing.Shapetypes.PictureFrameType();
 				// The picture-frame shape type is written first, so the shape element after it can
 				// refer to it by id.
