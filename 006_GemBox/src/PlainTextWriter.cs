@@ -290,7 +290,7 @@ internal class PlainTextWriter : ElementVisitor
 
     public virtual void Visit(Paragraph a)
     {
-        this.Enter((Element) a);
+        bool entered = this.Enter((Element) a);
         this.fieldContext.Track(a);
         ListFormat listFormat = a.ListFormat;
         if (listFormat.IsList)
@@ -304,7 +304,7 @@ internal class PlainTextWriter : ElementVisitor
                     str = str.Substring(0, str.Length - 1);
                 this.writer.Write(str);
             }
-            else if (!(this.option == TextExportOption.InsertSpecialFindCharacters) & flag)
+            else if (!(this.option == TextExportOption.InsertSpecialFindCharacters) & flag & entered)
                 this.writer.Write('\t');
         }
         if (this.VisitCollection(a.Inlines))
@@ -491,8 +491,9 @@ internal class PlainTextWriter : ElementVisitor
             this.noteNumbering.SetEndnoteSettings(section.EndnoteSettings);
             this.noteNumbering.SetEndnoteCounter(this.noteNumbering.GetEndnoteSettings().StartAt);
         }
-        this.Enter((Element) a);
-        this.writer.Write(this.noteNumbering.AssignMark(a));
+        string mark = this.noteNumbering.AssignMark(a);
+        if (this.Enter((Element) a))
+            this.writer.Write(mark);
         this.Exit((Element) a);
     }
 
