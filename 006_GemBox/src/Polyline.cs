@@ -158,12 +158,11 @@ internal sealed class Polyline
   (float distance)
   {
     int count = this.GetSegmentCount();
-    // Closed lines wrap the distance by the total length and stop one step early, so next never
-    // wraps to 0.
+    // Closed lines wrap the distance by the total length, and on the last step next wraps to 0 so
+    // the closing edge is covered.
     if(this.isClosed)
     {
       distance %= this.GetLength();
-      count--;
     }
     for(int i = 0; 
     i < count; 
@@ -488,6 +487,13 @@ internal sealed class Polyline
       }
       Polyline.SegmentBuffer result = new Polyline.SegmentBuffer(buffer.brwp());
       buffer.brxc().CopyTo(result.AsSpan());
+      if(isClosed&&simplify)
+      {
+        Span<Polyline.Segment> kept = result.AsSpan();
+        kept[0].Length = Vector2.Distance
+        ((Vector2)kept[kept.Length-1].Point, 
+        (Vector2)kept[0].Point);
+      }
       return result;
     }
     finally
