@@ -1084,9 +1084,8 @@ internal sealed class PostScriptIlCompiler2 : IStackMachine
 			il.Emit(System.Reflection.Emit.OpCodes.Ldloc, stackLocal);
 			il.Emit(System.Reflection.Emit.OpCodes.Ldloc, stackLocal);
 			il.Emit(System.Reflection.Emit.OpCodes.Call, PdfPostScriptCalculatorOperandStack.EmitMethods.Pop);
-			// Unlike the other operators, runtime mode here calls the generic helper directly
-			// rather than a FromStack variant.
-			il.Emit(System.Reflection.Emit.OpCodes.Call, PdfPostScriptCalculator.EmitMethods.NotGeneric);
+			// As with And, the FromStack helper handles booleans and integers itself.
+			il.Emit(System.Reflection.Emit.OpCodes.Call, PdfPostScriptCalculator.EmitMethods.NotFromStack);
 			il.Emit(System.Reflection.Emit.OpCodes.Call, PdfPostScriptCalculatorOperandStack.EmitMethods.Push);
 		}
 	}
