@@ -421,22 +421,36 @@ internal sealed class PostTable : IBinaryLoadable
 				glyphCount = reader.ReadEnumUInt16();
 				entries = new GlyphNameEntry[(int)glyphCount];
 				ushort[] nameIndices = reader.ReadUInt16Array((int)glyphCount);
+				int customCount = 0;
+				for (index = 0; index < (int)glyphCount; index++)
+				{
+					if (nameIndices[index] > 257 && nameIndices[index] - 257 > customCount)
+					{
+						customCount = nameIndices[index] - 257;
+					}
+				}
+
+				string[] customNames = new string[customCount];
+				for (index = 0; index < customCount; index++)
+				{
+					// A single length byte caps each custom name at 255 ASCII characters.
+					byte length = reader.ReadByte();
+					customNames[index] = reader.ReadString(length, System.Text.Encoding.ASCII);
+				}
+
 				for (index = 0; index < (int)glyphCount; index++)
 				{
 					nameIndex = nameIndices[index];
-					// Indices 0 to 257 map to the built-in names. Anything higher consumes the
-					// next custom string in the stream, so custom names are taken in the order the
-					// glyphs reference them. For example, indices 258, 300 and 258 would read
-					// three strings one after another.
+					// Indices 0 to 257 map to the built-in names. Anything higher selects the
+					// custom string at position (index - 258) in the stream, so glyphs may share a
+					// custom name and reference custom names in any order.
 					if (nameIndex <= 257)
 					{
 						name = PostTable.standardGlyphNames[(int)nameIndex];
 					}
 					else
 					{
-						// A single length byte caps each custom name at 255 ASCII characters.
-						byte length = reader.ReadByte();
-						name = reader.ReadString(length, System.Text.Encoding.ASCII);
+						name = customNames[(int)nameIndex - 258];
 					}
 
 					entries[index] = new GlyphNameEntry((ushort)index, name);
