@@ -168,8 +168,8 @@ internal sealed class PpmReader : TextMetricsBase
         else
         {
             region.SetRawData(this.buffers[component]);
-            region.Offset = (region.Depth - this.bufferedBlock.Depth) * this.bufferedBlock.Height + region.Depth - this.bufferedBlock.Depth;
-            region.Padding = this.bufferedBlock.Padding;
+            region.Offset = (region.Width - this.bufferedBlock.Width) * this.bufferedBlock.Height + region.Depth - this.bufferedBlock.Depth;
+            region.Padding = this.bufferedBlock.Height;
         }
 
         region.IsPlanar = false;
