@@ -84,7 +84,7 @@ internal sealed class Quantizer
         {
             // Each pixel run goes to the grid cell at (y >> paletteSize, x >> paletteSize), so a
             // cell covers 2^paletteSize pixels on a side.
-            index = ((y >> paletteSize) * paletteNodeCount) + (x >> paletteSize);
+            index = paletteSize > 0 ? ((y >> paletteSize) * paletteNodeCount) + (x >> paletteSize) : 0;
 
             nodes[index].twr(color, false, 0);
 
