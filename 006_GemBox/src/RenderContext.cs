@@ -169,10 +169,12 @@ internal sealed class RenderContext : IDisposable {
             characterInputs[0] = ColorValue2.aykx ((Byte)j);
 
             Exception error;
-            // An entry is appended only when the call returns false, so a transform that returns
-            // true for some inputs makes the table shorter than 256 and later offsets shift.
+            // The transformed value is appended when the call returns false; otherwise the input
+            // value is kept, so the table always holds 256 entries.
             if (!a.__n21ef6cd03a01e725ded4a15c (characterInputs, characterOutputs, out error)) {
                 memory.llu (ColorValue2.ayky (characterOutputs[0]));
+            } else {
+                memory.llu ((Byte)j);
             }
         }
     }
