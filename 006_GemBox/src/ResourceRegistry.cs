@@ -804,7 +804,7 @@ internal sealed class BlockStream : Stream
 		}
 		set
 		{
-			if(this.position > this.length - 1)
+			if(value > this.length)
 				throw new ArgumentOutOfRangeException(ResourceStrings.GetString(-1865241456));
 
 			this.position = value;
