@@ -80,7 +80,7 @@ internal static class RevisionProcessor
 			// A table left without rows after the deleted row is removed is itself removed, so no
 			// empty table remains in the document.
 			if (table.Rows.Count == 0)
-				dje_z75WV94Z7VG572ACHW9SE5_ejd.GetParentCollection(table).ckrr(tableRow.Parent);
+				dje_z75WV94Z7VG572ACHW9SE5_ejd.GetParentCollection(table).ckrr(table);
 		}
 	}
 	static void acceptInline(GemBox.Document.Tracking.Revision first, GemBox.Document.Inline inline)
@@ -347,7 +347,7 @@ internal static class RevisionProcessor
 			// A table emptied by rejecting its inserted rows is removed from its parent
 			// collection.
 			if (table.Rows.Count == 0)
-				dje_z75WV94Z7VG572ACHW9SE5_ejd.GetParentCollection(table).ckrr(tableRow.Parent);
+				dje_z75WV94Z7VG572ACHW9SE5_ejd.GetParentCollection(table).ckrr(table);
 		}
 		else if (first.RevisionType == GemBox.Document.Tracking.RevisionType.Delete)
 			tableRow.Revision = null;
@@ -407,10 +407,11 @@ internal static class RevisionProcessor
 		if (rev.cnkc() is GemBox.Document.Section section)
 		{
 			// Page setup and note settings are restored from the revision. The section's
-			// SectionPropertiesRevision property is not cleared here.
+			// SectionPropertiesRevision property is then cleared.
 			section.PageSetup = rev.PageSetup.Clone();
 			section.cmmy(rev.FootnoteSettings.clvc(null));
 			section.cmmz(rev.EndnoteSettings.clvc(null));
+			section.SectionPropertiesRevision = null;
 		}
 	}
 	static void reject(GemBox.Document.Tracking.ParagraphFormatRevision rev)
