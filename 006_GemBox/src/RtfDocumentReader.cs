@@ -726,6 +726,12 @@ internal sealed partial class RtfDocumentReader : RtfReaderBase
         if (state.year == 0)
             state.year = 2048;
 
+        if (state.month == 0)
+            state.month = 1;
+
+        if (state.day == 0)
+            state.day = 1;
+
         DateTime dateTime = new DateTime(state.year, state.month, state.day, state.hours, state.minutes, state.seconds);
         // The parsed components are treated as local time and converted to UTC before formatting.
         dateTime = dateTime.ToUniversalTime();
