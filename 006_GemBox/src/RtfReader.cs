@@ -321,7 +321,11 @@ internal sealed class RtfReader : IDisposable
         // After text-like tokens, spaces are part of the text and are kept. After anything else,
         // one space is dropped as a delimiter. With keepSpaceAfterBreak set, a space that follows
         // a line break is not dropped.
-        var charInt = SkipSeparators(!IsTextContext(currentToken), true);
+        // After the binary control word, only its single space delimiter is dropped before the
+        // payload.
+        var charInt = (currentToken as ControlWordItem)?.__nb74fb76dc454612f909266e8() == "binary"
+            ? (reader.PeekChar() == ' ' ? reader.Read() : 0)
+            : SkipSeparators(!IsTextContext(currentToken), true);
 
         while (token == null)
         {
