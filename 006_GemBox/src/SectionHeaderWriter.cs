@@ -33,7 +33,7 @@ internal sealed partial class SectionHeaderWriter : ContentImporter
 	protected override void OnSectionAppended(Section body, bool replaceLastSection = false, Section additionalLastSection = null)
 	{
 		this.section = body;
-		this.replaceLastSection = true;
+		this.replaceLastSection = replaceLastSection;
 		this.additionalLastSection = additionalLastSection;
 	}
 
