@@ -190,8 +190,8 @@ internal sealed class SectionWriter2 : DocumentWriterBase
 			// Character spacing is scaled by 4096 for the stored attribute.
 			xmlWriter.WriteAttribute<double>(ResourceStrings.GetString(-1865001603), PageSetup.ConvertCharacterSpacing(pageSetup.CharacterSpacing.Value, pageSetup, this.GetDocumentModel()) * 4096.0);
 		}
-		// When no line pitch is set, 360 is used before conversion from points to twips.
-		xmlWriter.WriteAttribute<double>(ResourceStrings.GetString(-1865001621), LengthUnitConverter.Convert(PageSetup.ConvertLinePitch(pageSetup.LinePitch ?? 360, pageSetup), LengthUnit.Point, LengthUnit.Twip));
+		// When no line pitch is set, 18 points (360 twips) is used before conversion from points to twips.
+		xmlWriter.WriteAttribute<double>(ResourceStrings.GetString(-1865001621), LengthUnitConverter.Convert(PageSetup.ConvertLinePitch(pageSetup.LinePitch ?? 18, pageSetup), LengthUnit.Point, LengthUnit.Twip));
 		xmlWriter.EndElement();
 	}
 	/// <summary>
