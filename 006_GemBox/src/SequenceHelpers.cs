@@ -81,24 +81,24 @@ internal static class SequenceHelpers
 
 	public static bool TryFindMin<T, TValue>(IEnumerable<T> source, Func<T, TValue> selector, TValue defaultValue, out TValue result, out T resultItem) where TValue : IComparable<TValue>
 	{
-		return FindExtreme(false, source, selector, defaultValue, Comparer<TValue>.Default, out result, out resultItem);
+		return FindExtreme(true, source, selector, defaultValue, Comparer<TValue>.Default, out result, out resultItem);
 	}
 
 	public static TValue MinBy<T, TValue>(IEnumerable<T> source, Func<T, TValue> selector, TValue defaultValue, IComparer<TValue> comparer)
-	{
-		FindExtreme(false, source, selector, defaultValue, comparer, out TValue result, out _);
-		return result;
-	}
-
-	public static TValue MaxBy<T, TValue>(IEnumerable<T> source, Func<T, TValue> selector, TValue defaultValue, IComparer<TValue> comparer)
 	{
 		FindExtreme(true, source, selector, defaultValue, comparer, out TValue result, out _);
 		return result;
 	}
 
+	public static TValue MaxBy<T, TValue>(IEnumerable<T> source, Func<T, TValue> selector, TValue defaultValue, IComparer<TValue> comparer)
+	{
+		FindExtreme(false, source, selector, defaultValue, comparer, out TValue result, out _);
+		return result;
+	}
+
 	public static TKey MinKeyByValue<TKey, TValue>(IEnumerable<KeyValuePair<TKey, TValue>> source, out TValue result) where TValue : IComparable<TValue>
 	{
-		FindExtreme(false, source, x => x.Value, default, Comparer<TValue>.Default, out result, out KeyValuePair<TKey, TValue> resultItem);
+		FindExtreme(true, source, x => x.Value, default, Comparer<TValue>.Default, out result, out KeyValuePair<TKey, TValue> resultItem);
 		return resultItem.Key;
 	}
 
