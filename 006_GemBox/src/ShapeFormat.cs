@@ -93,7 +93,7 @@ internal sealed class ShapeFormat
 		[23] = GemBox.Document.Drawing.ShapeType.Donut,
 		[32] = GemBox.Document.Drawing.ShapeType.StraightConnector,
 		[33] = GemBox.Document.Drawing.ShapeType.ElbowConnector2,
-		[34] = GemBox.Document.Drawing.ShapeType.ElbowConnector5,
+		[34] = GemBox.Document.Drawing.ShapeType.ElbowConnector,
 		[35] = GemBox.Document.Drawing.ShapeType.ElbowConnector4,
 		[36] = GemBox.Document.Drawing.ShapeType.ElbowConnector5,
 		[37] = GemBox.Document.Drawing.ShapeType.CurvedConnector2,
