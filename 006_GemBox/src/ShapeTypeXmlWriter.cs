@@ -130,6 +130,8 @@ internal sealed class ShapeTypeXmlWriter : XmlAttributeWriterBase, IWriter<Exter
             if (lockElement.Attributes.Count > 1)
             {
                 lockElement.WriteTo(writer);
+                lockElement.RemoveAllAttributes();
+                WriteAttribute(lockElement, ResourceStrings.GetString(-1865225537), ResourceStrings.GetString(-1865412100), ResourceStrings.GetString(-1865409966), ResourceStrings.GetString(-1865403692));
             }
             if (shapeType.TextPath)
             {
