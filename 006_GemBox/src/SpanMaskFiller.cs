@@ -13,12 +13,14 @@ internal sealed class SpanMaskFiller : ChunkedStateBase
     private int[] bottoms;
     private int[] segmentCounts;
     private QuadrantLayout[] layouts;
+    private bool[] planeHasSegments;
 
     public SpanMaskFiller(MaskSegment[] segments, int planeCount): base(segments, planeCount)
     {
         int n = segments.Length;
         segmentCounts = new int[planeCount];
         layouts = new QuadrantLayout[planeCount];
+        planeHasSegments = new bool[planeCount];
         
         for (int i = n-1; i>=0; i--)
         {
@@ -56,6 +58,7 @@ internal sealed class SpanMaskFiller : ChunkedStateBase
                            
         // With no intersecting segments the plane has nothing to fill, so the matrix is left
         // untouched.
+        finished = planeHasSegments[plane];
         if (!finished)
             return false;
 
@@ -210,6 +213,7 @@ internal sealed class SpanMaskFiller : ChunkedStateBase
             finished = true;
         }
         
+        planeHasSegments[plane] = finished;
         layouts[plane] = new QuadrantLayout(node, lefts, tops, rights, bottoms, count);
     }
 }
