@@ -37,9 +37,10 @@ internal sealed class StorageCopier : DocumentStorageHandler
 				var chld = builder.GetDocument().GetOrAddFolder(entry.GetName());
 				chld.RemoveById(entry.GetClassId());
 
-				// This is a prefix match, so a sibling whose path begins with this one is also
-				// copied into the folder.
-				foreach (var stat in doc.Storage.GetAllEntries().Where(x => x.GetPath().StartsWith(entry.GetPath())))
+				// The match requires the path separator after this path, so a sibling whose name
+				// begins with this one is not copied into the folder.
+				var sep = entry.GetPath()[entry.GetPath().Length - entry.GetName().Length - 1];
+				foreach (var stat in doc.Storage.GetAllEntries().Where(x => x.GetPath().StartsWith(entry.GetPath() + sep)))
 				{
 					chld.AddEntry(stat.GetName(), doc.Storage.OpenStream(stat.GetPath()));
 				}
