@@ -121,7 +121,7 @@ internal class StorageDirectory : StorageItem
             {
                 listRecord[0].SetColor(eColor.DE_RED);
             }
-            uint _childDID = listRecord[0].GetChildDID();
+            uint _childDID = listRecord[0].GetDID();
             return _childDID;
         }
         else
@@ -137,15 +137,15 @@ internal class StorageDirectory : StorageItem
             {
                 // Links to the child subtree's root before recursing into it. Both sides use the
                 // same root-index rule.
-                listRecord[num].SetLeftChildDID(list[index].GetChildDID());
+                listRecord[num].SetLeftChildDID(list[index].GetDID());
                 BuildRedBlackTree_deActivable(list, levelLimit, currentLevel + 1);
             }
             if (list2.Count > 0)
             {
-                listRecord[num].SetRightChildDID(list2[index2].GetChildDID());
+                listRecord[num].SetRightChildDID(list2[index2].GetDID());
                 BuildRedBlackTree_deActivable(list2, levelLimit, currentLevel + 1);
             }
-            return listRecord[num].GetChildDID();
+            return listRecord[num].GetDID();
         }
     }
     private static int Record_DeActivable_GetRootIndex(List<StorageItem> list)
