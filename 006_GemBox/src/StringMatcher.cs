@@ -32,7 +32,8 @@ internal sealed class StringMatcher : ContentWriter
         int start = Math.Max(0, position - 20);
         int length = position - start;
         string context = expected.Substring(start, length);
-        Debugger.Break();
+        if (Debugger.IsAttached)
+            Debugger.Break();
         throw new InvalidOperationException(
             $"{ResourceStrings.GetString(-1865025924)}{context}{ResourceStrings.GetString(-1865025944)}{expectedValue}{ResourceStrings.GetString(-1865025979)}{actualValue}{ResourceStrings.GetString(-1865025868)}{position}{ResourceStrings.GetString(-1865222735)}");
     }
