@@ -175,7 +175,7 @@ internal sealed class StyleEngine
         defaults.Add(ResourceStrings.GetString(-1865047623), ItalicDefaults);
         // Copying keeps the case-insensitive comparer. The arrays themselves are shared, so the
         // copy does not isolate array contents.
-        ElementDefaults = new Dictionary<string, CssDeclaration[]>(defaults);
+        ElementDefaults = new Dictionary<string, CssDeclaration[]>(defaults, StringComparer.OrdinalIgnoreCase);
     }
 
     /// <summary>
