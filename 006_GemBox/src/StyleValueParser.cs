@@ -216,15 +216,15 @@ internal static partial class StyleValueParser {
     }
 
     /// <summary>
-    /// Multiplies by amount only when the node itself answers cuhr for the font-size property.
-    /// Otherwise the root size is returned without the factor.
+    /// Multiplies the root font size by amount, whether or not the node itself answers cuhr for
+    /// the font-size property.
     /// </summary>
     private static double GetRootRelativeSize(StyleNode node, double amount) {
         double rootSize = GetRootFontSize(node);
         if (node.cuhr(StringTable.bmyr(1684708491))) {
             return rootSize * amount;
         }
-        return rootSize;
+        return rootSize * amount;
     }
 
     /// <summary>
@@ -1311,7 +1311,7 @@ internal static partial class StyleValueParser {
             }
         }
         // The border is set only inside an inline chain, with a parsed style and a positive width.
-        if (isInline && borderStyle.HasValue && borderWidth > 0d) {
+        if (node[StringTable.bmyr(1684708679)].StartsWith(StringTable.bmyr(1684757384), StringComparison.OrdinalIgnoreCase) && borderStyle.HasValue && borderWidth > 0d) {
             format.Border = new SingleBorder(borderStyle.Value, borderColor, borderWidth);
         }
     }
