@@ -46,12 +46,13 @@ internal sealed partial class TableBordersFormat : Format
     internal void AssignSource(IFormatSource<TableState> source, ref TableState state)
     {
         ckyi(source, ref blgb, ref state);
+        multipleBorders = null;
     }
 
     public MultipleBorders GetMultipleBorders()
     {
-        // Created lazily and cached; it reads through blgb on every call, so a later AssignSource
-        // is still seen.
+        // Created lazily and cached; the cache is dropped whenever blgb is replaced, so a later
+        // AssignSource is still seen.
         if (multipleBorders == null)
         {
             multipleBorders = new MultipleBorders(
@@ -93,7 +94,10 @@ internal sealed partial class TableBordersFormat : Format
         // A format that owns its TableState gets a fresh one; a format bound to another source
         // passes null to it instead.
         if (blgb is TableState)
+        {
             blgb = new TableState();
+            multipleBorders = null;
+        }
         else
             blgb.__n254d1824f3274692bd10ec9a(null);
         }
