@@ -93,7 +93,7 @@ internal static class TableBuilder
     {
         foreach (var child in specialElement.GetChildContents())
         {
-            if (child == ResourceStrings.GetString(-1864989739))
+            if (child == ResourceStrings.GetString(-1864989910))
             {
                 yield return BuildRow(specialElement, elements);
             }
