@@ -14,7 +14,7 @@ internal sealed class TableNormalizer
     /// <summary>
     /// Position in the target's children where the table sits; stays zero when there is no target.
     /// </summary>
-    private readonly int insertIndex;
+    private int insertIndex;
     /// <summary>
     /// Section currently being walked; ProcessChildren and MoveAfterAncestor save it and restore it
     /// afterwards.
@@ -64,10 +64,12 @@ internal sealed class TableNormalizer
 
         if (this.target != null)
         {
-            if (xNode.GetNodeType() == NodeKind.Text)
+            int count = this.target.GetChildren().Count;
+            if (xNode.GetNodeType() == NodeKind.Text && this.insertIndex >= count)
                 ColorNames.chss(this.target, (TextStringObject)xNode);
             else
-                this.target.GetChildren().Add(xNode);
+                this.target.GetChildren().Insert(this.insertIndex, xNode);
+            this.insertIndex += this.target.GetChildren().Count - count;
         }
     }
 
