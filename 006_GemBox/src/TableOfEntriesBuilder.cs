@@ -291,14 +291,15 @@ internal sealed partial class TableOfEntriesBuilder
 		{
 			Run run = (Run)field.InstructionElements[0];
 			run.Text = run.Text.Trim();
-			// For a quoted label, the quotes are removed and the text is wrapped in the bookmark,
-			// with the closing quote and any switches moved after its end.
+			// For a quoted label, the text between the quotes is wrapped in the bookmark, with the
+			// opening quote kept before its start and the closing quote and any switches moved
+			// after its end.
 			if (run.Text.Length > 0 && run.Text[0] == '"')
 			{
 				int num = run.Text.IndexOf('"', 1);
 				if (num != -1)
 				{
-					field.InstructionElements.Insert(0, new Run(Document, "PAGEREF "));
+					field.InstructionElements.Insert(0, new Run(Document, "\""));
 					field.InstructionElements.Insert(1, new BookmarkStart(Document, text));
 					field.InstructionElements.Add(new BookmarkEnd(Document, text));
 					field.InstructionElements.Add(new Run(Document, run.Text.Substring(num, run.Text.Length - num)));
