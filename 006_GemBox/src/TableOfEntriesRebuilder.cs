@@ -42,6 +42,11 @@ internal sealed partial class TableOfEntriesRebuilder
 
     private IEnumerable<Paragraph> CreateEntries()
     {
+        if (contentRange == null)
+        {
+            yield break;
+        }
+
         foreach (var element in contentRange.Enumerate())
         {
             if (!IsInMainContent(element))
