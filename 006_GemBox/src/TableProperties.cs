@@ -228,7 +228,7 @@ internal sealed class TableProperties : SelfBound<TableProperties>
 	{
 		// The style and cgdz() are compared by reference here. MatchesDeep instead accepts equal
 		// formatting.
-		return MatchesShallow(obj) && (object)GetTableStyle() == obj.GetTableStyle() && (object)cgdz() == obj.cgdz();
+		return MatchesShallow(obj) && GetStyleOptions() == obj.GetStyleOptions() && (object)GetTableStyle() == obj.GetTableStyle() && (object)cgdz() == obj.cgdz();
 	}
 
 	internal bool MatchesDeep(TableProperties obj)
