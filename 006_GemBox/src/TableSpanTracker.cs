@@ -77,8 +77,11 @@ internal sealed partial class TableSpanTracker
 		{
 			if (rowGridCell.Second() == NumberingRestart.Continue && cajl != null)
 			{
-				cajl.ColumnSpan += rowGridCell.Count();
-				if (definedCellFormat != null)
+				// The horizontal block above has already added one column and merged the borders,
+				// unless it was skipped for a vertical continuation.
+				bool alreadyCounted = rowGridCell.First() != NumberingRestart.Continue;
+				cajl.ColumnSpan += alreadyCounted ? rowGridCell.Count() - 1 : rowGridCell.Count();
+				if (definedCellFormat != null && !alreadyCounted)
 					MergeBorders(cajl.CellFormat.Borders, definedCellFormat.Borders, SingleBorderType.Right, SingleBorderType.Top, SingleBorderType.Bottom);
 			}
 			else
