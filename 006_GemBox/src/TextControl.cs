@@ -79,7 +79,7 @@ internal sealed partial class TextControl : gpl
 
 	internal string GetSavedText()
 	{
-		return TextControl.DecodeText((Operand)base.ValueObject);
+		return TextControl.DecodeText((Operand)base.GetDefaultValueObject());
 	}
 
 	internal void SetSavedText(string value)
