@@ -222,7 +222,7 @@ internal abstract class TextLayoutBase : LayoutObject, ITextMetrics, IEquatableS
 
     public virtual int GetBaseLevel()
     {
-        return this.glyphTable.GetLength();
+        return this.baseLevel;
     }
 
     public virtual TreeNode GetCell(int a, int b)
