@@ -68,7 +68,7 @@ internal abstract class TextMeasurer2 : IDisposable
                 // looked up by the face's first metadata name.
                 KeyValuePair<CultureKey, string> keyValuePair = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<CultureKey, string>>(face.GetInfo().GetMetadata());
                 string name = keyValuePair.Value;
-                foreach (KeyValuePair<string, FontDescriptor2> pair in paginator.npe().cvvh(settings.bjmh().Substring(index), name, face.ShouldOffsetY(), face.ShouldScaleWidth()))
+                foreach (KeyValuePair<string, FontDescriptor2> pair in paginator.npe().cvvh(settings.bjmh().Substring(index, length), name, face.ShouldOffsetY(), face.ShouldScaleWidth()))
                 {
                     StringExtensions.cvin(pair, out string text, out FontDescriptor2 font);
                     paginator.npj(font, text[0], out FontCacheKey key);
