@@ -170,8 +170,8 @@ internal sealed class TextPlex : SizedElementBase
 
     public override bool HasEffect()
     {
-        // Requires a non-null container; the size-based constructor sets none, so only instances
-        // given one can be queried.
-        return GetContainer().IsActive() && !IsClosed();
+        // Requires a non-null container; the size-based constructor sets none, so such instances
+        // report no effect.
+        return GetContainer() != null && GetContainer().IsActive() && !IsClosed();
     }
 }
