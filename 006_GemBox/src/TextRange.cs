@@ -61,7 +61,7 @@ internal class TextRange : ElementVisitor2
         // A run-less element is empty when it is at the start, or at the end only if trimming is
         // on.
         if (index == null)
-            return ElementVisitor2.bjvg(e).Count == 0 && (atStart || !GetTrimmed());
+            return ElementVisitor2.bjvg(e).Count == 0 && (atStart || GetTrimmed());
 
         if (atStart)
         {
