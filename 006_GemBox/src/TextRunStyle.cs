@@ -48,6 +48,7 @@ internal sealed class TextRunStyle {
         SetEndIndex(source.GetEndIndex());
         SetLevel(source.GetLevel());
         SetIsRightToLeft(source.GetIsRightToLeft());
+        SetIsLocked(source.GetIsLocked());
         if (source.Outline != null) {
             // Rebuilt from its parts so that later changes to the source entry do not reach this
             // copy.
