@@ -745,7 +745,7 @@ internal sealed partial class TextStyle : SelfBound<TextStyle> {
 		// fonts.
 		textStyle.SetFontSet(new FontsData(format.Fonts.cjjl(), format.Fonts.FontNameAscii, format.Fonts.FontNameHighAnsi, format.Fonts.FontNameEastAsian, format.Fonts.FontNameComplexScript));
 		textStyle.SetTextDirection(GetTextDirection());
-		textStyle.bhnr = bhnr?.Clone();
+		textStyle.bhnr = textStyle.bhnr ?? bhnr?.Clone();
 		textStyle.SetCaption(GetCaption());
 		textStyle.SetHyperlink(GetHyperlink());
 		textStyle.SetKeywords(GetKeywords());
