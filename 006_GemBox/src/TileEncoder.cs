@@ -130,7 +130,7 @@ internal static class TileEncoder {
         tileWidth = Min(tileSize, width - startX);
         hasLeft = startX > 0 ? 1 : 0;
         contextStartX = startX - hasLeft;
-        int contextWidth = tileWidth + hasLeft + (tileWidth < width ? 1 : 0) - startX;
+        int contextWidth = tileWidth + hasLeft + (tileWidth < width - startX ? 1 : 0);
         tilesPerRow = BitIndexer.SubSampleSize(width, bits);
         // 255 marks a missing neighbour and never equals a tried mode (0 to 13), so no bonus
         // applies.
