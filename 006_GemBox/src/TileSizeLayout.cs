@@ -123,6 +123,7 @@ internal sealed class TileSizeLayout : GridBase
 					Add(currWidLen);
 					break;
 			}
+			state = 0;
 		}
 	}
 
