@@ -69,7 +69,7 @@ internal sealed class UlongListAdapter : ArrayValue<ulong>
 
       if (value is System.Int64 valueInt64)
       {
-         return SetSingle((System.UInt64)BitMath.Clamp((System.Single)valueInt64, 0f, 9.223372E+18f));
+         return SetSingle((System.UInt64)(valueInt64 < 0L ? 0L : valueInt64));
       }
 
       // For an "is" test on an object, the runtime accepts a ulong[] as a long[]. The exact type
