@@ -294,7 +294,9 @@ internal static partial class ValueConversions
         // Truncates the value to 17 decimal places through decimal arithmetic. A value outside the
         // decimal range throws on conversion.
         double scale = System.Math.Pow(10d, 17d);
-        return (double)(System.Math.Truncate((decimal)value * (decimal)scale) / (decimal)scale);
+        var number = (decimal)value;
+        var whole = System.Math.Truncate(number);
+        return (double)(whole + System.Math.Truncate((number - whole) * (decimal)scale) / (decimal)scale);
     }
 
     public static bool IsDateLike(object value, EvaluationContext2 context)
