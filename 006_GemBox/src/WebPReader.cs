@@ -174,14 +174,14 @@ internal sealed partial class WebPReader : IRasterSource
 
         if (stream.Read(buffer, 0, 4) != 4)
             ThrowHelper.ThrowEndOfStream(ResourceStrings.GetString(-1865282489));
-        // Low 14 bits hold the dimension and the rest the scale; the shift by 6 keeps bits above
+        // Low 14 bits hold the dimension and the rest the scale; the shift by 14 keeps bits above
         // the dimension mask. Example: 0x4190 gives width 400.
         short widthField = BinaryPrimitives.ReadInt16LittleEndian(buffer);
         uint width = (uint)(widthField & 16383);
-        sbyte horizontalScale = (sbyte)(widthField >> 6);
+        sbyte horizontalScale = (sbyte)((widthField >> 14) & 3);
         short heightField = BinaryPrimitives.ReadInt16LittleEndian(buffer.AsSpan(2));
         uint height = (uint)(heightField & 16383);
-        sbyte verticalScale = (sbyte)(heightField >> 6);
+        sbyte verticalScale = (sbyte)((heightField >> 14) & 3);
         // Subtracts the 3-byte start code and the 4-byte dimensions, so the partition check below
         // compares against the bytes actually left.
         remaining -= 7u;
