@@ -273,11 +273,11 @@ internal sealed class BufferedStreamReader : IBufferedStream, IRandomAccess, IDi
 		long r;
 		if (position + 3 < length)
 		{
-			r = (-(long)1) & (buffer[position++] << 24 | ((0xFF & buffer[position++]) << 16) | ((0xFF & buffer[position++]) << 8) | (0xFF & buffer[position++]));
+			r = 0xFFFFFFFFL & (buffer[position++] << 24 | ((0xFF & buffer[position++]) << 16) | ((0xFF & buffer[position++]) << 8) | (0xFF & buffer[position++]));
 		}
 		else
 		{
-			r = (-(long)1) & (ReadByte() << 24 | ReadByte() << 16 | ReadByte() << 8 | ReadByte());
+			r = 0xFFFFFFFFL & (ReadByte() << 24 | ReadByte() << 16 | ReadByte() << 8 | ReadByte());
 		}
 		return r;
 	}
