@@ -5,6 +5,8 @@ using System.IO;
 
 internal sealed class TraceLog {
 	sealed class TraceTextWriter : TextWriter {
+		public override System.Text.Encoding Encoding => System.Text.Encoding.Unicode;
+
 		public override void Close() => Trace.Close();
 		public override void Flush() => Trace.Flush();
 
