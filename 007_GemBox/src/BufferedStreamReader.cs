@@ -226,6 +226,7 @@ sealed class BufferedStreamReader : IDisposable
 			}
 			catch (Exception exception)
 			{
+				this.autoRead = false;
 				this.OnTerminated(exception);
 			}
 
