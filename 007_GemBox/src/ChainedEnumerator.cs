@@ -78,6 +78,7 @@ internal sealed class ChainedEnumerator : DisposableBase
                 // The switch happens on the first call that fails, so that call returns whether
                 // the fallback is active and does not advance it.
                 current = fallback;
+                fallback = null;
                 SetSecondaryCode(current.GetSecondaryCode());
                 return GetSecondaryCode() >= 0;
             }
