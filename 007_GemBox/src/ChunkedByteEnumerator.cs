@@ -45,7 +45,7 @@ internal sealed class ChunkedByteEnumerator : DisposableBase
 		if (GetSecondaryCode() < 0)
 			return false;
 
-		if (chunkPosition == currentChunk.Count)
+		if (chunkPosition == currentChunk.Offset + currentChunk.Count)
 		{
 			// The reader may change chunkSize through the ref argument. A segment with a null
 			// array signals that no chunks remain.
