@@ -186,6 +186,9 @@ internal abstract partial class CryptoProvider
                 }
             }
 
+            if (results == null)
+                throw CreateFailureException(StringPool.GetString(-1530269916), null);
+
             // Find error results.
             var errorResults = Array.FindAll(results, result => result.GetStatus() == OperationStatus.Error);
 
