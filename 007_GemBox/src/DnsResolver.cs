@@ -125,9 +125,14 @@ internal sealed class DnsResolver
 
   public static IPHostEntry ResolveHost(string host)
   {
+    return ResolveHost(host, new HashSet<string>(StringComparer.OrdinalIgnoreCase) { host });
+  }
+
+  private static IPHostEntry ResolveHost(string host, HashSet<string> visited)
+  {
     var addresses = new List<IPAddress>();
 
-    // Aliases are followed recursively, so a CNAME loop would never end.
+    // Aliases are followed recursively; a name already visited is not followed again.
     foreach (var record in ResolveRecords(host, DnsRecordType.ANY))
       switch (record.Type())
       {
@@ -138,7 +143,8 @@ internal sealed class DnsResolver
 
         case DnsRecordType.CNAME:
         case DnsRecordType.PTR:
-          addresses.AddRange(ResolveHost((string)record.Data()).AddressList);
+          if (visited.Add((string)record.Data()))
+            addresses.AddRange(ResolveHost((string)record.Data(), visited).AddressList);
           break;
       }
 
