@@ -426,11 +426,17 @@ internal static class BigIntegerMath
 	}
 	/// <summary>
 	/// Keeps only the last length big-endian bytes. This drops a leading sign byte; if bytes.Length
-	/// &lt; length the offset becomes negative and the encoder throws.
+	/// &lt; length the bytes are left-padded with zeros to length.
 	/// </summary>
 	public static string ToBase64Url(System.Numerics.BigInteger value, long length)
 	{
 		byte[] bytes = BigIntegerMath.ToBigEndianBytes(value);
+		if ((long)bytes.Length < length)
+		{
+			byte[] padded = new byte[length];
+			System.Array.Copy(bytes, 0, padded, (int)(length - bytes.Length), bytes.Length);
+			bytes = padded;
+		}
 		return Base64UrlCodec.EncodeBase64Url(bytes, (long)bytes.Length - length, length);
 	}
 	public static System.Numerics.BigInteger FromBase64Url(string text)
