@@ -31,13 +31,13 @@ internal readonly struct EncodedPoint
         byte[] array2 = BigIntegerMath.ToBigEndianBytes(X);
         byte[] array3 = BigIntegerMath.ToBigEndianBytes(Y);
         // Takes the trailing bytes of each coordinate. A coordinate shorter than the width gives a
-        // negative offset and an index exception.
+        // negative offset and is left-padded with zeros.
         long num2 = array2.Length - num;
         long num3 = array3.Length - num;
         for (int i = 0; i < num; i++)
         {
-            array[i] = array2[num2 + i];
-            array[i + num] = array3[num3 + i];
+            array[i] = num2 + i >= 0 ? array2[num2 + i] : (byte)0;
+            array[i + num] = num3 + i >= 0 ? array3[num3 + i] : (byte)0;
         }
         return array;
     }
