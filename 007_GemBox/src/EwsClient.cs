@@ -28,10 +28,10 @@ internal sealed class EwsClient
     }
 
     /// <summary>
-    /// Calls the factory on every access, so each trace line may go to a fresh writer. It throws if
-    /// a trace line is written while no factory is set.
+    /// Calls the factory on every access, so each trace line may go to a fresh writer. It returns null,
+    /// so the trace line is skipped, while no factory is set.
     /// </summary>
-    private TextWriter? TextWriter => TraceWriterFactory.Invoke();
+    private TextWriter? TextWriter => TraceWriterFactory?.Invoke();
 
     public void SetImpersonatedUser(string smtpAddress)
     {
