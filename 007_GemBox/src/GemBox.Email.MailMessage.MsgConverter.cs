@@ -400,7 +400,7 @@ internal static class MsgConverter
 				// For string-named properties the code is a byte offset into the names stream,
 				// where a 4-byte length precedes the name.
 				int length = BitConverter.ToInt32(state.GetData(), node.GetCode());
-				string name = state.GetEncoding().GetString(state.GetData(), node.GetCode() + 4, length);
+				string name = Encoding.Unicode.GetString(state.GetData(), node.GetCode() + 4, length);
 				property = new NamedValue(id, type, flags, name);
 				streamName = CommonUtilities.AppendNumber(StringPool.GetString(-1530327069), tag);
 			}
