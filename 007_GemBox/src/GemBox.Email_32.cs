@@ -165,16 +165,15 @@ internal sealed class QuotedPrintableCodec : TransferEncoder
 					bytesCount = 3;
 				}
 			}
-			// The soft break is appended after the current token, so a line never exceeds 76
-			// columns including the trailing '='. For example, at column 74 a three-byte escape
-			// gives 74 + 3 >= 76, so "=XX=\r\n" is written and the column resets to 0.
+			// The soft break is written before the current token when the token would not fit, so
+			// a line never exceeds 76 columns including the trailing '='. For example, at column 74
+			// a three-byte escape gives 74 + 3 >= 76, so "=\r\n" is written first and the escape
+			// starts the next line at column 3.
 			if (this.folding && currentLineLength + bytesCount >= 76)
 			{
-				bytes[bytesCount] = 61;
-				bytes[bytesCount + 1] = 13;
-				bytes[bytesCount + 2] = 10;
-				bytesCount += 3;
-				currentLineLength = 0;
+				target.Write(new byte[] { 61, 13, 10 }, 0, 3);
+				totalBytesWritten += 3;
+				currentLineLength = bytesCount;
 			}
 			else
 			{
