@@ -85,8 +85,17 @@ internal static class StreamExtensions4
 			return Array.Empty<byte>();
 		}
 		byte[] array = new byte[length];
-		// Stream.Read may return fewer bytes than asked for, and the count is not checked here.
-		stream.Read(array, 0, array.Length);
+		// Stream.Read may return fewer bytes than asked for, so read until the array is full.
+		int offset = 0;
+		while (offset < array.Length)
+		{
+			int read = stream.Read(array, offset, array.Length - offset);
+			if (read <= 0)
+			{
+				throw new EndOfStreamException();
+			}
+			offset += read;
+		}
 		return array;
 	}
 
