@@ -29,6 +29,7 @@ internal sealed class ImapClient : MailConnection, IImapSession, IChunkReader
     private bool idleActive;
     private TimeSpan idleTimeout;
     private readonly byte[] buffer = new byte[8192];
+    private readonly object idleSync = new object();
 
     public ImapClient(string host, int port, RemoteCertificateValidationCallback certificateValidationCallback)
         : base(host, port, certificateValidationCallback)
@@ -364,6 +365,7 @@ internal sealed class ImapClient : MailConnection, IImapSession, IChunkReader
         EnsureConnected();
         // The 0-to-1 exchange lets only one caller enter idle; the catch resets the state so a
         // failed attempt can be retried.
+        lock (idleSync)
         if (Interlocked.CompareExchange(ref idleState, 1, 0) == 0)
         {
             // A zero timeout reuses the timer already running, which is how the timer callback
@@ -380,8 +382,14 @@ internal sealed class ImapClient : MailConnection, IImapSession, IChunkReader
                     {
                         try
                         {
-                            StopIdle(false);
-                            StartIdle(TimeSpan.Zero);
+                            lock (idleSync)
+                            {
+                                if (idleState == 1)
+                                {
+                                    StopIdle(false);
+                                    StartIdle(TimeSpan.Zero);
+                                }
+                            }
                         }
                         catch
                         {
@@ -421,6 +429,7 @@ internal sealed class ImapClient : MailConnection, IImapSession, IChunkReader
         EnsureConnected();
         // The 1-to-0 exchange makes a second stop a no-op; monitoring is turned off before DONE so
         // the tagged reply is read here rather than by the handler.
+        lock (idleSync)
         if (Interlocked.CompareExchange(ref idleState, 0, 1) == 1)
         {
             GetStreamBuffer().SetMonitoring(false);
