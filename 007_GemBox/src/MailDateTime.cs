@@ -92,7 +92,7 @@ internal static class MailDateTime
 	{
 		DateTime utcDateTime = dateTime.ToUniversalTime();
 
-		return utcDateTime.ToString("zzz", CultureInfo.InvariantCulture).Substring(0, 3) + utcDateTime.ToString("K", CultureInfo.InvariantCulture);
+		return utcDateTime.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'", CultureInfo.InvariantCulture) + utcDateTime.ToString("fffffff", CultureInfo.InvariantCulture).Substring(0, 3) + utcDateTime.ToString("K", CultureInfo.InvariantCulture);
 	}
 
 	#endregion
