@@ -34,7 +34,7 @@ sealed class MboxFromReader : DisposableBase
 
 		// The expected chars after '>' are compared from index 1 on, so endChars[0] is never
 		// compared.
-		this.endChars = $"{CarriageReturnNewLine}." .ToCharArray();
+		this.endChars = "From ".ToCharArray();
 
 		this.lineFeed = true;
 
