@@ -163,11 +163,13 @@ internal static class MimeHeaderCodec
 	/// <summary>
 	/// Merges neighbouring words while the merged word, plus the gap between them, still fits on
 	/// the current line. The first word and every word that starts a new line are raised to the
-	/// list's highest level, so all lines are written the same way. Requires a non-empty list.
+	/// list's highest level, so all lines are written the same way. An empty list is left as it is.
 	/// </summary>
 	private static void TryJoiningEncodedWords(EncodedItemCollection list, int lineLength, int maxLineLength)
 	{
 		int index = 0;
+		if (list.Count == 0)
+			return;
 		list[0].UpdateState(list.GetMaxKind(), list.GetMaxSize());
 
 		while (index + 1 < list.Count)
