@@ -1037,11 +1037,9 @@ static class MapiConverter
 
 		// Write address.
 		stream.Write(addressBytes, 0, addressBytes.Length);
+		stream.Write(nullBuffer, 0, nullBuffer.Length);
 
-		// GetBuffer returns the stream's whole internal buffer, which can be longer than the bytes
-		// written, so the result may carry trailing zeros. No terminator is written after the
-		// address, unlike the two fields before it.
-		return stream.GetBuffer();
+		return stream.ToArray();
 	}
 
 	/// <summary>
