@@ -649,7 +649,7 @@ internal sealed class BouncyCastleSignatureProvider : CryptoProvider
 			// A response can pass validation without carrying a token. Status, status string and
 			// failure info are then reported together in the exception message.
 			if (token == null) {
-				return new OperationResult<byte[]>(new System.Security.Cryptography.CryptographicException(string.Format(null, StringPool.GetString(-1530271174), response.Status, response.GetStatusString(), response.GetFailInfo().ToString())));
+				return new OperationResult<byte[]>(new System.Security.Cryptography.CryptographicException(string.Format(null, StringPool.GetString(-1530271174), response.Status, response.GetStatusString(), response.GetFailInfo()?.ToString())));
 			}
 			return new OperationResult<byte[]>(token.GetEncoded());
 		}
@@ -935,12 +935,12 @@ internal sealed class BouncyCastleSignatureProvider : CryptoProvider
 					// The notice reference is optional and expected first. The organization comes
 					// from element 0 and the note numbers from element 1. IntValueExact throws for
 					// numbers that do not fit in an int.
-					Org.BouncyCastle.Asn1.Asn1Sequence reference = (notice.Count > 0) ? ((Org.BouncyCastle.Asn1.Asn1Sequence)notice[0]) : null;
+					Org.BouncyCastle.Asn1.Asn1Sequence reference = (notice.Count > 0) ? (notice[0] as Org.BouncyCastle.Asn1.Asn1Sequence) : null;
 					string organization = (reference != null) ? Org.BouncyCastle.Asn1.X509.DisplayText.GetInstance(reference[0]).GetString() : null;
 					int[] numbers = (reference != null) ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Org.BouncyCastle.Asn1.DerInteger>((Org.BouncyCastle.Asn1.Asn1Sequence)reference[1]), (Org.BouncyCastle.Asn1.DerInteger number) => number.IntValueExact)) : null;
-					// Explicit text is read only from the second element. A notice that holds only
-					// explicit text, in position 0, would be read as a reference.
-					string explicitText = (notice.Count > 1) ? Org.BouncyCastle.Asn1.X509.DisplayText.GetInstance(notice[1]).GetString() : null;
+					// Explicit text follows the reference when one is present, and is otherwise the
+					// first element.
+					string explicitText = (notice.Count > ((reference != null) ? 1 : 0)) ? Org.BouncyCastle.Asn1.X509.DisplayText.GetInstance(notice[(reference != null) ? 1 : 0]).GetString() : null;
 					return TaggedValue.CreateIndexed(organization, numbers, explicitText);
 				}
 				if (qualifierId == StringPool.GetString(-1530269799)) {
