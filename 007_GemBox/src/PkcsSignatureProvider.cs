@@ -40,7 +40,7 @@ internal sealed class PkcsSignatureProvider : CryptoProvider
 	{
 		var signerInfoType = typeof(SignerInfo);
 
-		var digestAlgorithmProperty = signerInfoType.GetProperty("DigestAlgorithm", BindingFlags.Instance | BindingFlags.Public, null, typeof(Oid), Type.EmptyTypes, null);
+		var digestAlgorithmProperty = signerInfoType.GetProperty("SignatureAlgorithm", BindingFlags.Instance | BindingFlags.Public, null, typeof(Oid), Type.EmptyTypes, null);
 
 		if (digestAlgorithmProperty is object)
 			GetDigestAlgorithmOid = (Func<SignerInfo, Oid>)Delegate.CreateDelegate(typeof(Func<SignerInfo, Oid>), digestAlgorithmProperty.GetGetMethod());
