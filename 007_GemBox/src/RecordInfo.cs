@@ -11,7 +11,7 @@ internal sealed class RecordInfo
     private ICertificateSource primaryEntry;
     private object tag;
     private readonly IList<ICertificateSource> entries = new List<ICertificateSource>();
-    private string title = "Content-Transfer-Encoding";
+    private string title = StringPool.GetString(-1530273551);
     private readonly IList<CmsAttribute> inputs = new List<CmsAttribute>();
     private readonly IList<CmsAttribute> outputs = new List<CmsAttribute>();
     private int revision;
