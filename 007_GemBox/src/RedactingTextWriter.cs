@@ -51,6 +51,16 @@ internal sealed class RedactingTextWriter : TextWriter
         this.innerWriter.Flush();
     }
 
+    public override void Write(char value)
+    {
+        Write(value.ToString());
+    }
+
+    public override void Write(char[] buffer, int index, int count)
+    {
+        Write(new string(buffer, index, count));
+    }
+
     public override void Write(object value)
     {
         // A null value throws here because ToString is called on it directly.
