@@ -207,8 +207,18 @@ internal sealed class ResourceRecord
 			break;
 		}
 		case DnsRecordType.TXT:
-			data = System.Text.Encoding.ASCII.GetString(buffer, offset, length);
+		{
+			System.Text.StringBuilder textBuilder = new System.Text.StringBuilder();
+			int position = offset;
+			while (position < offset + length)
+			{
+				int count = buffer[position++];
+				textBuilder.Append(System.Text.Encoding.ASCII.GetString(buffer, position, count));
+				position += count;
+			}
+			data = textBuilder.ToString();
 			break;
+		}
 		default:
 		{
 			byte[] array = new byte[length];
