@@ -260,7 +260,7 @@ static class StreamExtensions2
 				// placed in front of them.
 				Buffer.BlockCopy(buffer, 0, buffer, freeBytes, kept << 1);
 				offset -= kept;
-				available = stream.Position - freeChars - stream.Seek(-Math.Min(stream.Position, freeBytes), SeekOrigin.Current);
+				available = stream.Position - available - stream.Seek(-Math.Min(stream.Position, available + freeChars), SeekOrigin.Current);
 			}
 
 			int end = buffer.Length - kept;
