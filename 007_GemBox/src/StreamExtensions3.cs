@@ -295,7 +295,7 @@ internal static class StreamExtensions3
 	/// </summary>
 	public static bool MatchAsciiMarker(this Stream stream, string value, bool zeroTerminated)
 	{
-		var origPosition = stream.Position;
+		var origPosition = stream.CanSeek ? stream.Position : 0;
 		var i = 0;
 
 		while (i < value.Length)
@@ -304,7 +304,11 @@ internal static class StreamExtensions3
 
 			// End of stream stops the comparison early.
 			if (c < 0)
-				break;
+			{
+				if (stream.CanSeek)
+					stream.Position = origPosition;
+				return false;
+			}
 
 			if (c != value[i])
 			{
