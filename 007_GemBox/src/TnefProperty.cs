@@ -365,9 +365,9 @@ internal abstract class TnefProperty
         if (type != PropertyDataType.MultipleString8 && type != PropertyDataType.MultipleString)
             throw new InvalidCastException("Property of type " + GetValueType().ToString() + " cannot be read as string.");
 
-        // Skips the 4-byte count and leaves out the last two bytes, which assumes a two-byte
-        // terminator; the remaining strings are split on null characters.
-        string text = encoding.GetString(GetBytes().Skip(4).Take(GetBytes().Length - 6).ToArray());
+        // Skips the 4-byte count and leaves out the final terminator as encoded in the given
+        // encoding; the remaining strings are split on null characters.
+        string text = encoding.GetString(GetBytes().Skip(4).Take(GetBytes().Length - 4 - encoding.GetByteCount("\0")).ToArray());
         if (text.Length == 0)
             return Array.Empty<string>();
 
