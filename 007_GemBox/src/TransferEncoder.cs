@@ -23,9 +23,8 @@ internal abstract class TransferEncoder
 		LimitedReader limitedReader = new LimitedReader(reader, true, limit);
 		try
 		{
-			// Encodes from the reader passed in, not from limitedReader, so the limit is not
-			// applied here.
-			this.Encode(reader, output);
+			// Encodes from limitedReader, so the limit is applied here.
+			this.Encode(limitedReader, output);
 		}
 		finally
 		{
@@ -52,8 +51,8 @@ internal abstract class TransferEncoder
 		int result;
 		try
 		{
-			// Also reads the unwrapped reader, as in the limited Encode above.
-			result = this.EncodeCount(reader, output);
+			// Also reads limitedReader, as in the limited Encode above.
+			result = this.EncodeCount(limitedReader, output);
 		}
 		finally
 		{
