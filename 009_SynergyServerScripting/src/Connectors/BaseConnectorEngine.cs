@@ -119,7 +119,7 @@ namespace SynergyServerScripting.Connectors
                 // loop as soon as the settings run out.
                 if (_connector_run_type == ConnectorRunType.TEST)
                 {
-                    for (int i = _manual_mode_settings.Count; _manual_mode_settings.Any() && i > 0; i--)
+                    for (int i = _manual_mode_settings?.Count ?? 0; i > 0 && _manual_mode_settings.Any(); i--)
                     {
                         ApplyTestModeFiltering(model);
                     }
