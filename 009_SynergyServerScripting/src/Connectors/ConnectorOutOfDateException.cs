@@ -17,12 +17,12 @@ namespace SynergyServerScripting.Connectors
             "You appear to be using an out of date connector. Download the most recent connector from the oblazo Synergy website and try again.",
             inner) { }
         /// <summary>
-        /// This constructor does not pass info and context to the base constructor, so the message
-        /// and inner exception are not restored after the exception is deserialized.
+        /// This constructor passes info and context to the base constructor, so the message
+        /// and inner exception are restored after the exception is deserialized.
         /// </summary>
         protected ConnectorOutOfDateException(
           System.Runtime.Serialization.SerializationInfo info,
-          StreamingContext context) { }
+          StreamingContext context) : base(info, context) { }
     }
 
 }
