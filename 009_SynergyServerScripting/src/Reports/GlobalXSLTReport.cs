@@ -98,8 +98,9 @@ namespace SynergyServerScripting.Reports
 					PerformTransform(output_file, temp, db);
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				return OperationResponse.Error(-1, ex.Message, "D77B44A4");
 			}
 			finally
 			{
