@@ -191,6 +191,7 @@ namespace SynergyServerScripting.Reports
             // The table's left edge is the chart width plus 42 pixels, and every later x position
             // starts from it.
             float y = x + 40;
+            table_width -= (int)(y - graph_width);
             float dy = 0;
 
             using (Graphics g_measure = Graphics.FromImage(MeasureBitmap))
