@@ -106,9 +106,11 @@ namespace Contracts
 
             else if (attribute.type == AttributeType.Date && (DateTime.TryParse(parsed_value, out var result) || DateTime.TryParseExact(parsed_value, "yyyy-MM-dd HH_mm_ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out result)))
             {
-                // A non-UTC time is treated as local time, or as user_timezone time when one is
-                // given, and is then stored as UTC.
-                if (result.Kind != DateTimeKind.Utc)
+                // A time carrying an offset keeps that offset; any other non-UTC time is treated as
+                // local time, or as user_timezone time when one is given, and is then stored as UTC.
+                if (result.Kind == DateTimeKind.Local)
+                    attribute.value = new AttributeDateValue(result.ToUniversalTime(), true);
+                else if (result.Kind != DateTimeKind.Utc)
                 {
                     //Timezones should not be static because if after a DST we want historical data later information to remain the same!
                     //We serialize the value in UTC time with timezone information included
