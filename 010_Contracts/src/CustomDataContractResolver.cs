@@ -43,6 +43,8 @@ namespace Contracts
             {
                 int last_slash = type_namespace.LastIndexOf("/");
                 string ns_without_http = type_namespace.Substring(last_slash + 1);
+                if (ns_without_http.Length == 0)
+                    return Array.Find(typeof(Data.EntityID).Assembly.GetTypes(), t => t.Name == type_name);
                 var v = typeof(Data.EntityID).Assembly.GetType(ns_without_http + "." + type_name);
                 return v;
             }
