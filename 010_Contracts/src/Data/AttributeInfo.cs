@@ -98,7 +98,7 @@ namespace Contracts.Data
                         if (enum_item == null && this.value.Value != null)
                             enum_item = this.enum_items.Where(i => i.value == this.value.Value.ToString()).FirstOrDefault();
                         if (enum_item != null)
-                            display_name = enum_item.display_name ?? this.value?.Value.ToString();
+                            display_name = enum_item.display_name ?? this.value?.Value?.ToString();
                         else
                             display_name = null;
                     }
