@@ -76,6 +76,7 @@ namespace Contracts.Data {
 		public override bool Equals( object obj ) {
 			var other = obj as CompanyInfo;
 			if( other == null ) return false;
+			if( ( id == null ) || ( id.ID == 0 ) ) return ReferenceEquals( this, other );
 			return ( other.id == id );
 		}
 
