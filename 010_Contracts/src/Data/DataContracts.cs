@@ -620,6 +620,8 @@ namespace Contracts.Data
         {
             var my_version = this.ToVersion();
             var other_version = other.ToVersion();
+            if (my_version == null || other_version == null)
+                return false;
 
             // Compares Major, then Minor, then Build. The first difference decides; the result is
             // true only when this side is strictly later, so equal versions give false. A part
