@@ -66,12 +66,12 @@ namespace Contracts.Data.DataFlows {
         }
 
         /// <summary>
-        /// A NULL column clears the whole parent folder reference. The getter, however, reports 0
-        /// rather than null when there is no parent folder.
+        /// A NULL column clears the whole parent folder reference. The getter likewise reports null
+        /// when there is no parent folder.
         /// </summary>
         public long? ParentFolderID_id {
             get {
-                return ParentFolderID is null ? 0 : ParentFolderID.ID;
+                return ParentFolderID is null ? (long?)null : ParentFolderID.ID;
             }
             set {
                 if(!value.HasValue) {
@@ -89,7 +89,7 @@ namespace Contracts.Data.DataFlows {
         /// </summary>
         public int? ParentFolderID_serverid {
             get {
-                return ParentFolderID is null ? 0 : ParentFolderID.ServerID;
+                return ParentFolderID is null ? (int?)null : ParentFolderID.ServerID;
             }
             set {
                 if(!value.HasValue) {
