@@ -579,8 +579,7 @@ namespace Contracts.Data
 
         /// <summary>
         /// Attributes and customisation info are copied deeply; id, parent id, creator id and
-        /// rule_set stay shared. create and update of form_attachments is not copied and stays
-        /// null.
+        /// rule_set stay shared. form_attachments is copied into a new list.
         /// </summary>
         public ProjectInfo Copy()
         {
@@ -605,6 +604,7 @@ namespace Contracts.Data
             ret_val.cad_publish_output_path = this.cad_publish_output_path;
             ret_val.customisation_info = this.customisation_info?.Copy();
             ret_val.inherits_triggers_from_parent = this.inherits_triggers_from_parent;
+            ret_val.form_attachments = this.form_attachments == null ? null : new List<Contracts.Data.WebForms.FormDefinitionAttachment>(this.form_attachments);
 
             if (attributes != null)
             {
