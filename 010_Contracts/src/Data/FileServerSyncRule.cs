@@ -21,6 +21,7 @@ namespace Contracts.Data {
 	/// <summary>
 	/// Runs at a fixed time of day given in UTC hours and minutes.
 	/// </summary>
+	[DataContract]
 	public class FileServerTimeSyncRule : FileServerSyncRule {
 		[DataMember] public int hour_utc;
 		[DataMember] public int minute_utc;
@@ -29,6 +30,7 @@ namespace Contracts.Data {
 	/// <summary>
 	/// Runs every given number of minutes.
 	/// </summary>
+	[DataContract]
 	public class FileServerIntervalSyncRule : FileServerSyncRule {
 		[DataMember] public int minutes;
 	}
