@@ -9,10 +9,14 @@ namespace Contracts.Data
     [Obfuscation( Exclude = true, ApplyToMembers = true )]
     public class ModelConversionInfo
     {
+        [DataMember]
         public EntityID SourceID { get; set; }
+        [DataMember]
         public ModelType ModelType { get; set; }
 
+        [DataMember]
         public bool HasGeometry { get; set; }
+        [DataMember]
         public bool HasProperties { get; set; }
 
         /// <summary>
