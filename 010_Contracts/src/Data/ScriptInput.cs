@@ -78,7 +78,7 @@ namespace Contracts.Data {
 
         /// <summary>
         /// Serializes with the runtime type so subclass members are written; the bytes are decoded
-        /// as ASCII, so any non-ASCII character in a value comes back as a question mark.
+        /// as UTF-8, so non-ASCII characters in a value are kept.
         /// </summary>
         public string GetSerializedData() {
             DataContractSerializer ds = new DataContractSerializer(GetType());
@@ -86,7 +86,7 @@ namespace Contracts.Data {
 
             using (MemoryStream memory_stream = new MemoryStream()) {
                 ds.WriteObject(memory_stream, this);
-                result = Encoding.ASCII.GetString(memory_stream.ToArray());
+                result = Encoding.UTF8.GetString(memory_stream.ToArray());
             }
             return result;
         }
