@@ -63,8 +63,7 @@ namespace Contracts.Data
         {
             get
             {
-                // Always reports TaskState, whatever the instance holds.
-                return EntityType.TaskState;
+                return EntityType.TaskType;
             }
         }
 

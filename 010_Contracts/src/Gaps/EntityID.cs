@@ -75,6 +75,7 @@ namespace Contracts.Data
         [EnumMember] CADLayout,
         [EnumMember] AttributeEnumItem,
         [EnumMember] ActiveCheckoutRule,
+        [EnumMember] TaskType,
     }
 }
 
