@@ -142,6 +142,7 @@ public sealed class OfficeDoc : IDisposable
         return new OfficeDoc(this, new_originating_placeholder);
     }
     private readonly object _init_lock = new();
+    private Task _init_task;
     private OfficeDoc(OfficeDoc shallow_src, string new_originating_placeholder)
     {
         doc = shallow_src.doc;
@@ -197,20 +198,20 @@ public sealed class OfficeDoc : IDisposable
         //Excel files are SUPER slow to do the initial regex on placeholders for some reason
         if (copy_from != null && doc.GetType().ToString().ContainsIgnoreCase("Excel"))
         {//Kick off the slow part before we start actually using things
-            // The background scan holds the lock, so WaitTillReady blocks until it finishes; the
-            // lock is only taken when the scan is started.
-            Task.Run(() => { lock (_init_lock) { doc.GetPlaceHolders(); } });
+            // The background scan is kept as a task, so WaitTillReady blocks until it finishes,
+            // even if the scan has not yet started running.
+            _init_task = Task.Run(() => { lock (_init_lock) { doc.GetPlaceHolders(); } });
         }
     }
 
 
     /// <summary>
-    /// Entering and leaving the lock at once just waits out any background placeholder scan started
-    /// in the constructor.
+    /// Waits out any background placeholder scan started in the constructor.
     /// </summary>
     public void WaitTillReady()
     {
         lock (_init_lock) { }
+        (_init_task as IAsyncResult)?.AsyncWaitHandle.WaitOne();
     }
 
     public void Dispose()
