@@ -188,15 +188,15 @@ public class UnifiedFormModel
                     continue;
                 case "imagepicker":
                     json_question.TryGetValue("choices", out var images);
-                    // An image choice without an "imageLink" gives null and the string cast then
-                    // fails on Contains.
+                    // An image choice without an "imageLink" gives null and is not checked for
+                    // its format.
                     var image_list = (List<object>)images ?? new List<object>();
                     foreach (var image in image_list)
                     {
                         ((Dictionary<string, object>)image).TryGetValue("imageLink", out var image_link);
                         // A plain substring test, so any link containing "webp" anywhere is
                         // reported, once per matching choice.
-                        if (INVALID_IMAGE_FORMATS.Any(((string)image_link).Contains))
+                        if (image_link != null && INVALID_IMAGE_FORMATS.Any(((string)image_link).Contains))
                         {
                             validation_responses.Add(new(ERR_INVALID_IMAGE_FORMAT, question_name));
                         }
