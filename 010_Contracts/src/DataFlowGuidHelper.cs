@@ -15,21 +15,33 @@ namespace Contracts
         public static string GetDataFlowGuid(string full_assembly_path)
         {
             var domain = AppDomain.CreateDomain(Guid.NewGuid().ToString());
-            //AppDomain also does not allow you to call LoadFile anymore - reason you care is that LoadFile doesn't lock the file, LoadFrom and LoadFromImage do = resort to CopyTo and LoadFrom
-            var checker = CreateInstance(domain);
-            var guid = checker.GetGuid(full_assembly_path);
-            // Unload is skipped if GetGuid throws, which leaves the domain loaded.
-            AppDomain.Unload(domain);
-            return guid;
+            try
+            {
+                //AppDomain also does not allow you to call LoadFile anymore - reason you care is that LoadFile doesn't lock the file, LoadFrom and LoadFromImage do = resort to CopyTo and LoadFrom
+                var checker = CreateInstance(domain);
+                var guid = checker.GetGuid(full_assembly_path);
+                return guid;
+            }
+            finally
+            {
+                // Unload runs even if GetGuid throws, so the domain is not left loaded.
+                AppDomain.Unload(domain);
+            }
         }
 
         public static string GetDataFlowGuid(byte[] assembly_bytes)
         {
             var domain = AppDomain.CreateDomain(Guid.NewGuid().ToString());
-            var checker = CreateInstance(domain);
-            var guid = checker.GetGuid(assembly_bytes);
-            AppDomain.Unload(domain);
-            return guid;
+            try
+            {
+                var checker = CreateInstance(domain);
+                var guid = checker.GetGuid(assembly_bytes);
+                return guid;
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
         private static GuidChecker CreateInstance(AppDomain domain)
