@@ -96,10 +96,11 @@ namespace Contracts.DocManagement
                     var cell_content_string = cell.GetFormattedValue();
                     if (cell_content_string.Equals(tag, StringComparison.OrdinalIgnoreCase))
                     {
-                        // A single table without rows just clears the tag instead of inserting
-                        // anything.
-                        if (tables.Count == 1
-                            && (tables.First().Rows == null || !tables.First().Rows.Any()))
+                        // No tables, or a single table without rows, just clears the tag instead
+                        // of inserting anything.
+                        if (tables.Count == 0
+                            || (tables.Count == 1
+                            && (tables.First().Rows == null || !tables.First().Rows.Any())))
                         {
                             cell.SetValue(string.Empty);
                             continue;
@@ -231,11 +232,13 @@ namespace Contracts.DocManagement
 
                             //move cells to the right to make room for the table
                             var num_cols = sheet.Rows[row_number].AllocatedCells.Count();
-                            // Copies the row's existing values further right, by the current
-                            // column offset, to make room for the nested row.
-                            for (var col_number = num_cols - 1; col_number > current_col_number; col_number--)
+                            // Moves the row's existing values further right, by the nested row's
+                            // width less the reused current cell, to make room for the nested row.
+                            var shift = row.Cells.Count - 1;
+                            for (var col_number = num_cols - 1; shift > 0 && col_number > current_col_number; col_number--)
                             {
-                                sheet.Cells[row_number, initial_col_number + col_number].Value = sheet.Rows[row_number].AllocatedCells[col_number].Value;
+                                sheet.Cells[row_number, col_number + shift].Value = sheet.Rows[row_number].AllocatedCells[col_number].Value;
+                                sheet.Cells[row_number, col_number].Value = null;
 
                             }
 
@@ -454,7 +457,7 @@ namespace Contracts.DocManagement
                             {
                                 ProcessMultiCellConditional(cell, worksheet, expression_engine, plain_text_placeholders);
                             }
-                            else if (cell != null && cell.Value != null)
+                            else if (cell != null && cell.Value is string && string.IsNullOrEmpty(cell.Formula))
                             {
                                 cell.Value = expression_engine.ProcessInputForVariables(cell.Value.ToString(), plain_text_placeholders, true);
                             }
