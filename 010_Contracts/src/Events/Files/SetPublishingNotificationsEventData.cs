@@ -7,6 +7,7 @@ namespace Contracts.Events.Files
     /// <summary>
     /// Replaces the notification list of one publishing, found by its numeric ID.
     /// </summary>
+    [DataContract]
     public class SetPublishingNotificationsEventData : EventData
     {
         [DataMember] public long publishing_id;
