@@ -217,6 +217,8 @@ namespace Contracts.Expressions.Properties
                     
                 }
 
+                if (!status) return false;
+
                 // An empty value part-way through stops the walk and reports success with a null
                 // value, so a missing link gives a blank instead of an error.
                 if (ev == null || ev.IsNull)
