@@ -73,7 +73,7 @@ namespace Contracts.Expressions
                             GobbleLiteralToken(gather_data, tokens, position);
                         }
                     }
-                    else if (state == TokenState.InString)
+                    else if (state == TokenState.InString || (state == TokenState.InSquareBracketIdentifier && c != ']' && c != '['))
                     {
                         gather_data.Append(c);
                     }
