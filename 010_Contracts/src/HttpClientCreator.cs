@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using Contracts.Data;
 using Microsoft.Extensions.DependencyInjection;
 using Polly;
@@ -41,8 +42,8 @@ namespace Contracts
         IHttpClientFactory httpClientFactory = provider.GetService<IHttpClientFactory>();
 
         // Return the HTTP client.
-        HttpClient result = httpClientFactory?.CreateClient(client_name);
-        // Once any client has been registered the factory exists, so later calls end here and only
+        HttpClient result = _registered_names.Contains(client_name) ? httpClientFactory?.CreateClient(client_name) : null;
+        // Once a client with this name has been registered, later calls for it end here and only
         // set the header and base address.
         if (result != null)
         {
@@ -65,12 +66,15 @@ namespace Contracts
         {
           // Every primary handler built for this name is the single instance given to
           // SetCustomHandler.
-          builder.ConfigurePrimaryHttpMessageHandler(() => _custom_handler);
+          builder.ConfigurePrimaryHttpMessageHandler(() => _custom_handler).
+            SetHandlerLifetime(Timeout.InfiniteTimeSpan);
         }
 
         // Add the retry policy to the builder.
         builder.AddPolicyHandler((services, request) => HttpPolicyExtensions.HandleTransientHttpError().
           WaitAndRetryAsync(_default_retry));
+
+        _registered_names.Add(client_name);
 
         // Build the service provider, then create and return the HTTP client.
         provider = _service_collection.BuildServiceProvider();
@@ -244,6 +248,7 @@ namespace Contracts
     {
       // Clear the stored services in order to create and process a new request
       _service_collection.Clear();
+      _registered_names.Clear();
     }
   #endregion Internal functions
 
@@ -254,6 +259,7 @@ namespace Contracts
     /// </summary>
     private static readonly TimeSpan[] _default_retry = { TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(4), TimeSpan.FromSeconds(8) };
     private static HttpMessageHandler _custom_handler = null;
+    private static readonly HashSet<string> _registered_names = new HashSet<string>();
   #endregion Private members
 }
 }
