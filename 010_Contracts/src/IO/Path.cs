@@ -288,7 +288,7 @@ namespace Contracts.IO
         public static string GetRelativePath(string source_path, string destination_path)
         {
             // Drive colon, backslash and slash all split, so "C:\a\b" gives "C", "", "a", "b".
-            string[] a_path_parts = source_path.Split(new[] {System.IO.Path.VolumeSeparatorChar, System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar});
+            string[] a_path_parts = source_path.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar).Split(new[] {System.IO.Path.VolumeSeparatorChar, System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar});
             string[] b_path_parts = destination_path.Split(new[] { System.IO.Path.VolumeSeparatorChar, System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar });
             List<string> relative_path_parts = new List<string>();
 
