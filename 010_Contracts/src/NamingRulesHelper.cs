@@ -89,7 +89,7 @@ namespace Contracts
                 {
                     if (!in_bracket && c == '*')
                     {
-                        tags[NON_NUMERIC_PLACEHOLDER + free_text_count] = NamingRuleCaptureType.FreeText;
+                        tags[NON_NUMERIC_PLACEHOLDER + free_text_count++] = NamingRuleCaptureType.FreeText;
                     }
                 }
             }
@@ -677,7 +677,7 @@ namespace Contracts
 
         public static bool IsMaskValueValid(string mask, string value)
         {
-            Regex mask_regex = new Regex(GetRegexForNamedValueMask(mask));
+            Regex mask_regex = new Regex("^(?:" + GetRegexForNamedValueMask(mask) + ")\\z");
             return mask_regex.IsMatch(value);
         }
     }
