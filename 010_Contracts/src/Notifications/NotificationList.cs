@@ -13,11 +13,10 @@ namespace Contracts.Notifications
     public class NotificationList : NotificationData
     {
         /// <summary>
-        /// Never initialised by either constructor, so Add, EntityType and Type throw until a list
-        /// is assigned.
+        /// Starts as an empty list when built by either constructor.
         /// </summary>
         [DataMember]
-        public List<NotificationData> notifications;
+        public List<NotificationData> notifications = new List<NotificationData>();
 
         [DataMember]
         public int batch_number = 0;
