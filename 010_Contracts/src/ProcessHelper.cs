@@ -28,8 +28,9 @@ namespace Contracts
 
             // Stdout is read to the end before waiting for exit. Waiting first can deadlock once
             // the child fills a redirected pipe buffer.
+            var stderr_task = p.StandardError.ReadToEndAsync();
             string output = p.StandardOutput.ReadToEnd();
-            string stderr = p.StandardError.ReadToEnd();
+            string stderr = stderr_task.Result;
 
             p.WaitForExit();
             if (p.ExitCode != 0 || (strict && stderr.Length > 0))
