@@ -137,7 +137,7 @@ internal static class MimeHeaderSerializer {
 
         foreach (HeaderItem fieldValue in header.GetItemList()) {
             if (builder.Length > 0) {
-                builder.Append(' ');
+                builder.Append("; ");
             }
             builder.Append(fieldValue.ToString());
         }
@@ -184,11 +184,9 @@ internal static class MimeHeaderSerializer {
                 break;
             }
 
-            // The name is lower-cased before the switch, so the upper-case "VALUE" case can never
-            // match and such parameters fall to the default branch.
             string lowerName = name.ToLowerInvariant();
             switch (lowerName) {
-                case "VALUE":
+                case "value":
                     if (value.Equals("outlook", StringComparison.OrdinalIgnoreCase)) continue;
                     if (value.Equals("VALUE", StringComparison.OrdinalIgnoreCase)) continue;
                     header.AssignCharset(new OptionalValue2<Encoding>(name, EncodingResolver.ResolveEncoding(value, true), reader.GetPrimaryCode() - index, RandomText.GetBodyName));
@@ -308,7 +306,7 @@ internal static class MimeHeaderSerializer {
     }
 
     /// <summary>
-    /// Takes everything left on the reader as-is, angle brackets included; empty input is an error.
+    /// Takes everything left on the reader, trimmed, without enclosing angle brackets; empty input is an error.
     /// </summary>
     private static void ParseContentId(AngleBracketValue header, DisposableBase reader) {
         var stringBuilder = new StringBuilder();
@@ -322,7 +320,7 @@ internal static class MimeHeaderSerializer {
             throw new FormatException("Syntax error. Missing value.");
         }
 
-        header.StoreValue(stringBuilder.ToString());
+        header.StoreValue(stringBuilder.ToString().Trim());
     }
 
     private static string WrapInAngleBrackets(string value) {
@@ -513,7 +511,7 @@ internal static class MimeHeaderSerializer {
     }
 
     private static string FormatReceived(TypedHeader header) {
-        return header.GetSubject() + " " + MailDateTime.FormatDate(header.GetDate());
+        return header.GetSubject() + "; " + MailDateTime.FormatDate(header.GetDate());
     }
 
     /// <summary>
