@@ -18,6 +18,8 @@ internal sealed class PlainTextExtractor
 
     private string spanText;
 
+    private int spanDepth;
+
     private double lastRight;
 
     private double lastSpaceWidth = double.MaxValue;
@@ -168,6 +170,7 @@ internal sealed class PlainTextExtractor
                             if (text != null)
                             {
                                 spanText = text;
+                                spanDepth = markers.Count;
                             }
                         }
                         break;
@@ -193,7 +196,7 @@ internal sealed class PlainTextExtractor
                         reversedDepth--;
                         break;
                     case SpanKind2.Span:
-                        if (hi.GetProperties().cyiy != null)
+                        if (hi.GetProperties().cyiy != null && markers.Count + 1 == spanDepth)
                         {
                             builder.Append(spanText);
                             if (reversedDepth % 2 == 1)
