@@ -127,6 +127,9 @@ internal sealed class SubbandReconstructor : BlockTransformBase {
 
         block = ReadBlock(block, component);
         object reconstructedData = block.GetRawData();
+        if (buffer == null || buffer.GetType() != reconstructedData.GetType()) {
+            buffer = System.Array.CreateInstance(reconstructedData.GetType().GetElementType(), block.Height * block.Stride);
+        }
         for (int line = block.Stride - 1; line >= 0; line--) {
             System.Array.Copy((System.Array)reconstructedData, block.Offset + line * block.Padding, (System.Array)buffer, line * block.Height, block.Height);
         }
