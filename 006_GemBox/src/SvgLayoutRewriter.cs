@@ -256,7 +256,7 @@ internal sealed class SvgLayoutRewriter
         }
 
         // Move each matched element up to the root and insert its clipping.
-        foreach (XmlElement element in tempDoc.SelectNodes(ResourceStrings.GetString(-1864924278)))
+        foreach (XmlElement element in tempDoc.SelectNodes(ResourceStrings.GetString(-1864924278)).Cast<XmlElement>().ToList())
         {
             // The first 17 characters of the id are a fixed prefix, and the rest must be a plain
             // non-negative index into the pending items. Any other id throws.
