@@ -591,15 +591,12 @@ internal sealed class MimeEncodingState
             this.charBuffer[1] = text[index + 1];
             charCount = 2;
         }
-        // Bytes are counted only when a surrogate pair or a charset above Latin is present. For
-        // ASCII or Latin a character is always one byte, so encodedByteCount stays unused there.
-        if (charCount > 1 || GetCharsetKind() > CharacterClass.Latin)
-        {
-            // flush: true keeps encoder state from carrying over between calls, so each character
-            // is measured on its own.
-            this.encodedByteCount += encoder.GetByteCount(this.charBuffer, 0, charCount, flush: true);
-            encodedCharCount += charCount;
-        }
+        // Bytes are counted for every encoded character. For ASCII or Latin a character is always
+        // one byte.
+        // flush: true keeps encoder state from carrying over between calls, so each character
+        // is measured on its own.
+        this.encodedByteCount += encoder.GetByteCount(this.charBuffer, 0, charCount, flush: true);
+        encodedCharCount += charCount;
         SetLength(GetLength() + charCount);
         return charCount;
     }
