@@ -184,7 +184,7 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 
 	internal bool Exists(Predicate<T0> predicate)
 	{
-		return source.TrueForAll(offset, count, predicate);
+		return !source.TrueForAll(offset, count, x => !predicate(x));
 	}
 
 	internal static string ToText(ListSegment2<char> segment)
