@@ -212,7 +212,7 @@ internal static class StreamExtensions2
 
 	public static bool MatchesString(this Stream stream, string str, bool assertEnd)
 	{
-		var oldPosition = stream.Position;
+		var oldPosition = stream.CanSeek ? stream.Position : 0;
 		var equalCount = 0;
 		int b;
 

@@ -150,7 +150,6 @@ int count = GetSegmentCount();
 if (closed) {
 // For a closed path the distance wraps by the total length. A zero total length gives NaN here.
 distance %= GetTotalLength();
-count--;
 }
 for (int i = 0; i < count; i++) {
 int next = WrapIndex(i + 1, GetSegmentCount());
@@ -288,6 +287,10 @@ collected.obe(collected.oau() - 1);
 }
 VertexBuffer result = new VertexBuffer(collected.oau());
 collected.obh().CopyTo(result.AsSpan());
+if (closed && simplify) {
+Span<PathVertex> kept = result.AsSpan();
+kept[0].Length = Vector2.Distance((Vector2)kept[kept.Length - 1].Point, (Vector2)kept[0].Point);
+}
 return result;
 } finally {
 collected.oat();

@@ -55,8 +55,8 @@ internal static class StreamExtensions3
             return Array.Empty<byte>();
 
         var array = new byte[count];
-        // Reads once with no loop, so a stream that returns fewer bytes leaves the rest zero.
-        stream.Read(array, 0, array.Length);
+        // Stream.Read may return fewer bytes than asked for, so read until the array is full.
+        stream.ReadExactly(array, 0, array.Length);
         return array;
     }
 

@@ -264,7 +264,7 @@ internal static class StreamHelper
 				// to the right end of the window.
 				Buffer.BlockCopy(window, 0, window, freeBytes, kept * 2);
 				offset -= kept;
-				available = stream.Position - freeChars - stream.Seek(-Math.Min(stream.Position, freeBytes), SeekOrigin.Current);
+				available = stream.Position - available - stream.Seek(-Math.Min(stream.Position, available + freeChars), SeekOrigin.Current);
 			}
 			end = window.Length - kept;
 			int start = end - (int)available;

@@ -35,7 +35,10 @@ internal sealed class TextMatcher : ContentWriter
 		var context = __text.Substring(start, count);
 
 		// Break into a debugger immediately if it is attached.
-		Debugger.Break();
+		if (Debugger.IsAttached)
+		{
+			Debugger.Break();
+		}
 		throw new InvalidOperationException($"...{context}*{actual}*(Actual)|*{expected}*(Expected) @ {__index}*");
 	}
 
