@@ -181,7 +181,7 @@ internal static class BinaryIO
 	{
 		// On a mismatch the stream is rewound only if it can seek; otherwise the bytes already
 		// read stay consumed.
-		long readStart = stream.Position;
+		long readStart = stream.CanSeek ? stream.Position : 0;
 
 		int index = 0;
 		int r;

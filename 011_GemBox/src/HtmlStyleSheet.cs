@@ -145,7 +145,7 @@ internal sealed class HtmlStyleSheet
         { StringTable.aowo(1961743648), OnlyProperty9 },
         { StringTable.aowo(1961396491), new[] { Property2, new dmv(StringTable.aowo(1961425877), StringTable.aowo(1961425839)), new dmv(StringTable.aowo(1961425788), StringTable.aowo(1961841039)), new dmv(StringTable.aowo(1961425799), StringTable.aowo(1961841039)), Property5, Property6, new dmv(StringTable.aowo(1961426404), StringTable.aowo(1961418843)) } },
         { StringTable.aowo(1961420197), OnlyProperty3 },
-    });
+    }, StringComparer.OrdinalIgnoreCase);
 
     private HtmlStyleSheet()
     {

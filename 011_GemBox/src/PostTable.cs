@@ -115,6 +115,17 @@ internal sealed class PostTable : ProtectedBase {
                 // All glyphCount indices are read as one block before any custom name, because the
                 // name strings follow the whole index array in the stream.
                 ushort[] nameIndices = reader.bkqe((int)glyphCount);
+                int customCount = 0;
+                for (index = 0; index < glyphCount; index++) {
+                    if (nameIndices[index] > 257 && nameIndices[index] - 257 > customCount) {
+                        customCount = nameIndices[index] - 257;
+                    }
+                }
+                string[] customNames = new string[customCount];
+                for (index = 0; index < customCount; index++) {
+                    byte length = reader.bkps();
+                    customNames[index] = reader.bkqn(length, System.Text.Encoding.ASCII);
+                }
                 for (index = 0; index < glyphCount; index++) {
                     nameIndex = nameIndices[index];
                     if (nameIndex <= 257) {
@@ -122,11 +133,8 @@ internal sealed class PostTable : ProtectedBase {
                         // so no string is read from the stream for them.
                         name = standardNames[(int)nameIndex];
                     } else {
-                        // Any larger index reads a length-prefixed ASCII name at the current
-                        // reader position, so custom names are consumed in glyph order. A name's
-                        // stored index is not used to locate its string.
-                        byte length = reader.bkps();
-                        name = reader.bkqn(length, System.Text.Encoding.ASCII);
+                        // Any larger index selects the custom name at position (index - 258).
+                        name = customNames[(int)nameIndex - 258];
                     }
                     names[index] = new GlyphName((ushort)index, name);
                 }

@@ -257,12 +257,12 @@ internal sealed partial class WebpImageReader : ImageReaderBase
         short temp = BinaryPrimitives.ReadInt16LittleEndian(buffer);
         // Low 14 bits, so widths range from 1 to 16383. Bytes 80 02 read as 0x0280 = 640.
         uint frameWidth = (uint)(temp & 0x3fff);
-        sbyte scaleFactorHoriz = (sbyte)(temp >> 6);
+        sbyte scaleFactorHoriz = (sbyte)((temp >> 14) & 3);
 
         //  Similar to width.
         temp = BinaryPrimitives.ReadInt16LittleEndian(buffer.AsSpan(2));
         uint frameHeight = (uint)(temp & 0x3fff);
-        sbyte scaleFactorVertical = (sbyte)(temp >> 6);
+        sbyte scaleFactorVertical = (sbyte)((temp >> 14) & 3);
 
         // Subtract 3 bytes(signature) + 4 bytes(other headers).
         chunkSize -= 7;
