@@ -77,6 +77,7 @@ internal sealed class ConcatenatedReader : DisposableResource
 				}
 
 				this.current = this.next;
+				this.next = null;
 				base.SetEndIndex(this.current.GetEndIndex());
 				return base.GetEndIndex() >= 0;
 			}

@@ -574,8 +574,8 @@ internal static class StreamExtensions3
                 // in front of them.
                 Buffer.BlockCopy(buffer, 0, buffer, shift, kept << 1);
                 offset -= kept;
-                available = stream.Position - freeLength -
-                    stream.Seek(-Math.Min(stream.Position, shift), SeekOrigin.Current);
+                available = stream.Position - available -
+                    stream.Seek(-Math.Min(stream.Position, available + freeLength), SeekOrigin.Current);
             }
 
             var end = buffer.Length - kept;

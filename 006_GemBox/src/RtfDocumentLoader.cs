@@ -1454,14 +1454,20 @@ internal sealed partial class RtfDocumentLoader : DocumentReaderBase
         if (year == 0 && month == 0 && day == 0 && hour == 0 && minute == 0 && second == 0)
             return null;
 
-        // A missing year falls back to 2048 so that a date with only time parts can still be
-        // built. Month and day are not defaulted, so they must still be valid.
+        // A missing year falls back to 2048, and a missing month or day falls back to 1, so that a
+        // date with only some parts can still be built.
         if (year == 0)
             year = 2048;
 
+        if (month == 0)
+            month = 1;
+
+        if (day == 0)
+            day = 1;
+
         // The date is built as local time and then converted to UTC, so the stored string depends
-        // on the machine's time zone. An out-of-range month or day (for example month 0 when only
-        // a year was given) makes the DateTime constructor throw.
+        // on the machine's time zone. An out-of-range month or day (for example month 13) makes the
+        // DateTime constructor throw.
         var timestamp = new DateTime(year, month, day, hour, minute, second);
         timestamp = timestamp.ToUniversalTime();
         return timestamp.ToString(ResourceStrings.GetString(-1865222372), CultureInfo.InvariantCulture);

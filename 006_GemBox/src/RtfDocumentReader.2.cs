@@ -1116,8 +1116,13 @@ internal sealed partial class RtfDocumentReader : RtfReaderBase {
 		if (year == 0)
 			year = 2048;
 
-		// Month and day must both be in range here, or the DateTime constructor throws. A group
-		// that sets only time components therefore fails at this point.
+		if (month == 0)
+			month = 1;
+
+		if (day == 0)
+			day = 1;
+
+		// Month and day must both be in range here, or the DateTime constructor throws.
 		DateTime date = new DateTime(year, month, day, hour, minute, second);
 		// The date has Unspecified kind, so ToUniversalTime treats it as local time of the machine
 		// running the reader.
