@@ -547,7 +547,7 @@ internal static class StreamExtensions3
 				int doubleLen = len << 1;
 				System.Buffer.BlockCopy(chars, 0, chars, doubleLen, index << 1);
 				offset -= index;
-				initialOffset = stream.Position - len - stream.Seek(-System.Math.Min(stream.Position, (long)doubleLen), System.IO.SeekOrigin.Current);
+				initialOffset = stream.Position - initialOffset - stream.Seek(-System.Math.Min(stream.Position, initialOffset + len), System.IO.SeekOrigin.Current);
 			}
 			
 			end = chars.Length - index;

@@ -142,6 +142,10 @@ internal sealed class SingleSubstitution : GlyphLookup2
 		}
 		block = Adjust(block, component);
 		object reconstructedData = block.GetValue();
+		if (buffer == null || buffer.GetType() != reconstructedData.GetType())
+		{
+			buffer = Array.CreateInstance(reconstructedData.GetType().GetElementType(), block.pitch * block.channels);
+		}
 		for (int line = block.channels - 1; line >= 0; line--)
 		{
 			Array.Copy((Array)reconstructedData, block.precision + line * block.offset, (Array)buffer, line * block.pitch, block.pitch);

@@ -32,7 +32,10 @@ internal sealed class StringMatcher : ObjectWriter
         // Shows up to 20 expected characters before the failing position as context.
         int start = Math.Max(0, position - 20);
         string context = expected.Substring(start, position - start);
-        Debugger.Break();
+        if (Debugger.IsAttached)
+        {
+            Debugger.Break();
+        }
         throw new InvalidOperationException($"{ResourceStrings.ResolveString(1898175124)}{context}{ResourceStrings.ResolveString(1898175104)}{expectedValue}{ResourceStrings.ResolveString(1898175155)}{actualValue}{ResourceStrings.ResolveString(1898175196)}{position}{ResourceStrings.ResolveString(1898175180)}");
     }
 

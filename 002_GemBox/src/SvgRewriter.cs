@@ -273,7 +273,7 @@ internal sealed class SvgRewriter
 			}
 		}
 
-		foreach (XmlElement element in document.SelectNodes(ResourceStrings.ResolveString(1898297518))!)
+		foreach (XmlElement element in document.SelectNodes(ResourceStrings.ResolveString(1898297518))!.Cast<XmlElement>().ToList())
 		{
 			// The index is the part of the attribute after the 17th character. NumberStyles.None
 			// rejects signs and whitespace, and a shorter value makes Substring throw.
