@@ -730,7 +730,8 @@ internal sealed class ExpectedTextMatcher : ContentWriter3
         string context = expectedText.Substring(start, length);
         // Breaks into an attached debugger before throwing, so the mismatch can be inspected where
         // it happens.
-        global::System.Diagnostics.Debugger.Break();
+        if (global::System.Diagnostics.Debugger.IsAttached)
+            global::System.Diagnostics.Debugger.Break();
         throw new global::System.InvalidOperationException($"{StringTable.GetLabel(-535388668)}{context}{StringTable.GetLabel(-535388632)}{expectedValue}{StringTable.GetLabel(-535388581)}{actualValue}{StringTable.GetLabel(-535388596)}{position}{StringTable.GetLabel(-535388548)}");
     }
     public override ContentWriter3 __nac89cf7468fbd578bdffed49(string text)

@@ -218,7 +218,7 @@ internal sealed class TransformedXmlWriter
 
         // Pictures are handled in document order. Each picture's groups cover only the root
         // children that precede it at that point.
-        foreach (XmlElement pictureElement in document.SelectNodes(StringTable.GetLabel(-535361503)))
+        foreach (XmlElement pictureElement in document.SelectNodes(StringTable.GetLabel(-535361503)).Cast<XmlElement>().ToList())
         {
             // The index is the attribute text from character 17 on. NumberStyles.None allows no
             // sign or spaces, so the index is never negative, and it must be below the pending

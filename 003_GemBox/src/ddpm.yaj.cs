@@ -259,7 +259,7 @@ internal static class StreamExtensions5
                 int maxCopy = max * 2;
                 Buffer.BlockCopy(buffer, 0, buffer, maxCopy, num * 2);
                 position -= num;
-                init = stream.Position - max - stream.Seek(-Math.Min(stream.Position, maxCopy), SeekOrigin.Current);
+                init = stream.Position - init - stream.Seek(-Math.Min(stream.Position, init + max), SeekOrigin.Current);
             }
             int top = buffer.Length - num;
             // When fewer bytes than a window lie behind the position, the window is filled only
