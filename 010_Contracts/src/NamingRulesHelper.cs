@@ -434,7 +434,9 @@ namespace Contracts
                         DateTime dt;
                         if (DateTime.TryParse(component.parsed_text, out dt) || DateTime.TryParseExact(component.parsed_text, "yyyy-MM-dd HH_mm_ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                         {
-                            if (dt.Kind != DateTimeKind.Utc)
+                            if (dt.Kind == DateTimeKind.Local)
+                                component.attrib.value = new AttributeDateValue(dt.ToUniversalTime(), true);
+                            else if (dt.Kind != DateTimeKind.Utc)
                             {
                                 if (user_timezone == null)
                                     component.attrib.value = new AttributeDateValue(TimeZoneInfo.ConvertTimeToUtc(dt), true);

@@ -3,6 +3,7 @@ using Contracts.Data.Auth;
 
 namespace Contracts.Events.Auth
 {
+    [DataContract]
     public class DeleteAuthClientEventData : EventData
     {
         /// <summary>

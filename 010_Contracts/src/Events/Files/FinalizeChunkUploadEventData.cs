@@ -7,6 +7,7 @@ namespace Contracts.Events.Files
     /// <summary>
     /// Sent once all chunks of an upload session are sent, to turn them into a file operation.
     /// </summary>
+    [DataContract]
     public class FinalizeChunkUploadEventData : EventData
     {
         [DataMember] public AttributeValueCollection change_attributes;

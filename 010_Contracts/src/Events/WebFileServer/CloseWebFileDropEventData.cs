@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 
 namespace Contracts.Events.WebFileServer
 {
+    [DataContract]
     public class CloseWebFileDropEventData : EventData
     {
         /// <summary>
