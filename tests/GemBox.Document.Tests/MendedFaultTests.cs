@@ -52,4 +52,13 @@ public class MendedFaultTests
         var set = new HashSet<RawData> { new RawData(new byte[] { 1, 2, 3 }, true) };
         Assert.True(set.Contains(new RawData(new byte[] { 1, 2, 3 }, true)));
     }
+
+    // The min helpers passed false to FindExtreme and the max helper true, so MinBy gave the largest value.
+    [Fact]
+    public void MinByAndMaxByGiveTheSmallestAndLargest()
+    {
+        var values = new[] { 5, 2, 9, 4 };
+        Assert.Equal(2, SequenceHelpers.MinBy(values, v => v, 0, Comparer<int>.Default));
+        Assert.Equal(9, SequenceHelpers.MaxBy(values, v => v, 0, Comparer<int>.Default));
+    }
 }
