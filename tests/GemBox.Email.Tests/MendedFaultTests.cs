@@ -1,0 +1,56 @@
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class MendedFaultTests
+{
+    // A TXT record holds length-prefixed strings; the text is the strings without their prefixes.
+    [Fact]
+    public void TxtRecordDropsLengthPrefixes()
+    {
+        byte[] record =
+        {
+            1, (byte)'t', 0,        // name "t"
+            0, 16, 0, 1,            // TXT, IN
+            0, 0, 1, 0,             // TTL
+            0, 12,                  // data length
+            5, (byte)'h', (byte)'e', (byte)'l', (byte)'l', (byte)'o',
+            5, (byte)'w', (byte)'o', (byte)'r', (byte)'l', (byte)'d',
+        };
+        int offset = 0;
+
+        ResourceRecord parsed = ResourceRecord.Read(record, ref offset, false);
+
+        Assert.Equal(DnsRecordType.TXT, parsed.Type());
+        Assert.Equal("helloworld", (string)parsed.Data());
+        Assert.Equal(record.Length, offset);
+    }
+
+    // In an mbox body a From line is stored as ">From "; reading gives back the line without '>'.
+    [Fact]
+    public void MboxReaderUnquotesFromLine()
+    {
+        using var reader = new MboxFromReader(new StringCharReader("Hi\n>From me\n>Fro\n"), false);
+        var text = new StringBuilder();
+        do
+            text.Append((char)reader.GetSecondaryCode());
+        while (reader.Advance());
+
+        Assert.Equal("Hi\nFrom me\n>Fro\n", text.ToString());
+    }
+
+    // A backward search that goes past the first window finds a match at its place in the stream.
+    [Fact]
+    public void BackwardSearchFindsMatchInEarlierWindow()
+    {
+        byte[] data = Encoding.ASCII.GetBytes("xxxxxxxxxxABCxxxxxxxxxxxxxxxxxxxxxxxxxxx");
+        var stream = new MemoryStream(data);
+        stream.Position = data.Length;
+
+        Match match = stream.FindMatch(new Regex("ABC", RegexOptions.RightToLeft), 3, 1000, 8, out long position);
+
+        Assert.True(match.Success);
+        Assert.Equal(10, position);
+    }
+}
