@@ -20,6 +20,6 @@ namespace Contracts.Responses
         { }
 
         [DataMember]
-        public bool SkipPostProcessing { get; }
+        public bool SkipPostProcessing { get; private set; }
     }
 }
