@@ -29,12 +29,12 @@ namespace Contracts.Responses
         }
 
         [DataMember]
-        public bool Success { get; }
+        public bool Success { get; private set; }
 
         [DataMember]
-        public NamingRule MatchedRule { get; }
+        public NamingRule MatchedRule { get; private set; }
 
         [DataMember]
-        public string FailReason { get; }
+        public string FailReason { get; private set; }
     }
 }
