@@ -453,7 +453,7 @@ namespace Contracts.Serialization
 		/// <summary>
 		/// Unlike most writers here, this one writes no presence flag, so obj must not be null.
 		/// Each entry is key, type, then a has-value flag. When that flag is true, a value_id and a
-		/// constant true follow, which match the layout of WriteAttributeValue.
+		/// payload flag follow, which match the layout of WriteAttributeValue.
 		/// </summary>
 		public void										Write(AttributeStringValueCollection obj)
 		{
@@ -466,6 +466,11 @@ namespace Contracts.Serialization
 				if (kvp.Value.value != null)
 				{
 					Write(kvp.Value.value.value_id);
+					if (kvp.Value.value.Value == null)
+					{
+						Write(false);
+						continue;
+					}
 					Write(true);
 					WriteAttributeValueBody(kvp.Value.type, kvp.Value.value);
 				}
