@@ -190,7 +190,12 @@ namespace Contracts
                 int num_read = _stream.Read(data, 0, size);
                 while (num_read < size)
                 {
-                    num_read += _stream.Read(data, num_read, size - num_read);
+                    int read = _stream.Read(data, num_read, size - num_read);
+                    if (read == 0)
+                    {
+                        throw new EndOfStreamException();
+                    }
+                    num_read += read;
                 }
                 return data;
             }
@@ -312,7 +317,7 @@ namespace Contracts
         /// </summary>
         public static bool ReadData(Stream s, byte[] data_to_read, int offset, int size, bool throw_exception)
         {
-            var bytes_read = s.Read(data_to_read, 0, size);
+            var bytes_read = s.Read(data_to_read, offset, size);
             // Zero on the first read means the stream was already at its end.
             if (bytes_read == 0)
             {
@@ -326,7 +331,7 @@ namespace Contracts
             {
                 while (bytes_read < size)
                 {
-                    var read = s.Read(data_to_read, bytes_read, size - bytes_read);
+                    var read = s.Read(data_to_read, offset + bytes_read, size - bytes_read);
                     if (read == 0)
                     {
                         if (throw_exception)
