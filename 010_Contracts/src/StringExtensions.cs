@@ -66,7 +66,7 @@ namespace Contracts
         /// </summary>
         static int ContainsTimes(string s, string substring, StringComparison comparer)
         {
-            if (substring == null)
+            if (string.IsNullOrEmpty(substring))
             {
                 return 0;
             }
