@@ -54,11 +54,14 @@ namespace Contracts
 		{
 			get
 			{
-				if (_instance == null)
+				lock (_temp_path_lock)
 				{
-					_instance = new TempPathHelper();
+					if (_instance == null)
+					{
+						_instance = new TempPathHelper();
+					}
+					return _instance;
 				}
-				return _instance;
 			}
 		}
 
