@@ -38,6 +38,11 @@ internal sealed class TraceWriterHost
     /// </summary>
     private sealed class TraceTextWriter : System.IO.TextWriter
     {
+        public override System.Text.Encoding Encoding
+        {
+            get { return System.Text.Encoding.Default; }
+        }
+
         public override void Close()
         {
             System.Diagnostics.Trace.Close();
