@@ -102,6 +102,11 @@ internal static class BigIntegerMath {
 	}
 	public static string ToBase64Padded(BigInteger value, long byteCount) {
 		byte[] bytes = ToBigEndianBytes(value);
+		if (bytes.Length < byteCount) {
+			byte[] padded = new byte[byteCount];
+			Array.Copy(bytes, 0, padded, byteCount - bytes.Length, bytes.Length);
+			bytes = padded;
+		}
 		// Keeps only the last byteCount big-endian bytes, so any extra sign byte is dropped.
 		return Base64Codec.bjoy(bytes, bytes.Length - byteCount, byteCount);
 	}
