@@ -95,6 +95,10 @@ internal abstract class BoxElement
 			return 0.0;
 		}
 		AnimationState lastMetrics = last.GetMetrics();
+		if (lastMetrics.GetAnchor() == null)
+		{
+			return 0.0;
+		}
 		return lastMetrics.GetAnchor().__n2d848052e2ab536b0d9e2f52() + lastMetrics.GetAnchor().__ne32ca760cf7a20f2481cd73e() + (lastMetrics.GetRotation() + lastMetrics.GetScaleY());
 	}
 
