@@ -49,6 +49,9 @@ internal sealed class BundleWriter : LzwParameters {
         consumer.WriteUInt32(GetSampleLimit());
         consumer.WriteUInt32(GetBufferLimit());
         consumer.WriteBytes(chunkData.ToArray());
+        for (int i = chunkCount; i < 109; i++) {
+            consumer.WriteUInt32(0xFFFFFFFFu);
+        }
         // With 4096-byte sectors, the header sector is padded with 3584 zero bytes to fill out the
         // full sector.
         if (GetTableSize() == 4096) {
