@@ -65,6 +65,7 @@ internal sealed class CachingStream : SourceStreamBase
                 sourceLoaded = StreamHelper.rva(
                     rXtT9QllJ71Ea7rFnYRhU5(),
                     this.cache, count);
+                this.flushedLength = this.cache.Length;
                 this.cache.Position = position;
             }
         }
