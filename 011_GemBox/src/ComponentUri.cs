@@ -74,8 +74,8 @@ internal sealed class ComponentUri : IStyleRecord, System.IEquatable<IStyleRecor
 		string pathPart;
 		string assemblyPart;
 		SplitUri(key.vwk(), out assemblyPart, out pathPart);
-		// Drops only one trailing slash; a null part from SplitUri would throw here.
-		if (pathPart.EndsWith('/')) {
+		// Drops only one trailing slash; a null part from SplitUri is returned as is.
+		if (pathPart != null && pathPart.EndsWith('/')) {
 			pathPart = pathPart.Substring(0, pathPart.Length - 1);
 		}
 		return pathPart;
