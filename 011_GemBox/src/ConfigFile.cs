@@ -241,6 +241,10 @@ internal sealed class ConfigFile
             {
                 config.Title = value;
             }
+            else if (key == StringTable.bvwc(-1061029515))
+            {
+                config.Description = value;
+            }
             else if (key == StringTable.bvwc(-1060955568))
             {
                 config.SetOwner(value);
@@ -457,8 +461,7 @@ internal sealed class ConfigFile
 
         StringWriterExtensions.WriteAttribute(writer, StringTable.bvwc(-1060936559), ConfigFile.FormatGuid(this.GetParentId()), false);
         StringWriterExtensions.WriteAttribute(writer, StringTable.bvwc(-1061029851), this.Title, false);
-        // Description is written, but ReadMainSection has no branch for this key, so it is not
-        // restored when read back.
+        // Description is written, and ReadMainSection restores it when read back.
         StringWriterExtensions.WriteAttribute(writer, StringTable.bvwc(-1061029515), this.Description, false);
         StringWriterExtensions.WriteAttribute(writer, StringTable.bvwc(-1060955568), this.GetOwner(), true);
         StringWriterExtensions.WriteAttribute(writer, StringTable.bvwc(-1061029836), this.GetRevision(), true);
