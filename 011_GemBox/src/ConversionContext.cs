@@ -339,6 +339,8 @@ internal sealed partial class ConversionContext
                     return;
                 }
                 break;
+            case DrawingType.UnknownDrawing:
+                return;
             default:
                 Shape shape = drawing as Shape;
                 if (shape != null && shape.GetTextLayoutData() != null)
