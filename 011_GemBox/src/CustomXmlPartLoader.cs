@@ -34,9 +34,9 @@ internal sealed class CustomXmlPartLoader : XmlPartLoaderBase
 		}
 		if (!flag)
 		{
-			// Fallback when no relationship exists: any digits after "itemProps" are replaced, so
-			// "itemProps3" becomes "itemPropsX", and that part is used if the package has it.
-			string partName = Regex.Replace(this.GetPackagePart().GetName(), "itemProps[0-9]+", "itemPropsX");
+			// Fallback when no relationship exists: "item" followed by digits is mapped to the matching
+			// properties name, so "item3" becomes "itemProps3", and that part is used if the package has it.
+			string partName = Regex.Replace(this.GetPackagePart().GetName(), "item([0-9]+)", "itemProps$1");
 			PartReference reference = this.document.GetPackage().GetParts()[partName];
 			if (reference != null)
 			{
