@@ -363,7 +363,8 @@ internal sealed class DirectoryNodeList : EnumerableView<OutlineItem3>
         this.parent.RawFirstChild = first.RawNextSibling;
         first.RawNextSibling = null;
         first.RawParent = null;
-        this.SetCount(this.GetCount() - 1);
+        if (this.count != -1)
+            this.SetCount(this.count - 1);
         this.version++;
     }
 
@@ -373,7 +374,8 @@ internal sealed class DirectoryNodeList : EnumerableView<OutlineItem3>
         previous.RawNextSibling = removed.RawNextSibling;
         removed.RawNextSibling = null;
         removed.RawParent = null;
-        this.SetCount(this.GetCount() - 1);
+        if (this.count != -1)
+            this.SetCount(this.count - 1);
         this.version++;
     }
 
