@@ -61,9 +61,13 @@ internal sealed class DocumentContainer : IDisposable
 			// it later; otherwise it is closed here whether or not loading succeeded.
 			if (keepOpen)
 			{
-				if (loader != null)
+				if (loader != null && loader.axot == fileStream)
 				{
 					loader.axou = true;
+				}
+				else
+				{
+					fileStream.Close();
 				}
 			}
 			else
