@@ -65,7 +65,20 @@ internal static class EcBinaryReader
         }
 
         var bytes = new byte[byteCount];
-        stream.Read(bytes, 0, bytes.Length);
+        int offset = 0;
+
+        while (offset < byteCount)
+        {
+            int read = stream.Read(bytes, offset, byteCount - offset);
+
+            if (read <= 0)
+            {
+                throw new EndOfStreamException();
+            }
+
+            offset += read;
+        }
+
         return bytes;
     }
 
