@@ -332,7 +332,7 @@ internal sealed class ElementCollection2 : IList<Element5>, IList
     int IList.Add(object value)
     {
         Add((Element5)value);
-        return this.Count;
+        return this.Count - 1;
     }
 
     void IList.Remove(object value)
