@@ -68,7 +68,7 @@ internal partial class EncryptionDictionary : ObjectBase {
 	internal bool IsStreamIdentity() => GetLengthValue() < 4 || GetStreamMethod() != CryptFilterMode.Identity;
 	internal bool IsStringIdentity() => GetLengthValue() < 4 || GetStringMethod() != CryptFilterMode.Identity;
 	internal bool IsEmbeddedIdentity() => GetLengthValue() < 4 || GetEmbeddedMethod() != CryptFilterMode.Identity;
-	internal virtual bool ShouldEncryptStreams() => IsStreamIdentity() && (!(GetLengthValue() < 4) || GetCryptFilter(GetStreamFilterName())?.IsVisible() != false);
+	internal virtual bool ShouldEncryptStreams() => IsStreamIdentity() && (GetLengthValue() < 4 || GetCryptFilter(GetStreamFilterName())?.IsVisible() != false);
 	internal bool IsReadOnlyDocument() => dictionary.IsReadOnly;
 	internal void SetFilter(BinarySequence name, FormFieldSettings settings) {
 		// Replaces any existing crypt filters with a single entry.
