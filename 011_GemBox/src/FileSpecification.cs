@@ -641,7 +641,7 @@ internal sealed partial class FileSpecification : ObjectBase
 			}
 			// Related files cannot be added to a specification that has no embedded file location
 			// yet.
-			if (count == 0 && owner.FileLocation == null)
+			if (count == 0 && owner.dictionary.Get(EmbeddedFileKey) == null)
 			{
 				throw new InvalidOperationException(StringTable.GetString(-1061126361));
 			}
