@@ -67,7 +67,7 @@ internal abstract partial class FilterCollection : IList<StreamFilter>
 	}
 	internal Stream ApplyFilters(Stream stream, StreamAccess access, PdfStream streamInfo, Predicate<StreamFilter> predicate)
 	{
-		for (int i = 0, count = streamInfo?.DecodedLength ?? Count; i < count; i++)
+		for (int i = 0, count = Count; i < count; i++)
 		{
 			var filter = this[i];
 			if (predicate is null || predicate(filter))
