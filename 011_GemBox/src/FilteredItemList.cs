@@ -52,7 +52,7 @@ internal sealed class FilteredItemList : EnumerableView<FilterItem> {
 			throw new System.ArgumentException();
 
 		this.store.bngx()
-			.akpu(itemIndex, true);
+			.akpu(itemIndex, false);
 	}
 
 	private protected override void __naedd0ce2bd76ab91d37c8c25(int index, FilterItem item) {
