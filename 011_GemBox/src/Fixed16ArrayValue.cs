@@ -43,8 +43,8 @@ internal sealed class Fixed16ArrayValue : DataBase, IEquatable<Fixed16ArrayValue
             return true;
         }
 
-        // Equality compares the values element by element, while the hash uses the array
-        // reference, so equal instances may hash differently.
+        // Equality compares the values element by element, and the hash uses the same
+        // values, so equal instances hash alike.
         return base.Equals(other) && GetValues().AsSpan().SequenceEqual(other.GetValues());
     }
 
@@ -53,9 +53,11 @@ internal sealed class Fixed16ArrayValue : DataBase, IEquatable<Fixed16ArrayValue
     }
 
     public override int GetHashCode() {
-        return HashCode.Combine(
-            bbzg(),
-            GetValues()
-        );
+        var hash = new HashCode();
+        hash.Add(bbzg());
+        foreach (var value in GetValues()) {
+            hash.Add(value);
+        }
+        return hash.ToHashCode();
     }
 }
