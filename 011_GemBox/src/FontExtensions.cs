@@ -133,7 +133,7 @@ internal static class FontExtensions
 				{
 					// The first usable name sets the location; later names join only if they share
 					// that location, so mismatched sources are dropped.
-					if (i == 0)
+					if (stringBuilder.Length == 0)
 					{
 						uri = spec.vwk();
 						stringBuilder.Append(spec.vwl()).Append(',');
