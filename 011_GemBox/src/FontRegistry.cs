@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>
 /// The handler set is guarded by one static lock shared by every instance, while the maps are
-/// concurrent. Lookups read the set without taking the lock.
+/// concurrent. Lookups read the set under the same lock.
 /// </summary>
 internal sealed class FontRegistry
 {
@@ -51,13 +51,15 @@ internal sealed class FontRegistry
         if (path[0] == '.')
             path = path.Substring(1);
 
-        return System.Linq.Enumerable.FirstOrDefault(drawingModels, m => System.Linq.Enumerable.Contains(m.GetExtensions(), path, System.StringComparer.OrdinalIgnoreCase));
+        lock (SyncRoot)
+            return System.Linq.Enumerable.FirstOrDefault(drawingModels, m => System.Linq.Enumerable.Contains(m.GetExtensions(), path, System.StringComparer.OrdinalIgnoreCase));
     }
 
     public IDocumentNode FindIgnoreCase(string contentType)
     {
         string c = contentType;
-        return System.Linq.Enumerable.FirstOrDefault(drawingModels, m => System.Linq.Enumerable.Contains(m.GetNames(), c, System.StringComparer.OrdinalIgnoreCase));
+        lock (SyncRoot)
+            return System.Linq.Enumerable.FirstOrDefault(drawingModels, m => System.Linq.Enumerable.Contains(m.GetNames(), c, System.StringComparer.OrdinalIgnoreCase));
     }
 
     /// <summary>
