@@ -302,7 +302,7 @@ internal sealed class FontSubsetBuilder : ParserBase
 		// ResetState rebuild the ToUnicode outline.
 		if (text.Count > 0 && entry.IsTentative() && !tentative)
 		{
-			this.mappingChanged = this.unicodeMap.UpdateMapping(entry.GetHighByte().GetValueOrDefault(), entry.GetLowByte(), text, this.mappingBuffer);
+			this.mappingChanged |= this.unicodeMap.UpdateMapping(entry.GetHighByte().GetValueOrDefault(), entry.GetLowByte(), text, this.mappingBuffer);
 			this.entries[key] = entry = new GlyphEntry(entry.GetFont(), entry.GetHighByte(), entry.GetLowByte(), entry.GetWidth(), tentative, text);
 		}
 	}
