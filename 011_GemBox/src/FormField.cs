@@ -443,7 +443,7 @@ internal sealed partial class FormField : ContentObject2, jgb, FallbackBrush, Ef
 	private static readonly VersionedName matrixKey = new VersionedName("BBox", PdfObjectType.Array, 226, PdfVersion.PDF_1_0, ReferenceFlags.Optional, null);
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private static readonly VersionedName appearanceKey = new VersionedName("Matrix", PdfObjectType.Dictionary, 226, PdfVersion.PDF_1_0, ReferenceFlags.Optional, null);
+	private static readonly VersionedName appearanceKey = new VersionedName("Resources", PdfObjectType.Dictionary, 226, PdfVersion.PDF_1_0, ReferenceFlags.Optional, null);
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private static readonly VersionedName annotationGroupKey = new VersionedName("Group", PdfObjectType.Dictionary, 227, PdfVersion.PDF_1_4, ReferenceFlags.Optional, null);
