@@ -653,14 +653,14 @@ sealed class FormInstance : ShapeElement, IFormHost, FallbackBrush
 
     /// <summary>
     /// The definition is exported as its own document using the resolved state and the chosen
-    /// transform. The output format is inferred from the file path, starting from the host
-    /// document's save options.
+    /// transform. Without given save options, the output format is inferred from the file path,
+    /// starting from the host document's save options.
     /// </summary>
     public void Save(string a, SaveFormat? b)
     {
         Guard2.ThrowIfNull(a, StringTable.GetString(-1060724560));
         using (PdfDocument c = GetDefinition().ExportDocument(GraphicsStateExtensions.ResolveState(this, ref Properties), GetSaveTransform(b), Host))
-            c.SaveAsWith(a, SaveFormat.FromFilePath(Host.Document.GetSaveOptions(), a));
+            c.SaveAsWith(a, b ?? SaveFormat.FromFilePath(Host.Document.GetSaveOptions(), a));
     }
 
     public void Save(System.IO.Stream a, SaveFormat? b)
