@@ -736,6 +736,8 @@ internal abstract partial class SampledFunction3 : PdfAnnotation, IEnumerable {
         }
 
         public override void WriteBlock(System.IO.Stream a, int b) {
+            if (bitCount >= 0)
+                base.WriteBits((bitBuffer << (7 - bitCount)) & 0xFF, 8);
             bitCount = -1;
             base.WriteBlock(a, b);
         }
