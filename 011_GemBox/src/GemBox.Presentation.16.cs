@@ -583,6 +583,11 @@ abstract class TableGrid : LayoutItem {
                 }
             }
         }
+        else
+        {
+            foreach (var cellList in cells)
+                cellList.RemoveAt(index);
+        }
     }
     public void RemoveLastRow()
     {
