@@ -334,6 +334,9 @@ sealed class XpsDrawingContext : RenderTarget
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 	private readonly System.Numerics.Matrix3x2 initialTransform;
 
+	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+	private readonly System.Collections.Generic.Dictionary<PageDrawing, Bounds3> drawingBounds = new System.Collections.Generic.Dictionary<PageDrawing, Bounds3>();
+
 	public XpsDrawingContext(EmfDocument emfDocument, DrawingContextCache cache)
 	{
 		this.emfDocument = emfDocument;
@@ -690,8 +693,8 @@ sealed class XpsDrawingContext : RenderTarget
 		if (image is PageDrawing drawing)
 		{
 			// The image record group is built once and stored on the drawing, so later draws reuse
-			// it. Because of that, later calls reuse the bounds from the first call.
-			if (drawing.ExtraState == null)
+			// it. It is rebuilt when a later call passes different bounds.
+			if (drawing.ExtraState == null || !drawingBounds.TryGetValue(drawing, out Bounds3 cachedBounds) || !cachedBounds.Equals(bounds))
 			{
 				fsm group = fsm.bcka();
 				byte objectIndex = 1;
@@ -702,6 +705,7 @@ sealed class XpsDrawingContext : RenderTarget
 				group.bcjz().Add((bl) placement);
 				group.ujn();
 				drawing.ExtraState = group;
+				drawingBounds[drawing] = bounds;
 			}
 			this.AddRecord(drawing.ExtraState);
 		}
