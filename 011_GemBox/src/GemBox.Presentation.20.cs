@@ -214,12 +214,12 @@ internal sealed class PagedDictionary : System.Collections.Generic.IDictionary<S
 				throw new System.ArgumentException(RangeFormatter.bqky(key));
 			}
 		}
-		else
+		else if (value != null)
 		{
 			count++;
 		}
-		// The null check runs after count has already been incremented for an empty slot, so a
-		// rejected null leaves count one higher than the number of stored entries.
+		// Count is only incremented for a non-null value in an empty slot, so a rejected null
+		// leaves count equal to the number of stored entries.
 		values[index] = value ?? throw new System.ArgumentNullException(StringTable.bvwc(-1061018042));
 	}
 	private Boolean RemoveValue(System.Int32 key, StoredValue value)
