@@ -44,7 +44,7 @@ internal sealed class DataReader : EncodedStreamBase
 		{
 			throw new NotLoadedException();
 		}
-		if (a < 0L)
+		if (a < -1L)
 		{
 			throw new ArgumentOutOfRangeException(StringTable.GetString(-1060877193));
 		}
@@ -349,7 +349,7 @@ internal sealed class LogFixedPointTransform : ProcessorBase2
 			if (floatBuffer == null)
 			{
 				// The cached float buffer's data is cleared when the source returns nothing.
-				this.sampleBuffer.SetValue(null);
+				this.sampleBuffer?.SetValue(null);
 				return null;
 			}
 			this.sampleBuffer = floatBuffer;
