@@ -33,7 +33,7 @@ internal abstract class Alignment2
 
         public override bool IsEnabled()
         {
-            return true;
+            return false;
         }
 
         public override bool IsHidden()
