@@ -432,7 +432,7 @@ internal sealed class GraphicsStateOperator2 : ColorFunctionBase
     {
         // The operand is cast without a check. This relies on Parse having already confirmed it is
         // an integer.
-        sink.SetLineJoin(((PdfInteger)operands[0]).GetValue());
+        sink.SetLineCap(((PdfInteger)operands[0]).GetValue());
     }
 
     public ErrorInfo Parse(ContentOperandList operands)
