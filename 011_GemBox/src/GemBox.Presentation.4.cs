@@ -29,6 +29,7 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     private void SetFont(IFormatState a) {
         
         font = a;
+        runProperties = null;
     }
 
     public double GetFontSize() {
@@ -38,6 +39,7 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     private void SetFontSize(double a) {
         
         fontSize = a;
+        runProperties = null;
     }
     public CultureKey GetCulture() {
         
@@ -46,6 +48,7 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     private void SetCulture(CultureKey a) {
         
         culture = a;
+        runProperties = null;
     }
 
     public BackgroundType GetForeground() {
@@ -55,6 +58,7 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     private void SetForeground(BackgroundType a) {
         
         foreground = a;
+        runProperties = null;
     }
     public FontFeatureSet GetTypography() {
         
@@ -63,6 +67,7 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     private void SetTypography(FontFeatureSet a) {
         
         typography = a;
+        runProperties = null;
     }
 
     public Paint GetDecorations() {
@@ -72,6 +77,7 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     private void SetDecorations(Paint a) {
         
         decorations = a;
+        runProperties = null;
     }
     public Paint GetEffects() {
         
@@ -80,6 +86,7 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     private void SetEffects(Paint a) {
         
         effects = a;
+        runProperties = null;
     }
 
 
@@ -219,9 +226,9 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     
     
     /// <summary>
-    /// The run properties are built once and cached; later changes through Update or the Update*
-    /// methods do not rebuild them, and the font cache and pixels-per-dip passed on later calls are
-    /// ignored.
+    /// The run properties are built once and cached until a change through Update or the Update*
+    /// methods clears them; the font cache and pixels-per-dip passed on later calls are
+    /// ignored while the cache holds.
     /// </summary>
     public System.Windows.Media.TextFormatting.TextRunProperties CreateRunProperties(FontCache p1, double p2) {
         
