@@ -304,7 +304,14 @@ internal static class StreamExtensions
             return System.Array.Empty<byte>();
 
         byte[] bytes = new byte[length];
-        stream.Read(bytes, 0, bytes.Length);
+        int offset = 0;
+        while (offset < bytes.Length)
+        {
+            int read = stream.Read(bytes, offset, bytes.Length - offset);
+            if (read <= 0)
+                throw new System.IO.EndOfStreamException();
+            offset += read;
+        }
         return bytes;
     }
 
