@@ -29,6 +29,7 @@ namespace GemBox.Office.OpenXml.Presentation
 		protected SlideObjectPartWriter(OpenXmlWriter owner, OpenXmlPartDimensions dimensions, SlideObject writeObject)
 			: base(owner, dimensions)
 		{
+			this.slideObject = writeObject;
 			// PreservedData of any other type leaves this null, and every use below checks for
 			// null.
 			this.preservedElements = writeObject.PreservedData as PreservedElements;
@@ -59,7 +60,6 @@ namespace GemBox.Office.OpenXml.Presentation
 			if (this.Owner.IsShapes)
 				WriteShapes();
 
-			this.SlideObject = this.SlideObject.Owner;
 			using (writer.WriteElement(OpenXmlNamespaceType.Presentation, "sld"))
 			{
 				writer.WriteAttributeValue("name", this.SlideObject.Name);
@@ -425,7 +425,7 @@ namespace GemBox.Office.OpenXml.Presentation
 			PreservedRelationship relationship = graphicFrame.Content as PreservedRelationship;
 			if (relationship != null)
 			{
-				using (writer.WriteElement(OpenXmlNamespaceType.Presentation, "AlternateContent"))
+				using (writer.WriteElement(OpenXmlNamespaceType.Schema2010, "contentPart"))
 				{
 					// The p14 namespace is declared here when no outer element has declared it
 					// yet, because bwMode and the child elements below use it.
@@ -600,7 +600,7 @@ namespace GemBox.Office.OpenXml.Presentation
 					}
 					break;
 				case ActionType.HyperlinkToOtherPresentation:
-					action = "ppaction://customshow";
+					action = "ppaction://hlinkpres";
 					bool startUsed = false;
 
 					if (actionData.SlideIndex != null)
@@ -698,7 +698,7 @@ namespace GemBox.Office.OpenXml.Presentation
 		{
 			using (writer.WriteElement(OpenXmlNamespaceType.Presentation, "cNvPicPr"))
 			{
-				if (picture.PreferRelativeResize)
+				if (!picture.PreferRelativeResize)
 					writer.WriteAttributeValue("preferRelativeResize", false);
 
 				WriteDrawingLocks(writer, picture.Locks, "picLocks", null);
@@ -821,7 +821,7 @@ namespace GemBox.Office.OpenXml.Presentation
 
 		internal void WriteAudioContent(OpenXmlElementWriter writer, AudioContent audioContent, string tagName, string namespaceUri)
 		{
-			using (writer.WriteElement(namespaceUri ?? OpenXmlNamespaceType.Drawing, tagName ?? "audioFile"))
+			using (writer.WriteElement(namespaceUri ?? OpenXmlNamespaceType.Drawing, tagName ?? "wavAudioFile"))
 			{
 				writer.WriteAttributeValue("embed", OpenXmlNamespaceType.Relationships, this.Part.Relationships.Create(
 					OpenXmlRelationshipType.Audio.Value, this.Owner.GetContentPart(audioContent.Content, null)).Id);
