@@ -45,7 +45,7 @@ static class ColorParser {
                 // Packed as alpha<<24|red<<16|green<<8|blue; a value with no alpha byte (at most
                 // 0xFFFFFF) is taken as opaque. For example, alpha byte 128 gives 1 - 128/255,
                 // about 0.498 transparency.
-                transparency = (uint)namedValue <= 16777215 ? 0d : 1d - (double)(namedValue >> 24) / 255d;
+                transparency = (uint)namedValue <= 16777215 ? 0d : 1d - (double)((uint)namedValue >> 24) / 255d;
                 red = namedValue >> 16 & 255;
                 green = namedValue >> 8 & 255;
                 blue = namedValue & 255;
