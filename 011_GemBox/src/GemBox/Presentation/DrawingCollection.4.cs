@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using GemBox.Presentation.DrawingML;
 
 namespace GemBox.Presentation
@@ -7,7 +8,7 @@ namespace GemBox.Presentation
 	/// <summary>
 	/// Represents a collection of drawings.
 	/// </summary>
-	public sealed class DrawingCollection : Collection<Drawing>, IVisualShapeCollection
+	public sealed partial class DrawingCollection : Collection<Drawing>, IVisualShapeCollection
 	{
 		/// <summary>
 		/// Lazily yields only the drawings that are VisualShape instances, in collection order;
