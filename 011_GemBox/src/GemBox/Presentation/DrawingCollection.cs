@@ -5,7 +5,7 @@ namespace GemBox.Presentation
 	/// <summary>
 	/// Represents a collection of drawings.
 	/// </summary>
-	public sealed class DrawingCollection : Collection<Drawing>, IPlaceholderShape
+	public sealed partial class DrawingCollection : Collection<Drawing>, IPlaceholderShape
 	{
 	}
 }
