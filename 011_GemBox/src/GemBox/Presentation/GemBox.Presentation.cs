@@ -105,6 +105,7 @@ namespace GemBox.Presentation
 
         public FillFormat Fill
         {
+            get => fill ?? (fill = new(accessor.GetFill()));
             [param: global::System.Diagnostics.CodeAnalysis.AllowNull]
             set => Fill.ApplyData(value?.GetData());
         }
