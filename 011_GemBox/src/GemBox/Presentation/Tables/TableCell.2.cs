@@ -545,10 +545,13 @@ namespace GemBox.Presentation.Tables
 
                         break;
 
-                    // Diagonal kinds return the line without checking this side.
+                    // Diagonal kinds apply only to the matching diagonal side.
                     case TableCellBorderType.DiagonalDown:
                     case TableCellBorderType.DiagonalUp:
-                        return (LineFormatData)lineFormat.Clone();
+                        if (this.type == type)
+                            return (LineFormatData)lineFormat.Clone();
+
+                        break;
                 }
 
                 return null;
