@@ -578,10 +578,10 @@ namespace GemBox.Presentation.Tables
 
 					// Diagonal lines return without checking any position condition.
 					case TableCellBorderType.DiagonalDown:
-						return value.GetTransparentIfNotUsed();
+						return (this.borderType == TableCellBorderType.DiagonalDown) ? value.GetTransparentIfNotUsed() : null;
 
 					case TableCellBorderType.DiagonalUp:
-						return value.GetTransparentIfNotUsed();
+						return (this.borderType == TableCellBorderType.DiagonalUp) ? value.GetTransparentIfNotUsed() : null;
 				}
 				return null;
 			}
