@@ -479,12 +479,15 @@ namespace GemBox.Presentation.Tables
 						if (this.borderType == TableCellBorderType.Right && insideVerticalRightBorder())
 							return lineStyle.Clone();
 						break;
-					// Diagonal style lines are returned without checking this.borderType, so they
-					// are returned for whichever edge is asked for.
+					// Diagonal style lines are returned only when the same diagonal is asked for.
 					case TableCellBorderType.DiagonalDown:
-						return lineStyle.Clone();
+						if (this.borderType == TableCellBorderType.DiagonalDown)
+							return lineStyle.Clone();
+						break;
 					case TableCellBorderType.DiagonalUp:
-						return lineStyle.Clone();
+						if (this.borderType == TableCellBorderType.DiagonalUp)
+							return lineStyle.Clone();
+						break;
 				}
 				return null;
 			}
