@@ -439,15 +439,18 @@ namespace GemBox.Presentation.Tables
                             return (LineFormatData)line.Clone();
                         break;
 
-                    // Diagonal part borders are returned without checking this object's
-                    // borderType.
+                    // Diagonal part borders are used only for the matching diagonal cell border.
                     case TableCellBorderType.DiagonalDown:
                         // Every match returns a clone, so later edits to the returned line do not
                         // change the style part's line.
-                        return (LineFormatData)line.Clone();
+                        if (borderType == TableCellBorderType.DiagonalDown)
+                            return (LineFormatData)line.Clone();
+                        break;
 
                     case TableCellBorderType.DiagonalUp:
-                        return (LineFormatData)line.Clone();
+                        if (borderType == TableCellBorderType.DiagonalUp)
+                            return (LineFormatData)line.Clone();
+                        break;
                 }
 
                 return null;
