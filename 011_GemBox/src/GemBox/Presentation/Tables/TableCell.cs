@@ -525,12 +525,22 @@ namespace GemBox.Presentation.Tables
                         }
 
                         break;
-                    // Diagonal lines are returned whatever the cell's position and whatever this
-                    // view's edge is.
+                    // Diagonal lines are returned whatever the cell's position, but only to the
+                    // view of the matching diagonal.
                     case TableCellBorderType.DiagonalDown:
-                        return (LineFormatData)resultFormatData.Clone();
+                        if (this.lineType == TableCellBorderType.DiagonalDown)
+                        {
+                            return (LineFormatData)resultFormatData.Clone();
+                        }
+
+                        break;
                     case TableCellBorderType.DiagonalUp:
-                        return (LineFormatData)resultFormatData.Clone();
+                        if (this.lineType == TableCellBorderType.DiagonalUp)
+                        {
+                            return (LineFormatData)resultFormatData.Clone();
+                        }
+
+                        break;
                 }
 
                 return null;
