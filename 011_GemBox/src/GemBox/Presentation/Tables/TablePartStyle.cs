@@ -104,6 +104,7 @@ namespace GemBox.Presentation.Tables
             // The fill is copied through CloneData, so the clone does not share a fill instance
             // with this style. A null fill stays null.
             FormatCacheHelper.Initialize<FillFormat2>(result, this.GetFillData()?.CloneData());
+            result.SetColorData(this.GetColorData());
 
             // Text and borders are copied only when they already exist. A clone of an untouched
             // style still reports HasTextStyle and HasBorderStyle as false.
