@@ -222,7 +222,18 @@ namespace GemBox.Presentation
 		/// <summary>
 		/// Gets or sets a character's fill formatting and transparency.
 		/// </summary>
-		public FillFormat Fill { [param: AllowNull] set => Fill.SetData(value?.GetData()); }
+		public FillFormat Fill
+		{
+			get
+			{
+				if (this.fill == null)
+					this.fill = new FillFormat(this.format.GetTextFormat());
+
+				return this.fill;
+			}
+			[param: AllowNull]
+			set => Fill.SetData(value?.GetData());
+		}
 
 		/// <summary>
 		/// Gets a character's line outline properties.
