@@ -79,7 +79,7 @@ internal sealed class GlyphRunRenderer
         }
 
         this.textObject = slideShapeRenderContext;
-        if (textRun.Lookup.IsSpecial())
+        if (lookup != null && lookup.IsSpecial())
         {
             if (this.isVertical)
             {
