@@ -32,8 +32,8 @@ internal sealed class GlyphTypefaceKey : Uri, IEquatable<GlyphTypefaceKey> {
         // Picks the second table only when the mask check fails and the family has it with the
         // Kern flag set; otherwise the first table is used.
         return !mask.buxs() &&
-            (!family.byuf() || (family.byui().byuq() & DocumentPartKind.Kern) == 0)
-            ? family.byuh() : family.byui();
+            family.byuf() && (family.byui().byuq() & DocumentPartKind.Kern) != 0
+            ? family.byui() : family.byuh();
     }
     internal System.Windows.Media.Typeface GetTypeface() {
         // Built once from the stored glyph typeface; SetGlyphTypeface must come first, or the
