@@ -207,8 +207,8 @@ internal sealed class GradientBrush : Brush7
     }
     internal GradientBrush ApplyBounds(in Bounds3 bounds)
     {
-        // With None there is nothing outside the gradient range to expand.
-        if (GetSpreadMode() == SpreadMode2.None) { return this; }
+        // With Pad there is nothing outside the gradient range to expand.
+        if (GetSpreadMode() == SpreadMode2.Pad) { return this; }
         var resultTransform = GetTransform().CanonicalizeFor(bounds, out int canonicalPadCountStart, out int canonicalPadCountEnd);
         if (ReferenceEquals(resultTransform, GetTransform()) && canonicalPadCountStart == 0 && canonicalPadCountEnd == 0) { return this; }
         return new GradientBrush(
