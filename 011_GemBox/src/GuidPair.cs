@@ -32,6 +32,10 @@ internal sealed class GuidPair : ObjectBase
 	[IndexerName("Value")]
 	private new PdfString this[int index]
 	{
+		get
+		{
+			return (PdfString)array[index, ContentDictionary.RequiredName];
+		}
 		set
 		{
 			array[index, ContentDictionary.RequiredName] = value;
