@@ -17,7 +17,7 @@ internal sealed partial class HangulComposer : FeatureShaper {
         AddFeature(glyphs, start, count, TrailingJamoFeature, false, null, null);
     }
     protected override void ApplyJoiningCorrections(GlyphRun2 glyphs, int start, int count) {
-        for (int position = start; position < count; position++) {
+        for (int position = start; position < start + count; position++) {
             glyphs.SetFeature(position, FeatureShaper.DecompositionFeature);
         }
         BlendSettings run = glyphs as BlendSettings;
