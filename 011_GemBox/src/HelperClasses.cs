@@ -102,6 +102,11 @@ internal sealed class MaskBuffer : IDisposable
   public Typeface GetTypeface(FontFamily2 fontFamily, FontSimulation simulation)
   {
     GlyphTypeface glyphTypeface = GetGlyphTypeface(fontFamily, simulation);
+    if (glyphTypeface == null)
+    {
+      return null;
+    }
+
     GlyphTypefaceKey fontUri = (GlyphTypefaceKey)glyphTypeface.FontUri;
     return fontUri.GetTypeface();
   }
