@@ -2271,8 +2271,7 @@ internal static partial class HtmlCodec
 		}
 
 		// The preceding sibling is preferred for merging, then the following one. When neither
-		// neighbour is text, the else branch below adds the node at the end, not at the requested
-		// position.
+		// neighbour is text, the else branch below inserts the node at the requested position.
 		if (position > 0 && node.GetChildren()[position - 1] is TextBuffer firstText)
 		{
 			firstText.AppendText(text.GetText());
@@ -2283,7 +2282,7 @@ internal static partial class HtmlCodec
 		}
 		else
 		{
-			node.GetChildren().Add(text);
+			node.GetChildren().Insert(position, text);
 		}
 	}
 
@@ -2505,11 +2504,18 @@ internal static partial class HtmlCodec
 			{
 				result.Append('+');
 			}
+			else if (c > 0xFF)
+			{
+				foreach (byte b in Encoding.UTF8.GetBytes(new[] { c }))
+				{
+					result.Append('%');
+					result.Append(b.ToString(HtmlCodec.SixteenString, CultureInfo.InvariantCulture));
+				}
+			}
 			else
 			{
 				result.Append('%');
-				// Only the low byte of the char is written, so characters above 0xFF lose their
-				// high byte. For example, U+0141 is written as "%41".
+				// Characters up to 0xFF are written as a single byte.
 				result.Append(((byte)c).ToString(HtmlCodec.SixteenString, CultureInfo.InvariantCulture));
 			}
 		}
