@@ -679,12 +679,12 @@ internal sealed class HtmlStyleSheet
     }
 
     /// <summary>
-    /// File.OpenWrite does not truncate an existing file. If the new content is shorter, bytes from
-    /// the old file remain after it.
+    /// File.Create truncates an existing file, so no bytes from the old file remain after the new
+    /// content.
     /// </summary>
     public void Save(string filePath, fwb fileProvider)
     {
-        using (FileStream stream = File.OpenWrite(filePath))
+        using (FileStream stream = File.Create(filePath))
         {
             Save(stream, fileProvider);
         }
