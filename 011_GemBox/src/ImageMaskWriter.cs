@@ -422,7 +422,7 @@ internal static partial class ImageMaskWriter
 
                             // Alpha is reduced to the bit depth and rounded: at 2 bits, 200
                             // divided by 64 plus 0.5 gives level 3.
-                            byte level = (byte)(alpha[y, x] / divisor + 0.5);
+                            byte level = (byte)Math.Min(alpha[y, x] / divisor + 0.5, (1 << bitsPerPixel) - 1);
                             // Moves the level into its pixel's slot, counting from the high bit:
                             // at 2 bits, pixel 1 has shift 2 and moves left by 4.
                             level <<= 8 - bitsPerPixel - shift;
