@@ -70,6 +70,10 @@ internal sealed class InlineImageOperator : ShortCheckBase
 				if (value == firstMarker) {
 					short nextValue = this.ByteStream.ReadInt16();
 					++readCount;
+					while (nextValue != secondMarker && nextValue == firstMarker) {
+						nextValue = this.ByteStream.ReadInt16();
+						++readCount;
+					}
 					if (nextValue == secondMarker) {
 						break;
 					}
@@ -79,7 +83,7 @@ internal sealed class InlineImageOperator : ShortCheckBase
 			// Subtracts the two marker reads. The stream then rewinds by every value consumed, so
 			// the data is read again from its start.
 			dataLength = readCount - 2;
-			this.ByteStream.Skip(-readCount);
+			this.ByteStream.Skip(-readCount * 2);
 		}
 
 		InlineImageWriter writer = new InlineImageWriter(this.FirstSeed, this.SecondSeed, this.PdfWriter, this.Owner, this.Options);
