@@ -33,7 +33,7 @@ internal sealed class IntPixelGrid : ContentNode
         // Copies row by row using the source's stride, so a strided source becomes a packed copy.
         for (int row = 0; row < bxqq; row++)
         {
-            Array.Copy(source.pixels, row * source.bxqs,
+            Array.Copy(source.pixels, source.bxqr + row * source.bxqs,
             pixels, row * bxqs, bxqp);
         }
     }
