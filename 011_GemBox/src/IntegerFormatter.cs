@@ -9,9 +9,9 @@ internal static class IntegerFormatter
 	/// </summary>
 	internal static string FormatInteger(int number, string format, string formatString)
 	{
-		if (format == "1")
+		if (format == "I")
 			return FormatRoman(number, false);
-		else if (format == "I")
+		else if (format == "i")
 			return FormatRoman(number, true);
 		else if (format == "A")
 			return FormatAlphabetic(number, false);
@@ -37,8 +37,8 @@ internal static class IntegerFormatter
 		number = Math.Abs(number);
 
 		var symbols = (lowercase) ?
-			new[] { "m", "pm", "c", "cd", "c", "xc", "l", "xl", "x", "ix", "v", "iv", "i" } :
-			new[] { "M", "PM", "C", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
+			new[] { "m", "cm", "d", "cd", "c", "xc", "l", "xl", "x", "ix", "v", "iv", "i" } :
+			new[] { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
 			
 		int[] values = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
 
