@@ -30,7 +30,7 @@ internal sealed partial class ItemHost : ToolContext, IEditable {
     /// </summary>
     public bool IsReady() {
         ActiveState state = (object)qnd()?.alah() as ActiveState;
-        return state != null && state.acap().kdt() && GetItems().Count == 1 && (object)GetItems().apcc is Placeholder;
+        return state != null && state.acap().kdt() && GetItems().Count == 1 && (object)GetItems()[0] is Placeholder;
     }
 
     public override HolderBase CreateState() {
