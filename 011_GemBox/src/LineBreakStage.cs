@@ -2431,9 +2431,9 @@ internal sealed partial class LineBreakStage : StageBase<adm, amk, LayoutState> 
     }
 
     private LayoutStatus LayoutLineBreak() {
-        // Outside the editor phase the line break is consumed here; the editor phase walks the
-        // stored line ranges instead.
-        if (hhs != LayoutPhase.Editor) {
+        // Outside the editor phase a line break that ends the line is consumed here; the editor
+        // phase walks the stored line ranges instead.
+        if (hhs != LayoutPhase.Editor && IsRightAligned()) {
             hij = hij.fyu();
         }
 
@@ -2466,7 +2466,7 @@ internal sealed partial class LineBreakStage : StageBase<adm, amk, LayoutState> 
         var prev = hij.fyv();
 
         // Breaking at a soft hyphen needs a word or a run on both sides of it.
-        if (!this.IsWordOrRun(prev.fyp()) || !this.IsWordOrRun(next.fyp())) {
+        if (next == null || !this.IsWordOrRun(prev.fyp()) || !this.IsWordOrRun(next.fyp())) {
             return LayoutStatus.Layouted;
         }
 
