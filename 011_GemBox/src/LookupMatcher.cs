@@ -145,10 +145,10 @@ internal static class LookupMatcher {
 		topBounds.SetTop(topBounds.Top() + value.GetYPlacement());
 	}
 	public static bool IsMarkGlyph(Element7 font, ushort glyphId, FrameState2 glyph) {
-		// When the font has no class for the glyph, its status must flag a mark; after that the
-		// result still requires the font class to be MarkGlyph.
-		if (!font.TryGetGlyphClass(glyphId, out GlyphClass? glyphClass) && !GlyphId.IsMark(glyph.GetStatus()))
-			return false;
+		// When the font has no class for the glyph, its status decides whether it is a mark;
+		// otherwise the font class must be MarkGlyph.
+		if (!font.TryGetGlyphClass(glyphId, out GlyphClass? glyphClass))
+			return GlyphId.IsMark(glyph.GetStatus());
 		if (glyphClass.GetValueOrDefault() != GlyphClass.MarkGlyph)
 			return false;
 		return true;
