@@ -128,7 +128,7 @@ internal sealed class LutBToATag : DataBase, IEquatable<LutBToATag>
             this.GetOutputChannelCount() == other.GetOutputChannelCount() &&
             this.GetMatrix().Equals(other.GetMatrix()) &&
             this.GetBias().Equals(other.GetBias()) &&
-            this.GetClut().Equals(other.GetClut()) &&
+            (this.GetClut() == null ? other.GetClut() == null : this.GetClut().Equals(other.GetClut())) &&
             this.CurvesEqual(this.GetBCurves(), other.GetBCurves()) &&
             this.CurvesEqual(this.GetMCurves(), other.GetMCurves()) &&
             this.CurvesEqual(this.GetACurves(), other.GetACurves());
