@@ -112,9 +112,8 @@ internal sealed class MemoryOwner<T> : BufferLease<T>, IPooledBytesOwner<T>, IDi
         {
             var newArray = this.pool.Rent(newSize);
 
-            // Buffer.BlockCopy works in bytes and accepts only arrays of primitive types, so the
-            // count equals elements only for one-byte T.
-            System.Buffer.BlockCopy(this.arraySegment.Array, this.arraySegment.Offset, newArray, 0, this.arraySegment.Count);
+            // Array.Copy works in elements, so the count is right for any T.
+            System.Array.Copy(this.arraySegment.Array, this.arraySegment.Offset, newArray, 0, this.arraySegment.Count);
 
             ReturnData();
 
@@ -136,7 +135,7 @@ internal sealed class MemoryOwner<T> : BufferLease<T>, IPooledBytesOwner<T>, IDi
         var newOwner = MemoryOwner<T>.Create(newSize ?? this.arraySegment.Count, this.pool, false);
 
         var copyCount = Math.Min(this.arraySegment.Count, newOwner.Data.Count);
-        Buffer.BlockCopy(this.arraySegment.Array, this.arraySegment.Offset, newOwner.Data.Array, 0, copyCount);
+        Array.Copy(this.arraySegment.Array, this.arraySegment.Offset, newOwner.Data.Array, 0, copyCount);
 
         // Pooled arrays can hold stale data, so any growth beyond the source length is zeroed.
         if (!(newSize > this.arraySegment.Count))
