@@ -60,8 +60,8 @@ internal sealed class MimeEntity : CloneableBase<MimeEntity>
     public override MimeEntity Clone()
     {
         MimeEntity mimeEntity = new MimeEntity();
-        // The clone gets a default revision from the original, not a copy of its value.
-        mimeEntity.SetRevision(GetRevision().CreateDefault());
+        // The clone gets a copy of the original's revision.
+        mimeEntity.SetRevision(GetRevision().Clone());
         mimeEntity.SetHeaders(GetHeaders().Clone());
         return mimeEntity;
     }
