@@ -79,7 +79,7 @@ internal sealed partial class NamedValueList : NamedCollectionBase<NamedValue> {
     }
 
     private protected override void SetItem(int index, NamedValue item) {
-        base.__neeac026248d2f0cba31870af(index, item);
+        base.SetItem(index, item);
         GetOwner().aotq(index);
     }
 
