@@ -26,6 +26,8 @@ internal sealed class OleObjectData : IPendingOperation
 
 	private byte[] presentationData;
 
+	private string nestedFileName;
+
 	public uint GetFlags()
 	{
 		return flags;
@@ -163,6 +165,7 @@ internal sealed class OleObjectData : IPendingOperation
 	{
 		SetExtentX(reader.ReadUInt32());
 		SetExtentY(reader.ReadUInt32());
+		SetNativeData(new byte[0]);
 		string name = GetFileName();
 		if (name == StringTable.GetString(-1060949718))
 		{
@@ -216,8 +219,8 @@ internal sealed class OleObjectData : IPendingOperation
 
 	private void WriteNativeData(RecordWriter writer)
 	{
-		writer.Write(GetExtentX());
-		writer.Write(GetExtentY());
+		writer.Write((uint)GetExtentX());
+		writer.Write((uint)GetExtentY());
 		string name = GetFileName();
 		if (name == StringTable.GetString(-1060949718))
 		{
@@ -317,8 +320,8 @@ internal sealed class OleObjectData : IPendingOperation
 	}
 
 	/// <summary>
-	/// A full nested item is parsed, but only extents, format and native data are copied back. Its
-	/// other fields are dropped.
+	/// A full nested item is parsed, but only extents, format, file name and native data are copied
+	/// back. Its other fields are dropped.
 	/// </summary>
 	public void ReadNativeStream(ExtendedBinaryReader reader)
 	{
@@ -329,6 +332,7 @@ internal sealed class OleObjectData : IPendingOperation
 		SetFormatName(nested.GetFormatName());
 		SetFormat(nested.GetFormat());
 		SetNativeData(nested.GetNativeData());
+		nestedFileName = nested.GetFileName();
 	}
 
 	/// <summary>
@@ -343,6 +347,7 @@ internal sealed class OleObjectData : IPendingOperation
 		nested.SetFormatName(GetFormatName());
 		nested.SetFormat(GetFormat());
 		nested.SetNativeData(GetNativeData());
+		nested.SetFileName(nestedFileName);
 		nested.SetLinkType(EntryKind2.Presentation);
 		nested.ProcessGroup(writer);
 	}
