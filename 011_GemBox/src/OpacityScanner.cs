@@ -34,11 +34,12 @@ internal static class OpacityScanner
                     System.Runtime.Intrinsics.Vector256<int> maskedSecond = System.Runtime.Intrinsics.Vector256.AsInt32<byte>(System.Runtime.Intrinsics.X86.Avx2.And(second, AlphaMask256));
                     System.Runtime.Intrinsics.Vector256<int> maskedThird = System.Runtime.Intrinsics.Vector256.AsInt32<byte>(System.Runtime.Intrinsics.X86.Avx2.And(third, AlphaMask256));
                     System.Runtime.Intrinsics.Vector256<int> maskedFourth = System.Runtime.Intrinsics.Vector256.AsInt32<byte>(System.Runtime.Intrinsics.X86.Avx2.And(fourth, AlphaMask256));
-                    // Signed saturating packs narrow each 32-bit lane down to one byte. A fully
-                    // opaque pixel ends up as 128 (-128 signed), which is what the marker compares
+                    // An arithmetic shift by 24 leaves the sign-extended alpha in each lane, so the
+                    // signed saturating packs narrow each 32-bit lane to exactly that byte. A fully
+                    // opaque pixel ends up as 255 (-1 signed), which is what the marker compares
                     // against.
-                    System.Runtime.Intrinsics.Vector256<short> packedLow = System.Runtime.Intrinsics.Vector256.AsInt16<short>(System.Runtime.Intrinsics.X86.Avx2.PackSignedSaturate(maskedFirst, maskedSecond));
-                    System.Runtime.Intrinsics.Vector256<short> packedHigh = System.Runtime.Intrinsics.Vector256.AsInt16<short>(System.Runtime.Intrinsics.X86.Avx2.PackSignedSaturate(maskedThird, maskedFourth));
+                    System.Runtime.Intrinsics.Vector256<short> packedLow = System.Runtime.Intrinsics.Vector256.AsInt16<short>(System.Runtime.Intrinsics.X86.Avx2.PackSignedSaturate(System.Runtime.Intrinsics.X86.Avx2.ShiftRightArithmetic(maskedFirst, 24), System.Runtime.Intrinsics.X86.Avx2.ShiftRightArithmetic(maskedSecond, 24)));
+                    System.Runtime.Intrinsics.Vector256<short> packedHigh = System.Runtime.Intrinsics.Vector256.AsInt16<short>(System.Runtime.Intrinsics.X86.Avx2.PackSignedSaturate(System.Runtime.Intrinsics.X86.Avx2.ShiftRightArithmetic(maskedThird, 24), System.Runtime.Intrinsics.X86.Avx2.ShiftRightArithmetic(maskedFourth, 24)));
 
                     // MoveMask gives one bit per byte, 32 bits in all. The result is -1 only if
                     // every lane matched the marker; AVX2 packing reorders lanes across the
@@ -124,8 +125,8 @@ internal static class OpacityScanner
         System.Runtime.Intrinsics.Vector128<int> maskedSecond = System.Runtime.Intrinsics.Vector128.AsInt32<byte>(System.Runtime.Intrinsics.X86.Sse2.And(second, AlphaMask128));
         System.Runtime.Intrinsics.Vector128<int> maskedThird = System.Runtime.Intrinsics.Vector128.AsInt32<byte>(System.Runtime.Intrinsics.X86.Sse2.And(third, AlphaMask128));
         System.Runtime.Intrinsics.Vector128<int> maskedFourth = System.Runtime.Intrinsics.Vector128.AsInt32<byte>(System.Runtime.Intrinsics.X86.Sse2.And(fourth, AlphaMask128));
-        System.Runtime.Intrinsics.Vector128<short> packedLow = System.Runtime.Intrinsics.Vector128.AsInt16<short>(System.Runtime.Intrinsics.X86.Sse2.PackSignedSaturate(maskedFirst, maskedSecond));
-        System.Runtime.Intrinsics.Vector128<short> packedHigh = System.Runtime.Intrinsics.Vector128.AsInt16<short>(System.Runtime.Intrinsics.X86.Sse2.PackSignedSaturate(maskedThird, maskedFourth));
+        System.Runtime.Intrinsics.Vector128<short> packedLow = System.Runtime.Intrinsics.Vector128.AsInt16<short>(System.Runtime.Intrinsics.X86.Sse2.PackSignedSaturate(System.Runtime.Intrinsics.X86.Sse2.ShiftRightArithmetic(maskedFirst, 24), System.Runtime.Intrinsics.X86.Sse2.ShiftRightArithmetic(maskedSecond, 24)));
+        System.Runtime.Intrinsics.Vector128<short> packedHigh = System.Runtime.Intrinsics.Vector128.AsInt16<short>(System.Runtime.Intrinsics.X86.Sse2.PackSignedSaturate(System.Runtime.Intrinsics.X86.Sse2.ShiftRightArithmetic(maskedThird, 24), System.Runtime.Intrinsics.X86.Sse2.ShiftRightArithmetic(maskedFourth, 24)));
 
         // With 16 byte lanes, MoveMask sets at most 16 bits, so an all-opaque block gives
         // ushort.MaxValue.
@@ -145,7 +146,7 @@ internal static class OpacityScanner
         System.Runtime.Intrinsics.Vector128<byte> second = System.Runtime.Intrinsics.Vector128.AsByte<byte>(System.Runtime.Intrinsics.X86.Sse2.LoadVector128((data + offset + 16)));
         System.Runtime.Intrinsics.Vector128<int> maskedFirst = System.Runtime.Intrinsics.Vector128.AsInt32<byte>(System.Runtime.Intrinsics.X86.Sse2.And(first, AlphaMask128));
         System.Runtime.Intrinsics.Vector128<int> maskedSecond = System.Runtime.Intrinsics.Vector128.AsInt32<byte>(System.Runtime.Intrinsics.X86.Sse2.And(second, AlphaMask128));
-        System.Runtime.Intrinsics.Vector128<short> packed = System.Runtime.Intrinsics.Vector128.AsInt16<short>(System.Runtime.Intrinsics.X86.Sse2.PackSignedSaturate(maskedFirst, maskedSecond));
+        System.Runtime.Intrinsics.Vector128<short> packed = System.Runtime.Intrinsics.Vector128.AsInt16<short>(System.Runtime.Intrinsics.X86.Sse2.PackSignedSaturate(System.Runtime.Intrinsics.X86.Sse2.ShiftRightArithmetic(maskedFirst, 24), System.Runtime.Intrinsics.X86.Sse2.ShiftRightArithmetic(maskedSecond, 24)));
 
         if (System.Runtime.Intrinsics.X86.Sse2.MoveMask(System.Runtime.Intrinsics.X86.Sse2.CompareEqual(System.Runtime.Intrinsics.Vector128.AsByte<sbyte>(System.Runtime.Intrinsics.X86.Sse2.PackSignedSaturate(packed, packed)), OpaqueMarker128)) != ushort.MaxValue)
             return true;
@@ -157,7 +158,7 @@ internal static class OpacityScanner
     /// Only byte 3 of each 4-byte pixel survives the AND with this mask.
     /// </summary>
     private static readonly System.Runtime.Intrinsics.Vector256<byte> AlphaMask256 = System.Runtime.Intrinsics.Vector256.Create((byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue);
-    private static readonly System.Runtime.Intrinsics.Vector256<byte> OpaqueMarker256 = System.Runtime.Intrinsics.Vector256.AsByte<byte>(System.Runtime.Intrinsics.Vector256.Create((byte)128));
+    private static readonly System.Runtime.Intrinsics.Vector256<byte> OpaqueMarker256 = System.Runtime.Intrinsics.Vector256.AsByte<byte>(System.Runtime.Intrinsics.Vector256.Create(byte.MaxValue));
     private static readonly System.Runtime.Intrinsics.Vector128<byte> AlphaMask128 = System.Runtime.Intrinsics.Vector128.Create((byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue, (byte)0, (byte)0, (byte)0, byte.MaxValue);
-    private static readonly System.Runtime.Intrinsics.Vector128<byte> OpaqueMarker128 = System.Runtime.Intrinsics.Vector128.AsByte<byte>(System.Runtime.Intrinsics.Vector128.Create((byte)128));
+    private static readonly System.Runtime.Intrinsics.Vector128<byte> OpaqueMarker128 = System.Runtime.Intrinsics.Vector128.AsByte<byte>(System.Runtime.Intrinsics.Vector128.Create(byte.MaxValue));
 }
