@@ -26,9 +26,10 @@ internal sealed class NodeRange : Element8
 
 	private IEnumerable<CloneResult> EnumerateNodes()
 	{
-		// When start and end are the same node it is yielded twice; bounds combining is
-		// unaffected.
+		// When start and end are the same node it is yielded once.
 		yield return this.GetStartNode();
+		if (this.GetStartNode() == this.GetEndNode())
+			yield break;
 
 		// If the end is never reached among the siblings the walk stops at the last sibling, yet
 		// the end node is still yielded.
