@@ -6,7 +6,7 @@ internal sealed class OwnedItemCollection : System.Collections.ObjectModel.Colle
 		this.owner = owner;
 	}
 
-	internal OwnedItemCollection(INode2 owner, params INode2[] items) : this(owner, (System.Collections.Generic.IList<INode2>)items) {
+	internal OwnedItemCollection(INode2 owner, params INode2[] items) : this(owner, (System.Collections.Generic.IList<INode2>)new System.Collections.Generic.List<INode2>(items)) {
 	}
 
 	internal OwnedItemCollection(INode2 owner, System.Collections.Generic.IList<INode2> items) : base(items) {
