@@ -885,7 +885,7 @@ internal sealed partial class ParagraphLayout : wr<afk, brh, bgc>
 				{
 					currentGroup.rnr(tabInLine);
 				}
-				else if (tabValue == bol.obdkne && (i > 0 && candidates[i - 1].rnl() == bol.obdknd || i + 1 < candidates.Count && candidates[i + 1].rnl() == bol.obdknd) && (this.FindDirection(candidates, 1, false, bol.obdknb, bol.obdknc) == bol.obdknb || this.FindDirection(candidates, 1, true, bol.obdknb, bol.obdknc) == bol.obdknb))
+				else if (tabValue == bol.obdkne && (i > 0 && candidates[i - 1].rnl() == bol.obdknd || i + 1 < candidates.Count && candidates[i + 1].rnl() == bol.obdknd) && (this.FindDirection(candidates, i, false, bol.obdknb, bol.obdknc) == bol.obdknb || this.FindDirection(candidates, i, true, bol.obdknb, bol.obdknc) == bol.obdknb))
 				{
 					if (currentGroup.rnt())
 					{
@@ -1513,7 +1513,18 @@ internal sealed partial class ParagraphLayout : wr<afk, brh, bgc>
 		if (this.rkk)
 		{
 			currCharPosX += fontInfo.jlb();
-			text = new string(text.Reverse().ToArray());
+			char[] reversedChars = text.Reverse().ToArray();
+			for (int k = 0; k + 1 < reversedChars.Length; k++)
+			{
+				if (char.IsLowSurrogate(reversedChars[k]) && char.IsHighSurrogate(reversedChars[k + 1]))
+				{
+					char low = reversedChars[k];
+					reversedChars[k] = reversedChars[k + 1];
+					reversedChars[k + 1] = low;
+					k++;
+				}
+			}
+			text = new string(reversedChars);
 		}
 
 		int i = 0;
