@@ -358,7 +358,7 @@ internal static class ParagraphStyleLoader
     /// </summary>
     private static double GetRootPointValue(PropertySet2 element, string name)
     {
-        MarkupNode node = element.GetProvider();
+        MarkupNode node = element?.GetProvider();
 
         while (node is not null && node.GetName() != StringTable.GetString(-1060905008))
         {
