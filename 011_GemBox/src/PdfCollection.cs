@@ -124,7 +124,7 @@ internal abstract class PdfCollection<T0> : PdfCollectionBase, IList<T0>, IReadO
 
     private protected sealed override int AddObject(object item) {
         this.AppendItem((T0)item);
-        return GetItemCount();
+        return GetItemCount() - 1;
     }
 
     private protected sealed override void InsertObject(int index, object value) => this.InsertItemAt(index, (T0)value);
