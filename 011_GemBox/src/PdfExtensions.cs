@@ -62,7 +62,7 @@ internal static class PdfExtensions
         // K specifier reads.
         dateTimeString = dateTimeString.Substring(2).TrimEnd(apostropheSymbol).Replace('\'', ':');
 
-        if (dateTimeString.EndsWith("+05:30", StringComparison.Ordinal))
+        if (dateTimeString.EndsWith("Z00:00", StringComparison.Ordinal))
             dateTimeString = dateTimeString.Substring(0, dateTimeString.Length - 5);
 
         // AssumeUniversal treats a date without an offset as UTC rather than local time.
