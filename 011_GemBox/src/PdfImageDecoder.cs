@@ -67,7 +67,7 @@ sealed partial class PdfImageDecoder : BitmapInfo, IDisposable
 			int maxWidth = Math.Max(this.width, maskImage?.mif() ?? 0);
 			int maxHeight = Math.Max(this.height, maskImage?.mih() ?? 0);
 			int pixelCount = checked(maxWidth * maxHeight);
-			int maskBits = softMask != null ? (softMask.mil() ?? throw new InvalidOperationException()) : (mask != null || keyRanges != null ? 8 : 0);
+			int maskBits = softMask != null ? (softMask.mil() ?? 8) : (mask != null || keyRanges != null ? 8 : 0);
 			int numberOfComponents = (this.colorSpace?.GetSampleCount() ?? 4) + (maskBits > 0 ? 1 : 0);
 			int segmentBytesPerPixel = (Math.Max(this.bitsPerComponent, maskBits) + 7) / 8;
 			this.maskOffset = checked(numberOfComponents * segmentBytesPerPixel * pixelCount);
@@ -1567,6 +1567,13 @@ sealed partial class PdfImageDecoder : BitmapInfo, IDisposable
 				for (i = 0; i < channelsWidth; i++)
 				{
 					reader.SetCurrent(channels[i].RemapValue(reader.__n46aded4335e0f7c2dc2e5360(), maskValue));
+					reader.Advance();
+				}
+			}
+			else
+			{
+				for (i = 0; i < channelsWidth; i++)
+				{
 					reader.Advance();
 				}
 			}
