@@ -519,6 +519,7 @@ internal sealed partial class PdfStream : DataNode2
 		protected StreamWrapperBase(PdfStream owner, Stream inner) : base(inner, false)
 		{
 			this.owner = owner;
+			owner.isStreamOpen = true;
 		}
 
 		protected override void Dispose(bool disposing)
