@@ -141,6 +141,7 @@ internal sealed partial class PdfStreamObject : PendingOperation2
                     references.Add(obj.Document.CreateReference(obj, size, i));
             }
 
+            writer.Flush();
             var pdfStream = this.stream.GetStream();
             // The filter is set before the decoded data is written, so the data is encoded with
             // Flate.
