@@ -66,7 +66,7 @@ internal sealed class PdfWidgetArray : EnumerableView<gga>
     private protected override gga GetItemCore(int index)
     {
         // An index past the end of the flag array reads as true; see GetFlag.
-        return new gga((BinarySequence)items[index], GetFlag(index));
+        return new gga((BinarySequence)items[index].atsj(), GetFlag(index));
     }
 
     private protected override void SetItemCore(int index, gga item)
