@@ -25,8 +25,8 @@ internal sealed class PluginSourceProvider : FallbackFontTable
 		// dictionary keys ignore case.
 		AddAssemblies(GetFiles(httpAddressBase, "*.dll"), assemblyDictionary);
 
-		AddAssemblies(GetRegistryFilePaths(@"SOFTWARE\GemBox\Presentation", httpAddressBase), assemblyDictionary);
-		AddAssemblies(GetRegistryFilePaths(@"SOFTWARE\WOW6432Node\GemBox\Presentation", httpAddressBase), assemblyDictionary);
+		AddAssemblies(GetRegistryFilePaths(@"HKEY_LOCAL_MACHINE\SOFTWARE\GemBox\Presentation", httpAddressBase), assemblyDictionary);
+		AddAssemblies(GetRegistryFilePaths(@"HKEY_LOCAL_MACHINE\SOFTWARE\WOW6432Node\GemBox\Presentation", httpAddressBase), assemblyDictionary);
 
 		if (WpfSupport.IsWpfLoaded && WpfSupport.TryGetAssembly(out Assembly assemblyApp))
 			AddAssemblies(AssemblyResourceReader.GetSource(assemblyApp, StringTable.GetString(-1061014099)), assemblyDictionary, httpAddressBase);
