@@ -41,7 +41,7 @@ internal sealed class PngFilterStream : RowBufferStream
     /// </summary>
     public static void EncodeRows(byte[] data, int offset, int width, int height, int channels, int bitsPerChannel)
     {
-        int rowLength = channels * (bitsPerChannel / 8) * width;
+        int rowLength = (channels * bitsPerChannel * width + 7) / 8;
         int stride = 1 + rowLength;
         PngFilterStream filter = new PngFilterStream(PngFilterType.Adaptive, channels, bitsPerChannel, width, new MemoryStream(data, offset, stride * height));
         try
@@ -62,7 +62,7 @@ internal sealed class PngFilterStream : RowBufferStream
 
     public static void EncodeRowsDuplicate(byte[] data, int offset, int width, int height, int channels, int bitsPerChannel)
     {
-        int rowLength = channels * (bitsPerChannel / 8) * width;
+        int rowLength = (channels * bitsPerChannel * width + 7) / 8;
         int stride = 1 + rowLength;
         PngFilterStream filter = new PngFilterStream(PngFilterType.Adaptive, channels, bitsPerChannel, width, new MemoryStream(data, offset, stride * height));
         try
