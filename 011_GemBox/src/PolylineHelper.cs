@@ -39,7 +39,8 @@ internal static class PolylineHelper
                     // earlier segments. For example, an interval of 5 with 3 left over places a
                     // point 2 units into the segment.
                     var segDist = intervalDistance - leftDist;
-                    results.Add(Vector2Helpers.Interpolate(prevPoint, currPoint, segDist / dist));
+                    lastDestPoint = Vector2Helpers.Interpolate(prevPoint, currPoint, segDist / dist);
+                    results.Add(lastDestPoint);
 
                     var currDist = dist - segDist;
                     while (currDist > intervalDistance) {
@@ -153,7 +154,9 @@ internal static class PolylineHelper
         var maxDistIndex = 0;
 
         for (var index = startIndex + 1; index < endIndex; ++index) {
-            var distSquared = GetDistanceToLine(startPoint, endPoint, lineLength, aXY, points[index]);
+            var distSquared = lineLength > 0f
+                ? GetDistanceToLine(startPoint, endPoint, lineLength, aXY, points[index])
+                : Vector2Helpers.Distance(startPoint, points[index]);
             if (distSquared > maxDistSquared) {
                 maxDistSquared = distSquared;
                 maxDistIndex = index;
