@@ -74,7 +74,7 @@ internal sealed class ChainedContextSubstitution : EffectBase
 
 		for (int num5 = 0; num5 < lookaheadCoverages.Length; num5++)
 		{
-			ushort num3 = glyphs[targetIndex + num5].GetGlyphId();
+			ushort num3 = glyphs[targetIndex + 1 + num5].GetGlyphId();
 			if (num3 == 0 || lookaheadCoverages[num5].GetCoverageIndex(num3) < 0)
 			{
 				return false;
