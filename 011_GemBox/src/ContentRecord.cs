@@ -167,9 +167,7 @@ internal sealed class ContentRecord : IPendingOperation
 		writer.cakg(GetOwner() ?? string.Empty, Encoding.UTF8, true, true, 1);
 		// Always written, so the saved data always carries category, comment and tag.
 		writer.Write(1907505652);
-		// Category is written as UTF-8 with a 1-byte unit but read back as Unicode with a 2-byte
-		// unit.
-		writer.cakg(GetCategory() ?? string.Empty, Encoding.UTF8, true, true, 1);
+		writer.cakg(GetCategory() ?? string.Empty, Encoding.Unicode, true, true, 2);
 		WriteComment(writer);
 		writer.cakg(GetTag() ?? string.Empty, Encoding.Unicode, true, true, 2);
 	}
