@@ -225,9 +225,9 @@ internal sealed class ExtTextOutRecord : WmfRecordBase
 		}
 		if (Spacing != null)
 		{
-			// Each spacing byte replaces the scaled advance of its glyph. This assumes there are
-			// at least as many glyphs as spacing bytes.
-			for (int i = 0; i < Spacing.Length; i++)
+			// Each spacing byte replaces the scaled advance of its glyph. Spacing bytes beyond the
+			// glyph count are ignored.
+			for (int i = 0; i < Math.Min(Spacing.Length, glyphs.GetAdvances().Count); i++)
 			{
 				double num4 = glyphs.GetAdvances()[i] * num;
 				byte b = Spacing[i];
