@@ -227,7 +227,7 @@ namespace External.Svg
 						break;
 				}
 				// Slices are drawn independently, so the origin advances by each slice's width.
-				origin.X += (float)drawing.GlyphRun.GetAdvanceWidth();
+				origin.X += (flowDirection == TextDirection3.LeftToRight ? 1 : -1) * (float)drawing.GlyphRun.GetAdvanceWidth();
 			}
 		}
 
