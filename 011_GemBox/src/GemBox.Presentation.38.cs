@@ -739,7 +739,7 @@ internal abstract partial class CircularList<T0> : hsa<T0>, gdh where T0 : jdg<T
     [SpecialName]
     public object GetFirstItemAsObject()
     {
-        return GetFirstLink().GetFirstItemAsObject();
+        return GetFirstLink()?.GetFirstItemAsObject();
     }
 
     public object GetItemAsObject(bool last)
