@@ -206,12 +206,12 @@ internal static class PageExtensions {
         var i = 0;
         var n = pdr.GetVersion();
         var pageCount = pdr.PageCount;
-        var pageNumber = new string('0', (n + pageCount).ToString().Length) + "0" + Path.GetExtension(filePath) + "0";
+        var pageNumber = new string('0', (n + pageCount).ToString().Length) + "0";
 
         ++n;
 
         for (; i < pageCount; i++) {
-            writer.Save(pdr.GetPages(i, 1), Path.Combine(filePath, (n + i).ToString(pageNumber)));
+            writer.Save(pdr.GetPages(i, 1), Path.Combine(filePath, (n + i).ToString(pageNumber) + Path.GetExtension(filePath)));
         }
     }
 
