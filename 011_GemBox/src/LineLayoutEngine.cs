@@ -1308,7 +1308,12 @@ internal sealed class LineLayoutEngine : ban<aok, atx, aln>
 		if (this.mode == LayoutMode.Render && lxw().jgn().cuw() == agt.Justify && this.pastLastTab && !this.isMeasuringNumbering && this.spaceCount >= 1 && this.CanJustifyLine())
 		{
 			ajb frame = lxy().fhu().hdg();
-			frame.__nf561180484649f6ec1a3fabb(this.lineTop, (po)this.lineMetrics.erw());
+			mg lineArea = frame.__nf561180484649f6ec1a3fabb(this.lineTop, (po)this.lineMetrics.erw());
+			if (lineArea != null)
+			{
+				frame = lineArea;
+			}
+
 			double available = this.GetAvailableRect(frame, (double)frame.__n17a7aae4a8410de661772f2f()).Width;
 			available -= (double)this.lastTabEnd > 0d ? this.lastTabEnd.eoj() - frame.__nf561180484649f6ec1a3fabb().eoj() : this.GetStartIndent().eoj();
 			available -= (double)this.GetEndIndent();
