@@ -247,11 +247,11 @@ internal static class GlyphHelpers
 
     public static bool IsMarkGlyph(ShapingContext a, ushort b, GlyphInfo2 c)
     {
-        // With no class defined and a non-mark code point, the result is false; otherwise only the
-        // mark class returns true.
-        if (!a.__nc5d900cae67b36085d80da3e(b, out GlyphClass? glyphClass) && !CodePoint.agkt(c.acyi()))
+        // With no class defined, the code point decides; otherwise only the mark class returns
+        // true.
+        if (!a.__nc5d900cae67b36085d80da3e(b, out GlyphClass? glyphClass))
         {
-            return false;
+            return CodePoint.agkt(c.acyi());
         }
 
         return glyphClass == GlyphClass.MarkGlyph;

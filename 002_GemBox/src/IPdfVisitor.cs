@@ -1617,8 +1617,8 @@ internal sealed partial class IPdfVisitor : ResourceHolder<LayoutItem, ItemWrapp
                     if (direction == FontHandle2.EuropeanTerminator &&
                         (index > 0 && items[index - 1].getDirection() == FontHandle2.EuropeanNumber ||
                          index + 1 < items.Count && items[index + 1].getDirection() == FontHandle2.EuropeanNumber) &&
-                        (findDirection(items, 1, false, new[] { FontHandle2.RightToLeft, FontHandle2.ArabicLetter }) == FontHandle2.RightToLeft ||
-                         findDirection(items, 1, true, new[] { FontHandle2.RightToLeft, FontHandle2.ArabicLetter }) == FontHandle2.RightToLeft))
+                        (findDirection(items, index, false, new[] { FontHandle2.RightToLeft, FontHandle2.ArabicLetter }) == FontHandle2.RightToLeft ||
+                         findDirection(items, index, true, new[] { FontHandle2.RightToLeft, FontHandle2.ArabicLetter }) == FontHandle2.RightToLeft))
                     {
                         if (run.isRtlRun())
                         {

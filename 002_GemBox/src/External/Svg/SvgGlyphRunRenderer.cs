@@ -245,7 +245,7 @@ internal sealed class SvgGlyphRunRenderer
             }
 
             // Sub-runs sit side by side, so the next one starts where this one's width ends.
-            origin.X += (float)glyphRun.GetWidth();
+            origin.X += (flowDirection is BidiDirection.LeftToRight ? 1 : -1) * (float)glyphRun.GetWidth();
         }
     }
 

@@ -411,8 +411,8 @@ public sealed class PdfPortfolioFolderCollection : PdfCollection<PdfPortfolioFol
 		previous.ParentReference = null;
 
 		// Enumeration and original item order is now invalid.
-		var count = Count - 1;
-		SetCachedCount(count);
+		if (cachedCount != -1)
+			SetCachedCount(cachedCount - 1);
 		version++;
 	}
 
@@ -431,8 +431,8 @@ public sealed class PdfPortfolioFolderCollection : PdfCollection<PdfPortfolioFol
 		item.ParentReference = null;
 
 		// Enumeration and original item order is now invalid.
-		var count = Count - 1;
-		SetCachedCount(count);
+		if (cachedCount != -1)
+			SetCachedCount(cachedCount - 1);
 		version++;
 	}
 

@@ -978,8 +978,9 @@ public abstract class PdfMeshShading : PdfShading, IEnumerable
 
 		public override void FlushBuffer(Stream stream, int byteCount)
 		{
-			// Bits still pending here are discarded, so callers must pass byte counts that end on
-			// a whole byte of written data.
+			// Bits still pending here are padded with zeros to a whole byte and written.
+			if (bitIndex >= 0)
+				base.WriteBits((bitBuffer << (7 - bitIndex)) & 0xFF, 8);
 			bitIndex = -1;
 			base.FlushBuffer(stream, byteCount);
 		}
