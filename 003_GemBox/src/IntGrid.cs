@@ -34,7 +34,7 @@ internal sealed class IntGrid : LayoutResult
 		// tight buffer with a zero start offset.
 		for (int i = 0; i < ahfc; i++)
 		{
-			global::System.Array.Copy(source.Values, i * source.ahfe, Values, i * ahfe, ahfb);
+			global::System.Array.Copy(source.Values, source.ahfd + i * source.ahfe, Values, i * ahfe, ahfb);
 		}
 	}
 

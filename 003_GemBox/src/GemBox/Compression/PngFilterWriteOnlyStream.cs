@@ -19,7 +19,7 @@ internal sealed class PngFilterWriteOnlyStream : BufferedWriteOnlyStream {
 	/// read.
 	/// </summary>
 	public static void Write(byte[] p, int offset, int width, int height, int colors, int bitsPerComponent) {
-		int bytesPerLine = colors * (bitsPerComponent / 8) * width;
+		int bytesPerLine = (colors * bitsPerComponent * width + 7) / 8;
 		int lineLength = sizeof(byte) + bytesPerLine;
 
 		using PngFilterWriteOnlyStream stream = new PngFilterWriteOnlyStream((PngFilterType)15, colors, bitsPerComponent,
@@ -33,7 +33,7 @@ internal sealed class PngFilterWriteOnlyStream : BufferedWriteOnlyStream {
 	}
 
 	public static void WriteWithFilterType(byte[] p, int offset, int width, int height, int colors, int bitsPerComponent) {
-		int bytesPerLine = colors * (bitsPerComponent / 8) * width;
+		int bytesPerLine = (colors * bitsPerComponent * width + 7) / 8;
 		int lineLength = sizeof(byte) + bytesPerLine;
 
 		using PngFilterWriteOnlyStream stream = new PngFilterWriteOnlyStream((PngFilterType)15, colors, bitsPerComponent,

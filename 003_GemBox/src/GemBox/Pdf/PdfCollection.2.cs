@@ -259,14 +259,10 @@ namespace GemBox.Pdf
 			this.SetItem(index, (T)value);
 		}
 
-		/// <summary>
-		/// Returns the count after adding, which is the new item's index plus one, not the index
-		/// itself.
-		/// </summary>
 		private protected sealed override int AddObject(object value)
 		{
 			this.AddItem((T)value);
-			return this.ItemCount;
+			return this.ItemCount - 1;
 		}
 
 		private protected sealed override void InsertObject(int index, object value)
