@@ -259,8 +259,7 @@ internal sealed class ElementCollection2 : IList<DocumentElement>, IList
 	int IList.Add(object? value)
 	{
 		Add((DocumentElement)value!);
-		// Returns Count after the append, one past the index where the element landed.
-		return Count;
+		return Count - 1;
 	}
 
 	void IList.Remove(object? value) => Remove((DocumentElement)value!);

@@ -207,9 +207,9 @@ internal sealed class ExtTextOutRecord : WmfRecord2
 
 		if (CharSpacing != null)
 		{
-			// Each spacing byte adjusts the advance at the same index, so the run needs at least
-			// as many advances as there are spacing bytes.
-			for (int i = 0; i < CharSpacing.Length; ++i)
+			// Each spacing byte adjusts the advance at the same index; spacing bytes beyond the
+			// advance count are ignored.
+			for (int i = 0; i < Math.Min(CharSpacing.Length, runs.GetAdvances().Count); ++i)
 			{
 				double cArvanceX = runs.GetAdvances()[i] * scale;
 				byte val = CharSpacing[i];

@@ -36,7 +36,7 @@ internal sealed class IntegerMatrix : ImageHeaderBase
 		// layout.
 		for (int i = 0; i < Stride; i++)
 		{
-			System.Array.Copy(source.Values, i * source.Padding, Values, i * Padding, Height);
+			System.Array.Copy(source.Values, source.Offset + i * source.Padding, Values, i * Padding, Height);
 		}
 	}
 

@@ -66,9 +66,19 @@ internal static class StreamExtensions4
         }
 
         var c = new byte[b];
+        int d = 0;
 
-        // A short read leaves the tail of the array as zeros.
-        a.Read(c, 0, c.Length);
+        while (d < c.Length)
+        {
+            int e = a.Read(c, d, c.Length - d);
+
+            if (e <= 0)
+            {
+                throw new System.IO.EndOfStreamException();
+            }
+
+            d += e;
+        }
 
         return c;
     }
