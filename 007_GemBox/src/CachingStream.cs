@@ -67,6 +67,7 @@ internal sealed class CachingStream : ExceptionHelper
                 long position = this.cache.Position;
                 this.cache.Position = this.cache.Length;
                 this.isFullyCached = StreamExtensions2.CopyBytesTo(this.GetBaseStream(), this.cache, missing);
+                this.flushedLength = this.cache.Length;
                 this.cache.Position = position;
             }
         }

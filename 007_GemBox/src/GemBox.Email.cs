@@ -548,8 +548,11 @@ internal sealed class CompoundFile : IDisposable {
 		}
 		finally {
 			if(preserveController) {
-				if(this.reader is { } value) {
+				if(this.reader is { } value && value.SourceStream == stream) {
 					value.IsModified = true;
+				}
+				else {
+					stream.Close();
 				}
 			}
 			else {
