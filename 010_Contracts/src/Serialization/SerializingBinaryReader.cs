@@ -352,29 +352,35 @@ namespace Contracts.Serialization
                     {
                         AttributeValue av = new AttributeValue();
                         av.value_id = id;
-                        av.Value = ReadDouble();
+                        if (has_value)
+                            av.Value = ReadDouble();
                         return av;
                     }
                 case AttributeType.Enum:
                     {
                         AttributeValue av = new AttributeValue();
                         av.value_id = id;
-                        av.enum_id = ReadEntityID();
-                        av.Value = ReadString();
+                        if (has_value)
+                        {
+                            av.enum_id = ReadEntityID();
+                            av.Value = ReadString();
+                        }
                         return av;
                     }
                 case AttributeType.YesNo:
                     {
                         AttributeYesNoValue av = new AttributeYesNoValue();
                         av.value_id = id;
-                        av.YesNo = (AttributeYesNo) ReadInt16();
+                        if (has_value)
+                            av.YesNo = (AttributeYesNo) ReadInt16();
                         return av;
                     }
                 case AttributeType.Integer:
                     {
                         AttributeValue av = new AttributeValue();
                         av.value_id = id;
-                        av.Value = ReadInt32();
+                        if (has_value)
+                            av.Value = ReadInt32();
                         return av;
                     }
                 case AttributeType.String:
