@@ -34,7 +34,7 @@ internal sealed class FloatMatrix : ContentNode
         cells = new float[bxqp * bxqq];
         for (int row = 0; row < bxqq; row++)
         {
-            Array.Copy(source.cells, row * source.bxqs, cells, row * bxqs, bxqp);
+            Array.Copy(source.cells, source.bxqr + row * source.bxqs, cells, row * bxqs, bxqp);
         }
     }
 

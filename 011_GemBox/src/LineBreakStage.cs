@@ -781,8 +781,8 @@ internal sealed partial class LineBreakStage : StageBase<adm, amk, LayoutState> 
                 currentLineSegment.hmc(item);
             } else if (itemType == bbq.EuropeanTerminator && (i > 0 && lineSegmentsRtlInfo[i - 1].hlw() == bbq.EuropeanNumber
                         || i + 1 < lineSegmentsRtlInfo.Count && lineSegmentsRtlInfo[i + 1].hlw() == bbq.EuropeanNumber)
-                        && (FindClass(lineSegmentsRtlInfo, 1, false, bbq.RightToLeft, bbq.ArabicLetter) == bbq.RightToLeft
-                        || FindClass(lineSegmentsRtlInfo, 1, true, bbq.RightToLeft, bbq.ArabicLetter) == bbq.RightToLeft)) {
+                        && (FindClass(lineSegmentsRtlInfo, i, false, bbq.RightToLeft, bbq.ArabicLetter) == bbq.RightToLeft
+                        || FindClass(lineSegmentsRtlInfo, i, true, bbq.RightToLeft, bbq.ArabicLetter) == bbq.RightToLeft)) {
                 if (currentLineSegment.hme()) {
                     currentLineSegment = new LineGroup(false);
                     currentLineSegment.hmc(item);

@@ -1091,8 +1091,8 @@ internal sealed class LineLayoutEngine : ban<aok, atx, aln>
 				if (direction == bdc.EuropeanTerminator
 					&& (i > 0 && items[i - 1].Direction == bdc.EuropeanNumber || i + 1 < items.Count && items[i + 1].Direction == bdc.EuropeanNumber))
 				{
-					if (this.FindDirection(items, 1, false, new bdc[] { bdc.RightToLeft, bdc.ArabicLetter }) == bdc.RightToLeft
-						|| this.FindDirection(items, 1, true, new bdc[] { bdc.RightToLeft, bdc.ArabicLetter }) == bdc.RightToLeft)
+					if (this.FindDirection(items, i, false, new bdc[] { bdc.RightToLeft, bdc.ArabicLetter }) == bdc.RightToLeft
+						|| this.FindDirection(items, i, true, new bdc[] { bdc.RightToLeft, bdc.ArabicLetter }) == bdc.RightToLeft)
 					{
 						if (group.IsRightToLeft)
 						{
