@@ -1014,9 +1014,8 @@ internal static class FontCatalog
         return FontFamilyFactory.CreateFontFamily(combined.acgb(), combined.acgc());
     }
     /// <summary>
-    /// Joins the resolved names with commas, keeping only those whose URI equals the first entry's.
-    /// If the first entry doesn't resolve, baseUri stays null and only names with a null URI are
-    /// kept. Example: "A" and "B" give "A,B".
+    /// Joins the resolved names with commas, keeping only those whose URI equals the first resolved
+    /// entry's. Example: "A" and "B" give "A,B".
     /// </summary>
     internal static FontKey CombineFontNames(this FontSource2 source, FaceProperties properties, bool useFaceIndex)
     {
@@ -1033,7 +1032,7 @@ internal static class FontCatalog
                     fontSource.GetFaceIndex() : font.FamilyIndex);
                 if (!name.acgh())
                 {
-                    if (i == 0)
+                    if (sb.Length == 0)
                     {
                         baseUri = name.acgb();
                         sb.Append(name.acgc()).Append(',');

@@ -1174,9 +1174,7 @@ internal sealed class ItemCollection : IList<FontMap>, IList
 	int IList.Add(object value)
 	{
 		(this as IList<FontMap>).Add((FontMap)value);
-		// This returns the count after the add. IList.Add is normally expected to return the new
-		// item's index, which is Count - 1.
-		return (this as IList<FontMap>).Count;
+		return (this as IList<FontMap>).Count - 1;
 	}
 
 	void IList.Remove(object value)

@@ -12,7 +12,7 @@ private int generation;
 private readonly System.Collections.Concurrent.ConcurrentDictionary<FormatKey, aee> items = new System.Collections.Concurrent.ConcurrentDictionary<FormatKey, aee>();
 private readonly System.Collections.Concurrent.ConcurrentDictionary<FormatKey, HandlerBase> values = new System.Collections.Concurrent.ConcurrentDictionary<FormatKey, HandlerBase>();
 /// <summary>
-/// A plain HashSet: writes take syncRoot, but GetKeys and the Find methods read it without the
+/// A plain HashSet: writes and the Find methods take syncRoot, but GetKeys reads it without the
 /// lock.
 /// </summary>
 private readonly System.Collections.Generic.HashSet<FormatKey> keys = new System.Collections.Generic.HashSet<FormatKey>();
@@ -73,6 +73,7 @@ if (b[0] == '.')
 {
 b = b.Substring(1);
 }
+lock (syncRoot)
 return System.Linq.Enumerable.FirstOrDefault<FormatKey>(keys, delegate(FormatKey c)
 {
 return System.Linq.Enumerable.Contains<string>(c.__n479fd661cf9cf076bebe9881(), b, System.StringComparer.OrdinalIgnoreCase);
@@ -80,6 +81,7 @@ return System.Linq.Enumerable.Contains<string>(c.__n479fd661cf9cf076bebe9881(), 
 }
 public FormatKey FindByName(string a)
 {
+lock (syncRoot)
 return System.Linq.Enumerable.FirstOrDefault<FormatKey>(keys, delegate(FormatKey b)
 {
 return System.Linq.Enumerable.Contains<string>(b.__n3d91a53d0addd12da47aff72(), a, System.StringComparer.OrdinalIgnoreCase);

@@ -605,7 +605,7 @@ internal sealed class PngFilterEncoder : RowBufferStream
 
 	public static void EncodeRows(byte[] data, int offset, int width, int height, int channels, int bitDepth)
 	{
-		int rowLength = channels * (bitDepth / 8) * width;
+		int rowLength = (channels * bitDepth * width + 7) / 8;
 		int stride = 1 + rowLength;
 		using PngFilterEncoder encoder = new PngFilterEncoder(ColorType2.Adaptive, channels, bitDepth, width, new MemoryStream(data, offset, stride * height));
 		for (int i = 0; i < height; i++)
@@ -620,7 +620,7 @@ internal sealed class PngFilterEncoder : RowBufferStream
 
 	public static void EncodeRowsBuffered(byte[] data, int offset, int width, int height, int channels, int bitDepth)
 	{
-		int rowLength = channels * (bitDepth / 8) * width;
+		int rowLength = (channels * bitDepth * width + 7) / 8;
 		int stride = 1 + rowLength;
 		using PngFilterEncoder encoder = new PngFilterEncoder(ColorType2.Adaptive, channels, bitDepth, width, new MemoryStream(data, offset, stride * height));
 		for (int i = 0; i < height; i++)

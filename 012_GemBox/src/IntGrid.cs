@@ -28,7 +28,7 @@ internal sealed class IntGrid : ImageInfo {
         // Copies row by row using each grid's own stride, so a source whose Offset is wider than
         // its Channels is packed tightly. The source needs at least TileSize rows of data.
         for (int row = 0; row < TileSize; row++) {
-            System.Array.Copy(source.Data, row * source.Offset, Data, row * Offset, Channels);
+            System.Array.Copy(source.Data, source.Samples + row * source.Offset, Data, row * Offset, Channels);
         }
     }
     public override int GetSampleFormat() {

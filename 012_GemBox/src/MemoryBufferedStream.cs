@@ -62,6 +62,7 @@ internal sealed class MemoryBufferedStream : WrapperStream
                 long position = buffer.Position;
                 buffer.Position = buffer.Length;
                 sourceExhausted = StreamHelper.amdj(aGuJKjyjl4hzmUl4d8(), buffer, count);
+                flushedLength = buffer.Length;
                 buffer.Position = position;
             }
         }
