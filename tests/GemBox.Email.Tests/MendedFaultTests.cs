@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -52,5 +53,37 @@ public class MendedFaultTests
 
         Assert.True(match.Success);
         Assert.Equal(10, position);
+    }
+
+    // A stream that can't seek is read through a cache; a second read goes on from the source and
+    // writes nothing back to it.
+    [Fact]
+    public void CachedReadOfForwardOnlyStreamLeavesSourceAlone()
+    {
+        var source = new MemoryStream(Encoding.ASCII.GetBytes("0123456789"));
+        Stream stream = new ForwardOnlyStream(source).AsSeekable();
+        var buffer = new byte[4];
+
+        stream.Read(buffer, 0, 4);
+        stream.Read(buffer, 0, 4);
+
+        Assert.Equal("4567", Encoding.ASCII.GetString(buffer));
+        Assert.Equal("0123456789", Encoding.ASCII.GetString(source.ToArray()));
+    }
+
+    private sealed class ForwardOnlyStream : Stream
+    {
+        private readonly Stream inner;
+        public ForwardOnlyStream(Stream inner) => this.inner = inner;
+        public override bool CanRead => true;
+        public override bool CanSeek => false;
+        public override bool CanWrite => true;
+        public override long Length => throw new NotSupportedException();
+        public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+        public override void Flush() => inner.Flush();
+        public override int Read(byte[] buffer, int offset, int count) => inner.Read(buffer, offset, count);
+        public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+        public override void SetLength(long value) => throw new NotSupportedException();
+        public override void Write(byte[] buffer, int offset, int count) => inner.Write(buffer, offset, count);
     }
 }
