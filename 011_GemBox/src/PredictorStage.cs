@@ -100,9 +100,9 @@ internal sealed class PredictorStage : IDisposable
 		Span<byte> prevScanline;
 		Span<byte> scanlinesSpan = PixelBuffer().Memory.Span;
 		
-		// A LastRow of zero is treated as having no row above. The first row of the range is then
+		// A start row of zero has no row above. The first row of the range is then
 		// decoded from its left neighbours only.
-		prevScanline = LastRow() == 0 ? default : scanlinesSpan.Slice(Width() * LastRow());
+		prevScanline = startRow == 0 ? default : scanlinesSpan.Slice(Width() * LastRow());
 		
 		for (int i = startRow; i < endRow; i++)
 		{
@@ -366,7 +366,7 @@ internal sealed class PredictorStage : IDisposable
 	public void Dispose()
 	{
 		Frame()?.Dispose();
-		SourceBuffer.Dispose();
+		SourceBuffer?.Dispose();
 		PixelBuffer()?.Dispose();
 	}
 }
