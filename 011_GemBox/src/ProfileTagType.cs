@@ -3,7 +3,7 @@
 /// </summary>
 internal enum ProfileTagType : uint
 {
-    CurveSet = 1835428980,
+    CurveSet = 1668707188,
 
     Matrix = 1835103334,
 
