@@ -235,7 +235,7 @@ internal sealed class PropertySetStream
             {
                 try
                 {
-                    this.encoding = this.codePage == 1200 ? Encoding.Unicode : Encoding.GetEncoding(this.codePage);
+                    this.encoding = this.codePage == 1200 ? Encoding.Unicode : Encoding.GetEncoding((ushort)this.codePage);
                 }
                 catch
                 {
