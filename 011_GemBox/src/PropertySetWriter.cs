@@ -42,7 +42,7 @@ internal abstract class PropertySetWriter : GeometryContext
 		if (value == null)
 		{
 			// A null value still opens an element, so the property is never left without a value.
-			writer.BeginElement(StringTable.GetString(-1060889662), StringTable.GetString(-1060669625));
+			writer.BeginElement(StringTable.GetString(-1060889662), StringTable.GetString(-1060669625)).Dispose();
 			return;
 		}
 		if (value is IContentProvider provider)
