@@ -368,7 +368,7 @@ internal sealed class RangeDeleter : ContentVisitor
 	public void Visit(TableCell tableCell)
 	{
 		if (DeleteTest(tableCell))
-			tableCell.TryGetTextParagraphs().Clear();
+			tableCell.TryGetTextParagraphs()?.Clear();
 		else
 		{
 			var parapgraphs = tableCell.TryGetTextParagraphs();
