@@ -105,6 +105,6 @@ public AnnotationCollection3 Descriptor
 
 	public override int GetHashCode()
 	{
-		return HashCode.Combine(definition.GetHashCode(), ColorSpace().GetHashCode(), HashExtensions.GetReferenceHashOrZero(resources), Transform().GetHashCode(), HashExtensions.GetReferenceHashOrZero(overrideTransform), Quality().GetHashCode(), Scale().GetHashCode());
+		return HashCode.Combine(definition.GetHashCode(), ColorSpace().GetHashCode(), HashExtensions.GetReferenceHashOrZero(resources), Transform().GetHashCode(), overrideTransform?.GetHashCode() ?? 0, Quality().GetHashCode(), Scale().GetHashCode());
 	}
 }
