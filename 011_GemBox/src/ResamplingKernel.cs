@@ -86,7 +86,7 @@ internal partial class ResamplingKernel : IDisposable
         double filterScale = defaultIScale;
         TResampler resampler = a;
 
-        int filterRadius = (int)ops.Floor(filterScale * resampler.GetRadius());
+        int filterRadius = (int)ops.Ceiling(filterScale * resampler.GetRadius());
 
         // Weight patterns repeat every b / gcd(c, b) outputs; e.g. b=4, c=6 gives gcd 2 and period
         // 2.
