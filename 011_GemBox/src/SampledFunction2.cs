@@ -814,15 +814,14 @@ internal sealed partial class SampledFunction2 : Colorant
             if (input.Length != Domains.Length)
             {
                 error = new ArgumentException(StringTable.bvwc(-1061112607), StringTable.bvwc(-1060714798));
-                // Here the failure cases return false, while the other bases return true on
-                // failure.
-                return false;
+                // Here the failure cases return true, as the other bases do on failure.
+                return true;
             }
 
             if (output.Length != OutputDomains.Length)
             {
                 error = new ArgumentException(StringTable.bvwc(-1061112998), StringTable.bvwc(-1060917981));
-                return false;
+                return true;
             }
 
             return bihq(input, output, out error);
