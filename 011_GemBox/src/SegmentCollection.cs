@@ -49,7 +49,7 @@ internal sealed class SegmentCollection : TableGrid {
         CellBorders borders = table.GetLayoutInfo().GetFill();
         Bounds3 outerBounds = new Bounds3(x, y, table.GetWidth(), table.GetHeight());
         Padding borderWidths = new Padding(borders.GetLeft().GetWidth(), borders.GetTop().GetWidth(), borders.GetRight().GetWidth(), borders.GetBottom().GetWidth());
-        Bounds3 innerBounds = Bounds3.Deflate(outerBounds, -borderWidths);
+        Bounds3 innerBounds = Bounds3.Deflate(outerBounds, borderWidths);
         DrawBackground(target, table, innerBounds);
         // When locked, cells run right to left from the right edge. Example: x 10, width 200 and
         // left side 2 give startX 208, against 12 otherwise.
