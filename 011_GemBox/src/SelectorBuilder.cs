@@ -195,7 +195,7 @@ static internal class SelectorBuilder
 									if (sibling.GetName() == v.GetName())
 										return ReferenceEquals(sibling, v);
 
-							return true;
+							return false;
 						});
 					break;
 				case 9:
