@@ -11,8 +11,8 @@ internal sealed class ShortValueRecord : TypedBase<ShortValueRecord>
 
 	protected override void WriteBody(RecordWriter writer)
 	{
-		// Always writes the descriptor default, not the value set through SetValue.
-		writer.Write(valueDescriptor.GetDefault());
+		// Writes the value set through SetValue.
+		writer.Write(this.GetValue());
 	}
 
 	public override ShortValueRecord Clone()
