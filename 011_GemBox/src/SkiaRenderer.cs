@@ -802,7 +802,8 @@ internal sealed class SkiaRenderer : DrawingContextHost, IDisposable {
         // The matrix scales the viewport to the region size and moves it to the region origin,
         // then applies the brush transform. A 100-wide viewport in a 50-wide region scales by 0.5.
         // A zero viewport size gives an infinite scale.
-        System.Numerics.Matrix3x2 matrix = MatrixFactory.Create(region.GetWidth() / viewport.GetWidth(), 0.0, 0.0, region.GetHeight() / viewport.GetHeight(), region.GetX(), region.GetY());
+        double scaleX = region.GetWidth() / viewport.GetWidth(), scaleY = region.GetHeight() / viewport.GetHeight();
+        System.Numerics.Matrix3x2 matrix = MatrixFactory.Create(scaleX, 0.0, 0.0, scaleY, region.GetX() - viewport.GetX() * scaleX, region.GetY() - viewport.GetY() * scaleY);
         MatrixHelper.Multiply(ref matrix, in brush.Transform);
         
         return picture.ToShader(tileX, tileY, MatrixHelper.ToSkia(in matrix), (SKRect)viewport);
