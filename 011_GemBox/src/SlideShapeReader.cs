@@ -138,6 +138,7 @@ internal sealed class SlideShapeReader : SelectList
 
         IObjectHandle handle = ((IObjectWithHandle)GetPresentationDocument()).GetHandle();
         if(positions != null) {
+            format ??= new GemBox.Presentation.ShapeFormatData();
             format.TextList = IListHolder<GemBox.Presentation.TextParagraphFormatData>.Declaration;
             // The positions are mapped to the document handle only when not out of range.
             if(!positions.OutOfRange()) {
