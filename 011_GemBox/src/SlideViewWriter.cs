@@ -23,7 +23,7 @@ internal sealed partial class SlideViewWriter : PresentationPartBase {
       var name = attribute.bjnh();
       if (name.ajda() is null) {
         var localName = name.ajcz();
-        if (localName == "vp:viewPr" || localName == "vp:normalViewPr") {
+        if (localName == "viewPr" || localName == "normalViewPr") {
           attributes[attribute.bjnh().ajcz()] = attribute.bjni();
         }
       }
@@ -154,7 +154,7 @@ internal sealed partial class SlideViewWriter : PresentationPartBase {
       var localName = name.ajcz();
       if (localName == StringLookup.ogo(-1326324913)) {
         auxp(child, state.aqmk(), attributes);
-      } else if (localName == "p:guideLst") {
+      } else if (localName == "guideLst") {
         auxt(child, state.aqml());
       } else if (localName == StringLookup.ogo(-1326225229)) {
         if (vfb()) {
