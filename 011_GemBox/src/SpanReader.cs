@@ -60,7 +60,7 @@ internal ref struct SpanReader
         SetPosition(GetPosition() + 4);
 
         var integerPart = (short)(byte0 << 8 | byte1);
-        var fractionPart = (short)(byte2 << 8 | byte3) / (float)0x10000;
+        var fractionPart = (ushort)(byte2 << 8 | byte3) / (float)0x10000;
         return integerPart + fractionPart;
     }
 }
