@@ -26,9 +26,9 @@ internal static partial class StandardFontLoader
             return false;
         }
 
-        // Assumes members follow each other in groups of four per family (regular, italic, bold,
+        // Assumes members follow each other in groups of four per family (regular, bold, italic,
         // bold italic), starting one above TimesRoman's predecessor; e.g. index 6 gives family 1
-        // with bold set.
+        // with italic set.
         int standardFontIndex = (int)this_ - 1;
 
         switch (standardFontIndex / 4)
@@ -42,8 +42,8 @@ internal static partial class StandardFontLoader
         switch (standardFontIndex % 4)
         {
             case 0: isBold = default; isItalic = default; break;
-            case 1: isBold = default; isItalic = true; break;
-            case 2: isBold = true; isItalic = default; break;
+            case 1: isBold = true; isItalic = default; break;
+            case 2: isBold = default; isItalic = true; break;
             case 3: isBold = true; isItalic = true; break;
             default: isBold = default; isItalic = default; break;
         }
@@ -53,7 +53,7 @@ internal static partial class StandardFontLoader
 
     public static FormulaContext2 GetStandardFont(this StandardFont this_)
     {
-        if (this_ == StandardFont.None)
+        if (this_ == StandardFont.Unknown)
             return null!;
 
         // Indexed by the raw enum value, so the array length must cover the largest member.
