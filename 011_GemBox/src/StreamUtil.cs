@@ -83,8 +83,11 @@ internal sealed class StreamUtil
 
         var length = (int)(stream.Length - stream.Position);
         var buffer = Pool.Rent(length);
-        stream.Read(buffer, 0, length);
-        return new ArraySegment<byte>(buffer, 0, length);
+        var total = 0;
+        int read;
+        while (total < length && (read = stream.Read(buffer, total, length - total)) > 0)
+            total += read;
+        return new ArraySegment<byte>(buffer, 0, total);
     }
 
     private void DecompressContainer()
