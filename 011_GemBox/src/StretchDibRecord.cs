@@ -185,8 +185,8 @@ internal sealed class StretchDibRecord : ElementBase, IEquatable<StretchDibRecor
 		var colorTableOffset = (uint)(fixedSize + infoHeader.Length);
 		var size = (uint)(fixedSize + infoHeader.Length + pixelData.Length);
 		// Records made here always have source origin 0,0, color usage DIB_RGB_COLORS and raster
-		// operation SRCPAINT.
-		return new StretchDibRecord(ElementContext.EMR_STRETCHDIBITS, size, bitmap, bitmap.GetLeft(), bitmap.GetTop(), 0, 0, targetWidth, targetHeight, headerSize, (uint)infoHeader.Length, colorTableOffset, (uint)pixelData.Length, DibColorUsage.DIB_RGB_COLORS, RasterOperation.SRCPAINT, bitmap.GetWidth(), bitmap.GetHeight(), infoHeader, pixelData);
+		// operation SRCCOPY.
+		return new StretchDibRecord(ElementContext.EMR_STRETCHDIBITS, size, bitmap, bitmap.GetLeft(), bitmap.GetTop(), 0, 0, targetWidth, targetHeight, headerSize, (uint)infoHeader.Length, colorTableOffset, (uint)pixelData.Length, DibColorUsage.DIB_RGB_COLORS, RasterOperation.SRCCOPY, bitmap.GetWidth(), bitmap.GetHeight(), infoHeader, pixelData);
 	}
 
 	/// <summary>
@@ -225,7 +225,7 @@ internal sealed class StretchDibRecord : ElementBase, IEquatable<StretchDibRecor
 				Stream stream = CreatePngStream(out width, out height);
 				var imageSource = new BitmapImageSource();
 				imageSource.SetStream(stream);
-				imageSource.SetFileFormat(ImageFileFormat.Bmp);
+				imageSource.SetFileFormat(ImageFileFormat.Png);
 				imageSource.SetSourceStream(stream);
 				imageSource.SetCacheStream(stream);
 				imageSource.SetSize(new DoubleSize(width, height));
