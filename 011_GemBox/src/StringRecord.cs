@@ -3,7 +3,7 @@ using System.Text;
 /// Text record whose 16-bit width is the length handed to the text reader, and whose encoding
 /// defaults to big-endian UTF-16.
 /// </summary>
-internal sealed class StringRecord {
+internal sealed partial class StringRecord {
 
 	private readonly ushort width;
 
