@@ -227,6 +227,20 @@ internal sealed class TableParser
 
     private void ReadCharset(BinaryStreamReader reader, string[] strings, Element4[] elements)
     {
+        if (charsetOffset <= 2)
+        {
+            // Predefined charsets have no table. ISOAdobe (0) gives each glyph index the same SID.
+            if (charsetOffset == 0)
+            {
+                for (var index = 1; index < elements.Length; index++)
+                {
+                    elements[index].ydb(index);
+                    elements[index].cfdy = GetString(index, strings);
+                }
+            }
+            return;
+        }
+
         reader.bkpq().Position = tableOffset + charsetOffset;
 
         switch (reader.bkps())
