@@ -48,10 +48,10 @@ internal sealed partial class TemplateReplacer
       int index = 0;
       foreach (string key in this.parameters.Keys)
       {
-        names[index++] = "(" + key.Replace(" ", "[ _]") + ")";
+        names[index++] = "(" + Regex.Escape(key).Replace("\\ ", "[ _]") + ")";
       }
 
-      // The keys are inserted unescaped, so regex metacharacters in a key act as pattern syntax.
+      // The keys are inserted escaped, so regex metacharacters in a key match literally.
       string pattern = "(?<name>" + string.Join("|", names) + ")";
 
       regExp = new Regex(startPattern + pattern + endPattern, RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture | RegexOptions.Compiled | RegexOptions.RightToLeft | RegexOptions.CultureInvariant);
