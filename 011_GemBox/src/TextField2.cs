@@ -50,7 +50,7 @@ internal sealed class TextField2 : FieldBase {
         }
     }
     internal string GetStoredText() {
-        return DecodeText((PdfValue)base.ValueObject);
+        return DecodeText((PdfValue)base.RawValue);
     }
     /// <summary>
     /// Stored text is written to the raw value. The change is reported only while no current text
