@@ -37,7 +37,7 @@ internal sealed class TextSlice2 : IGraphicsStyle, ColorRange, IStyleProvider2 {
 
         // Move the start back while the previous slot holds the same annotation. Each step left
         // also adds one to the length, so the end stays put.
-        while (offset > 0 && ReferenceEquals(annotations[offset], annotations[offset - 1])) {
+        while (offset > 0 && offset < annotations.Length && annotations[offset] != null && ReferenceEquals(annotations[offset], annotations[offset - 1])) {
             --offset;
             ++length;
         }
@@ -186,7 +186,7 @@ internal sealed class TextSlice2 : IGraphicsStyle, ColorRange, IStyleProvider2 {
         // A node range is removed from its end node back to its start node, walking previous
         // links. The previous node is read before each removal because removal may unlink it. This
         // assumes the start node can be reached by walking back from the end node.
-        foreach (NodeRange range in Segments.Select(a => a?.GetElement()).OfType<NodeRange>()) {
+        foreach (NodeRange range in Segments.Select(a => a?.GetElement()).OfType<NodeRange>().Distinct()) {
 
             ContentElementCollection collection = range.GetStartNode().GetParentCollection();
             CloneResult node = range.GetEndNode().GetPrevious();
