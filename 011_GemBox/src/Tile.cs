@@ -207,10 +207,10 @@ internal sealed class Tile : IDisposable, IShapeGeometry2
 
 	public void ComputeTiling(int tileWidth, int tileHeight)
 	{
-		// Worked example: metrics height 20 gives ceil(20 / 8) = 3 blocks. Times width 2 is 6, and
+		// Worked example: metrics width 20 gives ceil(20 / 8) = 3 blocks. Times width 2 is 6, and
 		// divided by tile width 4 and rounded up gives 2 tiles.
-		SetTilesX((int)MathF.Ceiling(MathF.Ceiling(GetMetrics().GetHeight() / 8f) * GetWidth() / tileWidth));
-		SetTilesY((int)MathF.Ceiling(MathF.Ceiling(GetMetrics().GetWidth() / 8f) * GetHeight() / tileHeight));
+		SetTilesX((int)MathF.Ceiling(MathF.Ceiling(GetMetrics().GetWidth() / 8f) * GetWidth() / tileWidth));
+		SetTilesY((int)MathF.Ceiling(MathF.Ceiling(GetMetrics().GetHeight() / 8f) * GetHeight() / tileHeight));
 		// The origin is the metrics offset in blocks, scaled by this tile's width and height.
 		int originX = GetMetrics().GetOffsetX() * GetWidth();
 		int originY = GetMetrics().GetOffsetY() * GetHeight();
