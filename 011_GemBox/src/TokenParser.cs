@@ -323,6 +323,11 @@ internal static class TokenParser
         // comma-separated parts.
         string[] parts = group.Substring(prefixLength, group.Length - (prefixLength + 1)).
         Split(CommaSeparator, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0)
+        {
+            first = second = null;
+            return false;
+        }
         first = parts[0].Trim();
         second = parts.Length == 2 ? parts[1].Trim() : null;
         // The first and second parts are still returned when this check fails.
