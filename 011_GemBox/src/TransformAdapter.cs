@@ -113,7 +113,10 @@ internal sealed class TransformAdapter : IMatrixOperations {
         transform.OffsetY = offsetY;
         transform.Kind = MatrixKind.Translation;
     }
-    public void TransformPoint(in AffineTransform2 transform, double x, double y, ref double resultX, ref double resultY) {}
+    public void TransformPoint(in AffineTransform2 transform, double x, double y, ref double resultX, ref double resultY) {
+        resultX = x;
+        resultY = y;
+    }
     public Point4 TransformVector(in AffineTransform2 transform, in Point4 point) => point;
     public void TransformRect(in AffineTransform2 transform, ref BoundsRect rect) { }
     /// <summary>
