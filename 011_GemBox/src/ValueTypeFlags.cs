@@ -15,5 +15,5 @@ enum ValueTypeFlags : int
 	/// </summary>
 	IntegerOrNumber = Integer | Number,
 	BooleanOrIntegerOrNumber = Boolean | IntegerOrNumber,
-	Any = Boolean | IntegerOrNumber,
+	Any = Boolean | IntegerOrNumber | Expression,
 }
