@@ -520,7 +520,7 @@ internal sealed partial class SoftHyphenator
             return;
         }
 
-        if (b == a.GetText().Length - 1)
+        if (b == a.GetText().Length)
         {
             DrawingContainer l = a.GetContainer();
             TextRun2 m = a;
@@ -554,10 +554,10 @@ internal sealed partial class SoftHyphenator
         }
         else
         {
-            // The hyphen run's shape is the end mark of the slice from b, so it sits where the
+            // The hyphen run's shape is the start mark of the slice from b, so it sits where the
             // prefix stops; the tail run then takes that same slice, and only afterwards is a's
             // own shape cut to its first b units.
-            u = MarkFactory.CreateEnd(MarkFactory.SliceFrom(t, b));
+            u = MarkFactory.CreateStart(MarkFactory.SliceFrom(t, b));
         }
 
         TextRun2 e = new TextRun2(r, s, u);
