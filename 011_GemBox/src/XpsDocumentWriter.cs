@@ -35,9 +35,9 @@ internal sealed partial class XpsDocumentWriter : FixedDocumentWriter {
         public InMemoryXpsDocument(string name, System.IO.MemoryStream stream = null) : this(new System.Uri(string.Concat(StringTable.GetString(-1060958436), name, System.Guid.NewGuid().ToString(StringTable.GetString(-1060729946), System.Globalization.CultureInfo.InvariantCulture), StringTable.GetString(-1060958358))), stream) {
         }
         private InMemoryXpsDocument(System.Uri uri, System.IO.MemoryStream stream) : this(uri, CreatePackage(uri, stream)) {
-            // Only a package created here is owned. For a caller's stream, Dispose leaves the
-            // store entry and the package alone.
-            ownsPackage = stream == null;
+            // The package and its store entry are created here in both cases, so Dispose removes
+            // and closes them.
+            ownsPackage = true;
         }
         private InMemoryXpsDocument(System.Uri uri, System.IO.Packaging.Package package) : base(package, System.IO.Packaging.CompressionOption.NotCompressed, uri.AbsoluteUri) {
             packageUri = uri;
