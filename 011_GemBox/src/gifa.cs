@@ -91,8 +91,8 @@ internal sealed class Arranger
 		// there; the leftover space is then negative, so the fraction shifts the content left or
 		// up. For example, with 100 available, content of 120 and fraction 0.5, the offset is
 		// padding minus 10.
-		offsetX = padding.uqp() + (availableSize.bzcg() - scaleX * contentSize.bzcg()) * ((contentSize.bzcg() > availableSize.bzcg()) ? overflowAlignment.bslh() : alignment.bslh());
-		offsetY = padding.uqv() + (availableSize.bzch() - scaleY * contentSize.bzch()) * ((contentSize.bzch() > availableSize.bzch()) ? overflowAlignment.bsli() : alignment.bsli());
+		offsetX = padding.uqp() + (availableSize.bzcg() - scaleX * contentSize.bzcg()) * ((scaleX * contentSize.bzcg() > availableSize.bzcg()) ? overflowAlignment.bslh() : alignment.bslh());
+		offsetY = padding.uqv() + (availableSize.bzch() - scaleY * contentSize.bzch()) * ((scaleY * contentSize.bzch() > availableSize.bzch()) ? overflowAlignment.bsli() : alignment.bsli());
 	}
 
 	public void Draw(ElementGroup group, Point4 position)
@@ -638,8 +638,14 @@ internal sealed class UShortArrayData : DataBase, IEquatable<UShortArrayData>
 
 	public override int GetHashCode()
 	{
-		// The hash combines the array reference, not its contents, so two arrays with equal
-		// contents can hash differently.
-		return HashCode.Combine<DataKind, ushort[]>(bbzg(), GetValues());
+		// The hash combines the data kind with the array contents, so two arrays with equal
+		// contents hash the same.
+		HashCode hash = default(HashCode);
+		hash.Add(bbzg());
+		foreach (ushort value in GetValues())
+		{
+			hash.Add(value);
+		}
+		return hash.ToHashCode();
 	}
 }
