@@ -43,15 +43,16 @@ internal sealed partial class OpenWebLinkAction : ActionBase {
 		}
 		// A link made only of characters up to 127 is plain ASCII; the check sets which path is
 		// taken before the value is stored.
+		ero encoding;
 		if (!Enumerable.All(url,(char b) => b <= 127))
 		{
-			diu.aldv();
+			encoding = (ero)diu.aldv();
 		}
 		else
 		{
-			diu.aldt();
+			encoding = (ero)diu.aldt();
 		}
-		PropertyStore.akws(yuh, cn.khu(url, (ero)diu.aldv(), apu.Literal));
+		PropertyStore.akws(yuh, cn.khu(url, encoding, apu.Literal));
 	}
 }
 
