@@ -87,7 +87,7 @@ internal static class HtmlStyleApplier
             }
             if (cssUnit == StringTable.bvwc(-1061149258))
             {
-                fontSize = GetBaseFontSize(element, fontSize);
+                fontSize = GetRootFontSize(element) * fontSize;
                 return true;
             }
         }
