@@ -199,7 +199,8 @@ internal sealed partial class EncryptionHandler : EncryptionDictionary {
         System.Security.Cryptography.RandomNumberGenerator rng) {
         SetFilterName(EncryptionDictionary.FilterName);
 
-        if (_cryptMethod == CipherSuite.Rc40) {
+        if (_cryptMethod == CipherSuite.Rc40 && _cryptAll == EncryptionFlags.EncryptAll &&
+            (GetPermissions() & (PermissionFlags)3840) == (PermissionFlags)3840) {
             WriteRevision2(fileId, md5, rc4KeySched);
             return;
         }
@@ -962,7 +963,7 @@ internal sealed class DeflateStoredBlockStream : Codec {
             totalLength = offset;
 
             if (GetMaxOutputSize() < totalLength)
-                totalLength = GetMaxOutputSize();
+                totalLength = Math.Max(GetMaxOutputSize(), 0);
 
             // The check uses the requested length, not the clamped one, so a zero remaining
             // capacity writes nothing even when offset is positive.
