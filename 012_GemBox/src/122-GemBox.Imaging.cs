@@ -706,7 +706,10 @@ internal sealed class TemporaryFontPackage : System.IDisposable {
         return value;
     }
     public System.Windows.Media.Typeface GetTypeface(FontCacheEntry font, FontPanose style) {
-        return ((EmbeddedFontUri)(object)GetGlyphTypeface(font, style).FontUri).ahap();
+        System.Windows.Media.GlyphTypeface glyphTypeface = GetGlyphTypeface(font, style);
+        if (glyphTypeface == null)
+            return null;
+        return ((EmbeddedFontUri)(object)glyphTypeface.FontUri).ahap();
     }
     /// <summary>
     /// Only the first call does work: closing the stream makes CanWrite false, so repeated Dispose
