@@ -80,7 +80,7 @@ internal sealed class BlendCompositor
 
         var _intersection = System.Windows.Rect.Intersect(_backdropBounds, _inputBounds);
 
-        if (_intersection.IsEmpty)
+        if (_intersection.IsEmpty || !createForEmptyIntersection && (_intersection.Width == 0 || _intersection.Height == 0))
         {
             var _result = new System.Windows.Media.DrawingGroup();
 
