@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 internal ref partial struct BlockFilter<T0> where T0 : unmanaged, IArithmetic<T0>
@@ -10,7 +11,7 @@ internal ref partial struct BlockFilter<T0> where T0 : unmanaged, IArithmetic<T0
         acmn = default;
         // Holds one 8x8 window of 64 samples, the size GetBlockSize returns.
         acmp = new T0[64].AsSpan();
-        acmq = MemoryMarshal.Cast<byte, Block>(new byte[192 + SimdSupport.xgm()].AsSpan());
+        acmq = new Block[(192 + SimdSupport.xgm()) / Unsafe.SizeOf<Block>()].AsSpan();
         acmr = new(source.xdh(), source.xdi());
         acms = TransformFactory.abjx(source);
         // The scalar kernel exists only when SimdSupport.xgl() is false; ProcessRegion makes the
