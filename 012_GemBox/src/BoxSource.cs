@@ -88,7 +88,7 @@ sealed class BoxSource
         // viscln is the end of the superbox. Its header is 16 bytes with an extended length and 8
         // bytes otherwise.
         long viscln = visoff + visszl;
-        if (visszl == 1L) { visoff += 8; }
+        if (EncoderBoxReader.ReadInt32(visff, 0) == 1) { visoff += 8; }
         visoff += 8;
         for (; visoff < viscln; visoff += (int)visszl) {
             reader.__na20ec9a4afe89a2037fefe2e(visoff); reader.ReadBytes(visff, 0, 16);
@@ -167,7 +167,7 @@ sealed class BoxSource
 
     public override string ToString()
     {
-        var visss = new StringBuilder(StringResources.GetString(1104314190)).Append(colorProfile.nzb()).Append(HasPixelData() ? StringResources.GetString(1104314212) : StringResources.GetString(1104334584)).Append((GetColorSpecKind() == ColorSpecKind.ENUMERATED) ? colorProfile.nza() : string.Empty);
+        var visss = new StringBuilder(StringResources.GetString(1104314190)).Append(colorProfile?.nzb()).Append(HasPixelData() ? StringResources.GetString(1104314212) : StringResources.GetString(1104334584)).Append((colorProfile != null && GetColorSpecKind() == ColorSpecKind.ENUMERATED) ? colorProfile.nza() : string.Empty);
         if (header != null) {
             visss.Append(NewLine).Append(IndentLines(StringResources.GetString(1104313500), header.ToString()));
         }
