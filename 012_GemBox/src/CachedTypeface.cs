@@ -214,7 +214,7 @@ internal sealed class CachedTypeface : FontSource, IHandle, IEquatable<IHandle>
 
 	internal override double NominalSize()
 	{
-		return fontFace.GetMidline() / fontFace.GetWeightClass();
+		return (double)fontFace.GetMidline() / (double)fontFace.GetWeightClass();
 	}
 
 	public override double LineSpacing()
@@ -660,7 +660,7 @@ internal sealed class CachedTypeface : FontSource, IHandle, IEquatable<IHandle>
 				{
 					// Win32 face names are also used when the family list is empty, so face and
 					// family names come from the same name set.
-					if (!names.Any() || !fontFace.GetLocalizedNames(FontNameId.FamilyName).Any())
+					if (!names.Any() || fontFace.GetLocalizedNames(FontNameId.FamilyName)?.Any() == false)
 					{
 						return fontFace.GetLocalizedNames(FontNameId.Win32FaceName);
 					}
