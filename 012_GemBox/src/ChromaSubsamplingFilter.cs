@@ -103,6 +103,12 @@ internal sealed class ChromaSubsamplingFilter : ChannelTransform
 					int targetIndex = info.Samples + (row - firstRow) * info.Offset;
 					int end = targetIndex + info.Channels;
 
+					if (horizontalFactor == 1)
+					{
+						Array.Copy(mri[component], sourceIndex, target, targetIndex, info.Channels);
+						continue;
+					}
+
 					// An odd first column is the second copy of a source sample, so it takes one
 					// value and moves on to the next source sample.
 					if ((firstColumn & 1) == 1)
@@ -113,8 +119,7 @@ internal sealed class ChromaSubsamplingFilter : ChannelTransform
 						end--;
 
 					// Each source sample fills two neighbouring target columns. This assumes a
-					// horizontal factor of 2; with a factor of 1 the same pattern is still
-					// applied.
+					// horizontal factor of 2; a factor of 1 is copied directly above.
 					while (targetIndex < end)
 					{
 						target[targetIndex++] = mri[component][sourceIndex];
@@ -147,6 +152,12 @@ internal sealed class ChromaSubsamplingFilter : ChannelTransform
 					int sourceIndex = rectangle.Samples + (sourceRow - sourceFirstRow) * rectangle.Offset;
 					int targetIndex = info.Samples + (row - firstRow) * info.Offset;
 					int end = targetIndex + info.Channels;
+
+					if (horizontalFactor == 1)
+					{
+						Array.Copy(mrj[component], sourceIndex, target, targetIndex, info.Channels);
+						continue;
+					}
 
 					if ((firstColumn & 1) == 1)
 						target[targetIndex++] = mrj[component][sourceIndex++];
@@ -198,16 +209,16 @@ internal sealed class ChromaSubsamplingFilter : ChannelTransform
 	}
 
 	/// <summary>
-	/// Width is multiplied by the vertical factor and height by the horizontal one.
+	/// Width is multiplied by the horizontal factor and height by the vertical one.
 	/// </summary>
 	public override int GetWidth(int component)
 	{
-		return mrt.GetWidth(component) * mrt.__na7257ceea38c0eebaf8c8214(component);
+		return mrt.GetWidth(component) * mrt.GetHorizontalFactor(component);
 	}
 
 	public override int GetHeight(int component)
 	{
-		return mrt.GetHeight(component) * mrt.GetHorizontalFactor(component);
+		return mrt.GetHeight(component) * mrt.__na7257ceea38c0eebaf8c8214(component);
 	}
 
 	/// <summary>
@@ -225,12 +236,12 @@ internal sealed class ChromaSubsamplingFilter : ChannelTransform
 
 	public override int GetScaledWidth(int tile, int component)
 	{
-		return mrt.GetScaledWidth(tile, component) * mrt.__na7257ceea38c0eebaf8c8214(component);
+		return mrt.GetScaledWidth(tile, component) * mrt.GetHorizontalFactor(component);
 	}
 
 	public override int GetScaledHeight(int tile, int component)
 	{
-		return mrt.GetScaledHeight(tile, component) * mrt.GetHorizontalFactor(component);
+		return mrt.GetScaledHeight(tile, component) * mrt.__na7257ceea38c0eebaf8c8214(component);
 	}
 
 	#endregion
