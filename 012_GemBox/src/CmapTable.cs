@@ -1027,7 +1027,7 @@ internal sealed class CmapTable : FontTable, ICollection<CmapTable.CmapEntry>
                     // taking off the remaining segments (segments.Length - segmentIndex) moves the
                     // base to the start of glyphIdArray.
                     int index = (segment.RangeOffset >> 1) + (code - segment.StartCode) + (segmentIndex - segments.Length);
-                    if (index < glyphIdArray.Length)
+                    if (index >= 0 && index < glyphIdArray.Length)
                         glyph = glyphIdArray[index];
                     else
                         glyph = 0;
