@@ -140,6 +140,9 @@ internal abstract class CodecFrameBase<IMapping> : ImageReader
                 }
             }
 
+            if (!isSuccess)
+                throw new System.IO.InvalidDataException("The frame could not be decoded in any supported pixel layout.");
+
             // This is the whole output length, not a single row. A 400-byte row over 300 rows
             // gives a 120,000-byte segment, which trims any extra the pool handed out.
             int stride = ImageMath.GetStride(pixelFormat, originalWidth) * originalHeight;
