@@ -24,7 +24,7 @@ internal static class ColorBlindExtensions {
         case ColorBlindnessType.Achromatomaly:
             return new AchromatomalyEffect();
         case ColorBlindnessType.Achromatopsia:
-            return new DefaultContext();
+            return new AchromatopsiaEffect();
         case ColorBlindnessType.Deuteranomaly:
             return new DeuteranomalyEffect();
         case ColorBlindnessType.Deuteranopia:
@@ -34,7 +34,7 @@ internal static class ColorBlindExtensions {
         case ColorBlindnessType.Protanopia:
             return new ProtanopiaEffect();
         case ColorBlindnessType.Tritanomaly:
-            return new EmptyEntry();
+            return new TritanomalyEffect();
         // Any value not listed above, including Tritanopia and undefined enum values, gets a
         // TritanopiaEffect; nothing here throws.
         default:
