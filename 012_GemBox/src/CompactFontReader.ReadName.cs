@@ -147,6 +147,13 @@ internal sealed partial class CompactFontReader
 
 	private void ReadCharset(BigEndianReader reader, string[] strings, FillSource[] glyphs)
 	{
+		if (charsetOffset == 0) {
+			for (int index = 1; index < glyphs.Length; index++) {
+				glyphs[index].SetIdentifier(index);
+				glyphs[index].Name = LookupString(index, strings);
+			}
+			return;
+		}
 		reader.GetStream().Position = fontOffset + charsetOffset;
 		switch (reader.ReadByte()) {
 			case 0:
@@ -305,13 +312,18 @@ internal sealed partial class CompactFontReader
 		IndexRange range;
 		byte[] data;
 		FontSelector selector = new FontSelector(topDictionary.Configuration);
-		hasFontSelect = topDictionary.Configuration.Entries.Length != 0;
+		hasFontSelect = topDictionary.Configuration.Entries.Length != 0 || topDictionary.Configuration.GetHeight() != 0;
 		for (index = 0; index < count; index++) {
 			range = ranges[index];
 			data = reader.ReadBytes(range.End);
 			if (hasFontSelect) {
-				selector.Select((ushort)index);
-				var fontIndex = selector.GetFontIndex();
+				int fontIndex;
+				if (topDictionary.Configuration.Entries.Length != 0) {
+					selector.Select((ushort)index);
+					fontIndex = selector.GetFontIndex();
+				} else {
+					fontIndex = topDictionary.Configuration.Lookup[index];
+				}
 				if (fontIndex < 0 || fontIndex >= fontDictionaries.Length) {
 					throw new InvalidRecordException(StringResources.GetString(1104345975));
 				}
