@@ -64,7 +64,7 @@ internal sealed class EncodingBinaryReader : BinaryReader
         var pool = ArrayPool<Byte>.Shared;
         var buffer = pool.Rent(16);
         try {
-            Read(buffer, 0, 16);
+            ReadFully(buffer, 16);
             Int32 data1 = buffer[3] << 24 | buffer[2] << 16 | buffer[1] << 8 | buffer[0];
             Int16 data2 = (Int16)(buffer[5] << 8 | buffer[4]);
             Int16 data3 = (Int16)(buffer[7] << 8 | buffer[6]);
@@ -93,7 +93,7 @@ internal sealed class EncodingBinaryReader : BinaryReader
         var byteCount = (Int32)length * bytesPerChar;
         var buffer = pool.Rent(byteCount);
         try {
-            Read(buffer, 0, byteCount);
+            ReadFully(buffer, byteCount);
             String text = (stringEncoding ?? GetEncoding()).GetString(buffer, 0, byteCount);
             if (text[text.Length - 1] == '\0') {
                 text = text.TrimEnd('\0');
@@ -154,6 +154,19 @@ internal sealed class EncodingBinaryReader : BinaryReader
     private Byte ReadByteValue()
     {
         return ReadByte();
+    }
+
+    private void ReadFully(Byte[] buffer, Int32 count)
+    {
+        var offset = 0;
+        while (offset < count) {
+            var read = Read(buffer, offset, count - offset);
+            if (read == 0) {
+                throw new EndOfStreamException();
+            }
+
+            offset += read;
+        }
     }
 
     /// <summary>
