@@ -557,7 +557,9 @@ internal abstract class FontFaceBase : FontFile2
         /// </summary>
         ~TypefaceReaper()
         {
-            ReleaseAll();
+            // Other threads may still render with these typefaces, so they are left to be freed
+            // together with their faces.
+            registeredFaces.Clear();
         }
     }
 }
