@@ -814,7 +814,7 @@ internal static class Defaults
         q.vtw = 0.587f - 0.587f * _weakness;
         q.vua = 1 - (q.vts + q.vtw);
         q.vtt = 0.299f - 0.299f * _weakness;
-        q.vtx = 0.587f + 0.2848f * _weakness;
+        q.vtx = 0.587f + 0.413f * _weakness;
         q.vub = 1 - (q.vtt + q.vtx);
         q.vtu = 0.299f - 0.299f * _weakness;
         q.vty = 0.587f - 0.587f * _weakness;
