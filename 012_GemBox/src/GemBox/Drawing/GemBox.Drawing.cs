@@ -103,9 +103,12 @@ namespace GemBox.Drawing
 				Append(text);
 				Format();
 
-				foreach (var item in lines[0].AsSpan())
+				if (lines.Count > 0)
 				{
-					yield return item;
+					foreach (var item in lines[0].AsSpan())
+					{
+						yield return item;
+					}
 				}
 			}
 		}
@@ -131,6 +134,11 @@ namespace GemBox.Drawing
 		{
 			if (typographyFeatures.alnf() > 0 || useAdvancedTextFormatting)
 			{
+				if (text.Length == 0)
+				{
+					return 0.0;
+				}
+
 				// Width is where the last element starts plus its advance.
 				var lastLineElement = FormatLineElements(text, font.GetDescriptor().agxj(), font.GetSize(), Language.tcr(), dys.ajtb, typographyFeatures, null, null, flowDirection).LastOrDefault();
 				return lastLineElement.GetPosition().X + lastLineElement.GetGlyphRun().hll();
