@@ -73,7 +73,7 @@ public sealed partial class ImageMetadata : ICloneable
         ImageMetadataState state = new();
         state.lap(GetHorizontalResolution());
         state.laq(GetVerticalResolution());
-        state.lap(aeav?.adyp());
+        state.lar(aeav?.adyp());
         return state;
     }
 
