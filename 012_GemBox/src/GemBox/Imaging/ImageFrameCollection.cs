@@ -27,7 +27,7 @@ namespace GemBox.Imaging
         internal ImageFrameCollection(IEnumerable<ImageFrame> items, bool cloneImageFrames = false)
         {
             var imageFrames = items.Where(imageFrame => imageFrame != null);
-            if (!cloneImageFrames)
+            if (cloneImageFrames)
                 imageFrames = imageFrames.Select(imageFrame => imageFrame.CloneFrame());
 
             // Materialised at once, so later changes to the source sequence do not reach the
