@@ -54,7 +54,7 @@ namespace GemBox.Imaging
             m.bjj(GetDpiY());
             // A null GIF part is passed when the Gif getter was never used, so no defaults get
             // invented.
-            m.bji(gifMetadata?.iph());
+            m.bjk(gifMetadata?.iph());
             return m;
         }
 
