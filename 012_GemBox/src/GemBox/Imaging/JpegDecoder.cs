@@ -140,7 +140,7 @@ namespace GemBox.Imaging
                             stream.ReadByte(); // chunk number.
                             stream.ReadByte(); // chunk sequence.
 
-                            ReadSegmentPayload(ref iccStream, segment.ahut(), 11);
+                            ReadSegmentPayload(ref iccStream, segment.ahut(), 11 + 2);
                         }
 
                         break;
@@ -286,7 +286,7 @@ namespace GemBox.Imaging
         private void ReadSegmentPayload(ref MemoryStream? target, int segmentLength, int prefixLength)
         {
             target ??= new();
-            var count = segmentLength - 2 /* Length */ - prefixLength - 1 /* NULL-character */ - 2 /* Marker */;
+            var count = segmentLength - 2 /* Length */ - prefixLength - 1 /* NULL-character */;
             if (count <= 0)
                 return;
 
@@ -412,7 +412,7 @@ namespace GemBox.Imaging
         {
             var iccP = iccProfile is not null;
             var xmpP = options.__n1703dbbd6d5226d4886260fa() && xmpData is not null;
-            var untouchedCmykP = adobeTransform.HasValue && adobeTransform.GetValueOrDefault() == 0 && pixelFormat == PixelFormat2.Rgb24;
+            var untouchedCmykP = adobeTransform.HasValue && adobeTransform.GetValueOrDefault() == 0 && pixelFormat == PixelFormat2.Cmyk32;
             var csp = ImageMath.amom(pixelFormat);
 
             writer.__n8373351a04d036881d1fe043(csp, null, iccP ? iccProfile : null, false);
