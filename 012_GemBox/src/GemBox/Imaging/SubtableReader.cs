@@ -108,12 +108,12 @@ internal static class SubtableReader {
                 first.GetPosition().SetYOffset(first.GetPosition().GetYOffset() - delta);
                 second.GetPosition().SetYAdvance(entryPoint.GetY() + second.GetPosition().GetYOffset());
             }
-            // The first glyph hangs off the second unless the options say right to left. Then the
-            // roles and the cross-axis delta are swapped.
+            // The second glyph hangs off the first unless the options say right to left. Then the
+            // first glyph hangs off the second and the cross-axis delta keeps its sign.
             int childIndex = index, parentIndex = nextIndex;
             int deltaX = entryPoint.GetX() - exitPoint.GetX();
             int deltaY = entryPoint.GetY() - exitPoint.GetY();
-            if ((this.GetOptions() & ColorMapperOptions.RightToLeft) == ColorMapperOptions.RightToLeft) {
+            if ((this.GetOptions() & ColorMapperOptions.RightToLeft) != ColorMapperOptions.RightToLeft) {
                 int swap = childIndex;
                 childIndex = parentIndex;
                 parentIndex = swap;
