@@ -212,6 +212,7 @@ internal sealed class GlyphBuffer
         // The glyph lists restart at 0 for this run, while characters keep accumulating after
         // charStart.
         this.glyphIds.Clear();
+        this.glyphStart = 0;
         this.advances.Clear();
         this.offsets.Clear();
         this.flags.Clear();
