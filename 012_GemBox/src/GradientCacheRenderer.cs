@@ -250,7 +250,8 @@ internal sealed partial class GradientCacheRenderer : HandleFactoryBase, IDispos
             // pattern transform, and the whole is inverted, so the builder receives the inverse
             // mapping, as the gradient brushes do.
             GeometryExtensions.PrependTranslation(ref transform, viewport.kfe(), viewport.kfg());
-            GeometryExtensions.PrependSkew(ref transform, vector.X, vector.Y);
+            Matrix3x2 scale = Matrix3x2.CreateScale(vector.X, vector.Y);
+            GeometryExtensions.Prepend(ref transform, in scale);
             GeometryExtensions.Invert(ref transform);
             builder.abjp(transform);
             LayoutOptions2 sourceRect = (LayoutOptions2)SizeExtensions.ToRect(value);
