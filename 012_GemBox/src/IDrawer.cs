@@ -227,7 +227,8 @@ internal sealed class GlyphTable : FontTable
                 writer.SetSize(targetLongSizes[targetLongLength]);
                 targetLast = targetLongSizes[0];
 
-                var longSourceSizes = (uint[])_offsets.Offsets;
+                var longSourceSizes = _offsets.Offsets as uint[];
+                var shortSourceSizes = _offsets.Offsets as ushort[];
                 for (var i = 0; i < targetLongLength; ++i)
                 {
                     var targetEnd = targetLongSizes[i + 1];
@@ -235,7 +236,7 @@ internal sealed class GlyphTable : FontTable
                     if (targetLength <= 0)
                         continue;
 
-                    stream.Position = start + longSourceSizes[i];
+                    stream.Position = start + (longSourceSizes != null ? longSourceSizes[i] : (uint)shortSourceSizes[i] << 1);
                     writer.ReadFrom(stream, targetLength);
                     targetLast = targetEnd;
                 }
