@@ -37,7 +37,7 @@ internal sealed partial class ImageCodec3 : CodecBase2 {
 	/// the input is left at position 0.
 	/// </summary>
 	public override Stream Transform(Stream stream, double maxWidth, double maxHeight, double ratio) {
-		var image = Element2.Load(stream, out var format);
+		using var image = Element2.Load(stream, out var format);
 		stream.Position = 0;
 		// Resizing happens only when ComputeScaledSize reports a change. A quality above 0.5 picks
 		// the background preset, anything else the default preset.
