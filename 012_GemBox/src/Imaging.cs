@@ -186,9 +186,8 @@ internal sealed class TransformedLine : ShapeBase
     {
         var startPoint = this.GetStartPoint();
         var endPoint = this.GetEndPoint();
-        // Unlike the other rebuilds, this one does not keep the arc mode: it resets to the default
-        // value.
-        var arcMode = default(ArcMode);
+        // Like the other rebuilds, this one keeps the arc mode.
+        var arcMode = this.fvb();
         var current = fva;
         Bounds localBounds = bounds;
         // The bounds matrix sits between the current matrix and the given transform, so it acts
