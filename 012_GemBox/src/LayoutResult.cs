@@ -124,7 +124,7 @@ internal sealed class LayoutResult : DrawingContext2 {
     }
 
     public override void DrawSegment(PaletteEntry fill, Pen2 pen, Bounds bounds, double first, double second, double third, double fourth) {
-        this.writer.Append(' ', this.indentation).Append(StringResources.GetString(1104258939)).WriteValue(fill, true).Append(StringResources.GetString(1104334798)).WriteValue(pen, true).Append(StringResources.GetString(1104334798)).WriteValue(in bounds).Append(StringResources.GetString(1104334798)).Append(StringResources.GetString(1104259046)).Append(in first).Append(StringResources.GetString(1104334798)).Append(StringResources.GetString(1104258199)).Append(in third).Append(StringResources.GetString(1104334798)).Append(StringResources.GetString(1104258179)).Append(in fourth).Append(StringResources.GetString(1104334798)).Append(')').WriteNewLine();
+        this.writer.Append(' ', this.indentation).Append(StringResources.GetString(1104258939)).WriteValue(fill, true).Append(StringResources.GetString(1104334798)).WriteValue(pen, true).Append(StringResources.GetString(1104334798)).WriteValue(in bounds).Append(StringResources.GetString(1104334798)).Append(StringResources.GetString(1104259046)).Append(in first).Append(StringResources.GetString(1104334798)).Append(StringResources.GetString(1104258832)).Append(in second).Append(StringResources.GetString(1104334798)).Append(StringResources.GetString(1104258199)).Append(in third).Append(StringResources.GetString(1104334798)).Append(StringResources.GetString(1104258179)).Append(in fourth).Append(StringResources.GetString(1104334798)).Append(')').WriteNewLine();
     }
 
     public override void PushLayer(BlendMode blendMode = BlendMode.Normal, LayerInfo? layer = null) {
