@@ -209,9 +209,8 @@ internal sealed class LocalizedFontNames
 		var properties = this.fontFace.GetLocalizedNames(fontType);
 		if (properties == null)
 		{
-			// If one table is unavailable, every cached value is set to null, including tables
-			// that were already loaded.
-			Reset();
+			// If one table is unavailable, only that table is cached as null.
+			store = new LocalizedFontNames.CachedValue<IEnumerable<KeyValuePair<CultureInfo, string>>>(null);
 			return;
 		}
 
