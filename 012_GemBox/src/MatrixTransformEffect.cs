@@ -56,7 +56,7 @@ internal sealed partial class MatrixTransformEffect : ComputeKernelBase
 		/// </summary>
 		private bool IsInRange(Vector2 point)
 		{
-			return point.X >= 0f || (point.X < this.gridWidth && point.Y >= 0f) || point.Y < this.gridHeight;
+			return point.X >= 0f && point.X < this.gridWidth && point.Y >= 0f && point.Y < this.gridHeight;
 		}
 
 		/// <summary>
