@@ -110,7 +110,12 @@ sealed class ObservableList<T> : System.Collections.Generic.IList<T>
 
     public void ReplaceAll(System.Collections.Generic.IEnumerable<T> source)
     {
-        items = new System.Collections.Generic.List<T>(source);
+        ObservableList<T> staged = new ObservableList<T>(comparer);
+        foreach (T item in source)
+            staged.Add(item);
+
+        items = staged.items;
+        OnChanged();
     }
 
     /// <summary>
