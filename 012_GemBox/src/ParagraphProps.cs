@@ -145,7 +145,7 @@ internal sealed class ParagraphProps : IEquatable<ParagraphProps> {
     /// </summary>
     public TextParagraphProperties GetParagraphProperties(FormatContext context, double scale) {
         if (this.cachedProperties == null) {
-            this.cachedProperties = new CachedParagraphProperties(this.GetOptions().CreateRunProperties(context, scale), this.GetAlignment(), this.GetFlowDirection(), this.GetIndent(), this.GetLineHeight());
+            this.cachedProperties = new CachedParagraphProperties(this.GetOptions().CreateRunProperties(context, scale), (FlowDirection)this.GetAlignment(), (TextAlignment)this.GetFlowDirection(), this.GetIndent(), this.GetLineHeight());
         }
         return this.cachedProperties;
     }
