@@ -64,7 +64,9 @@ internal sealed class PixelFormatConverter : PixelConversionBase<PixelFormatCode
 	/// </summary>
 	protected override bool TryConvert(SizeProvider size, ArraySegment<byte> data, int index)
 	{
+		ConversionContext previous = this.GetContext();
 		this.SetContext(ConversionHelper.CreateContext(this.GetBitsPerPixel(), (ReadOnlySpan<byte>)data, size.GetBytesPerPixel(), size.GetChannelCount()));
+		previous?.Dispose();
 		return true;
 	}
 
