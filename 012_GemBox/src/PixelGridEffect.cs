@@ -29,8 +29,8 @@ internal sealed partial class PixelGridEffect : ComputeKernelBase
 		/// </summary>
 		internal TPixel ReadPixel(int x, int y)
 		{
-			int column = (x - this.offsetY) % this.gridBounds.GetWidth() + this.gridBounds.GetLeft();
-			int row = (y - this.offsetX) % this.gridBounds.GetHeight() + this.gridBounds.GetTop();
+			int column = (x - this.offsetX) % this.gridBounds.GetWidth() + this.gridBounds.GetLeft();
+			int row = (y - this.offsetY) % this.gridBounds.GetHeight() + this.gridBounds.GetTop();
 			return this.pixelGrid[column, row];
 		}
 
