@@ -575,7 +575,7 @@ sealed partial class PngDecoder : CodecFrameBase<PixelFormatInfo2>, IJpegInfo {
 		PaletteEntry? background = options.GetBackgroundColor();
 		// The grey path is taken only for no background or a grey one; a coloured background needs
 		// RGB output.
-		if (!background.HasValue || (int)background.GetValueOrDefault().ToHsl().GetSaturation() ==
+		if (!background.HasValue || background.GetValueOrDefault().ToHsl().GetSaturation() ==
 			0) {
 			PaletteAlphaConverter converter = new PaletteAlphaConverter(background.HasValue, background.GetValueOrDefault());
 			int size = converter.GetStride(width) * height;
