@@ -26,9 +26,9 @@ internal sealed class PointSequence : ITransformable
         this.firstPoint = first;
         this.secondPoint = second;
         this.points = points;
-        // With extra points the last point is taken from points[0], not from the end of the array;
-        // for example, with three extra points it is the first of those three.
-        this.lastPoint = points != null ? points[0] : this.secondPoint;
+        // With extra points the last point is taken from the end of the array;
+        // for example, with three extra points it is the last of those three.
+        this.lastPoint = points != null ? points[points.Length - 1] : this.secondPoint;
     }
 
     public PointSequence(Argument[] points)
