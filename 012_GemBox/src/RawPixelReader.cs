@@ -202,7 +202,7 @@ internal sealed class RawPixelReader : BaseRenderer, IBufferOwner {
                             // Byte position is dataOffset + (row * BaseWidth + column) *
                             // bytesPerSample. Here bytesPerSample is 1.
                             stream.Seek(dataOffset + row * BaseWidth + block.Width, System.IO.SeekOrigin.Begin);
-                            stream.Read(rowBuffer, 0, block.Channels);
+                            ReadFully(rowBuffer, block.Channels);
                             // Each row is filled from its last sample backwards, in step with
                             // byteIndex.
                             sampleIndex = ((row - block.Height) * block.Channels) + block.Channels - 1;
@@ -219,7 +219,7 @@ internal sealed class RawPixelReader : BaseRenderer, IBufferOwner {
                         row = block.Height;
                         while (row < rowEnd) {
                             stream.Seek(dataOffset + row * BaseWidth + block.Width, System.IO.SeekOrigin.Begin);
-                            stream.Read(rowBuffer, 0, block.Channels);
+                            ReadFully(rowBuffer, block.Channels);
                             sampleIndex = ((row - block.Height) * block.Channels) + block.Channels - 1;
                             byteIndex = block.Channels - 1;
                             while (byteIndex >= 0) {
@@ -242,7 +242,7 @@ internal sealed class RawPixelReader : BaseRenderer, IBufferOwner {
                             // The whole byte offset is doubled because each sample takes two
                             // bytes.
                             stream.Seek(dataOffset + 2 * (row * BaseWidth + block.Width), System.IO.SeekOrigin.Begin);
-                            stream.Read(rowBuffer, 0, block.Channels << 1);
+                            ReadFully(rowBuffer, block.Channels << 1);
                             // Operands evaluate left to right. The first byteIndex-- in each
                             // expression therefore reads the later byte of the sample.
                             switch (byteOrder) {
@@ -279,7 +279,7 @@ internal sealed class RawPixelReader : BaseRenderer, IBufferOwner {
                         row = block.Height;
                         while (row < rowEnd) {
                             stream.Seek(dataOffset + 2 * (row * BaseWidth + block.Width), System.IO.SeekOrigin.Begin);
-                            stream.Read(rowBuffer, 0, block.Channels << 1);
+                            ReadFully(rowBuffer, block.Channels << 1);
                             switch (byteOrder) {
                                 case 0:
                                     sampleIndex = ((row - block.Height) * block.Channels) + block.Channels - 1;
@@ -314,7 +314,7 @@ internal sealed class RawPixelReader : BaseRenderer, IBufferOwner {
                         row = block.Height;
                         while (row < rowEnd) {
                             stream.Seek(dataOffset + 4 * (row * BaseWidth + block.Width), System.IO.SeekOrigin.Begin);
-                            stream.Read(rowBuffer, 0, block.Channels << 2);
+                            ReadFully(rowBuffer, block.Channels << 2);
                             switch (byteOrder) {
                                 case 0:
                                     sampleIndex = ((row - block.Height) * block.Channels) + block.Channels - 1;
@@ -349,7 +349,7 @@ internal sealed class RawPixelReader : BaseRenderer, IBufferOwner {
                         row = block.Height;
                         while (row < rowEnd) {
                             stream.Seek(dataOffset + 4 * (row * BaseWidth + block.Width), System.IO.SeekOrigin.Begin);
-                            stream.Read(rowBuffer, 0, block.Channels << 2);
+                            ReadFully(rowBuffer, block.Channels << 2);
                             switch (byteOrder) {
                                 case 0:
                                     sampleIndex = ((row - block.Height) * block.Channels) + block.Channels - 1;
@@ -407,6 +407,18 @@ internal sealed class RawPixelReader : BaseRenderer, IBufferOwner {
         }
 
         return isSigned;
+    }
+
+    private void ReadFully(byte[] buffer, int count) {
+        int offset = 0;
+        while (offset < count) {
+            int read = stream.Read(buffer, offset, count - offset);
+            if (read <= 0) {
+                throw new System.IO.EndOfStreamException();
+            }
+
+            offset += read;
+        }
     }
 
     public override string ToString() {
