@@ -48,7 +48,7 @@ internal readonly struct ReadOnlyArraySegment<IMapping> : IEnumerable<IMapping>
 
     public void CopyTo2(efe<IMapping> span) => AsSpan().CopyTo(span.alnp());
 
-    public ReadOnlyArraySegment<IMapping> Slice(int start, int length) => new ReadOnlyArraySegment<IMapping>(array, start, length);
+    public ReadOnlyArraySegment<IMapping> Slice(int start, int length) => new ReadOnlyArraySegment<IMapping>(array, offset + start, length);
 
     public IEnumerator<IMapping> GetEnumerator() => new Enumerator2(this);
 
