@@ -78,16 +78,20 @@ internal sealed class RecordReader
 				Int32 flags = reader.__ne1fa7213af452327bbd0b2b6();
 
 				// A size of 0 means the box runs to that end, so its size is derived from the
-				// current position.
+				// box start.
 				if (majorType == 0)
 				{
 					closed = true;
-					majorType = reader.__n68f1c40adbc4c8e01f40cc1e() - reader.__nd49b3cd7cd51ba6be067227d();
+					majorType = reader.__n68f1c40adbc4c8e01f40cc1e() - segmentNumber;
 				}
 				else if (majorType == 1)
 				{
 					length = reader.__n70b18fcc06624513d09bbf5b();
 					throw new IOException("JBIG2 segment file headers not yet supported.");
+				}
+				else if (majorType < 8)
+				{
+					throw new InvalidOperationException("Jbig2 box length is smaller than its header.");
 				}
 				else
 				{
@@ -226,7 +230,7 @@ internal sealed class RecordReader
 		if (lengths == null)
 			lengths = new List<int>(10);
 
-		lengths.Add(length);
+		lengths.Add((int)(position + length - pos));
 
 		return true;
 	}
