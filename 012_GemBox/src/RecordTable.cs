@@ -20,7 +20,7 @@ internal void ReadRecords() {
 // example, a span of 10 bytes gives 2 records.
 entryCount = (ahir - ahis) / 4;
 ahip.__na20ec9a4afe89a2037fefe2e(ahis);
-for (int i = ahis; i < ahir; i += 4) {
+for (int i = ahis; i + 4 <= ahir; i += 4) {
 byte[] record = new byte[4];
 ahip.__n9c25fa115fde987ed9a59cc7(record, 0, 4);
 records.Add(record);
