@@ -62,7 +62,7 @@ internal static class RuleReader
 				return false;
 
 			int classIndex = inputClasses.GetClass(glyphId);
-			Rule[]? rules = classIndex >= 0 && classIndex < ruleSets.Length ? ruleSets[classIndex].GetTables() : null;
+			Rule[]? rules = classIndex >= 0 && classIndex < ruleSets.Length ? ruleSets[classIndex]?.GetTables() : null;
 			if (rules == null)
 				return false;
 
