@@ -121,7 +121,7 @@ internal sealed class RunPropertiesProvider {
                     typeface = candidate.GetOutline()[entry.GetStyle()];
                     // For a bold request, a style that would need emboldening is swapped for the
                     // non-bold style when that style already weighs at least Bold.
-                    if (!entry.IsBold() || !typeface.NeedsEmboldening()) {
+                    if (typeface == null || !entry.IsBold() || !typeface.NeedsEmboldening()) {
                         break;
                     }
                     CachedTypeface regular = candidate.GetOutline()[entry.GetStyle() & ~FontPanose.BoldSimulation];
