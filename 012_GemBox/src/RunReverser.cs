@@ -36,7 +36,8 @@ internal static class RunReverser
 		}
 
 		// Tests only the first non-whitespace character; the lookahead needs a following
-		// character, so this single-character test never matches.
-		return runPattern.IsMatch(a.Substring(startCharIndex, 1));
+		// character, so the match runs on the rest of the string and must start at that index.
+		var match = runPattern.Match(a, startCharIndex);
+		return match.Success && match.Index == startCharIndex;
 	}
 }
