@@ -80,14 +80,14 @@ sealed class SequenceRewriteRule : Asset
                 return false;
             }
         }
-        // Following records begin at index itself and must fit inside length.
+        // Following records begin at the glyph after index and must fit inside length.
         for (followingIndex = 0; followingIndex < followingRecords.Length; followingIndex++)
         {
-            if (followingIndex >= length)
+            if (followingIndex + 1 >= length)
             {
                 return false;
             }
-            ushort followingGlyph = chunks[index + followingIndex].GetGlyph();
+            ushort followingGlyph = chunks[index + 1 + followingIndex].GetGlyph();
             if (followingGlyph == 0 || followingRecords[followingIndex].GetIndex(followingGlyph) < 0)
             {
                 return false;
