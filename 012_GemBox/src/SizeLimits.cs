@@ -20,7 +20,7 @@ internal struct SizeLimits
     {
         // Null clears the limit, and only a non-null value is checked.
         if (value.HasValue)
-            Guard.ArgumentMinLessThanOrEqualTo(value.Value, 0, StringResources.GetString(1104299515));
+            Guard.ArgumentMinGreaterThanOrEqualTo(value.Value, 0, StringResources.GetString(1104299515));
         maxWidth = value;
     }
 
