@@ -10,6 +10,7 @@ sealed class SpanCoverageRasterizer : SpanRasterizerBase
     private int[] spanBottoms;
     private int[] spanCounts;
     private SpanTable[] spanTables;
+    private bool[] spanFound;
 
     public SpanCoverageRasterizer(SpanDescriptor[] spans, int componentCount)
         : base(spans, componentCount)
@@ -17,6 +18,7 @@ sealed class SpanCoverageRasterizer : SpanRasterizerBase
         int n = spans.Length;
         this.spanCounts = new int[componentCount];
         this.spanTables = new SpanTable[componentCount];
+        this.spanFound = new bool[componentCount];
         // Counts spans per component up front so BuildSpans can size its arrays exactly; a
         // component value outside componentCount throws here.
         for (var i = n - 1; i >= 0; i--)
@@ -35,15 +37,16 @@ sealed class SpanCoverageRasterizer : SpanRasterizerBase
         int top = 0;
         int right = 0;
         int bottom = 0;
-        // Spans are built once per component and cached; isy is the flag left by the most recent
-        // build.
+        // Spans are built once per component and cached; spanFound records each component's
+        // build result.
         if (!this.isx[component])
         {
             this.BuildSpans(node, value, component);
             this.isx[component] = true;
         }
-        // When the last build found no overlapping span, nothing is written and false is returned.
-        if (!this.isy)
+        // When this component's build found no overlapping span, nothing is written and false is
+        // returned.
+        if (!this.spanFound[component])
             return false;
         SpanTable table = (SpanTable)this.spanTables[component].__n8084b515291e3f7b8164ba80(i, j);
         int[] lefts = table.ksj;
@@ -147,6 +150,7 @@ sealed class SpanCoverageRasterizer : SpanRasterizerBase
             this.isy = false;
         else
             this.isy = true;
+        this.spanFound[component] = found != 0;
         this.spanTables[component] = new SpanTable(node, this.spanLefts, this.spanTops, this.spanRights, this.spanBottoms, found);
     }
 }
