@@ -25,8 +25,8 @@ internal sealed class SystemFontCatalog : INameList, IResourceCollection, IFontF
 			// drops every path that does not exist after expansion.
 			pluginSearchPaths = new[]
 			{
-				@"%pw6432%\GemBox\GemBoxImagingCodecs\"
-				, @"%pw6432%\GemBox\GemBoxImagingCodecs\"
+				@"%ProgramW6432%\GemBox\GemBoxImagingCodecs\"
+				, @"%ProgramFiles%\GemBox\GemBoxImagingCodecs\"
 				, @"C:\Program Files (x86)\GemBox\GemBoxImagingCodecs\"
 			};
 		}
@@ -79,7 +79,7 @@ internal sealed class SystemFontCatalog : INameList, IResourceCollection, IFontF
 			// ToArray fixes the set of existing directories at construction. codecFiles stays lazy
 			// and is enumerated inside MakeCodecsArray.
 			var expandedSearchPaths = pluginSearchPaths.Select(p => Environment.ExpandEnvironmentVariables(p)).Where(p => Directory.Exists(p)).ToArray();
-			codecFiles = expandedSearchPaths.SelectMany(p => Directory.EnumerateFiles(p, "*.dll", SearchOption.AllDirectories)).Where(p => Path.GetExtension(p).Equals(".dll", StringComparison.OrdinalIgnoreCase) || Path.GetExtension(p).Equals(".exe", StringComparison.OrdinalIgnoreCase) || Path.GetExtension(p).Equals(".xml", StringComparison.OrdinalIgnoreCase));
+			codecFiles = expandedSearchPaths.SelectMany(p => Directory.EnumerateFiles(p, "*", SearchOption.AllDirectories)).Where(p => Path.GetExtension(p).Equals(".dll", StringComparison.OrdinalIgnoreCase) || Path.GetExtension(p).Equals(".exe", StringComparison.OrdinalIgnoreCase) || Path.GetExtension(p).Equals(".xml", StringComparison.OrdinalIgnoreCase));
 			this.searchedPaths = expandedSearchPaths;
 		}
 
