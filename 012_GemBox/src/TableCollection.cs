@@ -815,7 +815,7 @@ internal sealed class TableCollection : FontFaceBase, ICollection<FontTable>, IF
 
 	IFontContainerNode IFontContainerNode.Combine(TableCollection other) => new FontCollectionBuilder { this, other };
 
-	IFontContainerNode IFontContainerNode.Subtract(TableCollection other) => null;
+	IFontContainerNode IFontContainerNode.Subtract(TableCollection other) => ReferenceEquals(this, other) ? null : this;
 
 	#endregion
 
