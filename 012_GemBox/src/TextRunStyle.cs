@@ -19,6 +19,8 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     private LineStyle textEffects;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private TextRunStyle.RunProperties runProperties;
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    private FormatContext runPropertiesContext;
     internal TextRunStyle() {
     }
     internal TextRunStyle(FontFamily2 fontFamily, double fontSize, ColorSpec culture, PaletteEntry foreground, FontStyle typography, LineStyle textDecorations, LineStyle textEffects) {
@@ -35,30 +37,35 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
     }
     private void SetFontFamily(FontFamily2 value) {
         fontFamily = value;
+        runProperties = null;
     }
     public double GetFontSize() {
         return fontSize;
     }
     private void SetFontSize(double value) {
         fontSize = value;
+        runProperties = null;
     }
     public ColorSpec GetCulture() {
         return culture;
     }
     private void SetCulture(ColorSpec value) {
         culture = value;
+        runProperties = null;
     }
     public PaletteEntry GetForeground() {
         return foreground;
     }
     private void SetForeground(PaletteEntry value) {
         foreground = value;
+        runProperties = null;
     }
     public FontStyle GetTypography() {
         return typography;
     }
     private void SetTypography(FontStyle value) {
         typography = value;
+        runProperties = null;
     }
     public LineStyle GetTextDecorations() {
         return textDecorations;
@@ -168,11 +175,11 @@ internal sealed class TextRunStyle : System.IEquatable<TextRunStyle> {
         return GetFontSize() == other.GetFontSize() && (object)GetCulture() == (object)other.GetCulture() && GetFontFamily().Equals(other.GetFontFamily()) && GetForeground() == other.GetForeground() && (ignoreTypography || GetTypography() == other.GetTypography());
     }
     /// <summary>
-    /// The first result is cached. The Change methods never clear runProperties, so later edits do
-    /// not show in what is returned.
+    /// The result is cached until a formatting value, the context or pixelsPerDip changes.
     /// </summary>
     public System.Windows.Media.TextFormatting.TextRunProperties CreateRunProperties(FormatContext context, double pixelsPerDip) {
-        if ((object)runProperties == null) {
+        if ((object)runProperties == null || !object.Equals(runPropertiesContext, context) || (!double.IsNaN(pixelsPerDip) && runProperties.PixelsPerDip != pixelsPerDip)) {
+            runPropertiesContext = context;
             // A foreground for which sko() holds becomes a transparent brush. Otherwise the entry
             // is cast to a WPF Brush.
             runProperties = new TextRunStyle.RunProperties(TypefaceExtensions.CreateTypeface(GetFontFamily(), context), GetFontSize(), GetCulture().tda(), GetForeground().sko() ? System.Windows.Media.Brushes.Transparent : (System.Windows.Media.Brush)GetForeground(), GetTypography(), pixelsPerDip);
