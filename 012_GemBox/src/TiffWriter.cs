@@ -69,6 +69,7 @@ internal sealed class TiffWriter : ImageEncoder2
 			buf = pool.Rent(length);
 			coq decoder = new(reader.rom(), to.Group4, width, 1, isWhiteZero ? ImageCursor.WhiteIsZero : ImageCursor.BlackIsZero);
 			length = decoder.aazn(new ByteSource(reader, pixelSegmentStream), length, height, buf);
+			list[ListExtensions.BinarySearch<ExifReader, ExifTag>(list, ExifTag.StripByteCounts)] = new(ExifTag.StripByteCounts, length);
 		}
 		if (encodingOptions && jbigBlackListLength > 0)
 			list.Add(new(ExifTag.BadFaxLines, jbigBlackListLength));
