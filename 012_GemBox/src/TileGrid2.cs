@@ -91,8 +91,8 @@ internal sealed class TileGrid2 : SourceAdapterBase, ChannelLayout, IRasterSourc
         {
             Diagnostics2.GetLogger().Log(1, StringResources.GetString(1104382992) + this.originX.ToString() + StringResources.GetString(1104334560) + this.originY.ToString() + StringResources.GetString(1104383057));
         }
-        this.tilesX = (int)System.Math.Ceiling((double)(this.offsetX + source.ImageWidth()) / (double)this.tileWidth);
-        this.tilesY = (int)System.Math.Ceiling((double)(this.offsetY + source.ImageHeight()) / (double)this.tileHeight);
+        this.tilesX = (int)System.Math.Ceiling((double)(this.offsetX + source.ImageWidth() - this.originX) / (double)this.tileWidth);
+        this.tilesY = (int)System.Math.Ceiling((double)(this.offsetY + source.ImageHeight() - this.originY) / (double)this.tileHeight);
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
