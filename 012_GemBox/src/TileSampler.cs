@@ -42,7 +42,8 @@ internal sealed partial class TileSampler<T> : ScanBase<T>
 
 			for (int x = e, j = 0; x < e + w; x++, j++)
 			{
-				d[j] = c[IndexMath.rbg(x), n].__n35879dfefc1a365d902f3f81();
+				var m = x < 0 ? IndexMath.rbg(x) : x >= c.agxp() ? c.agxp() - (x - c.agxp()) - 1 : x;
+				d[j] = c[m, n].__n35879dfefc1a365d902f3f81();
 			}
 		}
 		else if (e + w > c.agxp())
