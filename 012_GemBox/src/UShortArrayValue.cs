@@ -38,17 +38,23 @@ internal sealed class UShortArrayValue : DataBuffer<ushort>
         if (item is int intValue)
         {
             if (intValue >= 0 && intValue <= ushort.MaxValue)
+            {
                 __ne0572316f911211fc5152115(new[] { (ushort) intValue });
+                return true;
+            }
 
-            return true;
+            return false;
         }
 
         if (item is short shortValue)
         {
             if (shortValue >= 0)
+            {
                 __ne0572316f911211fc5152115(new[] { (ushort) shortValue });
+                return true;
+            }
 
-            return true;
+            return false;
         }
 
         return false;
