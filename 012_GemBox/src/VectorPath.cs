@@ -63,6 +63,7 @@ internal sealed partial class VectorPath : IEnumerable<VectorPath.PathSegment2>
         // GDI+ Winding corresponds to Nonzero, and Alternate to even-odd.
         var result = new GraphicsPath { FillMode = path.GetFillRule() == PointEffect.Nonzero ? FillMode.Winding : FillMode.Alternate };
         var currentPoint = PointF.Empty;
+        bool isClosed = false;
 
         using (var enumerator = path.GetEnumerator())
         {
@@ -73,9 +74,15 @@ internal sealed partial class VectorPath : IEnumerable<VectorPath.PathSegment2>
                 switch (segment.GetKind())
                 {
                     case SegmentKind.Figure:
+                        if (isClosed)
+                        {
+                            result.CloseFigure();
+                        }
+
                         var figure = (FigureSegment)segment;
                         result.StartFigure();
                         currentPoint = GeometryExtensions.ToPointF(figure.GetStart());
+                        isClosed = figure.IsClosed();
                         break;
 
                     case SegmentKind.Line:
@@ -122,6 +129,11 @@ internal sealed partial class VectorPath : IEnumerable<VectorPath.PathSegment2>
                         break;
                 }
             }
+        }
+
+        if (isClosed)
+        {
+            result.CloseFigure();
         }
 
         var pathTransform = path.GetTransform();
@@ -2031,9 +2043,9 @@ internal sealed partial class VectorPath : IEnumerable<VectorPath.PathSegment2>
 
                             if (angle != 0f)
                             {
-                                // The rotation is rewritten as 360 minus the angle. For example,
-                                // 30 becomes 330, and 0 is left untouched.
-                                angle = VectorFactory.NormalizeDegrees(360f - angle);
+                                // The rotation is kept, only normalized, so the reversed arc lies
+                                // on the same ellipse. 0 is left untouched.
+                                angle = VectorFactory.NormalizeDegrees(angle);
                             }
 
                             points[pointIndex] = original[remaining];
@@ -2879,14 +2891,14 @@ internal sealed partial class VectorPath : IEnumerable<VectorPath.PathSegment2>
             double bottomLeftWidth = Math.Min(bottomLeftRadius.GetWidth(), bounds.GetWidth() / 2d);
             double bottomLeftHeight = Math.Min(bottomLeftRadius.GetHeight(), bounds.GetHeight() / 2d);
 
-            double controlWidth1 = ControlFactor * topLeftRadius.GetWidth();
-            double controlHeight1 = ControlFactor * topLeftRadius.GetHeight();
-            double controlWidth2 = ControlFactor * topRightRadius.GetWidth();
-            double controlHeight2 = ControlFactor * topRightRadius.GetHeight();
-            double controlWidth3 = ControlFactor * bottomRightRadius.GetWidth();
-            double controlHeight3 = ControlFactor * bottomRightRadius.GetHeight();
-            double controlWidth4 = ControlFactor * bottomLeftRadius.GetWidth();
-            double controlHeight4 = ControlFactor * bottomLeftRadius.GetHeight();
+            double controlWidth1 = ControlFactor * topLeftWidth;
+            double controlHeight1 = ControlFactor * topLeftHeight;
+            double controlWidth2 = ControlFactor * topRightWidth;
+            double controlHeight2 = ControlFactor * topRightHeight;
+            double controlWidth3 = ControlFactor * bottomRightWidth;
+            double controlHeight3 = ControlFactor * bottomRightHeight;
+            double controlWidth4 = ControlFactor * bottomLeftWidth;
+            double controlHeight4 = ControlFactor * bottomLeftHeight;
 
             double topLeftControlX = left + controlWidth1;
             double topLeftControlY = top + controlHeight1;
@@ -2960,7 +2972,7 @@ internal sealed partial class VectorPath : IEnumerable<VectorPath.PathSegment2>
 
         public PathBuilder AddArc(Bounds bounds, double startAngle, double sweepAngle, bool isFilled, bool isClosed)
         {
-            return AddArc(bounds, startAngle, sweepAngle, 0d, 100d, isFilled, isClosed);
+            return AddArc(bounds, startAngle, sweepAngle, 0d, 1d, isFilled, isClosed);
         }
 
         public PathBuilder AddArc(Bounds bounds, double startAngle, double sweepAngle, double innerRatio, double scale, bool isFilled, bool isClosed)
