@@ -141,7 +141,7 @@ internal static class ReferenceExtensions
         yield return holder.GetCurrent();
 
         if (itemSource is not null)
-            foreach (var item in itemSource.GetItems())
+            foreach (var item in itemSource.GetItems() ?? System.Array.Empty<TValue>())
                 yield return item;
 
         foreach (var item in itemArray)
@@ -215,6 +215,8 @@ internal static class ReferenceExtensions
     public static void EnsureMutable<TValue>(ref TValue value)
         where TValue : ICopyable
     {
+        // Frozen values are shared as they are; a mutable one is cloned so a shallow copy does not
+        // share it.
         if (value is null || value.IsFrozen())
             return;
 
