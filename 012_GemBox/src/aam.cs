@@ -55,6 +55,8 @@ internal sealed class PatternMatcher
 
 		int? end = null;
 
+		int endState = 1;
+
 		for (var i = 0; i < input.Length; ++i)
 		{
 			int symbol = input[i];
@@ -63,8 +65,8 @@ internal sealed class PatternMatcher
 
 			state = this.GetTransitions()[state][symbol];
 
-			// On rejection the match so far is emitted with the labels of the state before the
-			// failure, then the symbol is retried from the start state.
+			// On rejection the match so far is emitted with the labels of the state at its end,
+			// then the symbol is retried from the start state.
 			if (state == 0)
 			{
 				if (start.HasValue && end.HasValue && end.Value >= start.Value)
@@ -72,7 +74,7 @@ internal sealed class PatternMatcher
 					ees match = new ees();
 					match.alkl(start.Value);
 					match.alkn(end.Value);
-					match.alkp(this.GetLabels()[previousState]);
+					match.alkp(this.GetLabels()[endState]);
 					list.Add(match);
 				}
 				// Without this retry, a symbol that begins a new match right after a failed one
@@ -87,18 +89,21 @@ internal sealed class PatternMatcher
 			// Only final states move the end, so the emitted span runs to the last accepting
 			// position, not the failure point.
 			if (this.GetFinalStates()[state])
+			{
 				end = i;
+				endState = state;
+			}
 
 			if (state == 0)
 				state = 1;
 		}
-		// A match still open at the end of input is emitted with the labels of the current state.
+		// A match still open at the end of input is emitted with the labels of the state at its end.
 		if (start.HasValue && end.HasValue && end.Value >= start.Value)
 		{
 			ees match = new ees();
 			match.alkl(start.Value);
 			match.alkn(end.Value);
-			match.alkp(this.GetLabels()[state]);
+			match.alkp(this.GetLabels()[endState]);
 			list.Add(match);
 		}
 		return list;
