@@ -584,7 +584,7 @@ internal ref struct SpanList<T> where T : unmanaged {
 	}
 	public void Append(T item) {
 		if ((uint)GetCount() >= (uint)span.Length) {
-			int newLength = span.Length * 2;
+			int newLength = Math.Max(span.Length * 2, 4);
 			if ((uint)newLength > Array.MaxLength)
 				newLength = Array.MaxLength;
 			PooledBuffer4<T> newBuffer = new PooledBuffer4<T>(newLength);
