@@ -458,11 +458,13 @@ internal ref struct cpe
                                     break;
 
                                 case dwi.Sub:
-                                    stack.Append(stack.Pop() - stack.Pop());
+                                    var subtrahend = stack.Pop();
+                                    stack.Append(stack.Pop() - subtrahend);
                                     break;
 
                                 case dwi.Div:
-                                    stack.Append(stack.Pop() / stack.Pop());
+                                    var divisor = stack.Pop();
+                                    stack.Append(stack.Pop() / divisor);
                                     break;
 
                                 case dwi.Neg:
@@ -601,7 +603,7 @@ internal ref struct cpe
                                         var c4x = c3x + stack.Dequeue();
                                         var c4y = c3y;
                                         var c5x = c4x + stack.Dequeue();
-                                        var c5y = c4y;
+                                        var c5y = c1y;
                                         var c6x = c5x + stack.Dequeue();
                                         var c6y = c5y;
                                         currentX = c6x;
@@ -614,15 +616,17 @@ internal ref struct cpe
 
                                 case dwi.Flex:
                                     {
-                                        var c1 = new Vector2(stack.Dequeue(), stack.Dequeue());       //dx1, dy1
-                                        var c2 = new Vector2(stack.Dequeue(), stack.Dequeue());       //dx2, dy2
-                                        var c3 = new Vector2(stack.Dequeue(), stack.Dequeue());       //dx3, dy3
+                                        var c1 = new Vector2(currentX + stack.Dequeue(), currentY + stack.Dequeue());       //dx1, dy1
+                                        var c2 = c1 + new Vector2(stack.Dequeue(), stack.Dequeue());       //dx2, dy2
+                                        var c3 = c2 + new Vector2(stack.Dequeue(), stack.Dequeue());       //dx3, dy3
                                         builder.CurveTo(c1, c2, c3);
 
-                                        c1 = new Vector2(stack.Dequeue(), stack.Dequeue());       //dx4, dy4
-                                        c2 = new Vector2(stack.Dequeue(), stack.Dequeue());       //dx5, dy5
-                                        c3 = new Vector2(stack.Dequeue(), stack.Dequeue());       //dx6, dy6
+                                        c1 = c3 + new Vector2(stack.Dequeue(), stack.Dequeue());       //dx4, dy4
+                                        c2 = c1 + new Vector2(stack.Dequeue(), stack.Dequeue());       //dx5, dy5
+                                        c3 = c2 + new Vector2(stack.Dequeue(), stack.Dequeue());       //dx6, dy6
                                         builder.CurveTo(c1, c2, c3);
+                                        currentX = c3.X;
+                                        currentY = c3.Y;
 
                                         // The thirteenth operand, the flex depth, is read and
                                         // discarded.
@@ -644,7 +648,7 @@ internal ref struct cpe
                                         var c5x = c4x + stack.Dequeue();
                                         var c5y = c4y + stack.Dequeue();
                                         var c6x = c5x + stack.Dequeue();
-                                        var c6y = c5y;
+                                        var c6y = currentY;
                                         currentX = c6x;
                                         currentY = c6y;
                                         builder.CurveTo(new Vector2(c1x, c1y), new Vector2(c2x, c2y), new Vector2(c3x, c3y));
