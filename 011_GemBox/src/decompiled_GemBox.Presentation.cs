@@ -992,10 +992,8 @@ internal static class ObjectTypeMapper
 		{
 			return ContentStream.Array;
 		}
-		// The check is made against the open generic definition. It therefore matches only when
-		// that definition is the IList<> interface itself, not a concrete list class such as
-		// List<T>.
-		if (type.IsGenericType && typeof(System.Collections.Generic.IList<>).IsAssignableFrom(type.GetGenericTypeDefinition()))
+		// A generic type that is IList<> or implements it, such as List<T>, is a vector.
+		if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IList<>) || type.GetInterfaces().Any((System.Type i) => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IList<>))))
 		{
 			return ContentStream.Vector;
 		}
