@@ -33,11 +33,11 @@ internal sealed class XmlNodeWriter2
             _indentedWriter.Write(item.Key);
 
             // An attribute with a null or empty value is written as a bare name, with no equals
-            // sign or quotes. A double quote in the value is written as &quot;.
+            // sign or quotes. Ampersands, double quotes and less-than signs in values are escaped.
             if (!string.IsNullOrEmpty(item.Value))
             {
                 _indentedWriter.Write("=\"");
-                _indentedWriter.Write(item.Value.Replace("\"", "&quot;"));
+                _indentedWriter.Write(item.Value.Replace("&", "&amp;").Replace("\"", "&quot;").Replace("<", "&lt;"));
                 _indentedWriter.Write('"');
             }
         }
