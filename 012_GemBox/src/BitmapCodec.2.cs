@@ -280,10 +280,8 @@ internal sealed partial class BitmapCodec : CodecBase2 {
 					var sourceStride = sourceData.Stride;
 					var sourceIndex = adbf.Offset;
 
-					// A negative stride means the rows are stored bottom-up. The start address is
-					// stepped back one row before the loop.
-					if (sourceStride < 0)
-						sourceAddress += sourceStride;
+					// A negative stride means the rows are stored bottom-up. Scan0 still points at
+					// the first row, so stepping by the stride visits the rows in order.
 
 					for (int y = 0; y < area.Height; y++) {
 						// Only targetStride bytes are copied per row, which drops the source row
