@@ -270,7 +270,7 @@ internal sealed class CachedOutlineRenderer : DrawableElement
 		// All four corners are sheared and then the min and max are taken, since a sheared
 		// rectangle is no longer axis-aligned.
 		Vector2 lt = asvfjo(rect.guk(), offset);
-		Vector2 rt = asvfjo(new Vector2(rect.guo(), rect.gun()), offset);
+		Vector2 rt = asvfjo(new Vector2(rect.guq(), rect.gun()), offset);
 		Vector2 rb = asvfjo(new Vector2(rect.guq(), rect.gup()), offset);
 		Vector2 lb = asvfjo(new Vector2(rect.guo(), rect.gup()), offset);
 
