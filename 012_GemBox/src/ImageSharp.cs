@@ -276,7 +276,7 @@ internal static class GeometryExtensions
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static void Scale(this ref Matrix3x2 matrix, float value)
     {
-        matrix.Append(VectorFactory.CreateRotation(value, 0f, 0f));
+        matrix.Append(Matrix3x2.CreateScale(value));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -285,7 +285,7 @@ internal static class GeometryExtensions
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static void ScaleAbout(this ref Matrix3x2 matrix, float value, float x, float y)
     {
-        matrix.Prepend(VectorFactory.CreateRotation(value, x, y));
+        matrix.Prepend(Matrix3x2.CreateScale(value, new Vector2(x, y)));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
