@@ -130,7 +130,7 @@ internal sealed partial class SkiaCodecImageDecoder : BitmapSourceBase
 				if (region.IsFullImage() == false)
 				{
 					// SKRectI takes right and bottom edges, so width and height are converted to
-					// inclusive coordinates; a 10x5 region at (2,3) gives (2,3,11,7).
+					// exclusive coordinates; a 10x5 region at (2,3) gives (2,3,12,8).
 					options.Subset = new SKRectI(region.GetLeft(), region.GetTop(), region.GetLeft() + region.GetWidth(), region.GetTop() + region.GetHeight());
 				}
 
