@@ -574,11 +574,12 @@ internal abstract class FontFaceBase : FontResource
 		}
 
 		/// <summary>
-		/// The finalizer releases the faces when the owning thread's releaser is collected.
+		/// Other threads may still render with these typefaces, so the finalizer leaves them to be
+		/// freed together with their faces.
 		/// </summary>
 		~TypefaceReleaser()
 		{
-			ReleaseAll();
+			fonts.Clear();
 		}
 	}
 

@@ -210,15 +210,15 @@ internal sealed class FontNameTable
     }
 
     /// <summary>
-    /// If the face returns null for this name ID, every cache is reset to null, including the lists
-    /// and names not yet loaded. A list with no non-empty value is cached as null.
+    /// If the face returns null for this name ID, only this list is cached as null. A list with no
+    /// non-empty value is cached as null.
     /// </summary>
     private void LoadNames(ref CachedValue<System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<System.Globalization.CultureInfo, string>>> target, FontNameId nameId)
     {
         System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<System.Globalization.CultureInfo, string>> names = fontFace.GetLocalizedNames(nameId);
         if (names == null)
         {
-            ResetAll();
+            target = new CachedValue<System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<System.Globalization.CultureInfo, string>>>(null);
             return;
         }
         bool hasNonEmpty = false;

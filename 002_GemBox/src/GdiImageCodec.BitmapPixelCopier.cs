@@ -65,10 +65,8 @@ partial class GdiImageCodec
                         var destination = bhff.Array;
                         var destinationIndex = bhff.Offset;
 
-                        // A negative stride means the rows run bottom-up, so the start pointer is
-                        // moved by one stride before the loop.
-                        if (sourceStride < 0)
-                            copyPtr += sourceStride;
+                        // A negative stride means the rows run bottom-up. Scan0 still points at
+                        // the first row, so stepping by the stride visits the rows in order.
 
                         // Copy the used data of image buffer.
                         for (int row = 0; row < rectangle.Height; row++)

@@ -135,7 +135,7 @@ internal static class PdfObjectExtensions2
 
         if (collection != null)
         {
-            foreach (TValue item in collection.GetItems())
+            foreach (TValue item in collection.GetItems() ?? Array.Empty<TValue>())
                 yield return item;
         }
 

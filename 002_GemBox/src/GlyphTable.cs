@@ -159,16 +159,16 @@ internal sealed class GlyphTable : FontTable
 				int count = array4.Length - 1;
 				outputStream.SetLength(array4[count]);
 				uint start = array4[0];
-				// Long offsets in the new loca are assumed to go with long offsets in the source;
-				// anything else makes this cast throw.
-				uint[] array5 = (uint[])this.dataTable.locaArray;
+				// The source loca may use either format; short entries are halves, so they are doubled.
+				uint[] array5 = this.dataTable.locaArray as uint[];
+				ushort[] array6 = this.dataTable.locaArray as ushort[];
 				for (int k = 0; k < count; k++)
 				{
 					uint end = array4[k + 1];
 					int length = (int)(end - start);
 					if (length > 0)
 					{
-						inputStream.Position = position + (long)((ulong)array5[k]);
+						inputStream.Position = position + (long)((ulong)(array5 != null ? array5[k] : (uint)array6[k] << 1));
 						outputStream.WriteBytes(inputStream, length);
 						start = end;
 					}

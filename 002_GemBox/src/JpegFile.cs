@@ -146,7 +146,7 @@ internal sealed class JpegFile : ImageDecoder3, ImageDecoder
 					{
 						stream.ReadByte();
 						stream.ReadByte();
-						this.ReadSegmentData(ref iccStream, segment.GetLength(), 11);
+						this.ReadSegmentData(ref iccStream, segment.GetLength(), 11 + 2);
 					}
 					break;
 
@@ -275,7 +275,7 @@ internal sealed class JpegFile : ImageDecoder3, ImageDecoder
 
 	private void ReadSegmentData(ref MemoryStream memoryStream, int length, int headerLength)
 	{
-		int dataLength = length - 2 - headerLength - 1 - 2;
+		int dataLength = length - 2 - headerLength - 1;
 		if (dataLength <= 0)
 		{
 			return;
@@ -457,7 +457,7 @@ internal sealed class JpegFile : ImageDecoder3, ImageDecoder
 	{
 		bool hasIccProfile = this.iccProfile != null;
 		bool stripXmp = conformance.HasXmp() && this.xmpData != null;
-		bool stripAdobe = this.adobeTransform != null && this.adobeTransform.GetValueOrDefault() == 0 && this.pixelFormat == PixelFormat3.Rgb24;
+		bool stripAdobe = this.adobeTransform != null && this.adobeTransform.GetValueOrDefault() == 0 && this.pixelFormat == PixelFormat3.Cmyk32;
 		ColorSpaceKind2 colorSpace = PixelFormatExtensions.GetPixelKind(this.pixelFormat);
 		content.WritePixels(colorSpace, null, hasIccProfile ? this.iccProfile : null, false);
 		content.SetMode(8);

@@ -73,7 +73,7 @@ sealed class PngReaderJp2
       position = (int) ((long) position + boxLength);
     }
     long end = (long) position + boxLength;
-    if (boxLength == 1L)
+    if (BinaryRecordBase.alaa(buffer, 0) == 1)
       position += 8;
     for (position += 8; (long) position < end; position = (int) ((long) position + boxLength))
     {
@@ -120,7 +120,7 @@ sealed class PngReaderJp2
 
   public override string ToString()
   {
-    StringBuilder stringBuilder = new StringBuilder(ResourceStrings.ResolveString(1898382039)).Append(this.colorSpec.GetMethodText()).Append(this.HasPalette() ? ResourceStrings.ResolveString(1898382077) : ResourceStrings.ResolveString(1898437289)).Append(this.GetColourMethod() == PngReaderJp2.ColourSpecMethod.ENUMERATED ? this.colorSpec.GetColorSpaceText() : string.Empty);
+    StringBuilder stringBuilder = new StringBuilder(ResourceStrings.ResolveString(1898382039)).Append(this.colorSpec?.GetMethodText()).Append(this.HasPalette() ? ResourceStrings.ResolveString(1898382077) : ResourceStrings.ResolveString(1898437289)).Append(this.colorSpec != null && this.GetColourMethod() == PngReaderJp2.ColourSpecMethod.ENUMERATED ? this.colorSpec.GetColorSpaceText() : string.Empty);
     if (this.header != null)
       stringBuilder.Append(PngReaderJp2.LineBreak).Append(PngReaderJp2.IndentLines(ResourceStrings.ResolveString(1898382053), this.header.ToString()));
     if (this.channelDefinition != null)

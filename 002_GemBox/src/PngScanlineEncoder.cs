@@ -122,7 +122,7 @@ internal sealed class PngScanlineEncoder : IDisposable
 
     /// <summary>
     /// Filters in place. The rows are stride bytes apart, which may differ from BytesPerRow. The
-    /// row above the first one is read from the output at LastRow, and a LastRow of 0 means no row
+    /// row above the first one is read from the output at LastRow, and a startRow of 0 means no row
     /// above is used.
     /// </summary>
     public void FilterRows(int startRow, int endRow, Span<byte> rows, int stride)
@@ -131,7 +131,7 @@ internal sealed class PngScanlineEncoder : IDisposable
             return;
 
         Span<byte> output = OutputBuffer().Memory.Span;
-        Span<byte> previousScan = LastRow() == 0 ? default : output.Slice(BytesPerRow() * LastRow());
+        Span<byte> previousScan = startRow == 0 ? default : output.Slice(BytesPerRow() * LastRow());
         for (var row = startRow; row < endRow; row++)
         {
             switch (FilterType())
@@ -398,12 +398,12 @@ internal sealed class PngScanlineEncoder : IDisposable
     #region IDisposable Members
 
     /// <summary>
-    /// Image and OutputBuffer may be null here. SourceBuffer is disposed without a check.
+    /// Image, SourceBuffer and OutputBuffer may be null here.
     /// </summary>
     public void Dispose()
     {
         Image()?.Dispose();
-        SourceBuffer().Dispose();
+        SourceBuffer()?.Dispose();
         OutputBuffer()?.Dispose();
     }
 

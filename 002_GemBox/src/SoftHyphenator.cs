@@ -212,7 +212,7 @@ internal sealed class SoftHyphenator
 			return;
 		}
 
-		if (offset == item.GetName().Length - 1)
+		if (offset == item.GetName().Length)
 		{
 			item.sbc().acuh(item, new OutlineItem("", false, item.GetDocument() == null ? null : SpanHelper.pvs(item.GetDocument())));
 			return;
@@ -225,7 +225,7 @@ internal sealed class SoftHyphenator
 
 		item.SetName(head);
 
-		var hyphenItem = new OutlineItem("", false, item.GetDocument() == null ? null : SpanHelper.pvs(SpanHelper.pvq(item.GetDocument(), offset)));
+		var hyphenItem = new OutlineItem("", false, item.GetDocument() == null ? null : SpanHelper.pvr(SpanHelper.pvq(item.GetDocument(), offset)));
 		item.sbc().acuh(item, hyphenItem);
 
 		item.sbc().acuh(hyphenItem, new OutlineItem(tail, false, item.GetDocument() == null ? null : SpanHelper.pvq(item.GetDocument(), offset)));

@@ -368,7 +368,7 @@ internal enum IccTagType2 : uint
     /// <summary>
     /// Curve set processing element
     /// </summary>
-    CurveSet = 1835428980,
+    CurveSet = 1668707188,
     /// <summary>
     /// Matrix processing element
     /// </summary>

@@ -917,7 +917,7 @@ internal static class TableLoader2
 			int parentIndex = next;
 			int offsetX = entryPoint.GetFirst() - exitPoint.GetFirst();
 			int offsetY = entryPoint.GetSecond() - exitPoint.GetSecond();
-			if ((GetContext() & ParseContext2.RightToLeft) == ParseContext2.RightToLeft)
+			if ((GetContext() & ParseContext2.RightToLeft) != ParseContext2.RightToLeft)
 			{
 				int swap = childIndex;
 				childIndex = parentIndex;

@@ -629,6 +629,10 @@ internal sealed class ChannelDecimator : ArrayBase {
                     source = intSource.precision + (row / yFactor - firstSourceRow) * intSource.offset;
                     target = block.precision + (row - firstRow) * block.offset;
                     targetEnd = target + block.pitch;
+                    if (xFactor == 1) {
+                        Array.Copy(IntData[component], source, cards, target, block.pitch);
+                        continue;
+                    }
                     // For columns 3..6: the odd first column 3 takes source 1 alone, columns 4 and
                     // 5 both take source 2, and the even last column 6 takes source 3 alone.
                     if ((firstColumn & 1) == 1) {
@@ -660,6 +664,10 @@ internal sealed class ChannelDecimator : ArrayBase {
                     source = floatSource.precision + (row / yFactor - firstSourceRow) * floatSource.offset;
                     target = block.precision + (row - firstRow) * block.offset;
                     targetEnd = target + block.pitch;
+                    if (xFactor == 1) {
+                        Array.Copy(FloatData[component], source, vector, target, block.pitch);
+                        continue;
+                    }
                     if ((firstColumn & 1) == 1) {
                         vector[target++] = FloatData[component][source++];
                     }
@@ -718,10 +726,10 @@ internal sealed class ChannelDecimator : ArrayBase {
         return 1;
     }
     public override int GetScaledWidthAt(int a, int b) {
-        return BaseMapping.GetScaledWidthAt(a, b) * BaseMapping.GetColumnFactor(b);
+        return BaseMapping.GetScaledWidthAt(a, b) * BaseMapping.GetRowFactor(b);
     }
     public override int GetScaledHeightAt(int a, int b) {
-        return BaseMapping.GetScaledHeightAt(a, b) * BaseMapping.GetRowFactor(b);
+        return BaseMapping.GetScaledHeightAt(a, b) * BaseMapping.GetColumnFactor(b);
     }
 }
 /// <summary>
