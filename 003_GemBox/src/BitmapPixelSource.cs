@@ -99,12 +99,8 @@ internal sealed partial class BitmapPixelSource : edm<PixelFormat>, IDisposable
 				int stride = data.Stride;
 				int srcOffset = n.Offset;
 
-				// With a negative stride rows run upward in memory, so the pointer is stepped by
-				// one stride before the loop.
-				if (stride < 0)
-				{
-					dest += stride;
-				}
+				// With a negative stride rows run upward in memory; Scan0 still points at the
+				// first row, so stepping by the stride visits the rows in order.
 
 				for (int i = 0; i < rectangle.Height; i++)
 				{

@@ -410,7 +410,7 @@ internal enum VerticalAlignmentType
 /// </summary>
 internal enum CellLimits : uint
 {
-	CurveSet = 1835428980,
+	CurveSet = 1668707188,
 	Matrix = 1835103334,
 	Clut = 1668052340,
 	BAcs = 1648444243,

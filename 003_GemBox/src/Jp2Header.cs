@@ -122,7 +122,7 @@ internal sealed class Jp2Header
 		long end = offset + boxLength;
 		// The nested boxes start after the 8-byte box header, or 16 bytes when an extended length
 		// was used.
-		if( boxLength == 1 )
+		if( BinaryHelper.ReadInt32( buffer, 0 ) == 1 )
 			offset += 8;
 		offset += 8;
 
@@ -201,9 +201,9 @@ internal sealed class Jp2Header
 	public override string ToString()
 	{
 		StringBuilder result = new StringBuilder( StringTable.GetLabel( -535567275 ) )
-			.Append( colorSpecification.GetColorSpaceName() )
+			.Append( colorSpecification?.GetColorSpaceName() )
 			.Append( HasColorSpec() ? StringTable.GetLabel( -535567237 ) : StringTable.GetLabel( -535622646 ) )
-			.Append( GetColorSpecMethod() == ColorSpecMethod.ENUMERATED ? colorSpecification.GetRenderingIntentName() : string.Empty );
+			.Append( colorSpecification != null && GetColorSpecMethod() == ColorSpecMethod.ENUMERATED ? colorSpecification.GetRenderingIntentName() : string.Empty );
 
 		if( imageHeader != null )
 			result.Append( NewLine ).Append( Indent( StringTable.GetLabel( -535567261 ), imageHeader.ToString() ) );

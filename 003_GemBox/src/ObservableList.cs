@@ -102,11 +102,17 @@ internal sealed class ObservableList<T> : IList<T>
 	}
 
 	/// <summary>
-	/// Replaces the contents without duplicate or null checks and without raising the change event.
+	/// Replaces the contents with the same null and duplicate checks as Add, then raises the change
+	/// event.
 	/// </summary>
 	public void SetItems(IEnumerable<T> items)
 	{
-		list = new List<T>(items);
+		ObservableList<T> staged = new ObservableList<T>(comparer);
+		foreach (T item in items)
+			staged.Add(item);
+
+		list = staged.list;
+		OnChanged();
 	}
 
 	/// <summary>

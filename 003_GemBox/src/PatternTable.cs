@@ -56,6 +56,7 @@ internal sealed class PatternTable
 		// Top is the start index of the current candidate token and bottom is the index of the
 		// last accept state reached.
 		int? top = null, bottom = null;
+		int bottomState = 1;
 
 		var matchesList = new List<LookupKey2>(events.Length);
 
@@ -75,7 +76,7 @@ internal sealed class PatternTable
 					var match = new LookupKey2();
 					match.SetFirstIndex(top.Value);
 					match.SetSecondIndex(bottom.Value);
-					match.SetTags(GetTags()[lastState]);
+					match.SetTags(GetTags()[bottomState]);
 					matchesList.Add(match);
 				}
 
@@ -92,6 +93,7 @@ internal sealed class PatternTable
 			if (GetFinalStates()[state]) {
 				// Mark the end of the current token.
 				bottom = i;
+				bottomState = state;
 			}
 
 			// Reset the state if necessary.
@@ -100,14 +102,14 @@ internal sealed class PatternTable
 			}
 		}
 
-        // A token still open at the end of the input is emitted with the tags of the current
-        // state.
+        // A token still open at the end of the input is emitted with the tags of the state at its
+        // end.
         if (top.HasValue && bottom.HasValue && bottom >= top)
 		{
 			var match = new LookupKey2();
 			match.SetFirstIndex(top.Value);
 			match.SetSecondIndex(bottom.Value);
-			match.SetTags(GetTags()[state]);
+			match.SetTags(GetTags()[bottomState]);
 			matchesList.Add(match);
 		}
 

@@ -78,9 +78,9 @@ namespace GemBox.Pdf.Annotations
 			// content starts 40 past the left padding. When content is larger the free space is
 			// negative and overflownAlignment picks which part stays visible.
 			this.alignmentX = this.padding.Left + (this.availableSize.Width - this.scaleX * objSize.Width) *
-				(objSize.Width <= this.availableSize.Width ? this.alignment.X : this.overflownAlignment.X);
+				(this.scaleX * objSize.Width <= this.availableSize.Width ? this.alignment.X : this.overflownAlignment.X);
 			this.alignmentY = this.padding.Bottom + (this.availableSize.Height - this.scaleY * objSize.Height) *
-				(objSize.Height <= this.availableSize.Height ? this.alignment.Y : this.overflownAlignment.Y);
+				(this.scaleY * objSize.Height <= this.availableSize.Height ? this.alignment.Y : this.overflownAlignment.Y);
 		}
 
 		public void Draw(PdfContentGroup content, PdfPoint offset)

@@ -173,9 +173,7 @@ internal sealed class GdiPlusBitmapFrame : NativeBitmapFrame<PixelFormat>, IDisp
 				int scanStride = bitmapData.Stride;
 				int srcOffset = pixels.Offset;
 
-				// Handle bottom-up images.
-				if (scanStride < 0)
-					ptr += scanStride;
+				// Bottom-up images have a negative stride; Scan0 still points at the first row.
 
 				for (int i = 0; i < bounds.Height; ++i)
 				{
