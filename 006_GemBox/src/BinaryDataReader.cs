@@ -44,7 +44,7 @@ internal sealed class BinaryDataReader : global::System.IO.BinaryReader {
 		var buffer = arrayPool.Rent(16);
 
 		try {
-			Read(buffer, 0, 16);
+			BaseStream.ReadExactly(buffer, 0, 16);
 			var first = (buffer[3] << 24) | (buffer[2] << 16) | (buffer[1] << 8) | buffer[0];
 			var second = (short)((buffer[5] << 8) | (buffer[4]));
 			var third = (short)((buffer[7] << 8) | (buffer[6]));
@@ -78,7 +78,7 @@ internal sealed class BinaryDataReader : global::System.IO.BinaryReader {
 		var buffer = arrayPool.Rent(byteCount);
 
 		try {
-			Read(buffer, 0, byteCount);
+			BaseStream.ReadExactly(buffer, 0, byteCount);
 			// A null encoding falls back to the reader's default encoding.
 			var result = (encoding ?? GetEncoding()).GetString(buffer, 0, byteCount);
 

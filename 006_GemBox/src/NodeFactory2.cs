@@ -259,9 +259,8 @@ internal static class NodeFactory2
             }
 
             var classIndex = this.inputClasses.GetClass(glyphId);
-            // A class with no rule set, or a class index outside classSets, means no match. A null
-            // RecordList inside the range would throw on Records().
-            var entries = classIndex >= 0 && classIndex < this.classSets.Length ? this.classSets[classIndex].Records() : null;
+            // A class with no rule set, or a class index outside classSets, means no match.
+            var entries = classIndex >= 0 && classIndex < this.classSets.Length ? this.classSets[classIndex]?.Records() : null;
 
             if (entries == null)
             {

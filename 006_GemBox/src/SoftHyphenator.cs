@@ -233,7 +233,7 @@ internal sealed class SoftHyphenator
             var style = run.auby();
             run.cflt().ccks(run, new TextRun(ResourceStrings.GetString(-1865412668), false, style == null ? null : StyleHelper.aiev(style)));
         }
-        else if (index == run.aubz().Length - 1)
+        else if (index == run.aubz().Length)
         {
             var style = run.auby();
             run.cflt().cckq(run, new TextRun(ResourceStrings.GetString(-1865412668), false, style == null ? null : StyleHelper.aiew(style)));
@@ -244,7 +244,7 @@ internal sealed class SoftHyphenator
             var tail = run.aubz().Substring(index);
             run.auca(head);
             var style = run.auby();
-            var hyphen = new TextRun(ResourceStrings.GetString(-1865412668), false, style == null ? null : StyleHelper.aiew(StyleHelper.aieu(style, index)));
+            var hyphen = new TextRun(ResourceStrings.GetString(-1865412668), false, style == null ? null : StyleHelper.aiev(StyleHelper.aieu(style, index)));
             run.cflt().cckq(run, hyphen);
             style = run.auby();
             run.cflt().cckq(hyphen, new TextRun(tail, false, style == null ? null : StyleHelper.aieu(style, index)));

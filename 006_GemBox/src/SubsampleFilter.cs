@@ -95,6 +95,12 @@ internal sealed class SubsampleFilter : OperationBase
 					int sourceIndex = source.Offset + (row / divisorY - subRowStart) * source.Padding;
 					int targetIndex = block.Offset + (row - rowStart) * block.Padding;
 					int targetEnd = targetIndex + block.Height;
+					if (divisorX == 1)
+					{
+						Array.Copy(bgmv[component], sourceIndex, data, targetIndex, block.Height);
+						continue;
+					}
+
 					// An odd first column takes a single sample, so the pairs after it line up
 					// with even columns.
 					if ((columnStart & 1) == 1)
@@ -143,6 +149,12 @@ internal sealed class SubsampleFilter : OperationBase
 					int sourceIndex = source.Offset + (row / divisorY - subRowStart) * source.Padding;
 					int targetIndex = block.Offset + (row - rowStart) * block.Padding;
 					int targetEnd = targetIndex + block.Height;
+					if (divisorX == 1)
+					{
+						Array.Copy(bgmw[component], sourceIndex, data, targetIndex, block.Height);
+						continue;
+					}
+
 					if ((columnStart & 1) == 1)
 					{
 						data[targetIndex++] = bgmw[component][sourceIndex++];
@@ -204,12 +216,12 @@ internal sealed class SubsampleFilter : OperationBase
 	/// </summary>
 	public override int GetSpanX(int component)
 	{
-		return bgng.GetSpanX(component) * bgng.GetDivisorY(component);
+		return bgng.GetSpanX(component) * bgng.GetDivisorX(component);
 	}
 
 	public override int GetSpanY(int component)
 	{
-		return bgng.GetSpanY(component) * bgng.GetDivisorX(component);
+		return bgng.GetSpanY(component) * bgng.GetDivisorY(component);
 	}
 
 	/// <summary>
@@ -227,11 +239,11 @@ internal sealed class SubsampleFilter : OperationBase
 
 	public override int GetRegionSpanX(int tile, int component)
 	{
-		return bgng.GetRegionSpanX(tile, component) * bgng.GetDivisorY(component);
+		return bgng.GetRegionSpanX(tile, component) * bgng.GetDivisorX(component);
 	}
 
 	public override int GetRegionSpanY(int tile, int component)
 	{
-		return bgng.GetRegionSpanY(tile, component) * bgng.GetDivisorX(component);
+		return bgng.GetRegionSpanY(tile, component) * bgng.GetDivisorY(component);
 	}
 }

@@ -63,10 +63,10 @@ internal sealed class TileIterator : IFilterSource, IOperations, IEquatableStruc
             Diagnostics2.GetLogger().PrintMessage(1, ResourceStrings.GetString(-1865204985) + this.originX + ResourceStrings.GetString(-1865220891) + this.originY + ResourceStrings.GetString(-1865204904));
         }
 
-        // Counts tiles up to width plus the image width, e.g. width 0, image width 250, step 100
-        // gives 3 columns.
-        tilesX = (int)Math.Ceiling((double)(this.width + source.ImageWidth()) / this.tileStepX);
-        tilesY = (int)Math.Ceiling((double)(this.height + source.ImageHeight()) / this.tileStepY);
+        // Counts tiles from the origin up to width plus the image width, e.g. width 0, image width
+        // 250, origin 0, step 100 gives 3 columns.
+        tilesX = (int)Math.Ceiling((double)(this.width + source.ImageWidth() - this.originX) / this.tileStepX);
+        tilesY = (int)Math.Ceiling((double)(this.height + source.ImageHeight() - this.originY) / this.tileStepY);
     }
 
     public override int CurrentTileWidth()

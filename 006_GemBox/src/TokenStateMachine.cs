@@ -43,6 +43,7 @@ internal sealed class TokenStateMachine
       System.Int32 characterClass;
       System.Int32? spanStart = null;
       System.Int32? spanEnd = null;
+      System.Int32 spanEndState = 1;
 
       for (index = 0; index < classes.Length; index++)
       {
@@ -51,7 +52,7 @@ internal sealed class TokenStateMachine
          // Row 1 is the start state, and every row must have a column for each class value.
          state = this.GetTransitions()[state][characterClass];
 
-         // At a dead end, the open span is emitted with the tags of the state before it. The same
+         // At a dead end, the open span is emitted with the tags of the state at its end. The same
          // class is then fed again from the start, so it can begin a new span.
          if (state == 0)
          {
@@ -60,7 +61,7 @@ internal sealed class TokenStateMachine
                BreakFindingSpan span = new BreakFindingSpan();
                span.SetStart(spanStart.Value);
                span.SetEnd(spanEnd.Value);
-               span.SetKeys(this.GetTagSets()[previousState]);
+               span.SetKeys(this.GetTagSets()[spanEndState]);
                spans.Add(span);
             }
 
@@ -79,6 +80,7 @@ internal sealed class TokenStateMachine
          if (this.GetAcceptStates()[state])
          {
             spanEnd = index;
+            spanEndState = state;
          }
 
          if (state == 0)
@@ -92,9 +94,8 @@ internal sealed class TokenStateMachine
          BreakFindingSpan span = new BreakFindingSpan();
          span.SetStart(spanStart.Value);
          span.SetEnd(spanEnd.Value);
-         // After the loop, the tags come from the final state, not from the state before a dead
-         // end.
-         span.SetKeys(this.GetTagSets()[state]);
+         // After the loop, the tags also come from the state at the span's end.
+         span.SetKeys(this.GetTagSets()[spanEndState]);
          spans.Add(span);
       }
 

@@ -236,7 +236,7 @@ namespace GemBox.Document
                 {
                     try
                     {
-                        encoding = codePage == 1200 ? Encoding.Unicode : Encoding.GetEncoding(codePage);
+                        encoding = codePage == 1200 ? Encoding.Unicode : Encoding.GetEncoding((ushort)codePage);
                     }
                     catch
                     {
