@@ -792,7 +792,6 @@ internal sealed partial class BitmapCodec : CodecBase2 {
 
                     // With a bottom-up bitmap the stride is negative; Scan0 points at the first
                     // row and each step moves one row up.
-                    if (targetStride < 0) { target += targetStride; }
 
                     var rows = source.__n0eeaa02d111b4e8164b8bcec();
                     for (var row = 0; row < rows; row++) {

@@ -283,7 +283,7 @@ internal sealed class BitmapDecoderAdapter : BitmapReaderBase
 
             if (gifMetadata.Format == StringTable.hjl(-1673217457))
             {
-                imgMetadata.bji(GetStreamMetadata(gifMetadata));
+                imgMetadata.bjk(GetStreamMetadata(gifMetadata));
             }
 
             return imgMetadata;

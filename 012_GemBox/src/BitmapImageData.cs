@@ -83,10 +83,8 @@ internal sealed class BitmapImageData : PixelConversionBase<System.Drawing.Imagi
                 byte[] source = pixels.Array;
                 int stride = data.Stride;
                 int offset = pixels.Offset;
-                // A negative stride means the bitmap is stored bottom-up.
-                if (stride < 0) {
-                    address += stride;
-                }
+                // A negative stride means the bitmap is stored bottom-up; Scan0 still points at
+                // the first row, so stepping by the stride visits the rows in order.
                 for (int row = 0; row < bounds.Height; row++) {
                     System.Runtime.InteropServices.Marshal.Copy(source, offset, new System.IntPtr(address), rowLength);
                     address += stride;

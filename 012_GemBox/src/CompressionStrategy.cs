@@ -4,7 +4,7 @@
 /// </summary>
 internal enum CompressionStrategy : uint
 {
-    CurveSet = 1835428980u,
+    CurveSet = 1668707188u,
     Matrix = 1835103334u,
     Clut = 1668052340u,
     BAcs = 1648444243u,

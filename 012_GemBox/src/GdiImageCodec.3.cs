@@ -77,12 +77,8 @@ internal sealed partial class GdiImageCodec
 					var stride = bitmapData.Stride;
 					int sourceIndex = this.buffer.Offset;
 
-					// A negative stride means bottom-up rows; the start address is stepped back by
-					// one row before walking.
-					if (stride < 0)
-					{
-						scan0Long += stride;
-					}
+					// A negative stride means bottom-up rows; Scan0 still points at the first row,
+					// so stepping by the stride visits the rows in order.
 
 					// Copies only byteWidth bytes per row, dropping GDI+'s row padding so the
 					// buffer rows are packed.

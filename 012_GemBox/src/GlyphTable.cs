@@ -132,14 +132,15 @@ internal sealed class GlyphTable : ac
 				int count = longOffsets.Length - 1;
 				writer.grk(longOffsets[count]);
 				uint position = longOffsets[0];
-				uint[] sourceLongOffsets = (uint[])locaSource.Offsets;
+				uint[] sourceLongOffsets = locaSource.Offsets as uint[];
+				ushort[] sourceShortOffsets = locaSource.Offsets as ushort[];
 				for (int index = 0; index < count; index++)
 				{
 					uint next = longOffsets[index + 1];
 					int length = (int)(next - position);
 					if (length > 0)
 					{
-						source.Position = start + sourceLongOffsets[index];
+						source.Position = start + (sourceLongOffsets != null ? sourceLongOffsets[index] : (uint)sourceShortOffsets[index] << 1);
 						writer.gsb(source, length);
 						position = next;
 					}

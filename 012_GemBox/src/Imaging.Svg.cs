@@ -99,12 +99,12 @@ internal sealed partial class RowWindowSampler<TPixel> : ResampleBase<TPixel> wh
             // count.
             destination.Clear();
             leftIndex = 0;
-            // A negative x takes this path alone, and every column in the window goes through
-            // VectorMath.pwh, not just the negative ones.
+            // A negative x takes this path alone; columns left of zero go through VectorMath.pwh
+            // and columns past the right edge are mirrored back as in the branch below.
             for (mirroredColumn = x; mirroredColumn < x + count; mirroredColumn++)
             {
                 ref var target = ref destination[leftIndex];
-                pixel = region[VectorMath.pwh(mirroredColumn), y];
+                pixel = region[mirroredColumn < 0 ? VectorMath.pwh(mirroredColumn) : mirroredColumn >= region.ujw() ? region.ujw() - (mirroredColumn - region.ujw()) - 1 : mirroredColumn, y];
                 target = pixel.__nbcf768cb4b3d4dca0cfbd70c();
                 leftIndex++;
             }

@@ -92,17 +92,19 @@ internal sealed class CachedWindowBuilder : SpanRasterizerBase
 	int[] highBuffer;
 	int[] lineBuffer;
 	bool hasData;
+	bool[] maskHasData;
 
 	public CachedWindowBuilder(SpanDescriptor[] spans, int symNum, DelegatingSource rgn)
       : base(spans, symNum)
 	{
 		masks = new int[symNum][];
+		maskHasData = new bool[symNum];
 		source = rgn;
 	}
 
 	/// <summary>
 	/// Copies the node window from mask n into idat, building the mask on first visit. Returns
-	/// false and leaves idat untouched when hasData is false.
+	/// false and leaves idat untouched when mask n holds no data.
 	/// </summary>
 	sealed public override bool Matches(IntGrid pix, CurveNode cts, int sy, int n)
 	{
@@ -121,7 +123,7 @@ internal sealed class CachedWindowBuilder : SpanRasterizerBase
 			Visited[n] = true;
 		}
 
-		if(!hasData)
+		if(!maskHasData[n])
 		{
 			return false;
 		}
@@ -370,6 +372,8 @@ internal sealed class CachedWindowBuilder : SpanRasterizerBase
 				}
 			}
 		}
+
+		maskHasData[n] = hasData;
 
 		// mark image region.
 		if(cts.abne)
