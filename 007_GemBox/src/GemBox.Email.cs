@@ -399,7 +399,7 @@ internal sealed class EncodedBinaryReader : BinaryReader {
 		var buffer = shared.Rent(16);
 
 		try {
-			this.Read(buffer, 0, 16);
+			this.BaseStream.ReadExactly(buffer, 0, 16);
 
 			uint data1 = ((uint)buffer[3] << 24) | ((uint)buffer[2] << 16) | ((uint)buffer[1] << 8) | buffer[0];
 			short data2 = (short)((buffer[5] << 8) | buffer[4]);
@@ -431,7 +431,7 @@ internal sealed class EncodedBinaryReader : BinaryReader {
 		var buffer = shared.Rent(byteCount);
 
 		try {
-			this.Read(buffer, 0, byteCount);
+			this.BaseStream.ReadExactly(buffer, 0, byteCount);
 
 			string result = (encoding ?? this.GetTextEncoding()).GetString(buffer, 0, byteCount);
 
