@@ -131,9 +131,9 @@ internal static class ComponentLoader
 			int toIndex = nextIndex;
 			int deltaX = secondPosition.GetRow() - firstPosition.GetRow();
 			int deltaY = secondPosition.GetColumn() - firstPosition.GetColumn();
-			// In right-to-left mode the anchor runs from the second shape back to the first, so
-			// the indices are swapped and the offset is negated.
-			if ((this.bzoo() & LoadOptions2.RightToLeft) == LoadOptions2.RightToLeft)
+			// The first shape hangs off the second only in right-to-left mode; otherwise the
+			// indices are swapped and the offset is negated.
+			if ((this.bzoo() & LoadOptions2.RightToLeft) != LoadOptions2.RightToLeft)
 			{
 				int swap = fromIndex;
 				fromIndex = toIndex;

@@ -45,6 +45,7 @@ internal sealed class KeywordMatcher
 		List<KeywordMatch> list = new List<KeywordMatch>(tokens.Length);
 		int? start = default(int?);
 		int? end = default(int?);
+		int endState = 1;
 		for (int i = 0; i < tokens.Length; i++)
 		{
 			int token = tokens[i];
@@ -59,9 +60,8 @@ internal sealed class KeywordMatcher
 					KeywordMatch match = new KeywordMatch();
 					match.SetStart(start.Value);
 					match.SetEnd(end.Value);
-					// Keywords come from the state before the run died, which may be past the last
-					// accepting state.
-					match.SetKeywords(this.GetOutputs()[previousState]);
+					// Keywords come from the last accepting state, where the match ends.
+					match.SetKeywords(this.GetOutputs()[endState]);
 					list.Add(match);
 				}
 				// The token that killed the run is retried from the start state so it can begin a
@@ -77,6 +77,7 @@ internal sealed class KeywordMatcher
 			if (this.GetAccepting()[state])
 			{
 				end = new int?(i);
+				endState = state;
 			}
 			if (state == 0)
 			{
@@ -88,8 +89,8 @@ internal sealed class KeywordMatcher
 			KeywordMatch match = new KeywordMatch();
 			match.SetStart(start.Value);
 			match.SetEnd(end.Value);
-			// The trailing run uses outputs of the final state, not the last accepting one.
-			match.SetKeywords(this.GetOutputs()[state]);
+			// The trailing run also uses outputs of the last accepting state.
+			match.SetKeywords(this.GetOutputs()[endState]);
 			list.Add(match);
 		}
 		return list;
