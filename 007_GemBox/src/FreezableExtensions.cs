@@ -221,7 +221,7 @@ internal static class FreezableExtensions
     public static void CloneIfFrozen<TValue>(ref TValue value)
         where TValue : Freezable
     {
-        if (value == null || !value.IsFrozen())
+        if (value == null || value.IsFrozen())
             return;
 
         value = (TValue)value.Clone();
