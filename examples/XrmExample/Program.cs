@@ -24,7 +24,7 @@ internal static class Program
 		return 0;
 	}
 
-	// X1: typed records.
+	// Typed records.
 	private static void TypedRecords()
 	{
 		Console.WriteLine("X1 typed records");
@@ -62,7 +62,7 @@ internal static class Program
 		Console.WriteLine("  late-bound to typed: {0} {1}", file.GetType().Name, file.Adx_name);
 	}
 
-	// X2: query and save through XrmServiceContext.
+	// Query and save through XrmServiceContext.
 	private static void QueryAndSave(IOrganizationService service)
 	{
 		Console.WriteLine("X2 query and save through XrmServiceContext");
@@ -84,7 +84,7 @@ internal static class Program
 		Console.WriteLine("  after update: {0}", new XrmServiceContext(service).InvoiceSet.Where(i => i.InvoiceId == first.Id).Single().Name);
 	}
 
-	// X3: the data service's interceptors, called as WCF Data Services would (its hosting does not run on Mono).
+	// The data service's interceptors, called as WCF Data Services would (its hosting does not run on Mono).
 	private static void DataServiceInterceptors(IOrganizationService service)
 	{
 		Console.WriteLine("X3 data service interceptors");

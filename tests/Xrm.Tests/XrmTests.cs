@@ -14,7 +14,7 @@ using Xunit;
 
 public class XrmTests
 {
-	[Fact] // X1
+	[Fact]
 	public void TypedRecordStoresSdkValuesAndReadsThemBack()
 	{
 		var changed = new List<string>();
@@ -52,7 +52,7 @@ public class XrmTests
 		Assert.Null(tv.Referencedproductsubstitute_association);
 	}
 
-	[Fact] // X2
+	[Fact]
 	public void ServiceContextSavesAndQueries()
 	{
 		var service = new InMemoryOrganizationService();
@@ -69,7 +69,7 @@ public class XrmTests
 		Assert.Equal(new[] { "B" }, new XrmServiceContext(service).InvoiceSet.Select(i => i.Name).ToList());
 	}
 
-	[Fact] // X3
+	[Fact]
 	public void DataServiceShowsActiveRecordsAndLetsOnlySignedInUsersChangeThem()
 	{
 		var service = new InMemoryOrganizationService();
