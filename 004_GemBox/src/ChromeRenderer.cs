@@ -153,7 +153,7 @@ internal sealed class ChromeRenderer
 		// wrote a non-empty PDF counts as success.
 		if (!this.IsRenderingSuccessful(result, tempFilePath))
 		{
-			if (BrowserException.MessageContains(result.GetUrl()))
+			if (BrowserException.MessageContains(result.GetStderr()))
 				throw new BrowserException(StringTable.lt(-805877636));
 			throw new ChromeRenderingException(StringTable.lt(-805877838));
 		}
@@ -178,11 +178,11 @@ internal sealed class ChromeRenderer
 	{
 		// Any failure falls through to the file checks: a missing or empty file fails, while an
 		// existing non-empty file is accepted despite the exit code.
-		if (result.GetId() != 0 || !File.Exists(pdfFilePath))
+		if (result.GetExitCode() != 0 || !File.Exists(pdfFilePath))
 		{
-			this.logger.Log($"{StringTable.lt(-805878053)}{result.GetId()}{StringTable.lt(-805878268)}");
-			this.logger.Log(StringTable.lt(-805878260) + result.GetTitle());
-			this.logger.Log(StringTable.lt(-805878243) + result.GetUrl());
+			this.logger.Log($"{StringTable.lt(-805878053)}{result.GetExitCode()}{StringTable.lt(-805878268)}");
+			this.logger.Log(StringTable.lt(-805878260) + result.GetStdout());
+			this.logger.Log(StringTable.lt(-805878243) + result.GetStderr());
 
 			if (!File.Exists(pdfFilePath))
 			{

@@ -119,7 +119,7 @@ internal sealed class ChromeSetup
 	private async Task<string> GetPlatformPackageAsync(CancellationToken ct)
 	{
 		var result = await RunCommandAsync(StringTable.lt(-805874674), StringTable.lt(-805874566), ct, false).ConfigureAwait(false);
-		bool commandSucceeded = result.GetId() == 0;
+		bool commandSucceeded = result.GetExitCode() == 0;
 
 		string output = commandSucceeded ? StringTable.lt(-805874784) : StringTable.lt(-805874601);
 		logger.Log(StringTable.lt(-805874756) + output + StringTable.lt(-805874814));
@@ -138,12 +138,12 @@ internal sealed class ChromeSetup
 
 		// A failed check throws at once rather than falling back to running without elevation,
 		// since the install would fail later with a less clear error.
-		if (v.GetId() != 0)
+		if (v.GetExitCode() != 0)
 			throw new ChromeRenderingException(StringTable.lt(-805873541) + path + StringTable.lt(-805873578) + name + StringTable.lt(-805879277));
 
 		var w = await RunCommandAsync(StringTable.lt(-805873692), StringTable.lt(-805873673), ct, false).ConfigureAwait(false);
 
-		if (w.GetId() != 0)
+		if (w.GetExitCode() != 0)
 			throw new ChromeRenderingException(StringTable.lt(-805873541) + path + StringTable.lt(-805873669) + name + StringTable.lt(-805879277));
 
 		return true;
@@ -154,7 +154,7 @@ internal sealed class ChromeSetup
 		var result = await RunCommandAsync(StringTable.lt(-805874650), StringTable.lt(-805874650), ct, true).ConfigureAwait(false);
 		// Output is trimmed before comparing, because command output usually ends with a newline
 		// that would make an exact match fail.
-		bool isAvailable = result.GetTitle().Trim() == StringTable.lt(-805874645);
+		bool isAvailable = result.GetStdout().Trim() == StringTable.lt(-805874645);
 		logger.Log(StringTable.lt(-805874626) + isAvailable);
 
 		return isAvailable;
@@ -179,7 +179,7 @@ internal sealed class ChromeSetup
 		logger.Log(StringTable.lt(-805873482));
 
 		var result = await RunCommandAsync(StringTable.lt(-805873438) + string.Join(StringTable.lt(-805878004), packages) + StringTable.lt(-805873423), StringTable.lt(-805873464), ct, false).ConfigureAwait(false);
-		bool installed = result.GetId() == 0;
+		bool installed = result.GetExitCode() == 0;
 		logger.Log(StringTable.lt(-805873611) + installed);
 
 		return installed;
@@ -267,7 +267,7 @@ internal sealed class ChromeSetup
 		// A failed attempt returns false instead of throwing, so the caller can try the
 		// temp-folder copy.
 		var result = await launcher.LaunchAsync(StringTable.lt(-805874267), StringTable.lt(-805874263) + executablePath + StringTable.lt(-805877949), StringTable.lt(-805874244), ct, false, null).ConfigureAwait(false);
-		bool succeeded = result.GetId() == 0;
+		bool succeeded = result.GetExitCode() == 0;
 		logger.Log(StringTable.lt(-805874295) + executablePath + StringTable.lt(-805874287) + succeeded);
 
 		return succeeded;
@@ -278,7 +278,7 @@ internal sealed class ChromeSetup
 		logger.Log(StringTable.lt(-805874346) + executablePath + StringTable.lt(-805874526));
 
 		var result = await RunCommandAsync(StringTable.lt(-805874503) + executablePath + StringTable.lt(-805874546), StringTable.lt(-805874453), ct, true).ConfigureAwait(false);
-		string output = result.GetTitle().Trim();
+		string output = result.GetStdout().Trim();
 		logger.Log(StringTable.lt(-805874490) + output);
 
 		// Only an exact match of the trimmed output counts as executable; any other output,

@@ -1,33 +1,34 @@
 /// <summary>
-/// Immutable holder for one browser target; title and URL may be null and are returned as given.
+/// Immutable holder for one finished process run: its exit code and captured output; the output strings
+/// may be null and are returned as given.
 /// </summary>
 internal sealed class TargetInfo
 {
-    private readonly int id;
+    private readonly int exitCode;
 
-    private readonly string? title;
+    private readonly string? stdout;
 
-    private readonly string? url;
+    private readonly string? stderr;
 
-    public TargetInfo(int id, string? title, string? url)
+    public TargetInfo(int exitCode, string? stdout, string? stderr)
     {
-        this.id = id;
-        this.title = title;
-        this.url = url;
+        this.exitCode = exitCode;
+        this.stdout = stdout;
+        this.stderr = stderr;
     }
 
-    public int GetId()
+    public int GetExitCode()
     {
-        return this.id;
+        return this.exitCode;
     }
 
-    public string? GetTitle()
+    public string? GetStdout()
     {
-        return this.title;
+        return this.stdout;
     }
 
-    public string? GetUrl()
+    public string? GetStderr()
     {
-        return this.url;
+        return this.stderr;
     }
 }
