@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 internal sealed class ChromeProcess : System.IDisposable
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly string key;
+    private readonly string processName;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private readonly Logger logger;
@@ -26,9 +26,9 @@ internal sealed class ChromeProcess : System.IDisposable
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private readonly System.Text.StringBuilder error;
 
-    public ChromeProcess(System.Diagnostics.Process process, string key, System.Text.StringBuilder output, System.Text.StringBuilder error, Logger logger)
+    public ChromeProcess(System.Diagnostics.Process process, string processName, System.Text.StringBuilder output, System.Text.StringBuilder error, Logger logger)
     {
-        this.key = key;
+        this.processName = processName;
         this.logger = logger;
         this.process = process;
         this.output = output;
@@ -56,7 +56,7 @@ internal sealed class ChromeProcess : System.IDisposable
     /// </summary>
     public void Dispose()
     {
-        this.logger.Log($"Disposing Chrome process: {this.key}");
+        this.logger.Log($"Disposing Chrome process: {this.processName}");
         try
         {
             if (!this.GetProcess().HasExited)
@@ -69,7 +69,7 @@ internal sealed class ChromeProcess : System.IDisposable
         }
         catch (System.Exception exception)
         {
-            this.logger.Log($"Error disposing process {this.key}: {exception}");
+            this.logger.Log($"Error disposing process {this.processName}: {exception}");
         }
         finally
         {

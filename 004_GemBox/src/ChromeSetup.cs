@@ -129,9 +129,9 @@ internal sealed class ChromeSetup
 
 	private async Task<bool> RequiresSudoAsync(string path, string name, CancellationToken ct)
 	{
-		bool r = await CheckAvailableAsync(ct).ConfigureAwait(false);
+		bool isAvailable = await CheckAvailableAsync(ct).ConfigureAwait(false);
 
-		if (r)
+		if (isAvailable)
 			return false;
 
 		var v = await RunCommandAsync(StringTable.lt(-805873645), StringTable.lt(-805873559), ct, false).ConfigureAwait(false);
@@ -185,11 +185,11 @@ internal sealed class ChromeSetup
 		return installed;
 	}
 
-	private Task<TargetInfo> RunCommandAsync(string command, string name, CancellationToken ct, bool captureOutput)
+	private Task<TargetInfo> RunCommandAsync(string command, string name, CancellationToken ct, bool throwOnFailure)
 	{
 		// Every command is handed to one launcher program as a single argument wrapped by fixed
 		// text, so a command containing that wrapping text can change how it is split.
-		return launcher.LaunchAsync(StringTable.lt(-805875344), StringTable.lt(-805875392) + command + StringTable.lt(-805877949), name, ct, captureOutput, null);
+		return launcher.LaunchAsync(StringTable.lt(-805875344), StringTable.lt(-805875392) + command + StringTable.lt(-805877949), name, ct, throwOnFailure, null);
 	}
 
 	public async Task<string> ResolveExecutablePathAsync(string executablePath, CancellationToken ct)

@@ -7,9 +7,9 @@ using System.IO;
 internal sealed class Logger
 {
     private readonly TextWriter logWriter;
-    public Logger(TextWriter logger)
+    public Logger(TextWriter logWriter)
     {
-        this.logWriter = logger;
+        this.logWriter = logWriter;
     }
 
     public TextWriter GetWriter()
