@@ -61,8 +61,7 @@ namespace CrmOrganizationService
 			}
 			if (ordered != null) rows = ordered;
 			if (q.PageInfo != null && q.PageInfo.Count > 0) rows = rows.Skip((Math.Max(q.PageInfo.PageNumber, 1) - 1) * q.PageInfo.Count).Take(q.PageInfo.Count);
-			var result = new EntityCollection(rows.Select(e => Output(e, q.ColumnSet)).ToList()) { EntityName = q.EntityName };
-			return result;
+			return new EntityCollection(rows.Select(e => Output(e, q.ColumnSet)).ToList()) { EntityName = q.EntityName };
 		}
 
 		public OrganizationResponse Execute(OrganizationRequest request)
