@@ -250,9 +250,7 @@ internal sealed class ChromeSetup
 
 		// The browser counts as runnable only when a fixed helper file in the same folder is
 		// executable too.
-		bool isHelperExecutable = await EnsureExecutableAsync(Path.Combine(Path.GetDirectoryName(executablePath)!, StringTable.lt(-805874076)), ct).ConfigureAwait(false);
-
-		return isHelperExecutable;
+		return await EnsureExecutableAsync(Path.Combine(Path.GetDirectoryName(executablePath)!, StringTable.lt(-805874076)), ct).ConfigureAwait(false);
 	}
 
 	private async Task<bool> EnsureExecutableAsync(string executablePath, CancellationToken ct)
