@@ -22,7 +22,7 @@ namespace Contracts.Tests
         }
 
         [Fact]
-        public void C9_AppDomainLoaderRunsTheClassInItsOwnDomain()
+        public void AppDomainLoaderRunsTheClassInItsOwnDomain()
         {
             var logger = new ListLogger();
             using (var loader = new AppDomainLoader<RemoteProbe>(logger))

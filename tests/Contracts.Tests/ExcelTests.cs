@@ -8,7 +8,7 @@ namespace Contracts.Tests
     public class ExcelTests
     {
         [Fact]
-        public void C7_FillsPlaceholdersAndConditionsInWorkbookCells()
+        public void FillsPlaceholdersAndConditionsInWorkbookCells()
         {
             SpreadsheetInfo.SetLicense("FREE-LIMITED-KEY");
             var file = new ExcelFile();

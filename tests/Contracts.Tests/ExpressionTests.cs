@@ -14,7 +14,7 @@ namespace Contracts.Tests
         };
 
         [Fact]
-        public void C1_FillsVariablesAndIfBlocksOverValuesAndDictionaries()
+        public void FillsVariablesAndIfBlocksOverValuesAndDictionaries()
         {
             var engine = new SimpleExpressionEngine("[", "]") { EnableDictionaryPropertyExpressionInfo = true };
             Assert.Equal("Hi Bob, mail b@x.org: yes",

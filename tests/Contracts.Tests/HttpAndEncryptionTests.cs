@@ -11,7 +11,7 @@ namespace Contracts.Tests
     public class HttpAndEncryptionTests
     {
         [Fact]
-        public void C5_HttpClientRetriesAServerErrorOn127001()
+        public void HttpClientRetriesAServerErrorOn127001()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -45,7 +45,7 @@ namespace Contracts.Tests
         }
 
         [Fact]
-        public void C6_ClientStreamEncryptsAndTheKeyHolderDecrypts()
+        public void ClientStreamEncryptsAndTheKeyHolderDecrypts()
         {
             using (var rsa = new RSACryptoServiceProvider(2048))
             {

@@ -6,7 +6,7 @@ namespace Contracts.Tests
     public class IOTests
     {
         [Fact]
-        public void C3_LongPathFileAndDirectoryWorkInTheTempFolder()
+        public void LongPathFileAndDirectoryWorkInTheTempFolder()
         {
             string root = IO.Path.Combine(TempPathHelper.Instance.TempPath, "io", new string('d', 120), new string('e', 120));
             string file = IO.Path.Combine(root, "a.txt");

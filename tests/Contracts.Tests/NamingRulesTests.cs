@@ -7,7 +7,7 @@ namespace Contracts.Tests
     public class NamingRulesTests
     {
         [Fact]
-        public void C2_ParsesTagsRebuildsNameFromComponentsAndValidatesMasks()
+        public void ParsesTagsRebuildsNameFromComponentsAndValidatesMasks()
         {
             Assert.Equal(new Dictionary<string, bool> { { "[Project]", false }, { "(Counter:3)", true } },
                 NamingRulesHelper.GetTagParts("[Project]-(Counter:3)-Drawing"));

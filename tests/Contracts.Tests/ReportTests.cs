@@ -8,7 +8,7 @@ namespace Contracts.Tests
     public class ReportTests
     {
         [Fact]
-        public void C8_ReportXmlCsvTableNaturalSortAndTemplates()
+        public void ReportXmlCsvTableNaturalSortAndTemplates()
         {
             var doc = new XmlDocument();
             var data = Report.BeginReportDocument(doc, new ReportParameters(), "127.0.0.1");

@@ -10,7 +10,7 @@ namespace Contracts.Tests
     public class SerializationTests
     {
         [Fact]
-        public void C4_JsonXmlAndVersionedBinaryRoundTrips()
+        public void JsonXmlAndVersionedBinaryRoundTrips()
         {
             var json = JsonSerializationHelper.GetAsJson(new Dictionary<string, object> { { "a", 1 }, { "b", new[] { "x" } } });
             var back = JsonSerializationHelper.Deserialize(json);
