@@ -38,7 +38,7 @@ namespace ConnectorMYOB.Tests
             return lines.ToDictionary(l => l.Split('=')[0], l => l.Split('=')[1]);
         }
 
-        [Fact] // M1
+        [Fact]
         public void DescribesBothConnectors()
         {
             var desktop = new MYOBDesktopDescriber();
@@ -53,7 +53,7 @@ namespace ConnectorMYOB.Tests
                 new MYOBDesktopConnectorEngine(new ConnectorInfo(), Logger, ConnectorRunType.Full).GetLicenseDetail().ConnectorLicenseId);
         }
 
-        [Fact] // M2
+        [Fact]
         public void DesktopImportMakesContactsCompaniesAndTasksAndFilters()
         {
             var model = Desktop(ConnectorRunType.Full, "Import Company Contact=1");
@@ -73,7 +73,7 @@ namespace ConnectorMYOB.Tests
             Assert.Equal(2, model.Projects.Single().Tasks.Count);
         }
 
-        [Fact] // M4
+        [Fact]
         public void TestModeFlagsOnlyTheNamedEntity()
         {
             var model = Desktop(ConnectorRunType.TEST, "Individual Email=sam@example.com");
@@ -96,7 +96,7 @@ namespace ConnectorMYOB.Tests
             return class_name == "SynergyServer.Entities.Server" && method_name == "GetSetting" && (string)args[0] == "GeneralStorage" ? Storage : null;
         }
 
-        [Fact] // M3
+        [Fact]
         public void CloudImportExchangesTheCodeOnceAndKeepsTheTokens()
         {
             Storage = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "myob-" + Guid.NewGuid().ToString("N"))).FullName;

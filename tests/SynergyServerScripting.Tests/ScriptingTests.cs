@@ -45,7 +45,7 @@ public class ScriptingTests : IDisposable
         public override void GetEntitiesToLock(IEntityLocks locks, IDatabase db) { }
     }
 
-    [Fact] // S2
+    [Fact]
     public void Wrappers_reach_the_engine_with_their_class_method_and_types_and_return_its_answer()
     {
         Entities.User.CreateUser("Grace", "Hopper", "grace@example.com", "grace", _db);
@@ -64,7 +64,7 @@ public class ScriptingTests : IDisposable
         Assert.Equal("Unable to run scripted method User::GetNumberOfUsers, Error :-Scripting engine not found!", ex.Message);
     }
 
-    [Fact] // S3
+    [Fact]
     public void A_task_is_due_by_its_schedule_and_a_run_records_itself_and_logs()
     {
         var task = new CountTask();
@@ -88,7 +88,7 @@ public class ScriptingTests : IDisposable
         Assert.True(task.ShouldRun(false));
     }
 
-    [Fact] // S4
+    [Fact]
     public void Event_hooks_pass_by_default_and_extension_data_is_matched_with_like()
     {
         Assert.Equal(5, new ServerEventScript().OnBeforeFileAdd("a.txt", _user, null, _db, _user, null, 5).EventID);
@@ -116,7 +116,7 @@ public class ScriptingTests : IDisposable
         }
     }
 
-    [Fact] // S5
+    [Fact]
     public void An_xslt_report_is_transformed_with_the_format_of_the_output_extension()
     {
         Directory.CreateDirectory(Path.Combine(_dir, "formats"));
@@ -130,7 +130,7 @@ public class ScriptingTests : IDisposable
         Assert.Equal(new[] { ".txt", ".xml" }, new UsersReport().GetExtensions());
     }
 
-    [Fact] // S6
+    [Fact]
     public void A_chart_with_a_data_table_is_drawn_at_the_requested_size()
     {
         using (var g = new Graph())
@@ -145,7 +145,7 @@ public class ScriptingTests : IDisposable
         Assert.Throws<Exception>(() => Graph.FromHex("#12345"));
     }
 
-    [Fact] // S7
+    [Fact]
     public void An_address_is_split_by_its_known_locality_and_gaps_come_from_server_defaults()
     {
         Engine.SetSetting("DefaultCountry", "Australia");
@@ -180,7 +180,7 @@ public class ScriptingTests : IDisposable
         public string GetTargetPath(IDatabase db) { throw new NotSupportedException(); }
     }
 
-    [Theory] // S8: conditions run here; the System.Activities activities only compile (no runtime on Mono)
+    [Theory] // conditions run here; the System.Activities activities only compile (no runtime on Mono)
     [InlineData("{job.Status}", false, true)]
     [InlineData("{job.Status}", true, false)]
     [InlineData("{task.Status}", false, false)]
@@ -204,7 +204,7 @@ public class ScriptingTests : IDisposable
         protected override List<ScriptInput> GetScriptInputs(IDatabase db) { return new List<ScriptInput> { new PrimitiveScriptInput("Title", "", true, PrimitiveScriptInputType.String) }; }
     }
 
-    [Fact] // S9
+    [Fact]
     public void A_gadget_describes_itself_and_a_web_form_pipeline_test_goes_to_the_server()
     {
         GadgetInfo info = new UsersGadget().GetInfo(_db);
