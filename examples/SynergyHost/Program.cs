@@ -106,7 +106,7 @@ namespace SynergyHost
             return admin;
         }
 
-        // S2: scripts call the server's business logic through Executor.
+        // Scripts call the server's business logic through Executor.
         static int Scripts()
         {
             using (IDatabase db = Entities.Databases.Create())
@@ -159,7 +159,7 @@ namespace SynergyHost
             return 0;
         }
 
-        // S3: a scheduled task, due by its schedule, run with inputs and a database.
+        // A scheduled task, due by its schedule, run with inputs and a database.
         static int RunTask(string[] args)
         {
             using (IDatabase db = Entities.Databases.Create())
@@ -186,7 +186,7 @@ namespace SynergyHost
             }
         }
 
-        // S4: server event hooks and server extensions.
+        // Server event hooks and server extensions.
         static int Events()
         {
             using (IDatabase db = Entities.Databases.Create())
@@ -229,7 +229,7 @@ namespace SynergyHost
             return 0;
         }
 
-        // S5: XSLT reports written to files.
+        // XSLT reports written to files.
         static int XsltReports(string[] args)
         {
             string dir = args.Length > 0 ? args[0] : ".";
@@ -258,7 +258,7 @@ namespace SynergyHost
             return 0;
         }
 
-        // S6: charts saved to bitmaps.
+        // Charts saved to bitmaps.
         static int Charts(string[] args)
         {
             string dir = args.Length > 0 ? args[0] : ".";
@@ -293,7 +293,7 @@ namespace SynergyHost
             Console.WriteLine("chart " + file + ": " + new System.IO.FileInfo(file).Length + " bytes");
         }
 
-        // S7: free-text addresses split into their parts.
+        // Free-text addresses split into their parts.
         static int Addresses(string[] args)
         {
             var texts = args.Length > 0 ? args : new[] { "1 Main St, Springfield VIC 3000", "Level 2, 10 Church St\nRichmond\nNew South Wales 2753", "PO Box 9" };
@@ -306,7 +306,7 @@ namespace SynergyHost
             return 0;
         }
 
-        // S8: workflow activities and conditions.
+        // Workflow activities and conditions.
         static int Workflows()
         {
             Console.WriteLine("The workflow activities (GetStringValue, GetIntegerValue, GetDateTimeValue, GetRealValue, GetYesNoValue, GetContactValue, GetEnumValueID)");
@@ -327,7 +327,7 @@ namespace SynergyHost
             return 0;
         }
 
-        // S9: a gadget's info and the web-form pipeline test.
+        // A gadget's info and the web-form pipeline test.
         static int GadgetAndWebForm(string[] args)
         {
             string dir = args.Length > 0 ? args[0] : ".";

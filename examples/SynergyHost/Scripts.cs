@@ -15,7 +15,7 @@ namespace SynergyHost
 {
     // The scripts a Synergy administrator would load into the server; the host creates and calls them as the server does.
 
-    /// <summary>S3: a scheduled task that counts the users and fails when there are fewer than "Minimum".</summary>
+    /// <summary>A scheduled task that counts the users and fails when there are fewer than "Minimum".</summary>
     public class CountUsersTask : SynergyServerScripting.Task
     {
         public static readonly Guid ID = new Guid("3f1f7f5e-0c1a-4d7e-9a53-0d4f3b1b2a11");
@@ -43,7 +43,7 @@ namespace SynergyHost
         public override void GetEntitiesToLock(IEntityLocks locks, IDatabase db) { }
     }
 
-    /// <summary>S4: refuses executables added to a job and logs each job created.</summary>
+    /// <summary>Refuses executables added to a job and logs each job created.</summary>
     public class NoExecutablesEventScript : ServerEventScript
     {
         public override OperationResponse OnBeforeFileAdd(string file, EntityID folder_id, FileChangeData change_data, IDatabase database,
@@ -55,7 +55,7 @@ namespace SynergyHost
         }
     }
 
-    /// <summary>S4: a server extension whose Query answers the extension data field named in custom_data.</summary>
+    /// <summary>A server extension whose Query answers the extension data field named in custom_data.</summary>
     public class SettingsExtension : ServerExtension
     {
         public static readonly Guid ID = new Guid("9b0d3c57-43f4-4a36-9f0e-1c2f6a5d7e21");
@@ -75,7 +75,7 @@ namespace SynergyHost
         }
     }
 
-    /// <summary>S4: a library of extension events.</summary>
+    /// <summary>A library of extension events.</summary>
     public class HostExtensionLibrary : ServerExtensionLibrary
     {
         public static readonly Guid ID = new Guid("5a7c2e10-8d3b-4f5e-b1a2-6c9d0e3f4a31");
@@ -110,7 +110,7 @@ namespace SynergyHost
         }
     }
 
-    /// <summary>S5: a global XSLT report listing the users.</summary>
+    /// <summary>A global XSLT report listing the users.</summary>
     public class UserListReport : GlobalXSLTReport
     {
         public static readonly Guid ID = new Guid("7e2d9c31-5b4a-4c8d-8e1f-2a3b4c5d6e51");
@@ -141,7 +141,7 @@ namespace SynergyHost
         }
     }
 
-    /// <summary>S5: an entity XSLT report on one user.</summary>
+    /// <summary>An entity XSLT report on one user.</summary>
     public class UserCardReport : EntityXSLTReport
     {
         public UserCardReport() : base(EntityType.Contact, SimpleReportType.Contact) { }
@@ -165,7 +165,7 @@ namespace SynergyHost
         }
     }
 
-    /// <summary>S9: a dashboard gadget with one input.</summary>
+    /// <summary>A dashboard gadget with one input.</summary>
     public class UsersGadget : Gadget
     {
         public UsersGadget() : base(new Guid("2b4d6f81-a3c5-4e7f-9b1d-3f5a7c9e1d71")) { }

@@ -7,7 +7,7 @@ using SynergyServerScripting.Workflows;
 
 namespace SynergyHost
 {
-    /// <summary>S8: a workflow condition that passes when an attribute of the job was just changed to a value.</summary>
+    /// <summary>A workflow condition that passes when an attribute of the job was just changed to a value.</summary>
     public class AttributeChangedToCondition : ConditionInstance
     {
         public AttributeChangedToCondition() : base(new Guid("6c8e0a2c-4e6a-4c8e-a0c2-4e6a8c0e2a81")) { }
