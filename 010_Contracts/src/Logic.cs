@@ -12,14 +12,14 @@ using Newtonsoft.Json.Linq;
 
 namespace Contracts.Expressions.Clauses
 {
-    /// <summary>One parsed piece of an expression. dq holds the settings and hooks of the parse run it came from.</summary>
+    /// <summary>One parsed piece of an expression. parameters holds the settings and hooks of the parse run it came from.</summary>
     public abstract class Clause
     {
-        protected ParserParameters dq;
+        protected ParserParameters parameters;
 
         protected Clause(ParserParameters parameters)
         {
-            dq = parameters;
+            this.parameters = parameters;
         }
 
         public abstract string Print(Dictionary<string, object> variable_map, bool require_terminators = false);

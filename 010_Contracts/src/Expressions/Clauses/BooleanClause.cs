@@ -19,17 +19,17 @@ namespace Contracts.Expressions.Clauses
         {
             // During pre-parse, string literals are printed quoted while the condition is
             // evaluated. The setting is always put back afterwards, even when evaluation throws.
-            var original_p_setting = dq.PrintStringLiteralsInQuotes;
+            var original_p_setting = parameters.PrintStringLiteralsInQuotes;
             try
             {
-                if (dq.IsPreParse)
-                    dq.PrintStringLiteralsInQuotes = true;
+                if (parameters.IsPreParse)
+                    parameters.PrintStringLiteralsInQuotes = true;
                 var res = DetermineIsTrue(variable_map);
                 return is_not ? !res : res;
             }
             finally
             {
-                dq.PrintStringLiteralsInQuotes = original_p_setting;
+                parameters.PrintStringLiteralsInQuotes = original_p_setting;
             }
         }
 
@@ -132,14 +132,14 @@ namespace Contracts.Expressions.Clauses
         protected override bool DetermineIsTrue(Dictionary<string, object> variable_map)
         {
             //When doing the context + comparison, its important that we not apply any TransForms to individual pieces, only to the whole. 
-            var orig_encoder = dq.encoder;
-            dq.encoder = null;
+            var orig_encoder = parameters.encoder;
+            parameters.encoder = null;
             string print_op1;
             string print_op2;
-            var orig_print_string_lit = dq.PrintStringLiteralsInQuotes;
+            var orig_print_string_lit = parameters.PrintStringLiteralsInQuotes;
             try
             {
-                dq.PrintStringLiteralsInQuotes = false;
+                parameters.PrintStringLiteralsInQuotes = false;
                 print_op1 = _operand1.Print(variable_map);
                 print_op2 = _operand2.Print(variable_map);
             }
@@ -147,8 +147,8 @@ namespace Contracts.Expressions.Clauses
             {
                 // The encoder and quoting are restored in finally so a failing operand does not
                 // leave the shared parameters changed.
-                dq.encoder = orig_encoder;
-                dq.PrintStringLiteralsInQuotes = orig_print_string_lit;
+                parameters.encoder = orig_encoder;
+                parameters.PrintStringLiteralsInQuotes = orig_print_string_lit;
             }
             switch (_op)
             {

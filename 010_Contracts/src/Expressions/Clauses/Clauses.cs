@@ -22,7 +22,7 @@ namespace Contracts.Expressions.Clauses
             {
                 // In only-if mode, non-if clauses are printed with an empty map, so their
                 // variables are not filled in.
-                if (dq.only_process_if_conditions && (c is IfClause == false))
+                if (parameters.only_process_if_conditions && (c is IfClause == false))
                 {
                     sb.Append(c.Print(new Dictionary<string, object>()));
                 }
@@ -31,7 +31,7 @@ namespace Contracts.Expressions.Clauses
                     var val = c.Print(variable_map, require_terminators);
                     // Blank output counts as a failed variable match. The error names the literal
                     // only when the clause is a LiteralClause.
-                    if (dq.ThrowExceptionAfterFailedPropMatch && string.IsNullOrWhiteSpace(val))
+                    if (parameters.ThrowExceptionAfterFailedPropMatch && string.IsNullOrWhiteSpace(val))
                     {
                         var var_name = string.Empty;
                         if (c is LiteralClause tempLiteralClause)
@@ -97,17 +97,17 @@ namespace Contracts.Expressions.Clauses
 
             // The engine's property lookup is tried first. Only when it declines does the plain
             // $name replacement below run.
-            if (dq.engine != null &&  dq.engine.Process(variable_map, literal, out var prop_expr_info, dq.return_blank_after_failed_prop_match, dq.return_unmodified_tag_if_no_match, require_terminators))
+            if (parameters.engine != null &&  parameters.engine.Process(variable_map, literal, out var prop_expr_info, parameters.return_blank_after_failed_prop_match, parameters.return_unmodified_tag_if_no_match, require_terminators))
             {
                 if (prop_expr_info == null)
                     return "";
 
-                var prn_prefs = new Properties.PrintPreferences { IncludeUtcOffsetForDatetime = dq?.include_utc_offset_for_datetime ?? false }; 
+                var prn_prefs = new Properties.PrintPreferences { IncludeUtcOffsetForDatetime = parameters?.include_utc_offset_for_datetime ?? false }; 
                 var s = prop_expr_info.ToString(prn_prefs);
-                if (dq.encoder != null)
-                    s = dq.encoder(s);
+                if (parameters.encoder != null)
+                    s = parameters.encoder(s);
 
-                if (dq.PrintStringLiteralsInQuotes)
+                if (parameters.PrintStringLiteralsInQuotes)
                     return $"\"{s}\"";
 
                 return s;
@@ -135,7 +135,7 @@ namespace Contracts.Expressions.Clauses
                     if (variable_map[key] != null)
                         value = variable_map[key].ToString();
                     
-                    if(dq.PrintStringLiteralsInQuotes)
+                    if(parameters.PrintStringLiteralsInQuotes)
                         value = $"\"{value}\"";
 
                     // Replacement is literal and covers every occurrence. A null value becomes "",
