@@ -101,11 +101,11 @@ namespace Contracts.Expressions.Properties
             if (isprim)
             {
                 var z = typeof(SimplePropertyExpressionInfo<>).MakeGenericType(t);
-                var zzz = z.GetConstructor(new Type[] { t, typeof(PropertyExpressionEngine) });
+                var constructor = z.GetConstructor(new Type[] { t, typeof(PropertyExpressionEngine) });
                 // Strings start as empty rather than null; every other simple type starts at its
                 // default, such as 0 or DateTime.MinValue.
                 var initial = t == typeof(string) ? (object)string.Empty : Activator.CreateInstance(t);
-                return (PropertyExpressionInfo)zzz.Invoke(new object[] { initial, this });
+                return (PropertyExpressionInfo)constructor.Invoke(new object[] { initial, this });
             }
             else if (t.GetInterfaces().Contains(typeof(ISynergyEntity)))
             {
@@ -173,8 +173,8 @@ namespace Contracts.Expressions.Properties
             }
 
             var z = pei_type.MakeGenericType(t);
-            var zzz = z.GetConstructor(new Type[] { t, typeof(PropertyExpressionEngine) });
-            return (PropertyExpressionInfo)zzz.Invoke(new object[] { o, this });
+            var constructor = z.GetConstructor(new Type[] { t, typeof(PropertyExpressionEngine) });
+            return (PropertyExpressionInfo)constructor.Invoke(new object[] { o, this });
         }
 
         /// <summary>
@@ -251,10 +251,10 @@ namespace Contracts.Expressions.Properties
             // Injected properties are keyed by the short type name, so types with the same name in
             // different namespaces share entries, and subclasses do not inherit entries from their
             // base type.
-            var ttt = data.GetType().Name + "." + property;
-            if (!_injected_properties.ContainsKey(ttt)) return false;
+            var key = data.GetType().Name + "." + property;
+            if (!_injected_properties.ContainsKey(key)) return false;
 
-            var del = _injected_properties[ttt];
+            var del = _injected_properties[key];
             // The stored delegate is always called with the data object and this engine's
             // database.
             var output = del.DynamicInvoke(new object[] {data, GetDatabase()});
