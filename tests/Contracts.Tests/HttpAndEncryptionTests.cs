@@ -33,10 +33,10 @@ namespace Contracts.Tests
             });
             try
             {
-                var client = HttpClientCreator.CreateHttpClient("c5 test", null, new Uri($"http://127.0.0.1:{port}/"));
+                var client = HttpClientCreator.CreateHttpClient("retry test", null, new Uri($"http://127.0.0.1:{port}/"));
                 Assert.Equal("ok", client.GetStringAsync("ping").Result);
                 Assert.Equal(2, calls);
-                Assert.Throws<ArgumentException>(() => HttpClientCreator.CreateHttpClient("c5 ftp", null, new Uri("ftp://127.0.0.1/")));
+                Assert.Throws<ArgumentException>(() => HttpClientCreator.CreateHttpClient("ftp test", null, new Uri("ftp://127.0.0.1/")));
             }
             finally
             {

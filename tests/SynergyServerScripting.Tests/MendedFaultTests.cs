@@ -13,7 +13,7 @@ using SynergyServerScripting.Reports;
 using Xunit;
 using Entities = SynergyServerScripting.Entities;
 
-// Faults a review listed in 009's files, each shown by a plain run.
+// Faults in 009's files, each shown by a plain run.
 public class MendedFaultTests : IDisposable
 {
     readonly string _dir = Path.Combine(Path.GetTempPath(), "ssmf-" + Guid.NewGuid().ToString("N"));
