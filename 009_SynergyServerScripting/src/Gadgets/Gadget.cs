@@ -23,8 +23,8 @@ namespace SynergyServerScripting.Gadgets
         /// <summary>
         /// Both defaults give a 522 by 522 gadget unless a subclass overrides them.
         /// </summary>
-        public virtual int DefaultWidth { get { return 522; } }
-        public virtual int DefaultHeight { get { return 522; } }
+        public virtual int DefaultWidth { get { return Contracts.GadgetConstants.DEFAULT_GADGET_WIDTH; } }
+        public virtual int DefaultHeight { get { return Contracts.GadgetConstants.DEFAULT_GADGET_HEIGHT; } }
 
         /// <summary>
         /// If true user can resize gadget on the dashboard, else always the default size.
