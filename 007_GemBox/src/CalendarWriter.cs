@@ -10,12 +10,12 @@ internal sealed class CalendarWriter
 	/// <summary>
 	/// Receives every output line; WriteWrapped does the line folding.
 	/// </summary>
-	private readonly km _datVal;
+	private readonly IContentLineWriter _datVal;
 
 	/// <summary>
 	/// The writer does not flush or dispose data; the caller owns it.
 	/// </summary>
-	public CalendarWriter(km data)
+	public CalendarWriter(IContentLineWriter data)
 	{
 		_datVal = data;
 	}

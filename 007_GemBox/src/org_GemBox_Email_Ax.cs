@@ -172,7 +172,7 @@ internal static class SpanParsingExtensions
 /// Writes text lines with any line over 75 encoded bytes split across several output lines; every
 /// line after the first gets a pooled prefix string.
 /// </summary>
-internal sealed class LineWrapWriter : km
+internal sealed class LineWrapWriter : IContentLineWriter
 {
     private readonly TextWriter writer;
 
