@@ -17,13 +17,13 @@ internal static class CharUtilities
 
 	public static bool EndsWith(string text, char value) => text.EndsWith(value);
 
-	public static bool fcg(string text, char value) => text.StartsWith(value);
+	public static bool StartsWith(string text, char value) => text.StartsWith(value);
 
 	public static bool TryAdd<TKey, TValue>(Dictionary<TKey, TValue> dictionary, TKey key, TValue value) => dictionary.TryAdd(key, value);
 
 	public static bool faa<TKey, TValue>(Dictionary<TKey, TValue> dictionary, TKey key, TValue value) => dictionary.TryAdd(key, value);
 
-	public static Regex.ValueMatchEnumerator fdz(Regex regex, ReadOnlySpan<char> input) => regex.EnumerateMatches(input);
+	public static Regex.ValueMatchEnumerator EnumerateMatches(Regex regex, ReadOnlySpan<char> input) => regex.EnumerateMatches(input);
 
 	public static MemberInfo GetMemberWithSameMetadataDefinition(Type type, MemberInfo member) => type.GetMemberWithSameMetadataDefinitionAs(member);
 

@@ -664,7 +664,7 @@ internal static class ImapParser
 	{
 		// A single leading backslash is allowed; every character after it must be an atom
 		// character.
-		string text = CharUtilities.fcg(atom, '\\') ? atom.Substring(1) : atom;
+		string text = CharUtilities.StartsWith(atom, '\\') ? atom.Substring(1) : atom;
 		for (int i = 0; i < text.Length; i++)
 		{
 			if (!MimeTokens.IsImapAtom(text[i]))

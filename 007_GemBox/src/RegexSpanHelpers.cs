@@ -14,11 +14,11 @@ static class RegexSpanHelpers
 	public static bool IsMatchSpan(ReadOnlySpan<char> input, string pattern, RegexOptions options) => Regex.IsMatch(input.ToString(), pattern, options);
 	public static bool IsMatchSpan(ReadOnlySpan<char> input, string pattern) => Regex.IsMatch(input.ToString(), pattern);
 
-	public static ValueMatchEnumerator EnumerateMatchesSpan(ReadOnlySpan<char> input, string pattern) => CharUtilities.fdz(RegexCache.GetOrAdd(pattern), input);
+	public static ValueMatchEnumerator EnumerateMatchesSpan(ReadOnlySpan<char> input, string pattern) => CharUtilities.EnumerateMatches(RegexCache.GetOrAdd(pattern), input);
 
-	public static ValueMatchEnumerator EnumerateMatchesSpan(ReadOnlySpan<char> input, string pattern, RegexOptions options, TimeSpan matchTimeout) => CharUtilities.fdz(RegexCache.GetOrAdd(pattern, options, matchTimeout), input);
+	public static ValueMatchEnumerator EnumerateMatchesSpan(ReadOnlySpan<char> input, string pattern, RegexOptions options, TimeSpan matchTimeout) => CharUtilities.EnumerateMatches(RegexCache.GetOrAdd(pattern, options, matchTimeout), input);
 	/// <summary>
 	/// This overload builds a new Regex on every call and bypasses the cache used by the others.
 	/// </summary>
-	public static ValueMatchEnumerator EnumerateMatchesSpan(ReadOnlySpan<char> input, string pattern, RegexOptions options) => CharUtilities.fdz(new Regex(pattern, options), input);
+	public static ValueMatchEnumerator EnumerateMatchesSpan(ReadOnlySpan<char> input, string pattern, RegexOptions options) => CharUtilities.EnumerateMatches(new Regex(pattern, options), input);
 }
