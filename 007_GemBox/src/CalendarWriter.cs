@@ -10,14 +10,14 @@ internal sealed class CalendarWriter
 	/// <summary>
 	/// Receives every output line; WriteWrapped does the line folding.
 	/// </summary>
-	private readonly IContentLineWriter _datVal;
+	private readonly IContentLineWriter _lineWriter;
 
 	/// <summary>
 	/// The writer does not flush or dispose data; the caller owns it.
 	/// </summary>
 	public CalendarWriter(IContentLineWriter data)
 	{
-		_datVal = data;
+		_lineWriter = data;
 	}
 
 	/// <summary>
@@ -26,7 +26,7 @@ internal sealed class CalendarWriter
 	private void WriteRecordLines(RecordBase data)
     {
         foreach (string text in data.__nd19702abd029312ac2369130())
-            _datVal.WriteWrapped(text);
+            _lineWriter.WriteWrapped(text);
 	}
 
 	/// <summary>
@@ -39,43 +39,43 @@ internal sealed class CalendarWriter
 		var uid = ICalendarWriter.BuildUidLine((RecordBase)(object)item);
 		// A null line means the item has no value for it, so nothing is written.
 		if (uid != null)
-			_datVal.WriteWrapped(uid);
+			_lineWriter.WriteWrapped(uid);
 
 		var dtstamp = ICalendarWriter.BuildDtstampLine((RecordBase)(object)item);
 		if (dtstamp != null)
-			_datVal.WriteWrapped(dtstamp);
+			_lineWriter.WriteWrapped(dtstamp);
 
 		// VEVENT and VTODO: SUMMARY.
 		if (item.Name != null)
-			_datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Summary, item.Name, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Summary, item.Name, null));
 
 		// VEVENT and VTODO: DESCRIPTION.
 		if (item.Description != null)
-			_datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Description, item.Description, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Description, item.Description, null));
 
 		// VEVENT and VTODO: LOCATION.
 		if (item.Location != null)
-			_datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Location, item.Location, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Location, item.Location, null));
 
 		// VEVENT and VTODO: ORGANIZER.
 		if (item.Organizer != null)
-			_datVal.WriteWrapped(ICalendarWriter.BuildAddressLine(ZoneValue.Organizer, item.Organizer));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildAddressLine(ZoneValue.Organizer, item.Organizer));
 
 		// VEVENT: DTSTART; VTODO: DTSTART.
 		if (item.Start != DateTime.MinValue)
-			_datVal.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Dtstart, item.Start, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Dtstart, item.Start, null));
 
 		// VEVENT and VTODO: RRULE.
 		if (item.Repeat != Frequency.Unsupported && item.Repeat != Frequency.None)
-			_datVal.WriteWrapped(ICalendarWriter.BuildRruleLine(item.Repeat, item.RepeatUntil));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildRruleLine(item.Repeat, item.RepeatUntil));
 
 		// VEVENT and VTODO: CATEGORIES.
 		foreach (var category in item.Categories)
-			_datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Categories, category, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Categories, category, null));
 
 		// VEVENT and VTODO: ATTENDEE.
 		foreach (var attendee in item.Attendees)
-			_datVal.WriteWrapped(ICalendarWriter.BuildAddressLine(ZoneValue.Attendee, attendee));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildAddressLine(ZoneValue.Attendee, attendee));
 	}
 
 	/// <summary>
@@ -84,7 +84,7 @@ internal sealed class CalendarWriter
 	/// </summary>
 	private void WriteEvent(Event item)
 	{
-		_datVal.WriteWrapped(StringPool.GetString(-1530293916));
+		_lineWriter.WriteWrapped(StringPool.GetString(-1530293916));
 
 		WriteRecordLines(item);
 
@@ -92,17 +92,17 @@ internal sealed class CalendarWriter
 
 		// VEVENT only: DTEND.
 		if (item.End != DateTime.MinValue)
-			_datVal.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Dtend, item.End, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Dtend, item.End, null));
 
 		// VEVENT only: STATUS
 		if (item.Status != EventStatus.None)
-			_datVal.WriteWrapped(ICalendarWriter.BuildEnumLine<EventStatus>(ZoneValue.Status, item.Status));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildEnumLine<EventStatus>(ZoneValue.Status, item.Status));
 
 		// VEVENT only: VALARM.
 		foreach (var reminder in item.Reminders)
 			WriteReminder(reminder);
 
-		_datVal.WriteWrapped(StringPool.GetString(-1530293897));
+		_lineWriter.WriteWrapped(StringPool.GetString(-1530293897));
 	}
 
 	/// <summary>
@@ -111,7 +111,7 @@ internal sealed class CalendarWriter
 	/// </summary>
 	private void WriteTask(Task item)
 	{
-		_datVal.WriteWrapped(StringPool.GetString(-1530293888));
+		_lineWriter.WriteWrapped(StringPool.GetString(-1530293888));
 
 		WriteRecordLines(item);
 
@@ -119,27 +119,27 @@ internal sealed class CalendarWriter
 
 		// VTODO only: DUE.
 		if (item.Deadline != DateTime.MinValue)
-			_datVal.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Due, item.Deadline, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Due, item.Deadline, null));
 
 		// VTODO only: STATUS.
 		if (item.Status != TaskStatus.None)
-			_datVal.WriteWrapped(ICalendarWriter.BuildEnumLine<TaskStatus>(ZoneValue.Status, item.Status));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildEnumLine<TaskStatus>(ZoneValue.Status, item.Status));
 
 		// VTODO only: COMPLETED.
 		if (item.Completed != DateTime.MinValue)
-			_datVal.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Completed, item.Completed, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Completed, item.Completed, null));
 
 		// VTODO only: PRIORITY.
-		_datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Priority, item.Priority.ToString(System.Globalization.CultureInfo.InvariantCulture), null));
+		_lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Priority, item.Priority.ToString(System.Globalization.CultureInfo.InvariantCulture), null));
 
 		// VTODO only: PERCENT-COMPLETE.
-		_datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.PercentComplete, item.PercentComplete.ToString(System.Globalization.CultureInfo.InvariantCulture), null));
+		_lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.PercentComplete, item.PercentComplete.ToString(System.Globalization.CultureInfo.InvariantCulture), null));
 
 		// VTODO only: VALARM.
 		foreach (var reminder in item.Reminders)
 			WriteReminder(reminder);
 
-		_datVal.WriteWrapped(StringPool.GetString(-1530293870));
+		_lineWriter.WriteWrapped(StringPool.GetString(-1530293870));
 	}
 
 	/// <summary>
@@ -148,38 +148,38 @@ internal sealed class CalendarWriter
 	/// </summary>
 	private void WriteReminder(Reminder item)
 	{
-		_datVal.WriteWrapped(StringPool.GetString(-1530293854));
+		_lineWriter.WriteWrapped(StringPool.GetString(-1530293854));
 
 		WriteRecordLines(item);
 
 		// VALARM: SUMMARY.
 		if (item.Name != null)
-			_datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Summary, item.Name, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Summary, item.Name, null));
 
 		// VALARM: DESCRIPTION.
 		if (item.Description != null)
-			_datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Description, item.Description, null));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.Description, item.Description, null));
 
 		// VALARM: TRIGGER with a date value.
 		if (item.TriggerDate != null)
 		{
             // Parameter added so the trigger reads as a date value rather than a duration.
             var valueParameter = ICalendarWriter.FormatParameter(StringPool.GetString(-1530293811), StringPool.GetString(-1530293823));
-			_datVal.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Trigger, item.TriggerDate.Value, new string[] { valueParameter }));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildDateLine(ZoneValue.Trigger, item.TriggerDate.Value, new string[] { valueParameter }));
 		}
 
 		// VALARM: TRIGGER.
 		if (item.TriggerBeforeStart != null)
-			_datVal.WriteWrapped(ICalendarWriter.BuildDurationLine(ZoneValue.Trigger, item.TriggerBeforeStart.Value.Negate()));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildDurationLine(ZoneValue.Trigger, item.TriggerBeforeStart.Value.Negate()));
 
 		// VALARM: ACTION.
-		_datVal.WriteWrapped(ICalendarWriter.BuildEnumLine<ReminderAction>(ZoneValue.Action, item.ReminderAction));
+		_lineWriter.WriteWrapped(ICalendarWriter.BuildEnumLine<ReminderAction>(ZoneValue.Action, item.ReminderAction));
 
 		// VALARM: ATTENDEE.
 		foreach (var attendee in item.ReminderAttendees)
-			_datVal.WriteWrapped(ICalendarWriter.BuildAddressLine(ZoneValue.Attendee, attendee));
+			_lineWriter.WriteWrapped(ICalendarWriter.BuildAddressLine(ZoneValue.Attendee, attendee));
 
-		_datVal.WriteWrapped(StringPool.GetString(-1530293807));
+		_lineWriter.WriteWrapped(StringPool.GetString(-1530293807));
 	}
 
 	/// <summary>
@@ -188,17 +188,17 @@ internal sealed class CalendarWriter
 	/// </summary>
 	public void WriteCalendar(Calendar cal)
     {
-        _datVal.WriteWrapped(StringPool.GetString(-1530293790));
+        _lineWriter.WriteWrapped(StringPool.GetString(-1530293790));
 
-        _datVal.WriteWrapped(ICalendarWriter.BuildVersionLine());
-        _datVal.WriteWrapped(ICalendarWriter.BuildProdidLine());
+        _lineWriter.WriteWrapped(ICalendarWriter.BuildVersionLine());
+        _lineWriter.WriteWrapped(ICalendarWriter.BuildProdidLine());
 
         // Internal ID.
-        _datVal.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.XGbeCalendarid, cal.gru().ToString(), null));
+        _lineWriter.WriteWrapped(ICalendarWriter.BuildLine(ZoneValue.XGbeCalendarid, cal.gru().ToString(), null));
 
         // VCALENDAR: METHOD.
         if (cal.Method != CalendarMethod.Unspecified)
-            _datVal.WriteWrapped(ICalendarWriter.BuildEnumLine<CalendarMethod>(ZoneValue.Method, cal.Method));
+            _lineWriter.WriteWrapped(ICalendarWriter.BuildEnumLine<CalendarMethod>(ZoneValue.Method, cal.Method));
 
         WriteRecordLines(cal);
 
@@ -208,7 +208,7 @@ internal sealed class CalendarWriter
         foreach (var item in cal.Tasks)
             WriteTask(item);
 
-        _datVal.WriteWrapped(StringPool.GetString(-1530290680));
+        _lineWriter.WriteWrapped(StringPool.GetString(-1530290680));
     }
 
     /// <summary>

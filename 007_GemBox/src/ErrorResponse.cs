@@ -5,7 +5,7 @@ using System.Text.Json.Serialization;
 /// </summary>
 internal sealed class ErrorResponse
 {
-    private ErrorDetail _errVal;
+    private ErrorDetail _error;
 
     public ErrorResponse()
 	{
@@ -14,7 +14,7 @@ internal sealed class ErrorResponse
 	[JsonPropertyName("error")]
 	public ErrorDetail Error
 	{
-		get { return _errVal; }
-		set { _errVal = value; }
+		get { return _error; }
+		set { _error = value; }
 	}
 }
