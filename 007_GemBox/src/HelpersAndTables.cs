@@ -107,7 +107,7 @@ internal sealed class NamedValueAttribute : Attribute
 internal struct IntAccumulator : IEnumerable<int>
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private HashCodeBuilder mData;
+    private HashCode mData;
 
     public void Add(int value)
     {
@@ -318,7 +318,7 @@ internal abstract class SequenceComparerBase<T> : TrackedObject, IList<T>
 {
     protected abstract Boolean EqualsCore(IList<T> first, IList<T> second);
 
-    protected abstract void HashInto(ref HashCodeBuilder hashCodeBuilder, IList<T> list);
+    protected abstract void HashInto(ref HashCode hashCodeBuilder, IList<T> list);
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private IList<T> m_list = empty;
@@ -384,7 +384,7 @@ internal abstract class SequenceComparerBase<T> : TrackedObject, IList<T>
 
     public override sealed Int32 GetHashCode()
     {
-        HashCodeBuilder hashCodeBuilder = default;
+        HashCode hashCodeBuilder = default;
 
         HashInto(ref hashCodeBuilder, m_list);
 

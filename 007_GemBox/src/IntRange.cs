@@ -34,7 +34,7 @@ internal readonly struct IntRange : IEquatable<IntRange>
 
 	public override bool Equals(object? obj) => obj is IntRange other && this.Equals(other);
 
-	public override int GetHashCode() => HashCodeBuilder.Combine(this.Min.GetHashCode(), this.Max.GetHashCode());
+	public override int GetHashCode() => HashCode.Combine(this.Min.GetHashCode(), this.Max.GetHashCode());
 
 	public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0}, {1}]", Min, Max);
 

@@ -51,7 +51,7 @@ internal struct ListSegment<T> : IList<T>, IEquatable<ListSegment<T>>
 	/// Equality and hash use list identity, not item values, so two windows over equal but separate
 	/// lists are not equal.
 	/// </summary>
-	public override int GetHashCode() => HashCodeBuilder.Combine(this.list.GetHashCode(), this.offset, this.count);
+	public override int GetHashCode() => HashCode.Combine(this.list.GetHashCode(), this.offset, this.count);
 
 	public override bool Equals(object obj)
 	{

@@ -153,7 +153,7 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 			return 0;
 		}
 
-		HashCodeBuilder hash = default(HashCodeBuilder);
+		HashCode hash = default(HashCode);
 		for (int i = 0; i < count; i++)
 		{
 			hash.Add(comparer.GetHashCode(this[i]));

@@ -74,7 +74,7 @@ internal sealed partial class ValueListComparer<T> : SequenceComparerBase<T> whe
 	/// </summary>
 	/// <param name="hash">Specified hash to which the calculated hash will be added.</param>
 	/// <param name="collection">Specified collection for which to calculate the hash code.</param>
-	protected override void CombineHashCodes(ref HashCodeBuilder hash, System.Collections.Generic.IList<T> collection)
+	protected override void CombineHashCodes(ref HashCode hash, System.Collections.Generic.IList<T> collection)
 	{
 		// Each element adds its own GetHashCode to the builder in list order, so two lists with
 		// the same items in a different order can hash differently; an empty list adds nothing and
