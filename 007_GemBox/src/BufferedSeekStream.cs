@@ -5,7 +5,7 @@ using System.IO;
 /// Copies all data into a memory buffer; on a seekable base stream it also writes through, and
 /// otherwise writes reach the base only on Flush.
 /// </summary>
-internal sealed class BufferedSeekStream : ExceptionHelper
+internal sealed class BufferedSeekStream : FilterStream
 {
   [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
   private long flushedLength;

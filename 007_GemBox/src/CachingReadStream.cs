@@ -5,7 +5,7 @@ using System.IO;
 /// Wraps a forward-only source stream and caches everything read into memory, so the data can be
 /// seeked and re-read.
 /// </summary>
-internal sealed class CachingReadStream : ExceptionHelper
+internal sealed class CachingReadStream : FilterStream
 {
 	#region Fields
 

@@ -5,7 +5,7 @@ using System.Diagnostics;
 /// Lets a forward-only inner stream be read and sought by keeping everything read or written in a
 /// memory cache; Position always refers to the cache.
 /// </summary>
-internal sealed class CachingStream : ExceptionHelper
+internal sealed class CachingStream : FilterStream
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private bool isFullyCached = false;
@@ -80,7 +80,7 @@ internal sealed class CachingStream : ExceptionHelper
         // flushedLength is refused.
         if (this.Position < this.flushedLength)
         {
-            throw ExceptionHelper.CreateNotSupportedException();
+            throw FilterStream.CreateNotSupportedException();
         }
         this.cache.Write(buffer, offset, count);
     }
@@ -89,7 +89,7 @@ internal sealed class CachingStream : ExceptionHelper
     {
         if (this.Position < this.flushedLength)
         {
-            throw ExceptionHelper.CreateNotSupportedException();
+            throw FilterStream.CreateNotSupportedException();
         }
         this.cache.WriteByte(value);
     }

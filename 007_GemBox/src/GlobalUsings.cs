@@ -1,4 +1,2 @@
 // Names the files use for types that .NET itself has (the original was built for older targets as well).
 global using ValueMatchEnumerator = System.Text.RegularExpressions.Regex.ValueMatchEnumerator;
-// The wrapping-stream base stands under two names in the files; both mean FilterStream.
-global using ExceptionHelper = FilterStream;

@@ -54,7 +54,7 @@ internal static class ProtectionTable
         }
     }
 }
-internal sealed class EncodedStream : ExceptionHelper
+internal sealed class EncodedStream : FilterStream
 {
     public EncodedStream(Stream stream, bool itemEscapeEncodings)
     : base(stream, itemEscapeEncodings)

@@ -5,7 +5,7 @@ using System.IO;
 /// Read-only window of a stream from start for length bytes, with positions counted from the window
 /// start.
 /// </summary>
-internal sealed class StreamSegment : ExceptionHelper
+internal sealed class StreamSegment : FilterStream
 {
   [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
   private readonly long start;

@@ -4,7 +4,7 @@ using System.IO;
 /// Base for forward-only streams: seeking, position, length and SetLength always throw
 /// NotSupportedException.
 /// </summary>
-internal abstract class UnseekableStreamBase : ExceptionHelper
+internal abstract class UnseekableStreamBase : FilterStream
 {
 	protected UnseekableStreamBase(Stream stream, bool leaveOpen) : base(stream, leaveOpen)
 	{
@@ -22,11 +22,11 @@ internal abstract class UnseekableStreamBase : ExceptionHelper
 	{
 		get
 		{
-			throw ExceptionHelper.CreateNotSupportedException();
+			throw FilterStream.CreateNotSupportedException();
 		}
 		set
 		{
-			throw ExceptionHelper.CreateNotSupportedException();
+			throw FilterStream.CreateNotSupportedException();
 		}
 	}
 
@@ -34,17 +34,17 @@ internal abstract class UnseekableStreamBase : ExceptionHelper
 	{
 		get
 		{
-			throw ExceptionHelper.CreateNotSupportedException();
+			throw FilterStream.CreateNotSupportedException();
 		}
 	}
 
 	public sealed override long Seek(long offset, SeekOrigin origin)
 	{
-		throw ExceptionHelper.CreateNotSupportedException();
+		throw FilterStream.CreateNotSupportedException();
 	}
 
 	public sealed override void SetLength(long value)
 	{
-		throw ExceptionHelper.CreateNotSupportedException();
+		throw FilterStream.CreateNotSupportedException();
 	}
 }

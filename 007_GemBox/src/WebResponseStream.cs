@@ -4,7 +4,7 @@ using System.Net;
 /// <summary>
 /// Stream over a web response body that also closes the response when it is disposed.
 /// </summary>
-sealed class WebResponseStream : ExceptionHelper
+sealed class WebResponseStream : FilterStream
 {
     public WebResponseStream(WebResponse response) : base(response.GetResponseStream(), false)
     {

@@ -35,11 +35,11 @@ internal abstract class WriteOnlyStream : UnseekableStreamBase
 	/// </summary>
 	public sealed override int Read(byte[] buffer, int offset, int count)
 	{
-		throw ExceptionHelper.CannotReadStreamContext();
+		throw FilterStream.CannotReadStreamContext();
 	}
 
 	public sealed override int ReadByte()
 	{
-		throw ExceptionHelper.CannotReadStreamContext();
+		throw FilterStream.CannotReadStreamContext();
 	}
 }
