@@ -107,22 +107,22 @@ internal sealed class NamedValueAttribute : Attribute
 internal struct IntAccumulator : IEnumerable<int>
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private HashCode mData;
+    private HashCode hash;
 
     public void Add(int value)
     {
-        mData.Add(value);
+        hash.Add(value);
     }
 
     public void Add(int? value)
     {
         // A null value contributes the same as 0.
-        mData.Add(value.GetValueOrDefault());
+        hash.Add(value.GetValueOrDefault());
     }
 
     public static implicit operator int(IntAccumulator value)
     {
-        return value.mData.ToHashCode();
+        return value.hash.ToHashCode();
     }
 
     IEnumerator<int> IEnumerable<int>.GetEnumerator()
