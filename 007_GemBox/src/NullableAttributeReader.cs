@@ -750,7 +750,7 @@ internal sealed class NullableAttributeReader
         }
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private static readonly object defaultValue = (object)(byte)0;
+        private static readonly object defaultValue = (byte)0;
 
         /// <summary>
         /// Byte 0 maps to Unknown for every slot.
