@@ -135,7 +135,7 @@ ref struct PooledSpanList<T>
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-	public readonly void CopyTo2(System.Span<T> span)
+	public readonly void CopyTo(System.Span<T> span)
 	{
 		this.span.Slice(0, this.Count()).CopyTo(span);
 	}
