@@ -1,9 +1,9 @@
-internal sealed partial class ArrayEqualityComparer<T0>
+internal sealed partial class ArrayEqualityComparer<T>
 {
     /// <summary>
-    /// Hashes the elements with the default equality for T0, matching Equals; a null array gives 0.
+    /// Hashes the elements with the default equality for T, matching Equals; a null array gives 0.
     /// </summary>
-    public int GetHashCode(T0[] array)
+    public int GetHashCode(T[] array)
     {
         if (array == null)
         {
@@ -11,7 +11,7 @@ internal sealed partial class ArrayEqualityComparer<T0>
         }
 
         var hash = new global::System.HashCode();
-        foreach (T0 item in array)
+        foreach (T item in array)
         {
             hash.Add(item);
         }

@@ -8,9 +8,9 @@ using System.Diagnostics;
 /// are merged into a fresh main dictionary every thresholdModulo lookups that miss the main one.
 /// Readers never take the lock on a hit.
 /// </summary>
-sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
+sealed class BoundedCache<TKey, TValue> : IDictionary<TKey, TValue>, IDictionary
 {
-	public BoundedCache(int thresholdModulo, int size, int disposeOnResizeDictionaryThreshold, int lazyCapacity, IEnumerable<KeyValuePair<T0, T1>> items, IEqualityComparer<T0> comparer, Action<T1> action = null)
+	public BoundedCache(int thresholdModulo, int size, int disposeOnResizeDictionaryThreshold, int lazyCapacity, IEnumerable<KeyValuePair<TKey, TValue>> items, IEqualityComparer<TKey> comparer, Action<TValue> action = null)
 	{
 		this.thresholdModulo = thresholdModulo;
 		sizeReducedTo = size;
@@ -18,7 +18,7 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 
 		if (items != null)
 		{
-			dictionary = new Dictionary<T0, T1>(comparer);
+			dictionary = new Dictionary<TKey, TValue>(comparer);
 
 			foreach (var item in items)
 				dictionary.Add(item.Key, item.Value);
@@ -26,28 +26,28 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		else
 			dictionary = emptyReadOnlyDictionary;
 
-		lazyDictionary = new Dictionary<T0, T1>(lazyCapacity, comparer);
+		lazyDictionary = new Dictionary<TKey, TValue>(lazyCapacity, comparer);
 
 		disposeAction = action;
 		shouldCallDisposeAction = disposeAction != null;
 	}
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	static readonly bool shouldBeDisposedOnResize = typeof(IDisposable).IsAssignableFrom(typeof(T1));
+	static readonly bool shouldBeDisposedOnResize = typeof(IDisposable).IsAssignableFrom(typeof(TValue));
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	static readonly Dictionary<T0, T1> emptyReadOnlyDictionary = new Dictionary<T0, T1>();
+	static readonly Dictionary<TKey, TValue> emptyReadOnlyDictionary = new Dictionary<TKey, TValue>();
 
-	public T1 GetOrAdd(T0 key, Func<T0, T1> valueFactory)
+	public TValue GetOrAdd(TKey key, Func<TKey, TValue> valueFactory)
 	{
 		return GetOrAdd(key, (k, v) => valueFactory(k), false);
 	}
 
-	public T1 GetOrAdd(T0 key, TryGetDelegate valueFactory)
+	public TValue GetOrAdd(TKey key, TryGetDelegate valueFactory)
 	{
 		return GetOrAdd(key, (k, v) => { valueFactory(k, out var vl); return vl; }, false);
 	}
 
-	public T1 GetOrAdd<TArg>(T0 key, Func<T0, TArg, T1> valueFactory, TArg factoryArgument)
+	public TValue GetOrAdd<TArg>(TKey key, Func<TKey, TArg, TValue> valueFactory, TArg factoryArgument)
 	{
 		// Double-checked lookup: first without the lock, then again under it, so that concurrent
 		// callers create a value for a key at most once.
@@ -82,12 +82,12 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		if (lazyDictionary.Count > 0)
 		{
 			disposeThresholdCounter = 0;
-			Dictionary<T0, T1> tempDictionary;
+			Dictionary<TKey, TValue> tempDictionary;
 
 			int expectedMaxCount = dictionary.Count + lazyDictionary.Count;
 			if (expectedMaxCount < disposeOnResizeDictionaryThreshold)
 			{
-				tempDictionary = new Dictionary<T0, T1>(expectedMaxCount, lazyDictionary.Comparer);
+				tempDictionary = new Dictionary<TKey, TValue>(expectedMaxCount, lazyDictionary.Comparer);
 
 				foreach (var item in dictionary)
 					tempDictionary.Add(item.Key, item.Value);
@@ -100,7 +100,7 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 				// Over the threshold, only the first sizeReducedTo entries in enumeration order
 				// are kept. Main entries come before side entries, so the oldest tend to survive.
 				int fromLast = sizeReducedTo;
-				tempDictionary = new Dictionary<T0, T1>(fromLast, lazyDictionary.Comparer);
+				tempDictionary = new Dictionary<TKey, TValue>(fromLast, lazyDictionary.Comparer);
 
 				foreach (var item in dictionary)
 				{
@@ -147,7 +147,7 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		}
 	}
 
-	private Dictionary<T0, T1> GetReadOnlyDictionary()
+	private Dictionary<TKey, TValue> GetReadOnlyDictionary()
 	{
 		// Before exposing the map, any pending side entries are merged, so views see every value
 		// added.
@@ -155,7 +155,7 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		return dictionary;
 	}
 
-	public delegate bool TryGetDelegate(T0 key, out T1 value);
+	public delegate bool TryGetDelegate(TKey key, out TValue value);
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	readonly bool shouldCallDisposeAction;
@@ -167,39 +167,39 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	readonly int disposeOnResizeDictionaryThreshold;
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	readonly Dictionary<T0, T1> lazyDictionary;
+	readonly Dictionary<TKey, TValue> lazyDictionary;
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	readonly Action<T1> disposeAction;
+	readonly Action<TValue> disposeAction;
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	Dictionary<T0, T1> dictionary;
+	Dictionary<TKey, TValue> dictionary;
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	int disposeThresholdCounter;
 
 	#region Explicit interface
 
-	int ICollection<KeyValuePair<T0, T1>>.Count => GetReadOnlyDictionary().Count;
+	int ICollection<KeyValuePair<TKey, TValue>>.Count => GetReadOnlyDictionary().Count;
 	int ICollection.Count => GetReadOnlyDictionary().Count;
-	bool ICollection<KeyValuePair<T0, T1>>.IsReadOnly => true;
+	bool ICollection<KeyValuePair<TKey, TValue>>.IsReadOnly => true;
 	bool IDictionary.IsReadOnly => true;
 	bool IDictionary.IsFixedSize => false;
 	bool ICollection.IsSynchronized => ((ICollection)GetReadOnlyDictionary()).IsSynchronized;
 	object ICollection.SyncRoot => ((ICollection)GetReadOnlyDictionary()).SyncRoot;
 
-	ICollection<T0> IDictionary<T0, T1>.Keys => GetReadOnlyDictionary().Keys;
+	ICollection<TKey> IDictionary<TKey, TValue>.Keys => GetReadOnlyDictionary().Keys;
 	ICollection IDictionary.Keys => ((IDictionary)GetReadOnlyDictionary()).Keys;
 
-	ICollection<T1> IDictionary<T0, T1>.Values => GetReadOnlyDictionary().Values;
+	ICollection<TValue> IDictionary<TKey, TValue>.Values => GetReadOnlyDictionary().Values;
 	ICollection IDictionary.Values => ((IDictionary)GetReadOnlyDictionary()).Values;
 
 	/// <summary>
 	/// The cache is read-only through its interfaces. Values are added only through GetOrAdd.
 	/// </summary>
-	T1 IDictionary<T0, T1>.this[T0 key] { get => GetReadOnlyDictionary()[key]; set => throw new NotSupportedException(); }
+	TValue IDictionary<TKey, TValue>.this[TKey key] { get => GetReadOnlyDictionary()[key]; set => throw new NotSupportedException(); }
 	object IDictionary.this[object key] { get => ((IDictionary)GetReadOnlyDictionary())[key]; set => throw new NotSupportedException(); }
 
-	bool IDictionary<T0, T1>.ContainsKey(T0 key)
+	bool IDictionary<TKey, TValue>.ContainsKey(TKey key)
 	{
 		return GetReadOnlyDictionary().ContainsKey(key);
 	}
@@ -209,19 +209,19 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		return ((IDictionary)GetReadOnlyDictionary()).Contains(key);
 	}
 
-	bool IDictionary<T0, T1>.TryGetValue(T0 key, out T1 value)
+	bool IDictionary<TKey, TValue>.TryGetValue(TKey key, out TValue value)
 	{
 		return GetReadOnlyDictionary().TryGetValue(key, out value);
 	}
 
-	bool ICollection<KeyValuePair<T0, T1>>.Contains(KeyValuePair<T0, T1> item)
+	bool ICollection<KeyValuePair<TKey, TValue>>.Contains(KeyValuePair<TKey, TValue> item)
 	{
-		return ((ICollection<KeyValuePair<T0, T1>>)GetReadOnlyDictionary()).Contains(item);
+		return ((ICollection<KeyValuePair<TKey, TValue>>)GetReadOnlyDictionary()).Contains(item);
 	}
 
-	void ICollection<KeyValuePair<T0, T1>>.CopyTo(KeyValuePair<T0, T1>[] array, int arrayIndex)
+	void ICollection<KeyValuePair<TKey, TValue>>.CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)
 	{
-		((ICollection<KeyValuePair<T0, T1>>)GetReadOnlyDictionary()).CopyTo(array, arrayIndex);
+		((ICollection<KeyValuePair<TKey, TValue>>)GetReadOnlyDictionary()).CopyTo(array, arrayIndex);
 	}
 
 	void ICollection.CopyTo(Array array, int index)
@@ -229,9 +229,9 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		((ICollection)GetReadOnlyDictionary()).CopyTo(array, index);
 	}
 
-	IEnumerator<KeyValuePair<T0, T1>> IEnumerable<KeyValuePair<T0, T1>>.GetEnumerator()
+	IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator()
 	{
-		return ((IEnumerable<KeyValuePair<T0, T1>>)GetReadOnlyDictionary()).GetEnumerator();
+		return ((IEnumerable<KeyValuePair<TKey, TValue>>)GetReadOnlyDictionary()).GetEnumerator();
 	}
 
 	IEnumerator IEnumerable.GetEnumerator()
@@ -244,7 +244,7 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		return ((IDictionary)GetReadOnlyDictionary()).GetEnumerator();
 	}
 
-	void IDictionary<T0, T1>.Add(T0 key, T1 value)
+	void IDictionary<TKey, TValue>.Add(TKey key, TValue value)
 	{
 		throw new NotSupportedException();
 	}
@@ -254,12 +254,12 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		throw new NotSupportedException();
 	}
 
-	void ICollection<KeyValuePair<T0, T1>>.Add(KeyValuePair<T0, T1> item)
+	void ICollection<KeyValuePair<TKey, TValue>>.Add(KeyValuePair<TKey, TValue> item)
 	{
 		throw new NotSupportedException();
 	}
 
-	bool IDictionary<T0, T1>.Remove(T0 key)
+	bool IDictionary<TKey, TValue>.Remove(TKey key)
 	{
 		throw new NotSupportedException();
 	}
@@ -269,12 +269,12 @@ sealed class BoundedCache<T0, T1> : IDictionary<T0, T1>, IDictionary
 		throw new NotSupportedException();
 	}
 
-	bool ICollection<KeyValuePair<T0, T1>>.Remove(KeyValuePair<T0, T1> item)
+	bool ICollection<KeyValuePair<TKey, TValue>>.Remove(KeyValuePair<TKey, TValue> item)
 	{
 		throw new NotSupportedException();
 	}
 
-	void ICollection<KeyValuePair<T0, T1>>.Clear()
+	void ICollection<KeyValuePair<TKey, TValue>>.Clear()
 	{
 		throw new NotSupportedException();
 	}

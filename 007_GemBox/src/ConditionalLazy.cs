@@ -5,30 +5,30 @@ using System.Runtime.CompilerServices;
 /// Like a lazy value, except the result is kept only when shouldCache returns true at creation
 /// time; otherwise factory runs again on each call.
 /// </summary>
-internal sealed class ConditionalLazy<T0>
+internal sealed class ConditionalLazy<T>
 {
-	private readonly Func<T0> factory;
+	private readonly Func<T> factory;
 
 	private readonly Func<bool> shouldCache;
 
 	private bool hasValue;
 
-	private T0 value;
+	private T value;
 
-	public ConditionalLazy(Func<T0> factory, Func<bool> shouldCache)
+	public ConditionalLazy(Func<T> factory, Func<bool> shouldCache)
 	{
 		this.factory = factory;
 		this.shouldCache = shouldCache;
 	}
 
-	public T0 GetValue()
+	public T GetValue()
 	{
 		if (hasValue)
 		{
 			return value;
 		}
 
-		T0 arg = factory();
+		T arg = factory();
 		if (shouldCache())
 		{
 			hasValue = true;
@@ -44,6 +44,6 @@ internal sealed class ConditionalLazy<T0>
 	public void Reset()
 	{
 		hasValue = false;
-		value = default(T0);
+		value = default(T);
 	}
 }

@@ -6,25 +6,25 @@ using System.Diagnostics;
 /// Read-only list view that computes each item and the count on demand through the two delegates,
 /// so it reflects the source at the time of each call.
 /// </summary>
-sealed class DelegateList<T0> : IList<T0>
+sealed class DelegateList<T> : IList<T>
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly Func<int, T0> itemGetter;
+    private readonly Func<int, T> itemGetter;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly Func<int> countGetter;
-    public DelegateList(Func<int, T0> getItem, Func<int> getCount)
+    public DelegateList(Func<int, T> getItem, Func<int> getCount)
     {
         itemGetter = getItem;
         countGetter = getCount;
     }
     public int Count { get { return countGetter(); } }
     public bool IsReadOnly { get { return true; } }
-    public T0 this[int index]
+    public T this[int index]
     {
         get { return itemGetter(index); }
         set { throw new NotSupportedException(); }
     }
-    public IEnumerator<T0> GetEnumerator()
+    public IEnumerator<T> GetEnumerator()
     {
         // Count is re-read on every step, so the enumeration follows a source that grows or
         // shrinks while it runs.
@@ -35,11 +35,11 @@ sealed class DelegateList<T0> : IList<T0>
     {
         return GetEnumerator();
     }
-    public int IndexOf(T0 item)
+    public int IndexOf(T item)
     {
         return EnumerableExtras.IndexOf(this, item);
     }
-    public bool Contains(T0 item)
+    public bool Contains(T item)
     {
         return IndexOf(item) >= 0;
     }
@@ -47,7 +47,7 @@ sealed class DelegateList<T0> : IList<T0>
     /// No bounds check: a destination too short for index plus Count throws
     /// IndexOutOfRangeException partway through the copy.
     /// </summary>
-    public void CopyTo(T0[] array, int index)
+    public void CopyTo(T[] array, int index)
     {
         int n = Count;
         for (int i = 0; i < n; i++)
@@ -56,11 +56,11 @@ sealed class DelegateList<T0> : IList<T0>
     /// <summary>
     /// All mutators throw because the view has no way to write back to the source.
     /// </summary>
-    public void Insert(int index, T0 item)
+    public void Insert(int index, T item)
     {
         throw new NotSupportedException();
     }
-    public void Add(T0 item)
+    public void Add(T item)
     {
         throw new NotSupportedException();
     }
@@ -68,7 +68,7 @@ sealed class DelegateList<T0> : IList<T0>
     {
         throw new NotSupportedException();
     }
-    public bool Remove(T0 item)
+    public bool Remove(T item)
     {
         throw new NotSupportedException();
     }

@@ -198,7 +198,7 @@ internal static class InvariantConverter
         return ParserBase<T>.Instance.Format(value);
     }
 
-    private class ParserBase<T0>
+    private class ParserBase<T>
     {
         protected readonly NumberStyles defaultStyles;
 
@@ -212,44 +212,44 @@ internal static class InvariantConverter
         }
 
         /// <summary>
-        /// Built once for each T0; types with no dedicated parser get the base class, whose
+        /// Built once for each T; types with no dedicated parser get the base class, whose
         /// TryParse always throws.
         /// </summary>
-        public static readonly ParserBase<T0> Instance = (ParserBase<T0>)CreateInstance();
+        public static readonly ParserBase<T> Instance = (ParserBase<T>)CreateInstance();
 
-        public virtual bool TryParse(string text, NumberStyles styles, IFormatProvider provider, out T0 result)
+        public virtual bool TryParse(string text, NumberStyles styles, IFormatProvider provider, out T result)
         {
             throw new NotImplementedException(string.Format(CultureInfo.InvariantCulture,
-                StringPool.GetString(-1530343919), typeof(T0)));
+                StringPool.GetString(-1530343919), typeof(T)));
         }
 
-        public bool TryParse(string text, NumberStyles styles, out T0 result)
+        public bool TryParse(string text, NumberStyles styles, out T result)
         {
             return TryParse(text, styles, NumberFormatInfo.InvariantInfo, out result);
         }
 
-        public bool TryParse(string text, out T0 result)
+        public bool TryParse(string text, out T result)
         {
             return TryParse(text, defaultStyles, out result);
         }
 
-        public T0 Parse(string text, NumberStyles styles, IFormatProvider provider)
+        public T Parse(string text, NumberStyles styles, IFormatProvider provider)
         {
             if (!TryParse(text, styles, provider, out var result))
             {
                 throw new FormatException(string.Format(CultureInfo.InvariantCulture,
-                    StringPool.GetString(-1530343844), text, typeof(T0)));
+                    StringPool.GetString(-1530343844), text, typeof(T)));
             }
 
             return result;
         }
 
-        public T0 Parse(string text)
+        public T Parse(string text)
         {
             return Parse(text, defaultStyles, CultureInfo.InvariantCulture);
         }
 
-        public virtual string Format(T0 value, string format, IFormatProvider provider)
+        public virtual string Format(T value, string format, IFormatProvider provider)
         {
             if (!(value is IFormattable formattable))
             {
@@ -259,39 +259,39 @@ internal static class InvariantConverter
             return formattable.ToString(format, provider);
         }
 
-        public string Format(T0 value)
+        public string Format(T value)
         {
             return Format(value, null, CultureInfo.InvariantCulture);
         }
 
         private static object CreateInstance()
         {
-            if (typeof(T0) == typeof(bool))
+            if (typeof(T) == typeof(bool))
             {
                 return new BooleanParser();
             }
 
-            if (typeof(T0) == typeof(int))
+            if (typeof(T) == typeof(int))
             {
                 return new Int32Parser();
             }
 
-            if (typeof(T0) == typeof(long))
+            if (typeof(T) == typeof(long))
             {
                 return new Int64Parser();
             }
 
-            if (typeof(T0) == typeof(double))
+            if (typeof(T) == typeof(double))
             {
                 return new DoubleParser();
             }
 
-            if (typeof(T0) == typeof(string))
+            if (typeof(T) == typeof(string))
             {
                 return new StringParser();
             }
 
-            return new ParserBase<T0>();
+            return new ParserBase<T>();
         }
 
         internal sealed class StringParser : ParserBase<string>

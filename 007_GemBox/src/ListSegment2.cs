@@ -7,12 +7,12 @@ using System.Diagnostics;
 /// A read-only view of count items of an ItemList, starting at offset. Indexes are not checked
 /// against count, so only the source list bounds apply.
 /// </summary>
-internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumerable<T0>, IEnumerable, IReadOnlyList<T0>, IReadOnlyCollection<T0>, IEquatable<ListSegment2<T0>>
+internal readonly struct ListSegment2<T> : IList<T>, ICollection<T>, IEnumerable<T>, IEnumerable, IReadOnlyList<T>, IReadOnlyCollection<T>, IEquatable<ListSegment2<T>>
 {
-	public struct Enumerator2 : IEnumerator<T0>, IEnumerator, IDisposable
+	public struct Enumerator2 : IEnumerator<T>, IEnumerator, IDisposable
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private readonly ItemList<T0> source;
+		private readonly ItemList<T> source;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private readonly int start;
@@ -21,7 +21,7 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 		private readonly int end;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private T0 current;
+		private T current;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private int index;
@@ -29,23 +29,23 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 		/// <summary>
 		/// end is exclusive: offset 2 with count 3 visits indexes 2, 3 and 4.
 		/// </summary>
-		internal Enumerator2(ListSegment2<T0> segment)
+		internal Enumerator2(ListSegment2<T> segment)
 		{
 			source = segment.source;
 			start = segment.offset;
 			end = segment.offset + segment.count;
-			current = default(T0);
+			current = default(T);
 			index = start;
 		}
 
-		public T0 Current => current;
+		public T Current => current;
 
 		public bool MoveNext()
 		{
 			// Past the end, Current goes back to default.
 			if (index >= end)
 			{
-				current = default(T0);
+				current = default(T);
 				return false;
 			}
 
@@ -58,7 +58,7 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 
 		void IEnumerator.Reset()
 		{
-			current = default(T0);
+			current = default(T);
 			index = start;
 		}
 
@@ -68,7 +68,7 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 	}
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly ItemList<T0> source;
+	private readonly ItemList<T> source;
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly int offset;
@@ -76,7 +76,7 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly int count;
 
-	internal ListSegment2(ItemList<T0> source, int offset, int count)
+	internal ListSegment2(ItemList<T> source, int offset, int count)
 	{
 		this.source = source;
 		this.offset = offset;
@@ -85,25 +85,25 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 
 	public int Count => count;
 
-	internal ItemList<T0> GetSource()
+	internal ItemList<T> GetSource()
 	{
 		return source;
 	}
 
-	public T0 this[int index] => source[offset + index];
+	public T this[int index] => source[offset + index];
 
 	/// <summary>
 	/// start is relative to this segment, so slicing (1, 2) of a segment at offset 5 views source
 	/// indexes 6 and 7.
 	/// </summary>
-	public ListSegment2<T0> Slice(int start, int length)
+	public ListSegment2<T> Slice(int start, int length)
 	{
-		return new ListSegment2<T0>(source, offset + start, length);
+		return new ListSegment2<T>(source, offset + start, length);
 	}
 
 	public override bool Equals(object obj)
 	{
-		if (!(obj is ListSegment2<T0> x))
+		if (!(obj is ListSegment2<T> x))
 		{
 			return false;
 		}
@@ -111,16 +111,16 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 		return Equals(x);
 	}
 
-	public bool Equals(ListSegment2<T0> other)
+	public bool Equals(ListSegment2<T> other)
 	{
-		return EqualsWith(other, EqualityComparer<T0>.Default);
+		return EqualsWith(other, EqualityComparer<T>.Default);
 	}
 
 	/// <summary>
 	/// Compares item by item, so segments over different sources or at different offsets are equal
 	/// when their contents match.
 	/// </summary>
-	internal bool EqualsWith(ListSegment2<T0> other, IEqualityComparer<T0> comparer)
+	internal bool EqualsWith(ListSegment2<T> other, IEqualityComparer<T> comparer)
 	{
 		if (other.count != count)
 		{
@@ -140,13 +140,13 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 
 	public override int GetHashCode()
 	{
-		return ComputeHash(EqualityComparer<T0>.Default);
+		return ComputeHash(EqualityComparer<T>.Default);
 	}
 
 	/// <summary>
 	/// An empty segment always hashes to 0, matching the equality rule for empty segments.
 	/// </summary>
-	internal int ComputeHash(IEqualityComparer<T0> comparer)
+	internal int ComputeHash(IEqualityComparer<T> comparer)
 	{
 		if (count == 0)
 		{
@@ -162,27 +162,27 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 		return hash.ToHashCode();
 	}
 
-	internal void CopyTo(T0[] array, int index)
+	internal void CopyTo(T[] array, int index)
 	{
 		source.CopyRange(offset, array, index, count);
 	}
 
-	internal void CopyTo<TOutput, TContext>(TOutput[] array, int index, Func<T0, TContext, TOutput> selector, TContext context)
+	internal void CopyTo<TOutput, TContext>(TOutput[] array, int index, Func<T, TContext, TOutput> selector, TContext context)
 	{
 		source.CopyRange(offset, array, index, count, selector, context);
 	}
 
-	internal T0[] ToArray()
+	internal T[] ToArray()
 	{
 		return source.ToArray(offset, count);
 	}
 
-	internal TOutput[] ToArray<TOutput, TContext>(Func<T0, TContext, TOutput> selector, TContext context)
+	internal TOutput[] ToArray<TOutput, TContext>(Func<T, TContext, TOutput> selector, TContext context)
 	{
 		return source.ToArray(offset, count, selector, context);
 	}
 
-	internal bool Exists(Predicate<T0> predicate)
+	internal bool Exists(Predicate<T> predicate)
 	{
 		return !source.TrueForAll(offset, count, x => !predicate(x));
 	}
@@ -197,9 +197,9 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 		return new Enumerator2(this);
 	}
 
-	bool ICollection<T0>.IsReadOnly => true;
+	bool ICollection<T>.IsReadOnly => true;
 
-	T0 IList<T0>.this[int index]
+	T IList<T>.this[int index]
 	{
 		get
 		{
@@ -211,12 +211,12 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 		}
 	}
 
-	void IList<T0>.Insert(int index, T0 item)
+	void IList<T>.Insert(int index, T item)
 	{
 		throw new NotSupportedException();
 	}
 
-	void IList<T0>.RemoveAt(int index)
+	void IList<T>.RemoveAt(int index)
 	{
 		throw new NotSupportedException();
 	}
@@ -225,38 +225,38 @@ internal readonly struct ListSegment2<T0> : IList<T0>, ICollection<T0>, IEnumera
 	/// Searches the backing buffer only within this segment's range, so a match outside the segment
 	/// is not found. The index found is shifted back by offset, so it is relative to the segment.
 	/// </summary>
-	int IList<T0>.IndexOf(T0 item)
+	int IList<T>.IndexOf(T item)
 	{
 		int index = Array.IndexOf(source.GetBuffer(), item, offset, count);
 		return index >= 0 ? index - offset : -1;
 	}
 
-	void ICollection<T0>.Add(T0 item)
+	void ICollection<T>.Add(T item)
 	{
 		throw new NotSupportedException();
 	}
 
-	bool ICollection<T0>.Remove(T0 item)
+	bool ICollection<T>.Remove(T item)
 	{
 		throw new NotSupportedException();
 	}
 
-	void ICollection<T0>.Clear()
+	void ICollection<T>.Clear()
 	{
 		throw new NotSupportedException();
 	}
 
-	bool ICollection<T0>.Contains(T0 item)
+	bool ICollection<T>.Contains(T item)
 	{
 		return Array.IndexOf(source.GetBuffer(), item, offset, count) >= 0;
 	}
 
-	void ICollection<T0>.CopyTo(T0[] array, int index)
+	void ICollection<T>.CopyTo(T[] array, int index)
 	{
 		Array.Copy(source.GetBuffer(), offset, array, index, count);
 	}
 
-	IEnumerator<T0> IEnumerable<T0>.GetEnumerator()
+	IEnumerator<T> IEnumerable<T>.GetEnumerator()
 	{
 		return GetEnumerator();
 	}

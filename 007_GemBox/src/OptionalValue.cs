@@ -1,12 +1,12 @@
-internal struct OptionalValue<T0>
+internal struct OptionalValue<T>
 {
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private readonly T0 _value;
+	private readonly T _value;
 
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 	private readonly bool _hasValue;
 
-	public OptionalValue(T0 value)
+	public OptionalValue(T value)
 	{
 		this._value = value;
 		this._hasValue = true;
@@ -14,10 +14,10 @@ internal struct OptionalValue<T0>
 
 	public readonly bool HasValue() => this._hasValue;
 
-	public T0 GetValue() => this._value;
+	public T GetValue() => this._value;
 
 	// User-defined conversions to-from type.
-	public static implicit operator OptionalValue<T0>(T0 value) => new OptionalValue<T0>(value);
+	public static implicit operator OptionalValue<T>(T value) => new OptionalValue<T>(value);
 
-	public static implicit operator T0(OptionalValue<T0> optionalValue) => optionalValue.GetValue();
+	public static implicit operator T(OptionalValue<T> optionalValue) => optionalValue.GetValue();
 }
