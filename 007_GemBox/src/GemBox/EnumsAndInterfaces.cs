@@ -10,15 +10,15 @@ internal interface IEmbeddedResource
 {
 	bool GetIsLoaded();
 
-	void SetIsLoaded(bool P_0);
+	void SetIsLoaded(bool isLoaded);
 
 	Uri GetLocation();
 
-	void SetLocation(Uri P_0);
+	void SetLocation(Uri location);
 
 	byte[] GetData();
 
-	void SetData(byte[] P_0);
+	void SetData(byte[] data);
 }
 internal interface ICertificateSource
 {
@@ -66,13 +66,13 @@ internal interface Freezable
 
 	object Clone();
 
-	bool Equals(object P_0);
+	bool Equals(object obj);
 
 	int GetHashCode();
 }
 internal interface TimeStampRequestSource
 {
-	byte[] Transform(byte[] P_0);
+	byte[] Transform(byte[] data);
 }
 internal enum ResponseStatus
 {
@@ -94,7 +94,7 @@ internal interface IImapSession
 
 	string GetServiceName();
 
-	void SendText(string P_0);
+	void SendText(string text);
 
 	string ReadContinuation();
 
@@ -172,7 +172,7 @@ internal enum AttachmentMethodType
 /// </summary>
 internal interface ISpanFormatter : IFormattable
 {
-	bool TryFormat(Span<char> P_0, out int P_1, ReadOnlySpan<char> P_2, IFormatProvider P_3);
+	bool TryFormat(Span<char> destination, out int charsWritten, ReadOnlySpan<char> format, IFormatProvider provider);
 }
 internal enum ReflectionMemberKind
 {
@@ -213,11 +213,11 @@ internal interface HeaderItem
 
 	HeaderItem GetPrevious();
 
-	void SetPrevious(HeaderItem P_0);
+	void SetPrevious(HeaderItem previous);
 
 	HeaderItem GetNext();
 
-	void SetNext(HeaderItem P_0);
+	void SetNext(HeaderItem next);
 }
 /// <summary>
 /// Values are the DNS wire type codes and must not be renumbered. Implicit members count up from
@@ -257,7 +257,7 @@ internal interface IFlushable
 {
 	void Flush();
 }
-internal delegate byte[] ContentDelegate(MimePartBase P_0);
+internal delegate byte[] ContentDelegate(MimePartBase part);
 internal enum AddressKind
 {
 	Address,
@@ -270,7 +270,7 @@ internal interface LineWriterBase : IDisposable
 
 	long GetPosition();
 
-	void SetPosition(long P_0);
+	void SetPosition(long position);
 
 	int GetLength();
 
@@ -278,7 +278,7 @@ internal interface LineWriterBase : IDisposable
 
 	byte GetLastByte();
 
-	void WriteByte(byte P_0);
+	void WriteByte(byte value);
 }
 internal interface IResourceLoader
 {
@@ -337,7 +337,7 @@ internal enum OperationStatus
 }
 internal interface OcspRequestSource
 {
-	byte[] SendRequest(string P_0, byte[] P_1);
+	byte[] SendRequest(string url, byte[] data);
 }
 internal enum LoadOptions
 {
@@ -406,7 +406,7 @@ internal interface CharSourceBase : IDisposable
 
 	long GetPosition();
 
-	void SetPosition(long P_0);
+	void SetPosition(long position);
 
 	int GetCapacity();
 
@@ -416,7 +416,7 @@ internal interface CharSourceBase : IDisposable
 
 	int GetCount();
 
-	void SetCount(int P_0);
+	void SetCount(int count);
 }
 internal interface ClientBase
 {
@@ -430,9 +430,9 @@ internal interface Item
 
 	string GetContentType();
 
-	byte[] GetBytes(string P_0);
+	byte[] GetBytes(string hashAlgorithmName);
 
-	void WriteXml(XmlWriter P_0);
+	void WriteXml(XmlWriter writer);
 }
 internal enum DnsMessageType
 {
@@ -441,7 +441,7 @@ internal enum DnsMessageType
 }
 internal interface ResourceLoaderBase
 {
-	byte[] ReadEmbeddedBytes(string P_0);
+	byte[] ReadEmbeddedBytes(string path);
 }
 internal enum EncodingMode
 {
@@ -455,7 +455,7 @@ internal interface ResourceLoaderBase2
 
 	MemoryStream OpenStream(string P_0, LoadOptions P_1);
 }
-internal delegate void VisitCallback(VisitContext P_0);
+internal delegate void VisitCallback(VisitContext context);
 internal interface KeyHandlerBase
 {
 	byte[] DecodeKey(string P_0);
@@ -615,7 +615,7 @@ internal interface ValueHolder<T> where T : Freezable
 {
 	T GetValue();
 
-	void SetValue(T P_0);
+	void SetValue(T value);
 }
 internal interface SequenceBase<T> : ISequenceEnumerable
 {
