@@ -54,9 +54,9 @@ internal static class CollectionExtensions
 		}
 		else
 		{
-			for (int num = oldIndex; num > newIndex; num--)
+			for (int i = oldIndex; i > newIndex; i--)
 			{
-				list[num] = list[num - 1];
+				list[i] = list[i - 1];
 			}
 		}
 		list[newIndex] = val;
@@ -88,24 +88,24 @@ internal static class CollectionExtensions
 	public static int BinarySearch<T>(this IList<T> list, int index, int length, T value, IComparer<T> comparer)
 	{
 		int i = index;
-		int num = index + length - 1;
-		while (i <= num)
+		int last = index + length - 1;
+		while (i <= last)
 		{
-			// Computes the midpoint as i + (num - i) / 2 rather than (i + num) / 2, which avoids
+			// Computes the midpoint as i + (last - i) / 2 rather than (i + last) / 2, which avoids
 			// overflow for large indexes.
-			int num2 = i + ((num - i) >> 1);
-			int num3 = comparer.Compare(list[num2], value);
-			if (num3 == 0)
+			int mid = i + ((last - i) >> 1);
+			int order = comparer.Compare(list[mid], value);
+			if (order == 0)
 			{
-				return num2;
+				return mid;
 			}
-			if (num3 < 0)
+			if (order < 0)
 			{
-				i = num2 + 1;
+				i = mid + 1;
 			}
 			else
 			{
-				num = num2 - 1;
+				last = mid - 1;
 			}
 		}
 		// When the value is not found, i is the insertion point. Its complement is always
@@ -138,23 +138,23 @@ internal static class CollectionExtensions
 	public static int BinarySearch<T>(this IList<T> list, int index, int length, T value, Comparison<T> comparer)
 	{
 		int i = index;
-		// A zero length makes num less than i, so the loop is skipped and the result is ~index.
-		int num = index + length - 1;
-		while (i <= num)
+		// A zero length makes last less than i, so the loop is skipped and the result is ~index.
+		int last = index + length - 1;
+		while (i <= last)
 		{
-			int num2 = i + ((num - i) >> 1);
-			int num3 = comparer(list[num2], value);
-			if (num3 == 0)
+			int mid = i + ((last - i) >> 1);
+			int order = comparer(list[mid], value);
+			if (order == 0)
 			{
-				return num2;
+				return mid;
 			}
-			if (num3 < 0)
+			if (order < 0)
 			{
-				i = num2 + 1;
+				i = mid + 1;
 			}
 			else
 			{
-				num = num2 - 1;
+				last = mid - 1;
 			}
 		}
 		return ~i;

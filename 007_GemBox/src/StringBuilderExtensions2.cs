@@ -12,15 +12,15 @@ internal static class StringBuilderExtensions2
     public static void ReverseRange(this StringBuilder builder, int start, int length)
     {
         // For an odd length, the middle character stays in place.
-        int num2 = length / 2;
-        int num3 = start + length - 1;
-        for (int i = 0; i < num2; i++)
+        int half = length / 2;
+        int last = start + length - 1;
+        for (int i = 0; i < half; i++)
         {
-            int num4 = start + i;
-            int num5 = num3 - i;
-            char value = builder[num4];
-            builder[num4] = builder[num5];
-            builder[num5] = value;
+            int left = start + i;
+            int right = last - i;
+            char value = builder[left];
+            builder[left] = builder[right];
+            builder[right] = value;
         }
     }
 
