@@ -25,17 +25,17 @@ static class EnumerableExtras
 
 	public static void CopyToArray<T>(this IEnumerable<T> source, T[] array, int arrayIndex)
 	{
-		int num = 0;
+		int copied = 0;
 		foreach (T item in source)
 		{
 			// Items that would fall past the end of the array are silently dropped rather than
 			// throwing; a negative arrayIndex is not checked here.
-			if (arrayIndex + num >= array.Length)
+			if (arrayIndex + copied >= array.Length)
 			{
 				break;
 			}
-			array[arrayIndex + num] = item;
-			num++;
+			array[arrayIndex + copied] = item;
+			copied++;
 		}
 	}
 

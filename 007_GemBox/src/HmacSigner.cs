@@ -12,28 +12,28 @@ internal sealed class HmacSigner
 	/// </summary>
 	internal static void ComputeHmacMd5(string userName, string password, IImapSession session, Action<string> sendResponse)
 	{
-		byte[] array = SaslHelper.ReadBase64Response(session);
-		byte[] array2 = Encoding.UTF8.GetBytes(password);
+		byte[] data = SaslHelper.ReadBase64Response(session);
+		byte[] key = Encoding.UTF8.GetBytes(password);
 		// A password longer than 64 bytes is replaced by its MD5 hash, following the HMAC rule for
 		// long keys.
-		if (array2.Length > 64)
+		if (key.Length > 64)
 		{
-			array2 = HashAlgorithms2.ComputeMd5Hash(array2);
+			key = HashAlgorithms2.ComputeMd5Hash(key);
 		}
 
 		// The key is zero-padded to the 64-byte MD5 block size.
-		byte[] array3 = new byte[64];
-		Buffer.BlockCopy(array2, 0, array3, 0, array2.Length);
-		HMACMD5 hMACMD = new HMACMD5(array3);
+		byte[] paddedKey = new byte[64];
+		Buffer.BlockCopy(key, 0, paddedKey, 0, key.Length);
+		HMACMD5 hmac = new HMACMD5(paddedKey);
 		try
 		{
-			array = hMACMD.ComputeHash(array);
+			data = hmac.ComputeHash(data);
 		}
 		finally
 		{
-			hMACMD.Dispose();
+			hmac.Dispose();
 		}
 
-		sendResponse(userName + StringPool.GetString(-1530272190) + MimeTokens.ToHex(array, 0, array.Length, false));
+		sendResponse(userName + StringPool.GetString(-1530272190) + MimeTokens.ToHex(data, 0, data.Length, false));
 	}
 }

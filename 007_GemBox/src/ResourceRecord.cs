@@ -136,21 +136,21 @@ internal sealed class ResourceRecord
 		int start = offset;
 		while (true)
 		{
-			int num = buffer[offset++];
-			if (num == 0)
+			int lengthByte = buffer[offset++];
+			if (lengthByte == 0)
 			{
 				builder.Length--;
 				break;
 			}
-			if (num < 64)
+			if (lengthByte < 64)
 			{
-				string value = System.Text.Encoding.ASCII.GetString(buffer, offset, num);
+				string value = System.Text.Encoding.ASCII.GetString(buffer, offset, lengthByte);
 				builder.Append(value);
 				builder.Append('.');
-				offset += num;
+				offset += lengthByte;
 				continue;
 			}
-			int pointer = (num & 0x3F) << 8;
+			int pointer = (lengthByte & 0x3F) << 8;
 			pointer |= buffer[offset++];
 			if (pointer >= start)
 			{
