@@ -29,14 +29,14 @@ internal sealed class Anchor : CopyableValue<Anchor>
 		return sampleCount;
 	}
 	public void SetSampleCount(int value) {
-		Guard.ccmq(value, 0, ResourceStrings.GetString(-1865285090));
+		Guard.MustBeGreaterThanOrEqualTo(value, 0, ResourceStrings.GetString(-1865285090));
 		sampleCount = value;
 	}
 	public float GetOpacity() {
 		return opacity;
 	}
 	public void SetOpacity(float value) {
-		Guard.ccmr(value, 0.0F, 1.0F, ResourceStrings.GetString(-1865285007));
+		Guard.InRange(value, 0.0F, 1.0F, ResourceStrings.GetString(-1865285007));
 		opacity = value;
 	}
 	public PaletteSource GetPalette() {

@@ -20,7 +20,7 @@ internal static class AnnotationExtensions
 
 	public static PdfDictionary GetDictionary(this CidSystemInfoBase owner)
 	{
-		ArgumentValidator.aprz(owner, ResourceStrings.GetString(-1864729579));
+		ArgumentValidator.NotNull(owner, ResourceStrings.GetString(-1864729579));
 		return owner.Dictionary;
 	}
 
@@ -35,13 +35,13 @@ internal static class AnnotationExtensions
 
 	public static PdfArray GetSourceArray(this CidSystemInfoBase owner)
 	{
-		ArgumentValidator.aprz(owner, ResourceStrings.GetString(-1864729579));
+		ArgumentValidator.NotNull(owner, ResourceStrings.GetString(-1864729579));
 		return owner.Source as PdfArray;
 	}
 
 	public static PdfArray GetArray(this ArrayGuard guard)
 	{
-		ArgumentValidator.aprz(guard, ResourceStrings.GetString(-1865257814));
+		ArgumentValidator.NotNull(guard, ResourceStrings.GetString(-1865257814));
 		return guard.__n1765302f37ae3f11bce916b1();
 	}
 

@@ -85,7 +85,7 @@ internal sealed class AssemblyResolver : AssemblyResolverBase {
 	}
 
 	internal static void SetEntryAssembly(global::System.Reflection.Assembly executingAssembly) {
-		ArgumentValidator.aprz(executingAssembly, ResourceStrings.GetString(-1865273197));
+		ArgumentValidator.NotNull(executingAssembly, ResourceStrings.GetString(-1865273197));
 
 		// Overriding is only allowed when the runtime reports no entry assembly.
 		if (global::System.Reflection.Assembly.GetEntryAssembly() != null)

@@ -26,7 +26,7 @@ internal sealed class AsyncStreamWriter : DocumentBase, IReadOnlyFlag, IAsyncWri
 	/// </summary>
 	public DecodedImage WriteAsync(ExecutionSettings settings, Stream stream, CancellationToken cancellationToken)
 	{
-		Guard.ccmk<Stream>(stream, ResourceStrings.GetString(-1865257817));
+		Guard.NotNull<Stream>(stream, ResourceStrings.GetString(-1865257817));
 		return DocumentLoader.bgjf(new WebPReader(settings, this), settings, stream, cancellationToken);
 	}
 }

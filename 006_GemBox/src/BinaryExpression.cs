@@ -250,6 +250,6 @@ return false;
 public override int GetHashCode() {
 // Hash mixes the operator with both children, matching EqualsCore which compares the same three
 // parts.
-return HashCombiner.ufb((int)GetOperation(), GetLeft().GetHashCode(), GetRight().GetHashCode());
+return HashCombiner.Of((int)GetOperation(), GetLeft().GetHashCode(), GetRight().GetHashCode());
 }
 }

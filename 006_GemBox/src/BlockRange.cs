@@ -20,7 +20,7 @@ internal readonly struct BlockRange : IEquatable<BlockRange> {
     /// <param name="start">The first integer in the range.</param>
     /// <param name="end">The end of the range.</param>
     public BlockRange(int start, int end) {
-        Guard.ccmm(start, end, ResourceStrings.GetString(-1865156478));
+        Guard.MustBeLessThanOrEqualTo(start, end, ResourceStrings.GetString(-1865156478));
         _start = start;
         _end = end;
     }
@@ -57,7 +57,7 @@ internal readonly struct BlockRange : IEquatable<BlockRange> {
 
     /// <inheritdoc />
     public override int GetHashCode() {
-        return HashCombiner.ufb(GetStart(), GetEnd());
+        return HashCombiner.Of(GetStart(), GetEnd());
     }
 
     /// <inheritdoc />

@@ -24,8 +24,8 @@ internal sealed class BokehBlurOptions : ImageFilter
 		// Radius is checked against 0, components against 1 to 6, and gamma against 1, before any
 		// field is set.
 		Guard.ccmo(blurBoxWidth, 0, ResourceStrings.GetString(-1865257170));
-		Guard.ccmr(blurArea, 1, 6, ResourceStrings.GetString(-1865159275));
-		Guard.ccmq(blurIterations, 1F, ResourceStrings.GetString(-1865159292));
+		Guard.InRange(blurArea, 1, 6, ResourceStrings.GetString(-1865159275));
+		Guard.MustBeGreaterThanOrEqualTo(blurIterations, 1F, ResourceStrings.GetString(-1865159292));
 
 		this.blurBoxWidth = blurBoxWidth;
 		this.blurArea = blurArea;

@@ -87,14 +87,14 @@ internal struct BoundingBox6 : IEquatable<BoundingBox6>, IFormattable {
 	}
 
 	internal void HashInto(ref HashCombiner combiner) {
-		combiner.ufj(GetLeft().GetHashCode());
-		combiner.ufj(GetBottom().GetHashCode());
-		combiner.ufj(GetRight().GetHashCode());
-		combiner.ufj(GetTop().GetHashCode());
+		combiner.Add(GetLeft().GetHashCode());
+		combiner.Add(GetBottom().GetHashCode());
+		combiner.Add(GetRight().GetHashCode());
+		combiner.Add(GetTop().GetHashCode());
 	}
 
 	public override int GetHashCode() {
-		return HashCombiner.ufb(GetLeft().GetHashCode(), GetBottom().GetHashCode(), GetRight().GetHashCode(), GetTop().GetHashCode());
+		return HashCombiner.Of(GetLeft().GetHashCode(), GetBottom().GetHashCode(), GetRight().GetHashCode(), GetTop().GetHashCode());
 	}
 
 	/// <summary>

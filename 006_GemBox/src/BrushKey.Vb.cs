@@ -212,19 +212,19 @@ internal sealed class BrushKey : CachedHashEquatable<BrushKey> {
     }
 
     protected override void HashCore(ref HashCombiner hash) {
-        hash.ufj(_overprintFill.GetHashCode());
-        hash.ufj(_overprintStroke.GetHashCode());
-        hash.ufj(_overprintMode.GetHashCode());
-        hash.ufj(HashExtensions.SafeHashCode(_blackGeneration));
-        hash.ufj(HashExtensions.SafeHashCode(_undercolorRemoval));
-        hash.ufj(HashExtensions.SafeHashCode(_transfer));
-        hash.ufj(HashExtensions.SafeHashCode(_halftone));
-        hash.ufj(_halftoneOrigin.GetHashCode());
-        hash.ufj(StopMarker.Sentinel.GetHashCode(_flatness));
+        hash.Add(_overprintFill.GetHashCode());
+        hash.Add(_overprintStroke.GetHashCode());
+        hash.Add(_overprintMode.GetHashCode());
+        hash.Add(HashExtensions.SafeHashCode(_blackGeneration));
+        hash.Add(HashExtensions.SafeHashCode(_undercolorRemoval));
+        hash.Add(HashExtensions.SafeHashCode(_transfer));
+        hash.Add(HashExtensions.SafeHashCode(_halftone));
+        hash.Add(_halftoneOrigin.GetHashCode());
+        hash.Add(StopMarker.Sentinel.GetHashCode(_flatness));
         // NaN smoothness hashes to 0, which keeps the hash consistent with the NaN-equals-NaN rule
         // in EqualsCore.
-        hash.ufj(double.IsNaN(_smoothness) ? 0 : StopMarker.Sentinel.GetHashCode(_smoothness));
-        hash.ufj((int)_notDefaultFlags);
+        hash.Add(double.IsNaN(_smoothness) ? 0 : StopMarker.Sentinel.GetHashCode(_smoothness));
+        hash.Add((int)_notDefaultFlags);
     }
 
     /// <summary>
@@ -387,7 +387,7 @@ internal abstract partial class Annotation : CidSystemInfoBase {
     /// cached appearance as it is.
     /// </summary>
     public void SetBoundingBox(BoundingBox2 boundingBox) {
-        ArgumentValidator.aprz(boundingBox, ResourceStrings.GetString(-1865273197));
+        ArgumentValidator.NotNull(boundingBox, ResourceStrings.GetString(-1865273197));
 
         BoundingBox2 boxBefore = ccym();
         PropertyStore.SetInheritableValue(_boundsKey, boundingBox.Source.cpuf(false));
@@ -682,7 +682,7 @@ internal sealed class BrushImageFilter : ImageFilter {
 
     public BrushImageFilter(dku brush, float opacity, ReadOnlyMemory<Color2> colors) {
         Guard.ccmo(colors.Length, 0, ResourceStrings.GetString(-1865283916));
-        Guard.ccmk(brush, ResourceStrings.GetString(-1865159604));
+        Guard.NotNull(brush, ResourceStrings.GetString(-1865159604));
 
         _brush = brush;
         _opacity = BitMath.oup(opacity, 0F, 1F);

@@ -102,11 +102,11 @@ internal sealed class BrushMapping : Brush4
 	internal override void AddToHash(ref HashCombiner sb)
 	{
 		
-		sb.ufj(GetBackground().GetHashCode());
+		sb.Add(GetBackground().GetHashCode());
 		GetViewport().bajd(ref sb);
 		GetViewbox().bajd(ref sb);
-		sb.ufj((int)(GetViewboxUnits()));
-		sb.ufj(Transform.GetHashCode());
+		sb.Add((int)(GetViewboxUnits()));
+		sb.Add(Transform.GetHashCode());
 	}
 
 	public override bool Equals(Brush4 other)

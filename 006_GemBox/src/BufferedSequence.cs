@@ -11,8 +11,8 @@ internal partial struct BufferedSequence<T> : IDisposable where T : unmanaged, I
   [MethodImpl(MethodImplOptions.AggressiveInlining)]
   public BufferedSequence(ExecutionSettings settings, IPixelStorage source, ReadOnlyMemory<T> pixels)
   {
-    Guard.ccmk<ExecutionSettings>(settings, ResourceStrings.GetString(-1865255759));
-    Guard.ccmk<IPixelStorage>(source, ResourceStrings.GetString(-1865254999));
+    Guard.NotNull<ExecutionSettings>(settings, ResourceStrings.GetString(-1865255759));
+    Guard.NotNull<IPixelStorage>(source, ResourceStrings.GetString(-1865254999));
     this.context = settings;
     this.source = source;
     this.buffer = new gzp<T>(settings, pixels);

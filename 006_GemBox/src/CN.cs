@@ -54,7 +54,7 @@ internal readonly struct ChildDrawing : IComparable<ChildDrawing>, IEquatable<Ch
 	/// Ordering uses weight alone, so items with equal weight compare as 0 even when Equals is
 	/// false. A NaN weight makes Math.Sign throw.
 	/// </summary>
-	internal void HashInto(ref HashCombiner a) { a.ufj(GetKey().GetHashCode());a.ufj(GetWeight().GetHashCode()); }		public int CompareTo(ChildDrawing a) => Math.Sign(GetWeight() - a.GetWeight());public override int GetHashCode() => HashCombiner.ufb(GetKey().GetHashCode(), GetWeight().GetHashCode());
+	internal void HashInto(ref HashCombiner a) { a.Add(GetKey().GetHashCode());a.Add(GetWeight().GetHashCode()); }		public int CompareTo(ChildDrawing a) => Math.Sign(GetWeight() - a.GetWeight());public override int GetHashCode() => HashCombiner.Of(GetKey().GetHashCode(), GetWeight().GetHashCode());
 	public bool Equals(ChildDrawing a) => GetKey() == a.GetKey() && GetWeight() == a.GetWeight();public override bool Equals(object a) { if (a is ChildDrawing) { ChildDrawing other = (ChildDrawing)a;return Equals(other); } return false; }
 
 	public override string ToString() => ToString(null, null);

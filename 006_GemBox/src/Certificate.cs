@@ -45,7 +45,7 @@ internal sealed class Certificate : IEquatable<Certificate>,
 
 	public static Certificate ParseCertificate(string text)
 	{
-		ArgumentValidator.aprz(text, ResourceStrings.GetString(-1864744480));
+		ArgumentValidator.NotNull(text, ResourceStrings.GetString(-1864744480));
 		// Text with the expected header and footer is decoded as Base64; any other text is parsed
 		// by X509Certificate2 and re-exported as DER.
 		if(TryExtractBase64(text, ResourceStrings.GetString(-1864744490), ResourceStrings.GetString(-1864744908), out byte[] data))
@@ -76,9 +76,9 @@ internal sealed class Certificate : IEquatable<Certificate>,
 		string name, object key, ClientBase issuer, DateTimeOffset notBefore, DateTimeOffset notAfter, byte[] serialNumber,
 		System.Security.Cryptography.X509Certificates.X509ExtensionCollection extensions, HashAlgorithm2 hashAlgorithm, CertificateOptions options)
 	{
-		ArgumentValidator.aprz(name, ResourceStrings.GetString(-1864744940));
-		ArgumentValidator.aprz(key, ResourceStrings.GetString(-1864744958));
-		ArgumentValidator.aprz(issuer, ResourceStrings.GetString(-1864744837));
+		ArgumentValidator.NotNull(name, ResourceStrings.GetString(-1864744940));
+		ArgumentValidator.NotNull(key, ResourceStrings.GetString(-1864744958));
+		ArgumentValidator.NotNull(issuer, ResourceStrings.GetString(-1864744837));
 		if(key is string keyText && TryExtractBase64(keyText, ResourceStrings.GetString(-1864744850),
 				ResourceStrings.GetString(-1864744883), out byte[] keyData))
 		{

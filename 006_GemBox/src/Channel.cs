@@ -18,7 +18,7 @@ internal sealed class Channel : Stream
 
   internal Channel(Uri uri, Stream stream, bool writable)
   {
-    ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865257817));
+    ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865257817));
     this.Uri = uri;
     // A read-write or read-only stream that cannot seek is wrapped. A write-only stream is always
     // wrapped. A stream that can neither read nor write is rejected.
@@ -37,7 +37,7 @@ internal sealed class Channel : Stream
 
   internal static Channel Open(string path, bool option, bool writable)
   {
-    ArgumentValidator.aprz(path, ResourceStrings.GetString(-1865257199));
+    ArgumentValidator.NotNull(path, ResourceStrings.GetString(-1865257199));
     Uri resolvedUri;
     Stream stream = DocumentPartCopier.aplk(path, option, writable, out resolvedUri);
     // A null stream from the opener means this platform cannot open the path.

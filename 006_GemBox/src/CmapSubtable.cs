@@ -289,7 +289,7 @@ sealed class CmapSubtable : GlyphMapBase<ByteSlice> {
 
         public override int GetHashCode ()
         {
-            return HashCombiner.ufb <CmapSubtable, ScopedCache, WordList> (_subsettedCmap, _actualUnicodeCharset, _rangeGlyphIdMap);
+            return HashCombiner.Of <CmapSubtable, ScopedCache, WordList> (_subsettedCmap, _actualUnicodeCharset, _rangeGlyphIdMap);
         }
 
         public System.Collections.Generic.IEnumerator <System.Collections.Generic.KeyValuePair <int, int>> GetEnumerator ()

@@ -54,7 +54,7 @@ internal readonly struct ColorSample3 : IEquatable<ColorSample3>
 
     public override int GetHashCode()
     {
-        return HashCombiner.ufb(Luminance(), Chroma(), Space());
+        return HashCombiner.Of(Luminance(), Chroma(), Space());
     }
 
     public override string ToString()

@@ -50,7 +50,7 @@ internal abstract class ColorSpace : IEquatable<ColorSpace>, IFormattable
     {
         HashCombiner a = default(HashCombiner);
         this.HashInto(ref a);
-        return a.ufk();
+        return a.ToHashCode();
     }
     public sealed override bool Equals(object a)
     {

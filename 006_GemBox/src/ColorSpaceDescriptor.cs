@@ -69,7 +69,7 @@ internal readonly struct ColorSpaceDescriptor : IEquatable<ColorSpaceDescriptor>
 	public override int GetHashCode()
 	{
 		// Uses the same three fields as Equals, so equal descriptors always produce equal hashes.
-		return HashCombiner.ufb(ColorSpace(), FirstCount(), SecondCount());
+		return HashCombiner.Of(ColorSpace(), FirstCount(), SecondCount());
 	}
 
 	public override string ToString()

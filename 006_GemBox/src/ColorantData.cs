@@ -12,9 +12,9 @@ internal sealed class ColorantData : CurveSetBase, IEquatable<ColorantData> {
 
   public ColorantData(byte[] colorants, FixedDataKind kind)
     : base(CurveKind.ColorantOrder, kind) {
-    Guard.ccmk(colorants, ResourceStrings.GetString(-1865154981));
+    Guard.NotNull(colorants, ResourceStrings.GetString(-1865154981));
     // The bounds passed here are 1 and 15, checked against the array length.
-    Guard.ccmr(colorants.Length, 1, 15, ResourceStrings.GetString(-1865154981));
+    Guard.InRange(colorants.Length, 1, 15, ResourceStrings.GetString(-1865154981));
     // The caller's array is kept as it is, so changing it later changes equality and the hash.
     this.colorantBytes = colorants;
   }

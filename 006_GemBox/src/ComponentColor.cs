@@ -94,5 +94,5 @@ internal sealed class ComponentColor : IEquatable<ComponentColor> {
   /// <summary>
   /// Hashes the same eight values that Equals compares, so equal colours hash alike.
   /// </summary>
-  public override int GetHashCode() => HashCombiner.ufb<ColorProfile, int, int, int, int, int, int, int>(this.Kind(), this.Component0().GetHashCode(), this.Component1().GetHashCode(), this.Component2().GetHashCode(), this.Component3().GetHashCode(), this.Component4().GetHashCode(), this.Component5().GetHashCode(), this.Component6().GetHashCode());
+  public override int GetHashCode() => HashCombiner.Of<ColorProfile, int, int, int, int, int, int, int>(this.Kind(), this.Component0().GetHashCode(), this.Component1().GetHashCode(), this.Component2().GetHashCode(), this.Component3().GetHashCode(), this.Component4().GetHashCode(), this.Component5().GetHashCode(), this.Component6().GetHashCode());
 }

@@ -27,7 +27,7 @@ internal readonly struct CompositeKey2 :
 
   public override int GetHashCode()
   {
-    return HashCombiner.ufb<int, int>(this.GetText().GetHashCode(), this.GetStyle().GetHashCode());
+    return HashCombiner.Of<int, int>(this.GetText().GetHashCode(), this.GetStyle().GetHashCode());
   }
 
   public bool Equals(CompositeKey2 other)

@@ -46,7 +46,7 @@ internal sealed class CompositeNode : Selector
 
     public bool TryFindMatch(ConfigNode function, out Selector leftOverFilter)
     {
-        ArgumentValidator.aprz(function, ResourceStrings.GetString(-1864988882));
+        ArgumentValidator.NotNull(function, ResourceStrings.GetString(-1864988882));
 
         foreach (var filter in GetChildren())
         {

@@ -23,7 +23,7 @@ internal sealed class CompositeShape : Brush3, fqq, hpr {
     public CompositeShape(IEnumerable<Brush3> children) : this(children is object ? System.Linq.Enumerable.ToArray(children) : null) {
     }
     public CompositeShape(params Brush3[] children) {
-        Guard.ccmk(children, ResourceStrings.GetString(-1865258314));
+        Guard.NotNull(children, ResourceStrings.GetString(-1865258314));
         this.children = children;
         this.segments = new List<jof>(this.children.Length);
         // With no children the bounds are empty and the length zero, rather than staying at the

@@ -134,7 +134,7 @@ internal struct ContourPoint3
     int hash = 
     value.GetHashCode();
     value = this.Y;
-    return HashCombiner.ufb
+    return HashCombiner.Of
     <int, int>
     (hash, 
     value.GetHashCode());

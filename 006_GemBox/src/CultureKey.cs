@@ -110,7 +110,7 @@ internal sealed class CultureKey
 	/// </summary>
 	public static CultureKey GetOrCreate(string ietfLanguageTag)
 	{
-		ArgumentValidator.aprz(ietfLanguageTag, ResourceStrings.GetString(-1865151084));
+		ArgumentValidator.NotNull(ietfLanguageTag, ResourceStrings.GetString(-1865151084));
 		string stringifiedIetfLanguageTag = Normalize(ietfLanguageTag);
 		if (!knownKeys.TryGetValue(stringifiedIetfLanguageTag, out var value))
 		{
@@ -238,7 +238,7 @@ internal sealed class CultureKey
 
 	private bool IsAncestorOf(CultureInfo culture)
 	{
-		ArgumentValidator.aprz(culture, ResourceStrings.GetString(-1865151090));
+		ArgumentValidator.NotNull(culture, ResourceStrings.GetString(-1865151090));
 		// The cap of 32 steps, like the self-parent and invariant checks, keeps an unusual Parent
 		// chain from looping forever.
 		for (int i = 0; i < 32; i++)

@@ -29,7 +29,7 @@ internal sealed class CustomPropertyStore : CopyableValue<CustomPropertyStore>
     /// </summary>
     private CustomPropertyStore(CustomPropertyStore other)
     {
-        Guard.ccmk(other, ResourceStrings.GetString(-1865156401));
+        Guard.NotNull(other, ResourceStrings.GetString(-1865156401));
 
         if(other.entries != null)
         {
@@ -122,7 +122,7 @@ internal sealed class CustomPropertyStore : CopyableValue<CustomPropertyStore>
 
     public void SetEncodingForAll(Encoding encoding)
     {
-        Guard.ccmk(encoding, ResourceStrings.GetString(-1865157394));
+        Guard.NotNull(encoding, ResourceStrings.GetString(-1865157394));
 
         foreach(EncodedString entry in GetEntries())
         {
@@ -132,8 +132,8 @@ internal sealed class CustomPropertyStore : CopyableValue<CustomPropertyStore>
 
     public void SetEntry(IptcDataset key, Encoding encoding, string value, bool overwrite)
     {
-        Guard.ccmk(encoding, ResourceStrings.GetString(-1865157394));
-        Guard.ccmk(value, ResourceStrings.GetString(-1865273197));
+        Guard.NotNull(encoding, ResourceStrings.GetString(-1865157394));
+        Guard.NotNull(value, ResourceStrings.GetString(-1865273197));
 
         // Fixed-length datasets replace the first existing entry; variable-length ones are always
         // appended as a new entry.

@@ -49,5 +49,5 @@ internal sealed class DateTimeValue : CurveSetBase, IEquatable<DateTimeValue> {
 	/// The hash uses the kind and the date, which are both parts of equality, so equal values
 	/// always hash alike.
 	/// </summary>
-	public override int GetHashCode() => HashCombiner.ufb<CurveKind, DateTime>(agoa(), GetDateTime());
+	public override int GetHashCode() => HashCombiner.Of<CurveKind, DateTime>(agoa(), GetDateTime());
 }

@@ -79,7 +79,7 @@ internal sealed class DelegatingFormat : ColorComponents
     {
         // The line format is hashed before the inner components; this order must stay as it is for
         // matching values to give the same hash.
-        hash.ufj(this.lineFormat.GetHashCode());
+        hash.Add(this.lineFormat.GetHashCode());
         GetInner().AddToHash(ref hash);
     }
 }

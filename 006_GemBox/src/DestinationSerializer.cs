@@ -59,7 +59,7 @@ ColorFactory.brhu(writer, model, resolution, true);
 		{
 			var o = (PdfArray)value;
 			// Uses the same two parts as equality, so equal values hash alike.
-			return HashCombiner.ufb(o[0].GetHashCode(), StopMarker.Sentinel.GetHashCode(((NumericObject)(o[1])).GetValue()));
+			return HashCombiner.Of(o[0].GetHashCode(), StopMarker.Sentinel.GetHashCode(((NumericObject)(o[1])).GetValue()));
 		}
 
 		private static bool AreValuesEqual(PdfArray previousValue, PdfArray value)

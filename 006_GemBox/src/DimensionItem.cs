@@ -68,7 +68,7 @@ internal sealed class DimensionItem(ap origin, System.Numerics.Vector3 offset, g
 	/// Hashes the same members that Equals compares, so equal items always hash alike.
 	/// </summary>
 	public override int GetHashCode() =>
-		HashCombiner.ufb(
+		HashCombiner.Of(
 			agoa(),
 			GetOrigin(),
 			GetOffset(),

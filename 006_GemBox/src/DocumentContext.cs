@@ -101,7 +101,7 @@ internal abstract partial class DocumentContext : System.Collections.Generic.ILi
 		set
 		{
 			ValidateIndex(index);
-			ArgumentValidator.aprz(value, ResourceStrings.GetString(-1865273197));
+			ArgumentValidator.NotNull(value, ResourceStrings.GetString(-1865273197));
 			SetFilterName(index, value.azgk());
 			// Decode parameters are deep-copied so the incoming filter's dictionary is never
 			// shared between chains.
@@ -112,7 +112,7 @@ internal abstract partial class DocumentContext : System.Collections.Generic.ILi
 	public void Insert(int index, FilterBase item)
 	{
 		ValidateInsertIndex(index);
-		ArgumentValidator.aprz(item, ResourceStrings.GetString(-1865292413));
+		ArgumentValidator.NotNull(item, ResourceStrings.GetString(-1865292413));
 		InsertFilterName(index, item.azgk());
 		InsertDecodeParms(index, item.azgl()?.Copy(true));
 	}
@@ -168,7 +168,7 @@ internal abstract partial class DocumentContext : System.Collections.Generic.ILi
 
 	public void CopyTo(FilterBase[] array, int arrayIndex)
 	{
-		ArgumentValidator.aprz(array, ResourceStrings.GetString(-1865303870));
+		ArgumentValidator.NotNull(array, ResourceStrings.GetString(-1865303870));
 		// arrayIndex may equal the array length, which is valid when there are no filters to copy.
 		if (arrayIndex < 0 || arrayIndex > array.Length)
 		{

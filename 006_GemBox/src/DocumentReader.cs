@@ -27,7 +27,7 @@ internal sealed class DocumentReader : DocumentBase, jum, IAsyncWriter
     public DecodedImage WriteAsync(ExecutionSettings position, Stream oleStream, CancellationToken cancellationToken)
     {
         // A null stream is rejected before any loading starts.
-        Guard.ccmk<Stream>(oleStream, ResourceStrings.GetString(-1865257817));
+        Guard.NotNull<Stream>(oleStream, ResourceStrings.GetString(-1865257817));
 
         // Cancellation is passed through to the loader together with the settings.
         return DocumentLoader.bgjf(new xt(position, this), position, oleStream, cancellationToken);

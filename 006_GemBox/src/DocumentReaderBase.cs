@@ -1156,7 +1156,7 @@ internal abstract class DocumentReaderBase
 
 	protected void ParseTableFormat(TableFormat tableFormat, bool applyBorders)
 	{
-		ArgumentValidator.aprz(tableFormat, ResourceStrings.GetString(-1864896680));
+		ArgumentValidator.NotNull(tableFormat, ResourceStrings.GetString(-1864896680));
 		RtfRuleBuilder rules = new RtfRuleBuilder(reader, formatState);
 		rules.bicz(MatchText(ResourceStrings.GetString(-1865327700)), () =>
 		{
@@ -1206,7 +1206,7 @@ internal abstract class DocumentReaderBase
 
 	protected void ParseTableRowFormat(TableRowFormat rowFormat, TableFormat tableFormat, bool applyBorders, out int rowLeft, out bool isLastRow)
 	{
-		ArgumentValidator.aprz(rowFormat, ResourceStrings.GetString(-1864896618));
+		ArgumentValidator.NotNull(rowFormat, ResourceStrings.GetString(-1864896618));
 		var left = 0;
 		var gap = 0;
 		var lastRow = false;
@@ -1292,7 +1292,7 @@ internal abstract class DocumentReaderBase
 
 	private CellFormatResult ParseCellFormat(TableCellFormat cellFormat, TableFormat tableFormat, int cellLeft)
 	{
-		ArgumentValidator.aprz(cellFormat, ResourceStrings.GetString(-1864896971));
+		ArgumentValidator.NotNull(cellFormat, ResourceStrings.GetString(-1864896971));
 		var cellRight = 0;
 		var mergeState = CellMergeState.None;
 		RtfRuleBuilder rules = new RtfRuleBuilder(reader, formatState);
@@ -1335,7 +1335,7 @@ internal abstract class DocumentReaderBase
 
 	protected void ParseCellWidthGroup(TableCellFormat cellFormat)
 	{
-		ArgumentValidator.aprz(cellFormat, ResourceStrings.GetString(-1864896971));
+		ArgumentValidator.NotNull(cellFormat, ResourceStrings.GetString(-1864896971));
 		RtfRuleBuilder rules = new RtfRuleBuilder(reader, formatState);
 		rules.bicz(MatchTextPair(ResourceStrings.GetString(-1864898205), ResourceStrings.GetString(-1864898296)), () => cellFormat.PreferredWidth = ParseTableWidth(ResourceStrings.GetString(-1864898296), ResourceStrings.GetString(-1864898205)), LoopControl.Continue);
 		rules.bicz(() => RtfKeywordHelpers.IsTableBorderSideLong(reader.GetCurrentToken().__nb74fb76dc454612f909266e8()), () => cellFormat.Padding = ParseCellPaddingGroup(), LoopControl.Continue);
@@ -3760,7 +3760,7 @@ internal abstract class DocumentReaderBase
 
 	protected Func<bool> MatchTextList(String[] keywords)
 	{
-		ArgumentValidator.aprz(keywords, ResourceStrings.GetString(-1864899476));
+		ArgumentValidator.NotNull(keywords, ResourceStrings.GetString(-1864899476));
 		return () =>
 		{
 			var found = false;

@@ -11,8 +11,8 @@ internal static class DocumentSaver
     public static void SaveDocument<TSaveOptions>(object wrapper, string wrapperTypeName, TSaveOptions saveOptions,
         string streamPropertyName, bool canContainUnicodePaths, Action<Stream, TSaveOptions> std)
     {
-        ArgumentValidator.aprz(wrapper, ResourceStrings.GetString(-1864750667));
-        ArgumentValidator.aprz(wrapperTypeName, ResourceStrings.GetString(-1864909381));
+        ArgumentValidator.NotNull(wrapper, ResourceStrings.GetString(-1864750667));
+        ArgumentValidator.NotNull(wrapperTypeName, ResourceStrings.GetString(-1864909381));
         if (saveOptions is null)
             throw new ArgumentNullException(ResourceStrings.GetString(-1864750686));
 

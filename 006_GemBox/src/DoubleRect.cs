@@ -253,7 +253,7 @@ internal struct DoubleRect : IEquatable<DoubleRect>
 
 	public override int GetHashCode()
 	{
-		return HashCombiner.ufb(StopMarker.Sentinel.GetHashCode(X), StopMarker.Sentinel.GetHashCode(Y), StopMarker.Sentinel.GetHashCode(Width), StopMarker.Sentinel.GetHashCode(Height));
+		return HashCombiner.Of(StopMarker.Sentinel.GetHashCode(X), StopMarker.Sentinel.GetHashCode(Y), StopMarker.Sentinel.GetHashCode(Width), StopMarker.Sentinel.GetHashCode(Height));
 	}
 
 	public static bool operator ==(DoubleRect left, DoubleRect right)

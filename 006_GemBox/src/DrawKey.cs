@@ -74,6 +74,6 @@ internal sealed class DrawKey : System.IEquatable<DrawKey> {
     public override int GetHashCode() {
         // Nullable parts use a null-tolerant hash so the hash agrees with Equals when they are
         // null.
-        return HashCombiner.ufb(this.geometry.GetHashCode(), this.GetTransform().GetHashCode(), HashExtensions.SafeHashCode(this.categoryDefinitions), this.GetBrush().GetHashCode(), HashExtensions.SafeHashCode(this.brushOverride), this.GetLayerIndex().GetHashCode(), this.GetOpacity().GetHashCode());
+        return HashCombiner.Of(this.geometry.GetHashCode(), this.GetTransform().GetHashCode(), HashExtensions.SafeHashCode(this.categoryDefinitions), this.GetBrush().GetHashCode(), HashExtensions.SafeHashCode(this.brushOverride), this.GetLayerIndex().GetHashCode(), this.GetOpacity().GetHashCode());
     }
 }

@@ -20,7 +20,7 @@ internal sealed class EncodedString : CopyableValue<EncodedString> {
     }
 
     internal EncodedString(IptcDataset dataset, byte[] data, bool truncate) {
-        Guard.ccmk<byte[]>(data, ResourceStrings.GetString(-1865273197));
+        Guard.NotNull<byte[]>(data, ResourceStrings.GetString(-1865273197));
         SetTruncateOnOverflow(truncate);
         scope = dataset;
         encodedBytes = data;
@@ -138,7 +138,7 @@ internal sealed class EncodedString : CopyableValue<EncodedString> {
     }
 
     public override int GetHashCode() {
-        return HashCombiner.ufb<byte[], IptcDataset>(encodedBytes, GetScope());
+        return HashCombiner.Of<byte[], IptcDataset>(encodedBytes, GetScope());
     }
 
     public byte[] ToBytes() {
@@ -152,7 +152,7 @@ internal sealed class EncodedString : CopyableValue<EncodedString> {
     }
 
     public string Decode(System.Text.Encoding textEncoding) {
-        Guard.ccmk<System.Text.Encoding>(textEncoding, ResourceStrings.GetString(-1865157394));
+        Guard.NotNull<System.Text.Encoding>(textEncoding, ResourceStrings.GetString(-1865157394));
         return textEncoding.GetString(encodedBytes);
     }
 }

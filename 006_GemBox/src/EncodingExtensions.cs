@@ -5,7 +5,7 @@ internal static class EncodingExtensions
 {
 	public static byte[] GetBytes(this EncodingKind2 encoding, ReadOnlySpan<char> chars)
 	{
-		ArgumentValidator.aprz(encoding, ResourceStrings.GetString(-1865157394));
+		ArgumentValidator.NotNull(encoding, ResourceStrings.GetString(-1865157394));
 		// The array is sized to the exact byte count first, so the write that follows fills all of
 		// it.
 		byte[] array = new byte[encoding.__n34315a689e69ad1c482475aa(chars)];
@@ -15,8 +15,8 @@ internal static class EncodingExtensions
 
 	public static string GetString(this EncodingKind2 encoding, byte[] bytes)
 	{
-		ArgumentValidator.aprz(encoding, ResourceStrings.GetString(-1865157394));
-		ArgumentValidator.aprz(bytes, ResourceStrings.GetString(-1864745398));
+		ArgumentValidator.NotNull(encoding, ResourceStrings.GetString(-1865157394));
+		ArgumentValidator.NotNull(bytes, ResourceStrings.GetString(-1864745398));
 		return encoding.__n32ff3203103607a499a5d762(bytes, 0, bytes.Length);
 	}
 

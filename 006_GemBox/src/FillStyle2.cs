@@ -123,10 +123,10 @@ internal sealed class FillStyle2 : CachedHashEquatable<FillStyle2> {
     }
 
     protected override void HashCore(ref HashCombiner value) {
-        value.ufj(pattern.GetHashCode());
+        value.Add(pattern.GetHashCode());
         colorSpace.AddToHash(ref value);
-        value.ufj(StopMarker.Sentinel.GetHashCode(alpha));
-        value.ufj((int)changes);
+        value.Add(StopMarker.Sentinel.GetHashCode(alpha));
+        value.Add((int)changes);
     }
 
     /// <summary>

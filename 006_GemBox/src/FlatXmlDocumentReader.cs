@@ -24,8 +24,8 @@ internal sealed class FlatXmlDocumentReader
 	/// </summary>
 	private DocumentModel LoadCore(Stream stream, string streamPath, XmlLoadOptions loadOptions)
 	{
-		ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865257817));
-		ArgumentValidator.aprz(loadOptions, ResourceStrings.GetString(-1865254999));
+		ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865257817));
+		ArgumentValidator.NotNull(loadOptions, ResourceStrings.GetString(-1865254999));
 		this.context = new DocumentReadContext(loadOptions);
 		// The limit comes from two model values less 130. A negative result means no limit, so it
 		// is replaced by int.MaxValue rather than kept as a negative count.

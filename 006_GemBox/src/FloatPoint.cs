@@ -145,7 +145,7 @@ internal struct FloatPoint : System.IEquatable<FloatPoint>
 
     public override int GetHashCode()
     {
-        return HashCombiner.ufb(this.GetX(), this.GetY());
+        return HashCombiner.Of(this.GetX(), this.GetY());
     }
 
     public override string ToString()

@@ -35,7 +35,7 @@ internal readonly struct FloatPoint2 : IEquatable<FloatPoint2>
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public override int GetHashCode()
 	{
-		return HashCombiner.ufb(X, Y);
+		return HashCombiner.Of(X, Y);
 	}
 
 	/// <summary>

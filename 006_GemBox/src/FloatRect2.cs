@@ -25,8 +25,8 @@ internal struct FloatRect2
 	/// </summary>
 	public FloatRect2(float minX, float minY, float maxX, float maxY)
 	{
-		Guard.ccmq(maxX, minX, ResourceStrings.GetString(-1865225269));
-		Guard.ccmq(maxY, minY, ResourceStrings.GetString(-1865225269));
+		Guard.MustBeGreaterThanOrEqualTo(maxX, minX, ResourceStrings.GetString(-1865225269));
+		Guard.MustBeGreaterThanOrEqualTo(maxY, minY, ResourceStrings.GetString(-1865225269));
 
 		Left = minX;
 		Top = minY;

@@ -45,5 +45,5 @@ internal sealed class FontKey3 : CurveSetBase, System.IEquatable<FontKey3> {
 	/// <summary>
 	/// Hash covers the same fields as Equals so equal keys hash alike.
 	/// </summary>
-	public override int GetHashCode() => HashCombiner.ufb<CurveKind, string, string, string, string, string>(agoa(), GetFamily(), GetStyle(), GetScript(), GetCulture(), GetVariant());
+	public override int GetHashCode() => HashCombiner.Of<CurveKind, string, string, string, string, string>(agoa(), GetFamily(), GetStyle(), GetScript(), GetCulture(), GetVariant());
 }

@@ -119,7 +119,7 @@ internal static partial class FontRegistry
 
 	internal static ICollection<alx> LoadPacksFromUri(Uri url)
 	{
-		ArgumentValidator.aprz(url, ResourceStrings.GetString(-1864919185));
+		ArgumentValidator.NotNull(url, ResourceStrings.GetString(-1864919185));
 		return FontRegistry.LoadPacksFromUri(url, null);
 	}
 
@@ -140,7 +140,7 @@ internal static partial class FontRegistry
 
 	internal static FontDescriptor3 LoadEntryFromBytes(byte[] stream)
 	{
-		ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865258475));
+		ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865258475));
 		PackageUri package = new PackageUri(stream);
 		CmapTable table = package.GetFileView().uls(FontSimulation.None);
 		// Returns null instead of throwing when the data yields no table or mjl() is null.
@@ -153,7 +153,7 @@ internal static partial class FontRegistry
 
 	internal static ICollection<FontDescriptor3> LoadEntries(Uri url)
 	{
-		ArgumentValidator.aprz(url, ResourceStrings.GetString(-1864919185));
+		ArgumentValidator.NotNull(url, ResourceStrings.GetString(-1864919185));
 		return new FlattenedCollection<alx, FontDescriptor3>(FontRegistry.LoadPacksFromUri(url, null), (alx a) => a.vwy());
 	}
 

@@ -56,8 +56,8 @@ internal sealed partial class FormXObject : PdfObjectBase, IPageHost, IPageSourc
 
     public static FormXObject Open2(PdfDocument2 document, string path, AssetLoader builderOptions)
     {
-        aprz(document, GetString(-1865394417));
-        aprz(path, GetString(-1865257199));
+        NotNull(document, GetString(-1865394417));
+        NotNull(path, GetString(-1865257199));
 
         // With no loader, the static default loader is used.
         return builderOptions is not null
@@ -67,8 +67,8 @@ internal sealed partial class FormXObject : PdfObjectBase, IPageHost, IPageSourc
 
     public static FormXObject Open3(PdfDocument2 document, Stream stream, AssetLoader builderOptions)
     {
-        aprz(document, GetString(-1865394417));
-        aprz(stream, GetString(-1865257817));
+        NotNull(document, GetString(-1865394417));
+        NotNull(stream, GetString(-1865257817));
 
         return builderOptions is not null
             ? builderOptions.LoadModel(document, null, stream, null, false)

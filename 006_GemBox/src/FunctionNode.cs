@@ -164,12 +164,12 @@ internal class FunctionNode : DataValue {
 		}
 		HashCombiner combiner;
 		combiner = default(HashCombiner);
-		combiner.ufj( GetDefinition().GetHashCode());
+		combiner.Add( GetDefinition().GetHashCode());
 		System.Collections.ObjectModel.ReadOnlyCollection<DataValue> items = GetArguments();
 		for (int i = 0; i < items.Count; i++) {
-			combiner.ufj( items[i].GetHashCode());
+			combiner.Add( items[i].GetHashCode());
 		}
-		return combiner.ufk();
+		return combiner.ToHashCode();
 	}
 	private sealed class ExceptionWrapper {
 		public System.Exception error;

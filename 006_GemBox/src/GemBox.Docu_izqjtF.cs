@@ -32,7 +32,7 @@ internal sealed class RangeDecoder : OwnedBuffer2 {
     private uint progress;
     public RangeDecoder(Stream stream, uint length, MemoryPool pool, uint unpackSize, int offset = 0) {
         // length must fit in int because the buffer is filled and sliced by int positions.
-        Guard.ccmm(length, 2147483647u, ResourceStrings.GetString(-1865282589));
+        Guard.MustBeLessThanOrEqualTo(length, 2147483647u, ResourceStrings.GetString(-1865282589));
         this.length = length;
         this.unpackSize = unpackSize;
         bkzz(stream, (int)length, pool);
@@ -319,7 +319,7 @@ internal sealed partial class FdfDocument : CidSystemInfoBase, IResourcePair {
         LoadCore(null, path);
     }
     internal void Load(Stream stream) {
-        ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865257817));
+        ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865257817));
         LoadCore(stream, null);
     }
     public void Save(string path) {
@@ -329,12 +329,12 @@ internal sealed partial class FdfDocument : CidSystemInfoBase, IResourcePair {
         SaveCore(null, path, format);
     }
     public void Save(Stream stream, ExportFormat format) {
-        ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865257817));
+        ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865257817));
         SaveCore(stream, null, format);
     }
     private void LoadCore(Stream stream, string path) {
         if (stream == null) {
-            ArgumentValidator.aprz(path, ResourceStrings.GetString(-1865257199));
+            ArgumentValidator.NotNull(path, ResourceStrings.GetString(-1865257199));
             using FileStream fileStream = File.OpenRead(path);
             stream = fileStream;
             // The format is sniffed from the stream content, not from the file extension; the file
@@ -387,7 +387,7 @@ internal sealed partial class FdfDocument : CidSystemInfoBase, IResourcePair {
     }
     private void SaveCore(Stream stream, string path, ExportFormat format) {
         if (stream == null) {
-            ArgumentValidator.aprz(path, ResourceStrings.GetString(-1865257199));
+            ArgumentValidator.NotNull(path, ResourceStrings.GetString(-1865257199));
             using FileStream fileStream = File.Create(path);
             stream = fileStream;
             DocumentExporter.bkvt(this, stream, format).__nd4505e785d0c8b210583d792();
@@ -592,7 +592,7 @@ internal abstract class CachedHashEquatable<TSelf> : IEquatable<TSelf> where TSe
     private int CalculateHash() {
         HashCombiner value = default(HashCombiner);
         HashCore(ref value);
-        return value.ufk() & 2147483647;
+        return value.ToHashCode() & 2147483647;
     }
     public virtual TSelf Clone(CloneOptions2 options) {
         TSelf clone = (TSelf)MemberwiseClone();

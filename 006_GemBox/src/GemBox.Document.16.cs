@@ -210,16 +210,16 @@ internal partial struct HistogramVolume<TPixel> : System.IDisposable where TPixe
         public override readonly int GetHashCode()
         {
             var hash = default(HashCombiner);
-            hash.ufj(startA);
-            hash.ufj(endA);
-            hash.ufj(startB);
-            hash.ufj(endB);
-            hash.ufj(startC);
-            hash.ufj(endC);
-            hash.ufj(startD);
-            hash.ufj(endD);
-            hash.ufj(tag);
-            return hash.ufk();
+            hash.Add(startA);
+            hash.Add(endA);
+            hash.Add(startB);
+            hash.Add(endB);
+            hash.Add(startC);
+            hash.Add(endC);
+            hash.Add(startD);
+            hash.Add(endD);
+            hash.Add(tag);
+            return hash.ToHashCode();
         }
     }
 

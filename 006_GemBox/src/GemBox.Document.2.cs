@@ -442,8 +442,8 @@ internal static class HtmlLoader
     /// </summary>
     public static DocumentModel LoadDocument(Stream stream, string baseAddress, HtmlLoadOptions loadOptions)
     {
-        ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865257817));
-        ArgumentValidator.aprz(loadOptions, ResourceStrings.GetString(-1865254999));
+        ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865257817));
+        ArgumentValidator.NotNull(loadOptions, ResourceStrings.GetString(-1865254999));
         PartContainer container = MimeSerializer.aqic(stream);
         if (container is ebr htmlPart)
         {

@@ -185,7 +185,7 @@ internal sealed class TextLayout : IDisposable, IRenderable
 
     public void SetSize(EffectCollection value)
     {
-        ArgumentValidator.aprz(value, ResourceStrings.GetString(-1865273197));
+        ArgumentValidator.NotNull(value, ResourceStrings.GetString(-1865273197));
 
         SetFontFamily(value.azka());
         SetFontSize(value.azkb());

@@ -146,7 +146,7 @@ internal sealed class CompositePartContainer : PartContainer, IList<PartContaine
 	{
 		this.children = new List<PartContainer>();
 
-		ArgumentValidator.aprz(items, ResourceStrings.GetString(-1865332260));
+		ArgumentValidator.NotNull(items, ResourceStrings.GetString(-1865332260));
 
 		foreach (var item in items)
 		{
@@ -171,7 +171,7 @@ internal sealed class CompositePartContainer : PartContainer, IList<PartContaine
 
 	public CompositePartContainer(string name, IEnumerable<PartContainer> items) : this(name)
 	{
-		ArgumentValidator.aprz(items, ResourceStrings.GetString(-1865332260));
+		ArgumentValidator.NotNull(items, ResourceStrings.GetString(-1865332260));
 
 		foreach (var item in items)
 		{
@@ -239,7 +239,7 @@ internal sealed class CompositePartContainer : PartContainer, IList<PartContaine
 		get => this.children[index];
 		set
 		{
-			ArgumentValidator.aprz(value, ResourceStrings.GetString(-1865273197));
+			ArgumentValidator.NotNull(value, ResourceStrings.GetString(-1865273197));
 			var oldItem = this.children[index];
 			this.children[index].SetParent(null);
 			value.SetParent(this);

@@ -8,8 +8,8 @@ internal static class GraphLaplacianFactory
     /// </summary>
     public static Matrix2<float> CreateLaplacian(uint n)
     {
-        Guard.ccmq(n, 3U, ResourceStrings.GetString(-1865257538));
-        Guard.ccmt((n & 1U) == 0, ResourceStrings.GetString(-1865257538), ResourceStrings.GetString(-1865159219));
+        Guard.MustBeGreaterThanOrEqualTo(n, 3U, ResourceStrings.GetString(-1865257538));
+        Guard.IsFalse((n & 1U) == 0, ResourceStrings.GetString(-1865257538), ResourceStrings.GetString(-1865159219));
 
         var result = new Matrix2<float>((int)n);
         result.cfzt(-1);

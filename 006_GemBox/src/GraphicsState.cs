@@ -129,13 +129,13 @@ internal sealed class GraphicsState : CachedHashEquatable<GraphicsState> {
     }
 
     protected override void HashCore(ref HashCombiner hash) {
-        hash.ufj(renderingIntent.GetHashCode());
-        hash.ufj(blendMode.GetHashCode());
-        hash.ufj(softMask.GetHashCode());
-        hash.ufj(softMaskColor.GetHashCode());
-        hash.ufj(alphaSource.GetHashCode());
-        hash.ufj(blackPointProfile.GetHashCode());
-        hash.ufj((int)flags);
+        hash.Add(renderingIntent.GetHashCode());
+        hash.Add(blendMode.GetHashCode());
+        hash.Add(softMask.GetHashCode());
+        hash.Add(softMaskColor.GetHashCode());
+        hash.Add(alphaSource.GetHashCode());
+        hash.Add(blackPointProfile.GetHashCode());
+        hash.Add((int)flags);
     }
 
     protected override void CopyFrom(CloneOptions2 options) {

@@ -10,15 +10,9 @@ internal static class Guard
 
     internal static T AssertNotNull<T>(T value, string name) => NotNull(value, name);
 
-    internal static T ccmk<T>(T value, string name) => NotNull(value, name);
-
     internal static T ccmj<T>(T value, string name) => NotNull(value, name);
 
     internal static T ccml<T>(T value, string name) => NotNull(value, name);
-
-    internal static T aubd<T>(T value, string name) => NotNull(value, name);
-
-    internal static T lah<T>(T value, string name) => NotNull(value, name);
 
     internal static void IsTrue(bool condition, string name, string message)
     {
@@ -28,11 +22,9 @@ internal static class Guard
 
     internal static void ArgumentIsTrue(bool condition, string name, string message) => IsTrue(condition, name, message);
 
-    internal static void ccms(bool condition, string name, string message) => IsTrue(condition, name, message);
-
     internal static void ArgumentIsFalse(bool condition, string name, string message) => IsTrue(!condition, name, message);
 
-    internal static void ccmt(bool condition, string name, string message) => IsTrue(!condition, name, message);
+    internal static void IsFalse(bool condition, string name, string message) => IsTrue(!condition, name, message);
 
     internal static void MustBeGreaterThanOrEqualTo<T>(T value, T min, string name) where T : IComparable<T>
     {
@@ -48,8 +40,6 @@ internal static class Guard
 
     internal static void ccmo<T>(T value, T min, string name) where T : IComparable<T> => MustBeGreaterThanOrEqualTo(value, min, name);
 
-    internal static void ccmq<T>(T value, T min, string name) where T : IComparable<T> => MustBeGreaterThanOrEqualTo(value, min, name);
-
     internal static void MustBeLessThanOrEqualTo<T>(T value, T max, string name) where T : IComparable<T>
     {
         if (value.CompareTo(max) > 0)
@@ -57,8 +47,6 @@ internal static class Guard
     }
 
     internal static void NotGreaterThan<T>(T value, T max, string name) where T : IComparable<T> => MustBeLessThanOrEqualTo(value, max, name);
-
-    internal static void ccmm<T>(T value, T max, string name) where T : IComparable<T> => MustBeLessThanOrEqualTo(value, max, name);
 
     internal static void LessThan<T>(T value, T max, string name) where T : IComparable<T>
     {
@@ -74,8 +62,6 @@ internal static class Guard
 
     internal static void InRange<T>(T value, T min, T max, string name) where T : IComparable<T> => EnsureInRange(value, min, max, name);
 
-    internal static void ccmr<T>(T value, T min, T max, string name) where T : IComparable<T> => EnsureInRange(value, min, max, name);
-
     internal static void CheckCopyTo<T>(T[] array, int arrayIndex, int count)
     {
         NotNull(array, nameof(array));
@@ -89,8 +75,6 @@ internal static class Guard
 internal static class ArgumentValidator
 {
     internal static T NotNull<T>(T value, string name) => value is null ? throw new ArgumentNullException(name) : value;
-
-    internal static T aprz<T>(T value, string name) => NotNull(value, name);
 
     internal static T ThrowIfNull<T>(T value, string name) => NotNull(value, name);
 

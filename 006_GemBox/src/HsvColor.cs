@@ -47,7 +47,7 @@ internal readonly struct HsvColor : IEquatable<HsvColor>
     public override int GetHashCode()
     {
         // Must combine the same three fields that Equals compares so equal colors hash equally.
-        return HashCombiner.ufb(this.Hue, this.Saturation, this.Value);
+        return HashCombiner.Of(this.Hue, this.Saturation, this.Value);
     }
     public override string ToString()
     {

@@ -57,7 +57,7 @@ internal interface IStringResolver
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return HashCombiner.ufb(flags, color, culture, font);
+			return HashCombiner.Of(flags, color, culture, font);
 		}
 
 		public override bool Equals(object obj)
@@ -90,7 +90,7 @@ internal interface IStringResolver
 			for (int i = 0; i < elements.Length; i++)
 				elements[i].ceze(ref hash);
 
-			return hash.ufk();
+			return hash.ToHashCode();
 		}
 
 		public override bool Equals(object obj)

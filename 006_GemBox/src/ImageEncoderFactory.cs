@@ -12,7 +12,7 @@ internal sealed class ImageEncoderFactory : hwn
     {
         // The guard rejects a missing storage at construction, so GetConfiguration never returns
         // one that failed this check.
-        Guard.ccmk<IPixelStorage>(pic, ResourceStrings.GetString(-1865254999));
+        Guard.NotNull<IPixelStorage>(pic, ResourceStrings.GetString(-1865254999));
         this.pixelStorage = pic;
     }
 

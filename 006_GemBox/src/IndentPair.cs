@@ -14,9 +14,9 @@ internal struct IndentPair
 
     public void SetLeftMargin(int? value)
     {
-        // Null clears the margin; a non-null value is checked by the ccmq guard against 0.
+        // Null clears the margin; a non-null value is checked by the MustBeGreaterThanOrEqualTo guard against 0.
         if (value.HasValue)
-            Guard.ccmq(value.Value, 0, ResourceStrings.GetString(-1865155650));
+            Guard.MustBeGreaterThanOrEqualTo(value.Value, 0, ResourceStrings.GetString(-1865155650));
 
         leftMargin = value;
     }
@@ -26,7 +26,7 @@ internal struct IndentPair
 
     public void SetRightMargin(int? value)
     {
-        // The right margin uses the ccmo guard rather than ccmq.
+        // The right margin uses the ccmo guard rather than MustBeGreaterThanOrEqualTo.
         if (value.HasValue)
             Guard.ccmo(value.Value, 0, ResourceStrings.GetString(-1865155681));
 

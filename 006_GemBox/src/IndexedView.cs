@@ -16,7 +16,7 @@ internal readonly struct IndexedView<T> where T : struct
     public IndexedView(in ArraySlice2<T> values, in ArraySlice2<int> indices)
     {
         // The two counts are checked against each other before they are stored.
-        Guard.ccmq(values.GetCount(), indices.GetCount(), ResourceStrings.GetString(-1865260619));
+        Guard.MustBeGreaterThanOrEqualTo(values.GetCount(), indices.GetCount(), ResourceStrings.GetString(-1865260619));
         this.values = values;
         this.indices = indices;
     }

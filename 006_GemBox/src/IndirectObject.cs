@@ -271,7 +271,7 @@ yield return storedValue;
 
 public IndirectObject CreateTransformed(System.Func<IndirectObject, Operand> callback)
 {
-ArgumentValidator.aprz(callback, ResourceStrings.GetString(-1864733228));
+ArgumentValidator.NotNull(callback, ResourceStrings.GetString(-1864733228));
 
 var clone = new IndirectObject();
 clone.InitializeFrom(this, callback);

@@ -73,7 +73,7 @@ internal class ItemNodeBase
 	{
 		// Every assignment of the source passes this guard, including the one made by the copy
 		// constructor.
-		Guard.ccmk<NodeSeed>(value, ResourceStrings.GetString(-1865273080));
+		Guard.NotNull<NodeSeed>(value, ResourceStrings.GetString(-1865273080));
 		source = value;
 	}
 
@@ -86,7 +86,7 @@ internal class ItemNodeBase
 	public float GetFontSize() => fontSize;
 	public void SetFontSize(float value)
 	{
-		Guard.ccmq(value, 0, ResourceStrings.GetString(-1865272963));
+		Guard.MustBeGreaterThanOrEqualTo(value, 0, ResourceStrings.GetString(-1865272963));
 		fontSize = value;
 	}
 
@@ -100,7 +100,7 @@ internal class ItemNodeBase
 	public void SetScale(float value)
 	{
 		// The guard condition is value != 0, so a scale of zero fails it.
-		Guard.ccms(value != 0, ResourceStrings.GetString(-1865272989), ResourceStrings.GetString(-1865273007));
+		Guard.IsTrue(value != 0, ResourceStrings.GetString(-1865272989), ResourceStrings.GetString(-1865273007));
 		scale = value;
 	}
 

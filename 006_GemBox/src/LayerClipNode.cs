@@ -89,7 +89,7 @@ internal sealed class LayerClipNode : TransformedShape2, System.IEquatable<Layer
         return (object)other.item.rnx == (object)this.item.rnx && (object)other.item.qhj == (object)this.item.qhj && other.bounds == this.bounds && this.GetRoundedScale() == other.GetRoundedScale();
     }
     public override int GetHashCode() {
-        return HashCombiner.ufb(this.item.rnx, this.item.qhj, this.bounds, this.GetRoundedScale());
+        return HashCombiner.Of(this.item.rnx, this.item.qhj, this.bounds, this.GetRoundedScale());
     }
     public override string ToString(string format, IFormatProvider provider) {
         return string.Format(provider, ResourceStrings.GetString(-1864742246), this.item.rnx, this.bounds, this.transform);

@@ -50,7 +50,7 @@ internal sealed class LinkedNodeList : ICollection<LinkedNode2>
 
 	public bool Contains(LinkedNode2 item)
 	{
-		ArgumentValidator.aprz(item, ResourceStrings.GetString(-1865392708));
+		ArgumentValidator.NotNull(item, ResourceStrings.GetString(-1865392708));
 		LinkedNode2 node = GetHead();
 		while (node != null)
 		{
@@ -207,7 +207,7 @@ internal sealed class LinkedNodeList : ICollection<LinkedNode2>
 
 	public void CopyTo(LinkedNode2[] array, int index)
 	{
-		ArgumentValidator.aprz(array, ResourceStrings.GetString(-1865303870));
+		ArgumentValidator.NotNull(array, ResourceStrings.GetString(-1865303870));
 		LinkedNode2 node = GetHead();
 		// No bounds check: the array must have room for Count items from index onward, or indexing
 		// throws partway through.

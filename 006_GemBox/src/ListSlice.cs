@@ -106,9 +106,9 @@ internal readonly struct ListSlice<T0> : System.IEquatable<ListSlice<T0>>, Syste
         hash = default(HashCombiner);
         for (int i = 0; i < count; i++)
         {
-            hash.ufj(comparer.GetHashCode(this[i]));
+            hash.Add(comparer.GetHashCode(this[i]));
         }
-        return hash.ufk();
+        return hash.ToHashCode();
     }
     internal void CopyTo(T0[] destination, int destinationIndex)
     {

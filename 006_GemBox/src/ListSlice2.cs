@@ -21,7 +21,7 @@ internal struct ListSlice2<T> : System.Collections.Generic.IList<T>, System.Coll
 
     public ListSlice2(System.Collections.Generic.IList<T> source, int offset, int count)
     {
-        ArgumentValidator.aprz(source, ResourceStrings.GetString(-1865304010));
+        ArgumentValidator.NotNull(source, ResourceStrings.GetString(-1865304010));
 
         if (offset < 0)
         {
@@ -63,7 +63,7 @@ internal struct ListSlice2<T> : System.Collections.Generic.IList<T>, System.Coll
 
     public override int GetHashCode()
     {
-        return HashCombiner.ufb(source.GetHashCode(), offset, count);
+        return HashCombiner.Of(source.GetHashCode(), offset, count);
     }
 
     public override bool Equals(object obj)
@@ -172,7 +172,7 @@ internal struct ListSlice2<T> : System.Collections.Generic.IList<T>, System.Coll
 
     void System.Collections.Generic.ICollection<T>.CopyTo(T[] array, int arrayIndex)
     {
-        ArgumentValidator.aprz(array, ResourceStrings.GetString(-1865303870));
+        ArgumentValidator.NotNull(array, ResourceStrings.GetString(-1865303870));
 
         if (arrayIndex < 0)
         {

@@ -22,8 +22,8 @@ internal sealed class LookupTable : IEquatable<LookupTable> {
     private readonly byte[] data;
 
     public LookupTable(float[][] table, byte[] sizes, jbr valueFormat) {
-        Guard.ccmk(table, ResourceStrings.GetString(-1865154645));
-        Guard.ccmk(sizes, ResourceStrings.GetString(-1865154658));
+        Guard.NotNull(table, ResourceStrings.GetString(-1865154645));
+        Guard.NotNull(sizes, ResourceStrings.GetString(-1865154658));
         values = table;
         format = valueFormat;
         dataLength = sizes.Length;
@@ -35,8 +35,8 @@ internal sealed class LookupTable : IEquatable<LookupTable> {
     }
 
     public LookupTable(ushort[][] table, byte[] sizes) {
-        Guard.ccmk(table, ResourceStrings.GetString(-1865154645));
-        Guard.ccmk(sizes, ResourceStrings.GetString(-1865154658));
+        Guard.NotNull(table, ResourceStrings.GetString(-1865154645));
+        Guard.NotNull(sizes, ResourceStrings.GetString(-1865154658));
 
         // Integer input is scaled to 0..1 by dividing by the type maximum, for example 32768
         // becomes about 0.5; the format records the source width.
@@ -57,8 +57,8 @@ internal sealed class LookupTable : IEquatable<LookupTable> {
     }
 
     public LookupTable(byte[][] table, byte[] sizes) {
-        Guard.ccmk(table, ResourceStrings.GetString(-1865154645));
-        Guard.ccmk(sizes, ResourceStrings.GetString(-1865154658));
+        Guard.NotNull(table, ResourceStrings.GetString(-1865154645));
+        Guard.NotNull(sizes, ResourceStrings.GetString(-1865154658));
 
         values = new float[table.Length][];
         for (int i = 0; i < table.Length; i++) {
@@ -116,7 +116,7 @@ internal sealed class LookupTable : IEquatable<LookupTable> {
     }
 
     public override int GetHashCode() {
-        return HashCombiner.ufb(GetValues(), GetFormat(), GetDataLength(), GetColumnCount(), GetData());
+        return HashCombiner.Of(GetValues(), GetFormat(), GetDataLength(), GetColumnCount(), GetData());
     }
 
     private bool ValuesEqual(LookupTable other) {
@@ -135,12 +135,12 @@ internal sealed class LookupTable : IEquatable<LookupTable> {
 
     private void Validate() {
         // Both the input dimension count and the column count must lie between 1 and 15.
-        Guard.ccmr(GetDataLength(), 1, 15, ResourceStrings.GetString(-1865154679));
+        Guard.InRange(GetDataLength(), 1, 15, ResourceStrings.GetString(-1865154679));
 
-        Guard.ccmr(GetColumnCount(), 1, 15, ResourceStrings.GetString(-1865154591));
+        Guard.InRange(GetColumnCount(), 1, 15, ResourceStrings.GetString(-1865154591));
 
         // Every row must have exactly the column count found in the first row.
-        Guard.ccmt(GetValues().Any((float[] row) => row.Length != GetColumnCount()), ResourceStrings.GetString(-1865154600),
+        Guard.IsFalse(GetValues().Any((float[] row) => row.Length != GetColumnCount()), ResourceStrings.GetString(-1865154600),
             ResourceStrings.GetString(-1865154613));
 
         // The expected row count is the product of the sizes of all input dimensions. With sizes
@@ -150,6 +150,6 @@ internal sealed class LookupTable : IEquatable<LookupTable> {
             expected *= GetData()[i];
         }
 
-        Guard.ccms(GetValues().Length == expected, ResourceStrings.GetString(-1865154600), ResourceStrings.GetString(-1865155054));
+        Guard.IsTrue(GetValues().Length == expected, ResourceStrings.GetString(-1865154600), ResourceStrings.GetString(-1865155054));
     }
 }

@@ -58,20 +58,20 @@ internal sealed class LutAToBCurve : CurveSetBase, IEquatable<LutAToBCurve>
 		// pipeline also satisfies both of them.
 		if (IsFullPipeline())
 		{
-			Guard.ccms(CurvesA().Length == 3, ResourceStrings.GetString(-1865157999), ResourceStrings.GetString(-1865158012));
-			Guard.ccms(CurvesM().Length == 3, ResourceStrings.GetString(-1865157909), ResourceStrings.GetString(-1865157922));
+			Guard.IsTrue(CurvesA().Length == 3, ResourceStrings.GetString(-1865157999), ResourceStrings.GetString(-1865158012));
+			Guard.IsTrue(CurvesM().Length == 3, ResourceStrings.GetString(-1865157909), ResourceStrings.GetString(-1865157922));
 			// B curves give the output channel count, so they must number 1 to 15 and match the
 			// CLUT data length.
-			Guard.ccmr(CurvesB().Length, 1, 15, ResourceStrings.GetString(-1865158363));
+			Guard.InRange(CurvesB().Length, 1, 15, ResourceStrings.GetString(-1865158363));
 			outputChannels = curvesB.Length;
 			inputChannels = 3;
-			Guard.ccms(OutputChannels() == clut.GetDataLength(), ResourceStrings.GetString(-1865157767), ResourceStrings.GetString(-1865157784));
-			Guard.ccms(InputChannels() == clut.GetColumnCount(), ResourceStrings.GetString(-1865157767), ResourceStrings.GetString(-1865157727));
+			Guard.IsTrue(OutputChannels() == clut.GetDataLength(), ResourceStrings.GetString(-1865157767), ResourceStrings.GetString(-1865157784));
+			Guard.IsTrue(InputChannels() == clut.GetColumnCount(), ResourceStrings.GetString(-1865157767), ResourceStrings.GetString(-1865157727));
 		}
 		else if (IsMatrixPipeline())
 		{
-			Guard.ccms(CurvesA().Length == 3, ResourceStrings.GetString(-1865157999), ResourceStrings.GetString(-1865158012));
-			Guard.ccms(CurvesM().Length == 3, ResourceStrings.GetString(-1865157909), ResourceStrings.GetString(-1865157922));
+			Guard.IsTrue(CurvesA().Length == 3, ResourceStrings.GetString(-1865157999), ResourceStrings.GetString(-1865158012));
+			Guard.IsTrue(CurvesM().Length == 3, ResourceStrings.GetString(-1865157909), ResourceStrings.GetString(-1865157922));
 			// Matrix-only pipeline maps three channels to three channels.
 			outputChannels = (inputChannels = 3);
 		}
@@ -79,12 +79,12 @@ internal sealed class LutAToBCurve : CurveSetBase, IEquatable<LutAToBCurve>
 		{
 			if (IsClutPipeline())
 			{
-				Guard.ccmr(CurvesB().Length, 1, 15, ResourceStrings.GetString(-1865158363));
-				Guard.ccmr(CurvesA().Length, 1, 15, ResourceStrings.GetString(-1865157999));
+				Guard.InRange(CurvesB().Length, 1, 15, ResourceStrings.GetString(-1865158363));
+				Guard.InRange(CurvesA().Length, 1, 15, ResourceStrings.GetString(-1865157999));
 				outputChannels = curvesB.Length;
 				inputChannels = curvesA.Length;
-				Guard.ccms(OutputChannels() == clut.GetDataLength(), ResourceStrings.GetString(-1865157767), ResourceStrings.GetString(-1865157784));
-				Guard.ccms(InputChannels() == clut.GetColumnCount(), ResourceStrings.GetString(-1865157767), ResourceStrings.GetString(-1865157727));
+				Guard.IsTrue(OutputChannels() == clut.GetDataLength(), ResourceStrings.GetString(-1865157767), ResourceStrings.GetString(-1865157784));
+				Guard.IsTrue(InputChannels() == clut.GetColumnCount(), ResourceStrings.GetString(-1865157767), ResourceStrings.GetString(-1865157727));
 				// Returns early so the curves-only fallback below is not reached.
 				return;
 			}
@@ -171,16 +171,16 @@ internal sealed class LutAToBCurve : CurveSetBase, IEquatable<LutAToBCurve>
 	public override int GetHashCode()
 	{
 		HashCombiner hash = default(HashCombiner);
-		hash.ufj(agoa());
-		hash.ufj(OutputChannels());
-		hash.ufj(InputChannels());
-		hash.ufj(Matrix());
-		hash.ufj(Offset());
-		hash.ufj(Clut());
+		hash.Add(agoa());
+		hash.Add(OutputChannels());
+		hash.Add(InputChannels());
+		hash.Add(Matrix());
+		hash.Add(Offset());
+		hash.Add(Clut());
 		AddCurves(ref hash, CurvesA());
 		AddCurves(ref hash, CurvesM());
 		AddCurves(ref hash, CurvesB());
-		return hash.ufk();
+		return hash.ToHashCode();
 	}
 
 	private static void AddCurves(ref HashCombiner hash, CurveSetBase[] curves)
@@ -191,7 +191,7 @@ internal sealed class LutAToBCurve : CurveSetBase, IEquatable<LutAToBCurve>
 		}
 		foreach (CurveSetBase curve in curves)
 		{
-			hash.ufj(curve);
+			hash.Add(curve);
 		}
 	}
 
@@ -250,7 +250,7 @@ internal sealed class LutAToBCurve : CurveSetBase, IEquatable<LutAToBCurve>
 		if (curves != null)
 		{
 			// Rejects a curve array that contains any curve not of type cbb or bni.
-			Guard.ccmt(curves.Any((CurveSetBase curve) => !(curve is cbb) && !(curve is bni)), ResourceStrings.GetString(-1865257806), ResourceStrings.GetString(-1865158274));
+			Guard.IsFalse(curves.Any((CurveSetBase curve) => !(curve is cbb) && !(curve is bni)), ResourceStrings.GetString(-1865257806), ResourceStrings.GetString(-1865158274));
 		}
 	}
 
@@ -258,11 +258,11 @@ internal sealed class LutAToBCurve : CurveSetBase, IEquatable<LutAToBCurve>
 	{
 		if (offset != null)
 		{
-			Guard.ccms(offset.Length == 3, ResourceStrings.GetString(-1865158228), ResourceStrings.GetString(-1865158244));
+			Guard.IsTrue(offset.Length == 3, ResourceStrings.GetString(-1865158228), ResourceStrings.GetString(-1865158244));
 		}
 		if (matrix != null)
 		{
-			Guard.ccms(matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3, ResourceStrings.GetString(-1865158171), ResourceStrings.GetString(-1865155382));
+			Guard.IsTrue(matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3, ResourceStrings.GetString(-1865158171), ResourceStrings.GetString(-1865155382));
 		}
 	}
 

@@ -62,7 +62,7 @@ internal readonly struct MappedCollection<T0, T1> : ICollection<T1>, IEnumerable
 
     public void CopyTo(T1[] array, int index)
     {
-        ArgumentValidator.aprz(array, ResourceStrings.GetString(-1865303870));
+        ArgumentValidator.NotNull(array, ResourceStrings.GetString(-1865303870));
         if (array.Rank != 1)
         {
             throw new ArgumentException(ResourceStrings.GetString(-1865152270));

@@ -291,28 +291,28 @@ struct Matrix4x5 : System.IEquatable <Matrix4x5>
     {
         var hashCombiner = new HashCombiner ();
 
-        hashCombiner.ufj <float> (M11);
-        hashCombiner.ufj <float> (M12);
-        hashCombiner.ufj <float> (M13);
-        hashCombiner.ufj <float> (M14);
-        hashCombiner.ufj <float> (M21);
-        hashCombiner.ufj <float> (M22);
-        hashCombiner.ufj <float> (M23);
-        hashCombiner.ufj <float> (M24);
-        hashCombiner.ufj <float> (M31);
-        hashCombiner.ufj <float> (M32);
-        hashCombiner.ufj <float> (M33);
-        hashCombiner.ufj <float> (M34);
-        hashCombiner.ufj <float> (M41);
-        hashCombiner.ufj <float> (M42);
-        hashCombiner.ufj <float> (M43);
-        hashCombiner.ufj <float> (M44);
-        hashCombiner.ufj <float> (OffsetX);
-        hashCombiner.ufj <float> (OffsetY);
-        hashCombiner.ufj <float> (OffsetZ);
-        hashCombiner.ufj <float> (OffsetW);
+        hashCombiner.Add <float> (M11);
+        hashCombiner.Add <float> (M12);
+        hashCombiner.Add <float> (M13);
+        hashCombiner.Add <float> (M14);
+        hashCombiner.Add <float> (M21);
+        hashCombiner.Add <float> (M22);
+        hashCombiner.Add <float> (M23);
+        hashCombiner.Add <float> (M24);
+        hashCombiner.Add <float> (M31);
+        hashCombiner.Add <float> (M32);
+        hashCombiner.Add <float> (M33);
+        hashCombiner.Add <float> (M34);
+        hashCombiner.Add <float> (M41);
+        hashCombiner.Add <float> (M42);
+        hashCombiner.Add <float> (M43);
+        hashCombiner.Add <float> (M44);
+        hashCombiner.Add <float> (OffsetX);
+        hashCombiner.Add <float> (OffsetY);
+        hashCombiner.Add <float> (OffsetZ);
+        hashCombiner.Add <float> (OffsetW);
 
-        return hashCombiner.ufk ();
+        return hashCombiner.ToHashCode ();
     }
 
     /// <summary>

@@ -216,7 +216,7 @@ internal static class MatrixHelper
     public static Size2 TransformSize(Size2 element, System.Numerics.Matrix3x2 matrix)
     {
         // Both dimensions must be positive.
-        Guard.ccms(element.bvsf() > 0 && element.bvsh() > 0, "element size has to be positive value.", "size");
+        Guard.IsTrue(element.bvsf() > 0 && element.bvsh() > 0, "element size has to be positive value.", "size");
         // The all-zero default matrix is treated like identity, so the size is returned as is
         // rather than collapsed.
         if (matrix.Equals(default(System.Numerics.Matrix3x2)) || matrix.Equals(System.Numerics.Matrix3x2.Identity))
@@ -242,7 +242,7 @@ internal static class MatrixHelper
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public static Size2 TransformSize(Size2 element, System.Numerics.Matrix4x4 matrix)
     {
-        Guard.ccms(element.bvsf() > 0 && element.bvsh() > 0, "element size has to be positive value.", "size");
+        Guard.IsTrue(element.bvsf() > 0 && element.bvsh() > 0, "element size has to be positive value.", "size");
         if (matrix.Equals(default(System.Numerics.Matrix4x4)) || matrix.Equals(System.Numerics.Matrix4x4.Identity))
             return element;
 

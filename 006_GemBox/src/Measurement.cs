@@ -16,7 +16,7 @@ internal readonly struct Measurement : IEquatable<Measurement>
   {
     // Relative amounts are range-checked against 0 and 1. Absolute amounts are not checked at all.
     if (unit != Measurement.LengthUnit2.Absolute)
-      Guard.ccmr(amount, 0f, 1f, ResourceStrings.GetString(-1865273197));
+      Guard.InRange(amount, 0f, 1f, ResourceStrings.GetString(-1865273197));
     this.amount = amount;
     this.unit = unit;
   }
@@ -81,7 +81,7 @@ internal readonly struct Measurement : IEquatable<Measurement>
 
   public override int GetHashCode()
   {
-    return HashCombiner.ufb<float, Measurement.LengthUnit2>(this.GetAmount(), this.GetUnit());
+    return HashCombiner.Of<float, Measurement.LengthUnit2>(this.GetAmount(), this.GetUnit());
   }
 
   internal enum LengthUnit2

@@ -76,7 +76,7 @@ internal struct NameKey : IEquatable<NameKey>
 
 	public override int GetHashCode()
 	{
-		return HashCombiner.ufb(GetLeft().GetHashCode(), GetRight().GetHashCode());
+		return HashCombiner.Of(GetLeft().GetHashCode(), GetRight().GetHashCode());
 	}
 
 	public override string ToString()

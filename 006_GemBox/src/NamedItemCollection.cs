@@ -17,7 +17,7 @@ internal sealed class NamedItemCollection : global::System.Collections.Generic.I
 	public NamedItemCollection(global::System.Collections.Generic.IEnumerable<CssDeclaration> collection)
 		: this() {
 		// A null source collection is rejected.
-		ArgumentValidator.aprz(collection, ResourceStrings.GetString(-1865332260));
+		ArgumentValidator.NotNull(collection, ResourceStrings.GetString(-1865332260));
 
 		// Later items replace earlier items that have the same key, so Count can end up lower than
 		// the source count.
@@ -48,13 +48,13 @@ internal sealed class NamedItemCollection : global::System.Collections.Generic.I
 	#region Public Methods
 
 	public bool Contains(CssDeclaration item) {
-		ArgumentValidator.aprz(item, ResourceStrings.GetString(-1865392708));
+		ArgumentValidator.NotNull(item, ResourceStrings.GetString(-1865392708));
 		// Membership depends only on the key, not on whether the instance is the same object.
 		return items.ContainsKey(item.atyy());
 	}
 
 	public void Add(CssDeclaration block) {
-		ArgumentValidator.aprz(block, ResourceStrings.GetString(-1865392708));
+		ArgumentValidator.NotNull(block, ResourceStrings.GetString(-1865392708));
 		// Adding a declaration whose key already exists replaces the old one without any error.
 		items[block.atyy()] = block;
 	}

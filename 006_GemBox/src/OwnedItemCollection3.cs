@@ -93,7 +93,7 @@ internal sealed partial class OwnedItemCollection3 : bcn<Element2>
     /// </summary>
     private protected override void InsertItem(int index, Element2 item, bool replace)
     {
-        ArgumentValidator.aprz(item, ResourceStrings.GetString(-1865392708));
+        ArgumentValidator.NotNull(item, ResourceStrings.GetString(-1865392708));
 
         if (item.__n41c86b8d2173732cbc61027f() is not null)
             throw new System.InvalidOperationException(ErrorMessages2.cemq(ResourceStrings.GetString(-1864715622), ResourceStrings.GetString(-1864715532)));

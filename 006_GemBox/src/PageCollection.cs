@@ -100,7 +100,7 @@ private static readonly RequirementWrapper requirement = new RequirementWrapper(
 	/// </summary>
 	public PageBase InsertItem(int index, PageBase item)
 	{
-		ArgumentValidator.aprz(item, ResourceStrings.GetString(-1865252223));
+		ArgumentValidator.NotNull(item, ResourceStrings.GetString(-1865252223));
 
 		var itemParag = item.cyne;
 		var ownerParag = owner.cyne;
@@ -162,7 +162,7 @@ private static readonly RequirementWrapper requirement = new RequirementWrapper(
 
 	private protected override void InsertItemCore(int index, PageBase item)
 	{
-		ArgumentValidator.aprz(item, ResourceStrings.GetString(-1865392708));
+		ArgumentValidator.NotNull(item, ResourceStrings.GetString(-1865392708));
 
 		// An item already owned by a node is rejected; it must be removed from there first.
 		if (item.cynf != null)
@@ -179,7 +179,7 @@ private static readonly RequirementWrapper requirement = new RequirementWrapper(
 
 	private protected override void SetItemCore(int index, PageBase item)
 	{
-		ArgumentValidator.aprz(item, ResourceStrings.GetString(-1865392708));
+		ArgumentValidator.NotNull(item, ResourceStrings.GetString(-1865392708));
 
 		if (item.cynf != null)
 		{

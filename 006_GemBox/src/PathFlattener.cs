@@ -61,7 +61,7 @@ internal sealed class PathFlattener
 
 	public void Render(Brush3 geometry, PathStyle item, LineCapStyle2 type)
 	{
-		Guard.ccmk<Brush3>(geometry, ResourceStrings.GetString(-1865257199));
+		Guard.NotNull<Brush3>(geometry, ResourceStrings.GetString(-1865257199));
 
 		foreach (var figure in geometry.GetSegments())
 			Render(figure, item, type);

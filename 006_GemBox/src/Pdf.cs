@@ -1167,7 +1167,7 @@ internal sealed class DictionaryWrapper : PdfContentFilter
 
 	public static DictionaryWrapper Of(PdfDictionary value)
 	{
-		ArgumentValidator.aprz(value, ResourceStrings.GetString(-1864699627));
+		ArgumentValidator.NotNull(value, ResourceStrings.GetString(-1864699627));
 		return Wrap(value);
 	}
 

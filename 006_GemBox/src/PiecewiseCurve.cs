@@ -15,10 +15,10 @@ internal sealed class PiecewiseCurve : IEquatable<PiecewiseCurve>
 
     public PiecewiseCurve(float[] a, Segment[] b)
     {
-        Guard.ccmk(a, ResourceStrings.GetString(-1865156794));
-        Guard.ccmk(b, ResourceStrings.GetString(-1865156684));
+        Guard.NotNull(a, ResourceStrings.GetString(-1865156794));
+        Guard.NotNull(b, ResourceStrings.GetString(-1865156684));
         // Requires exactly one more segment than knots; 2 knots need 3 segments.
-        Guard.ccms(a.Length == b.Length - 1, ResourceStrings.GetString(-1865156699), ResourceStrings.GetString(-1865156710));
+        Guard.IsTrue(a.Length == b.Length - 1, ResourceStrings.GetString(-1865156699), ResourceStrings.GetString(-1865156710));
 
         knots = a;
         segments = b;

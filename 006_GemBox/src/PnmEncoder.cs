@@ -22,8 +22,8 @@ internal sealed class PnmEncoder : ImageEncoderBase
 
 	public void Encode<TPixel>(Image<TPixel> image, Stream stream, CancellationToken cancellationToken) where TPixel : unmanaged, IPixel<TPixel>
 	{
-		Guard.ccmk<Image<TPixel>>(image, ResourceStrings.GetString(-1865274991));
-		Guard.ccmk<Stream>(stream, ResourceStrings.GetString(-1865257817));
+		Guard.NotNull<Image<TPixel>>(image, ResourceStrings.GetString(-1865274991));
+		Guard.NotNull<Stream>(stream, ResourceStrings.GetString(-1865257817));
 		// Options must be read first, because the magic number, header and pixel writer all depend
 		// on them.
 		ReadOptions(image);

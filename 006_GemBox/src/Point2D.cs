@@ -83,7 +83,7 @@ internal readonly struct Point2D : System.IEquatable<Point2D>, System.IFormattab
 
     public override int GetHashCode()
     {
-        return HashCombiner.ufb(StopMarker.Sentinel.GetHashCode(X()),
+        return HashCombiner.Of(StopMarker.Sentinel.GetHashCode(X()),
                        StopMarker.Sentinel.GetHashCode(Y()));
     }
 

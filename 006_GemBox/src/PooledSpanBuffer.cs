@@ -19,7 +19,7 @@ internal ref struct PooledSpanBuffer<T0> where T0 : unmanaged
 	private readonly System.Memory<T0> memory;
 
 	public PooledSpanBuffer(int count) {
-		Guard.ccmq(count, 0, ResourceStrings.GetString(-1865257538));
+		Guard.MustBeGreaterThanOrEqualTo(count, 0, ResourceStrings.GetString(-1865257538));
 		int size = System.Runtime.CompilerServices.Unsafe.SizeOf<T0>();
 		// No overflow check is made on this product. For example, 1000 elements of an 8-byte T0
 		// need 8000 bytes.

@@ -12,7 +12,7 @@ internal class ProcessorContext : ImageFilter
 
     public ProcessorContext(ViewTransform source, ItemNodeList target, string name, Fill primaryOptions, TransformedShape fallbackOptions, Brush3 secondaryOptions = null)
     {
-        Guard.ccmk<string>(name, ResourceStrings.GetString(-1865258864));
+        Guard.NotNull<string>(name, ResourceStrings.GetString(-1865258864));
         if (primaryOptions == null && fallbackOptions == null)
             throw new ArgumentNullException(ResourceStrings.GetString(-1865258875));
 

@@ -87,7 +87,7 @@ internal readonly struct Quad2 : IEquatable<Quad2>
     {
         // Hashes exact component values, so two quads that compare equal through IsNear can still
         // hash differently.
-        return HashCombiner.ufb(First().GetHashCode(), Third().GetHashCode(), Second().GetHashCode(), Fourth().GetHashCode());
+        return HashCombiner.Of(First().GetHashCode(), Third().GetHashCode(), Second().GetHashCode(), Fourth().GetHashCode());
     }
 
     public override string ToString()

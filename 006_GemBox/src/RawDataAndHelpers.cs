@@ -84,7 +84,7 @@ internal sealed class RawData : CurveSetBase, System.IEquatable<RawData>
 
 	public override int GetHashCode()
 	{
-		return HashCombiner.ufb<CurveKind, int, bool>(GetIdentity(), ComputeDataHash(GetData()), IsText());
+		return HashCombiner.Of<CurveKind, int, bool>(GetIdentity(), ComputeDataHash(GetData()), IsText());
 	}
 
 	private static int ComputeDataHash(byte[] bytes)

@@ -39,7 +39,7 @@ internal sealed class RecordCollection : Collection<MimeEncoder>
 
 	protected override void InsertItem(int index, MimeEncoder item)
 	{
-		ArgumentValidator.aprz(item, ResourceStrings.GetString(-1865392708));
+		ArgumentValidator.NotNull(item, ResourceStrings.GetString(-1865392708));
 		// The maxima only ever rise; removing or replacing items does not lower them.
 		if (item.GetEncodingState() > GetMaxVersion())
 		{

@@ -9,9 +9,9 @@ internal sealed class RecordParser
     /// </summary>
     public Icc ParseDocument( byte[] buffer)
     {
-        Guard.ccmk<byte[]>(buffer, ResourceStrings.GetString(-1865258475));
+        Guard.NotNull<byte[]>(buffer, ResourceStrings.GetString(-1865258475));
 
-        Guard.ccms(buffer.Length >= 128, ResourceStrings.GetString(-1865258475), ResourceStrings.GetString(-1865156935));
+        Guard.IsTrue(buffer.Length >= 128, ResourceStrings.GetString(-1865258475), ResourceStrings.GetString(-1865156935));
 
         var bishTemp = new ByteReader4(buffer);
 
@@ -25,9 +25,9 @@ internal sealed class RecordParser
 
     public EntityData ParseHeader( byte[] buffer)
     {
-        Guard.ccmk<byte[]>(buffer, ResourceStrings.GetString(-1865258475));
+        Guard.NotNull<byte[]>(buffer, ResourceStrings.GetString(-1865258475));
 
-        Guard.ccms(buffer.Length >= 128, ResourceStrings.GetString(-1865258475), ResourceStrings.GetString(-1865157084));
+        Guard.IsTrue(buffer.Length >= 128, ResourceStrings.GetString(-1865258475), ResourceStrings.GetString(-1865157084));
 
         var bishTemp = new ByteReader4(buffer);
 
@@ -37,9 +37,9 @@ internal sealed class RecordParser
 
     public CurveSetBase[] ParseRecords( byte[] buffer)
     {
-        Guard.ccmk<byte[]>(buffer, ResourceStrings.GetString(-1865258475));
+        Guard.NotNull<byte[]>(buffer, ResourceStrings.GetString(-1865258475));
 
-        Guard.ccms(buffer.Length >= 128, ResourceStrings.GetString(-1865258475), ResourceStrings.GetString(-1865156935));
+        Guard.IsTrue(buffer.Length >= 128, ResourceStrings.GetString(-1865258475), ResourceStrings.GetString(-1865156935));
 
         var bishTemp = new ByteReader4(buffer);
 

@@ -221,7 +221,7 @@ internal readonly struct RectF : IEquatable<RectF>
 
 	public override int GetHashCode()
 	{
-		return HashCombiner.ufb(GetLeft(), GetTop(), GetWidth(), GetHeight());
+		return HashCombiner.Of(GetLeft(), GetTop(), GetWidth(), GetHeight());
 	}
 
 	public override string ToString()

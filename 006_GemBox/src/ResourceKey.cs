@@ -82,7 +82,7 @@ internal sealed class ResourceKey : System.IEquatable<ResourceKey>
 
    public override int GetHashCode()
    {
-      return HashCombiner.ufb(GetTarget().GetHashCode(), (int)GetKind(), IsFlagged().GetHashCode());
+      return HashCombiner.Of(GetTarget().GetHashCode(), (int)GetKind(), IsFlagged().GetHashCode());
    }
 
    /// <summary>

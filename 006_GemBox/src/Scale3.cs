@@ -64,7 +64,7 @@ internal readonly struct Scale3 : IEquatable<Scale3>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static bool operator !=(Scale3 a, Scale3 b) => !a.Equals(b);
 
-    public override int GetHashCode() => HashCombiner.ufb(
+    public override int GetHashCode() => HashCombiner.Of(
         level, delta, angle, kind
     );
 

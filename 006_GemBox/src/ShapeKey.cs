@@ -10,12 +10,12 @@ internal sealed class ShapeKey : global::System.IEquatable<ShapeKey> {
 	#region Constructors
 
 	public ShapeKey(PathKeyData pathKey, Vector3[] points, ContourPoint2[][] contours) {
-		Guard.ccmk(points, ResourceStrings.GetString(-1865156872));
-		Guard.ccmk(contours, ResourceStrings.GetString(-1865156888));
+		Guard.NotNull(points, ResourceStrings.GetString(-1865156872));
+		Guard.NotNull(contours, ResourceStrings.GetString(-1865156888));
 		// Each point must have exactly one contour array.
-		Guard.ccms(points.Length == contours.Length, ResourceStrings.GetString(-1865156925), ResourceStrings.GetString(-1865157340));
+		Guard.IsTrue(points.Length == contours.Length, ResourceStrings.GetString(-1865156925), ResourceStrings.GetString(-1865157340));
 		// Between 1 and 15 points are allowed.
-		Guard.ccmr(points.Length, 1, 15, ResourceStrings.GetString(-1865156872));
+		Guard.InRange(points.Length, 1, 15, ResourceStrings.GetString(-1865156872));
 
 		this.pathKey = pathKey;
 		// The arrays are stored by reference, so changing them afterwards changes equality and the
@@ -63,7 +63,7 @@ internal sealed class ShapeKey : global::System.IEquatable<ShapeKey> {
 
 	public override bool Equals(object obj) => obj is ShapeKey key && Equals(key);
 
-	public override int GetHashCode() => HashCombiner.ufb(GetPathKey(), GetPoints(), GetContours());
+	public override int GetHashCode() => HashCombiner.Of(GetPathKey(), GetPoints(), GetContours());
 
 	#endregion
 

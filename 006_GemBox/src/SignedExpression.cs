@@ -162,7 +162,7 @@ internal sealed class SignedExpression : DataValue
 	{
 		// Sign and operand are the same parts compared by Equals, keeping hashes consistent with
 		// equality.
-		return HashCombiner.ufb<int, int>((int)Sign(), Operand().GetHashCode());
+		return HashCombiner.Of<int, int>((int)Sign(), Operand().GetHashCode());
 	}
 }
 #pragma warning restore

@@ -68,7 +68,7 @@ internal struct Size2D : IEquatable<Size2D>
 
     public override int GetHashCode()
     {
-        return HashCombiner.ufb(Width().GetHashCode(), Height().GetHashCode());
+        return HashCombiner.Of(Width().GetHashCode(), Height().GetHashCode());
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ internal readonly struct SizePair : System.IEquatable<SizePair>, System.IFormatt
     /// Combines both coordinate hashes, so pairs equal under Equals also hash equally.
     /// </summary>
     public override int GetHashCode() {
-        return HashCombiner.ufb<int, int>(First().GetHashCode(), Second().GetHashCode());
+        return HashCombiner.Of<int, int>(First().GetHashCode(), Second().GetHashCode());
     }
     public bool Equals(SizePair other) {
         if (First().Equals(other.First())) {

@@ -65,7 +65,7 @@ internal struct SizeSpec : global::System.IEquatable<SizeSpec> {
 		return false;
 	}
 
-	public override int GetHashCode() => HashCombiner.ufb(GetAmount().GetHashCode(), (int)GetUnit());
+	public override int GetHashCode() => HashCombiner.Of(GetAmount().GetHashCode(), (int)GetUnit());
 
 	public override string ToString() {
 		// A zero unit prints a fixed text and ignores the amount.

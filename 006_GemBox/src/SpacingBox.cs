@@ -71,7 +71,7 @@ internal sealed class SpacingBox
 		if (this.isReadOnly)
 			throw new NotSupportedException(ResourceStrings.GetString(-1865142676));
 
-		ArgumentValidator.aprz(a, ResourceStrings.GetString(-1865273197));
+		ArgumentValidator.NotNull(a, ResourceStrings.GetString(-1865273197));
 		int b = 0;
 		this.SetComponent1(ReadComponent(a, ref b));
 		this.SetComponent2(ReadComponent(a, ref b));

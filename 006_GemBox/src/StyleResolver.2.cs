@@ -12,7 +12,7 @@ internal static partial class StyleResolver
     /// </summary>
     public static Style GetStyle(StyleTemplateType templateType, DocumentModel document)
     {
-        ArgumentValidator.aprz(document, ResourceStrings.GetString(-1865394417));
+        ArgumentValidator.NotNull(document, ResourceStrings.GetString(-1865394417));
         return CreateStyle(styleTemplates[templateType], document, false);
     }
 

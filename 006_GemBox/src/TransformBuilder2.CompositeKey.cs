@@ -55,7 +55,7 @@ internal readonly struct CompositeKey : IEquatable<CompositeKey> {
     }
 
     public override int GetHashCode() {
-        return HashCombiner.ufb(GetPrimary(), GetSecondary(), GetTertiary(), GetQuaternary());
+        return HashCombiner.Of(GetPrimary(), GetSecondary(), GetTertiary(), GetQuaternary());
     }
 
     public override string ToString() {

@@ -16,7 +16,7 @@ internal class TransformProcessor : DrawingOperation
 	/// </summary>
 	public TransformProcessor(Matrix3x2 a, IBrush b, Size2 c)
 	{
-		Guard.ccmk<IBrush>(b, "Arg_Empty");
+		Guard.NotNull<IBrush>(b, "Arg_Empty");
 		Guard.ccmj<IBrush>(b, "Arg_Empty");
 		// The matrix has to be invertible, since a degenerate one cannot be inverted.
 		if (MatrixHelper.IsDegenerate(a))

@@ -61,6 +61,6 @@ internal sealed class UInt64ArrayValue : CurveSetBase, System.IEquatable<UInt64A
 
    public override int GetHashCode()
    {
-      return HashCombiner.ufb(agoa(), GetValues());
+      return HashCombiner.Of(agoa(), GetValues());
    }
 }

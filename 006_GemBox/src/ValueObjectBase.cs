@@ -35,7 +35,7 @@ internal abstract class ValueObjectBase : ElementRef, CopyableValue<ElementRef>,
     /// </summary>
     internal ValueObjectBase(ValueObjectBase source)
     {
-        Guard.ccmk(source, ResourceStrings.GetString(-1865156401));
+        Guard.NotNull(source, ResourceStrings.GetString(-1865156401));
 
         schema = source.GetSchema();
         isArray = source.IsArrayValue();
@@ -78,5 +78,5 @@ internal abstract class ValueObjectBase : ElementRef, CopyableValue<ElementRef>,
     /// bare code therefore may not find a match.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public override int GetHashCode() => HashCombiner.ufb(GetCode(), GetRawValue());
+    public override int GetHashCode() => HashCombiner.Of(GetCode(), GetRawValue());
 }

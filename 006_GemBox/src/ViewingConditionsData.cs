@@ -49,5 +49,5 @@ internal sealed class ViewingConditionsData : CurveSetBase, IEquatable<ViewingCo
   /// <summary>
   /// Hashes the same fields that Equals compares.
   /// </summary>
-  public override int GetHashCode() => HashCombiner.ufb<CurveKind, Vector3, Vector3, SurroundKind>(this.GetIdentity(), this.WhitePoint(), this.ReferenceWhite(), this.SurroundKind());
+  public override int GetHashCode() => HashCombiner.Of<CurveKind, Vector3, Vector3, SurroundKind>(this.GetIdentity(), this.WhitePoint(), this.ReferenceWhite(), this.SurroundKind());
 }

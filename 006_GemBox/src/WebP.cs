@@ -495,7 +495,7 @@ internal sealed class LzwDecoder
 
     public LzwDecoder(Stream stream)
     {
-        Guard.ccmk(stream, ResourceStrings.GetString(-1865257817));
+        Guard.NotNull(stream, ResourceStrings.GetString(-1865257817));
         this.stream = stream;
         this.table = new gee[4096];
         for (int i = 0; i < 256; i++)

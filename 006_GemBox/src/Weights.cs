@@ -13,7 +13,7 @@ internal struct Weights : IEquatable<Weights> {
     private readonly Double defaultWidth;
     public Weights (Double defaultWidth, params Double[] widths) {
 
-        ArgumentValidator.aprz (widths, ResourceStrings.GetString (-1865303870));
+        ArgumentValidator.NotNull (widths, ResourceStrings.GetString (-1865303870));
 
         if (NumericObject.ValidateNumber (defaultWidth) < 0) {
             throw new ArgumentOutOfRangeException (ResourceStrings.GetString (-1864710050), defaultWidth, ResourceStrings.GetString (-1864710077));
@@ -116,10 +116,10 @@ internal struct Weights : IEquatable<Weights> {
         hashCodeCalculator = default;
         Double[] values = this.GetValues ();
         for (Int32 i = 0; i < values.Length; i++) {
-            hashCodeCalculator.ufj (StopMarker.Sentinel.GetHashCode (values[i]));
+            hashCodeCalculator.Add (StopMarker.Sentinel.GetHashCode (values[i]));
         }
-        hashCodeCalculator.ufj (StopMarker.Sentinel.GetHashCode (this.GetTotal ()));
-        return hashCodeCalculator.ufk ();
+        hashCodeCalculator.Add (StopMarker.Sentinel.GetHashCode (this.GetTotal ()));
+        return hashCodeCalculator.ToHashCode ();
     }
     public static Boolean operator == (Weights a, Weights b) {
         return a.Equals (b);

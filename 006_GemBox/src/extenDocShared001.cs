@@ -392,7 +392,7 @@ internal sealed class ExecutionSettings
 
     public void SetPolicy(MemoryPool a)
     {
-        Guard.ccmk(a, ResourceStrings.GetString(-1865255865));
+        Guard.NotNull(a, ResourceStrings.GetString(-1865255865));
         policy = a;
     }
 
@@ -433,7 +433,7 @@ internal sealed class ExecutionSettings
 
     public void Apply(IDocumentVisitor a)
     {
-        Guard.ccmk(a, ResourceStrings.GetString(-1865255759));
+        Guard.NotNull(a, ResourceStrings.GetString(-1865255759));
         a.Accept(this);
     }
 

@@ -565,7 +565,7 @@ namespace GemBox.Document {
 			// A non-seekable stream is replaced by the result of DocumentPartCopier.apll, and a
 			// seekable one is rewound. Detection and loading therefore start at position 0
 			// wherever the caller left the stream.
-			ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865257817));
+			ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865257817));
 			if (!stream.CanSeek)
 				stream = DocumentPartCopier.apll(stream);
 			else
@@ -586,8 +586,8 @@ namespace GemBox.Document {
 		/// <returns>An instance of <see cref="DocumentModel"/> representing the document's model.</returns>
 		/// <exception cref="ArgumentNullException">Argument <paramref name="stream"/> is <c>null</c>. Argument <paramref name="options"/> is <c>null</c>.</exception>
 		public static DocumentModel Load(Stream stream, LoadOptions options) {
-			ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865257817));
-			ArgumentValidator.aprz(options, ResourceStrings.GetString(-1865254999));
+			ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865257817));
+			ArgumentValidator.NotNull(options, ResourceStrings.GetString(-1865254999));
 			// Unlike the overload without options, a non-seekable stream is read from its current
 			// position as it is.
 			if (stream.CanSeek)
@@ -614,8 +614,8 @@ namespace GemBox.Document {
 		/// <returns>An instance of <see cref="DocumentModel"/> representing the document's model.</returns>
 		/// <exception cref="ArgumentNullException">Argument <paramref name="path"/> is <c>null</c>. Argument <paramref name="options"/> is <c>null</c>.</exception>
 		public static DocumentModel Load(string path, LoadOptions options) {
-			ArgumentValidator.aprz(path, ResourceStrings.GetString(-1865257199));
-			ArgumentValidator.aprz(options, ResourceStrings.GetString(-1865254999));
+			ArgumentValidator.NotNull(path, ResourceStrings.GetString(-1865257199));
+			ArgumentValidator.NotNull(options, ResourceStrings.GetString(-1865254999));
 			using (Stream stream = DocumentPartCopier.aplk(path, options.__n09ca7706af91079e54fb2028())) {
 				var document = options.clmy(stream, path);
 				// The path is recorded only when loading succeeds; the stream is disposed either
@@ -636,8 +636,8 @@ namespace GemBox.Document {
 		/// <exception cref="ArgumentNullException">Argument <paramref name="stream"/> is <c>null</c>. Argument <paramref name="options"/> is <c>null</c>.</exception>
 		[ComVisible(false)]
 		public void Save(Stream stream, SaveOptions options) {
-			ArgumentValidator.aprz(stream, ResourceStrings.GetString(-1865257817));
-			ArgumentValidator.aprz(options, ResourceStrings.GetString(-1865254999));
+			ArgumentValidator.NotNull(stream, ResourceStrings.GetString(-1865257817));
+			ArgumentValidator.NotNull(options, ResourceStrings.GetString(-1865254999));
 			options.__neb75a58162185d872105b06d(this, stream, null, true);
 			// The stream is rewound but left open, so a caller can read the saved bytes straight
 			// back.
@@ -653,8 +653,8 @@ namespace GemBox.Document {
 		/// <exception cref="ArgumentNullException">Argument <paramref name="path"/> is <c>null</c>. Argument <paramref name="options"/> is <c>null</c>.</exception>
 		[ComVisible(false)]
 		public void Save(string path, SaveOptions options) {
-			ArgumentValidator.aprz(path, ResourceStrings.GetString(-1865257199));
-			ArgumentValidator.aprz(options, ResourceStrings.GetString(-1865254999));
+			ArgumentValidator.NotNull(path, ResourceStrings.GetString(-1865257199));
+			ArgumentValidator.NotNull(options, ResourceStrings.GetString(-1865254999));
 			// FileMode.Create truncates an existing file. Only a cancellation deletes the partly
 			// written file; any other exception leaves it on disk. The path is recorded only after
 			// a successful save.
@@ -675,7 +675,7 @@ namespace GemBox.Document {
 		/// <exception cref="ArgumentNullException">Argument <paramref name="path"/> is <c>null</c>.</exception>
 		[ComVisible(true)]
 		public void Save(string path) {
-			ArgumentValidator.aprz(path, ResourceStrings.GetString(-1865257199));
+			ArgumentValidator.NotNull(path, ResourceStrings.GetString(-1865257199));
 			Save(path, SaveOptions.FromFilePath(path));
 		}
 		/// <summary>
@@ -686,7 +686,7 @@ namespace GemBox.Document {
 		/// <exception cref="ArgumentNullException">Argument <paramref name="options"/> is <c>null</c>.</exception>
 		[ComVisible(false)]
 		public void Save(System.Xml.XmlWriter writer, HtmlSaveOptions options) {
-			ArgumentValidator.aprz(options, ResourceStrings.GetString(-1865254999));
+			ArgumentValidator.NotNull(options, ResourceStrings.GetString(-1865254999));
 			options.clbg(this, writer);
 		}
 		

@@ -24,7 +24,7 @@ namespace GemBox.Document
             // Null, empty and whitespace-only addresses are all rejected here, before any state is
             // set, so a failed call leaves no half-built link.
             TestAddressNotEmpty(address, nameof(address));
-            Guard.lah(displayInlines, nameof(displayInlines));
+            Guard.NotNull(displayInlines, nameof(displayInlines));
             this.cmvl = address;
             this.cmvk = new InlineCollection(this);
 

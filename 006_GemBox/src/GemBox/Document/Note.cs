@@ -14,7 +14,7 @@ namespace GemBox.Document
         {
             // The copy takes the note type and both marks, but starts with an empty block
             // collection.
-            Guard.lah(source, nameof(source));
+            Guard.NotNull(source, nameof(source));
 
             this.cnmx = new BlockCollection(this);
 
@@ -68,7 +68,7 @@ namespace GemBox.Document
 
         public Note(DocumentModel document, NoteType noteType, IEnumerable<Block> items) : this(document, noteType, false)
         {
-            Guard.lah(items, nameof(items));
+            Guard.NotNull(items, nameof(items));
 
             foreach (Block block in items)
                 this.Blocks.Add(block);

@@ -621,7 +621,7 @@ namespace GemBox.Document
 
 			set
 			{
-				Guard.lah(value, Resources.bkga(-985176195));
+				Guard.NotNull(value, Resources.bkga(-985176195));
 
 				PictureFormat format;
 				// The format is detected from the stream's own content. An unrecognized stream
@@ -650,7 +650,7 @@ namespace GemBox.Document
 
 			set
 			{
-				Guard.lah(value, Resources.bkga(-985176195));
+				Guard.NotNull(value, Resources.bkga(-985176195));
 
 				PictureContentType contentType;
 				// The content type is resolved from the link text itself. If that fails, nothing

@@ -35,7 +35,7 @@ namespace GemBox.Document
 
 		private Run(DocumentModel document, Run run) : base(document)
 		{
-			Guard.lah(run, Resources.bkga(-985147382));
+			Guard.NotNull(run, Resources.bkga(-985147382));
 
 			// The field is copied directly and skips the Text setter's check, which the source
 			// value has already passed.

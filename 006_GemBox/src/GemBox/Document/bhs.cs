@@ -143,7 +143,7 @@ namespace GemBox.Document {
 	
 	internal sealed class TransformedBrush : DrawingOperation {
 		internal TransformedBrush(Matrix4x4 matrix, IBrush resampler, Size2 hints) {
-			Guard.ccmk<IBrush>(resampler, ResourceStrings.GetString(-1865161849));
+			Guard.NotNull<IBrush>(resampler, ResourceStrings.GetString(-1865161849));
 			Guard.ccmj<IBrush>(resampler, ResourceStrings.GetString(-1865161849));
 			// A degenerate matrix cannot be inverted, so it is refused before the brush is stored.
 			if (MatrixHelper.IsDegenerate(matrix))

@@ -62,7 +62,7 @@ namespace GemBox.Document
 
         public override void AddToHash(ref HashCombiner a)
         {
-            a.ufj(StopMarker.Sentinel.GetHashCode(number));
+            a.Add(StopMarker.Sentinel.GetHashCode(number));
         }
     }
 

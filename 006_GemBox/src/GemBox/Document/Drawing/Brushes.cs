@@ -229,7 +229,7 @@ namespace GemBox.Document.Drawing
 		{
 			// Hashes combine the same two fields that Equals compares, so equal stops produce
 			// equal hashes.
-			return HashCombiner.ufb<int, int>(Position.GetHashCode(), Color.GetHashCode());
+			return HashCombiner.Of<int, int>(Position.GetHashCode(), Color.GetHashCode());
 		}
 
 		/// <exclude/>

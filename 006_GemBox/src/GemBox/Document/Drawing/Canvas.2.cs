@@ -47,7 +47,7 @@ public sealed class Canvas : Shape, IContentElement
     /// <exception cref="ArgumentException"><paramref name="document"/> and an item of <paramref name="items"/> don't belong to the same document.</exception>
     public Canvas(DocumentModel document, Layout layout, System.Collections.Generic.IEnumerable<DrawingElement> items) : this(document, layout)
     {
-        Guard.aubd(items, nameof(items));
+        Guard.NotNull(items, nameof(items));
 
         foreach (DrawingElement drawing in items)
             this.Add(drawing);
@@ -129,7 +129,7 @@ public sealed class Canvas : Shape, IContentElement
     /// <exception cref="ArgumentException"><paramref name="drawing"/> and the current canvas don't belong to the same document.</exception>
     public void Add(DrawingElement drawing)
     {
-        Guard.aubd(drawing, nameof(drawing));
+        Guard.NotNull(drawing, nameof(drawing));
 
         drawing.ParentCollection?.Remove(drawing);
         this.GetDrawingCollection().Add(drawing);

@@ -47,7 +47,7 @@ using Tracking = GemBox.Document.Tracking;
 
 		public TableCell(DocumentModel document, IEnumerable<Block> blocks) : this(document)
 		{
-			ArgumentValidator.aprz(blocks, ResourceStrings.GetString(-1864913770));
+			ArgumentValidator.NotNull(blocks, ResourceStrings.GetString(-1864913770));
 			foreach (var block in blocks)
 				mBlocks.Add(block);
 		}

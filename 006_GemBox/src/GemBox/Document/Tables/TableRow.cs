@@ -33,7 +33,7 @@ using System.Linq;
 			: this(document)
 		{
 			// Cells are added in the given order; a null sequence is rejected first.
-			ArgumentValidator.aprz(cells, ResourceStrings.GetString(-1864916735));
+			ArgumentValidator.NotNull(cells, ResourceStrings.GetString(-1864916735));
 			foreach (TableCell cell in cells)
 			{
 				mCells.Add(cell);
