@@ -5,59 +5,59 @@
 internal enum BidiCharacterType : byte
 {
 	/// <summary>
-	/// Each gah string is the Unicode Bidi_Class long alias for that entry, so lookups by alias
+	/// Each UnicodeValue string is the Unicode Bidi_Class long alias for that entry, so lookups by alias
 	/// depend on this exact spelling.
 	/// </summary>
-	[gah("Left_To_Right")]
+	[UnicodeValue("Left_To_Right")]
 	LeftToRight,
-	[gah("Right_To_Left")]
+	[UnicodeValue("Right_To_Left")]
 	RightToLeft,
-	[gah("Arabic_Letter")]
+	[UnicodeValue("Arabic_Letter")]
 	ArabicLetter,
-	[gah("European_Number")]
+	[UnicodeValue("European_Number")]
 	EuropeanNumber,
-	[gah("European_Separator")]
+	[UnicodeValue("European_Separator")]
 	EuropeanSeparator,
-	[gah("European_Terminator")]
+	[UnicodeValue("European_Terminator")]
 	EuropeanTerminator,
-	[gah("Arabic_Number")]
+	[UnicodeValue("Arabic_Number")]
 	ArabicNumber,
-	[gah("Common_Separator")]
+	[UnicodeValue("Common_Separator")]
 	CommonSeparator,
-	[gah("Nonspacing_Mark")]
+	[UnicodeValue("Nonspacing_Mark")]
 	NonspacingMark,
-	[gah("Boundary_Neutral")]
+	[UnicodeValue("Boundary_Neutral")]
 	BoundaryNeutral,
-	[gah("Paragraph_Separator")]
+	[UnicodeValue("Paragraph_Separator")]
 	ParagraphSeparator,
-	[gah("Segment_Separator")]
+	[UnicodeValue("Segment_Separator")]
 	SegmentSeparator,
-	[gah("White_Space")]
+	[UnicodeValue("White_Space")]
 	WhiteSpace,
-	[gah("Other_Neutral")]
+	[UnicodeValue("Other_Neutral")]
 	OtherNeutral,
-	[gah("Left_To_Right_Embedding")]
+	[UnicodeValue("Left_To_Right_Embedding")]
 	LeftToRightEmbedding,
-	[gah("Left_To_Right_Override")]
+	[UnicodeValue("Left_To_Right_Override")]
 	LeftToRightOverride,
-	[gah("Right_To_Left_Embedding")]
+	[UnicodeValue("Right_To_Left_Embedding")]
 	RightToLeftEmbedding,
-	[gah("Right_To_Left_Override")]
+	[UnicodeValue("Right_To_Left_Override")]
 	RightToLeftOverride,
 	/// <summary>
 	/// Named PDF, short for Pop_Directional_Format. It is not the file format.
 	/// </summary>
-	[gah("Pop_Directional_Format")]
+	[UnicodeValue("Pop_Directional_Format")]
 	PDF,
 	/// <summary>
 	/// The isolate classes come after the embedding and override classes.
 	/// </summary>
-	[gah("Left_To_Right_Isolate")]
+	[UnicodeValue("Left_To_Right_Isolate")]
 	LeftToRightIsolate,
-	[gah("Right_To_Left_Isolate")]
+	[UnicodeValue("Right_To_Left_Isolate")]
 	RightToLeftIsolate,
-	[gah("First_Strong_Isolate")]
+	[UnicodeValue("First_Strong_Isolate")]
 	FirstStrongIsolate,
-	[gah("Pop_Directional_Isolate")]
+	[UnicodeValue("Pop_Directional_Isolate")]
 	PopDirectionalIsolate
 }

@@ -3,5 +3,3 @@ global using GemBox.Document;
 
 // Other names the enum files use for the same attributes.
 global using PropertyAliasAttribute = UnicodeValueAttribute;
-global using gahAttribute = UnicodeValueAttribute;
-global using hmyAttribute = ResourceMappingAttribute;

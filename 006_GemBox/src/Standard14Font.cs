@@ -10,47 +10,47 @@ internal enum Standard14Font
 	[FieldName(null, false)]
 	Unknown,
 	[FieldName("Times-Roman", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Times-Roman.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Times-Roman.afm")]
 	TimesRoman,
 	[FieldName("Times-Bold", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Times-Bold.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Times-Bold.afm")]
 	TimesBold,
 	[FieldName("Times-Italic", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Times-Italic.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Times-Italic.afm")]
 	TimesItalic,
 	[FieldName("Times-BoldItalic", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Times-BoldItalic.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Times-BoldItalic.afm")]
 	TimesBoldItalic,
 	/// <summary>
 	/// Has no FieldName attribute, unlike the bold and oblique variants.
 	/// </summary>
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Helvetica.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Helvetica.afm")]
 	Helvetica,
 	[FieldName("Helvetica-Bold", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Helvetica-Bold.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Helvetica-Bold.afm")]
 	HelveticaBold,
 	[FieldName("Helvetica-Oblique", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Helvetica-Oblique.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Helvetica-Oblique.afm")]
 	HelveticaOblique,
 	[FieldName("Helvetica-BoldOblique", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Helvetica-BoldOblique.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Helvetica-BoldOblique.afm")]
 	HelveticaBoldOblique,
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Courier.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Courier.afm")]
 	Courier,
 	[FieldName("Courier-Bold", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Courier-Bold.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Courier-Bold.afm")]
 	CourierBold,
 	[FieldName("Courier-Oblique", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Courier-Oblique.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Courier-Oblique.afm")]
 	CourierOblique,
 	[FieldName("Courier-BoldOblique", false)]
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Courier-BoldOblique.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Courier-BoldOblique.afm")]
 	CourierBoldOblique,
 	/// <summary>
 	/// Symbol and ZapfDingbats have no bold or italic variants.
 	/// </summary>
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "Symbol.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "Symbol.afm")]
 	Symbol,
-	[hmy("GemBox.Pdf.Resources.Core14_AFMs.zip", "ZapfDingbats.afm")]
+	[ResourceMapping("GemBox.Pdf.Resources.Core14_AFMs.zip", "ZapfDingbats.afm")]
 	ZapfDingbats
 }
