@@ -13,12 +13,12 @@ internal sealed class BitSet
 		this.size = size;
 		// Region count rounds up: 130 bits need 130 / 64 = 2 full longs plus one for the
 		// remainder, 3 in all.
-		var lenght = size / 64;
+		var regionCount = size / 64;
 
 		if (size % 64 != 0)
-			lenght++;
+			regionCount++;
 
-		regions = new long[lenght];
+		regions = new long[regionCount];
 	}
 
 	public long GetLength()

@@ -110,7 +110,7 @@ namespace GemBox.Document
 
         /// <summary>
         /// h is a fraction of a full turn in [0, 1), scaled to six sextants. c is the chroma, and
-        /// xxx shifts all channels so the result has lightness l. For example, h = 0, s = 1, l =
+        /// m shifts all channels so the result has lightness l. For example, h = 0, s = 1, l =
         /// 0.5 gives c = 1, x = 0 and red (1, 0, 0).
         /// </summary>
         public static void HslToRgb(double h,
@@ -123,7 +123,7 @@ namespace GemBox.Document
             h *= 6.0;
             double c = s * (1 - Math.Abs(2 * l - 1));
             
-            double xxx = l - c / 2;
+            double m = l - c / 2;
             double x = c * (1 - Math.Abs((h % 2) - 1));
 
             r = g = b = 0;
@@ -164,9 +164,9 @@ namespace GemBox.Document
                 b = x;
             }
 
-            r = r + xxx;
-            g = g + xxx;
-            b = b + xxx;
+            r = r + m;
+            g = g + m;
+            b = b + m;
         }
 
         public static void HslToLinearRgb(double h,
