@@ -35,13 +35,10 @@ internal static class StringBuilderExtensions2 {
 
 		// A lone high surrogate or one at the end of the buffer is returned as a single char
 		// value.
-		if (char.IsHighSurrogate((char) c) && (index + 1) < builder.Length && char.IsLowSurrogate(builder[index + 1])) {
-			char highChar = (char) c;
-
+		if (char.IsHighSurrogate(c) && (index + 1) < builder.Length && char.IsLowSurrogate(builder[index + 1])) {
 			// The pre-increment leaves the index on the low surrogate, so the caller's next step
 			// passes the pair.
-			int unicodeLikeChar = char.ConvertToUtf32((char) highChar, (char) builder[++index]);
-			return unicodeLikeChar;
+			return char.ConvertToUtf32(c, builder[++index]);
 		}
 		else {
 			return c;
