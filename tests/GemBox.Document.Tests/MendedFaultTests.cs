@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using Xunit;
 
-// Faults a review listed in 006's files in the build, each shown by a plain run.
+// Faults mended in 006's files in the build, each shown by a plain run.
 public class MendedFaultTests
 {
     // The rented 1024-byte buffer was never grown, so a longer string threw IndexOutOfRangeException.
