@@ -161,13 +161,12 @@ internal sealed class DataReaderHelpers
 
 	public static int SumBytes(byte[] data)
 	{
-		int num = 0;
-		byte[] array = data;
-		foreach (byte b in array)
+		int sum = 0;
+		foreach (byte b in data)
 		{
-			num += b;
+			sum += b;
 		}
-		return num;
+		return sum;
 	}
 
 	public static bool HasAllFlags(int value, int flags)
@@ -321,19 +320,19 @@ internal sealed class DataReaderHelpers
 
 	public static string FormatHexDump(byte[] data)
 	{
-		int num = 16;
+		int bytesPerLine = 16;
 		string text = string.Format(System.Globalization.CultureInfo.InvariantCulture, ResourceStrings.GetString(-1865214924), 0);
-		int num2 = 0;
+		int lineByteCount = 0;
 		for (int i = 0; i < data.Length; i++)
 		{
 			// Starts a new line every 16 bytes, prefixed with the offset of its first byte.
-			if (num2 == num)
+			if (lineByteCount == bytesPerLine)
 			{
-				num2 = 0;
+				lineByteCount = 0;
 				text = text + System.Environment.NewLine + string.Format(System.Globalization.CultureInfo.InvariantCulture, ResourceStrings.GetString(-1865214924), i);
 			}
 			text += string.Format(System.Globalization.CultureInfo.InvariantCulture, ResourceStrings.GetString(-1865214941), data[i]);
-			num2++;
+			lineByteCount++;
 		}
 		return text;
 	}
@@ -341,12 +340,10 @@ internal sealed class DataReaderHelpers
 	public static string ToQuotedLiteral(string value)
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(ResourceStrings.GetString(-1865220860));
-		string text = value;
-		string text2 = text;
-		for (int i = 0; i < text2.Length; i++)
+		for (int i = 0; i < value.Length; i++)
 		{
-			char text3 = text2[i];
-			switch (text3)
+			char c = value[i];
+			switch (c)
 			{
 			case '\r':
 				stringBuilder.Append(ResourceStrings.GetString(-1865214956));
@@ -359,13 +356,13 @@ internal sealed class DataReaderHelpers
 				continue;
 			}
 			// Control characters other than CR, LF and VT are written using their numeric code.
-			if (char.IsControl(text3))
+			if (char.IsControl(c))
 			{
-				stringBuilder.AppendFormat(ResourceStrings.GetString(-1865214967), (int)text3);
+				stringBuilder.AppendFormat(ResourceStrings.GetString(-1865214967), (int)c);
 			}
 			else
 			{
-				stringBuilder.Append(text3);
+				stringBuilder.Append(c);
 			}
 		}
 		stringBuilder.Append('"');
@@ -375,11 +372,9 @@ internal sealed class DataReaderHelpers
 	public static string StripControlChars(string value)
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-		string text = value;
-		string text2 = text;
-		for (int i = 0; i < text2.Length; i++)
+		for (int i = 0; i < value.Length; i++)
 		{
-			char c = text2[i];
+			char c = value[i];
 			// Drops every character below a space, including tab, CR and LF.
 			if (c >= ' ')
 			{
