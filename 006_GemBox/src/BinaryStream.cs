@@ -50,7 +50,7 @@ internal sealed class BinaryStream {
         uint low = buffer[0] | (uint)buffer[1] << 8 | (uint)buffer[2] << 16 | (uint)buffer[3] << 24;
         // Low and high halves are assembled as uint and widened separately so the low half is not
         // sign-extended into the high half.
-        return (long)(uint)(buffer[4] | (uint)buffer[5] << 8 | (uint)buffer[6] << 16 | (uint)buffer[7] << 24) << 32 | (long)low;
+        return (long)(buffer[4] | (uint)buffer[5] << 8 | (uint)buffer[6] << 16 | (uint)buffer[7] << 24) << 32 | low;
     }
 
     public ulong ReadUInt64()

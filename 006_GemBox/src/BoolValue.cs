@@ -31,6 +31,6 @@ internal sealed class BoolValue
 
 	public override string ToString()
 	{
-		return string.Format((IFormatProvider?)null, ResourceStrings.GetString(-1864716599), GetValue());
+		return string.Format(null, ResourceStrings.GetString(-1864716599), GetValue());
 	}
 }

@@ -44,7 +44,7 @@ internal sealed class CodePointTrie
 
             // HighStart marks the first code point above the three-stage data; higher code points
             // share one value.
-            _dataEnd = (int)header.HighStart;
+            _dataEnd = header.HighStart;
             _defaultValue = header.DefaultValue;
             _nodes = nodes;
         }

@@ -23,7 +23,7 @@ internal sealed class ColorantData : CurveSetBase, IEquatable<ColorantData> {
 
   public override bool Equals(CurveSetBase other) => other is ColorantData colorant && this.Equals(colorant);
 
-  public bool Equals(ColorantData other) => other != null && ((object) this == (object) other || base.Equals((CurveSetBase) other) && MemoryExtensions.SequenceEqual<byte>(MemoryExtensions.AsSpan<byte>(this.ColorantBytes()), (ReadOnlySpan<byte>) other.ColorantBytes()));
+  public bool Equals(ColorantData other) => other != null && (this == other || base.Equals(other) && MemoryExtensions.SequenceEqual<byte>(MemoryExtensions.AsSpan<byte>(this.ColorantBytes()), (ReadOnlySpan<byte>) other.ColorantBytes()));
 
   public override bool Equals(object other) => other is ColorantData colorant && this.Equals(colorant);
 

@@ -48,7 +48,7 @@ internal sealed class CompoundFileHeader2
 
 	#region CompoundFileHeader2()
 
-	public CompoundFileHeader2() : this((ushort)3)
+	public CompoundFileHeader2() : this(3)
 	{
 	}
 

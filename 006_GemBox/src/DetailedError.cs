@@ -4,7 +4,7 @@ internal sealed class DetailedError : ValidationException2
 {
 	#region Constructors
 
-	public DetailedError(String subject) : this(subject, (System.Collections.Generic.IReadOnlyCollection<System.String>)System.Array.Empty<System.String>())
+	public DetailedError(String subject) : this(subject, System.Array.Empty<System.String>())
 	{
 	}
 

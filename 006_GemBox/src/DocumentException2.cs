@@ -21,7 +21,7 @@ internal sealed class DocumentException2 : DecodeException2
     /// exception.
     /// </summary>
     public DocumentException2(string message)
-        : base(message, (Exception)null)
+        : base(message, null)
     {
     }
 

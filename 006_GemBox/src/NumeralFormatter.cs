@@ -1,7 +1,7 @@
 internal static class NumeralFormatter
 {
     [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-    private static readonly global::System.Collections.Generic.IList<global::System.Collections.Generic.KeyValuePair<int, string>> RomanNumerals = new global::System.Collections.Generic.List<global::System.Collections.Generic.KeyValuePair<int, string>>((global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<int, string>>)new global::System.Collections.Generic.Dictionary<int, string> { { 1000, ResourceStrings.GetString(-1865225350) }, { 900, ResourceStrings.GetString(-1865412660) }, { 500, ResourceStrings.GetString(-1865223131) }, { 400, ResourceStrings.GetString(-1865413069) }, { 100, ResourceStrings.GetString(-1865222696) }, { 90, ResourceStrings.GetString(-1865413062) }, { 50, ResourceStrings.GetString(-1865225443) }, { 40, ResourceStrings.GetString(-1865413087) }, { 10, ResourceStrings.GetString(-1865225479) }, { 9, ResourceStrings.GetString(-1865413080) }, { 5, ResourceStrings.GetString(-1865225537) }, { 4, ResourceStrings.GetString(-1865413089) }, { 1, ResourceStrings.GetString(-1865222922) } }).ToArray();
+    private static readonly global::System.Collections.Generic.IList<global::System.Collections.Generic.KeyValuePair<int, string>> RomanNumerals = new global::System.Collections.Generic.List<global::System.Collections.Generic.KeyValuePair<int, string>>(new global::System.Collections.Generic.Dictionary<int, string> { { 1000, ResourceStrings.GetString(-1865225350) }, { 900, ResourceStrings.GetString(-1865412660) }, { 500, ResourceStrings.GetString(-1865223131) }, { 400, ResourceStrings.GetString(-1865413069) }, { 100, ResourceStrings.GetString(-1865222696) }, { 90, ResourceStrings.GetString(-1865413062) }, { 50, ResourceStrings.GetString(-1865225443) }, { 40, ResourceStrings.GetString(-1865413087) }, { 10, ResourceStrings.GetString(-1865225479) }, { 9, ResourceStrings.GetString(-1865413080) }, { 5, ResourceStrings.GetString(-1865225537) }, { 4, ResourceStrings.GetString(-1865413089) }, { 1, ResourceStrings.GetString(-1865222922) } }).ToArray();
 
     private static readonly char[] Symbols = new char[] { '*', '†', '‡', '§' };
 
@@ -13,12 +13,12 @@ internal static class NumeralFormatter
 
     public static string FormatInteger(int number, string format)
     {
-        return number.ToString(format, (global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+        return number.ToString(format, global::System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string FormatWithDefault(int number, string format)
     {
-        return number.ToString(string.IsNullOrEmpty(format) ? ResourceStrings.GetString(-1865220398) : format, (global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+        return number.ToString(string.IsNullOrEmpty(format) ? ResourceStrings.GetString(-1865220398) : format, global::System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string ToRoman(int number)
@@ -27,7 +27,7 @@ internal static class NumeralFormatter
         // zero gives an empty string; ToAlphabetic and ToSymbolic use the same rules.
         if (global::System.Math.Abs(number) > 32768)
         {
-            return number.ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+            return number.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
         }
         if (number == 0)
         {
@@ -56,7 +56,7 @@ internal static class NumeralFormatter
     {
         if (global::System.Math.Abs(number) > 32768)
         {
-            return number.ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+            return number.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
         }
         if (number == 0)
         {
@@ -83,7 +83,7 @@ internal static class NumeralFormatter
     {
         if (global::System.Math.Abs(number) > 32768)
         {
-            return number.ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+            return number.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
         }
         if (number == 0)
         {
@@ -105,11 +105,11 @@ internal static class NumeralFormatter
     {
         if (number == 0)
         {
-            return ChineseDigits[0].ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+            return ChineseDigits[0].ToString(global::System.Globalization.CultureInfo.InvariantCulture);
         }
-        global::System.Collections.Generic.List<int> digits = global::System.Linq.Enumerable.ToList<int>(global::System.Linq.Enumerable.Select<char, int>((global::System.Collections.Generic.IEnumerable<char>)number.ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture), new global::System.Func<char, int>(delegate(char ch)
+        global::System.Collections.Generic.List<int> digits = global::System.Linq.Enumerable.ToList<int>(global::System.Linq.Enumerable.Select<char, int>(number.ToString(global::System.Globalization.CultureInfo.InvariantCulture), new global::System.Func<char, int>(delegate(char ch)
         {
-            return int.Parse(ch.ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture), (global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+            return int.Parse(ch.ToString(global::System.Globalization.CultureInfo.InvariantCulture), global::System.Globalization.CultureInfo.InvariantCulture);
         })));
         global::System.Text.StringBuilder builder = new global::System.Text.StringBuilder();
         // Each digit is paired with its place value. A digit of 1 is written only in the units
@@ -120,7 +120,7 @@ internal static class NumeralFormatter
             int digit = digits[i];
             // ChineseDigits has place values up to 1000000000, which covers every digit position
             // of a positive int.
-            int unit = (int)global::System.Math.Pow(10d, (double)(digits.Count - 1 - i));
+            int unit = (int)global::System.Math.Pow(10d, digits.Count - 1 - i);
             if (digit > 1 || (digit == 1 && unit == 1))
             {
                 builder.Append(ChineseDigits[digit]);
@@ -138,7 +138,7 @@ internal static class NumeralFormatter
         // Numbers up to 10 are looked up directly in the table.
         if (number <= 10)
         {
-            return ChineseShortDigits[number].ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+            return ChineseShortDigits[number].ToString(global::System.Globalization.CultureInfo.InvariantCulture);
         }
         // For two-digit numbers, a leading 1 is dropped and a trailing 0 is omitted. For example,
         // 15 becomes ten followed by five, and 20 becomes two followed by ten.
@@ -166,7 +166,7 @@ internal static class NumeralFormatter
         // Only units of 10000 and above are used here, taken from the largest down by reversing
         // the table's enumeration order. A unit that does not fit adds one zero, but only after
         // something has already been written.
-        foreach (global::System.Collections.Generic.KeyValuePair<int, string> unit in global::System.Linq.Enumerable.Where<global::System.Collections.Generic.KeyValuePair<int, string>>(global::System.Linq.Enumerable.Reverse<global::System.Collections.Generic.KeyValuePair<int, string>>((global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<int, string>>)ChineseFinancialDigits), new global::System.Func<global::System.Collections.Generic.KeyValuePair<int, string>, bool>(delegate(global::System.Collections.Generic.KeyValuePair<int, string> entry)
+        foreach (global::System.Collections.Generic.KeyValuePair<int, string> unit in global::System.Linq.Enumerable.Where<global::System.Collections.Generic.KeyValuePair<int, string>>(global::System.Linq.Enumerable.Reverse<global::System.Collections.Generic.KeyValuePair<int, string>>(ChineseFinancialDigits), new global::System.Func<global::System.Collections.Generic.KeyValuePair<int, string>, bool>(delegate(global::System.Collections.Generic.KeyValuePair<int, string> entry)
         {
             return entry.Key >= 10000;
         })))
@@ -204,9 +204,9 @@ internal static class NumeralFormatter
         {
             return string.Empty;
         }
-        global::System.Collections.Generic.List<int> digits = global::System.Linq.Enumerable.ToList<int>(global::System.Linq.Enumerable.Select<char, int>((global::System.Collections.Generic.IEnumerable<char>)number.ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture), new global::System.Func<char, int>(delegate(char ch)
+        global::System.Collections.Generic.List<int> digits = global::System.Linq.Enumerable.ToList<int>(global::System.Linq.Enumerable.Select<char, int>(number.ToString(global::System.Globalization.CultureInfo.InvariantCulture), new global::System.Func<char, int>(delegate(char ch)
         {
-            return int.Parse(ch.ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture), (global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+            return int.Parse(ch.ToString(global::System.Globalization.CultureInfo.InvariantCulture), global::System.Globalization.CultureInfo.InvariantCulture);
         })));
         // The group is padded to four digits so that each position maps to 1000, 100, 10 or 1.
         // Zero digits get no unit, and the last position never gets one.
@@ -219,7 +219,7 @@ internal static class NumeralFormatter
         {
             int digit = digits[i];
             string digitText = ChineseFinancialDigits[digit];
-            string unitText = (digit == 0 || i == digits.Count - 1) ? string.Empty : ChineseFinancialDigits[(int)global::System.Math.Pow(10d, (double)(digits.Count - 1 - i))];
+            string unitText = (digit == 0 || i == digits.Count - 1) ? string.Empty : ChineseFinancialDigits[(int)global::System.Math.Pow(10d, digits.Count - 1 - i)];
             result = result + digitText + unitText;
         }
         // Trailing zeros are removed. Inner zeros stay, so 2005 keeps the two zeros between the 2
@@ -234,8 +234,8 @@ internal static class NumeralFormatter
         // 9331. Any other value is written as a plain invariant decimal.
         if (number < 1 || number > 20)
         {
-            return number.ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+            return number.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
         }
-        return global::System.Convert.ToChar(9312 + number - 1).ToString((global::System.IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
+        return global::System.Convert.ToChar(9312 + number - 1).ToString(global::System.Globalization.CultureInfo.InvariantCulture);
     }
 }

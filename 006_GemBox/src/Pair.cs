@@ -43,7 +43,7 @@ internal sealed class Pair<T0, T1>
     {
         // The non-short-circuit | evaluates both sides, and the cast only runs after the type
         // check passes.
-        if (((object)this == obj) | (((obj as Pair<T0, T1>) != null) && EqualityComparer<T0>.Default.Equals(first, ((Pair<T0, T1>)obj).first) && EqualityComparer<T1>.Default.Equals(second, ((Pair<T0, T1>)obj).second)))
+        if ((this == obj) | (((obj as Pair<T0, T1>) != null) && EqualityComparer<T0>.Default.Equals(first, ((Pair<T0, T1>)obj).first) && EqualityComparer<T1>.Default.Equals(second, ((Pair<T0, T1>)obj).second)))
         {
             return true;
         }

@@ -30,7 +30,7 @@ internal sealed class Pair2<T0, T1>
         // Equal when both refer to the same instance, or when the other is a Pair2 of the same
         // type arguments and both parts match under the default comparers. Null parts compare
         // equal to null parts.
-        return (object)this == (object)other || other != null && System.Collections.Generic.EqualityComparer<T0>.Default.Equals(first, other.first) && System.Collections.Generic.EqualityComparer<T1>.Default.Equals(second, other.second);
+        return this == other || other != null && System.Collections.Generic.EqualityComparer<T0>.Default.Equals(first, other.first) && System.Collections.Generic.EqualityComparer<T1>.Default.Equals(second, other.second);
     }
 
     [System.Diagnostics.DebuggerHidden]
@@ -44,6 +44,6 @@ internal sealed class Pair2<T0, T1>
     [System.Diagnostics.DebuggerHidden]
     public override string ToString()
     {
-        return string.Format(ResourceStrings.GetString(-1865221276), (object)(first != null ? first.ToString() : null), (object)(second != null ? second.ToString() : null));
+        return string.Format(ResourceStrings.GetString(-1865221276), first != null ? first.ToString() : null, second != null ? second.ToString() : null);
     }
 }

@@ -33,7 +33,7 @@ internal sealed class Pair3<T0, T1>
         Pair3<T0, T1> other = obj as Pair3<T0, T1>;
         // Reference equality is checked first, so comparing a pair with itself skips the element
         // comparisons.
-        return (object)this == (object)other || (other != null && EqualityComparer<T0>.Default.Equals(first, other.first) && EqualityComparer<T1>.Default.Equals(second, other.second));
+        return this == other || (other != null && EqualityComparer<T0>.Default.Equals(first, other.first) && EqualityComparer<T1>.Default.Equals(second, other.second));
     }
 
     [DebuggerHidden]

@@ -25,7 +25,7 @@ internal sealed class ProfileData : CurveSetBase, IEquatable<ProfileData> {
   /// <summary>
   /// Compares byte contents, not array identity, and the base part must match too.
   /// </summary>
-  public bool Equals(ProfileData other) => other != null && ((object) this == (object) other || base.Equals((CurveSetBase) other) && MemoryExtensions.SequenceEqual<byte>(MemoryExtensions.AsSpan<byte>(this.ProfileBytes()), (ReadOnlySpan<byte>) other.ProfileBytes()));
+  public bool Equals(ProfileData other) => other != null && (this == other || base.Equals(other) && MemoryExtensions.SequenceEqual<byte>(MemoryExtensions.AsSpan<byte>(this.ProfileBytes()), (ReadOnlySpan<byte>) other.ProfileBytes()));
 
   public override bool Equals(object other) => other is ProfileData profile && this.Equals(profile);
 

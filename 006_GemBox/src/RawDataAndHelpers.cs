@@ -66,7 +66,7 @@ internal sealed class RawData : CurveSetBase, System.IEquatable<RawData>
 			return true;
 		}
 		// Equal only when the base state, the byte content and the text flag all match.
-		if (base.Equals((CurveSetBase?)other) && System.MemoryExtensions.SequenceEqual<byte>(System.MemoryExtensions.AsSpan<byte>(GetData()), (System.ReadOnlySpan<byte>)other.GetData()))
+		if (base.Equals(other) && System.MemoryExtensions.SequenceEqual<byte>(System.MemoryExtensions.AsSpan<byte>(GetData()), (System.ReadOnlySpan<byte>)other.GetData()))
 		{
 			return IsText() == other.IsText();
 		}

@@ -21,6 +21,6 @@ internal static class ReportExtensions
   {
     if (size <= 0)
       return;
-    reader.BaseStream.Seek((long) size, SeekOrigin.Current);
+    reader.BaseStream.Seek(size, SeekOrigin.Current);
   }
 }

@@ -26,7 +26,7 @@ internal abstract class Segment : IEquatable<Segment>
 		{
 			return false;
 		}
-		if ((object)this == other)
+		if (this == other)
 		{
 			return true;
 		}

@@ -4,7 +4,7 @@ using System.IO;
 
 internal static class StreamExtensions2
 {
-    public static void WriteBytes(this Stream a, Span<byte> b, int c, int d) => a.WriteBytes((ReadOnlySpan<byte>) b.Slice(c, d));
+    public static void WriteBytes(this Stream a, Span<byte> b, int c, int d) => a.WriteBytes(b.Slice(c, d));
 
     public static int ReadBytes(this Stream a, Span<byte> b, int c, int d) => a.ReadBytes(b.Slice(c, d));
 
@@ -18,7 +18,7 @@ internal static class StreamExtensions2
             return;
         if (a.CanSeek)
         {
-            a.Seek((long) b, SeekOrigin.Current);
+            a.Seek(b, SeekOrigin.Current);
         }
         else
         {

@@ -34,7 +34,7 @@ internal sealed class UInt32ArrayData : CurveSetBase, IEquatable<UInt32ArrayData
         if (ReferenceEquals(this, other))
             return true;
 
-        return base.Equals((CurveSetBase)other)
+        return base.Equals(other)
             && GetValues().AsSpan().SequenceEqual(other.GetValues());
     }
 
