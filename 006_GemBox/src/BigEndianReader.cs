@@ -20,11 +20,11 @@ internal sealed class BigEndianReader : IDisposable
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly Stream stream;
 
-	public BigEndianReader(Stream a, bool b)
+	public BigEndianReader(Stream input, bool keepOpen)
 	{
-		stream = a;
-		startPosition = a.Position;
-		leaveOpen = b;
+		stream = input;
+		startPosition = input.Position;
+		leaveOpen = keepOpen;
 	}
 
 	private long GetStartPosition()
@@ -37,12 +37,12 @@ internal sealed class BigEndianReader : IDisposable
 		return stream;
 	}
 
-	public void SeekTo(long a, SeekOrigin b)
+	public void SeekTo(long offset, SeekOrigin origin)
 	{
-		if (b == SeekOrigin.Begin)
-			a += GetStartPosition();
+		if (origin == SeekOrigin.Begin)
+			offset += GetStartPosition();
 
-		GetStream().Seek(a, b);
+		GetStream().Seek(offset, origin);
 	}
 
 	public byte ReadByte()
@@ -71,8 +71,8 @@ internal sealed class BigEndianReader : IDisposable
 
 	public TEnum ReadEnum16<TEnum>() where TEnum : struct, Enum
 	{
-		TryConvert(ReadEnumUInt16(), out TEnum a);
-		return a;
+		TryConvert(ReadEnumUInt16(), out TEnum value);
+		return value;
 	}
 
 	public short ReadInt16Value()
@@ -80,9 +80,9 @@ internal sealed class BigEndianReader : IDisposable
 		return ReadEnum16();
 	}
 
-	public short[] ReadShortArray(int a)
+	public short[] ReadShortArray(int count)
 	{
-		return ReadInt16Array(a);
+		return ReadInt16Array(count);
 	}
 
 	public ushort ReadUShortValue()
@@ -123,17 +123,17 @@ internal sealed class BigEndianReader : IDisposable
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public TEnum ReadEnumUInt16<TEnum>() where TEnum : struct, Enum
 	{
-		TryConvert(ReadEnumUInt16(), out TEnum a);
-		return a;
+		TryConvert(ReadEnumUInt16(), out TEnum value);
+		return value;
 	}
 
-	public ushort[] ReadUInt16Array(int a)
+	public ushort[] ReadUInt16Array(int count)
 	{
-		if (a == 0)
+		if (count == 0)
 			return Array.Empty<ushort>();
 
-		ushort[] result = new ushort[a];
-		for (int i = 0; i < a; i++)
+		ushort[] result = new ushort[count];
+		for (int i = 0; i < count; i++)
 		{
 			result[i] = ReadEnumUInt16();
 		}
@@ -141,21 +141,21 @@ internal sealed class BigEndianReader : IDisposable
 		return result;
 	}
 
-	public void ReadUInt16Into(Span<ushort> a)
+	public void ReadUInt16Into(Span<ushort> destination)
 	{
-		for (int i = 0; i < a.Length; i++)
+		for (int i = 0; i < destination.Length; i++)
 		{
-			a[i] = ReadEnumUInt16();
+			destination[i] = ReadEnumUInt16();
 		}
 	}
 
-	public uint[] ReadUInt32Array(int a)
+	public uint[] ReadUInt32Array(int count)
 	{
-		if (a == 0)
+		if (count == 0)
 			return Array.Empty<uint>();
 
-		uint[] result = new uint[a];
-		for (int i = 0; i < a; i++)
+		uint[] result = new uint[count];
+		for (int i = 0; i < count; i++)
 		{
 			result[i] = ReadUInt32();
 		}
@@ -163,23 +163,23 @@ internal sealed class BigEndianReader : IDisposable
 		return result;
 	}
 
-	public byte[] ReadBytes(int a)
+	public byte[] ReadBytes(int count)
 	{
-		if (a == 0)
+		if (count == 0)
 			return Array.Empty<byte>();
 
-		byte[] result = new byte[a];
-		FillBuffer(result, a);
+		byte[] result = new byte[count];
+		FillBuffer(result, count);
 		return result;
 	}
 
-	public short[] ReadInt16Array(int a)
+	public short[] ReadInt16Array(int count)
 	{
-		if (a == 0)
+		if (count == 0)
 			return Array.Empty<short>();
 
-		short[] result = new short[a];
-		for (int i = 0; i < a; i++)
+		short[] result = new short[count];
+		for (int i = 0; i < count; i++)
 		{
 			result[i] = ReadEnum16();
 		}
@@ -187,11 +187,11 @@ internal sealed class BigEndianReader : IDisposable
 		return result;
 	}
 
-	public void ReadInt16Into(Span<short> a)
+	public void ReadInt16Into(Span<short> destination)
 	{
-		for (int i = 0; i < a.Length; i++)
+		for (int i = 0; i < destination.Length; i++)
 		{
-			a[i] = ReadEnum16();
+			destination[i] = ReadEnum16();
 		}
 	}
 
@@ -222,34 +222,34 @@ internal sealed class BigEndianReader : IDisposable
 	/// Unlike FillBuffer this stops at end of stream and returns only the bytes read, possibly
 	/// fewer than asked.
 	/// </summary>
-	public byte[] ReadBytesUpTo(int a)
+	public byte[] ReadBytesUpTo(int count)
 	{
-		if (a == 0)
+		if (count == 0)
 			return Array.Empty<byte>();
 
-		byte[] result = new byte[a];
+		byte[] result = new byte[count];
 		int i = 0;
-		while (i < a)
+		while (i < count)
 		{
-			int b = GetStream().Read(result, i, a - i);
-			if (b == 0)
+			int read = GetStream().Read(result, i, count - i);
+			if (read == 0)
 			{
 				byte[] newBuffer = new byte[i];
 				Buffer.BlockCopy(result, 0, newBuffer, 0, i);
 				return newBuffer;
 			}
 
-			i += b;
+			i += read;
 		}
 
 		return result;
 	}
 
-	public string ReadString(int a, Encoding b)
+	public string ReadString(int length, Encoding encoding)
 	{
-		byte[] bytes = new byte[a];
-		FillBuffer(bytes, a);
-		string result = b.GetString(bytes, 0, bytes.Length);
+		byte[] bytes = new byte[length];
+		FillBuffer(bytes, length);
+		string result = encoding.GetString(bytes, 0, bytes.Length);
 		return result;
 	}
 
@@ -263,10 +263,10 @@ internal sealed class BigEndianReader : IDisposable
 	/// Only sizes 1 to 4 are accepted; any other throws. A 4-byte value with the top bit set
 	/// becomes negative.
 	/// </summary>
-	public int ReadIntOfSize(int a)
+	public int ReadIntOfSize(int size)
 	{
 		int result;
-		switch (a)
+		switch (size)
 		{
 			case 1: result = ReadByte(); break;
 			case 2: result = ReadByte() << 8 | ReadByte(); break;
@@ -282,16 +282,16 @@ internal sealed class BigEndianReader : IDisposable
 	/// Loops because Read may return fewer bytes than asked; end of stream before the count is
 	/// reached throws.
 	/// </summary>
-	private void FillBuffer(byte[] a, int b)
+	private void FillBuffer(byte[] target, int count)
 	{
 		int i = 0;
-		while (i < b)
+		while (i < count)
 		{
-			int c = GetStream().Read(a, i, b - i);
-			if (c == 0)
-				throw new EndOfStreamException(ResourceStrings.GetString(-1865257615) + (b - i) + ResourceStrings.GetString(-1865257633) + ((b - i == 1) ? ResourceStrings.GetString(-1865225688) : string.Empty) + ResourceStrings.GetString(-1865257661));
+			int read = GetStream().Read(target, i, count - i);
+			if (read == 0)
+				throw new EndOfStreamException(ResourceStrings.GetString(-1865257615) + (count - i) + ResourceStrings.GetString(-1865257633) + ((count - i == 1) ? ResourceStrings.GetString(-1865225688) : string.Empty) + ResourceStrings.GetString(-1865257661));
 
-			i += c;
+			i += read;
 		}
 	}
 
@@ -307,16 +307,16 @@ internal sealed class BigEndianReader : IDisposable
 	/// enum's default and false, which the callers ignore.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	private static bool TryConvert<T, TEnum>(T a, out TEnum b) where T : struct, IConvertible, IFormattable, IComparable
+	private static bool TryConvert<T, TEnum>(T value, out TEnum result) where T : struct, IConvertible, IFormattable, IComparable
 		where TEnum : struct, Enum
 	{
 		if (Unsafe.SizeOf<T>() == Unsafe.SizeOf<TEnum>())
 		{
-			b = Unsafe.As<T, TEnum>(ref a);
+			result = Unsafe.As<T, TEnum>(ref value);
 			return true;
 		}
 
-		b = default(TEnum);
+		result = default(TEnum);
 		return false;
 	}
 }

@@ -10,9 +10,9 @@ internal sealed class EndianWriter : IDisposable
     private readonly Stream stream;
     private readonly byte[] buffer = new byte[4];
 
-    public EndianWriter(Stream a)
+    public EndianWriter(Stream stream)
     {
-        this.stream = a;
+        this.stream = stream;
     }
 
     private static readonly byte[] padding = new byte[4];
@@ -38,63 +38,63 @@ internal sealed class EndianWriter : IDisposable
     /// </summary>
     public long BeginPosition()
     {
-        long a = this.GetStream().Position;
+        long position = this.GetStream().Position;
         this.WriteUInt32(0u);
-        return a;
+        return position;
     }
 
-    public void WriteBytes(byte[] a)
+    public void WriteBytes(byte[] bytes)
     {
-        this.GetStream().Write(a, 0, a.Length);
+        this.GetStream().Write(bytes, 0, bytes.Length);
     }
 
-    public void WriteSpan(ReadOnlySpan<byte> a)
+    public void WriteSpan(ReadOnlySpan<byte> bytes)
     {
-        StreamExtensions2.WriteBytes(this.GetStream(), a);
+        StreamExtensions2.WriteBytes(this.GetStream(), bytes);
     }
 
-    public void WriteByte2(byte a)
+    public void WriteByte2(byte value)
     {
-        this.GetStream().WriteByte(a);
+        this.GetStream().WriteByte(value);
     }
 
-    public void WriteUInt16(ushort a)
+    public void WriteUInt16(ushort value)
     {
         if (this.IsLittleEndian())
         {
-            BinaryPrimitives.WriteUInt16LittleEndian(this.buffer, a);
+            BinaryPrimitives.WriteUInt16LittleEndian(this.buffer, value);
         }
         else
         {
-            BinaryPrimitives.WriteUInt16BigEndian(this.buffer, a);
+            BinaryPrimitives.WriteUInt16BigEndian(this.buffer, value);
         }
 
         // The buffer is shared, so this writer is not reentrant.
         StreamExtensions2.WriteBytes(this.GetStream(), this.buffer.AsSpan(0, 2));
     }
 
-    public void WriteUInt32(uint a)
+    public void WriteUInt32(uint value)
     {
         if (this.IsLittleEndian())
         {
-            BinaryPrimitives.WriteUInt32LittleEndian(this.buffer, a);
+            BinaryPrimitives.WriteUInt32LittleEndian(this.buffer, value);
         }
         else
         {
-            BinaryPrimitives.WriteUInt32BigEndian(this.buffer, a);
+            BinaryPrimitives.WriteUInt32BigEndian(this.buffer, value);
         }
 
         StreamExtensions2.WriteBytes(this.GetStream(), this.buffer.AsSpan(0, 4));
     }
 
-    public void WritePadded(Span<byte> a)
+    public void WritePadded(Span<byte> bytes)
     {
-        StreamExtensions2.WriteBytes(this.GetStream(), a);
+        StreamExtensions2.WriteBytes(this.GetStream(), bytes);
 
         // Pads to a 4-byte boundary, for example 5 bytes get 3 zero bytes added.
-        if (a.Length % 4 != 0)
+        if (bytes.Length % 4 != 0)
         {
-            this.GetStream().Write(padding, 0, 4 - a.Length % 4);
+            this.GetStream().Write(padding, 0, 4 - bytes.Length % 4);
         }
     }
 
@@ -102,18 +102,18 @@ internal sealed class EndianWriter : IDisposable
     /// Restores the original position, unlike SeekAndWriteUInt32, which leaves the stream just past
     /// the patched value.
     /// </summary>
-    public void PatchUInt32(long a, uint b)
+    public void PatchUInt32(long position, uint value)
     {
-        long c = this.GetStream().Position;
-        this.GetStream().Seek(a, SeekOrigin.Begin);
-        this.WriteUInt32(b);
-        this.GetStream().Seek(c, SeekOrigin.Begin);
+        long currentPosition = this.GetStream().Position;
+        this.GetStream().Seek(position, SeekOrigin.Begin);
+        this.WriteUInt32(value);
+        this.GetStream().Seek(currentPosition, SeekOrigin.Begin);
     }
 
-    public void SeekAndWriteUInt32(long a, uint b)
+    public void SeekAndWriteUInt32(long position, uint value)
     {
-        this.GetStream().Seek(a, SeekOrigin.Begin);
-        this.WriteUInt32(b);
+        this.GetStream().Seek(position, SeekOrigin.Begin);
+        this.WriteUInt32(value);
     }
 
     /// <summary>

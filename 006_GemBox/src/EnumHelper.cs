@@ -19,10 +19,10 @@ internal static class EnumHelper
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsDefinedValue<TEnum>(TEnum a)
+    public static bool IsDefinedValue<TEnum>(TEnum value)
         where TEnum : struct, Enum
     {
-        return Enum.IsDefined(typeof(TEnum), a);
+        return Enum.IsDefined(typeof(TEnum), value);
     }
 
     public static string[] GetNames<TEnum>()
@@ -35,42 +35,42 @@ internal static class EnumHelper
     /// The span is turned into a string because the target framework has no span overloads for enum
     /// parsing.
     /// </summary>
-    public static bool TryParseEnum<TEnum>(ReadOnlySpan<char> a, out TEnum b)
+    public static bool TryParseEnum<TEnum>(ReadOnlySpan<char> text, out TEnum result)
         where TEnum : struct, Enum
     {
-        return Enum.TryParse(a.ToString(), out b);
+        return Enum.TryParse(text.ToString(), out result);
     }
 
-    public static TEnum ParseEnum<TEnum>(string a)
+    public static TEnum ParseEnum<TEnum>(string text)
         where TEnum : struct, Enum
     {
-        return (TEnum)Enum.Parse(typeof(TEnum), a);
+        return (TEnum)Enum.Parse(typeof(TEnum), text);
     }
 
     /// <summary>
     /// The flag is passed straight to Enum.Parse as its ignore-case argument.
     /// </summary>
-    public static TEnum ParseEnumIgnoreCase<TEnum>(string a, bool b)
+    public static TEnum ParseEnumIgnoreCase<TEnum>(string text, bool ignoreCase)
         where TEnum : struct, Enum
     {
-        return (TEnum)Enum.Parse(typeof(TEnum), a, b);
+        return (TEnum)Enum.Parse(typeof(TEnum), text, ignoreCase);
     }
 
-    public static TEnum ParseEnumSpan<TEnum>(ReadOnlySpan<char> a)
+    public static TEnum ParseEnumSpan<TEnum>(ReadOnlySpan<char> text)
         where TEnum : struct, Enum
     {
-        return (TEnum)Enum.Parse(typeof(TEnum), a.ToString());
+        return (TEnum)Enum.Parse(typeof(TEnum), text.ToString());
     }
 
-    public static TEnum ParseEnumSpanIgnoreCase<TEnum>(ReadOnlySpan<char> a, bool b)
+    public static TEnum ParseEnumSpanIgnoreCase<TEnum>(ReadOnlySpan<char> text, bool ignoreCase)
         where TEnum : struct, Enum
     {
-        return (TEnum)Enum.Parse(typeof(TEnum), a.ToString(), b);
+        return (TEnum)Enum.Parse(typeof(TEnum), text.ToString(), ignoreCase);
     }
 
-    public static bool TryParseEnumIgnoreCase<TEnum>(ReadOnlySpan<char> a, bool b, out TEnum c)
+    public static bool TryParseEnumIgnoreCase<TEnum>(ReadOnlySpan<char> text, bool ignoreCase, out TEnum result)
         where TEnum : struct, Enum
     {
-        return Enum.TryParse(a.ToString(), b, out c);
+        return Enum.TryParse(text.ToString(), ignoreCase, out result);
     }
 }

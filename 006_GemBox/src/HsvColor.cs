@@ -20,18 +20,18 @@ internal readonly struct HsvColor : IEquatable<HsvColor>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public readonly float Value;
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public HsvColor(float a, float b, float c) : this(new Vector3(a, b, c))
+    public HsvColor(float h, float s, float v) : this(new Vector3(h, s, v))
     {
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public HsvColor(Vector3 a)
+    public HsvColor(Vector3 vector)
     {
         // Clamping here is the only check, so out-of-range input never throws; for example (400,
         // -0.5, 2) becomes (360, 0, 1).
-        a = Vector3.Clamp(a, MinValues, MaxValues);
-        this.Hue = a.X;
-        this.Saturation = a.Y;
-        this.Value = a.Z;
+        vector = Vector3.Clamp(vector, MinValues, MaxValues);
+        this.Hue = vector.X;
+        this.Saturation = vector.Y;
+        this.Value = vector.Z;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static bool operator ==(HsvColor a, HsvColor b)
@@ -53,15 +53,15 @@ internal readonly struct HsvColor : IEquatable<HsvColor>
     {
         return FormattableString.Invariant(FormattableStringFactory.Create(ResourceStrings.GetString(-1865255013), this.Hue, this.Saturation, this.Value));
     }
-    public override bool Equals(object a)
+    public override bool Equals(object obj)
     {
-        return a is HsvColor b && this.Equals(b);
+        return obj is HsvColor other && this.Equals(other);
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public bool Equals(HsvColor a)
+    public bool Equals(HsvColor other)
     {
         // Exact float comparison with float.Equals, so NaN equals NaN and tiny rounding
         // differences make colors unequal.
-        return this.Hue.Equals(a.Hue) && this.Saturation.Equals(a.Saturation) && this.Value.Equals(a.Value);
+        return this.Hue.Equals(other.Hue) && this.Saturation.Equals(other.Saturation) && this.Value.Equals(other.Value);
     }
 }

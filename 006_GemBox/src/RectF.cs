@@ -174,9 +174,9 @@ internal readonly struct RectF : IEquatable<RectF>
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public RectF Inflate(Vector2 a)
+	public RectF Inflate(Vector2 amount)
 	{
-		return Inflate(a.X, a.Y);
+		return Inflate(amount.X, amount.Y);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -194,9 +194,9 @@ internal readonly struct RectF : IEquatable<RectF>
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public bool Contains(in RectF a)
+	public bool Contains(in RectF other)
 	{
-		return GetLeft() <= a.GetLeft() && a.GetRight() <= GetRight() && GetTop() <= a.GetTop() && a.GetBottom() <= GetBottom();
+		return GetLeft() <= other.GetLeft() && other.GetRight() <= GetRight() && GetTop() <= other.GetTop() && other.GetBottom() <= GetBottom();
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -208,9 +208,9 @@ internal readonly struct RectF : IEquatable<RectF>
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public RectF Offset(Vector2 a)
+	public RectF Offset(Vector2 offset)
 	{
-		return Offset(a.X, a.Y);
+		return Offset(offset.X, offset.Y);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -233,16 +233,16 @@ internal readonly struct RectF : IEquatable<RectF>
 			+ ResourceStrings.GetString(-1865260426);
 	}
 
-	public override bool Equals(object a)
+	public override bool Equals(object obj)
 	{
-		return a is RectF b && Equals(b);
+		return obj is RectF other && Equals(other);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public bool Equals(RectF a)
+	public bool Equals(RectF other)
 	{
 		// float.Equals treats NaN as equal to NaN, which keeps equality consistent with
 		// GetHashCode.
-		return GetLeft().Equals(a.GetLeft()) && GetTop().Equals(a.GetTop()) && GetWidth().Equals(a.GetWidth()) && GetHeight().Equals(a.GetHeight());
+		return GetLeft().Equals(other.GetLeft()) && GetTop().Equals(other.GetTop()) && GetWidth().Equals(other.GetWidth()) && GetHeight().Equals(other.GetHeight());
 	}
 }

@@ -8,23 +8,23 @@ internal static class StreamExtensions4
 {
     private static readonly Encoding encoding = Encoding.UTF8;
 
-    public static void WriteBool(this System.IO.Stream a, bool b)
+    public static void WriteBool(this System.IO.Stream stream, bool value)
     {
-        a.WriteByte((b != false) ? ((byte) 1) : ((byte) 0));
+        stream.WriteByte((value != false) ? ((byte) 1) : ((byte) 0));
     }
 
 
 
-    public static bool ReadBool(this System.IO.Stream a)
+    public static bool ReadBool(this System.IO.Stream stream)
     {
         // Any nonzero byte reads as true.
-        int b = a.ReadByte();
+        int value = stream.ReadByte();
 
-        if (b == -1)
+        if (value == -1)
         {
             throw new System.IO.EndOfStreamException();
         }
-        else if (b == 0)
+        else if (value == 0)
         {
             return false;
         }
@@ -32,71 +32,71 @@ internal static class StreamExtensions4
         return true;
     }
 
-    public static void WriteByteArray(this System.IO.Stream a, byte[] b)
+    public static void WriteByteArray(this System.IO.Stream stream, byte[] bytes)
     {
-        int c = ((b != null) ? b.Length : 0);
+        int length = ((bytes != null) ? bytes.Length : 0);
 
         // The prefix is a single byte, so at most 255 bytes can be stored; a null array is written
         // as length zero.
-        if (c > 255)
+        if (length > 255)
         {
             throw new ArgumentOutOfRangeException(ResourceStrings.GetString(-1865049021));
         }
 
-        a.WriteByte(((byte) c));
+        stream.WriteByte(((byte) length));
 
-        if (c > 0)
+        if (length > 0)
         {
-            a.Write(b, 0, c);
+            stream.Write(bytes, 0, length);
 
         }
     }
 
-    public static byte[] ReadByteArray(this System.IO.Stream a)
+    public static byte[] ReadByteArray(this System.IO.Stream stream)
     {
-        int b = a.ReadByte();
+        int length = stream.ReadByte();
 
-        if (b < 0)
+        if (length < 0)
         {
             throw new System.IO.EndOfStreamException();
         }
-        else if (b == 0)
+        else if (length == 0)
         {
             return Array.Empty<byte>();
         }
 
-        var c = new byte[b];
-        int d = 0;
+        var bytes = new byte[length];
+        int offset = 0;
 
-        while (d < c.Length)
+        while (offset < bytes.Length)
         {
-            int e = a.Read(c, d, c.Length - d);
+            int read = stream.Read(bytes, offset, bytes.Length - offset);
 
-            if (e <= 0)
+            if (read <= 0)
             {
                 throw new System.IO.EndOfStreamException();
             }
 
-            d += e;
+            offset += read;
         }
 
-        return c;
+        return bytes;
     }
 
-    public static void WriteString(this System.IO.Stream a, string b)
+    public static void WriteString(this System.IO.Stream stream, string text)
     {
         // Null and empty strings both become length zero and read back as empty strings, never as
         // null.
-        a.WriteByteArray(string.IsNullOrEmpty(b) ? null : encoding.GetBytes(b));
+        stream.WriteByteArray(string.IsNullOrEmpty(text) ? null : encoding.GetBytes(text));
     }
 
-    public static string ReadString(this System.IO.Stream a)
+    public static string ReadString(this System.IO.Stream stream)
     {
-        byte[] b = a.ReadByteArray();
+        byte[] bytes = stream.ReadByteArray();
 
-        if (b != null)
+        if (bytes != null)
         {
-            return encoding.GetString(b);
+            return encoding.GetString(bytes);
 
         }
 

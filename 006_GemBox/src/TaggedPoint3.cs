@@ -16,20 +16,20 @@ internal readonly struct TaggedPoint3 : IEquatable<TaggedPoint3> {
     public readonly FloatVector3 Tag;
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public TaggedPoint3(float a, float b, float c) : this(a, b, c, DefaultTag) { }
+    public TaggedPoint3(float x, float y, float z) : this(x, y, z, DefaultTag) { }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public TaggedPoint3(float a, float b, float c, FloatVector3 d) : this(new Vector3(a, b, c), d) { }
+    public TaggedPoint3(float x, float y, float z, FloatVector3 tag) : this(new Vector3(x, y, z), tag) { }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public TaggedPoint3(Vector3 a) : this(a, DefaultTag) { }
+    public TaggedPoint3(Vector3 vector) : this(vector, DefaultTag) { }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public TaggedPoint3(Vector3 a, FloatVector3 b) : this() {
-        this.X = a.X;
-        this.Y = a.Y;
-        this.Z = a.Z;
-        this.Tag = b;
+    public TaggedPoint3(Vector3 vector, FloatVector3 tag) : this() {
+        this.X = vector.X;
+        this.Y = vector.Y;
+        this.Z = vector.Z;
+        this.Tag = tag;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -45,17 +45,17 @@ internal readonly struct TaggedPoint3 : IEquatable<TaggedPoint3> {
     /// </summary>
     public override string ToString() => FormattableString.Invariant(FormattableStringFactory.Create(ResourceStrings.GetString(-1865256913), X, Y, Z));
 
-    public override bool Equals(object a) {
-        return a is TaggedPoint3 b && Equals(b);
+    public override bool Equals(object obj) {
+        return obj is TaggedPoint3 other && Equals(other);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public bool Equals(TaggedPoint3 a) {
+    public bool Equals(TaggedPoint3 other) {
         // float.Equals treats NaN as equal to NaN, unlike ==, so a point holding NaN still equals
         // itself and stays usable as a dictionary key.
-        return X.Equals(a.X) &&
-               Y.Equals(a.Y) &&
-               Z.Equals(a.Z) &&
-               Tag.Equals(a.Tag);
+        return X.Equals(other.X) &&
+               Y.Equals(other.Y) &&
+               Z.Equals(other.Z) &&
+               Tag.Equals(other.Tag);
     }
 }

@@ -34,31 +34,31 @@ namespace GemBox.Document
         /// <summary>
         /// Needs at least 10 bytes: a leading 44 marker byte, then the 9-byte packed struct.
         /// </summary>
-        public void WriteTo(Span<byte> a)
+        public void WriteTo(Span<byte> destination)
         {
-            a[0] = 44;
-            Unsafe.As<byte, RecordHeader2>(ref MemoryMarshal.GetReference(a.Slice(1))) = this;
+            destination[0] = 44;
+            Unsafe.As<byte, RecordHeader2>(ref MemoryMarshal.GetReference(destination.Slice(1))) = this;
         }
 
         /// <summary>
         /// Expects the span to start at the struct, after any marker byte, and hold at least 9
         /// bytes.
         /// </summary>
-        public static RecordHeader2 ReadFrom(ReadOnlySpan<byte> a)
+        public static RecordHeader2 ReadFrom(ReadOnlySpan<byte> source)
         {
-            return MemoryMarshal.Cast<byte, RecordHeader2>(a)[0];
+            return MemoryMarshal.Cast<byte, RecordHeader2>(source)[0];
         }
 
         /// <summary>
         /// The low value is ORed in unchecked, so values above 31 spill into the flag bits.
         /// </summary>
-        public static byte BuildFlags(bool a, bool b, bool c, int d)
+        public static byte BuildFlags(bool bit7, bool bit6, bool bit5, int lowBits)
         {
             byte bits = 0;
-            if (a) bits |= 0b_1000_0000;
-            if (b) bits |= 0b_0100_0000;
-            if (c) bits |= 0b_0010_0000;
-            bits |= (byte)d;
+            if (bit7) bits |= 0b_1000_0000;
+            if (bit6) bits |= 0b_0100_0000;
+            if (bit5) bits |= 0b_0010_0000;
+            bits |= (byte)lowBits;
             return bits;
         }
 
