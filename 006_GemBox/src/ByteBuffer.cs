@@ -9,14 +9,14 @@ internal abstract class ByteBuffer
 
 	public abstract int GetSize();
 
-	protected internal ByteBuffer(int a)
+	protected internal ByteBuffer(int size)
 	{
-		Buffer = new byte[a];
+		Buffer = new byte[size];
 	}
 
-	public virtual byte GetByte(int a)
+	public virtual byte GetByte(int index)
 	{
 		// An index outside the array throws IndexOutOfRangeException.
-		return Buffer[a];
+		return Buffer[index];
 	}
 }

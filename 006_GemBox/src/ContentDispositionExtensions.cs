@@ -7,17 +7,17 @@ internal static class ContentDispositionExtensions
     /// <summary>
     /// Unknown maps to null; the other members are written as lower-case enum names.
     /// </summary>
-    public static string ToDispositionValue(this ImageDataSource a)
+    public static string ToDispositionValue(this ImageDataSource source)
     {
-        if (a == ImageDataSource.Unknown) return null;
+        if (source == ImageDataSource.Unknown) return null;
 
-        return a.ToString().ToLowerInvariant();
+        return source.ToString().ToLowerInvariant();
     }
 
-    public static ImageDataSource ParseDispositionValue(this string a)
+    public static ImageDataSource ParseDispositionValue(this string value)
     {
         // Matching ignores case; null or unrecognised text gives Unknown.
-        switch (a?.ToLowerInvariant())
+        switch (value?.ToLowerInvariant())
         {
             case "attachment": return ImageDataSource.Attachment;
             case "inline": return ImageDataSource.Inline;

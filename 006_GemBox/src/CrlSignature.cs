@@ -11,9 +11,9 @@ using GemBox.Document;
 internal sealed class CrlSignature : ByteSource2 {
 	private readonly Org.BouncyCastle.X509.X509Crl crl;
 	
-	internal CrlSignature(byte[] a) {
+	internal CrlSignature(byte[] encoded) {
 		// Parsing happens in the constructor, so malformed input fails here and not in GetBytes.
-		crl = new Org.BouncyCastle.X509.X509CrlParser().ReadCrl(a);
+		crl = new Org.BouncyCastle.X509.X509CrlParser().ReadCrl(encoded);
 	}
 	
 	[SpecialName]

@@ -11,10 +11,10 @@ internal sealed class Dimensions
 	private readonly double horizontal;
 	private readonly double vertical;
 
-	public Dimensions(double a, double b)
+	public Dimensions(double horizontal, double vertical)
 	{
-		this.horizontal = a;
-		this.vertical = b;
+		this.horizontal = horizontal;
+		this.vertical = vertical;
 	}
 
 	public double GetHorizontal()

@@ -13,6 +13,6 @@ internal static class KeyValueSelectors {
 
         public ValueSelector() { }
 
-        internal TValue SelectValue(KeyValuePair<TKey, TValue> a) { return a.Value; }
+        internal TValue SelectValue(KeyValuePair<TKey, TValue> pair) { return pair.Value; }
     }
 }

@@ -15,8 +15,8 @@ internal sealed class Label2
         return text;
     }
 
-    public void SetText(string a)
+    public void SetText(string value)
     {
-        text = a;
+        text = value;
     }
 }

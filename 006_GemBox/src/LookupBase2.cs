@@ -22,14 +22,14 @@ internal class LookupBase2
 	/// <summary>
 	/// The base mapping has no entries: every lookup fails with glyph 0.
 	/// </summary>
-	public virtual bool TryGetGlyphId(int a, out int b)
+	public virtual bool TryGetGlyphId(int code, out int glyphId)
 	{
-		b = 0;
+		glyphId = 0;
 		return false;
 	}
 
 	/// <summary>
 	/// Reverse lookup is not available on the base mapping; subclasses have to supply it.
 	/// </summary>
-	public virtual bool TryGetCode(int a, out int b) => throw new NotSupportedException();
+	public virtual bool TryGetCode(int glyphId, out int code) => throw new NotSupportedException();
 }

@@ -34,19 +34,19 @@ internal sealed class PiecewiseCurve : IEquatable<PiecewiseCurve>
         return segments;
     }
 
-    public bool Equals(PiecewiseCurve a)
+    public bool Equals(PiecewiseCurve other)
     {
-        if (a is null)
+        if (other is null)
         {
             return false;
         }
 
-        if (ReferenceEquals(this, a))
+        if (ReferenceEquals(this, other))
         {
             return true;
         }
 
         // Compares element by element, so distinct arrays with equal contents are equal.
-        return GetKnots().AsSpan().SequenceEqual(new ReadOnlySpan<float>(a.GetKnots())) && GetSegments().AsSpan().SequenceEqual(new ReadOnlySpan<Segment>(a.GetSegments()));
+        return GetKnots().AsSpan().SequenceEqual(new ReadOnlySpan<float>(other.GetKnots())) && GetSegments().AsSpan().SequenceEqual(new ReadOnlySpan<Segment>(other.GetSegments()));
     }
 }

@@ -6,14 +6,14 @@ internal static class SpanEncodingExtensions
     /// <summary>
     /// Empty input returns early, so an empty span is never pinned.
     /// </summary>
-    public static unsafe string DecodeSpan(this Encoding a, ReadOnlySpan<byte> b)
+    public static unsafe string DecodeSpan(this Encoding encoding, ReadOnlySpan<byte> bytes)
     {
-        if (b.Length == 0)
+        if (bytes.Length == 0)
             return string.Empty;
 
 
-        fixed (byte* bytes_Ptr = &b.GetPinnableReference())
-            return a.GetString(bytes_Ptr, b.Length);
+        fixed (byte* bytes_Ptr = &bytes.GetPinnableReference())
+            return encoding.GetString(bytes_Ptr, bytes.Length);
 
     }
 }

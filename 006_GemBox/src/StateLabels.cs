@@ -9,10 +9,10 @@ internal static class StateLabels
 		private readonly string label;
 		private readonly string description;
 
-		public StateLabel(string a, string b)
+		public StateLabel(string label, string description)
 		{
-			this.label = a;
-			this.description = b;
+			this.label = label;
+			this.description = description;
 		}
 
 		public string GetLabel() => this.label;

@@ -9,13 +9,13 @@ internal sealed class TextWriterException : Exception
     {
     }
 
-    public TextWriterException(string a)
-      : base(a)
+    public TextWriterException(string message)
+      : base(message)
     {
     }
 
-    public TextWriterException(string a, Exception b)
-      : base(a, b)
+    public TextWriterException(string message, Exception innerException)
+      : base(message, innerException)
     {
     }
 }

@@ -2,23 +2,23 @@ using System;
 
 internal static class TimeOffsetConverter
 {
-    public static double ToDecimalMinutes(int? a)
+    public static double ToDecimalMinutes(int? milliseconds)
     {
-        if (!a.HasValue)
+        if (!milliseconds.HasValue)
         {
             return double.NaN;
         }
 
         // Example: 90000 milliseconds gives 1.5 minutes.
-        return a.Value / 60000d;
+        return milliseconds.Value / 60000d;
     }
 
-    public static int? FromDecimalMinutes(double a)
+    public static int? FromDecimalMinutes(double minutes)
     {
-        if (!double.IsNaN(a))
+        if (!double.IsNaN(minutes))
         {
             // The result wraps at 21600000 milliseconds, which is 360 minutes.
-            return (int) Math.Round(a * 60000d) % 21600000;
+            return (int) Math.Round(minutes * 60000d) % 21600000;
         }
 
         return null;

@@ -5,8 +5,8 @@ using System;
 /// </summary>
 internal class ValidationException2 : Exception
 {
-    public ValidationException2(string a)
-        : base(a)
+    public ValidationException2(string message)
+        : base(message)
     {
     }
 }

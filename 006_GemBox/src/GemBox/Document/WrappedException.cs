@@ -7,8 +7,8 @@ namespace GemBox.Document
 {
     internal sealed class WrappedException : Exception
     {
-        public WrappedException(string a, Exception b)
-            : base(a, b)
+        public WrappedException(string message, Exception innerException)
+            : base(message, innerException)
         {
         }
     }
