@@ -21,10 +21,10 @@ internal struct BoundsRange {
     /// Despite the name this tests overlap, not containment, comparing only the shared dimensions;
     /// ranks with nothing in common give true.
     /// </summary>
-    public Boolean Contains (BoundsRange a) {
-        for (Int32 i = 0, length = Math.Min (this.GetRank (), a.GetRank ()); i < length; i++) {
-            if (this.maxBounds[i] >= a.minBounds[i]) {
-                if (a.maxBounds[i] >= this.minBounds[i]) {
+    public Boolean Contains (BoundsRange other) {
+        for (Int32 i = 0, length = Math.Min (this.GetRank (), other.GetRank ()); i < length; i++) {
+            if (this.maxBounds[i] >= other.minBounds[i]) {
+                if (other.maxBounds[i] >= this.minBounds[i]) {
                     continue;
                 }
             }
@@ -32,11 +32,10 @@ internal struct BoundsRange {
         }
         return true;
     }
-    public Boolean ContainsPoint (in ByteSlice a) {
+    public Boolean ContainsPoint (in ByteSlice key) {
         for (Int32 i = 0, length = this.GetRank (); i < length; i++) {
             Byte value;
-            ByteSlice c = a;
-            value = c[i];
+            value = key[i];
             if (value >= this.minBounds[i]) {
                 if (value <= this.maxBounds[i]) {
                     continue;
@@ -50,16 +49,14 @@ internal struct BoundsRange {
     /// True when every value of a shorter or equal key lies within bounds; an empty key always
     /// matches.
     /// </summary>
-    public Boolean ContainsPrefix (in ByteSlice a) {
+    public Boolean ContainsPrefix (in ByteSlice key) {
         Int32 constrainsCount;
-        ByteSlice c = a;
-        constrainsCount = c.GetLength ();
+        constrainsCount = key.GetLength ();
         if (this.GetRank () < constrainsCount) {
             return false;
         }
         for (Int32 i = 0; i < constrainsCount; i++) {
-            c = a;
-            Byte value = c[i];
+            Byte value = key[i];
             if (value >= this.minBounds[i]) {
                 if (value <= this.maxBounds[i]) {
                     continue;

@@ -11,10 +11,10 @@ internal sealed class ConditionalCache<T0>
     private bool hasValue;
     private T0 value;
 
-    public ConditionalCache(Func<T0> a, Func<bool> b)
+    public ConditionalCache(Func<T0> factory, Func<bool> condition)
     {
-        this.factory = a;
-        this.condition = b;
+        this.factory = factory;
+        this.condition = condition;
     }
 
     public T0 GetValue()

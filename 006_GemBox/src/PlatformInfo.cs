@@ -14,5 +14,5 @@ internal static class PlatformInfo
 	/// <summary>
 	/// Thin wrapper so platform checks go through one place.
 	/// </summary>
-	public static bool IsRunningOn(OSPlatform a) => RuntimeInformation.IsOSPlatform(a);
+	public static bool IsRunningOn(OSPlatform platform) => RuntimeInformation.IsOSPlatform(platform);
 }

@@ -125,19 +125,19 @@ internal readonly struct RectF : IEquatable<RectF>
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public static RectF Inflate(in RectF a, float x, float y)
+	public static RectF Inflate(in RectF rect, float x, float y)
 	{
-		return a.Inflate(x, y);
+		return rect.Inflate(x, y);
 	}
 
 	/// <summary>
 	/// Only the two corners are mapped, so under rotation or skew the result is not the bounding
 	/// box of the transformed rectangle, and size may come out negative.
 	/// </summary>
-	public static RectF Transform(in RectF a, Matrix3x2 matrix)
+	public static RectF Transform(in RectF rect, Matrix3x2 matrix)
 	{
-		var bottomRight = Vector2.Transform(new Vector2(a.GetRight(), a.GetBottom()), matrix);
-		var topLeft = Vector2.Transform(a.GetTopLeft(), matrix);
+		var bottomRight = Vector2.Transform(new Vector2(rect.GetRight(), rect.GetBottom()), matrix);
+		var topLeft = Vector2.Transform(rect.GetTopLeft(), matrix);
 		var size = bottomRight - topLeft;
 		return new RectF(topLeft, size);
 	}
@@ -160,9 +160,9 @@ internal readonly struct RectF : IEquatable<RectF>
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public RectF Intersect(in RectF a)
+	public RectF Intersect(in RectF other)
 	{
-		return Intersect(a, this);
+		return Intersect(other, this);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
