@@ -83,26 +83,26 @@ internal static class HexConverter
         }
         // Decimal digits are kept least significant first, so the number can grow without overflow
         // for any length of input.
-        List<int> list = new List<int> { 0 };
+        List<int> digits = new List<int> { 0 };
         for (int i = 0; i < hex.Length; i++)
         {
-            int num = global::System.Convert.ToInt32(hex[i].ToString(), 16);
+            int carry = global::System.Convert.ToInt32(hex[i].ToString(), 16);
             // Multiplies the whole number by 16 and adds the digit, carrying base 10. For example,
             // "FF": 15, then 15*16+15 = 255, stored as [5,5,2].
-            for (int j = 0; j < list.Count; j++)
+            for (int j = 0; j < digits.Count; j++)
             {
-                int num2 = list[j] * 16 + num;
-                list[j] = num2 % 10;
-                num = num2 / 10;
+                int product = digits[j] * 16 + carry;
+                digits[j] = product % 10;
+                carry = product / 10;
             }
-            while (num > 0)
+            while (carry > 0)
             {
-                list.Add(num % 10);
-                num /= 10;
+                digits.Add(carry % 10);
+                carry /= 10;
             }
         }
         // Reverses to most significant first and maps 0–9 to their ASCII characters.
-        char[] value = (from d in list
+        char[] value = (from d in digits
                         select d).Reverse().Select((int d) => (char)(48 + d)).ToArray();
         decimalValue = new string(value);
         return true;

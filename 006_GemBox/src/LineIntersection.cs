@@ -8,25 +8,25 @@ internal static class LineIntersection
 {
     public static bool IntersectSegments(Vector2 p1, Vector2 p2, Vector2 p3, Vector2 p4, ref Vector2 ip)
     {
-        float num = p2.X - p1.X;
-        float num2 = p2.Y - p1.Y;
-        float num3 = p4.X - p3.X;
-        float num4 = p4.Y - p3.Y;
+        float dx1 = p2.X - p1.X;
+        float dy1 = p2.Y - p1.Y;
+        float dx2 = p4.X - p3.X;
+        float dy2 = p4.Y - p3.Y;
         // Cross product of the two directions; near zero means parallel or collinear, which
         // reports no intersection.
-        float num5 = -num3 * num2 + num * num4;
-        if (num5 > -0.001f && num5 < 0.001f)
+        float cross = -dx2 * dy1 + dx1 * dy2;
+        if (cross > -0.001f && cross < 0.001f)
         {
             return false;
         }
-        float num6 = (-num2 * (p1.X - p3.X) + num * (p1.Y - p3.Y)) / num5;
-        float num7 = (num3 * (p1.Y - p3.Y) - num4 * (p1.X - p3.X)) / num5;
-        if (num6 > -0.001f && num6 < 1.001f && num7 > -0.001f && num7 < 1.001f)
+        float s = (-dy1 * (p1.X - p3.X) + dx1 * (p1.Y - p3.Y)) / cross;
+        float t = (dx2 * (p1.Y - p3.Y) - dy2 * (p1.X - p3.X)) / cross;
+        if (s > -0.001f && s < 1.001f && t > -0.001f && t < 1.001f)
         {
             // The point is interpolated along the first segment; ip is left unchanged when false
             // is returned.
-            ip.X = p1.X + num7 * num;
-            ip.Y = p1.Y + num7 * num2;
+            ip.X = p1.X + t * dx1;
+            ip.Y = p1.Y + t * dy1;
             return true;
         }
         return false;
