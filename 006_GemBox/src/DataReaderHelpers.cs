@@ -57,26 +57,26 @@ internal sealed class DataReaderHelpers
 	/// </summary>
 	public static string ReadByteLengthUnicodeString(System.IO.Stream stream)
 	{
-		byte[] array = new byte[1];
-		stream.Read(array, 0, array.Length);
-		byte[] array2 = new byte[2 * array[0]];
-		stream.Read(array2, 0, array2.Length);
-		return System.Text.Encoding.Unicode.GetString(array2);
+		byte[] lengthBytes = new byte[1];
+		stream.Read(lengthBytes, 0, lengthBytes.Length);
+		byte[] textBytes = new byte[2 * lengthBytes[0]];
+		stream.Read(textBytes, 0, textBytes.Length);
+		return System.Text.Encoding.Unicode.GetString(textBytes);
 	}
 
 	public static string ReadInt32LengthUnicodeString(System.IO.Stream stream)
 	{
-		byte[] array = new byte[4];
-		stream.Read(array, 0, array.Length);
+		byte[] lengthBytes = new byte[4];
+		stream.Read(lengthBytes, 0, lengthBytes.Length);
 		// The length is widened to long before doubling, so a large count cannot overflow before
 		// EnsureAvailable checks it.
-		long byteCount = (long)System.BitConverter.ToInt32(array, 0) * 2;
+		long byteCount = (long)System.BitConverter.ToInt32(lengthBytes, 0) * 2;
 		EnsureAvailable(stream, byteCount);
-		byte[] array2 = new byte[(int)byteCount];
-		stream.Read(array2, 0, array2.Length);
+		byte[] textBytes = new byte[(int)byteCount];
+		stream.Read(textBytes, 0, textBytes.Length);
 		// The last two bytes are dropped as the terminator, so a count of 0 gives a length of -2
 		// and throws.
-		return System.Text.Encoding.Unicode.GetString(array2, 0, array2.Length - 2);
+		return System.Text.Encoding.Unicode.GetString(textBytes, 0, textBytes.Length - 2);
 	}
 
 	/// <summary>
@@ -93,18 +93,18 @@ internal sealed class DataReaderHelpers
 
 	public static string ReadAsciiString(System.IO.Stream stream)
 	{
-		byte[] array = new byte[4];
-		stream.Read(array, 0, array.Length);
-		int num = System.BitConverter.ToInt32(array, 0);
+		byte[] lengthBytes = new byte[4];
+		stream.Read(lengthBytes, 0, lengthBytes.Length);
+		int length = System.BitConverter.ToInt32(lengthBytes, 0);
 		// A zero or negative length returns null, not an empty string.
-		if (num > 0)
+		if (length > 0)
 		{
-			EnsureAvailable(stream, num);
-			byte[] array2 = new byte[num];
-			stream.Read(array2, 0, array2.Length);
+			EnsureAvailable(stream, length);
+			byte[] textBytes = new byte[length];
+			stream.Read(textBytes, 0, textBytes.Length);
 			// The final byte is treated as a terminator and dropped; for example, a length of 4
 			// yields 3 characters.
-			return System.Text.Encoding.ASCII.GetString(array2, 0, array2.Length - 1);
+			return System.Text.Encoding.ASCII.GetString(textBytes, 0, textBytes.Length - 1);
 		}
 		return null;
 	}
@@ -112,18 +112,18 @@ internal sealed class DataReaderHelpers
 	public static string ReadUInt16StringAt(byte[] data, int offset)
 	{
 		// The UInt16 character count sits at the offset and the text begins two bytes after it.
-		byte[] array = new byte[System.BitConverter.ToUInt16(data, offset) * 2];
-		System.Array.Copy(data, offset + 2, array, 0, array.Length);
-		return System.Text.Encoding.Unicode.GetString(array);
+		byte[] textBytes = new byte[System.BitConverter.ToUInt16(data, offset) * 2];
+		System.Array.Copy(data, offset + 2, textBytes, 0, textBytes.Length);
+		return System.Text.Encoding.Unicode.GetString(textBytes);
 	}
 
 	public static string ReadUInt16LengthUnicodeString(System.IO.Stream stream)
 	{
-		byte[] array = new byte[2];
-		stream.Read(array, 0, array.Length);
-		byte[] array2 = new byte[System.BitConverter.ToUInt16(array, 0) * 2];
-		stream.Read(array2, 0, array2.Length);
-		return System.Text.Encoding.Unicode.GetString(array2);
+		byte[] lengthBytes = new byte[2];
+		stream.Read(lengthBytes, 0, lengthBytes.Length);
+		byte[] textBytes = new byte[System.BitConverter.ToUInt16(lengthBytes, 0) * 2];
+		stream.Read(textBytes, 0, textBytes.Length);
+		return System.Text.Encoding.Unicode.GetString(textBytes);
 	}
 
 	/// <summary>
@@ -132,31 +132,31 @@ internal sealed class DataReaderHelpers
 	public static string ReadStringWithPadding(System.IO.Stream stream)
 	{
 		string result = ReadUInt16LengthUnicodeString(stream);
-		byte[] array = new byte[2];
-		stream.Read(array, 0, array.Length);
+		byte[] padding = new byte[2];
+		stream.Read(padding, 0, padding.Length);
 		return result;
 	}
 
 	public static string ReadMixedEncodedString(System.IO.Stream stream)
 	{
-		byte[] array = new byte[1];
-		stream.Read(array, 0, array.Length);
-		byte[] array2 = new byte[1];
-		stream.Read(array2, 0, array2.Length);
-		int num = array[0];
+		byte[] lengthBytes = new byte[1];
+		stream.Read(lengthBytes, 0, lengthBytes.Length);
+		byte[] flagBytes = new byte[1];
+		stream.Read(flagBytes, 0, flagBytes.Length);
+		int byteCount = lengthBytes[0];
 		// The flag byte is read as signed; a negative flag marks single-byte text, any other
 		// value UTF-16.
-		if ((sbyte)array2[0] >= 0)
+		if ((sbyte)flagBytes[0] >= 0)
 		{
-			num *= 2;
+			byteCount *= 2;
 		}
-		byte[] array3 = new byte[num];
-		stream.Read(array3, 0, array3.Length);
-		if ((sbyte)array2[0] >= 0)
+		byte[] textBytes = new byte[byteCount];
+		stream.Read(textBytes, 0, textBytes.Length);
+		if ((sbyte)flagBytes[0] >= 0)
 		{
-			return System.Text.Encoding.Unicode.GetString(array3);
+			return System.Text.Encoding.Unicode.GetString(textBytes);
 		}
-		return System.Text.Encoding.GetEncoding(1252).GetString(array3);
+		return System.Text.Encoding.GetEncoding(1252).GetString(textBytes);
 	}
 
 	public static int SumBytes(byte[] data)
@@ -197,7 +197,7 @@ internal sealed class DataReaderHelpers
 
 	public static int ExtractMaskedValue(int value, int mask)
 	{
-		int num = value & mask;
+		int result = value & mask;
 		// Walks the mask's bits from least significant to most and shifts once for each trailing
 		// zero. An all-zero mask shifts 32 times in total.
 		System.Collections.BitArray bitArray = new System.Collections.BitArray(new int[1] { mask });
@@ -207,9 +207,9 @@ internal sealed class DataReaderHelpers
 			{
 				break;
 			}
-			num >>= 1;
+			result >>= 1;
 		}
-		return num;
+		return result;
 	}
 
 	public static int ExtractMaskedInt(int value, int mask)
@@ -294,28 +294,28 @@ internal sealed class DataReaderHelpers
 	/// </summary>
 	public static uint ToUInt32(System.Collections.BitArray bits)
 	{
-		double num = 0.0;
+		double sum = 0.0;
 		for (int i = 0; i < bits.Count; i++)
 		{
 			if (bits[i])
 			{
-				num += System.Math.Pow(2.0, i);
+				sum += System.Math.Pow(2.0, i);
 			}
 		}
-		return (uint)num;
+		return (uint)sum;
 	}
 
 	public static System.Collections.BitArray CopyBitRange(System.Collections.BitArray bits, int start, int count)
 	{
-		bool[] array = new bool[count];
-		int num = 0;
+		bool[] values = new bool[count];
+		int index = 0;
 		// Throws if start+count goes past the end of bits.
 		for (int i = start; i < count + start; i++)
 		{
-			array[num] = bits[i];
-			num++;
+			values[index] = bits[i];
+			index++;
 		}
-		return new System.Collections.BitArray(array);
+		return new System.Collections.BitArray(values);
 	}
 
 	public static string FormatHexDump(byte[] data)

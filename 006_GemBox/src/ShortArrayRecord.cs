@@ -29,11 +29,11 @@ internal sealed class ShortArrayRecord
 	{
 		// The offset is absolute from the stream start.
 		reader.SeekTo(offset, SeekOrigin.Begin);
-		ShortArrayRecord obj = new ShortArrayRecord();
-		obj.SetVersion(reader.ReadEnumUInt16());
+		ShortArrayRecord record = new ShortArrayRecord();
+		record.SetVersion(reader.ReadEnumUInt16());
 		// The entry count is a 16-bit value, so at most 65,535 entries follow the version.
-		ushort num = reader.ReadEnumUInt16();
-		obj.SetEntries(reader.ReadUInt16Array(num));
-		return obj;
+		ushort count = reader.ReadEnumUInt16();
+		record.SetEntries(reader.ReadUInt16Array(count));
+		return record;
 	}
 }
