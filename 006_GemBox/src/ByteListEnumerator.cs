@@ -40,8 +40,8 @@ internal sealed class ByteListEnumerator : DisposableResource {
 	/// </summary>
 	public override bool CanRelease() {
 		if (GetEndIndex() >= 0) {
-			int num = GetStartIndex();
-			SetStartIndex(num + 1);
+			int startIndex = GetStartIndex();
+			SetStartIndex(startIndex + 1);
 			position++;
 			if (position <= lastIndex) {
 				SetEndIndex(bytes[position]);

@@ -73,10 +73,10 @@ internal struct GrowableBuffer<T>
         index = this.count;
         this.count = index + count;
         int length = array.Length;
-        int num = this.count;
+        int newCount = this.count;
         // Grows whenever the new count reaches the length, including an exact fit, and reports
         // true in that case.
-        if (num < length)
+        if (newCount < length)
         {
             capacityIsGreaterThanSize = false;
             return ref array[index];
@@ -110,17 +110,17 @@ internal struct GrowableBuffer<T>
         if (size >= 0)
         {
             this.Reserve(size, out index);
-            int num = 0;
-            int num2 = 0;
-            while (num2 < src.Length && num < size)
+            int written = 0;
+            int srcIndex = 0;
+            while (srcIndex < src.Length && written < size)
             {
-                T t = src[num2];
-                if (predicate(t, predicateContext))
+                T item = src[srcIndex];
+                if (predicate(item, predicateContext))
                 {
-                    items[index + num] = t;
-                    num++;
+                    items[index + written] = item;
+                    written++;
                 }
-                num2++;
+                srcIndex++;
             }
             return;
         }
@@ -130,7 +130,7 @@ internal struct GrowableBuffer<T>
             T arg = src[i];
             if (predicate(arg, predicateContext))
             {
-                this.Reserve(out int num5) = arg;
+                this.Reserve(out _) = arg;
             }
         }
         size = count - index;
@@ -138,32 +138,32 @@ internal struct GrowableBuffer<T>
 
     private void Grow()
     {
-        int num = items.Length;
-        if (num > 0)
+        int newCapacity = items.Length;
+        if (newCapacity > 0)
         {
             // Rounds a non-power-of-two up to the next power of two, then doubles: 5 becomes 16, 8
             // becomes 16. An empty array starts at 4, then doubling continues until count fits.
-            if ((num & (num - 1)) != 0)
+            if ((newCapacity & (newCapacity - 1)) != 0)
             {
-                num--;
-                num |= num >> 1;
-                num |= num >> 2;
-                num |= num >> 4;
-                num |= num >> 8;
-                num |= num >> 16;
-                num++;
+                newCapacity--;
+                newCapacity |= newCapacity >> 1;
+                newCapacity |= newCapacity >> 2;
+                newCapacity |= newCapacity >> 4;
+                newCapacity |= newCapacity >> 8;
+                newCapacity |= newCapacity >> 16;
+                newCapacity++;
             }
-            num <<= 1;
+            newCapacity <<= 1;
         }
         else
         {
-            num = 4;
+            newCapacity = 4;
         }
-        while (num < count)
+        while (newCapacity < count)
         {
-            num <<= 1;
+            newCapacity <<= 1;
         }
-        Array.Resize<T>(ref items, num);
+        Array.Resize<T>(ref items, newCapacity);
     }
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -9,9 +9,9 @@ internal static class ReportExtensions
   /// </summary>
   public static T ReadRecord<T>(this BinaryReader reader) where T : IBinaryRecord
   {
-    T obj = Activator.CreateInstance<T>();
-    obj.Load(reader);
-    return obj;
+    T record = Activator.CreateInstance<T>();
+    record.Load(reader);
+    return record;
   }
 
   /// <summary>
