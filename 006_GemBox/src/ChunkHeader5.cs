@@ -94,16 +94,16 @@ internal readonly struct ChunkHeader5 : IStreamReader2
 	/// </summary>
 	public static byte BuildFlags(ExtraState disposalMethod, bool hasTransparentColor, bool hasUserInput)
 	{
-		byte b = 0;
-		b |= (byte)((int)disposalMethod << 2);
+		byte bits = 0;
+		bits |= (byte)((int)disposalMethod << 2);
 		if (hasTransparentColor)
 		{
-			b |= 2;
+			bits |= 2;
 		}
 		if (hasUserInput)
 		{
-			b |= 1;
+			bits |= 1;
 		}
-		return b;
+		return bits;
 	}
 }

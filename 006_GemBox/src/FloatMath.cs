@@ -43,9 +43,9 @@ internal static class FloatMath {
 		if (value1 == value2)
 			return true;
 
-		double c = precision * (Math.Abs(value1) + Math.Abs(value2) + 10);
-		double d = value1 - value2;
+		double tolerance = precision * (Math.Abs(value1) + Math.Abs(value2) + 10);
+		double difference = value1 - value2;
 
-		return -c < d && c > d;
+		return -tolerance < difference && tolerance > difference;
 	}
 }

@@ -186,10 +186,10 @@ internal sealed class SortedCollection<T0> : System.Collections.Generic.IList<T0
 
 	public int Add(object value)
 	{
-		var b = (T0)value;
-		var i = items.BinarySearch(b, comparer);
+		var item = (T0)value;
+		var i = items.BinarySearch(item, comparer);
 		var index = i >= 0 ? i : ~i;
-		items.Insert(index, b);
+		items.Insert(index, item);
 		// Returns the index where the item landed.
 		return index;
 	}
