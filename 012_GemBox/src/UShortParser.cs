@@ -8,7 +8,7 @@ using System.Text;
 
 [ExcludeFromCodeCoverage]
 [DebuggerNonUserCode]
-internal static class cpg
+internal static class UShortParser
 {
     /// <summary>
     /// ushort parsing helpers. NumberStyles.Integer allows surrounding whitespace and a sign, but
