@@ -28,7 +28,7 @@ internal abstract class ProgressTrackerBase : GemBox.IProgressTracker
         this.totalTasks = initialTotalTasks;
     }
 
-    protected abstract void __n2a25eb798217cbafe78f5020(int a, out bool b);
+    protected abstract void ReportProgress(int percentage, out bool cancel);
 
     public void IncrementTotalTasks(long a)
     {
@@ -51,7 +51,7 @@ internal abstract class ProgressTrackerBase : GemBox.IProgressTracker
         // reported twice.
         if (percentage > this.lastPercentage)
         {
-            __n2a25eb798217cbafe78f5020(percentage, out bool cancel);
+            ReportProgress(percentage, out bool cancel);
             if (cancel) throw new OperationCanceledException();
             this.lastPercentage = percentage;
         }
