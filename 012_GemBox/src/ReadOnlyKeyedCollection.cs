@@ -24,9 +24,9 @@ abstract class ReadOnlyKeyedCollection<TKey, TItem> : KeyedCollection<TKey, TIte
         }
         // Small collections have no dictionary, so they are searched in a linear scan using the
         // same comparer.
-        foreach (var vitm in Items) {
-            if (Comparer.Equals(GetKeyForItem(vitm), key)) {
-                item = vitm;
+        foreach (var candidate in Items) {
+            if (Comparer.Equals(GetKeyForItem(candidate), key)) {
+                item = candidate;
                 return true;
             }
         }

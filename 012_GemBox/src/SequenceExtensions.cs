@@ -15,8 +15,8 @@ static class SequenceExtensions
     public static int IndexOfFirst<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
     {
         int index = 0;
-        foreach (var visitem in source) {
-            if (predicate(visitem)) {
+        foreach (var item in source) {
+            if (predicate(item)) {
                 return index;
             }
             ++index;
@@ -24,7 +24,7 @@ static class SequenceExtensions
         return -1;
     }
     public static void ForEachItem<T>(this IEnumerable<T> source, Action<T> action) {
-         foreach (T visitem in source) action(visitem);
+         foreach (T item in source) action(item);
     }
     public static double MedianBy<T>(this IEnumerable<T> source, Func<T, double> selector) => source.Select(selector).Median();
     /// <summary>
@@ -34,15 +34,15 @@ static class SequenceExtensions
     /// </summary>
     public static double Median(this IEnumerable<double> values) {
         if (values == null) { throw new Exception(StringResources.GetString(1104388821)); }
-        double[] visorted = values.ToArray();
-        if (visorted.Length == 0) { throw new Exception(StringResources.GetString(1104388821)); }
-        Array.Sort(visorted);
-        int visn = visorted.Length;
-        int vismid = visn / 2;
-        if (visn % 2 == 0) {
-            return (visorted[vismid] + visorted[vismid - 1]) / 2;
+        double[] sorted = values.ToArray();
+        if (sorted.Length == 0) { throw new Exception(StringResources.GetString(1104388821)); }
+        Array.Sort(sorted);
+        int count = sorted.Length;
+        int middleIndex = count / 2;
+        if (count % 2 == 0) {
+            return (sorted[middleIndex] + sorted[middleIndex - 1]) / 2;
         } else {
-            return visorted[vismid];
+            return sorted[middleIndex];
         }
     }
     /// <summary>
@@ -53,18 +53,18 @@ static class SequenceExtensions
     /// </summary>
     public static int[] DistributePercentages(this IEnumerable<double> values)
     {
-        double visv = 0;
-        var visnum = values.Select(aas => Double.IsNaN(aas) ? 0 : aas).Select(visa => { visv += visa; return new Bucket(visa); }).ToArray();
-        foreach (var visn in visnum) {
-            visn.SetValue(visn.GetValue() * (100d / visv));
+        double total = 0;
+        var shares = values.Select(x => Double.IsNaN(x) ? 0 : x).Select(x => { total += x; return new Bucket(x); }).ToArray();
+        foreach (var share in shares) {
+            share.SetValue(share.GetValue() * (100d / total));
         }
-        var visovr =  visnum.Sum(visby => (int)visby.GetValue());
-        int visr = 100 - visovr;
+        var percentsSum =  shares.Sum(x => (int)x.GetValue());
+        int numOfValuesToCeil = 100 - percentsSum;
         // OrderByDescending is stable, so equal fractions are rounded up in their input order.
-        foreach (var visor in visnum.OrderByDescending(visif => visif.GetValue() % 1).Take(visr)) {
-            visor.SetValue(Math.Ceiling(visor.GetValue()));
+        foreach (var value in shares.OrderByDescending(x => x.GetValue() % 1).Take(numOfValuesToCeil)) {
+            value.SetValue(Math.Ceiling(value.GetValue()));
         }
-        return visnum.Select(visin => (int)visin.GetValue()).ToArray();
+        return shares.Select(x => (int)x.GetValue()).ToArray();
     }
     private sealed class Bucket {
         private double value;
