@@ -4,30 +4,30 @@ using System.Diagnostics;
 /// Wraps a sequence so each element is disposed once the enumerator moves past it, is reset, or is
 /// itself disposed.
 /// </summary>
-internal struct DisposingEnumerable<IMapping> : System.Collections.Generic.IEnumerable<IMapping>, System.Collections.IEnumerable where IMapping : System.IDisposable
+internal struct DisposingEnumerable<T> : System.Collections.Generic.IEnumerable<T>, System.Collections.IEnumerable where T : System.IDisposable
 {
 [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-private readonly System.Collections.Generic.IEnumerable<IMapping> source;
-public DisposingEnumerable(System.Collections.Generic.IEnumerable<IMapping> a)
+private readonly System.Collections.Generic.IEnumerable<T> source;
+public DisposingEnumerable(System.Collections.Generic.IEnumerable<T> sequence)
 {
-source = a;
+source = sequence;
 }
-public System.Collections.Generic.IEnumerator<IMapping> GetEnumerator()
+public System.Collections.Generic.IEnumerator<T> GetEnumerator()
 {
-return new DisposingEnumerable<IMapping>.DisposingEnumerator(source.GetEnumerator());
+return new DisposingEnumerable<T>.DisposingEnumerator(source.GetEnumerator());
 }
 System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 {
-return new DisposingEnumerable<IMapping>.DisposingEnumerator(source.GetEnumerator());
+return new DisposingEnumerable<T>.DisposingEnumerator(source.GetEnumerator());
 }
-private struct DisposingEnumerator : System.Collections.Generic.IEnumerator<IMapping>, System.Collections.IEnumerator, System.IDisposable
+private struct DisposingEnumerator : System.Collections.Generic.IEnumerator<T>, System.Collections.IEnumerator, System.IDisposable
 {
 [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-private readonly System.Collections.Generic.IEnumerator<IMapping> inner;
+private readonly System.Collections.Generic.IEnumerator<T> inner;
 private bool hasCurrent;
-public DisposingEnumerator(System.Collections.Generic.IEnumerator<IMapping> a)
+public DisposingEnumerator(System.Collections.Generic.IEnumerator<T> enumerator)
 {
-inner = a;
+inner = enumerator;
 }
 public object Current
 {
@@ -36,7 +36,7 @@ get
 return inner.Current;
 }
 }
-IMapping System.Collections.Generic.IEnumerator<IMapping>.Current
+T System.Collections.Generic.IEnumerator<T>.Current
 {
 get
 {
@@ -72,13 +72,13 @@ if (!hasCurrent)
 return;
 }
 hasCurrent = false;
-IMapping a = inner.Current;
-if (a == null)
+T current = inner.Current;
+if (current == null)
 {
 }
 else
 {
-a.Dispose();
+current.Dispose();
 }
 }
 }
