@@ -8,9 +8,9 @@ internal sealed class LineWrapper
 {
 	public int lineWidth;
 
-	public LineWrapper(int a)
+	public LineWrapper(int width)
 	{
-		lineWidth = a;
+		lineWidth = width;
 	}
 
 	public int GetLineWidth() => lineWidth;
@@ -18,48 +18,48 @@ internal sealed class LineWrapper
 	/// <summary>
 	/// Widths below 1 are rejected; the constructor does not check this.
 	/// </summary>
-	public void SetLineWidth(int a)
+	public void SetLineWidth(int width)
 	{
-		if (a < 1)
+		if (width < 1)
 		{
 			throw new ArgumentException();
 		}
 
-		lineWidth = a;
+		lineWidth = width;
 	}
 
 	/// <summary>
-	/// b is the first line's left margin and c that of later lines; both are subtracted from the
-	/// line width.
+	/// firstLineMargin is the first line's left margin and otherLinesMargin that of later lines;
+	/// both are subtracted from the line width.
 	/// </summary>
 	public void WrapText(
-		StreamWriter a,
-		int b,
-		int c,
-		string d)
+		StreamWriter writer,
+		int firstLineMargin,
+		int otherLinesMargin,
+		string text)
 	{
 		var startCharIndex = 0;
 		int nextSpaceCharIndex;
 		var lastNewLineCharIndex = 0;
-		var e = 0;
-		var remainingWidth = lineWidth - b;
-		var leftMargin = b;
+		var wordEnd = 0;
+		var remainingWidth = lineWidth - firstLineMargin;
+		var leftMargin = firstLineMargin;
 
-		while ((e = FindWordEnd(d, lastNewLineCharIndex)) != -1)
+		while ((wordEnd = FindWordEnd(text, lastNewLineCharIndex)) != -1)
 		{
 			// A newline after only whitespace ends the current line; a blank line follows if
 			// nothing but whitespace is left.
-			if (e == -2)
+			if (wordEnd == -2)
 			{
 				for (nextSpaceCharIndex = 0; nextSpaceCharIndex < leftMargin; nextSpaceCharIndex++)
-					a.Write(" ");
+					writer.Write(" ");
 
-				a.WriteLine(d[startCharIndex..lastNewLineCharIndex]);
+				writer.WriteLine(text[startCharIndex..lastNewLineCharIndex]);
 
 				// Write empty non-whitespace content (paragraph).
-				if (FindNextLineStart(d, lastNewLineCharIndex) == d.Length)
+				if (FindNextLineStart(text, lastNewLineCharIndex) == text.Length)
 				{
-					a.WriteLine(string.Empty);
+					writer.WriteLine(string.Empty);
 
 					startCharIndex = lastNewLineCharIndex;
 					break;
@@ -69,31 +69,31 @@ internal sealed class LineWrapper
 			{
 				// A word fits only when strictly shorter than the remaining width; otherwise the
 				// line is written without it.
-				if (remainingWidth > e - lastNewLineCharIndex)
+				if (remainingWidth > wordEnd - lastNewLineCharIndex)
 				{
-					remainingWidth -= e - lastNewLineCharIndex;
-					lastNewLineCharIndex = e;
+					remainingWidth -= wordEnd - lastNewLineCharIndex;
+					lastNewLineCharIndex = wordEnd;
 					continue;
 				}
 
 				for (nextSpaceCharIndex = 0; nextSpaceCharIndex < leftMargin; nextSpaceCharIndex++)
-					a.Write(" ");
+					writer.Write(" ");
 
 				// A word too long for an empty line is written alone rather than split.
 				if (startCharIndex == lastNewLineCharIndex)
 				{
-					a.WriteLine(d[startCharIndex..e]);
-					lastNewLineCharIndex = e;
+					writer.WriteLine(text[startCharIndex..wordEnd]);
+					lastNewLineCharIndex = wordEnd;
 				}
 				else
 				{
-					a.WriteLine(d[startCharIndex..lastNewLineCharIndex]);
+					writer.WriteLine(text[startCharIndex..lastNewLineCharIndex]);
 				}
 			}
 
-			leftMargin = c;
-			remainingWidth = lineWidth - c;
-			startCharIndex = FindNextLineStart(d, lastNewLineCharIndex);
+			leftMargin = otherLinesMargin;
+			remainingWidth = lineWidth - otherLinesMargin;
+			startCharIndex = FindNextLineStart(text, lastNewLineCharIndex);
 			lastNewLineCharIndex = startCharIndex;
 			if (startCharIndex == -1)
 			{
@@ -105,9 +105,9 @@ internal sealed class LineWrapper
 		if (lastNewLineCharIndex != startCharIndex)
 		{
 			for (nextSpaceCharIndex = 0; nextSpaceCharIndex < leftMargin; nextSpaceCharIndex++)
-				a.Write(" ");
+				writer.Write(" ");
 
-			a.WriteLine(d[startCharIndex..lastNewLineCharIndex]);
+			writer.WriteLine(text[startCharIndex..lastNewLineCharIndex]);
 		}
 	}
 
@@ -115,13 +115,13 @@ internal sealed class LineWrapper
 	/// Returns -1 at end of text, -2 when a newline comes before the next word, or else the index
 	/// just after the word.
 	/// </summary>
-	int FindWordEnd(string text, int b)
+	int FindWordEnd(string text, int index)
 	{
 		var textLength = text.Length;
 		var ch = '\0';
 
-		while (b < textLength && (ch = text[b]) is not '\n' && char.IsWhiteSpace(ch))
-			b++;
+		while (index < textLength && (ch = text[index]) is not '\n' && char.IsWhiteSpace(ch))
+			index++;
 
 		if (ch is '\n')
 		{
@@ -129,29 +129,29 @@ internal sealed class LineWrapper
 			return -2;
 		}
 
-		if (b >= textLength)
+		if (index >= textLength)
 		{
 			return -1;
 		}
 
-		while (++b < textLength && !char.IsWhiteSpace(text[b]))
+		while (++index < textLength && !char.IsWhiteSpace(text[index]))
 		{ }
 
-		return b;
+		return index;
 	}
 
-	int FindNextLineStart(string text, int b)
+	int FindNextLineStart(string text, int index)
 	{
 		var textLength = text.Length;
 		var ch = '\0';
 
-		while (b < textLength && (ch = text[b]) is not '\n' && char.IsWhiteSpace(ch))
-			b++;
+		while (index < textLength && (ch = text[index]) is not '\n' && char.IsWhiteSpace(ch))
+			index++;
 
-		if (b >= textLength)
+		if (index >= textLength)
 			return -1;
 
 		// A newline is consumed so the next line starts after it.
-		return ch is '\n' ? b + 1 : b;
+		return ch is '\n' ? index + 1 : index;
 	}
 }
