@@ -32,9 +32,9 @@ internal sealed class CounterSet
         return _pixels;
     }
 
-    public void SetPixels(long a)
+    public void SetPixels(long value)
     {
-        _pixels = a;
+        _pixels = value;
     }
 
     public long GetSums()
@@ -42,9 +42,9 @@ internal sealed class CounterSet
         return _sums;
     }
 
-    public void SetSums(long a)
+    public void SetSums(long value)
     {
-        _sums = a;
+        _sums = value;
     }
 
     public long GetMinimums()
@@ -52,9 +52,9 @@ internal sealed class CounterSet
         return _minimums;
     }
 
-    public void SetMinimums(long a)
+    public void SetMinimums(long value)
     {
-        _minimums = a;
+        _minimums = value;
     }
 
     public long GetMaximums()
@@ -62,9 +62,9 @@ internal sealed class CounterSet
         return _maximums;
     }
 
-    public void SetMaximums(long a)
+    public void SetMaximums(long value)
     {
-        _maximums = a;
+        _maximums = value;
     }
 
     public long GetBound()
@@ -72,9 +72,9 @@ internal sealed class CounterSet
         return _bound;
     }
 
-    public void SetBound(long a)
+    public void SetBound(long value)
     {
-        _bound = a;
+        _bound = value;
     }
 
     /// <summary>
@@ -100,9 +100,9 @@ internal sealed class CounterSet
         return _mode;
     }
 
-    public void SetMode(int a)
+    public void SetMode(int value)
     {
-        _mode = a;
+        _mode = value;
     }
 
     public byte[] GetMask()
@@ -115,9 +115,9 @@ internal sealed class CounterSet
         return _shift;
     }
 
-    public void SetShift(int a)
+    public void SetShift(int value)
     {
-        _shift = a;
+        _shift = value;
     }
 
     public uint GetFlags()
@@ -125,9 +125,9 @@ internal sealed class CounterSet
         return _flags;
     }
 
-    public void SetFlags(uint a)
+    public void SetFlags(uint value)
     {
-        _flags = a;
+        _flags = value;
     }
 
     public int[,] GetGrid()
@@ -154,35 +154,35 @@ internal sealed class CounterSet
         SetBound(36028797018963967L);
     }
 
-    public void CopyFrom(CounterSet a)
+    public void CopyFrom(CounterSet other)
     {
-        SetPixels(a.GetPixels());
-        SetSums(a.GetSums());
-        SetMinimums(a.GetMinimums());
-        SetMaximums(a.GetMaximums());
-        SetFlags(a.GetFlags());
-        SetBound(a.GetBound());
+        SetPixels(other.GetPixels());
+        SetSums(other.GetSums());
+        SetMinimums(other.GetMinimums());
+        SetMaximums(other.GetMaximums());
+        SetFlags(other.GetFlags());
+        SetBound(other.GetBound());
     }
 
     /// <summary>
     /// Counters are added and flags are OR-ed together. Bound is summed as well, so accumulating
     /// two reset sets doubles the reset bound.
     /// </summary>
-    public void Accumulate(CounterSet a)
+    public void Accumulate(CounterSet other)
     {
-        SetPixels(GetPixels() + a.GetPixels());
-        SetSums(GetSums() + a.GetSums());
-        SetMinimums(GetMinimums() + a.GetMinimums());
-        SetMaximums(GetMaximums() + a.GetMaximums());
-        SetFlags(GetFlags() | a.GetFlags());
-        SetBound(GetBound() + a.GetBound());
+        SetPixels(GetPixels() + other.GetPixels());
+        SetSums(GetSums() + other.GetSums());
+        SetMinimums(GetMinimums() + other.GetMinimums());
+        SetMaximums(GetMaximums() + other.GetMaximums());
+        SetFlags(GetFlags() | other.GetFlags());
+        SetBound(GetBound() + other.GetBound());
     }
 
     /// <summary>
-    /// Example: minimums 2, maximums 3, a 4, pixels 1 and sums 1 give 5 * 4 + 256 * 2 = 532.
+    /// Example: minimums 2, maximums 3, weight 4, pixels 1 and sums 1 give 5 * 4 + 256 * 2 = 532.
     /// </summary>
-    public void ComputeBound(int a)
+    public void ComputeBound(int weight)
     {
-        SetBound((GetMinimums() + GetMaximums()) * a + 256L * (GetPixels() + GetSums()));
+        SetBound((GetMinimums() + GetMaximums()) * weight + 256L * (GetPixels() + GetSums()));
     }
 }
