@@ -11,61 +11,61 @@ using System.Globalization;
 internal static class UIntParser
 {
 	public static bool TryParseUInt(
-		string a,
-		IFormatProvider b,
-		out uint c)
+		string text,
+		IFormatProvider provider,
+		out uint result)
 	{
-		return uint.TryParse(a, NumberStyles.Integer, b, out c);
+		return uint.TryParse(text, NumberStyles.Integer, provider, out result);
 	}
 
 	public static bool TryParseUInt(
-		ReadOnlySpan<byte> a,
-		IFormatProvider b,
-		out uint c)
+		ReadOnlySpan<byte> utf8Text,
+		IFormatProvider provider,
+		out uint result)
 	{
 		// Byte input is decoded as UTF-8 to a string before parsing, which allocates.
-		return uint.TryParse(System.Text.Encoding.UTF8.GetString(a.ToArray()), NumberStyles.Integer, b, out c);
+		return uint.TryParse(System.Text.Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, provider, out result);
 	}
 
 	public static bool TryParseUInt(
-		ReadOnlySpan<char> a,
-		out uint b)
+		ReadOnlySpan<char> text,
+		out uint result)
 	{
 		// Uses current-culture Integer style: leading and trailing whitespace and a sign are
 		// accepted; a negative value fails.
-		return uint.TryParse(a, out b);
+		return uint.TryParse(text, out result);
 	}
 
 	public static bool TryParseUInt(
-		ReadOnlySpan<char> a,
-		IFormatProvider b,
-		out uint c)
+		ReadOnlySpan<char> text,
+		IFormatProvider provider,
+		out uint result)
 	{
-		return uint.TryParse(a.ToString(), NumberStyles.Integer, b, out c);
+		return uint.TryParse(text.ToString(), NumberStyles.Integer, provider, out result);
 	}
 
 	public static bool TryParseUInt(
-		ReadOnlySpan<byte> a,
-		NumberStyles b,
-		IFormatProvider c,
-		out uint d)
+		ReadOnlySpan<byte> utf8Text,
+		NumberStyles style,
+		IFormatProvider provider,
+		out uint result)
 	{
-		return uint.TryParse(System.Text.Encoding.UTF8.GetString(a.ToArray()), b, c, out d);
+		return uint.TryParse(System.Text.Encoding.UTF8.GetString(utf8Text.ToArray()), style, provider, out result);
 	}
 
 	public static bool TryParseUInt(
-		ReadOnlySpan<byte> a,
-		out uint b)
+		ReadOnlySpan<byte> utf8Text,
+		out uint result)
 	{
-		return uint.TryParse(System.Text.Encoding.UTF8.GetString(a.ToArray()), NumberStyles.Integer, null!, out b);
+		return uint.TryParse(System.Text.Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, null!, out result);
 	}
 
 	public static bool TryParseUInt(
-		ReadOnlySpan<char> a,
-		NumberStyles b,
-		IFormatProvider c,
-		out uint d)
+		ReadOnlySpan<char> text,
+		NumberStyles style,
+		IFormatProvider provider,
+		out uint result)
 	{
-		return uint.TryParse(a, b, c, out d);
+		return uint.TryParse(text, style, provider, out result);
 	}
 }

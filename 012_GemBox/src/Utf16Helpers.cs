@@ -93,7 +93,7 @@ internal abstract class Utf16Helpers
     }
 
     /// <metadatapublic/>
-    public static bool IsBmp(int a) => a <= 0xFFFF;
+    public static bool IsBmp(int codePoint) => codePoint <= 0xFFFF;
 
     /// <metadatapublic/>
     public static void ToSurrogates(int codePoint, out char high, out char low)
