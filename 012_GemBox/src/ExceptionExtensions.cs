@@ -6,22 +6,22 @@ internal static class
 ExceptionExtensions
 {
     internal static bool
-    IsFatal(this Exception a)
+    IsFatal(this Exception exception)
     {
         // Reflection-wrapped exceptions are unwrapped first, so a fatal cause inside
         // TargetInvocationException still counts.
-        a = ExceptionExtensions.Unwrap(a);
-        return a is ThreadAbortException || a is StackOverflowException || a is OutOfMemoryException || a is NullReferenceException || a is IndexOutOfRangeException || a is AccessViolationException;
+        exception = ExceptionExtensions.Unwrap(exception);
+        return exception is ThreadAbortException || exception is StackOverflowException || exception is OutOfMemoryException || exception is NullReferenceException || exception is IndexOutOfRangeException || exception is AccessViolationException;
     }
 
     private static Exception
-    Unwrap(this Exception a)
+    Unwrap(this Exception exception)
     {
         // Stops at the first inner exception that is not TargetInvocationException, or when
         // nothing is nested.
-        while (a.InnerException != null && a is TargetInvocationException) {
-            a = a.InnerException;
+        while (exception.InnerException != null && exception is TargetInvocationException) {
+            exception = exception.InnerException;
         }
-        return a;
+        return exception;
     }
 }

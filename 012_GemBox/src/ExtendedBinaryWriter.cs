@@ -27,9 +27,9 @@ internal sealed class ExtendedBinaryWriter : BinaryWriter
 		stringEncoding = value;
 	}
 
-	public void WriteString(string a, Encoding encoding, bool writeLength, bool writeNull, int size)
+	public void WriteString(string text, Encoding encoding, bool writeLength, bool writeNull, int size)
 	{
-		if (a.Length == 0)
+		if (text.Length == 0)
 		{
 			if (writeLength)
 			{
@@ -46,14 +46,14 @@ internal sealed class ExtendedBinaryWriter : BinaryWriter
 		}
 		var rent = System.Buffers.ArrayPool<byte>.Shared;
 		// Four bytes per char plus one covers the worst-case UTF-8 expansion.
-		var array = rent.Rent(a.Length * 4 + 1);
+		var array = rent.Rent(text.Length * 4 + 1);
 		try
 		{
 			if (encoding == null)
 			{
 				encoding = GetEncoding();
 			}
-			var bytes = encoding.GetBytes(a, 0, a.Length, array, 0);
+			var bytes = encoding.GetBytes(text, 0, text.Length, array, 0);
 			if (writeLength)
 			{
 				// The length is counted in units of size bytes, plus one unit when a terminator

@@ -30,20 +30,20 @@ internal abstract class ProgressTrackerBase : GemBox.IProgressTracker
 
     protected abstract void ReportProgress(int percentage, out bool cancel);
 
-    public void IncrementTotalTasks(long a)
+    public void IncrementTotalTasks(long count)
     {
         // While paused, both totals and completions are ignored, so percentages can lag after a
         // resume.
         if (!this.isEnabled) return;
-        this.totalTasks += a;
+        this.totalTasks += count;
     }
 
     public void TaskCompleted() => this.TasksCompleted(1);
 
-    public void TasksCompleted(long a)
+    public void TasksCompleted(long count)
     {
         if (!this.isEnabled) return;
-        this.completedTasks += a;
+        this.completedTasks += count;
         // With zero total tasks the division yields infinity or NaN, and the cast to int gives no
         // meaningful percentage.
         var percentage = (int)((double)this.completedTasks / this.totalTasks * 100);
@@ -65,7 +65,7 @@ internal abstract class ProgressTrackerBase : GemBox.IProgressTracker
     /// </summary>
     public void Resume() => this.isEnabled = this.isInitiallyEnabled;
 
-    public void PercentageCompleted(double a) => this.TasksCompleted((int)(a * this.totalTasks));
+    public void PercentageCompleted(double fraction) => this.TasksCompleted((int)(fraction * this.totalTasks));
 
     public void CompleteAllTasks() => this.TasksCompleted(this.totalTasks - this.completedTasks);
 }

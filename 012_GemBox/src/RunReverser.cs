@@ -9,9 +9,9 @@ internal static class RunReverser
 	/// </summary>
 	static readonly Regex runPattern = new Regex(@"\p{M}\p{Lm}?(?=[^\p{M}\p{Lm}])", RegexOptions.Compiled | RegexOptions.CultureInvariant);
 
-	public static string ReverseRuns(string a)
+	public static string ReverseRuns(string text)
 	{
-		return runPattern.Replace(a, Reverse);
+		return runPattern.Replace(text, Reverse);
 
 		static string Reverse(
 			Match match)
@@ -22,22 +22,22 @@ internal static class RunReverser
 		}
 	}
 
-	public static bool StartsWithStrongRun(string a)
+	public static bool StartsWithStrongRun(string text)
 	{
 		var startCharIndex = 0;
-		while (startCharIndex < a.Length && char.IsWhiteSpace(a[startCharIndex]))
+		while (startCharIndex < text.Length && char.IsWhiteSpace(text[startCharIndex]))
 		{
 			startCharIndex++;
 		}
 
-		if (startCharIndex == a.Length)
+		if (startCharIndex == text.Length)
 		{
 			return false;
 		}
 
 		// Tests only the first non-whitespace character; the lookahead needs a following
 		// character, so the match runs on the rest of the string and must start at that index.
-		var match = runPattern.Match(a, startCharIndex);
+		var match = runPattern.Match(text, startCharIndex);
 		return match.Success && match.Index == startCharIndex;
 	}
 }

@@ -17,22 +17,22 @@ sealed class StringListKey: IEquatable<StringListKey> {
 	public StringListKey() {}
 
 	public int GetFirstNumber() => firstNumber;
-	public void SetFirstNumber(int a) => firstNumber = a;
+	public void SetFirstNumber(int value) => firstNumber = value;
 	public int GetSecondNumber() => secondNumber;
-	public void SetSecondNumber(int a) => secondNumber = a;
+	public void SetSecondNumber(int value) => secondNumber = value;
 	public IList<string> GetItems() => items;
-	public void SetItems(IList<string> a) => items = a;
+	public void SetItems(IList<string> value) => items = value;
 
-	public override bool Equals(object a) => Equals(a as StringListKey);
+	public override bool Equals(object obj) => Equals(obj as StringListKey);
 
 	/// <summary>
 	/// Items compare in order, so the same strings reordered make an unequal key; the hash below
 	/// adds them in that same order.
 	/// </summary>
-	public bool Equals(StringListKey a) => a != null
-		&& GetFirstNumber() == a.GetFirstNumber()
-		&& GetSecondNumber() == a.GetSecondNumber()
-		&& GetItems().SequenceEqual(a.GetItems());
+	public bool Equals(StringListKey other) => other != null
+		&& GetFirstNumber() == other.GetFirstNumber()
+		&& GetSecondNumber() == other.GetSecondNumber()
+		&& GetItems().SequenceEqual(other.GetItems());
 
 	/// <summary>
 	/// Fields are mutable; change none while the key sits in a hash set or dictionary.
