@@ -8,15 +8,15 @@ ByteBuffer
     GetLength();
 
     protected internal
-    ByteBuffer(int a)
+    ByteBuffer(int length)
     {
-        // Length a fixes the buffer size; ReadByte throws IndexOutOfRangeException outside 0..a-1.
-        this.Buffer = new byte[a];
+        // The length fixes the buffer size; ReadByte throws IndexOutOfRangeException outside 0..length-1.
+        this.Buffer = new byte[length];
     }
 
     public virtual byte
-    ReadByte(int a)
+    ReadByte(int index)
     {
-        return this.Buffer[a];
+        return this.Buffer[index];
     }
 }
