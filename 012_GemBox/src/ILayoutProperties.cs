@@ -4,6 +4,6 @@
 internal interface ILayoutProperties
 {
     EncodingStyle? GetLayoutBox();
-    LayoutSpacing? GetLayoutSpacing();
+    PbmColorType? GetLayoutSpacing();
     SampleSize? GetSampleSize();
 }

@@ -3,7 +3,7 @@
 /// </summary>
 internal interface IMetadataProvider
 {
-    BoundsInfo? GetBounds();
+    PngBitDepth? GetBounds();
     PixelColorType? GetOffset();
     PngFilterType? GetLayer();
     ITransformInfo GetTransform();

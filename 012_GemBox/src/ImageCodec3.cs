@@ -196,23 +196,23 @@ internal sealed partial class ImageCodec3 : CodecBase2 {
 
 	sealed class ImageEncoder : TextureEncoderBase<PixelLayout> {
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		static readonly Dictionary<PixelFormat2, (PixelColorType colorType, BoundsInfo bitDepth)> colorTypeAndDepth = new() {
-			[PixelFormat2.BlackWhite] = (PixelColorType.Grayscale, BoundsInfo.Bit1),
-			[PixelFormat2.Gray2] = (PixelColorType.Grayscale, BoundsInfo.Bit2),
-			[PixelFormat2.Gray4] = (PixelColorType.Grayscale, BoundsInfo.Bit4),
-			[PixelFormat2.Gray8] = (PixelColorType.Grayscale, BoundsInfo.Bit8),
-			[PixelFormat2.Gray16] = (PixelColorType.Grayscale, BoundsInfo.Bit16),
-			[PixelFormat2.Indexed1] = (PixelColorType.IndexedColor, BoundsInfo.Bit1),
-			[PixelFormat2.Indexed2] = (PixelColorType.IndexedColor, BoundsInfo.Bit2),
-			[PixelFormat2.Indexed4] = (PixelColorType.IndexedColor, BoundsInfo.Bit4),
-			[PixelFormat2.Indexed8] = (PixelColorType.IndexedColor, BoundsInfo.Bit8),
-			[PixelFormat2.Rgb24] = (PixelColorType.Truecolor, BoundsInfo.Bit8),
-			[PixelFormat2.Bgra32] = (PixelColorType.TruecolorWithAlpha, BoundsInfo.Bit8),
-			[PixelFormat2.Pbgra32] = (PixelColorType.TruecolorWithAlpha, BoundsInfo.Bit8),
-			[PixelFormat2.Rgb48] = (PixelColorType.Truecolor, BoundsInfo.Bit16),
-			[PixelFormat2.Rgba64] = (PixelColorType.TruecolorWithAlpha, BoundsInfo.Bit16),
-			[PixelFormat2.Prgba64] = (PixelColorType.TruecolorWithAlpha, BoundsInfo.Bit16),
-			[PixelFormat2.Cmyk32] = (PixelColorType.Truecolor, BoundsInfo.Bit8),
+		static readonly Dictionary<PixelFormat2, (PixelColorType colorType, PngBitDepth bitDepth)> colorTypeAndDepth = new() {
+			[PixelFormat2.BlackWhite] = (PixelColorType.Grayscale, PngBitDepth.Bit1),
+			[PixelFormat2.Gray2] = (PixelColorType.Grayscale, PngBitDepth.Bit2),
+			[PixelFormat2.Gray4] = (PixelColorType.Grayscale, PngBitDepth.Bit4),
+			[PixelFormat2.Gray8] = (PixelColorType.Grayscale, PngBitDepth.Bit8),
+			[PixelFormat2.Gray16] = (PixelColorType.Grayscale, PngBitDepth.Bit16),
+			[PixelFormat2.Indexed1] = (PixelColorType.IndexedColor, PngBitDepth.Bit1),
+			[PixelFormat2.Indexed2] = (PixelColorType.IndexedColor, PngBitDepth.Bit2),
+			[PixelFormat2.Indexed4] = (PixelColorType.IndexedColor, PngBitDepth.Bit4),
+			[PixelFormat2.Indexed8] = (PixelColorType.IndexedColor, PngBitDepth.Bit8),
+			[PixelFormat2.Rgb24] = (PixelColorType.Truecolor, PngBitDepth.Bit8),
+			[PixelFormat2.Bgra32] = (PixelColorType.TruecolorWithAlpha, PngBitDepth.Bit8),
+			[PixelFormat2.Pbgra32] = (PixelColorType.TruecolorWithAlpha, PngBitDepth.Bit8),
+			[PixelFormat2.Rgb48] = (PixelColorType.Truecolor, PngBitDepth.Bit16),
+			[PixelFormat2.Rgba64] = (PixelColorType.TruecolorWithAlpha, PngBitDepth.Bit16),
+			[PixelFormat2.Prgba64] = (PixelColorType.TruecolorWithAlpha, PngBitDepth.Bit16),
+			[PixelFormat2.Cmyk32] = (PixelColorType.Truecolor, PngBitDepth.Bit8),
 		};
 		/// <summary>
 		/// Indexed by options.GetOffset(), so offsets outside 0..6 throw. Slot 0 is null:
@@ -349,7 +349,7 @@ internal sealed partial class ImageCodec3 : CodecBase2 {
 		/// <summary>
 		/// Formats missing from the table yield null for both colour type and bit depth.
 		/// </summary>
-		static PixelColorType? GetColorType(PixelFormat2 format, out BoundsInfo? bitDepth) {
+		static PixelColorType? GetColorType(PixelFormat2 format, out PngBitDepth? bitDepth) {
 			if (colorTypeAndDepth.TryGetValue(format, out var entry)) {
 				bitDepth = entry.bitDepth;
 				return entry.colorType;

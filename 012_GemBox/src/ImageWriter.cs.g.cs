@@ -40,7 +40,7 @@ internal sealed class PnmEncoderCore : ImageEncoder4
         PnmMetadata metadata = GifHelper.GetPnmMetadata(imageValue.GetMetadata());
         this.encodingStyle = this.options.GetLayoutBox() ?? metadata.GetEncodingStyle();
         this.colorType = this.options.GetLayoutSpacing() ?? metadata.GetColorType();
-        if (this.colorType != LayoutSpacing.BlackAndWhite)
+        if (this.colorType != PbmColorType.BlackAndWhite)
             this.sampleSize = this.options.GetSampleSize() ?? metadata.GetSampleSize();
         else
             this.sampleSize = SampleSize.Bit;
@@ -51,14 +51,14 @@ internal sealed class PnmEncoderCore : ImageEncoder4
     private Byte GetSignature()
     {
         Byte signature;
-        if (this.colorType == LayoutSpacing.BlackAndWhite)
+        if (this.colorType == PbmColorType.BlackAndWhite)
         {
             if (this.encodingStyle == EncodingStyle.Plain)
                 signature = 49;
             else
                 signature = 52;
         }
-        else if (this.colorType == LayoutSpacing.Grayscale)
+        else if (this.colorType == PbmColorType.Grayscale)
         {
             if (this.encodingStyle == EncodingStyle.Plain)
                 signature = 50;
@@ -97,7 +97,7 @@ internal sealed class PnmEncoderCore : ImageEncoder4
         // Internal field 4 is additionally written only when the color type is not black and white.
         // This is internal field 4 - "255\n" (0x32,0x35,0x35,0x0A).
         // This is internal field 4 - "65535\n" (0x36,0x35,0x35,0x33,0x35,0x0A).
-        if (this.colorType != LayoutSpacing.BlackAndWhite)
+        if (this.colorType != PbmColorType.BlackAndWhite)
         {
             Utf8Formatter.TryFormat(this.sampleSize == SampleSize.Short ? UInt16.MaxValue : Byte.MaxValue, buffer.Slice(writeIndex), out segmentLength);
             writeIndex += segmentLength;
@@ -121,7 +121,7 @@ internal sealed class PnmEncoderCore : ImageEncoder4
     private RenderContext configuration;
     private readonly ILayoutProperties options;
     private EncodingStyle encodingStyle;
-    private LayoutSpacing colorType;
+    private PbmColorType colorType;
     private SampleSize sampleSize;
     #endregion
 }

@@ -20,9 +20,9 @@ internal sealed partial class PixelWriter
     /// Grayscale and Rgb split on sample size: SampleSize.Byte takes one writer and any other size
     /// takes the other. Every other layout goes to ajbw, whatever the sample size.
     /// </summary>
-    public static void WriteImageData<TPixel>(RenderContext context, RowAccessor<TPixel> rows, ByteSource source, LayoutSpacing layout, SampleSize sampleSize) where TPixel : unmanaged, IElement<TPixel>
+    public static void WriteImageData<TPixel>(RenderContext context, RowAccessor<TPixel> rows, ByteSource source, PbmColorType layout, SampleSize sampleSize) where TPixel : unmanaged, IElement<TPixel>
     {
-        if (layout == LayoutSpacing.Grayscale)
+        if (layout == PbmColorType.Grayscale)
         {
             if (sampleSize == SampleSize.Byte)
             {
@@ -33,7 +33,7 @@ internal sealed partial class PixelWriter
                 ajbt(context, rows, source);
             }
         }
-        else if (layout == LayoutSpacing.Rgb)
+        else if (layout == PbmColorType.Rgb)
         {
             if (sampleSize == SampleSize.Byte)
             {

@@ -14,9 +14,9 @@ internal sealed partial class PixelWriterDispatch
 	/// Grayscale and RGB have dedicated writers. Any sample size other than Byte takes the wide
 	/// path, and every other colour type goes through WriteGeneric.
 	/// </summary>
-	public static void WritePixels<TPixel>(RenderContext context, RowAccessor<TPixel> rows, ByteSource source, LayoutSpacing colorType, SampleSize sampleSize) where TPixel : unmanaged, IElement<TPixel>
+	public static void WritePixels<TPixel>(RenderContext context, RowAccessor<TPixel> rows, ByteSource source, PbmColorType colorType, SampleSize sampleSize) where TPixel : unmanaged, IElement<TPixel>
 	{
-		if (colorType == LayoutSpacing.Grayscale)
+		if (colorType == PbmColorType.Grayscale)
 		{
 			if (sampleSize == SampleSize.Byte)
 			{
@@ -27,7 +27,7 @@ internal sealed partial class PixelWriterDispatch
 				WriteGrayscaleWide(context, rows, source);
 			}
 		}
-		else if (colorType == LayoutSpacing.Rgb)
+		else if (colorType == PbmColorType.Rgb)
 		{
 			if (sampleSize == SampleSize.Byte)
 			{

@@ -43,7 +43,7 @@ internal static class PngHeaderHelper
 		// A depth not listed for the color type is replaced by 8 rather than rejected.
 		if (Array.IndexOf(StringCatalog.AllowedBitDepthsByColorType[header.__nbe79f4c1a5e94453906bfd34().Value], v) == -1)
 		{
-			header.foj((BoundsInfo)8);
+			header.foj((PngBitDepth)8);
 		}
 
 		// Assign initial compression level based on encoder parameter.
@@ -54,7 +54,7 @@ internal static class PngHeaderHelper
 
 		// Read after the fallback so it reflects the final depth. For example, Rgb at 16 bits
 		// gives 6 bytes per pixel, and at 8 bits gives 3.
-		use16Bit = header.__n792cc5e5b893344d5ac11958() == BoundsInfo.Bit16;
+		use16Bit = header.__n792cc5e5b893344d5ac11958() == PngBitDepth.Bit16;
 		bytesPerPixel = GetBytesPerPixel(header.__nbe79f4c1a5e94453906bfd34(), use16Bit);
 
 		if (header.__nff7e46a556f669742ddde9ed())
@@ -140,21 +140,21 @@ internal static class PngHeaderHelper
 	/// <summary>
 	/// Pixel types not listed default to 8 bits.
 	/// </summary>
-	private static BoundsInfo GetDefaultBitDepth<TPixel>() where TPixel : unmanaged, IElement<TPixel> => typeof(TPixel) switch
+	private static PngBitDepth GetDefaultBitDepth<TPixel>() where TPixel : unmanaged, IElement<TPixel> => typeof(TPixel) switch
 	{
-		var x when x == typeof(abq) => BoundsInfo.Bit8,
-		var x when x == typeof(awy) => BoundsInfo.Bit8,
-		var x when x == typeof(cxz) => BoundsInfo.Bit8,
-		var x when x == typeof(doo) => BoundsInfo.Bit8,
-		var x when x == typeof(PixelValueB) => BoundsInfo.Bit8,
-		var x when x == typeof(Gray16Value) => BoundsInfo.Bit16,
-		var x when x == typeof(tt) => BoundsInfo.Bit8,
-		var x when x == typeof(apf) => BoundsInfo.Bit16,
-		var x when x == typeof(PixelValueA) => BoundsInfo.Bit8,
-		var x when x == typeof(PixelColor2) => BoundsInfo.Bit8,
-		var x when x == typeof(apw) => BoundsInfo.Bit16,
-		var x when x == typeof(Rgba16Value) => BoundsInfo.Bit16,
-		var x when x == typeof(dr) => BoundsInfo.Bit16,
-		_ => BoundsInfo.Bit8
+		var x when x == typeof(abq) => PngBitDepth.Bit8,
+		var x when x == typeof(awy) => PngBitDepth.Bit8,
+		var x when x == typeof(cxz) => PngBitDepth.Bit8,
+		var x when x == typeof(doo) => PngBitDepth.Bit8,
+		var x when x == typeof(PixelValueB) => PngBitDepth.Bit8,
+		var x when x == typeof(Gray16Value) => PngBitDepth.Bit16,
+		var x when x == typeof(tt) => PngBitDepth.Bit8,
+		var x when x == typeof(apf) => PngBitDepth.Bit16,
+		var x when x == typeof(PixelValueA) => PngBitDepth.Bit8,
+		var x when x == typeof(PixelColor2) => PngBitDepth.Bit8,
+		var x when x == typeof(apw) => PngBitDepth.Bit16,
+		var x when x == typeof(Rgba16Value) => PngBitDepth.Bit16,
+		var x when x == typeof(dr) => PngBitDepth.Bit16,
+		_ => PngBitDepth.Bit8
 	};
 }
