@@ -12,7 +12,7 @@ internal sealed class AsciiTextAppender : ValueBase<string>
         : base((CellBase)original)
     { }
 
-    public override DataType __n5c823e16faed35d9e056b4b6() => DataType.Ascii;
+    public override ExifDataType __n5c823e16faed35d9e056b4b6() => ExifDataType.Ascii;
 
     protected override string GetText() => this.__n06d97ed39e23cd8443033bed();
 

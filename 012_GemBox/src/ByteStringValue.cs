@@ -11,7 +11,7 @@ public ByteStringValue(ValueSource field) : base(field) {
 }
 private ByteStringValue(ByteStringValue value) : base(value) {
 }
-public override DataType __n5c823e16faed35d9e056b4b6() => DataType.Byte;
+public override ExifDataType __n5c823e16faed35d9e056b4b6() => ExifDataType.Byte;
 
 protected override string GetTextValue() => __n06d97ed39e23cd8443033bed();
 

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 internal abstract class CellBase : CloneableValue, IDeepCopy<CloneableValue>, IEquatable<TiffTagId>
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly DataType dataType;
+    private readonly ExifDataType dataType;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly bool frozen;
@@ -59,7 +59,7 @@ internal abstract class CellBase : CloneableValue, IDeepCopy<CloneableValue>, IE
         }
     }
 
-    public virtual DataType GetDataType()
+    public virtual ExifDataType GetDataType()
     {
         return dataType;
     }

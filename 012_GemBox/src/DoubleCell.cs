@@ -15,9 +15,9 @@ sealed class DoubleCell : ValueBase<double> {
 	/// Cell holding a double.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	public override DataType GetDataType()
+	public override ExifDataType GetDataType()
 	{
-		return DataType.DoubleFloat;
+		return ExifDataType.DoubleFloat;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

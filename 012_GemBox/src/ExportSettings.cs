@@ -11,7 +11,7 @@ internal sealed class ExportSettings : IDeepCopy<ExportSettings>
 
 	private double dpiY;
 
-	private DpiUnit unit;
+	private PixelResolutionUnit unit;
 
 	private LayoutOptions? layout;
 
@@ -28,7 +28,7 @@ internal sealed class ExportSettings : IDeepCopy<ExportSettings>
 	{
 		dpiX = 96.0;
 		dpiY = 96.0;
-		SetUnit(DpiUnit.PixelsPerInch);
+		SetUnit(PixelResolutionUnit.PixelsPerInch);
 	}
 
 	/// <summary>
@@ -78,12 +78,12 @@ internal sealed class ExportSettings : IDeepCopy<ExportSettings>
 		}
 	}
 
-	public DpiUnit GetUnit()
+	public PixelResolutionUnit GetUnit()
 	{
 		return unit;
 	}
 
-	public void SetUnit(DpiUnit value)
+	public void SetUnit(PixelResolutionUnit value)
 	{
 		unit = value;
 	}

@@ -23,7 +23,7 @@ internal sealed class FloatValue : ValueBase<uint>
   }
 
   [SpecialName]
-  public override DataType __n5c823e16faed35d9e056b4b6() => DataType.Long;
+  public override ExifDataType __n5c823e16faed35d9e056b4b6() => ExifDataType.Long;
 
   [SpecialName]
   protected override string FormatValue() => this.__n06d97ed39e23cd8443033bed().ToString((IFormatProvider) CultureInfo.InvariantCulture);

@@ -702,7 +702,7 @@ internal struct SegmentCursor
 }
 internal sealed class ProcessorFactory4 : IEffect
 {
-    public ProcessorFactory4(VectorProcessor processor, ConversionOptions options)
+    public ProcessorFactory4(VectorProcessor processor, PixelConversionModifiers options)
     {
         this.processor = processor;
         this.options = options;
@@ -715,8 +715,8 @@ internal sealed class ProcessorFactory4 : IEffect
             return this.processor;
         }
     }
-    readonly ConversionOptions options;
-    public ConversionOptions GetBounds()
+    readonly PixelConversionModifiers options;
+    public PixelConversionModifiers GetBounds()
     {
         return this.options;
     }

@@ -53,19 +53,19 @@ internal readonly struct GrowableMemoryStream
 		switch (settings.GetUnit())
 		{
 		// Unit 0 means the values only give an aspect ratio and are stored unscaled.
-		case DpiUnit.AspectRatio:
+		case PixelResolutionUnit.AspectRatio:
 			unit = 0;
 			xDensity = (uint)Math.Round(settings.GetDpiX());
 			yDensity = (uint)Math.Round(settings.GetDpiY());
 			break;
-		case DpiUnit.PixelsPerInch:
+		case PixelResolutionUnit.PixelsPerInch:
 			unit = 1;
 			// Unit 1 stores pixels per metre, so inch and centimetre values are converted; for
 			// example, 96 per inch rounds to 3780.
 			xDensity = (uint)Math.Round(ApdUtilities.PerInchToPerMeter(settings.GetDpiX()));
 			yDensity = (uint)Math.Round(ApdUtilities.PerInchToPerMeter(settings.GetDpiY()));
 			break;
-		case DpiUnit.PixelsPerCentimeter:
+		case PixelResolutionUnit.PixelsPerCentimeter:
 			unit = 1;
 			xDensity = (uint)Math.Round(ApdUtilities.PerCentimeterToPerMeter(settings.GetDpiX()));
 			yDensity = (uint)Math.Round(ApdUtilities.PerCentimeterToPerMeter(settings.GetDpiY()));

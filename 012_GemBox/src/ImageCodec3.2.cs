@@ -230,7 +230,7 @@ internal sealed partial class ImageCodec3 : CodecBase2 {
         internal override void ToVectors(Span<Vector4> destination, Span<byte> source) {
             // The bytes are reinterpreted as TPixel. Trailing bytes that do not fill a whole pixel
             // are dropped by the cast.
-            IPixelTransformer<TPixel>.Instance.ToVectors(RenderContext.GetDefault(), destination, MemoryMarshal.Cast<byte, TPixel>(source), ConversionOptions.Scale);
+            IPixelTransformer<TPixel>.Instance.ToVectors(RenderContext.GetDefault(), destination, MemoryMarshal.Cast<byte, TPixel>(source), PixelConversionModifiers.Scale);
         }
         public PixelFormatHandler() {
         }

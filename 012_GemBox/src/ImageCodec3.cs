@@ -459,7 +459,7 @@ internal sealed partial class ImageCodec3 : CodecBase2 {
 						currentImage = lastFormat!.CloneImage(image);
 					}
 				var metadata = currentImage.GetMetadata();
-				metadata.SetUnit(DpiUnit.PixelsPerInch);
+				metadata.SetUnit(PixelResolutionUnit.PixelsPerInch);
 				// NaN means no resolution was supplied, so the metadata value is left alone.
 				if (!double.IsNaN(horizontalDpi))
 					metadata.SetDpiX(horizontalDpi);

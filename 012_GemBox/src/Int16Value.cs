@@ -12,11 +12,11 @@ internal sealed class Int16Value : ValueBase<short>
     {
     }
 
-    public override DataType DataType
+    public override ExifDataType DataType
     {
         get
         {
-            return DataType.SignedShort;
+            return ExifDataType.SignedShort;
         }
     }
 

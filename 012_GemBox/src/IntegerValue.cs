@@ -16,16 +16,16 @@ internal sealed class IntegerValue : DataBuffer<ca>
     /// <summary>
     /// Null or empty values report Short.
     /// </summary>
-    public override DataType DataType
+    public override ExifDataType DataType
     {
         get
         {
             if (this.GetValue2() != null)
                 foreach (var rationalValue in this.GetValue2())
                     if (rationalValue > (ca)ushort.MaxValue)
-                        return DataType.Long;
+                        return ExifDataType.Long;
 
-            return DataType.Short;
+            return ExifDataType.Short;
         }
     }
 

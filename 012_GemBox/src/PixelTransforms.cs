@@ -6,23 +6,23 @@ using System.Runtime.InteropServices;
 internal static class PixelTransforms
 {
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static void ApplyForwardTransforms(Span<Vector4> vectors, ConversionOptions options)
+    internal static void ApplyForwardTransforms(Span<Vector4> vectors, PixelConversionModifiers options)
     {
         // Convert destination colors to linear space
-        if (FlagHelpers.HasFlag(options, ConversionOptions.SRgbCompand))
+        if (FlagHelpers.HasFlag(options, PixelConversionModifiers.SRgbCompand))
             SRgbCompander.Expand(vectors);
 
-        if (FlagHelpers.HasFlag(options, ConversionOptions.Premultiply))
+        if (FlagHelpers.HasFlag(options, PixelConversionModifiers.Premultiply))
             MathUtils.Premultiply(vectors);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static void ApplyInverseTransforms(Span<Vector4> vectors, ConversionOptions options)
+    internal static void ApplyInverseTransforms(Span<Vector4> vectors, PixelConversionModifiers options)
     {
-        if (FlagHelpers.HasFlag(options, ConversionOptions.Premultiply))
+        if (FlagHelpers.HasFlag(options, PixelConversionModifiers.Premultiply))
             MathUtils.Unpremultiply(vectors);
 
-        if (FlagHelpers.HasFlag(options, ConversionOptions.SRgbCompand))
+        if (FlagHelpers.HasFlag(options, PixelConversionModifiers.SRgbCompand))
             SRgbCompander.Compress(vectors);
     }
 
@@ -31,7 +31,7 @@ internal static class PixelTransforms
         private static readonly int minimumBlockSize = GetMinimumBlockSize();
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        internal static void ConvertPixelsBlocked<TPixel>(RenderContext context, IPixelTransformer<TPixel> transformer, ReadOnlySpan<TPixel> source, Span<Vector4> destination, ConversionOptions options)
+        internal static void ConvertPixelsBlocked<TPixel>(RenderContext context, IPixelTransformer<TPixel> transformer, ReadOnlySpan<TPixel> source, Span<Vector4> destination, PixelConversionModifiers options)
             where TPixel : unmanaged, IElement<TPixel>
         {
             Guard.NotNull(context, StringResources.GetString(1104336479));
@@ -80,7 +80,7 @@ internal static class PixelTransforms
     internal static class PixelConverters
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void ConvertVectorsToPixels<TPixel>(Span<Vector4> source, Span<TPixel> destination, ConversionOptions options)
+        public static void ConvertVectorsToPixels<TPixel>(Span<Vector4> source, Span<TPixel> destination, PixelConversionModifiers options)
             where TPixel : unmanaged, IElement<TPixel>
         {
             Guard.HasSameCount(source, destination, StringResources.GetString(1104309993));
@@ -89,7 +89,7 @@ internal static class PixelTransforms
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void ConvertPixelsToVectors<TPixel>(ReadOnlySpan<TPixel> source, Span<Vector4> destination, ConversionOptions options)
+        public static void ConvertPixelsToVectors<TPixel>(ReadOnlySpan<TPixel> source, Span<Vector4> destination, PixelConversionModifiers options)
             where TPixel : unmanaged, IElement<TPixel>
         {
             Guard.HasSameCount(source, destination, StringResources.GetString(1104309784));
@@ -98,12 +98,12 @@ internal static class PixelTransforms
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void WriteVectorsToPixels<TPixel>(Span<Vector4> source, Span<TPixel> destination, ConversionOptions options)
+        public static void WriteVectorsToPixels<TPixel>(Span<Vector4> source, Span<TPixel> destination, PixelConversionModifiers options)
             where TPixel : unmanaged, IElement<TPixel>
         {
             ApplyInverseTransforms(source, options);
 
-            if (FlagHelpers.HasFlag(options, ConversionOptions.Scale))
+            if (FlagHelpers.HasFlag(options, PixelConversionModifiers.Scale))
             {
                 ToPixelsScaled(source, destination);
                 return;
@@ -113,10 +113,10 @@ internal static class PixelTransforms
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void ReadPixelsToVectors<TPixel>(ReadOnlySpan<TPixel> source, Span<Vector4> destination, ConversionOptions options)
+        public static void ReadPixelsToVectors<TPixel>(ReadOnlySpan<TPixel> source, Span<Vector4> destination, PixelConversionModifiers options)
             where TPixel : unmanaged, IElement<TPixel>
         {
-            if (FlagHelpers.HasFlag(options, ConversionOptions.Scale))
+            if (FlagHelpers.HasFlag(options, PixelConversionModifiers.Scale))
             {
                 ToVectorsScaled(source, destination);
             }

@@ -5,14 +5,14 @@ using System.Runtime.CompilerServices;
 internal sealed class RectangleNumerics : ValueBase<byte>
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly DataType dataType;
+	private readonly ExifDataType dataType;
 
-	public RectangleNumerics(ValueSeries<byte> values, DataType dataType) : base(values)
+	public RectangleNumerics(ValueSeries<byte> values, ExifDataType dataType) : base(values)
 	{
 		this.dataType = dataType;
 	}
 
-	public RectangleNumerics(ValueSource source, DataType dataType) : base(source)
+	public RectangleNumerics(ValueSource source, ExifDataType dataType) : base(source)
 	{
 		this.dataType = dataType;
 	}
@@ -23,7 +23,7 @@ internal sealed class RectangleNumerics : ValueBase<byte>
 	}
 
 	[SpecialName]
-	public override DataType GetDataType()
+	public override ExifDataType GetDataType()
 	{
 		return dataType;
 	}

@@ -5,8 +5,8 @@ internal sealed class ShortArrayBuffer : DataBuffer<short> {
     private ShortArrayBuffer(ShortArrayBuffer other) : base((DataBuffer<short>)other) {
     }
 
-    public override DataType GetDataType() {
-        return DataType.SignedShort;
+    public override ExifDataType GetDataType() {
+        return ExifDataType.SignedShort;
     }
 
     /// <summary>

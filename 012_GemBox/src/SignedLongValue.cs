@@ -19,9 +19,9 @@ internal sealed class SignedLongValue : ValueBase<long>
 	/// <summary>
 	/// Reports the 8-byte signed integer data type.
 	/// </summary>
-	public override DataType __n5c823e16faed35d9e056b4b6()
+	public override ExifDataType __n5c823e16faed35d9e056b4b6()
 	{
-		return DataType.SignedLong8;
+		return ExifDataType.SignedLong8;
 	}
 
 	protected override string FormatValue()

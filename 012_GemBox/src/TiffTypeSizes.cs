@@ -3,27 +3,27 @@ internal static class TiffTypeSizes {
     /// Returns the byte size of one value of the given type. Rationals take 8 bytes as two 4-byte
     /// parts. Any unlisted type throws NotSupportedException rather than guessing a size.
     /// </summary>
-    public static uint GetTypeSize(DataType type) {
+    public static uint GetTypeSize(ExifDataType type) {
         switch (type) {
-        case DataType.Byte:
-        case DataType.Ascii:
-        case DataType.SignedByte:
-        case DataType.Undefined:
+        case ExifDataType.Byte:
+        case ExifDataType.Ascii:
+        case ExifDataType.SignedByte:
+        case ExifDataType.Undefined:
             return 1u;
-        case DataType.Short:
-        case DataType.SignedShort:
+        case ExifDataType.Short:
+        case ExifDataType.SignedShort:
             return 2u;
-        case DataType.Long:
-        case DataType.SignedLong:
-        case DataType.SingleFloat:
-        case DataType.Ifd:
+        case ExifDataType.Long:
+        case ExifDataType.SignedLong:
+        case ExifDataType.SingleFloat:
+        case ExifDataType.Ifd:
             return 4u;
-        case DataType.Rational:
-        case DataType.SignedRational:
-        case DataType.DoubleFloat:
-        case DataType.Long8:
-        case DataType.SignedLong8:
-        case DataType.Ifd8:
+        case ExifDataType.Rational:
+        case ExifDataType.SignedRational:
+        case ExifDataType.DoubleFloat:
+        case ExifDataType.Long8:
+        case ExifDataType.SignedLong8:
+        case ExifDataType.Ifd8:
             return 8u;
         default:
             throw new System.NotSupportedException(type.ToString());

@@ -8,8 +8,8 @@ internal sealed class UShortArrayBuffer : ValueBase<ushort> {
     private UShortArrayBuffer(UShortArrayBuffer other) : base((CellBase)other) {
     }
 
-    public override DataType GetDataType() {
-        return DataType.Short;
+    public override ExifDataType GetDataType() {
+        return ExifDataType.Short;
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ internal sealed class UShortArrayValue : DataBuffer<ushort>
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
-    public override DataType __n5c823e16faed35d9e056b4b6() => DataType.Short;
+    public override ExifDataType __n5c823e16faed35d9e056b4b6() => ExifDataType.Short;
 
     /// <summary>
     /// The base handling runs first. Only the int and short forms below are converted, and any

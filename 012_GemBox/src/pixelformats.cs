@@ -663,9 +663,9 @@ internal sealed class RationalValue : DataBuffer<Coefficient>
 	}
 
 	[SpecialName]
-	public override DataType GetDataType()
+	public override ExifDataType GetDataType()
 	{
-		return DataType.Rational;
+		return ExifDataType.Rational;
 	}
 
 	public override bool TryAccept(object value)
@@ -723,9 +723,9 @@ internal sealed class RowProcessorFactory : IEffect
 {
 	private readonly VectorBufferAction<Cursor> action;
 
-	private readonly ConversionOptions options;
+	private readonly PixelConversionModifiers options;
 
-	public RowProcessorFactory(VectorBufferAction<Cursor> action, ConversionOptions options)
+	public RowProcessorFactory(VectorBufferAction<Cursor> action, PixelConversionModifiers options)
 	{
 		this.action = action;
 		this.options = options;
@@ -739,7 +739,7 @@ internal sealed class RowProcessorFactory : IEffect
 		}
 	}
 
-	public ConversionOptions GetOptions()
+	public PixelConversionModifiers GetOptions()
 	{
 		return this.options;
 	}
