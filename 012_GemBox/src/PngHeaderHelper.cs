@@ -43,7 +43,7 @@ internal static class PngHeaderHelper
 		// A depth not listed for the color type is replaced by 8 rather than rejected.
 		if (Array.IndexOf(StringCatalog.AllowedBitDepthsByColorType[header.__nbe79f4c1a5e94453906bfd34().Value], v) == -1)
 		{
-			header.foj((PngBitDepth)8);
+			header.foj(PngBitDepth.Bit8);
 		}
 
 		// Assign initial compression level based on encoder parameter.
