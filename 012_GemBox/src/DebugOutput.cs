@@ -10,15 +10,15 @@ internal static class DebugOutput
 	/// Starts as TextWriter.Null, so output is discarded until a writer is set. The writer is
 	/// static and shared by all callers.
 	/// </summary>
-	private static TextWriter __writer = TextWriter.Null;
+	private static TextWriter debugWriter = TextWriter.Null;
 
 	/// <summary>
 	/// Gets the current debug <see cref="TextWriter"/>.
 	/// </summary>
-	public static TextWriter GetDebugWriter() => __writer;
+	public static TextWriter GetDebugWriter() => debugWriter;
 
 	/// <summary>
 	/// Sets the current debug <see cref="TextWriter"/>.
 	/// </summary>
-	public static void SetDebugWriter(TextWriter writer) => __writer = writer;
+	public static void SetDebugWriter(TextWriter writer) => debugWriter = writer;
 }
