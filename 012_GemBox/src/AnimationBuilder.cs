@@ -3,7 +3,7 @@ using System.Threading;
 
 #nullable disable
 
-internal partial class AnimationBuilder<IMapping> : daw, IDisposable where IMapping : unmanaged, IElement<IMapping> {
+internal partial class AnimationBuilder<T> : daw, IDisposable where T : unmanaged, IElement<T> {
 	public AnimationBuilder(RenderContext source) {
 		adxd = source;
 	}
@@ -12,7 +12,7 @@ internal partial class AnimationBuilder<IMapping> : daw, IDisposable where IMapp
 	/// The result is handed to the caller and the field cleared, so Dispose will not free what was
 	/// returned.
 	/// </summary>
-	public RowAccessor<IMapping> Build(CancellationToken cancellationToken) {
+	public RowAccessor<T> Build(CancellationToken cancellationToken) {
 		if (!adni()) {
 			// The row count divided by the step, rounded up, e.g. 10 rows at 4 per step gives 3
 			// steps.

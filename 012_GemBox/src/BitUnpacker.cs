@@ -2,7 +2,7 @@ using System;
 
 #nullable disable
 
-internal sealed class BitUnpacker<IMapping> : RendererBase<IMapping> where IMapping : unmanaged, IElement<IMapping> {
+internal sealed class BitUnpacker<T> : RendererBase<T> where T : unmanaged, IElement<T> {
 	public BitUnpacker() {
 	}
 
@@ -10,8 +10,8 @@ internal sealed class BitUnpacker<IMapping> : RendererBase<IMapping> where IMapp
 	/// Each source byte holds 8 pixels, highest bit first. A 1 bit gives the set colour and a 0 bit
 	/// the clear colour.
 	/// </summary>
-	public override void UnpackBits(ReadOnlySpan<byte> src, RowAccessor<IMapping> dst, int sx, int sy, int sw, int sh) {
-		var dummy = default(IMapping);
+	public override void UnpackBits(ReadOnlySpan<byte> src, RowAccessor<T> dst, int sx, int sy, int sw, int sh) {
+		var dummy = default(T);
 
 		var i = 0;
 

@@ -2,19 +2,19 @@
 /// Base for frame decoders that read into a pooled buffer. A frame is tried in three layouts in
 /// turn: the requested one, then the frame's native one, then Bgra32.
 /// </summary>
-internal abstract class CodecFrameBase<IMapping> : ImageReader
+internal abstract class CodecFrameBase<T> : ImageReader
 {
-    protected abstract System.Collections.Generic.IDictionary<IMapping, PixelFormat2> GetFormatKeys();
-    protected abstract BiMap<PixelFormat2, IMapping> GetConverterMap();
+    protected abstract System.Collections.Generic.IDictionary<T, PixelFormat2> GetFormatKeys();
+    protected abstract BiMap<PixelFormat2, T> GetConverterMap();
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     protected abstract System.Collections.Generic.HashSet<ConversionKey> FailedConversions { get; }
 
-    protected abstract IMapping ToKey(int dataLength);
-    protected abstract int ToIndex(IMapping format);
+    protected abstract T ToKey(int dataLength);
+    protected abstract int ToIndex(T format);
 
     protected abstract bool TryConvert(
-        int dataLength, System.ArraySegment<byte> dataSegment, IMapping inputFormat,
+        int dataLength, System.ArraySegment<byte> dataSegment, T inputFormat,
         BlockLayout cropParameters, System.Buffers.ArrayPool<byte> arrayPool);
 
     private protected CodecFrameBase(System.IO.Stream inputStream, ImageFormat2 options)
@@ -69,7 +69,7 @@ internal abstract class CodecFrameBase<IMapping> : ImageReader
 
             bool isSuccess = false;
 
-            EncodedPayload<IMapping> conversionKey;
+            EncodedPayload<T> conversionKey;
 
             // The direct attempt is skipped when no layout was requested, or when this input and
             // output pair is already in FailedConversions.
@@ -158,7 +158,7 @@ internal abstract class CodecFrameBase<IMapping> : ImageReader
         }
     }
 
-    bool TryConvert(int dataLength, EncodedPayload<IMapping> conversionKey,
+    bool TryConvert(int dataLength, EncodedPayload<T> conversionKey,
         PixelFormat2 inputPixelFormat, PixelFormat2 pixelFormat, PixelConverter orientation, BlockLayout cropParameters,
         System.Buffers.ArrayPool<byte> arrayPool, int originalWidth, int originalHeight, ref int readBytesLength, ref byte[] readBytes)
     {
@@ -204,12 +204,12 @@ internal abstract class CodecFrameBase<IMapping> : ImageReader
     protected readonly struct ConversionKey : System.IEquatable<ConversionKey>
     {
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        readonly IMapping InputFormat;
+        readonly T InputFormat;
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        readonly IMapping OutputFormat;
+        readonly T OutputFormat;
 
-        internal ConversionKey(IMapping inputFormat, IMapping outputFormat)
+        internal ConversionKey(T inputFormat, T outputFormat)
         {
             InputFormat = inputFormat;
             OutputFormat = outputFormat;
@@ -220,7 +220,7 @@ internal abstract class CodecFrameBase<IMapping> : ImageReader
 
         public bool Equals(ConversionKey other)
         {
-            var comparer = System.Collections.Generic.EqualityComparer<IMapping>.Default;
+            var comparer = System.Collections.Generic.EqualityComparer<T>.Default;
             return comparer.Equals(InputFormat, other.InputFormat) && comparer.Equals(OutputFormat, other.OutputFormat);
         }
 

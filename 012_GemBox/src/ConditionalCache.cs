@@ -1,11 +1,11 @@
-internal sealed class ConditionalCache<IMapping>
+internal sealed class ConditionalCache<T>
 {
-    private readonly System.Func<IMapping> factory;
+    private readonly System.Func<T> factory;
     private readonly System.Func<bool> canCache;
     private bool hasValue;
-    private IMapping value;
+    private T value;
 
-    public ConditionalCache(System.Func<IMapping> valueFactory, System.Func<bool> cacheCondition)
+    public ConditionalCache(System.Func<T> valueFactory, System.Func<bool> cacheCondition)
     {
         factory = valueFactory;
         canCache = cacheCondition;
@@ -15,12 +15,12 @@ internal sealed class ConditionalCache<IMapping>
     /// A factory result is kept only if canCache returns true right after it is built; otherwise
     /// the next call runs the factory again.
     /// </summary>
-    public IMapping GetValue()
+    public T GetValue()
     {
         if (hasValue)
             return value;
 
-        IMapping result = factory();
+        T result = factory();
 
         if (canCache())
         {
@@ -37,6 +37,6 @@ internal sealed class ConditionalCache<IMapping>
     public void Reset()
     {
         hasValue = false;
-        value = default(IMapping);
+        value = default(T);
     }
 }

@@ -6,15 +6,15 @@ using System.Diagnostics;
 /// <summary>
 /// Read-only list view that calls the callbacks on every access and caches neither items nor count.
 /// </summary>
-internal sealed class DelegateList<IMapping> : IList<IMapping>
+internal sealed class DelegateList<T> : IList<T>
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly Func<int, IMapping> getItem;
+    private readonly Func<int, T> getItem;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly Func<int> getCount;
 
-    public DelegateList(Func<int, IMapping> getter, Func<int> countGetter)
+    public DelegateList(Func<int, T> getter, Func<int> countGetter)
     {
         getItem = getter;
         getCount = countGetter;
@@ -24,14 +24,14 @@ internal sealed class DelegateList<IMapping> : IList<IMapping>
 
     public bool IsReadOnly => true;
 
-    public IMapping this[int index]
+    public T this[int index]
     {
         get => getItem(index);
         // Every mutating member throws NotSupportedException, which matches IsReadOnly.
         set => throw new NotSupportedException();
     }
 
-    public IEnumerator<IMapping> GetEnumerator()
+    public IEnumerator<T> GetEnumerator()
     {
         // Count is read again on each step, so a count that changes during enumeration is picked
         // up.
@@ -44,17 +44,17 @@ internal sealed class DelegateList<IMapping> : IList<IMapping>
         return GetEnumerator();
     }
 
-    public int IndexOf(IMapping item)
+    public int IndexOf(T item)
     {
         return EnumerableExtensions.IndexOf(this, item);
     }
 
-    public bool Contains(IMapping item)
+    public bool Contains(T item)
     {
         return IndexOf(item) >= 0;
     }
 
-    public void CopyTo(IMapping[] array, int arrayIndex)
+    public void CopyTo(T[] array, int arrayIndex)
     {
         // Count is read once here, and the array must have room for that many items starting at
         // arrayIndex.
@@ -63,12 +63,12 @@ internal sealed class DelegateList<IMapping> : IList<IMapping>
             array[arrayIndex + i] = this[i];
     }
 
-    public void Insert(int index, IMapping item)
+    public void Insert(int index, T item)
     {
         throw new NotSupportedException();
     }
 
-    public void Add(IMapping item)
+    public void Add(T item)
     {
         throw new NotSupportedException();
     }
@@ -78,7 +78,7 @@ internal sealed class DelegateList<IMapping> : IList<IMapping>
         throw new NotSupportedException();
     }
 
-    public bool Remove(IMapping item)
+    public bool Remove(T item)
     {
         throw new NotSupportedException();
     }

@@ -1,4 +1,4 @@
-internal sealed partial class FlaggedBuffer<IMapping> : RendererBase<IMapping> where IMapping : unmanaged, IElement<IMapping>
+internal sealed partial class FlaggedBuffer<T> : RendererBase<T> where T : unmanaged, IElement<T>
 {
     /// <summary>
     /// The flag is fixed at construction and cannot be changed afterwards.

@@ -1,4 +1,4 @@
-internal sealed class FlaggedStore<IMapping> : RendererBase<IMapping> where IMapping : unmanaged, IElement<IMapping>
+internal sealed class FlaggedStore<T> : RendererBase<T> where T : unmanaged, IElement<T>
 {
 	/// <summary>
 	/// Only the HDR flag is recorded here.

@@ -1,12 +1,12 @@
-internal abstract partial class FrameDecoderBase<IMapping> where IMapping : unmanaged, IElement<IMapping>
+internal abstract partial class FrameDecoderBase<T> where T : unmanaged, IElement<T>
 {
 	protected FrameDecoderBase()
 	{
 	}
 
-	public void DecodeBlock(RenderContext context, System.Span<IMapping> target, System.ReadOnlySpan<IMapping> first, System.ReadOnlySpan<IMapping> second, System.ReadOnlySpan<float> factors)
+	public void DecodeBlock(RenderContext context, System.Span<T> target, System.ReadOnlySpan<T> first, System.ReadOnlySpan<T> second, System.ReadOnlySpan<float> factors)
 	{
-		this.DecodeBlock<IMapping>(context, target, first, second, factors);
+		this.DecodeBlock<T>(context, target, first, second, factors);
 	}
 }
 

@@ -1,10 +1,10 @@
-internal sealed class GrayscaleBuffer<IMapping> : StripWriter<IMapping> where IMapping : unmanaged, IElement<IMapping>
+internal sealed class GrayscaleBuffer<T> : StripWriter<T> where T : unmanaged, IElement<T>
 {
-    public GrayscaleBuffer(CommandList<IMapping> commands, MemoryAllocatorBase allocator, RenderContext context, TagDirectory tags) : base(commands, allocator, context, tags)
+    public GrayscaleBuffer(CommandList<T> commands, MemoryAllocatorBase allocator, RenderContext context, TagDirectory tags) : base(commands, allocator, context, tags)
     {
-        descriptor = new BufferDescriptor<IMapping>(context, new ExportSettings(), new CommandList<IMapping>[] { commands.Clone() });
+        descriptor = new BufferDescriptor<T>(context, new ExportSettings(), new CommandList<T>[] { commands.Clone() });
         // Preset 08 is applied to every element of descriptor once, at construction.
-        ElementVisitor.ForEachElement<IMapping>(descriptor, element => ElementStyler.ApplyPreset(element, StandardPresets.GetPreset08()));
+        ElementVisitor.ForEachElement<T>(descriptor, element => ElementStyler.ApplyPreset(element, StandardPresets.GetPreset08()));
     }
     public override int LayerOrder()
     {

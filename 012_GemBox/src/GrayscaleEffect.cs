@@ -1,4 +1,4 @@
-internal sealed class GrayscaleEffect<IMapping> : AnimationBuilder<IMapping> where IMapping : unmanaged, IElement<IMapping>
+internal sealed class GrayscaleEffect<T> : AnimationBuilder<T> where T : unmanaged, IElement<T>
 {
     public GrayscaleEffect(RenderContext context) : base(context)
     {

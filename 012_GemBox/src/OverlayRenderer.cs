@@ -1,7 +1,7 @@
 #nullable disable
 
-internal sealed partial class OverlayRenderer<IMapping> : bdw<IMapping> where IMapping : unmanaged, IElement<IMapping> {
-	public OverlayRenderer(RenderContext source, ayf settings, BufferDescriptor<IMapping> pixels, Placement depth) : base(source, settings, pixels, depth) {
+internal sealed partial class OverlayRenderer<T> : bdw<T> where T : unmanaged, IElement<T> {
+	public OverlayRenderer(RenderContext source, ayf settings, BufferDescriptor<T> pixels, Placement depth) : base(source, settings, pixels, depth) {
 		adxu = settings;
 	}
 

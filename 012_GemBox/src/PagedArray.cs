@@ -1,16 +1,16 @@
-internal sealed class PagedArray<IMapping>
+internal sealed class PagedArray<T>
 {
-    private IMapping[][] firstPages;
+    private T[][] firstPages;
 
-    private IMapping[][][] upperPages;
+    private T[][][] upperPages;
 
     public PagedArray()
     {
     }
 
-    public IMapping this[int index] {
+    public T this[int index] {
         get {
-            IMapping[][] page;
+            T[][] page;
             if (index < 65536)
             {
                 page = firstPages;
@@ -26,7 +26,7 @@ internal sealed class PagedArray<IMapping>
             }
             if (page != null)
             {
-                IMapping[] leaf = page[index >> 8];
+                T[] leaf = page[index >> 8];
                 if (leaf != null)
                 {
                     return leaf[index & 0xFF];
@@ -37,24 +37,24 @@ internal sealed class PagedArray<IMapping>
         }
 
         set {
-            IMapping[][] page;
+            T[][] page;
             int num;
             if (index < 65536)
             {
-                page = firstPages ?? (firstPages = new IMapping[256][]);
+                page = firstPages ?? (firstPages = new T[256][]);
             }
             else
             {
                 if (upperPages == null)
                 {
-                    upperPages = new IMapping[16][][];
+                    upperPages = new T[16][][];
                 }
                 num = (index >> 16) - 1;
-                page = upperPages[num] ?? (upperPages[num] = new IMapping[256][]);
+                page = upperPages[num] ?? (upperPages[num] = new T[256][]);
                 index &= 0xFFFF;
             }
             num = index >> 8;
-            (page[num] ?? (page[num] = new IMapping[256]))[index & 0xFF] = value;
+            (page[num] ?? (page[num] = new T[256]))[index & 0xFF] = value;
         }
     }
 }

@@ -4,26 +4,26 @@ using System.Runtime.InteropServices;
 
 #nullable disable
 
-internal sealed partial class PaletteIndex<IMapping> : IDisposable where IMapping : unmanaged, IElement<IMapping> {
+internal sealed partial class PaletteIndex<T> : IDisposable where T : unmanaged, IElement<T> {
 	/// <summary>
 	/// Precomputes the converted palette colours once so that each search only compares values.
 	/// </summary>
-	public PaletteIndex(RenderContext sourceRgb48, ReadOnlyMemory<IMapping> sourceColorTable) {
+	public PaletteIndex(RenderContext sourceRgb48, ReadOnlyMemory<T> sourceColorTable) {
 		adom = sourceRgb48;
 		SetPalette(sourceColorTable);
 		adok = new PixelColor2[sourceColorTable.Length];
 		adol = new PaletteCache(sourceRgb48.rom());
-		dpx<IMapping>.apdx.__nca51e256296f58a9d5cde11b(sourceRgb48, GetPalette().Span, adok);
+		dpx<T>.apdx.__nca51e256296f58a9d5cde11b(sourceRgb48, GetPalette().Span, adok);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public ReadOnlyMemory<IMapping> GetPalette() => adon;
+	public ReadOnlyMemory<T> GetPalette() => adon;
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	private void SetPalette(ReadOnlyMemory<IMapping> value) => adon = value;
+	private void SetPalette(ReadOnlyMemory<T> value) => adon = value;
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public int FindNearest(IMapping source, out IMapping target) {
+	public int FindNearest(T source, out T target) {
 		ref var searchSpace = ref MemoryMarshal.GetReference(GetPalette().Span);
 
 		Unsafe.SkipInit(out PixelColor2 sourceRgb48);
@@ -43,15 +43,15 @@ internal sealed partial class PaletteIndex<IMapping> : IDisposable where IMappin
 	/// A new palette makes the cached indexes stale, so the cache is cleared after the colours are
 	/// rebuilt.
 	/// </summary>
-	public void ResetPalette(ReadOnlyMemory<IMapping> sourceColorTable) {
+	public void ResetPalette(ReadOnlyMemory<T> sourceColorTable) {
 		SetPalette(sourceColorTable);
 		adok = new PixelColor2[sourceColorTable.Length];
-		dpx<IMapping>.apdx.__nca51e256296f58a9d5cde11b(adom, GetPalette().Span, adok);
+		dpx<T>.apdx.__nca51e256296f58a9d5cde11b(adom, GetPalette().Span, adok);
 		adol.adoz();
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	private int SearchNearest(PixelColor2 a, ref IMapping searchSpace, out IMapping b) {
+	private int SearchNearest(PixelColor2 a, ref T searchSpace, out T b) {
 		int minIndex = 0;
 		var minDistance = float.MaxValue;
 

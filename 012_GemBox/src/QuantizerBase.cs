@@ -3,15 +3,15 @@ using System.Diagnostics;
 
 #nullable disable
 
-internal abstract partial class QuantizerBase<IMapping> : IRenderScope<IMapping>, IDisposable where IMapping : unmanaged, IElement<IMapping> {
-	protected QuantizerBase(RenderContext source, BufferDescriptor<IMapping> pixels, Placement depth) {
+internal abstract partial class QuantizerBase<T> : IRenderScope<T>, IDisposable where T : unmanaged, IElement<T> {
+	protected QuantizerBase(RenderContext source, BufferDescriptor<T> pixels, Placement depth) {
 		adic = source;
 		adia = pixels;
 		adib = depth;
 	}
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	protected BufferDescriptor<IMapping> PixelSource => adia;
+	protected BufferDescriptor<T> PixelSource => adia;
 
 	protected Placement GetContext() => adib;
 
@@ -22,7 +22,7 @@ internal abstract partial class QuantizerBase<IMapping> : IRenderScope<IMapping>
 	/// Calls OnBegin, then runs each pixel batch through the before, stage and after hooks, then
 	/// calls OnEnd.
 	/// </summary>
-	void IRenderScope<IMapping>.__n62a0d594c6e23e0b1139dc59() {
+	void IRenderScope<T>.__n62a0d594c6e23e0b1139dc59() {
 		OnBegin();
 		foreach (var pixel in PixelSource.apdc) {
 			ProcessPixel(pixel);
@@ -30,7 +30,7 @@ internal abstract partial class QuantizerBase<IMapping> : IRenderScope<IMapping>
 		OnEnd();
 	}
 
-	public void ProcessPixel(CommandList<IMapping> pixel) {
+	public void ProcessPixel(CommandList<T> pixel) {
 		BeforePixel(pixel);
 		ApplyStage(pixel);
 		AfterPixel(pixel);
@@ -43,9 +43,9 @@ internal abstract partial class QuantizerBase<IMapping> : IRenderScope<IMapping>
 
 	protected virtual void OnBegin() {
 	}
-	protected virtual void BeforePixel(CommandList<IMapping> pixel) {
+	protected virtual void BeforePixel(CommandList<T> pixel) {
 	}
-	protected virtual void AfterPixel(CommandList<IMapping> pixel) {
+	protected virtual void AfterPixel(CommandList<T> pixel) {
 	}
 	protected virtual void OnEnd() {
 	}

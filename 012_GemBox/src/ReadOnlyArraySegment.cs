@@ -5,11 +5,11 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-internal readonly struct ReadOnlyArraySegment<IMapping> : IEnumerable<IMapping>
-    where IMapping : struct
+internal readonly struct ReadOnlyArraySegment<T> : IEnumerable<T>
+    where T : struct
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private readonly IMapping[] array;
+    private readonly T[] array;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly int offset;
@@ -17,47 +17,47 @@ internal readonly struct ReadOnlyArraySegment<IMapping> : IEnumerable<IMapping>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly int length;
 
-    public ReadOnlyArraySegment(IMapping[] array)
+    public ReadOnlyArraySegment(T[] array)
         : this(array, 0, array.Length)
     {
     }
 
-    public ReadOnlyArraySegment(IMapping[] array, int start, int length)
+    public ReadOnlyArraySegment(T[] array, int start, int length)
     {
         this.array = array;
         offset = start;
         this.length = length;
     }
 
-    public static ReadOnlyArraySegment<IMapping> Empty() => new ReadOnlyArraySegment<IMapping>(new IMapping[0]);
+    public static ReadOnlyArraySegment<T> Empty() => new ReadOnlyArraySegment<T>(new T[0]);
 
     public int GetOffset() => offset;
 
     public int GetLength() => length;
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public ReadOnlySpan<IMapping> AsSpan() => new ReadOnlySpan<IMapping>(array, GetOffset(), GetLength());
+    public ReadOnlySpan<T> AsSpan() => new ReadOnlySpan<T>(array, GetOffset(), GetLength());
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    public IMapping this[int index] {
+    public T this[int index] {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         get => Unsafe.Add(ref MemoryMarshal.GetReference(AsSpan()), index);
     }
 
-    public static implicit operator ReadOnlyArraySegment<IMapping>(IMapping[] fixedArray) => new ReadOnlyArraySegment<IMapping>(fixedArray, 0, fixedArray.Length);
+    public static implicit operator ReadOnlyArraySegment<T>(T[] fixedArray) => new ReadOnlyArraySegment<T>(fixedArray, 0, fixedArray.Length);
 
-    public void CopyTo2(efe<IMapping> span) => AsSpan().CopyTo(span.alnp());
+    public void CopyTo2(efe<T> span) => AsSpan().CopyTo(span.alnp());
 
-    public ReadOnlyArraySegment<IMapping> Slice(int start, int length) => new ReadOnlyArraySegment<IMapping>(array, offset + start, length);
+    public ReadOnlyArraySegment<T> Slice(int start, int length) => new ReadOnlyArraySegment<T>(array, offset + start, length);
 
-    public IEnumerator<IMapping> GetEnumerator() => new Enumerator2(this);
+    public IEnumerator<T> GetEnumerator() => new Enumerator2(this);
 
     IEnumerator IEnumerable.GetEnumerator() => new Enumerator2(this);
 
-    internal struct Enumerator2 : IEnumerator<IMapping>
+    internal struct Enumerator2 : IEnumerator<T>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private readonly IMapping[] items;
+        private readonly T[] items;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private readonly int start;
@@ -68,7 +68,7 @@ internal readonly struct ReadOnlyArraySegment<IMapping> : IEnumerable<IMapping>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private int position;
 
-        internal Enumerator2(ReadOnlyArraySegment<IMapping> span)
+        internal Enumerator2(ReadOnlyArraySegment<T> span)
         {
             items = span.array;
             start = span.GetOffset();
@@ -79,7 +79,7 @@ internal readonly struct ReadOnlyArraySegment<IMapping> : IEnumerable<IMapping>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         object IEnumerator.Current => Current;
 
-        public IMapping Current {
+        public T Current {
             get {
                 if (position < start)
                     ThrowIndexBeforeFirstException();

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struct
+internal sealed class RowAccessor<T> : IDisposable where T : struct
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private int rowLength;
@@ -13,9 +13,9 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 	private int rowCount;
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private RowOfPixels<IMapping> storage;
+	private RowOfPixels<T> storage;
 
-	internal RowAccessor(RowOfPixels<IMapping> data, int width, int height)
+	internal RowAccessor(RowOfPixels<T> data, int width, int height)
 	{
 		Storage = data;
 		SetRowLength(width);
@@ -45,7 +45,7 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 	}
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	public MemoryGroup<IMapping> Memory
+	public MemoryGroup<T> Memory
 	{
 		get
 		{
@@ -54,7 +54,7 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 	}
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	internal RowOfPixels<IMapping> Storage
+	internal RowOfPixels<T> Storage
 	{
 		get
 		{
@@ -68,7 +68,7 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 
 	[IndexerName("Element")]
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	public ref IMapping this[int x, int y]
+	public ref T this[int x, int y]
 	{
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
 		get
@@ -83,7 +83,7 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public Span<IMapping> GetRow(int row)
+	public Span<T> GetRow(int row)
 	{
 		// The unsigned cast also rejects negative rows in one comparison.
 		if ((uint)row >= (uint)GetRowCount())
@@ -93,7 +93,7 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 		return Storage.GetRowSpan(row);
 	}
 
-	internal bool TryGetRowSlice(int row, int extra, out Span<IMapping> slice)
+	internal bool TryGetRowSlice(int row, int extra, out Span<T> slice)
 	{
 		var length = GetRowLength() + extra;
 		// The span runs from the start of the row to the end of storage; extra elements past the
@@ -101,7 +101,7 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 		var span = Storage.GetSpanFrom((long)row * (long)GetRowLength());
 		if (span.Length < length)
 		{
-			slice = default(Span<IMapping>);
+			slice = default(Span<T>);
 			return false;
 		}
 		slice = span.Slice(0, length);
@@ -109,30 +109,30 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal ref IMapping GetElementRef(int x, int y)
+	internal ref T GetElementRef(int x, int y)
 	{
 		return ref Storage.GetElementRef(x, y);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal Span<IMapping> AsSpan()
+	internal Span<T> AsSpan()
 	{
 		// Single throws unless storage is one contiguous block.
-		return ((IEnumerable<Memory<IMapping>>)Storage).Single().Span;
+		return ((IEnumerable<Memory<T>>)Storage).Single().Span;
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal Memory<IMapping> AsMemory()
+	internal Memory<T> AsMemory()
 	{
-		return ((IEnumerable<Memory<IMapping>>)Storage).Single();
+		return ((IEnumerable<Memory<T>>)Storage).Single();
 	}
 
-	internal static bool Swap(RowAccessor<IMapping> a, RowAccessor<IMapping> b)
+	internal static bool Swap(RowAccessor<T> a, RowAccessor<T> b)
 	{
 		bool swapped = false;
 		// When the storages can be exchanged, they are swapped and reset; otherwise b's contents
 		// are copied into a, which needs equal total lengths.
-		if (RowOfPixels<IMapping>.CanSwap(a.Storage, b.Storage))
+		if (RowOfPixels<T>.CanSwap(a.Storage, b.Storage))
 		{
 			(a.Storage, b.Storage) = (b.Storage, a.Storage);
 			a.Storage.Reset();
@@ -145,7 +145,7 @@ internal sealed class RowAccessor<IMapping> : IDisposable where IMapping : struc
 			{
 				throw new ImagingException(StringResources.GetString(1104299640));
 			}
-			MemoryGroupHelper.CopyTo<IMapping>((MemoryGroup<IMapping>)b.Storage, a.Memory);
+			MemoryGroupHelper.CopyTo<T>((MemoryGroup<T>)b.Storage, a.Memory);
 		}
 		int lengthB = b.GetRowLength();
 		int lengthA = a.GetRowLength();

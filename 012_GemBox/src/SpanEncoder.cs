@@ -2,8 +2,8 @@ using System;
 
 #nullable disable
 
-internal sealed class SpanEncoder<IMapping> : zh<IMapping> where IMapping : unmanaged, IElement<IMapping> {
-	public SpanEncoder(CommandList<IMapping> commands, MemoryAllocatorBase allocator, RenderContext context, TagDirectory tags) : base(commands, allocator, context, tags) {
+internal sealed class SpanEncoder<T> : zh<T> where T : unmanaged, IElement<T> {
+	public SpanEncoder(CommandList<T> commands, MemoryAllocatorBase allocator, RenderContext context, TagDirectory tags) : base(commands, allocator, context, tags) {
 	}
 
 	/// <summary>
@@ -11,7 +11,7 @@ internal sealed class SpanEncoder<IMapping> : zh<IMapping> where IMapping : unma
 	/// </summary>
 	public override int GetElementSize() => 8;
 
-	protected override void Encode(Span<IMapping> source, Span<byte> target) {
-		dpx<IMapping>.apdx.ahsi(zgx(), source, target, source.Length);
+	protected override void Encode(Span<T> source, Span<byte> target) {
+		dpx<T>.apdx.ahsi(zgx(), source, target, source.Length);
 	}
 }

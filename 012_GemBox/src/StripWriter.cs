@@ -1,6 +1,6 @@
-internal abstract partial class StripWriter<IMapping> : System.IDisposable where IMapping : unmanaged, IElement<IMapping>
+internal abstract partial class StripWriter<T> : System.IDisposable where T : unmanaged, IElement<T>
 {
-    protected StripWriter(CommandList<IMapping> source, MemoryAllocatorBase allocator, RenderContext context, TagDirectory directory)
+    protected StripWriter(CommandList<T> source, MemoryAllocatorBase allocator, RenderContext context, TagDirectory directory)
     {
         _source = source;
         _allocator = allocator;
@@ -18,7 +18,7 @@ internal abstract partial class StripWriter<IMapping> : System.IDisposable where
     }
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    protected CommandList<IMapping> Source
+    protected CommandList<T> Source
     {
         get
         {

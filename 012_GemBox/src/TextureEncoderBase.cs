@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// Base for texture encoders: converts the image's pixels into a pooled buffer in the mapping the
 /// encoding tables assign, then hands that buffer to EncodeCore.
 /// </summary>
-internal abstract class TextureEncoderBase<IMapping> : ImageEncoder2
+internal abstract class TextureEncoderBase<T> : ImageEncoder2
 {
 	#region Constructors
 
@@ -19,11 +19,11 @@ internal abstract class TextureEncoderBase<IMapping> : ImageEncoder2
 	#endregion
 	#region Methods
 
-	protected abstract IDictionary<ImageFormat2, BiMap<PixelFormat2, IMapping>> GetEncodingTables();
+	protected abstract IDictionary<ImageFormat2, BiMap<PixelFormat2, T>> GetEncodingTables();
 
-	protected abstract int GetEntryLength(IMapping mapping);
+	protected abstract int GetEntryLength(T mapping);
 
-	protected abstract void EncodeCore(RasterImage image, ArraySegment<byte> data, IMapping sourceMapping, IMapping targetMapping, PixelFormat2 format);
+	protected abstract void EncodeCore(RasterImage image, ArraySegment<byte> data, T sourceMapping, T targetMapping, PixelFormat2 format);
 
 	/// <summary>
 	/// A null pool falls back to ArrayPool&lt;byte&gt;.Shared; the rented buffer is always returned
@@ -41,13 +41,13 @@ internal abstract class TextureEncoderBase<IMapping> : ImageEncoder2
 			if (format == default)
 				format = image.GetFormat();
 
-			IMapping sourceMapping, targetMapping;
+			T sourceMapping, targetMapping;
 			PixelConverter pixelConverter;
 			if (format != image.GetFormat())
 			{
 				if (khy())
 				{
-					EncodedPayload<IMapping> source = GetEncodedPayload(image.GetFormat());
+					EncodedPayload<T> source = GetEncodedPayload(image.GetFormat());
 					sourceMapping = source.albb;
 					targetMapping = GetEncodedPayload(format).albb;
 					pixelConverter = source.albc;
@@ -56,7 +56,7 @@ internal abstract class TextureEncoderBase<IMapping> : ImageEncoder2
 				{
 					// The conversion to the target format runs first, then the target's own
 					// payload converter, so the source and target mappings are the same.
-					EncodedPayload<IMapping> target = GetEncodedPayload(format);
+					EncodedPayload<T> target = GetEncodedPayload(format);
 					sourceMapping = targetMapping = target.albb;
 					PixelConverter formatConverter = PixelConverter.GetConverter(image.GetFormat(), format);
 					// A palette is attached only when converting from an indexed format to a
@@ -68,7 +68,7 @@ internal abstract class TextureEncoderBase<IMapping> : ImageEncoder2
 			}
 			else
 			{
-				EncodedPayload<IMapping> payload = GetEncodedPayload(format);
+				EncodedPayload<T> payload = GetEncodedPayload(format);
 				sourceMapping = targetMapping = payload.albb;
 				pixelConverter = payload.albc;
 			}
@@ -121,11 +121,11 @@ internal abstract class TextureEncoderBase<IMapping> : ImageEncoder2
 		}
 	}
 
-	private EncodedPayload<IMapping> GetEncodedPayload(PixelFormat2 format)
+	private EncodedPayload<T> GetEncodedPayload(PixelFormat2 format)
 	{
 		// The table for the current image format is tried first, and the Unknown table is the
 		// fallback; a format missing from both throws KeyNotFoundException.
-		if (GetEncodingTables().TryGetValue(khv().gcc(), out BiMap<PixelFormat2, IMapping> table) && table.TryGetValue(format, out EncodedPayload<IMapping> payload))
+		if (GetEncodingTables().TryGetValue(khv().gcc(), out BiMap<PixelFormat2, T> table) && table.TryGetValue(format, out EncodedPayload<T> payload))
 			return payload;
 
 		return GetEncodingTables()[ImageFormat2.Unknown][format];

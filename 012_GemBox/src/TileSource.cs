@@ -1,6 +1,6 @@
-internal sealed partial class TileSource<IMapping> : System.IDisposable where IMapping : unmanaged, IElement<IMapping>
+internal sealed partial class TileSource<T> : System.IDisposable where T : unmanaged, IElement<T>
 {
-    public TileSource(SourceHandle handle, BufferDescriptor<IMapping> descriptor, RenderContext context, Placement placement)
+    public TileSource(SourceHandle handle, BufferDescriptor<T> descriptor, RenderContext context, Placement placement)
     {
         _handle = handle;
         _descriptor = descriptor;

@@ -1,6 +1,6 @@
 namespace GemBox.Imaging.Internal
 {
-    internal sealed partial class PageCacheRenderer<IMapping> : QuantizerBase<IMapping> where IMapping : unmanaged, IElement<IMapping>
+    internal sealed partial class PageCacheRenderer<T> : QuantizerBase<T> where T : unmanaged, IElement<T>
     {
         /// <summary>
         /// Read once in the constructor from the shader source; decides whether every begin pass
@@ -8,7 +8,7 @@ namespace GemBox.Imaging.Internal
         /// </summary>
         private readonly bool _fadeOnBegin;
 
-        public PageCacheRenderer(RenderContext context, ShaderSource source, BufferDescriptor<IMapping> descriptor, Placement placement) : base(context, descriptor, placement)
+        public PageCacheRenderer(RenderContext context, ShaderSource source, BufferDescriptor<T> descriptor, Placement placement) : base(context, descriptor, placement)
         {
             _sourceOffset = source.mcs().agfn();
             _sourceSize = source.mcs().agfo();
@@ -23,7 +23,7 @@ namespace GemBox.Imaging.Internal
         {
             // The clear command is disposed right after it runs, before the fade touches the same
             // pixel source.
-            using (IRenderScope<IMapping> clearCommand = new BufferClearCommand<IMapping>(Context, PixelSource, GetContext()))
+            using (IRenderScope<T> clearCommand = new BufferClearCommand<T>(Context, PixelSource, GetContext()))
                 clearCommand.__n62a0d594c6e23e0b1139dc59();
 
             if (_fadeOnBegin)
@@ -34,11 +34,11 @@ namespace GemBox.Imaging.Internal
             base.OnBegin();
         }
 
-        protected override void Draw(CommandList<IMapping> commands)
+        protected override void Draw(CommandList<T> commands)
         {
             // Each draw call builds a new batch from the cached offset and size and disposes it
             // once the commands are drawn.
-            using (var drawBatch = new DrawBatch<IMapping>(Context, in _sourceOffset, in _sourceSize, true, PixelSource, GetContext()))
+            using (var drawBatch = new DrawBatch<T>(Context, in _sourceOffset, in _sourceSize, true, PixelSource, GetContext()))
                 drawBatch.adig(commands);
         }
     }
