@@ -3,7 +3,7 @@
 /// </summary>
 internal interface ILayoutProperties
 {
-    EncodingStyle? GetLayoutBox();
-    PbmColorType? GetLayoutSpacing();
+    EncodingStyle? GetEncodingStyle();
+    PbmColorType? GetColorType();
     SampleSize? GetSampleSize();
 }

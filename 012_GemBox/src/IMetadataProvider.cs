@@ -3,16 +3,16 @@
 /// </summary>
 internal interface IMetadataProvider
 {
-    PngBitDepth? GetBounds();
-    PixelColorType? GetOffset();
-    PngFilterType? GetLayer();
+    PngBitDepth? GetBitDepth();
+    PixelColorType? GetColorType();
+    PngFilterType? GetFilterType();
     ITransformInfo GetTransform();
     int GetCount();
     float? GetOpacity();
     ParticleSettings GetParticleSettings();
     byte GetFlags();
-    InterlaceMethod? GetDetail();
+    InterlaceMethod? GetInterlaceMethod();
     bool IsEnabled();
-    PngChunkExclusion? GetStyle();
+    PngChunkExclusion? GetChunkExclusion();
     ClearMode GetPath();
 }

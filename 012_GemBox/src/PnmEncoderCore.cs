@@ -38,8 +38,8 @@ internal sealed class PnmEncoderCore : ImageEncoder4
     {
         this.configuration = ImageExtensions2.GetConfiguration((Element2)imageValue);
         PnmMetadata metadata = GifHelper.GetPnmMetadata(imageValue.GetMetadata());
-        this.encodingStyle = this.options.GetLayoutBox() ?? metadata.GetEncodingStyle();
-        this.colorType = this.options.GetLayoutSpacing() ?? metadata.GetColorType();
+        this.encodingStyle = this.options.GetEncodingStyle() ?? metadata.GetEncodingStyle();
+        this.colorType = this.options.GetColorType() ?? metadata.GetColorType();
         if (this.colorType != PbmColorType.BlackAndWhite)
             this.sampleSize = this.options.GetSampleSize() ?? metadata.GetSampleSize();
         else
