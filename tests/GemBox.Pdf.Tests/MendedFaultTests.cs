@@ -5,7 +5,7 @@ using System.Numerics;
 using System.Text;
 using Xunit;
 
-// Faults a review listed in 002's helpers, each of which a plain run showed.
+// Faults in 002's helpers, each of which a plain run showed.
 public class MendedFaultTests
 {
     private sealed class Tracked : IDisposable
