@@ -60,9 +60,9 @@ internal sealed class PooledByteBuffer : IDisposable
 		return this.position;
 	}
 
-	public void SetPosition(int a)
+	public void SetPosition(int position)
 	{
-		this.position = a;
+		this.position = position;
 	}
 
 	public int GetLength()
@@ -70,32 +70,32 @@ internal sealed class PooledByteBuffer : IDisposable
 		return this.length;
 	}
 
-	public void SetLength(int a)
+	public void SetLength(int length)
 	{
 		// Growth doubles from the current size until it covers the request, e.g. 4096 asked for
 		// 10000 becomes 16384. The first length bytes are copied across, so existing data
 		// survives.
-		if (this.buffer.Length < a)
+		if (this.buffer.Length < length)
 		{
 			int i;
-			for (i = this.buffer.Length; i < a; i <<= 1)
+			for (i = this.buffer.Length; i < length; i <<= 1)
 			{
 			}
 			byte[] array = new byte[i];
 			Buffer.BlockCopy(this.buffer, 0, array, 0, this.length);
 			this.buffer = array;
 		}
-		this.length = a;
+		this.length = length;
 	}
 
-	public void EnsureCapacity(int a)
+	public void EnsureCapacity(int capacity)
 	{
-		if (this.buffer.Length < a)
+		if (this.buffer.Length < capacity)
 		{
 			int i;
 			// Rounds the request up to a multiple of four, e.g. 4097 becomes 4100. The old
 			// contents are discarded, not copied.
-			for (i = a; (i & 3) != 0; i++)
+			for (i = capacity; (i & 3) != 0; i++)
 			{
 			}
 			this.buffer = new byte[i];
@@ -120,9 +120,9 @@ internal sealed class PooledByteBuffer : IDisposable
 		return this.buffer[this.position++];
 	}
 
-	public void WriteByte(byte a)
+	public void WriteByte(byte value)
 	{
-		this.buffer[this.position++] = a;
+		this.buffer[this.position++] = value;
 	}
 
 	/// <summary>
@@ -135,10 +135,10 @@ internal sealed class PooledByteBuffer : IDisposable
 		return num;
 	}
 
-	public void WriteInt16(int a)
+	public void WriteInt16(int value)
 	{
-		this.buffer[this.position] = (byte)(a >> 8);
-		this.buffer[this.position + 1] = (byte)a;
+		this.buffer[this.position] = (byte)(value >> 8);
+		this.buffer[this.position + 1] = (byte)value;
 		this.position += 2;
 	}
 
@@ -149,11 +149,11 @@ internal sealed class PooledByteBuffer : IDisposable
 		return num;
 	}
 
-	public void WriteInt24(int a)
+	public void WriteInt24(int value)
 	{
-		this.buffer[this.position] = (byte)(a >> 16);
-		this.buffer[this.position + 1] = (byte)(a >> 8);
-		this.buffer[this.position + 2] = (byte)a;
+		this.buffer[this.position] = (byte)(value >> 16);
+		this.buffer[this.position + 1] = (byte)(value >> 8);
+		this.buffer[this.position + 2] = (byte)value;
 		this.position += 3;
 	}
 
@@ -164,12 +164,12 @@ internal sealed class PooledByteBuffer : IDisposable
 		return num;
 	}
 
-	public void WriteInt32(int a)
+	public void WriteInt32(int value)
 	{
-		this.buffer[this.position] = (byte)(a >> 24);
-		this.buffer[this.position + 1] = (byte)(a >> 16);
-		this.buffer[this.position + 2] = (byte)(a >> 8);
-		this.buffer[this.position + 3] = (byte)a;
+		this.buffer[this.position] = (byte)(value >> 24);
+		this.buffer[this.position + 1] = (byte)(value >> 16);
+		this.buffer[this.position + 2] = (byte)(value >> 8);
+		this.buffer[this.position + 3] = (byte)value;
 		this.position += 4;
 	}
 
@@ -181,52 +181,52 @@ internal sealed class PooledByteBuffer : IDisposable
 		return num;
 	}
 
-	public void WriteInt64(long a)
+	public void WriteInt64(long value)
 	{
-		this.buffer[this.position] = (byte)(a >> 56);
-		this.buffer[this.position + 1] = (byte)(a >> 48);
-		this.buffer[this.position + 2] = (byte)(a >> 40);
-		this.buffer[this.position + 3] = (byte)(a >> 32);
-		this.buffer[this.position + 4] = (byte)(a >> 24);
-		this.buffer[this.position + 5] = (byte)(a >> 16);
-		this.buffer[this.position + 6] = (byte)(a >> 8);
-		this.buffer[this.position + 7] = (byte)a;
+		this.buffer[this.position] = (byte)(value >> 56);
+		this.buffer[this.position + 1] = (byte)(value >> 48);
+		this.buffer[this.position + 2] = (byte)(value >> 40);
+		this.buffer[this.position + 3] = (byte)(value >> 32);
+		this.buffer[this.position + 4] = (byte)(value >> 24);
+		this.buffer[this.position + 5] = (byte)(value >> 16);
+		this.buffer[this.position + 6] = (byte)(value >> 8);
+		this.buffer[this.position + 7] = (byte)value;
 		this.position += 8;
 	}
 
-	public void ReadBytes(byte[] a, int b, int c)
+	public void ReadBytes(byte[] destination, int offset, int count)
 	{
-		Buffer.BlockCopy(this.buffer, this.position, a, b, c);
-		this.position += c;
+		Buffer.BlockCopy(this.buffer, this.position, destination, offset, count);
+		this.position += count;
 	}
 
-	public void WriteBytes(byte[] a, int b, int c)
+	public void WriteBytes(byte[] source, int offset, int count)
 	{
-		Buffer.BlockCopy(a, b, this.buffer, this.position, c);
-		this.position += c;
+		Buffer.BlockCopy(source, offset, this.buffer, this.position, count);
+		this.position += count;
 	}
 
-	public void WriteToStream(Stream a, int b)
+	public void WriteToStream(Stream stream, int count)
 	{
-		a.Write(this.buffer, this.position, b);
-		this.position += b;
+		stream.Write(this.buffer, this.position, count);
+		this.position += count;
 	}
 
-	public int ReadFromStream(Stream a, int b)
+	public int ReadFromStream(Stream stream, int count)
 	{
-		int num = a.Read(this.buffer, this.position, b);
-		this.position += num;
-		return num;
+		int bytesRead = stream.Read(this.buffer, this.position, count);
+		this.position += bytesRead;
+		return bytesRead;
 	}
 
 	/// <summary>
-	/// Reads the trailing 0 to 3 bytes after offset a as one big-endian value and reports the count
-	/// in b. It returns -1 when four or more bytes remain.
+	/// Reads the trailing 0 to 3 bytes after offset as one big-endian value and reports the count
+	/// in count. It returns -1 when four or more bytes remain.
 	/// </summary>
-	public int ReadRemainder(int a, out int b)
+	public int ReadRemainder(int offset, out int count)
 	{
-		b = this.length - a;
-		switch (b)
+		count = this.length - offset;
+		switch (count)
 		{
 			case 0:
 			    return 0;
@@ -276,17 +276,17 @@ internal sealed class PooledByteBuffer : IDisposable
 
 	/// <summary>
 	/// Sums big-endian 32-bit words from position to length, wrapping on overflow, so callers must
-	/// keep length a multiple of four. With a set, the word at offset 8 is subtracted so that field
+	/// keep length a multiple of four. With isHeadTable set, the word at offset 8 is subtracted so that field
 	/// does not count toward the sum.
 	/// </summary>
-	public int ComputeChecksum(bool a)
+	public int ComputeChecksum(bool isHeadTable)
 	{
 		int num = 0;
 		while (this.position < this.length)
 		{
 			num += this.ReadInt32();
 		}
-		if (a)
+		if (isHeadTable)
 		{
 			this.position = 8;
 			num -= this.ReadInt32();

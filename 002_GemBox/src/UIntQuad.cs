@@ -11,20 +11,20 @@ internal sealed class UIntQuad:IEquatable<UIntQuad>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private	readonly uint   partA,partB,partC,partD;
 
-    public UIntQuad(uint var0,uint var1,uint var2,uint var3)
+    public UIntQuad(uint partA,uint partB,uint partC,uint partD)
     {
-        partA=var0;
-        partB=var1;
-        partC=var2;
-        partD=var3;
+        this.partA=partA;
+        this.partB=partB;
+        this.partC=partC;
+        this.partD=partD;
     }
 
-    protected UIntQuad(UIntQuad var0)
+    protected UIntQuad(UIntQuad original)
     {
-        partA=var0.partA;
-        partB=var0.partB;
-        partC=var0.partC;
-        partD=var0.partD;
+        partA=original.partA;
+        partB=original.partB;
+        partC=original.partC;
+        partD=original.partD;
     }
 
     /// <summary>
@@ -59,12 +59,12 @@ internal sealed class UIntQuad:IEquatable<UIntQuad>
     /// <summary>
     /// Reads the four parts in order A, B, C, D; the stream must hold at least 16 more bytes.
     /// </summary>
-    public static UIntQuad ReadFrom(Stream var0)
+    public static UIntQuad ReadFrom(Stream stream)
     {
-        uint o=StreamExtensions5.ReadUInt32(var0);
-        uint o1=StreamExtensions5.ReadUInt32(var0);
-        uint o2=StreamExtensions5.ReadUInt32(var0);
-        uint o3=StreamExtensions5.ReadUInt32(var0);
+        uint o=StreamExtensions5.ReadUInt32(stream);
+        uint o1=StreamExtensions5.ReadUInt32(stream);
+        uint o2=StreamExtensions5.ReadUInt32(stream);
+        uint o3=StreamExtensions5.ReadUInt32(stream);
 
         return new UIntQuad(o,o1,o2,o3);
     }
@@ -88,33 +88,33 @@ internal sealed class UIntQuad:IEquatable<UIntQuad>
         return builder1.ToString();
     }
 
-    protected bool AppendFields(StringBuilder var0)
+    protected bool AppendFields(StringBuilder builder)
     {
         // Throws InsufficientExecutionStackException instead of overflowing the stack under deep
         // recursion.
         System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
-        var0.Append(ResourceStrings.ResolveString(1898435106));
+        builder.Append(ResourceStrings.ResolveString(1898435106));
 
-        var0.Append(GetPartA().ToString());
-        var0.Append(ResourceStrings.ResolveString(1898435149));
-        var0.Append(GetPartB().ToString());
-        var0.Append(ResourceStrings.ResolveString(1898435192));
-        var0.Append(GetPartC().ToString());
-        var0.Append(ResourceStrings.ResolveString(1898435172));
-        var0.Append(GetPartD().ToString());
+        builder.Append(GetPartA().ToString());
+        builder.Append(ResourceStrings.ResolveString(1898435149));
+        builder.Append(GetPartB().ToString());
+        builder.Append(ResourceStrings.ResolveString(1898435192));
+        builder.Append(GetPartC().ToString());
+        builder.Append(ResourceStrings.ResolveString(1898435172));
+        builder.Append(GetPartD().ToString());
 
         return true;
     }
 
-    public static bool operator !=(UIntQuad var0,UIntQuad var1)
+    public static bool operator !=(UIntQuad left,UIntQuad right)
     {
-        return !(var0==var1);
+        return !(left==right);
     }
 
-    public static bool operator ==(UIntQuad var0,UIntQuad var1)
+    public static bool operator ==(UIntQuad left,UIntQuad right)
     {
         // Two null references are equal; a null left side with a non-null right side is not.
-        return ReferenceEquals(var0,var1)||(object)var0!=null&&var0.Equals(var1);
+        return ReferenceEquals(left,right)||(object)left!=null&&left.Equals(right);
     }
 
     public override int GetHashCode()
@@ -130,20 +130,20 @@ internal sealed class UIntQuad:IEquatable<UIntQuad>
         return num;
     }
 
-    public override bool Equals(object var0)
+    public override bool Equals(object obj)
     {
-        return Equals(var0 as UIntQuad);
+        return Equals(obj as UIntQuad);
     }
 
-    public bool Equals(UIntQuad var0)
+    public bool Equals(UIntQuad other)
     {
-        return (ReferenceEquals(this,var0)||
-            ((object)var0!=null&&
-            (GetEqualityType()==var0.GetEqualityType()&&
-            (System.Collections.Generic.EqualityComparer<uint>.Default.Equals(partA,var0.partA)&&
-            (System.Collections.Generic.EqualityComparer<uint>.Default.Equals(partB,var0.partB)&&
-            (System.Collections.Generic.EqualityComparer<uint>.Default.Equals(partC,var0.partC)&&
-            System.Collections.Generic.EqualityComparer<uint>.Default.Equals(partD,var0.partD)))))));
+        return (ReferenceEquals(this,other)||
+            ((object)other!=null&&
+            (GetEqualityType()==other.GetEqualityType()&&
+            (System.Collections.Generic.EqualityComparer<uint>.Default.Equals(partA,other.partA)&&
+            (System.Collections.Generic.EqualityComparer<uint>.Default.Equals(partB,other.partB)&&
+            (System.Collections.Generic.EqualityComparer<uint>.Default.Equals(partC,other.partC)&&
+            System.Collections.Generic.EqualityComparer<uint>.Default.Equals(partD,other.partD)))))));
     }
 
     public UIntQuad Clone()
@@ -151,11 +151,11 @@ internal sealed class UIntQuad:IEquatable<UIntQuad>
         return new UIntQuad(this);
     }
 
-    public void Deconstruct(out uint var0,out uint var1,out uint var2,out uint var3)
+    public void Deconstruct(out uint partA,out uint partB,out uint partC,out uint partD)
     {
-        var0=GetPartA();
-        var1=GetPartB();
-        var2=GetPartC();
-        var3=GetPartD();
+        partA=GetPartA();
+        partB=GetPartB();
+        partC=GetPartC();
+        partD=GetPartD();
     }
 }
