@@ -4,45 +4,45 @@ internal static class InvariantConvert
 
     /// <summary>Parses the specified string into the equivalent instance of <typeparamref name="T" /> type.</summary>
     /// <typeparam name="T">The type to which to convert the string.</typeparam>
-    /// <param name="a">The string to parse.</param>
+    /// <param name="text">The string to parse.</param>
     /// <returns>The equivalent <typeparamref name="T" /> of the specified string.</returns>
-    public static T Parse<T>(string a) =>
-        ConverterBase<T>.Instance.Parse(a);
+    public static T Parse<T>(string text) =>
+        ConverterBase<T>.Instance.Parse(text);
 
     /// <summary>Parses the specified string into the equivalent instance of <typeparamref name="T" /> type,
     /// using the specified style.</summary>
     /// <typeparam name="T">The type to which to convert the string.</typeparam>
-    /// <param name="a">The string to parse.</param>
-    /// <param name="b">The number style used when parsing the string.</param>
+    /// <param name="text">The string to parse.</param>
+    /// <param name="style">The number style used when parsing the string.</param>
     /// <returns>The equivalent <typeparamref name="T" /> of the specified string.</returns>
-    public static T Parse<T>(string a, System.Globalization.NumberStyles b) =>
-        ConverterBase<T>.Instance.Parse(a, b, System.Globalization.CultureInfo.InvariantCulture);
+    public static T Parse<T>(string text, System.Globalization.NumberStyles style) =>
+        ConverterBase<T>.Instance.Parse(text, style, System.Globalization.CultureInfo.InvariantCulture);
 
     /// <summary>Tries to parse the specified string into the equivalent instance of <typeparamref name="T" /> type.</summary>
     /// <typeparam name="T">The type to which to convert the string.</typeparam>
-    /// <param name="a">The string to tryparse.</param>
-    /// <param name="b">
+    /// <param name="text">The string to tryparse.</param>
+    /// <param name="result">
     ///     When this method returns, contains the equivalent <typeparamref name="T" />
     ///         if the conversion succeeded, or the default value if the conversion failed.
     /// </param>
     /// <returns><c>true</c> if the parsing succeeded; otherwise <c>false</c>.</returns>
-    public static bool TryParse<T>(string a, out T b) =>
-        ConverterBase<T>.Instance.TryParse(a, out b);
+    public static bool TryParse<T>(string text, out T result) =>
+        ConverterBase<T>.Instance.TryParse(text, out result);
 
     /// <summary>Converts the specified <typeparamref name="T" /> value to its string representation.</summary>
     /// <typeparam name="T">The type of the value to convert.</typeparam>
-    /// <param name="a">The value to convert.</param>
-    /// <param name="b">The format used to format the value.</param>
+    /// <param name="value">The value to convert.</param>
+    /// <param name="format">The format used to format the value.</param>
     /// <returns>The string representation of the specified <typeparamref name="T" />.</returns>
-    public static string Format<T>(T a, string b) =>
-        ConverterBase<T>.Instance.Format(a, b, System.Globalization.CultureInfo.InvariantCulture);
+    public static string Format<T>(T value, string format) =>
+        ConverterBase<T>.Instance.Format(value, format, System.Globalization.CultureInfo.InvariantCulture);
 
     /// <summary>Converts the specified <typeparamref name="T" /> value to its string representation.</summary>
     /// <typeparam name="T">The type of the value to convert.</typeparam>
-    /// <param name="a">The value to convert.</param>
+    /// <param name="value">The value to convert.</param>
     /// <returns>The string representation of the specified <typeparamref name="T" />.</returns>
-    public static string Format<T>(T a) =>
-        ConverterBase<T>.Instance.Format(a);
+    public static string Format<T>(T value) =>
+        ConverterBase<T>.Instance.Format(value);
 
     #endregion
 
@@ -65,9 +65,9 @@ internal static class InvariantConvert
 
         #region Constructors
 
-        protected ConverterBase(System.Globalization.NumberStyles a)
+        protected ConverterBase(System.Globalization.NumberStyles styles)
         {
-            defaultStyles = a;
+            defaultStyles = styles;
         }
 
         protected ConverterBase() : this(System.Globalization.NumberStyles.None)
@@ -100,21 +100,21 @@ internal static class InvariantConvert
 
         #region Methods
 
-        public virtual bool TryParse(string a, System.Globalization.NumberStyles b, System.IFormatProvider c, out T d) =>
+        public virtual bool TryParse(string text, System.Globalization.NumberStyles style, System.IFormatProvider provider, out T result) =>
             throw new System.NotImplementedException(string.Format(System.Globalization.CultureInfo.InvariantCulture, ResourceStrings.ResolveString(1898113106), typeof(T)));
 
-        public bool TryParse(string a, System.Globalization.NumberStyles b, out T c) =>
-            TryParse(a, b, System.Globalization.NumberFormatInfo.InvariantInfo, out c);
+        public bool TryParse(string text, System.Globalization.NumberStyles style, out T result) =>
+            TryParse(text, style, System.Globalization.NumberFormatInfo.InvariantInfo, out result);
 
-        public bool TryParse(string a, out T b) =>
-            TryParse(a, defaultStyles, out b);
+        public bool TryParse(string text, out T result) =>
+            TryParse(text, defaultStyles, out result);
 
-        public T Parse(string a, System.Globalization.NumberStyles b, System.IFormatProvider c)
+        public T Parse(string text, System.Globalization.NumberStyles style, System.IFormatProvider provider)
         {
             // A failed parse becomes a FormatException that names the input and the target type,
             // while TryParse returns false.
-            if (!TryParse(a, b, c, out var result)) {
-                throw new System.FormatException(string.Format(System.Globalization.CultureInfo.InvariantCulture, ResourceStrings.ResolveString(1898113181), a, typeof(T)));
+            if (!TryParse(text, style, provider, out var result)) {
+                throw new System.FormatException(string.Format(System.Globalization.CultureInfo.InvariantCulture, ResourceStrings.ResolveString(1898113181), text, typeof(T)));
             }
             return result;
         }
@@ -123,14 +123,14 @@ internal static class InvariantConvert
         /// Parse with no style argument uses the style for the type: Integer for int and long,
         /// Float for double, None otherwise. It always uses the invariant culture.
         /// </summary>
-        public T Parse(string a) =>
-            Parse(a, defaultStyles, System.Globalization.CultureInfo.InvariantCulture);
+        public T Parse(string text) =>
+            Parse(text, defaultStyles, System.Globalization.CultureInfo.InvariantCulture);
 
-        public virtual string Format(T a, string b, System.IFormatProvider c) =>
-            (a is System.IFormattable formattable) ? formattable.ToString(b, c) : System.Convert.ToString(a, c);
+        public virtual string Format(T value, string format, System.IFormatProvider provider) =>
+            (value is System.IFormattable formattable) ? formattable.ToString(format, provider) : System.Convert.ToString(value, provider);
 
-        public string Format(T a) =>
-            Format(a, null, System.Globalization.CultureInfo.InvariantCulture);
+        public string Format(T value) =>
+            Format(value, null, System.Globalization.CultureInfo.InvariantCulture);
 
         #endregion
 
@@ -148,11 +148,11 @@ internal static class InvariantConvert
 
             #region Methods
 
-            public override bool TryParse(string a, System.Globalization.NumberStyles b, System.IFormatProvider c, out int d) =>
-                int.TryParse(a, b, c, out d);
+            public override bool TryParse(string text, System.Globalization.NumberStyles style, System.IFormatProvider provider, out int result) =>
+                int.TryParse(text, style, provider, out result);
 
-            public override string Format(int a, string b, System.IFormatProvider c) =>
-                a.ToString(b, c);
+            public override string Format(int value, string format, System.IFormatProvider provider) =>
+                value.ToString(format, provider);
 
             #endregion
         }
@@ -169,11 +169,11 @@ internal static class InvariantConvert
 
             #region Methods
 
-            public override bool TryParse(string a, System.Globalization.NumberStyles b, System.IFormatProvider c, out long d) =>
-                long.TryParse(a, b, c, out d);
+            public override bool TryParse(string text, System.Globalization.NumberStyles style, System.IFormatProvider provider, out long result) =>
+                long.TryParse(text, style, provider, out result);
 
-            public override string Format(long a, string b, System.IFormatProvider c) =>
-                a.ToString(b, c);
+            public override string Format(long value, string format, System.IFormatProvider provider) =>
+                value.ToString(format, provider);
 
             #endregion
         }
@@ -193,19 +193,19 @@ internal static class InvariantConvert
             /// <summary>
             /// Accepts only exact, case-sensitive forms: '1' or 't' mean true, '0' or 'f' mean
             /// false, plus fixed words of lengths two to five. Null or any other text returns false
-            /// with d left false. The first-character test on three-letter input avoids a string
+            /// with result left false. The first-character test on three-letter input avoids a string
             /// compare for most non-matching input.
             /// </summary>
-            public override bool TryParse(string a, System.Globalization.NumberStyles b, System.IFormatProvider c, out bool d)
+            public override bool TryParse(string text, System.Globalization.NumberStyles style, System.IFormatProvider provider, out bool result)
             {
-                d = false;
-                if (a != null) {
-                    switch (a.Length) {
+                result = false;
+                if (text != null) {
+                    switch (text.Length) {
                         case 1:
-                            switch (a[0]) {
+                            switch (text[0]) {
                                 case '1':
                                 case 't':
-                                    d = true;
+                                    result = true;
                                     return true;
                                 case '0':
                                 case 'f':
@@ -214,31 +214,31 @@ internal static class InvariantConvert
                             break;
 
                         case 2:
-                            if (a == ResourceStrings.ResolveString(1898396541)) {
-                                d = true;
+                            if (text == ResourceStrings.ResolveString(1898396541)) {
+                                result = true;
                                 return true;
                             }
                             break;
 
                         case 3:
-                            if (a[0] == '2' && a == ResourceStrings.ResolveString(1898113112)) {
-                                d = true;
+                            if (text[0] == '2' && text == ResourceStrings.ResolveString(1898113112)) {
+                                result = true;
                                 return true;
                             }
-                            if (a[0] == 'o' && a == ResourceStrings.ResolveString(1898382185)) {
+                            if (text[0] == 'o' && text == ResourceStrings.ResolveString(1898382185)) {
                                 return true;
                             }
                             break;
 
                         case 4:
-                            if (a == ResourceStrings.ResolveString(1898379135)) {
-                                d = true;
+                            if (text == ResourceStrings.ResolveString(1898379135)) {
+                                result = true;
                                 return true;
                             }
                             break;
 
                         case 5:
-                            if (a == ResourceStrings.ResolveString(1898379109)) {
+                            if (text == ResourceStrings.ResolveString(1898379109)) {
                                 return true;
                             }
                             break;
@@ -251,8 +251,8 @@ internal static class InvariantConvert
             /// The format string selects one of three fixed spellings for each value; any other
             /// format, including null, gives the default spelling.
             /// </summary>
-            public override string Format(bool a, string b, System.IFormatProvider c) =>
-                a ? ((b == ResourceStrings.ResolveString(1898417457)) ? ResourceStrings.ResolveString(1898341588) : ((b == ResourceStrings.ResolveString(1898417585)) ? ResourceStrings.ResolveString(1898417545) : ResourceStrings.ResolveString(1898379135))) : ((b == ResourceStrings.ResolveString(1898417457)) ? ResourceStrings.ResolveString(1898413152) : ((b == ResourceStrings.ResolveString(1898417585)) ? ResourceStrings.ResolveString(1898417441) : ResourceStrings.ResolveString(1898379109)));
+            public override string Format(bool value, string format, System.IFormatProvider provider) =>
+                value ? ((format == ResourceStrings.ResolveString(1898417457)) ? ResourceStrings.ResolveString(1898341588) : ((format == ResourceStrings.ResolveString(1898417585)) ? ResourceStrings.ResolveString(1898417545) : ResourceStrings.ResolveString(1898379135))) : ((format == ResourceStrings.ResolveString(1898417457)) ? ResourceStrings.ResolveString(1898413152) : ((format == ResourceStrings.ResolveString(1898417585)) ? ResourceStrings.ResolveString(1898417441) : ResourceStrings.ResolveString(1898379109)));
 
             #endregion
         }
@@ -269,11 +269,11 @@ internal static class InvariantConvert
 
             #region Methods
 
-            public override bool TryParse(string a, System.Globalization.NumberStyles b, System.IFormatProvider c, out double d) =>
-                double.TryParse(a, b, c, out d);
+            public override bool TryParse(string text, System.Globalization.NumberStyles style, System.IFormatProvider provider, out double result) =>
+                double.TryParse(text, style, provider, out result);
 
-            public override string Format(double a, string b, System.IFormatProvider c) =>
-                a.ToString(b, c);
+            public override string Format(double value, string format, System.IFormatProvider provider) =>
+                value.ToString(format, provider);
 
             #endregion
         }
@@ -286,13 +286,13 @@ internal static class InvariantConvert
             /// Strings always parse successfully, and the value is passed through unchanged,
             /// including null.
             /// </summary>
-            public override bool TryParse(string a, System.Globalization.NumberStyles b, System.IFormatProvider c, out string d)
+            public override bool TryParse(string text, System.Globalization.NumberStyles style, System.IFormatProvider provider, out string result)
             {
-                d = a;
+                result = text;
                 return true;
             }
 
-            public override string Format(string a, string b, System.IFormatProvider c) => a;
+            public override string Format(string value, string format, System.IFormatProvider provider) => value;
 
             #endregion
         }
