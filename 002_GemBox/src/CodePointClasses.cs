@@ -11,22 +11,22 @@ internal abstract class CodePointClasses : Utf16Converter
 
     public static readonly Regex CharacterPattern = RegexFactory.Create(ResourceStrings.ResolveString(1898173383), RegexOptions.None);
 
-    public static bool IsReservedFirst(int a) => false;
+    public static bool IsReservedFirst(int codePoint) => false;
 
-    public static bool IsReservedSecond(int a) => false;
+    public static bool IsReservedSecond(int codePoint) => false;
 
     /// <summary>
     /// Matches U+FE00 to U+FE0F through the mask, and the supplementary range U+E0100 to U+E01EF.
     /// </summary>
-    public static bool IsVariationSelector(int a) => (a & 65520) == 65024 || a >= 917760 && a <= 917999;
+    public static bool IsVariationSelector(int codePoint) => (codePoint & 65520) == 65024 || codePoint >= 917760 && codePoint <= 917999;
 
     /// <summary>
     /// Code points above the BMP are never whitespace here, because they cannot be cast to a single
     /// char.
     /// </summary>
-    public static bool IsWhiteSpaceCodePoint(int a) => IsBmpCodePoint(a) && char.IsWhiteSpace((char)a);
+    public static bool IsWhiteSpaceCodePoint(int codePoint) => IsBmpCodePoint(codePoint) && char.IsWhiteSpace((char)codePoint);
 
-    public static bool IsWhiteSpaceCodePointCopy(int a) => IsBmpCodePoint(a) && char.IsWhiteSpace((char)a);
+    public static bool IsWhiteSpaceCodePointCopy(int codePoint) => IsBmpCodePoint(codePoint) && char.IsWhiteSpace((char)codePoint);
 
     /// <summary>
     /// Walks a string slice one code point at a time and attaches a following supplementary
@@ -54,18 +54,18 @@ internal abstract class CodePointClasses : Utf16Converter
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         bool bufferedIsSurrogatePair, hasBuffered;
 
-        public CodePointEnumerator(string a) : this(a, 0, a.Length)
+        public CodePointEnumerator(string source) : this(source, 0, source.Length)
         {
         }
 
-        public CodePointEnumerator(string a, int b, int c)
+        public CodePointEnumerator(string source, int offset, int count)
         {
-            text = a;
-            start = b;
-            end = b + c;
+            text = source;
+            start = offset;
+            end = offset + count;
 
             current = 0;
-            index = b;
+            index = offset;
             width = 0;
             isSurrogatePair = false;
 

@@ -31,9 +31,9 @@ internal sealed class LevelMeter
         return firstValue;
     }
 
-    public void SetFirstValue(int a)
+    public void SetFirstValue(int value)
     {
-        firstValue = a;
+        firstValue = value;
     }
 
     public int GetSecondValue()
@@ -41,9 +41,9 @@ internal sealed class LevelMeter
         return secondValue;
     }
 
-    public void SetSecondValue(int a)
+    public void SetSecondValue(int value)
     {
-        secondValue = a;
+        secondValue = value;
     }
 
     public int GetThirdValue()
@@ -51,9 +51,9 @@ internal sealed class LevelMeter
         return thirdValue;
     }
 
-    public void SetThirdValue(int a)
+    public void SetThirdValue(int value)
     {
-        thirdValue = a;
+        thirdValue = value;
     }
 
     public int GetFourthValue()
@@ -61,9 +61,9 @@ internal sealed class LevelMeter
         return fourthValue;
     }
 
-    public void SetFourthValue(int a)
+    public void SetFourthValue(int value)
     {
-        fourthValue = a;
+        fourthValue = value;
     }
 
     public int GetPeakLevel()
@@ -71,9 +71,9 @@ internal sealed class LevelMeter
         return peakLevel;
     }
 
-    public void SetPeakLevel(int a)
+    public void SetPeakLevel(int value)
     {
-        peakLevel = a;
+        peakLevel = value;
     }
 
     public long GetElapsedTicks()
@@ -81,9 +81,9 @@ internal sealed class LevelMeter
         return elapsedTicks;
     }
 
-    public void SetElapsedTicks(long a)
+    public void SetElapsedTicks(long value)
     {
-        elapsedTicks = a;
+        elapsedTicks = value;
     }
 
     public int GetSixthValue()
@@ -91,9 +91,9 @@ internal sealed class LevelMeter
         return sixthValue;
     }
 
-    public void SetSixthValue(int a)
+    public void SetSixthValue(int value)
     {
-        sixthValue = a;
+        sixthValue = value;
     }
 
     public int GetSeventhValue()
@@ -101,9 +101,9 @@ internal sealed class LevelMeter
         return seventhValue;
     }
 
-    public void SetSeventhValue(int a)
+    public void SetSeventhValue(int value)
     {
-        seventhValue = a;
+        seventhValue = value;
     }
 
     public int GetEighthValue()
@@ -111,9 +111,9 @@ internal sealed class LevelMeter
         return eighthValue;
     }
 
-    public void SetEighthValue(int a)
+    public void SetEighthValue(int value)
     {
-        eighthValue = a;
+        eighthValue = value;
     }
 
     public int GetNinthValue()
@@ -121,9 +121,9 @@ internal sealed class LevelMeter
         return ninthValue;
     }
 
-    public void SetNinthValue(int a)
+    public void SetNinthValue(int value)
     {
-        ninthValue = a;
+        ninthValue = value;
     }
 
     public int GetTenthValue()
@@ -131,9 +131,9 @@ internal sealed class LevelMeter
         return tenthValue;
     }
 
-    public void SetTenthValue(int a)
+    public void SetTenthValue(int value)
     {
-        tenthValue = a;
+        tenthValue = value;
     }
 
     public int GetEleventhValue()
@@ -141,9 +141,9 @@ internal sealed class LevelMeter
         return eleventhValue;
     }
 
-    public void SetEleventhValue(int a)
+    public void SetEleventhValue(int value)
     {
-        eleventhValue = a;
+        eleventhValue = value;
     }
 
     /// <summary>
