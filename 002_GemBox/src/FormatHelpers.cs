@@ -59,39 +59,39 @@ internal abstract class FormatHelpers
     /// Formats with the invariant culture so numbers and dates in messages do not change with the
     /// user's locale.
     /// </summary>
-    public static string FormatInvariant(string a, object[] b)
+    public static string FormatInvariant(string format, object[] args)
     {
-        return string.Format(InvariantProvider, a, b);
+        return string.Format(InvariantProvider, format, args);
     }
 
-    public static string FormatTwo(object a, object b) => FormatInvariant(ResourceStrings.ResolveString(1898156953), new object[] { a, b });
-    public static string FormatValue(object a) => FormatInvariant(ResourceStrings.ResolveString(1898157013), new object[] { a });
-    public static string FormatItem(object a) => FormatInvariant(ResourceStrings.ResolveString(1898157039), new object[] { a });
-    public static string FormatEntry(object a) => FormatInvariant(ResourceStrings.ResolveString(1898156040), new object[] { a });
-    public static string FormatField(object a) => FormatInvariant(ResourceStrings.ResolveString(1898156065), new object[] { a });
+    public static string FormatTwo(object first, object second) => FormatInvariant(ResourceStrings.ResolveString(1898156953), new object[] { first, second });
+    public static string FormatValue(object value) => FormatInvariant(ResourceStrings.ResolveString(1898157013), new object[] { value });
+    public static string FormatItem(object value) => FormatInvariant(ResourceStrings.ResolveString(1898157039), new object[] { value });
+    public static string FormatEntry(object value) => FormatInvariant(ResourceStrings.ResolveString(1898156040), new object[] { value });
+    public static string FormatField(object value) => FormatInvariant(ResourceStrings.ResolveString(1898156065), new object[] { value });
     /// <summary>
     /// Items are joined with the conjunction variant chosen by false, then placed into a
     /// single-argument message.
     /// </summary>
-    public static string FormatList(object[] a) => FormatInvariant(ResourceStrings.ResolveString(1898156142), new object[] { JoinItems(a, ResourceStrings.ResolveString(1898437567), false) });
-    public static string FormatToken(object a) => FormatInvariant(ResourceStrings.ResolveString(1898156215), new object[] { a });
-    public static string FormatName(object a) => FormatInvariant(ResourceStrings.ResolveString(1898156251), new object[] { a });
-    public static string FormatPairValues(object a, object b) => FormatInvariant(ResourceStrings.ResolveString(1898156281), new object[] { a, b });
-    public static string FormatIndex(int a) => FormatInvariant(ResourceStrings.ResolveString(1898156289), new object[] { a });
-    public static string FormatObjectValue(object a) => FormatInvariant(ResourceStrings.ResolveString(1898156323), new object[] { a });
-    public static string FormatText(string a) => FormatInvariant(ResourceStrings.ResolveString(1898156397), new object[] { a });
-    public static string FormatLabel(string a) => FormatInvariant(ResourceStrings.ResolveString(1898156449), new object[] { a });
-    public static string FormatTitle(string a) => FormatInvariant(ResourceStrings.ResolveString(1898157607), new object[] { a });
-    public static string FormatKey(string a) => FormatInvariant(ResourceStrings.ResolveString(1898157766), new object[] { a });
-    public static string FormatKeyValue(string a, string b) => FormatInvariant(ResourceStrings.ResolveString(1898157824), new object[] { a, b });
-    public static string FormatPath(string a) => FormatInvariant(ResourceStrings.ResolveString(1898157932), new object[] { a });
-    public static string FormatMessage(string a) => FormatInvariant(ResourceStrings.ResolveString(1898158010), new object[] { a });
-    public static string FormatRange(object a, object b) => FormatInvariant(ResourceStrings.ResolveString(1898158028), new object[] { a, b });
-    public static string FormatTriple(object a, object b, object c) => FormatInvariant(ResourceStrings.ResolveString(1898157072), new object[] { a, b, c });
-    public static string FormatSource(object a) => FormatInvariant(ResourceStrings.ResolveString(1898157143), new object[] { a });
+    public static string FormatList(object[] items) => FormatInvariant(ResourceStrings.ResolveString(1898156142), new object[] { JoinItems(items, ResourceStrings.ResolveString(1898437567), false) });
+    public static string FormatToken(object value) => FormatInvariant(ResourceStrings.ResolveString(1898156215), new object[] { value });
+    public static string FormatName(object name) => FormatInvariant(ResourceStrings.ResolveString(1898156251), new object[] { name });
+    public static string FormatPairValues(object first, object second) => FormatInvariant(ResourceStrings.ResolveString(1898156281), new object[] { first, second });
+    public static string FormatIndex(int index) => FormatInvariant(ResourceStrings.ResolveString(1898156289), new object[] { index });
+    public static string FormatObjectValue(object value) => FormatInvariant(ResourceStrings.ResolveString(1898156323), new object[] { value });
+    public static string FormatText(string text) => FormatInvariant(ResourceStrings.ResolveString(1898156397), new object[] { text });
+    public static string FormatLabel(string label) => FormatInvariant(ResourceStrings.ResolveString(1898156449), new object[] { label });
+    public static string FormatTitle(string title) => FormatInvariant(ResourceStrings.ResolveString(1898157607), new object[] { title });
+    public static string FormatKey(string key) => FormatInvariant(ResourceStrings.ResolveString(1898157766), new object[] { key });
+    public static string FormatKeyValue(string key, string value) => FormatInvariant(ResourceStrings.ResolveString(1898157824), new object[] { key, value });
+    public static string FormatPath(string path) => FormatInvariant(ResourceStrings.ResolveString(1898157932), new object[] { path });
+    public static string FormatMessage(string message) => FormatInvariant(ResourceStrings.ResolveString(1898158010), new object[] { message });
+    public static string FormatRange(object first, object second) => FormatInvariant(ResourceStrings.ResolveString(1898158028), new object[] { first, second });
+    public static string FormatTriple(object first, object second, object third) => FormatInvariant(ResourceStrings.ResolveString(1898157072), new object[] { first, second, third });
+    public static string FormatSource(object value) => FormatInvariant(ResourceStrings.ResolveString(1898157143), new object[] { value });
     /// <summary>
     /// Member names are joined with the conjunction variant chosen by true before formatting, so
     /// the template sees one combined string.
     /// </summary>
-    public static string FormatTypeMembers(Type a, string[] b) => FormatInvariant(ResourceStrings.ResolveString(1898157238), new object[] { a, JoinItems(b, ResourceStrings.ResolveString(1898437567), true) });
+    public static string FormatTypeMembers(Type type, string[] memberNames) => FormatInvariant(ResourceStrings.ResolveString(1898157238), new object[] { type, JoinItems(memberNames, ResourceStrings.ResolveString(1898437567), true) });
 }
