@@ -78,9 +78,9 @@ internal struct Identifier : IEquatable<Identifier>
 		}
 	}
 
-	public Identifier(string a)
+	public Identifier(string primary)
 	{
-		this.primary = a;
+		this.primary = primary;
 		this.secondary = null;
 		this.byteOne = null;
 		this.byteTwo = null;
@@ -94,10 +94,10 @@ internal struct Identifier : IEquatable<Identifier>
 	public readonly string GetSecondary()
 		=> this.secondary;
 
-	public static void ValidateLength(long a)
+	public static void ValidateLength(long value)
 	{
 		// Range 12700 to 50800000 inclusive, both ends allowed.
-		if (a is < 12700 or > 50800000)
+		if (value is < 12700 or > 50800000)
 		{
 			throw new ArgumentOutOfRangeException(
 				ResourceStrings.ResolveString(1898179487),
@@ -105,9 +105,9 @@ internal struct Identifier : IEquatable<Identifier>
 		}
 	}
 
-	public static void ValidateSignedLength(long a)
+	public static void ValidateSignedLength(long value)
 	{
-		if (a is < -50800000 or > 50800000)
+		if (value is < -50800000 or > 50800000)
 		{
 			throw new ArgumentOutOfRangeException(
 				ResourceStrings.ResolveString(1898179474),
@@ -115,9 +115,9 @@ internal struct Identifier : IEquatable<Identifier>
 		}
 	}
 
-	public static void ValidateNonNegativeLength(long a)
+	public static void ValidateNonNegativeLength(long value)
 	{
-		if (a is < 0 or > 50800000)
+		if (value is < 0 or > 50800000)
 		{
 			throw new ArgumentOutOfRangeException(
 				ResourceStrings.ResolveString(1898179461),
