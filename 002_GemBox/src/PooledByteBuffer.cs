@@ -130,7 +130,7 @@ internal sealed class PooledByteBuffer : IDisposable
 	/// </summary>
 	public int ReadInt16()
 	{
-		int num = ((int)this.buffer[this.position] << 8 | (int)this.buffer[this.position + 1]);
+		int num = (this.buffer[this.position] << 8 | this.buffer[this.position + 1]);
 		this.position += 2;
 		return num;
 	}
@@ -144,7 +144,7 @@ internal sealed class PooledByteBuffer : IDisposable
 
 	public int ReadInt24()
 	{
-		int num = ((int)this.buffer[this.position] << 16 | (int)this.buffer[this.position + 1] << 8 | (int)this.buffer[this.position + 2]);
+		int num = (this.buffer[this.position] << 16 | this.buffer[this.position + 1] << 8 | this.buffer[this.position + 2]);
 		this.position += 3;
 		return num;
 	}
@@ -159,7 +159,7 @@ internal sealed class PooledByteBuffer : IDisposable
 
 	public int ReadInt32()
 	{
-		int num = (int)this.buffer[this.position] << 24 | (int)this.buffer[this.position + 1] << 16 | (int)this.buffer[this.position + 2] << 8 | (int)this.buffer[this.position + 3];
+		int num = this.buffer[this.position] << 24 | this.buffer[this.position + 1] << 16 | this.buffer[this.position + 2] << 8 | this.buffer[this.position + 3];
 		this.position += 4;
 		return num;
 	}

@@ -121,13 +121,11 @@ internal sealed class UIntQuad:IEquatable<UIntQuad>
     {
         // Hash combines the equality type and all four parts with the multiplier -1521134295; it
         // must agree with Equals.
-        int num=(((((System.Collections.Generic.EqualityComparer<Type>.Default.GetHashCode(GetEqualityType())*-1521134295+
+        return (((((System.Collections.Generic.EqualityComparer<Type>.Default.GetHashCode(GetEqualityType())*-1521134295+
                 System.Collections.Generic.EqualityComparer<uint>.Default.GetHashCode(partA))*-1521134295+
                 System.Collections.Generic.EqualityComparer<uint>.Default.GetHashCode(partB))*-1521134295+
                 System.Collections.Generic.EqualityComparer<uint>.Default.GetHashCode(partC))*-1521134295+
                 System.Collections.Generic.EqualityComparer<uint>.Default.GetHashCode(partD)));
-
-        return num;
     }
 
     public override bool Equals(object obj)
