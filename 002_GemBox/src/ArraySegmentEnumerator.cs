@@ -18,11 +18,11 @@ internal sealed class ArraySegmentEnumerator<T0> : IEnumerator<T0>, IEnumerator,
 
     private int index;
 
-    public ArraySegmentEnumerator(T0[] a, int b, int c)
+    public ArraySegmentEnumerator(T0[] array, int offset, int count)
     {
-        this.items = a;
-        this.start = b;
-        this.end = b + c;
+        this.items = array;
+        this.start = offset;
+        this.end = offset + count;
         // The index starts one before the first item, as IEnumerator requires, so the first
         // MoveNext lands on start.
         this.index = this.start - 1;

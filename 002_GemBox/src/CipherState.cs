@@ -14,25 +14,25 @@ internal sealed class CipherState
 	{
 		return flagOne;
 	}
-	public void SetFlagOne(bool a)
+	public void SetFlagOne(bool value)
 	{
-		flagOne = a;
+		flagOne = value;
 	}
 	public bool GetFlagTwo()
 	{
 		return flagTwo;
 	}
-	public void SetFlagTwo(bool a)
+	public void SetFlagTwo(bool value)
 	{
-		flagTwo = a;
+		flagTwo = value;
 	}
 	public bool GetFlagThree()
 	{
 		return flagThree;
 	}
-	public void SetFlagThree(bool a)
+	public void SetFlagThree(bool value)
 	{
-		flagThree = a;
+		flagThree = value;
 	}
 	public byte[] GetBlockA()
 	{

@@ -2,7 +2,7 @@ using System;
 
 internal sealed class DecodeException2 : Exception
 {
-	public DecodeException2(string a) : base(a)
+	public DecodeException2(string message) : base(message)
 	{
 	}
 }

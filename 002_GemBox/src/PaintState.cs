@@ -12,25 +12,25 @@ internal sealed class PaintState
 	{
 		return level;
 	}
-	public void SetLevel(double a)
+	public void SetLevel(double value)
 	{
-		level = a;
+		level = value;
 	}
 	public bool GetEnabled()
 	{
 		return enabled;
 	}
-	public void SetEnabled(bool a)
+	public void SetEnabled(bool value)
 	{
-		enabled = a;
+		enabled = value;
 	}
 	public bool GetHidden()
 	{
 		return hidden;
 	}
-	public void SetHidden(bool a)
+	public void SetHidden(bool value)
 	{
-		hidden = a;
+		hidden = value;
 	}
 	public override string ToString()
 	{

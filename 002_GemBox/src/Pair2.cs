@@ -13,10 +13,10 @@ internal sealed class Pair2<T0, T1>
 	private readonly T1 second;
 
 	[DebuggerHidden]
-	public Pair2(T0 a, T1 b)
+	public Pair2(T0 first, T1 second)
 	{
-		this.first = a;
-		this.second = b;
+		this.first = first;
+		this.second = second;
 	}
 
 	public T0 GetFirst()
@@ -26,12 +26,12 @@ internal sealed class Pair2<T0, T1>
 		=> this.second;
 
 	[DebuggerHidden]
-	public override bool Equals(object a)
+	public override bool Equals(object obj)
 	{
-		var b = a as Pair2<T0, T1>;
-		return (object)this == (object)b || (object)b != null
-			&& EqualityComparer<T0>.Default.Equals(this.first, b.first)
-			&& EqualityComparer<T1>.Default.Equals(this.second, b.second);
+		var other = obj as Pair2<T0, T1>;
+		return (object)this == (object)other || (object)other != null
+			&& EqualityComparer<T0>.Default.Equals(this.first, other.first)
+			&& EqualityComparer<T1>.Default.Equals(this.second, other.second);
 	}
 
 	[DebuggerHidden]

@@ -5,6 +5,6 @@ using System;
 /// </summary>
 sealed class ResourceException : Exception
 {
-    internal ResourceException(string a)
-        : base(a) { }
+    internal ResourceException(string message)
+        : base(message) { }
 }

@@ -8,32 +8,32 @@ using System.Text;
 [DebuggerNonUserCode]
 internal static class SByteParser
 {
-	public static bool TryParseSByte(string a, IFormatProvider b, out sbyte c)
+	public static bool TryParseSByte(string text, IFormatProvider provider, out sbyte result)
 	{
-		return sbyte.TryParse(a, NumberStyles.Integer, b, out c);
+		return sbyte.TryParse(text, NumberStyles.Integer, provider, out result);
 	}
-	public static bool TryParseSByte(ReadOnlySpan<byte> a, IFormatProvider b, out sbyte c)
+	public static bool TryParseSByte(ReadOnlySpan<byte> utf8Text, IFormatProvider provider, out sbyte result)
 	{
-		return sbyte.TryParse(Encoding.UTF8.GetString(a.ToArray()), NumberStyles.Integer, b, out c);
+		return sbyte.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, provider, out result);
 	}
-	public static bool TryParseSByte(ReadOnlySpan<char> a, out sbyte b)
+	public static bool TryParseSByte(ReadOnlySpan<char> text, out sbyte result)
 	{
-		return sbyte.TryParse(a, out b);
+		return sbyte.TryParse(text, out result);
 	}
-	public static bool TryParseSByte(ReadOnlySpan<char> a, IFormatProvider b, out sbyte c)
+	public static bool TryParseSByte(ReadOnlySpan<char> text, IFormatProvider provider, out sbyte result)
 	{
-		return sbyte.TryParse(a.ToString(), NumberStyles.Integer, b, out c);
+		return sbyte.TryParse(text.ToString(), NumberStyles.Integer, provider, out result);
 	}
-	public static bool TryParseSByte(ReadOnlySpan<byte> a, NumberStyles b, IFormatProvider c, out sbyte d)
+	public static bool TryParseSByte(ReadOnlySpan<byte> utf8Text, NumberStyles style, IFormatProvider provider, out sbyte result)
 	{
-		return sbyte.TryParse(Encoding.UTF8.GetString(a.ToArray()), b, c, out d);
+		return sbyte.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), style, provider, out result);
 	}
-	public static bool TryParseSByte(ReadOnlySpan<byte> a, out sbyte b)
+	public static bool TryParseSByte(ReadOnlySpan<byte> utf8Text, out sbyte result)
 	{
-		return sbyte.TryParse(Encoding.UTF8.GetString(a.ToArray()), out b);
+		return sbyte.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), out result);
 	}
-	public static bool TryParseSByte(ReadOnlySpan<char> a, NumberStyles b, IFormatProvider c, out sbyte d)
+	public static bool TryParseSByte(ReadOnlySpan<char> text, NumberStyles style, IFormatProvider provider, out sbyte result)
 	{
-		return sbyte.TryParse(a, b, c, out d);
+		return sbyte.TryParse(text, style, provider, out result);
 	}
 }

@@ -7,27 +7,27 @@ internal sealed class TableEntry {
     private sbyte kind;
     public TableEntry() {}
     public uint GetOffset() => offset;
-    public void SetOffset(uint a) {
-        offset = a;
+    public void SetOffset(uint value) {
+        offset = value;
     }
     public uint GetLength() => length;
-    public void SetLength(uint a) {
-        length = a;
+    public void SetLength(uint value) {
+        length = value;
     }
     public sbyte GetFlags() => flags;
-    public void SetFlags(sbyte a) {
-        flags = a;
+    public void SetFlags(sbyte value) {
+        flags = value;
     }
     public sbyte GetPadding() => padding;
-    public void SetPadding(sbyte a) {
-        padding = a;
+    public void SetPadding(sbyte value) {
+        padding = value;
     }
     public sbyte GetState() => state;
-    public void SetState(sbyte a) {
-        state = a;
+    public void SetState(sbyte value) {
+        state = value;
     }
     public sbyte GetKind() => kind;
-    public void SetKind(sbyte a) {
-        kind = a;
+    public void SetKind(sbyte value) {
+        kind = value;
     }
 }
