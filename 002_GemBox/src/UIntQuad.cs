@@ -61,12 +61,12 @@ internal sealed class UIntQuad:IEquatable<UIntQuad>
     /// </summary>
     public static UIntQuad ReadFrom(Stream stream)
     {
-        uint o=StreamExtensions5.ReadUInt32(stream);
-        uint o1=StreamExtensions5.ReadUInt32(stream);
-        uint o2=StreamExtensions5.ReadUInt32(stream);
-        uint o3=StreamExtensions5.ReadUInt32(stream);
+        uint partA=StreamExtensions5.ReadUInt32(stream);
+        uint partB=StreamExtensions5.ReadUInt32(stream);
+        uint partC=StreamExtensions5.ReadUInt32(stream);
+        uint partD=StreamExtensions5.ReadUInt32(stream);
 
-        return new UIntQuad(o,o1,o2,o3);
+        return new UIntQuad(partA,partB,partC,partD);
     }
 
     /// <summary>
@@ -75,17 +75,17 @@ internal sealed class UIntQuad:IEquatable<UIntQuad>
     /// <returns>Returns a <see cref="String"/> that represents the current <see cref="UIntQuad"/>.</returns>
     public override string ToString()
     {
-        var builder1=new StringBuilder(ResourceStrings.ResolveString(1898435124));
+        var builder=new StringBuilder(ResourceStrings.ResolveString(1898435124));
 
-        builder1.Append(ResourceStrings.ResolveString(1898437097));
+        builder.Append(ResourceStrings.ResolveString(1898437097));
 
         // AppendFields always returns true, so a space always precedes the closing brace.
-        if(AppendFields(builder1))
-            builder1.Append(' ');
+        if(AppendFields(builder))
+            builder.Append(' ');
 
-        builder1.Append('}');
+        builder.Append('}');
 
-        return builder1.ToString();
+        return builder.ToString();
     }
 
     protected bool AppendFields(StringBuilder builder)
