@@ -176,7 +176,7 @@ internal sealed class PooledByteBuffer : IDisposable
 	public long ReadInt64()
 	{
 		// The low word is cast through uint so its sign bit is not extended into the high 32 bits.
-		long num = (long)((int)this.buffer[this.position] << 24 | (int)this.buffer[this.position + 1] << 16 | (int)this.buffer[this.position + 2] << 8 | (int)this.buffer[this.position + 3]) << 32 | (uint)((int)this.buffer[this.position + 4] << 24 | (int)this.buffer[this.position + 5] << 16 | (int)this.buffer[this.position + 6] << 8 | (int)this.buffer[this.position + 7]);
+		long num = (long)(this.buffer[this.position] << 24 | this.buffer[this.position + 1] << 16 | this.buffer[this.position + 2] << 8 | this.buffer[this.position + 3]) << 32 | (uint)(this.buffer[this.position + 4] << 24 | this.buffer[this.position + 5] << 16 | this.buffer[this.position + 6] << 8 | this.buffer[this.position + 7]);
 		this.position += 8;
 		return num;
 	}
