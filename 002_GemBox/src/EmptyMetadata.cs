@@ -21,7 +21,7 @@ internal sealed class EmptyMetadata : MetadataBase
   /// <summary>
   /// Name is null while the text getters return empty strings.
   /// </summary>
-  public string Name => (string) null;
+  public string Name => null;
 
   public string GetPrimaryText() => string.Empty;
 
@@ -43,7 +43,7 @@ internal sealed class EmptyMetadata : MetadataBase
     get => Array.Empty<KeyValuePair<string, object>>();
   }
 
-  public DateTime? ParseDate(string a, params string[] b) => new DateTime?();
+  public DateTime? ParseDate(string text, params string[] formats) => new DateTime?();
 
-  public string FormatText(string a, params string[] b) => string.Empty;
+  public string FormatText(string text, params string[] formats) => string.Empty;
 }
