@@ -60,24 +60,24 @@ internal static class CharacterMapExtensions
 {
 	public static ushort GetPrivateUseBase(this CharacterMap2 map)
 	{
-		ushort num = 0;
+		ushort privateUseBase = 0;
 		foreach (var item in map)
 		{
-			ushort num2 = (ushort)item.Key;
+			ushort key = (ushort)item.Key;
 			// This range is the Unicode private use area U+E000-U+F8FF. The first such key in
 			// enumeration order sets the base, for example 0xF041 gives 0xF000.
-			if (num2 >= 57344 && num2 <= 63743)
+			if (key >= 57344 && key <= 63743)
 			{
-				num = (ushort)(num2 & 0xFF00);
+				privateUseBase = (ushort)(key & 0xFF00);
 				break;
 			}
 		}
 		// With no private-use key, the base defaults to 0xF000.
-		if (num == 0)
+		if (privateUseBase == 0)
 		{
-			num = 61440;
+			privateUseBase = 61440;
 		}
-		return num;
+		return privateUseBase;
 	}
 }
 
@@ -92,9 +92,9 @@ internal static class SpanExtensions
 		{
 			// Whole vectors are processed first; the scalar loop below covers the remaining
 			// elements, or all of them when there is no hardware acceleration.
-			int num = span.Length / System.Numerics.Vector<float>.Count;
+			int vectorCount = span.Length / System.Numerics.Vector<float>.Count;
 			ref System.Numerics.Vector<float> reference2 = ref System.Runtime.CompilerServices.Unsafe.As<float, System.Numerics.Vector<float>>(ref reference);
-			ref System.Numerics.Vector<float> ptr2 = ref System.Runtime.CompilerServices.Unsafe.Add(ref reference2, num);
+			ref System.Numerics.Vector<float> ptr2 = ref System.Runtime.CompilerServices.Unsafe.Add(ref reference2, vectorCount);
 			System.Numerics.Vector<float> vector = new System.Numerics.Vector<float>(value);
 			while (System.Runtime.CompilerServices.Unsafe.IsAddressLessThan(ref reference2, ref ptr2))
 			{

@@ -212,10 +212,10 @@ internal sealed class ObservableUniqueList<T0>: IList<T0>
 	/// <param name="value">The value to remove from the list.</param>
 	public bool Remove(T0 value)
 	{
-		int num = IndexOf(value);
-		if (num >= 0)
+		int index = IndexOf(value);
+		if (index >= 0)
 		{
-			RemoveAt(num);
+			RemoveAt(index);
 			return true;
 		}
 

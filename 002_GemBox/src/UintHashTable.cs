@@ -52,8 +52,8 @@ internal sealed class UintHashTable
 	/// </summary>
 	public void Allocate(int powerOf2BucketsCount)
 	{
-		int num = 1 << (powerOf2BucketsCount & 31);
-		this.SetTable(new uint[num]);
+		int bucketCount = 1 << (powerOf2BucketsCount & 31);
+		this.SetTable(new uint[bucketCount]);
 		this.SetBits(powerOf2BucketsCount);
 		this.SetShift(32 - powerOf2BucketsCount);
 	}
@@ -61,8 +61,8 @@ internal sealed class UintHashTable
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public void Insert(uint itemHash)
 	{
-		int num = UintHashTable.Hash(itemHash, this.GetShift());
-		this.GetTable()[num] = itemHash;
+		int slot = UintHashTable.Hash(itemHash, this.GetShift());
+		this.GetTable()[slot] = itemHash;
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -74,13 +74,13 @@ internal sealed class UintHashTable
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public int Find(uint hash)
 	{
-		int num = UintHashTable.Hash(hash, this.GetShift());
+		int slot = UintHashTable.Hash(hash, this.GetShift());
 		// A fresh table is all zeros, so Find(0) matches any slot nothing was written to.
-		if (this.GetTable()[num] != hash)
+		if (this.GetTable()[slot] != hash)
 		{
 			return -1;
 		}
-		return num;
+		return slot;
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
