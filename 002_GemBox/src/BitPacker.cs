@@ -13,32 +13,32 @@ internal static class BitPacker
     {
         ref byte dataReference = ref MemoryMarshal.GetReference(source);
         ref byte reference = ref MemoryMarshal.GetReference(destination);
-        int num = 8 - bitsPerComponent;
-        byte b = (byte)(byte.MaxValue >> num);
-        byte b2 = (byte)num;
-        int num2 = 0;
-        int num3 = 0;
+        int shift = 8 - bitsPerComponent;
+        byte mask = (byte)(byte.MaxValue >> shift);
+        byte firstShift = (byte)shift;
+        int packed = 0;
+        int outputIndex = 0;
         for (int i = 0; i < source.Length; i++)
         {
-            int num4 = (int)MathF.Round(Unsafe.Add(ref dataReference, i) / factor) & b;
-            num2 |= num4 << num;
-            if (num == 0)
+            int sample = (int)MathF.Round(Unsafe.Add(ref dataReference, i) / factor) & mask;
+            packed |= sample << shift;
+            if (shift == 0)
             {
-                num = b2;
-                Unsafe.Add(ref reference, num3) = (byte)num2;
-                num3++;
-                num2 = 0;
+                shift = firstShift;
+                Unsafe.Add(ref reference, outputIndex) = (byte)packed;
+                outputIndex++;
+                packed = 0;
             }
             else
             {
-                num -= bitsPerComponent;
+                shift -= bitsPerComponent;
             }
         }
 
         // A partly filled last byte is still written, with its low bits zero.
-        if (num != b2)
+        if (shift != firstShift)
         {
-            Unsafe.Add(ref reference, num3) = (byte)num2;
+            Unsafe.Add(ref reference, outputIndex) = (byte)packed;
         }
     }
 }

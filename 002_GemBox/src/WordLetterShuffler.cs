@@ -27,7 +27,7 @@ internal sealed class WordLetterShuffler
     // Calls on one instance must not overlap.
     this.builder.Append(word);
     int swapStart = 0;
-    int num;
+    int swapEnd;
     for (int index = 0; index < word.Length; ++index)
     {
       if (!char.IsLetter(word, index))
@@ -36,15 +36,15 @@ internal sealed class WordLetterShuffler
         // stopping one short of its last keeps both outer letters fixed. For "house," the run is
         // 0..4, so positions 1..3 are shuffled. A run needs at least two inner letters, so "cat"
         // is never touched.
-        if (++swapStart < (num = index - 2))
-          this.ShuffleRange(swapStart, num);
+        if (++swapStart < (swapEnd = index - 2))
+          this.ShuffleRange(swapStart, swapEnd);
         swapStart = index + 1;
       }
     }
     // The last run has no trailing separator, so it ends at the word's last character and is
     // closed here with the same first and last letter rule.
-    if (++swapStart < (num = word.Length - 2))
-      this.ShuffleRange(swapStart, num);
+    if (++swapStart < (swapEnd = word.Length - 2))
+      this.ShuffleRange(swapStart, swapEnd);
     word = this.builder.ToString();
     this.builder.Length = 0;
     return word;
