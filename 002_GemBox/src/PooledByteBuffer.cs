@@ -130,9 +130,9 @@ internal sealed class PooledByteBuffer : IDisposable
 	/// </summary>
 	public int ReadInt16()
 	{
-		int num = (this.buffer[this.position] << 8 | this.buffer[this.position + 1]);
+		int value = (this.buffer[this.position] << 8 | this.buffer[this.position + 1]);
 		this.position += 2;
-		return num;
+		return value;
 	}
 
 	public void WriteInt16(int value)
@@ -144,9 +144,9 @@ internal sealed class PooledByteBuffer : IDisposable
 
 	public int ReadInt24()
 	{
-		int num = (this.buffer[this.position] << 16 | this.buffer[this.position + 1] << 8 | this.buffer[this.position + 2]);
+		int value = (this.buffer[this.position] << 16 | this.buffer[this.position + 1] << 8 | this.buffer[this.position + 2]);
 		this.position += 3;
-		return num;
+		return value;
 	}
 
 	public void WriteInt24(int value)
@@ -159,9 +159,9 @@ internal sealed class PooledByteBuffer : IDisposable
 
 	public int ReadInt32()
 	{
-		int num = this.buffer[this.position] << 24 | this.buffer[this.position + 1] << 16 | this.buffer[this.position + 2] << 8 | this.buffer[this.position + 3];
+		int value = this.buffer[this.position] << 24 | this.buffer[this.position + 1] << 16 | this.buffer[this.position + 2] << 8 | this.buffer[this.position + 3];
 		this.position += 4;
-		return num;
+		return value;
 	}
 
 	public void WriteInt32(int value)
@@ -176,9 +176,9 @@ internal sealed class PooledByteBuffer : IDisposable
 	public long ReadInt64()
 	{
 		// The low word is cast through uint so its sign bit is not extended into the high 32 bits.
-		long num = (long)(this.buffer[this.position] << 24 | this.buffer[this.position + 1] << 16 | this.buffer[this.position + 2] << 8 | this.buffer[this.position + 3]) << 32 | (uint)(this.buffer[this.position + 4] << 24 | this.buffer[this.position + 5] << 16 | this.buffer[this.position + 6] << 8 | this.buffer[this.position + 7]);
+		long value = (long)(this.buffer[this.position] << 24 | this.buffer[this.position + 1] << 16 | this.buffer[this.position + 2] << 8 | this.buffer[this.position + 3]) << 32 | (uint)(this.buffer[this.position + 4] << 24 | this.buffer[this.position + 5] << 16 | this.buffer[this.position + 6] << 8 | this.buffer[this.position + 7]);
 		this.position += 8;
-		return num;
+		return value;
 	}
 
 	public void WriteInt64(long value)
@@ -251,12 +251,12 @@ internal sealed class PooledByteBuffer : IDisposable
 	/// </summary>
 	public int PadToAlignment()
 	{
-		int num = this.length + 3 & -4;
-		int num2 = num - this.length;
-		if (num2 > 0)
+		int alignedLength = this.length + 3 & -4;
+		int padding = alignedLength - this.length;
+		if (padding > 0)
 		{
-			this.SetLength(num);
-			switch (num2)
+			this.SetLength(alignedLength);
+			switch (padding)
 			{
 				case 1:
 				    this.WriteByte(0);
@@ -271,7 +271,7 @@ internal sealed class PooledByteBuffer : IDisposable
 				    break;
 			}
 		}
-		return num2;
+		return padding;
 	}
 
 	/// <summary>
@@ -281,17 +281,17 @@ internal sealed class PooledByteBuffer : IDisposable
 	/// </summary>
 	public int ComputeChecksum(bool isHeadTable)
 	{
-		int num = 0;
+		int checksum = 0;
 		while (this.position < this.length)
 		{
-			num += this.ReadInt32();
+			checksum += this.ReadInt32();
 		}
 		if (isHeadTable)
 		{
 			this.position = 8;
-			num -= this.ReadInt32();
+			checksum -= this.ReadInt32();
 		}
-		return num;
+		return checksum;
 	}
 
 	public override string ToString()
