@@ -142,7 +142,7 @@ internal sealed partial class AcroFormField : ObjectBase, ItemOwner
 
     internal void Import(Stream stream)
     {
-        Guard2.ydg((object) stream, StringTable.bvwc(-1060723926));
+        Guard2.NotNull((object) stream, StringTable.bvwc(-1060723926));
         this.Import(stream, (string) null);
     }
 
@@ -158,7 +158,7 @@ internal sealed partial class AcroFormField : ObjectBase, ItemOwner
 
     public void Export(Stream stream, jci format)
     {
-        Guard2.ydg((object) stream, StringTable.bvwc(-1060723926));
+        Guard2.NotNull((object) stream, StringTable.bvwc(-1060723926));
         this.Export(stream, (string) null, format);
     }
 
@@ -170,7 +170,7 @@ internal sealed partial class AcroFormField : ObjectBase, ItemOwner
     {
         if (stream == null)
         {
-            Guard2.ydg((object) fileName, StringTable.bvwc(-1060724560));
+            Guard2.NotNull((object) fileName, StringTable.bvwc(-1060724560));
             using (var file = (Stream) File.OpenRead(fileName))
             {
                 stream = file;
@@ -228,7 +228,7 @@ internal sealed partial class AcroFormField : ObjectBase, ItemOwner
     {
         if (stream == null)
         {
-            Guard2.ydg((object) fileName, StringTable.bvwc(-1060724560));
+            Guard2.NotNull((object) fileName, StringTable.bvwc(-1060724560));
             using (var file = (Stream) File.Create(fileName))
             {
                 stream = file;

@@ -260,7 +260,7 @@ internal sealed partial class AnnotationCollection2 : EnumerableView<FieldSnapsh
 	internal ShapeOwner AddSignatureField(string fieldName, ImageContext page, double x, double y, double width, double height) {
 		this.ValidateFieldType(fieldName, ControlKind.Signature);
 
-		Guard2.ydg(page, StringTable.bvwc(-1060874472));
+		Guard2.NotNull(page, StringTable.bvwc(-1060874472));
 
 		var signatureControl = ShapeOwner.bett(BoundingBox3.CreateAt(x, y, new Size3(width, height)));
 		// The control is on the page before it is linked to the field name.
@@ -287,7 +287,7 @@ internal sealed partial class AnnotationCollection2 : EnumerableView<FieldSnapsh
 	internal jau AddPushButton(string fieldName, ImageContext page, double x, double y, double width, double height) {
 		this.ValidateFieldType(fieldName, ControlKind.Button);
 
-		Guard2.ydg(page, StringTable.bvwc(-1060874472));
+		Guard2.NotNull(page, StringTable.bvwc(-1060874472));
 
 		var buttonControl = jau.bydc(BoundingBox3.CreateAt(x, y, new Size3(width, height)));
 		page.__n227b1518adb6fb578aa6f8a2().Add(buttonControl);
@@ -313,7 +313,7 @@ internal sealed partial class AnnotationCollection2 : EnumerableView<FieldSnapsh
 	internal eut AddCheckBox(string fieldName, ImageContext page, double x, double y, double width, double height) {
 		this.ValidateFieldType(fieldName, ControlKind.CheckBox);
 
-		Guard2.ydg(page, StringTable.bvwc(-1060874472));
+		Guard2.NotNull(page, StringTable.bvwc(-1060874472));
 
 		var checkBoxControl = eut.awcj(BoundingBox3.CreateAt(x, y, new Size3(width, height)));
 		page.__n227b1518adb6fb578aa6f8a2().Add(checkBoxControl);
@@ -344,7 +344,7 @@ internal sealed partial class AnnotationCollection2 : EnumerableView<FieldSnapsh
 	internal bhv AddRadioButton(string fieldName, ImageContext page, double x, double y, double width, double height) {
 		this.ValidateFieldType(fieldName, ControlKind.RadioButton);
 
-		Guard2.ydg(page, StringTable.bvwc(-1060874472));
+		Guard2.NotNull(page, StringTable.bvwc(-1060874472));
 
 		var radioButtonControl = bhv.ysx(BoundingBox3.CreateAt(x, y, new Size3(width, height)));
 		page.__n227b1518adb6fb578aa6f8a2().Add(radioButtonControl);
@@ -380,7 +380,7 @@ internal sealed partial class AnnotationCollection2 : EnumerableView<FieldSnapsh
 	internal TextField2 AddTextField(string fieldName, ImageContext page, double x, double y, double width, double height) {
 		this.ValidateFieldType(fieldName, ControlKind.Text);
 
-		Guard2.ydg(page, StringTable.bvwc(-1060874472));
+		Guard2.NotNull(page, StringTable.bvwc(-1060874472));
 
 		var textControl = TextField2.Create(BoundingBox3.CreateAt(x, y, new Size3(width, height)));
 		page.__n227b1518adb6fb578aa6f8a2().Add(textControl);
@@ -405,7 +405,7 @@ internal sealed partial class AnnotationCollection2 : EnumerableView<FieldSnapsh
 	internal ListBoxControl AddListBox(string fieldName, ImageContext page, double x, double y, double width, double height) {
 		this.ValidateFieldType(fieldName, ControlKind.ListBox);
 
-		Guard2.ydg(page, StringTable.bvwc(-1060874472));
+		Guard2.NotNull(page, StringTable.bvwc(-1060874472));
 
 		var listBoxControl = ListBoxControl.Create(BoundingBox3.CreateAt(x, y, new Size3(width, height)));
 		page.__n227b1518adb6fb578aa6f8a2().Add(listBoxControl);
@@ -430,7 +430,7 @@ internal sealed partial class AnnotationCollection2 : EnumerableView<FieldSnapsh
 	internal ijy AddComboBox(string fieldName, ImageContext page, double x, double y, double width, double height) {
 		this.ValidateFieldType(fieldName, ControlKind.Dropdown);
 
-		Guard2.ydg(page, StringTable.bvwc(-1060874472));
+		Guard2.NotNull(page, StringTable.bvwc(-1060874472));
 
 		var comboBoxControl = ijy.buax(BoundingBox3.CreateAt(x, y, new Size3(width, height)));
 		page.__n227b1518adb6fb578aa6f8a2().Add(comboBoxControl);
@@ -455,7 +455,7 @@ internal sealed partial class AnnotationCollection2 : EnumerableView<FieldSnapsh
 	internal jau AddIconButton(string fieldName, ImageContext page, double x, double y, double width, double height) {
 		this.ValidateFieldType(fieldName, ControlKind.Button);
 
-		Guard2.ydg(page, StringTable.bvwc(-1060874472));
+		Guard2.NotNull(page, StringTable.bvwc(-1060874472));
 
 		var buttonControl = jau.bydc(BoundingBox3.CreateAt(x, y, new Size3(width, height)));
 		page.__n227b1518adb6fb578aa6f8a2().Add(buttonControl);

@@ -84,7 +84,7 @@ internal sealed class AssemblyResolver : PathValidator {
 	}
 
 	internal static void Initialize(Assembly assembly) {
-		Guard2.ydg(assembly, StringTable.bvwc(-1060739002));
+		Guard2.NotNull(assembly, StringTable.bvwc(-1060739002));
 		// Setting the assembly by hand is allowed only when the runtime reports no entry assembly.
 		if (Assembly.GetEntryAssembly() != null) {
 			throw new InvalidOperationException(RangeFormatter.bqld(StringTable.bvwc(-1061014606), StringTable.bvwc(-1061014636)));

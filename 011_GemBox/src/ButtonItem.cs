@@ -195,7 +195,7 @@ internal sealed class ButtonItem : ToolItemBase
 	/// </summary>
 	public FormField CreateVisual(PdfImage image, jlj state)
 	{
-		Guard2.ydg(image, StringTable.bvwc(-1060739002));
+		Guard2.NotNull(image, StringTable.bvwc(-1060739002));
 		FormField result = new FormField(cfam, new Size3(image.mif(), image.mih()));
 		// The begin call on the widget must come before drawing, and the end call after it.
 		result.FieldWidget.budg();

@@ -86,7 +86,7 @@ internal partial class CertificateKey : Certificate
 
 	protected void SetHandle(CertificateWrapper wrapper)
 	{
-		Guard2.ydg(wrapper, "value");
+		Guard2.NotNull(wrapper, "value");
 		handle = wrapper;
 		keyObject = wrapper.GetTarget();
 	}

@@ -47,7 +47,7 @@ internal sealed class CertificateWrapper : System.IEquatable<CertificateWrapper>
 	/// </summary>
 	public static CertificateWrapper FromText(string base64String)
 	{
-		Guard2.ydg(base64String, StringTable.bvwc(-1061141232));
+		Guard2.NotNull(base64String, StringTable.bvwc(-1061141232));
 		if (TryStripArmor(base64String, StringTable.bvwc(-1061141142), StringTable.bvwc(-1061141180), out byte[] rawData))
 		{
 			return new CertificateWrapper(rawData);
@@ -86,9 +86,9 @@ internal sealed class CertificateWrapper : System.IEquatable<CertificateWrapper>
 		DigestAlgorithm signatureAlgorithm,
 		CryptoContext keyUsageFlag)
 	{
-		Guard2.ydg(commonName, StringTable.bvwc(-1061140828));
-		Guard2.ydg(publicKey, StringTable.bvwc(-1061140810));
-		Guard2.ydg(authority, StringTable.bvwc(-1061140835));
+		Guard2.NotNull(commonName, StringTable.bvwc(-1061140828));
+		Guard2.NotNull(publicKey, StringTable.bvwc(-1061140810));
+		Guard2.NotNull(authority, StringTable.bvwc(-1061140835));
 
 		// A public key given as armored text is turned into raw bytes before it is passed on.
 		if (publicKey is string && TryStripArmor((string)publicKey, StringTable.bvwc(-1061140846), StringTable.bvwc(-1061140749), out byte[] rawData))

@@ -27,12 +27,12 @@ internal sealed class ComBridge {
     /// InvalidCastException.
     /// </summary>
     public void SetFieldValue(object document, string fileName) {
-        Guard2.ydg(document, StringTable.bvwc(-1060851075));
+        Guard2.NotNull(document, StringTable.bvwc(-1060851075));
         ((PdfDocument)document).SaveAs(fileName);
     }
 
     public ArrayList EnumerateFieldItems(object document) {
-        Guard2.ydg(document, StringTable.bvwc(-1060851075));
+        Guard2.NotNull(document, StringTable.bvwc(-1060851075));
         ArrayList items = new ArrayList();
         // Collects every field snapshot from the form's annotation tree into an untyped list so
         // COM clients can consume it.

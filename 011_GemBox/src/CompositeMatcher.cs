@@ -10,7 +10,7 @@ internal class CompositeMatcher : IRuleMatcher {
         if (first is null)
             throw new System.ArgumentNullException(StringTable.bvwc(-1060921084));
 
-        Guard2.ydg(second, StringTable.bvwc(-1060921057));
+        Guard2.NotNull(second, StringTable.bvwc(-1060921057));
 
         this.first = first;
         this.second = second;

@@ -59,8 +59,8 @@ internal abstract partial class ContentObject2 : ViewNodeBase, Element2
 
     public static ContentObject2 Load(PdfDocument presentation, string filePath, hnm settings)
     {
-        Guard2.ydg(presentation, StringTable.bvwc(-1060851075));
-        Guard2.ydg(filePath, StringTable.bvwc(-1060724560));
+        Guard2.NotNull(presentation, StringTable.bvwc(-1060851075));
+        Guard2.NotNull(filePath, StringTable.bvwc(-1060724560));
         if (settings != null)
             return settings.bojf(presentation, filePath, (System.IO.Stream)null, (Uri)null, true);
         return hnm.bojf(presentation, filePath, (System.IO.Stream)null);
@@ -68,8 +68,8 @@ internal abstract partial class ContentObject2 : ViewNodeBase, Element2
 
     public static ContentObject2 Load(PdfDocument presentation, System.IO.Stream stream, hnm settings)
     {
-        Guard2.ydg(presentation, StringTable.bvwc(-1060851075));
-        Guard2.ydg(stream, StringTable.bvwc(-1060723926));
+        Guard2.NotNull(presentation, StringTable.bvwc(-1060851075));
+        Guard2.NotNull(stream, StringTable.bvwc(-1060723926));
         if (settings != null)
             return settings.bojf(presentation, (string)null, stream, (Uri)null, false);
         return hnm.bojf(presentation, (string)null, stream);
@@ -113,7 +113,7 @@ internal abstract partial class ContentObject2 : ViewNodeBase, Element2
 
     public void Save(string filePath, SaveFormat inputUri)
     {
-        Guard2.ydg(filePath, StringTable.bvwc(-1060724560));
+        Guard2.NotNull(filePath, StringTable.bvwc(-1060724560));
         if (inputUri == null)
             inputUri = SaveFormat.FromFilePath(Owner?.GetSaveOptions() ?? bkj.zrp(), filePath);
 
@@ -127,7 +127,7 @@ internal abstract partial class ContentObject2 : ViewNodeBase, Element2
 
     public void Save(System.IO.Stream stream, SaveFormat inputUri)
     {
-        Guard2.ydg(stream, StringTable.bvwc(-1060723926));
+        Guard2.NotNull(stream, StringTable.bvwc(-1060723926));
         if (inputUri == null)
             inputUri = Owner?.GetSaveOptions() ?? bkj.zrp();
 

@@ -20,7 +20,7 @@ internal sealed partial class DocumentPropertiesWriter : gfk {
     protected override void EmitResult(ecp source)
     {
         // Rejects a missing source before any property is touched.
-        Guard2.ydg(source, StringTable.bvwc(-1061145267));
+        Guard2.NotNull(source, StringTable.bvwc(-1061145267));
         BuiltInDocumentPropertiesDictionary properties = bpgn.DocumentProperties.BuiltIn;
         // Null or empty strings are skipped, so an existing property keeps its value instead of
         // being blanked.

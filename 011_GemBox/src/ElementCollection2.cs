@@ -285,7 +285,7 @@ internal sealed class ElementCollection2 : IList<Element5>, IList
 
     internal static void ValidateElement(Element5 a)
     {
-        Guard2.ydg(a, StringTable.bvwc(-1060739002));
+        Guard2.NotNull(a, StringTable.bvwc(-1060739002));
 
         if (string.IsNullOrEmpty(a.alfu()))
             throw new ArgumentException(StringTable.bvwc(-1061013372));

@@ -376,7 +376,7 @@ internal sealed class EncodeOptions : SaveFormat, IFormatCodes, IRasterSource
     /// </summary>
     internal static EncodeOptions FromExtension(string path)
     {
-        Guard2.ydg(path, StringTable.bvwc(-1060724560));
+        Guard2.NotNull(path, StringTable.bvwc(-1060724560));
         string extension = System.IO.Path.GetExtension(path);
         if (string.IsNullOrEmpty(extension))
         {

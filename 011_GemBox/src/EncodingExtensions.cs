@@ -5,7 +5,7 @@ static class EncodingExtensions
 {
     public static byte[] ToBytes(this CodecKind encoder, System.ReadOnlySpan<char> block)
     {
-        Guard2.ydg(encoder, StringTable.bvwc(-1060753942));
+        Guard2.NotNull(encoder, StringTable.bvwc(-1060753942));
 
         // The array is sized by the byte count computed for the block, so the encode call fills it
         // exactly.
@@ -17,8 +17,8 @@ static class EncodingExtensions
 
     public static string GetString(this CodecKind encoder, byte[] buffer)
     {
-        Guard2.ydg(encoder, StringTable.bvwc(-1060753942));
-        Guard2.ydg(buffer, StringTable.bvwc(-1061137990));
+        Guard2.NotNull(encoder, StringTable.bvwc(-1060753942));
+        Guard2.NotNull(buffer, StringTable.bvwc(-1061137990));
         return encoder.__n7c493dd9465f3a92cd5337ee(buffer, 0, buffer.Length);
     }
 

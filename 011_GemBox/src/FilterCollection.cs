@@ -118,7 +118,7 @@ internal abstract partial class FilterCollection : IList<StreamFilter>
 		set
 		{
 			CheckIndex(index);
-			Guard2.ydg(value, StringTable.bvwc(-1060739002));
+			Guard2.NotNull(value, StringTable.bvwc(-1060739002));
 			SetItem(index, value.GetName());
 			SetParameters(index, value.GetParameters()?.bikr(true));
 		}
@@ -135,7 +135,7 @@ internal abstract partial class FilterCollection : IList<StreamFilter>
 	public void Insert(int index, StreamFilter filter)
 	{
 		CheckInsertIndex(index);
-		Guard2.ydg(filter, StringTable.bvwc(-1060862160));
+		Guard2.NotNull(filter, StringTable.bvwc(-1060862160));
 		InsertItem(index, filter.GetName());
 		InsertParameters(index, filter.GetParameters()?.bikr(true));
 	}
@@ -220,7 +220,7 @@ internal abstract partial class FilterCollection : IList<StreamFilter>
 	/// <exception cref="ArgumentException"><paramref name="array"/> has smaller dimension than Count.</exception>
 	public void CopyTo(StreamFilter[] array, int index)
 	{
-		Guard2.ydg(array, StringTable.bvwc(-1060892501));
+		Guard2.NotNull(array, StringTable.bvwc(-1060892501));
 		if (index < 0 || index > array.Length)
 			throw new ArgumentOutOfRangeException(StringTable.bvwc(-1061101776), 0, StringTable.bvwc(-1060900555));
 		if (array.Length - index < Count)

@@ -32,8 +32,8 @@ internal sealed partial class FormField : ContentObject2, jgb, FallbackBrush, Ef
 	/// </summary>
 	public static FormField Open(PdfDocument document, string filePath, hnm factory)
 	{
-		Guard2.ydg(document, StringTable.bvwc(-1060851075));
-		Guard2.ydg(filePath, "filePath");
+		Guard2.NotNull(document, StringTable.bvwc(-1060851075));
+		Guard2.NotNull(filePath, "filePath");
 		if (factory != null)
 		{
 			return factory.bojg(document, filePath, (Stream)null, (Uri)null, true);
@@ -43,8 +43,8 @@ internal sealed partial class FormField : ContentObject2, jgb, FallbackBrush, Ef
 
 	public static FormField Open(PdfDocument document, Stream stream, hnm factory)
 	{
-		Guard2.ydg(document, StringTable.bvwc(-1060851075));
-		Guard2.ydg(stream, "stream");
+		Guard2.NotNull(document, StringTable.bvwc(-1060851075));
+		Guard2.NotNull(stream, "stream");
 		if (factory != null)
 		{
 			return factory.bojg(document, (string)null, stream, (Uri)null, false);

@@ -190,7 +190,7 @@ internal abstract partial class PdfAnnotation : ViewNodeBase
     /// </summary>
     static Colorant BuildFunction(System.Collections.Generic.IList<ColorStop2> stops, ColorSpace colorSpace)  
     {  
-        Guard2.ydg(stops, StringTable.bvwc(-1060755137));  
+        Guard2.NotNull(stops, StringTable.bvwc(-1060755137));  
         if (stops.Count < 2)  
         {  
             throw new System.ArgumentException(StringTable.bvwc(-1061094824), StringTable.bvwc(-1061094521));  

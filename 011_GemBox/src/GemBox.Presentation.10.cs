@@ -108,7 +108,7 @@ internal abstract partial class SampledFunction3 : PdfAnnotation, IEnumerable {
     }
 
     public void SetEncode(PointList a) {
-        Guard2.ydg(a, StringTable.bvwc(-1060739002));
+        Guard2.NotNull(a, StringTable.bvwc(-1060739002));
 
         // Encode holds two coordinate pairs plus one pair per output: 3 pairs with sub-functions,
         // or 2 + the component count otherwise.

@@ -190,7 +190,7 @@ internal sealed partial class OutlineItem : ObjectBase, IActionHolder, IDocument
 
 	public void SetTitle(string value)
 	{
-		Guard2.ydg(value, StringTable.bvwc(-1060739002));
+		Guard2.NotNull(value, StringTable.bvwc(-1060739002));
 		node.bikz(TitleKey, PdfString.brfa(value));
 	}
 

@@ -35,7 +35,7 @@ sealed class DocumentLoader : DocumentHandler {
     }
     public override void Load(System.IO.MemoryStream stream, string baseUri)
     {
-        Guard2.ydg(stream, "stream");
+        Guard2.NotNull(stream, "stream");
         // The base load runs first, so a document it sets up is kept and a new one is made only
         // when none exists.
         base.Load(stream, baseUri);

@@ -257,7 +257,7 @@ internal sealed class GlyphEntry : System.EventArgs
 
 	public void SetDeviceFont(FontDescriptor2 deviceFont)
 	{
-		Guard2.ydg(deviceFont, StringTable.bvwc(-1060739002));
+		Guard2.NotNull(deviceFont, StringTable.bvwc(-1060739002));
 		// A device font that has a device font name is rejected while HasNoTypefaceOverride is
 		// true.
 		if (deviceFont.DeviceFontName != null && this.HasNoTypefaceOverride())

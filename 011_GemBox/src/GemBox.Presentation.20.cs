@@ -124,7 +124,7 @@ internal sealed class PagedDictionary : System.Collections.Generic.IDictionary<S
 	}
 	public void CopyTo(System.Collections.Generic.KeyValuePair<System.Int32, StoredValue>[] array, System.Int32 arrayIndex)
 	{
-		Guard2.ydg(array, StringTable.bvwc(-1060892501));
+		Guard2.NotNull(array, StringTable.bvwc(-1060892501));
 		if (arrayIndex < 0)
 		{
 			throw new System.ArgumentOutOfRangeException(StringTable.bvwc(-1061017992));
@@ -357,7 +357,7 @@ internal sealed class PagedDictionary : System.Collections.Generic.IDictionary<S
 	}
 	void System.Collections.ICollection.CopyTo(System.Array array, System.Int32 index)
 	{
-		Guard2.ydg(array, StringTable.bvwc(-1060892501));
+		Guard2.NotNull(array, StringTable.bvwc(-1060892501));
 		if (index < 0)
 		{
 			throw new System.ArgumentOutOfRangeException(StringTable.bvwc(-1061018023));

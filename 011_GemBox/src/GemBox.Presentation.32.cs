@@ -22,7 +22,7 @@ internal readonly struct IndirectSpan<T0> where T0 : struct {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly ArraySlice<int> indices;
     public IndirectSpan(in ArraySlice<T0> values, in ArraySlice<int> indices) {
-        Guard.shd(values.bipc(), indices.bipc(), StringTable.bvwc(-1060723049));
+        Guard.AtLeast(values.bipc(), indices.bipc(), StringTable.bvwc(-1060723049));
         this.values = values;
         this.indices = indices;
     }

@@ -137,7 +137,7 @@ internal sealed partial class KeyValueCollection2 : EnumerableView<KeyValuePair<
     }
 
     private void SetItem(BinarySequence key, Cell cell, bool replace) {
-        Guard2.ydg(cell, "value");
+        Guard2.NotNull(cell, "value");
         // The cell is checked and converted before the dictionary is touched, so a rejected cell
         // leaves the collection unchanged.
         PdfValue value = this.AttachItem(cell, null);

@@ -262,7 +262,7 @@ internal sealed partial class DocumentPropertiesPart : evi
   protected override void __n2c1cfe272c038daed2f6bece(OptionSet options)
   {
     // The options are validated before the document's properties are read or changed.
-    Guard2.ydg(options, StringTable.bvwc(-1061145267));
+    Guard2.NotNull(options, StringTable.bvwc(-1061145267));
     BuiltInDocumentPropertiesDictionary propertiesDictionary = this.propertiesOwner.GetDocument().DocumentProperties.BuiltIn;
     // Empty or null options leave the existing property value unchanged instead of clearing it.
     if (!string.IsNullOrEmpty(options.GetText2()))

@@ -528,13 +528,13 @@ internal sealed class PageResources : ObjectBase {
 
 	public ItemCollections AddImage(CertificateWrapper image)
 	{
-		Guard2.ydg(image, StringTable.bvwc(-1061135826));
+		Guard2.NotNull(image, StringTable.bvwc(-1061135826));
 		return GetOrCreateLookup().aaie(image);
 	}
 
 	public void MergeResources(SignatureDictionary signature)
 	{
-		Guard2.ydg(signature, StringTable.bvwc(-1061135816));
+		Guard2.NotNull(signature, StringTable.bvwc(-1061135816));
 		MergeResources(GetOrCreateLookup().aaie(signature.GetSignature().bwjw()));
 		CertificateWrapper certificate = signature.GetSignature().cfxp?.bwjw();
 		if (certificate != null)
@@ -543,7 +543,7 @@ internal sealed class PageResources : ObjectBase {
 
 	public void MergeResources(ItemCollections items)
 	{
-		Guard2.ydg(items, StringTable.bvwc(-1061135864));
+		Guard2.NotNull(items, StringTable.bvwc(-1061135864));
 		if (items.GetPrimaryItems().Count > 0) {
 			EnumerableView<CertificateWrapper> targetImages = GetImages();
 			foreach (CertificateWrapper item in items.GetPrimaryItems())
@@ -726,7 +726,7 @@ internal sealed class PageResources : ObjectBase {
 
 		private protected override void ValidateItem(int index, T item, bool replacing)
 		{
-			Guard2.ydg((object)item, StringTable.bvwc(-1060848248));
+			Guard2.NotNull((object)item, StringTable.bvwc(-1060848248));
 		}
 
 		private protected override void __nd39261e1af06b017247aaca1()

@@ -846,7 +846,7 @@ internal sealed class XmlPayload : IValueProvider<XmlPayload>
 
     private XmlPayload(XmlPayload other)
     {
-        Guard.sgy<XmlPayload>(other, StringTable.bvwc(-1060744719));
+        Guard.NotNull<XmlPayload>(other, StringTable.bvwc(-1060744719));
         SetPayload(other.GetPayload());
     }
 

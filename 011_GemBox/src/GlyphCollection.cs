@@ -458,7 +458,7 @@ internal sealed class GlyphCollection : ICollection<ObjectNode>, ICollection {
     /// </returns>
     public int RemoveAll(Func<ObjectNode, bool> predicate, bool removeContainer) {
 
-        Guard2.ydg(predicate, StringTable.bvwc(-1061093520));
+        Guard2.NotNull(predicate, StringTable.bvwc(-1061093520));
 
         // Removal goes through the enumerator's RemoveCurrent, which keeps its version in step.
         // Plain removal would make the next MoveNext throw.

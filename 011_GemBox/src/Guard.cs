@@ -15,18 +15,12 @@ internal static class Guard
 
 	public static void AssertArgumentNotNull<T>(T value, string paramName) => NotNull(value, paramName);
 
-	public static void sgx<T>(T value, string paramName) => NotNull(value, paramName);
-
-	public static void sgy<T>(T value, string paramName) => NotNull(value, paramName);
-
 	public static void AssertNotNullOrEmpty(string value, string paramName)
 	{
 		NotNull(value, paramName);
 		if (value.Length == 0)
 			throw new ArgumentException(null, paramName);
 	}
-
-	public static void sgz(string value, string paramName) => AssertNotNullOrEmpty(value, paramName);
 
 	public static void IsTrue(bool condition, string paramName, string message)
 	{
@@ -36,11 +30,7 @@ internal static class Guard
 
 	public static void Require(bool condition, string paramName, string message) => IsTrue(condition, paramName, message);
 
-	public static void shf(bool condition, string paramName, string message) => IsTrue(condition, paramName, message);
-
 	public static void IsFalse(bool condition, string paramName, string message) => IsTrue(!condition, paramName, message);
-
-	public static void shg(bool condition, string paramName, string message) => IsTrue(!condition, paramName, message);
 
 	public static void AtLeast<T>(T value, T min, string paramName) where T : IComparable<T>
 	{
@@ -52,9 +42,7 @@ internal static class Guard
 
 	public static void MustBeGreaterThanOrEqual<T>(T value, T min, string paramName) where T : IComparable<T> => AtLeast(value, min, paramName);
 
-	public static void shd<T>(T value, T min, string paramName) where T : IComparable<T> => AtLeast(value, min, paramName);
-
-	public static void shb<T>(T value, T max, string paramName) where T : IComparable<T>
+	public static void AtMost<T>(T value, T max, string paramName) where T : IComparable<T>
 	{
 		if (value.CompareTo(max) > 0)
 			throw new ArgumentOutOfRangeException(paramName, value, null);
@@ -63,10 +51,8 @@ internal static class Guard
 	public static void InRange<T>(T value, T min, T max, string paramName) where T : IComparable<T>
 	{
 		AtLeast(value, min, paramName);
-		shb(value, max, paramName);
+		AtMost(value, max, paramName);
 	}
-
-	public static void she<T>(T value, T min, T max, string paramName) where T : IComparable<T> => InRange(value, min, max, paramName);
 }
 
 [DebuggerStepThrough]
@@ -77,8 +63,6 @@ internal static class Guard2
 		if (value == null)
 			throw new ArgumentNullException(paramName);
 	}
-
-	public static void ydg<T>(T value, string paramName) => NotNull(value, paramName);
 
 	public static void ThrowIfNull<T>(T value, string paramName) => NotNull(value, paramName);
 

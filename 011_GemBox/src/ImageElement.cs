@@ -57,7 +57,7 @@ internal sealed class ImageElement : ShapeElement
     {
         if (imageObject != image)
         {
-            Guard2.ydg(image, StringTable.bvwc(-1060739002));
+            Guard2.NotNull(image, StringTable.bvwc(-1060739002));
             // The image is resolved against the owning document before it is stored.
             PdfImage resolved = (PdfImage)image.ResolveChild(budv.bucn);
             // With the mask flag on, a replacement image must pass the same check
@@ -108,8 +108,8 @@ internal sealed class ImageElement : ShapeElement
 
     public void WriteTo(Stream stream, EncodeOptions renderOptions)
     {
-        Guard2.ydg(stream, StringTable.bvwc(-1060723926));
-        Guard2.ydg(renderOptions, StringTable.bvwc(-1060722472));
+        Guard2.NotNull(stream, StringTable.bvwc(-1060723926));
+        Guard2.NotNull(renderOptions, StringTable.bvwc(-1060722472));
         AffineTransform2 transform;
         // With this option the element's full transform is prepended to the option matrix;
         // otherwise only the option matrix is used.
@@ -127,8 +127,8 @@ internal sealed class ImageElement : ShapeElement
 
     public void SaveToFile(string filePath, EncodeOptions renderOptions)
     {
-        Guard2.ydg(filePath, StringTable.bvwc(-1060724560));
-        Guard2.ydg(renderOptions, StringTable.bvwc(-1060722472));
+        Guard2.NotNull(filePath, StringTable.bvwc(-1060724560));
+        Guard2.NotNull(renderOptions, StringTable.bvwc(-1060722472));
         // If creating or writing fails, a partly written file is deleted and the original
         // exception is rethrown.
         try
@@ -163,7 +163,7 @@ internal sealed class ImageElement : ShapeElement
 
     internal void WriteWithFilters(Stream data, ImageFormat2[] formats, ObjectSource2 source, out ImageFormat2 resultFormat)
     {
-        Guard2.ydg(data, StringTable.bvwc(-1060723926));
+        Guard2.NotNull(data, StringTable.bvwc(-1060723926));
         imageObject.mjm(data, null, formats, Properties, Transform, this, source, out resultFormat);
     }
 

@@ -23,8 +23,8 @@ internal abstract class ImageInfo : IPageSource, IDisposable
 
 	protected ImageInfo(RenderContext2 context, int width, int height, ImageOwner owner)
 	{
-		Guard.sgy(context, StringTable.bvwc(-1060721728));
-		Guard.sgy(owner, StringTable.bvwc(-1060742987));
+		Guard.NotNull(context, StringTable.bvwc(-1060721728));
+		Guard.NotNull(owner, StringTable.bvwc(-1060742987));
 		// A null context falls back to RenderContext2.Default().
 		this.renderContext = ((context == null) ? RenderContext2.Default() : context);
 		SetWidth(width);
@@ -90,9 +90,9 @@ internal abstract class ImageInfo : IPageSource, IDisposable
 
 	internal static ImageSource2<TPixel> CreateFromSpan<TPixel>(RenderContext2 context, ReadOnlySpan<TPixel> pixels, int width, int height) where TPixel : unmanaged, IPixel<TPixel>
 	{
-		// Example: 4 x 3 needs 12 pixels. Guard.shd receives the span length and this count.
+		// Example: 4 x 3 needs 12 pixels. Guard.AtLeast receives the span length and this count.
 		int count = width * height;
-		Guard.shd(pixels.Length, count, StringTable.bvwc(-1060721220));
+		Guard.AtLeast(pixels.Length, count, StringTable.bvwc(-1060721220));
 		ImageSource2<TPixel> result = new ImageSource2<TPixel>(context, width, height);
 		// Only the first width * height pixels are copied, so a 15-pixel span for a 4 x 3 image
 		// ignores the last 3.

@@ -14,9 +14,9 @@ internal sealed class ImageProcessorFactory2 : ProcessorFactoryBase
 	/// </summary>
 	public ImageProcessorFactory2(ayl image, BoxSize size)
 	{
-		Guard.sgy(image, StringTable.bvwc(-1060722472));
-		Guard.sgy(image.whu(), StringTable.bvwc(-1060755608));
-		Guard.sgx(image.whu(), StringTable.bvwc(-1060755608));
+		Guard.NotNull(image, StringTable.bvwc(-1060722472));
+		Guard.NotNull(image.whu(), StringTable.bvwc(-1060755608));
+		Guard.NotNull(image.whu(), StringTable.bvwc(-1060755608));
 		(BoxSize, BoxRect) tuple = bty.abwa(size, image);
 		BoxSize targetSize = tuple.Item1;
 		BoxRect targetRect = tuple.Item2;

@@ -272,7 +272,7 @@ internal sealed partial class FontVariant
 
 	public static FontVariant Load(string path)
 	{
-		Guard.sgz(path, StringTable.bvwc(-1060724560));
+		Guard.AssertNotNullOrEmpty(path, StringTable.bvwc(-1060724560));
 		using (FileStream fileStream = File.OpenRead(path))
 		{
 			return FontVariant.Load(new Archive(fileStream));
@@ -281,13 +281,13 @@ internal sealed partial class FontVariant
 
 	public static FontVariant Load(Stream stream)
 	{
-		Guard.sgy<Stream>(stream, StringTable.bvwc(-1060723926));
+		Guard.NotNull<Stream>(stream, StringTable.bvwc(-1060723926));
 		return FontVariant.Load(new Archive(stream));
 	}
 
 	public static FontVariant[] LoadAll(string path)
 	{
-		Guard.sgz(path, StringTable.bvwc(-1060724560));
+		Guard.AssertNotNullOrEmpty(path, StringTable.bvwc(-1060724560));
 		using (FileStream fileStream = File.OpenRead(path))
 		{
 			return FontVariant.LoadAll(fileStream);
@@ -555,7 +555,7 @@ internal abstract class TrackedCollection<T> : ICollection<T>, IEnumerable<T>, I
 	{
 		// Only items that are already in the source collection can be added; duplicates are not
 		// rejected.
-		Guard2.ydg(item, StringTable.bvwc(-1060848248));
+		Guard2.NotNull(item, StringTable.bvwc(-1060848248));
 		if (!this.source.Contains(item))
 		{
 			throw new InvalidOperationException(StringTable.bvwc(-1061154534));
@@ -622,7 +622,7 @@ internal sealed class LzwDecoder
 {
 	public LzwDecoder(Stream stream)
 	{
-		Guard.sgy<Stream>(stream, StringTable.bvwc(-1060723926));
+		Guard.NotNull<Stream>(stream, StringTable.bvwc(-1060723926));
 		this.stream = stream;
 		this.table = new ByteChain[4096];
 		// Entries 0 to 255 hold the single bytes and are never replaced; ResetTable only moves

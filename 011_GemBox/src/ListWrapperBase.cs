@@ -82,7 +82,7 @@ internal abstract class ListWrapperBase : ObjectBase, IList
 
     internal static void ValidateCopyArguments(Array a, int b, int c)
     {
-        Guard2.ydg(a, StringTable.bvwc(-1060892501));
+        Guard2.NotNull(a, StringTable.bvwc(-1060892501));
         if (b < 0)
             throw new ArgumentOutOfRangeException(StringTable.bvwc(-1061132465), b, StringTable.bvwc(-1060900555));
         // b == a.Length is allowed, because an empty copy at the very end is valid.

@@ -27,31 +27,31 @@ internal sealed class LutBToATag : DataBase, IEquatable<LutBToATag>
         // exception is thrown.
         if (IsFullPipeline())
         {
-            Guard.shf(this.bCurves!.Length == 3, StringTable.bvwc(-1060743233), StringTable.bvwc(-1060743284));
-            Guard.shf(this.mCurves!.Length == 3, StringTable.bvwc(-1060743195), StringTable.bvwc(-1060743174));
-            Guard.she(this.aCurves!.Length, 1, 15, StringTable.bvwc(-1060743213));
+            Guard.IsTrue(this.bCurves!.Length == 3, StringTable.bvwc(-1060743233), StringTable.bvwc(-1060743284));
+            Guard.IsTrue(this.mCurves!.Length == 3, StringTable.bvwc(-1060743195), StringTable.bvwc(-1060743174));
+            Guard.InRange(this.aCurves!.Length, 1, 15, StringTable.bvwc(-1060743213));
             // In the full pipeline the matrix stage fixes the input to 3 channels, and the output
             // is 1 to 15 channels given by the A curves. Both counts must match the CLUT.
             this.inputChannels = 3;
             this.outputChannels = aCurves!.Length;
-            Guard.shf(this.GetInputChannelCount() == clut!.xry(), StringTable.bvwc(-1060743913), StringTable.bvwc(-1060743840));
-            Guard.shf(this.GetOutputChannelCount() == clut.xrz(), StringTable.bvwc(-1060743913), StringTable.bvwc(-1060743505));
+            Guard.IsTrue(this.GetInputChannelCount() == clut!.xry(), StringTable.bvwc(-1060743913), StringTable.bvwc(-1060743840));
+            Guard.IsTrue(this.GetOutputChannelCount() == clut.xrz(), StringTable.bvwc(-1060743913), StringTable.bvwc(-1060743505));
         }
         else if (IsMatrixPipeline())
         {
-            Guard.shf(this.bCurves!.Length == 3, StringTable.bvwc(-1060743233), StringTable.bvwc(-1060743284));
-            Guard.shf(this.mCurves!.Length == 3, StringTable.bvwc(-1060743195), StringTable.bvwc(-1060743174));
+            Guard.IsTrue(this.bCurves!.Length == 3, StringTable.bvwc(-1060743233), StringTable.bvwc(-1060743284));
+            Guard.IsTrue(this.mCurves!.Length == 3, StringTable.bvwc(-1060743195), StringTable.bvwc(-1060743174));
             this.inputChannels = this.outputChannels = 3;
         }
         else if (IsClutPipeline())
         {
-            Guard.she(this.aCurves!.Length, 1, 15, StringTable.bvwc(-1060743213));
-            Guard.she(this.bCurves!.Length, 1, 15, StringTable.bvwc(-1060743233));
+            Guard.InRange(this.aCurves!.Length, 1, 15, StringTable.bvwc(-1060743213));
+            Guard.InRange(this.bCurves!.Length, 1, 15, StringTable.bvwc(-1060743233));
             // Without a matrix, the input count comes from the 1 to 15 B curves.
             this.inputChannels = bCurves.Length;
             this.outputChannels = aCurves!.Length;
-            Guard.shf(this.GetInputChannelCount() == clut!.xry(), StringTable.bvwc(-1060743913), StringTable.bvwc(-1060743840));
-            Guard.shf(this.GetOutputChannelCount() == clut.xrz(), StringTable.bvwc(-1060743913), StringTable.bvwc(-1060743505));
+            Guard.IsTrue(this.GetInputChannelCount() == clut!.xry(), StringTable.bvwc(-1060743913), StringTable.bvwc(-1060743840));
+            Guard.IsTrue(this.GetOutputChannelCount() == clut.xrz(), StringTable.bvwc(-1060743913), StringTable.bvwc(-1060743505));
         }
         else if (IsCurvesOnly())
         {
@@ -192,15 +192,15 @@ internal sealed class LutBToATag : DataBase, IEquatable<LutBToATag>
     {
         // Rejects any curve that is neither a CurveTag nor a ParametricCurveTag.
         if (tagList != null)
-            Guard.shg(tagList.Any(x => !(x is CurveTag) && !(x is ParametricCurveTag)), StringTable.bvwc(-1060723753), StringTable.bvwc(-1060743398));
+            Guard.IsFalse(tagList.Any(x => !(x is CurveTag) && !(x is ParametricCurveTag)), StringTable.bvwc(-1060723753), StringTable.bvwc(-1060743398));
     }
     private void ValidateMatrixAndBias(float[,]? matrix, float[]? vector)
     {
         if (vector != null)
-            Guard.shf(vector.Length == 3, StringTable.bvwc(-1060755292), StringTable.bvwc(-1060755276));
+            Guard.IsTrue(vector.Length == 3, StringTable.bvwc(-1060755292), StringTable.bvwc(-1060755276));
 
         if (matrix != null)
-            Guard.shf(matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3, StringTable.bvwc(-1060755309), StringTable.bvwc(-1060743738));
+            Guard.IsTrue(matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3, StringTable.bvwc(-1060755309), StringTable.bvwc(-1060743738));
     }
     private Vector3? ToVector(float[]? vector)
     {

@@ -11,7 +11,7 @@ internal sealed class NonNullItemCollection : System.Collections.ObjectModel.Col
 	{
 		// The source sequence itself must be non-null. Each item still passes the per-item guard
 		// through Add.
-		Guard2.ydg(items, StringTable.bvwc(-1060905376));
+		Guard2.NotNull(items, StringTable.bvwc(-1060905376));
 		foreach (RuleNode item in items)
 		{
 			Add(item);
@@ -20,13 +20,13 @@ internal sealed class NonNullItemCollection : System.Collections.ObjectModel.Col
 
 	protected override void SetItem(int index, RuleNode item)
 	{
-		Guard2.ydg(item, StringTable.bvwc(-1060848248));
+		Guard2.NotNull(item, StringTable.bvwc(-1060848248));
 		base.SetItem(index, item);
 	}
 
 	protected override void InsertItem(int index, RuleNode item)
 	{
-		Guard2.ydg(item, StringTable.bvwc(-1060848248));
+		Guard2.NotNull(item, StringTable.bvwc(-1060848248));
 		base.InsertItem(index, item);
 	}
 }

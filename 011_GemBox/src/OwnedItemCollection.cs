@@ -17,7 +17,7 @@ internal sealed class OwnedItemCollection : System.Collections.ObjectModel.Colle
 	/// The new item takes this owner before the replaced item loses it.
 	/// </summary>
 	protected override void SetItem(int index, INode2 item) {
-		Guard2.ydg(item, StringTable.bvwc(-1060848248));
+		Guard2.NotNull(item, StringTable.bvwc(-1060848248));
 		item.bwas(owner);
 		INode2 previous = base[index];
 
@@ -27,7 +27,7 @@ internal sealed class OwnedItemCollection : System.Collections.ObjectModel.Colle
 	}
 
 	protected override void InsertItem(int index, INode2 item) {
-		Guard2.ydg(item, StringTable.bvwc(-1060848248));
+		Guard2.NotNull(item, StringTable.bvwc(-1060848248));
 		item.bwas(owner);
 		base.InsertItem(index, item);
 	}

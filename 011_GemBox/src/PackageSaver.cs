@@ -11,8 +11,8 @@ internal static class PackageSaver
     /// </summary>
     public static void WriteDocument<TSaveOptions>(object writerInfo, string endPoint, TSaveOptions saveOptions, string mediaType, bool isPackage, Action<Stream, TSaveOptions> save)
     {
-        Guard2.ydg(writerInfo, nameof(writerInfo));
-        Guard2.ydg(endPoint, nameof(endPoint));
+        Guard2.NotNull(writerInfo, nameof(writerInfo));
+        Guard2.NotNull(endPoint, nameof(endPoint));
         if (saveOptions is null)
             throw new ArgumentNullException(nameof(saveOptions));
 

@@ -413,7 +413,7 @@ internal sealed partial class PdfStream : DataNode2
 
 		public override int Read(byte[] buffer, int offset, int count)
 		{
-			Guard2.ydg(buffer, StringTable.bvwc(-1060747384));
+			Guard2.NotNull(buffer, StringTable.bvwc(-1060747384));
 
 			if (offset < 0)
 				throw new ArgumentOutOfRangeException(StringTable.bvwc(-1061133429), offset, StringTable.bvwc(-1060900555));
@@ -586,7 +586,7 @@ internal sealed partial class PdfStream : DataNode2
 
 		public override void Write(byte[] buffer, int offset, int count)
 		{
-			Guard2.ydg(buffer, StringTable.bvwc(-1060747384));
+			Guard2.NotNull(buffer, StringTable.bvwc(-1060747384));
 
 			if (offset < 0)
 				throw new ArgumentOutOfRangeException(StringTable.bvwc(-1061133139), offset, StringTable.bvwc(-1060900555));

@@ -21,7 +21,7 @@ internal class ProcessingContext : ExpressionArg
 	public ProcessingContext(TransformContext factory, amd options, string key, EquatableBase primarySource, StyleBase secondarySource, IPathShape fallback = null)
 	{
 		// The key is validated before the source check, so a bad key is reported first.
-		Guard.sgy<string>(key, StringTable.bvwc(-1060720839));
+		Guard.NotNull<string>(key, StringTable.bvwc(-1060720839));
 		// Either source may be null alone; only when both are null is construction rejected.
 		if (primarySource == null && secondarySource == null)
 		{

@@ -16,7 +16,7 @@ internal sealed class RangeDescriptor<T0> : ScaleKernelBase<T0> where T0 : unman
   {
     BoxSize size = range0.akia;
     // Both ranges must have the same size, otherwise construction fails.
-    Guard.shf(size.Equals(range1.akia), StringTable.bvwc(-1060756352), StringTable.bvwc(-1060756242));
+    Guard.IsTrue(size.Equals(range1.akia), StringTable.bvwc(-1060756352), StringTable.bvwc(-1060756242));
     this.start = range0;
     this.end = range1;
     // Stores the opaque-alpha flag under the name isClosed, and IsClosed returns it.

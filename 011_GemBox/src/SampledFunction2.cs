@@ -145,7 +145,7 @@ internal sealed partial class SampledFunction2 : Colorant
 
     public void WriteSamples(uint[] samples)
     {
-        Guard2.ydg(samples, StringTable.bvwc(-1060739002));
+        Guard2.NotNull(samples, StringTable.bvwc(-1060739002));
 
         // The sample array must hold exactly one value per grid point and output component.
         // Otherwise the packed stream would not match Size and the range.

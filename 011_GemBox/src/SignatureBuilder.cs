@@ -60,7 +60,7 @@ internal class SignatureBuilder : SignatureBuilderBase
 	/// </summary>
 	public SignatureBuilder(CertificateKey source)
 	{
-		Guard2.ydg(source, StringTable.bvwc(-1060862773));
+		Guard2.NotNull(source, StringTable.bvwc(-1060862773));
 
 		if (source.Handle == null)
 			throw new ArgumentException(StringTable.bvwc(-1061117758));

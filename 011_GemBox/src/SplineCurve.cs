@@ -16,11 +16,11 @@ internal sealed class SplineCurve : IEquatable<SplineCurve>
 
 	public SplineCurve(float[] entries, hpn[] points)
 	{
-		Guard.sgy(entries, StringTable.bvwc(-1060755086));
-		Guard.sgy(points, StringTable.bvwc(-1060755108));
+		Guard.NotNull(entries, StringTable.bvwc(-1060755086));
+		Guard.NotNull(points, StringTable.bvwc(-1060755108));
 		// There must be exactly one entry fewer than points: four control points take three
 		// entries.
-		Guard.shf(entries.Length == points.Length - 1, StringTable.bvwc(-1060755117), StringTable.bvwc(-1060754762));
+		Guard.IsTrue(entries.Length == points.Length - 1, StringTable.bvwc(-1060755117), StringTable.bvwc(-1060754762));
 
 		// The arrays are stored as given and returned by the getters, not copied.
 		m_entries = entries;

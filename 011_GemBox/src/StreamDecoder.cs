@@ -24,7 +24,7 @@ internal sealed class StreamDecoder : EncoderBase, IValidatable, IPackageReader
 
 	public EncodeResult ReadAsync(RenderContext2 context, Stream stream, CancellationToken cancellationToken)
 	{
-		Guard.sgy(stream, StringTable.bvwc(-1060723926));
+		Guard.NotNull(stream, StringTable.bvwc(-1060723926));
 
 		using (bww reader = new bww(context, this))
 			return AsyncReader.auky(reader, context, stream, cancellationToken);
@@ -50,8 +50,8 @@ internal sealed class StreamDecoder : EncoderBase, IValidatable, IPackageReader
 
 	internal void DecodeRows(RenderContext2 context, DecodeBuffer buffer, ChunkCallback callback, CancellationToken cancellationToken)
 	{
-		Guard.sgy(buffer, StringTable.bvwc(-1060739955));
-		Guard.sgy(callback, StringTable.bvwc(-1060739937));
+		Guard.NotNull(buffer, StringTable.bvwc(-1060739955));
+		Guard.NotNull(callback, StringTable.bvwc(-1060739937));
 
 		using (bww reader = new bww(context, this))
 			reader.acnb(buffer, callback, cancellationToken);

@@ -186,7 +186,7 @@ internal sealed partial class TextRunFormat : ResourceHolder3, jgb, FallbackBrus
 
 	public bool SetFont(FontDescriptor2 font)
 	{
-		Guard2.ydg(font, StringTable.bvwc(-1060739002));
+		Guard2.NotNull(font, StringTable.bvwc(-1060739002));
 		double size = Style.bdal().aijd();
 		if (ApplyFont(font, double.IsNaN(size) ? ShapeElementBase.moe() : size))
 		{
@@ -203,7 +203,7 @@ internal sealed partial class TextRunFormat : ResourceHolder3, jgb, FallbackBrus
 
 	public bool ApplyFont(Brush3 font)
 	{
-		Guard2.ydg(font, StringTable.bvwc(-1060739002));
+		Guard2.NotNull(font, StringTable.bvwc(-1060739002));
 		if (ApplyFont(font.wth(), font.wti()))
 		{
 			UpdateAppearance();

@@ -10,8 +10,8 @@ internal class TransformProcessorFactory : ProcessorFactoryBase
     public TransformProcessorFactory(Matrix3x2 transform, Brush2 source, BoxSize options)
     {
         // Both guards use the same parameter name for the source.
-        Guard.sgy(source, StringTable.bvwc(-1060755791));
-        Guard.sgx(source, StringTable.bvwc(-1060755791));
+        Guard.NotNull(source, StringTable.bvwc(-1060755791));
+        Guard.NotNull(source, StringTable.bvwc(-1060755791));
         // Transforms that MatrixMath rejects are refused up front, so processors never receive
         // one.
         if (MatrixMath.IsInvalidTransform(transform))

@@ -665,7 +665,7 @@ internal sealed class AnnotationCollection3 : ItemCollectionBase<hie>
     {
         // Rejects a null item, then any item already attached to a page, including this one. An
         // annotation belongs to at most one page.
-        Guard2.ydg(item, StringTable.bvwc(-1060848248));
+        Guard2.NotNull(item, StringTable.bvwc(-1060848248));
 
         if (item.cfuc != null) {
             throw new System.ArgumentException(MessageFormatter2.nzb(StringTable.bvwc(-1060961368), StringTable.bvwc(-1060961356)));

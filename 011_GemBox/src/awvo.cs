@@ -1,8 +1,8 @@
 internal sealed partial class HistogramSampler<T0> : KernelBase<T0> where T0 : unmanaged, IPixel<T0> {
     public HistogramSampler(RenderContext2 gLRenderContext, int size, bool useAbsoluteUV, int index, int levels, Canvas3<T0> gLTextureHandle, BoxRect type) : base(gLRenderContext, size, useAbsoluteUV, index, gLTextureHandle, type) {
         // levels is checked against 2 and 100 before it is stored.
-        Guard.shd(levels, 2, StringTable.bvwc(-1060756013));
-        Guard.shb(levels, 100, StringTable.bvwc(-1060756013));
+        Guard.AtLeast(levels, 2, StringTable.bvwc(-1060756013));
+        Guard.AtMost(levels, 100, StringTable.bvwc(-1060756013));
         ajfs = levels;
     }
 

@@ -695,9 +695,9 @@ internal sealed class ColorantOrderTag : DataBase, IEquatable<ColorantOrderTag>
 	public ColorantOrderTag(byte[] order, ColorSpaceKind2 kind)
 		: base(DataKind.ColorantOrder, kind)
 	{
-		Guard.sgy(order, StringTable.bvwc(-1060744579));
+		Guard.NotNull(order, StringTable.bvwc(-1060744579));
 		// The order must hold 1 to 15 colorants.
-		Guard.she(order.Length, 1, 15, StringTable.bvwc(-1060744579));
+		Guard.InRange(order.Length, 1, 15, StringTable.bvwc(-1060744579));
 		bytes = order;
 	}
 

@@ -855,7 +855,7 @@ internal static class MatrixMath
 	/// </summary>
 	public static BoxSize TransformedSize(BoxSize size, Matrix3x2 matrix)
 	{
-		Guard.shf(size.cafd() > 0 && size.caff() > 0, StringTable.bvwc(-1060756008), StringTable.bvwc(-1060755586));
+		Guard.IsTrue(size.cafd() > 0 && size.caff() > 0, StringTable.bvwc(-1060756008), StringTable.bvwc(-1060755586));
 
 		if (matrix.Equals(default(Matrix3x2)) || matrix.Equals(Matrix3x2.Identity))
 			return size;
@@ -882,7 +882,7 @@ internal static class MatrixMath
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
 	public static BoxSize TransformedSize(BoxSize size, Matrix4x4 matrix)
 	{
-		Guard.shf(size.cafd() > 0 && size.caff() > 0, StringTable.bvwc(-1060756008), StringTable.bvwc(-1060755586));
+		Guard.IsTrue(size.cafd() > 0 && size.caff() > 0, StringTable.bvwc(-1060756008), StringTable.bvwc(-1060755586));
 
 		if (matrix.Equals(default(Matrix4x4)) || matrix.Equals(Matrix4x4.Identity))
 			return size;

@@ -204,8 +204,8 @@ internal sealed class MatrixTransformOperation : ProcessorFactoryBase
 	/// </summary>
 	public MatrixTransformOperation(Matrix4x4 matrix, Brush2 source, BoxSize options)
 	{
-		Guard.sgy(source, StringTable.bvwc(-1060755791));
-		Guard.sgx(source, StringTable.bvwc(-1060755791));
+		Guard.NotNull(source, StringTable.bvwc(-1060755791));
+		Guard.NotNull(source, StringTable.bvwc(-1060755791));
 		if (MatrixMath.IsInvalidTransform(matrix))
 		{
 			throw new InvalidMatrixException(StringTable.bvwc(-1060756499));
@@ -373,7 +373,7 @@ internal abstract partial class SortedPairCollection<T0, T1> : EnumerableView<Ke
 
 	public bool ContainsKey(T0 key)
 	{
-		Guard2.ydg(key, StringTable.bvwc(-1061130951));
+		Guard2.NotNull(key, StringTable.bvwc(-1061130951));
 		PdfArray entries = FindLeafEntries(key);
 		if (entries != null && SortedPairCollection<T0, T1>.BinarySearch(entries, key, out var index))
 		{
@@ -384,7 +384,7 @@ internal abstract partial class SortedPairCollection<T0, T1> : EnumerableView<Ke
 
 	public bool TryGetValue(T0 key, out T1 value)
 	{
-		Guard2.ydg(key, StringTable.bvwc(-1061130951));
+		Guard2.NotNull(key, StringTable.bvwc(-1061130951));
 		PdfArray entries = FindLeafEntries(key);
 		int index;
 		if (entries != null && SortedPairCollection<T0, T1>.BinarySearch(entries, key, out index))
@@ -493,7 +493,7 @@ internal abstract partial class SortedPairCollection<T0, T1> : EnumerableView<Ke
 	/// </summary>
 	private void SetValue(T0 key, T1 value, bool overwrite)
 	{
-		Guard2.ydg(key, StringTable.bvwc(-1061130951));
+		Guard2.NotNull(key, StringTable.bvwc(-1061130951));
 		ValidateValue(value);
 		PdfArray entries = GetEntries();
 		PdfValue node = ToStoredValue(value);

@@ -266,7 +266,7 @@ internal sealed class XmlElementStore : ObjectBase, System.Collections.Generic.I
     /// </summary>
     public void Add7(XElement node)
     {
-        Guard2.ydg(node, StringTable.bvwc(-1060680772));
+        Guard2.NotNull(node, StringTable.bvwc(-1060680772));
         XDocument doc = GetDocument();
         if (doc == null)
         {

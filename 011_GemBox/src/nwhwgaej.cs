@@ -632,8 +632,8 @@ internal sealed partial class EncryptionHandler : EncryptionDictionary {
     }
 
     public bool TryAuthenticateDocument(string password, PdfDocument document, out bool isOwnerPassword) {
-        Guard2.ydg(password, StringTable.bvwc(-1060770706));
-        Guard2.ydg(document, StringTable.bvwc(-1060851075));
+        Guard2.NotNull(password, StringTable.bvwc(-1060770706));
+        Guard2.NotNull(document, StringTable.bvwc(-1060851075));
 
         PdfString fileId = document.FileIdentifier?.urz();
 
