@@ -8,7 +8,7 @@ internal sealed class BitFlagsWriter : CounterTableBase {
       Value = value;
       NameIndex[FlagKey] = value & 7;
 
-      if (DebugSettings.abhz)
+      if (DebugSettings.Enabled)
          System.Console.WriteLine(NameIndex);
    }
 }

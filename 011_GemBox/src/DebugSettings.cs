@@ -5,8 +5,6 @@ internal sealed class DebugSettings
 {
 	internal static bool Enabled;
 
-	internal static bool abhz => Enabled;
-
 	internal static bool IsVerbose => Enabled;
 
 	internal static bool TraceEnabled => Enabled;

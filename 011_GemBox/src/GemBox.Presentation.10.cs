@@ -953,7 +953,7 @@ internal sealed class SeedGenerator : ayg {
     public InlineImageWriter GetRandomizer() => randomizer;
 
     public override void Execute() {
-        if (DebugSettings.abhz) {
+        if (DebugSettings.Enabled) {
             Console.WriteLine(StringTable.bvwc(-1060749691));
         }
 
@@ -967,7 +967,7 @@ internal sealed class SeedGenerator : ayg {
         wgg.abjg(n);
         secondSeed = BitOps.ReadInt32(n);
 
-        if (DebugSettings.abhz) {
+        if (DebugSettings.Enabled) {
             Console.WriteLine(StringTable.bvwc(-1060749583) + firstSeed + StringTable.bvwc(-1060723277) + secondSeed);
         }
         
@@ -979,14 +979,14 @@ internal sealed class SeedGenerator : ayg {
         wgg.abjg(n);
         fourthSeed = BitOps.ReadInt32(n);
 
-        if (DebugSettings.abhz) {
+        if (DebugSettings.Enabled) {
             Console.WriteLine(StringTable.bvwc(-1060749602) + thirdSeed + StringTable.bvwc(-1060723277) + fourthSeed);
         }
 
         short s = wgg.abjg();
         entropyPool.ApplyValue(s);
 
-        if (DebugSettings.abhz) {
+        if (DebugSettings.Enabled) {
             Console.WriteLine(StringTable.bvwc(-1060749782) + s);
         }
         
@@ -994,7 +994,7 @@ internal sealed class SeedGenerator : ayg {
         wgg.abjg(n);
         flags = BitOps.ReadInt16(n);
 
-        if (DebugSettings.abhz) {
+        if (DebugSettings.Enabled) {
             Console.WriteLine(StringTable.bvwc(-1060749815) + flags);
         }
 

@@ -332,7 +332,7 @@ internal sealed class ChunkRenderJob : ShortCheckBase
 
   public override void Execute()
   {
-    if (DebugSettings.abhz)
+    if (DebugSettings.Enabled)
     {
       Console.WriteLine(StringTable.bvwc(-1060749344));
     }
@@ -372,7 +372,7 @@ internal sealed class ChunkRenderJob : ShortCheckBase
     }
     if (this.sourceMode > 1)
     {
-      if (DebugSettings.abhz)
+      if (DebugSettings.Enabled)
         Console.WriteLine(StringTable.bvwc(-1060749358));
       return;
     }
@@ -412,7 +412,7 @@ internal sealed class ChunkRenderJob : ShortCheckBase
     Int16 value;
     value = wgg.abjg();
     this.status.ApplyValue(value);
-    if (DebugSettings.abhz)
+    if (DebugSettings.Enabled)
       Console.WriteLine(StringTable.bvwc(-1060750846) + value.ToString());
   }
 

@@ -29,7 +29,7 @@ internal abstract class ShortCheckBase : ayg
 		array = new short[4];
 		ByteStream.abjg(array);
 		SecondSeed = BitOps.ReadInt32(array);
-		if (DebugSettings.abhz)
+		if (DebugSettings.Enabled)
 		{
 			System.Console.WriteLine(StringTable.bvwc(-1060749583) + FirstSeed.ToString() + StringTable.bvwc(-1060723277) + SecondSeed.ToString());
 		}
@@ -39,7 +39,7 @@ internal abstract class ShortCheckBase : ayg
 		array = new short[4];
 		ByteStream.abjg(array);
 		FourthSeed = BitOps.ReadInt32(array);
-		if (DebugSettings.abhz)
+		if (DebugSettings.Enabled)
 		{
 			System.Console.WriteLine(StringTable.bvwc(-1060749450) + ThirdSeed.ToString() + StringTable.bvwc(-1060705800) + FourthSeed.ToString());
 		}
@@ -47,7 +47,7 @@ internal abstract class ShortCheckBase : ayg
 		// stay the last read.
 		short num = ByteStream.abjg();
 		Generator.__n90f9499df5e1b87c3c14d14d(num);
-		if (DebugSettings.abhz)
+		if (DebugSettings.Enabled)
 		{
 			System.Console.WriteLine(StringTable.bvwc(-1060749473) + num.ToString());
 		}
