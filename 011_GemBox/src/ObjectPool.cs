@@ -48,7 +48,7 @@ internal sealed class ObjectPool<T> where T : IRefreshable
 			return false;
 		}
 		item = this.items.Pop();
-		item.__n17bb4f405fa230cfc903b12a();
+		item.Refresh();
 		return true;
 	}
 
