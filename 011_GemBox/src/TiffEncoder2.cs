@@ -74,8 +74,8 @@ internal sealed class TiffEncoder2 : ImageEncoder5
     /// </summary>
     public long WriteHeader(ByteWriter writer)
     {
-        writer.Write2(ByteOrderMark);
-        writer.Write2((ushort)0x2A);
+        writer.WriteUInt16(ByteOrderMark);
+        writer.WriteUInt16((ushort)0x2A);
         return writer.ReserveUInt32();
     }
 
@@ -122,13 +122,13 @@ internal sealed class TiffEncoder2 : ImageEncoder5
         var dataOffset = (uint)writer.GetPosition() + (uint)(6 + entries.Count * 12);
         var overflowValues = new System.Collections.Generic.List<byte[]>();
         entries.Sort((x, y) => (ushort)x.GetTag() - (ushort)y.GetTag());
-        writer.Write2((ushort)entries.Count);
+        writer.WriteUInt16((ushort)entries.Count);
         byte[] data;
         foreach (var entry in entries)
         {
-            writer.Write2((ushort)entry.GetTag());
-            writer.Write2((ushort)entry.GetParent());
-            writer.Write3(ExifWriter.GetValueByteCount(entry));
+            writer.WriteUInt16((ushort)entry.GetTag());
+            writer.WriteUInt16((ushort)entry.GetParent());
+            writer.WriteUInt32(ExifWriter.GetValueByteCount(entry));
             var size = ExifWriter.CalculateValueSize(entry);
             // Values of up to 4 bytes sit inline in the entry. Larger ones store an offset and are
             // written after the directory.
@@ -142,7 +142,7 @@ internal sealed class TiffEncoder2 : ImageEncoder5
                 data = new byte[(int)(size)];
                 ExifWriter.WriteEntryValue(entry, data, 0);
                 overflowValues.Add(data);
-                writer.Write3(dataOffset);
+                writer.WriteUInt32(dataOffset);
                 // Each offset advances by the value length rounded up to even, matching the pad
                 // byte written below.
                 dataOffset += (uint)(data.Length + data.Length % 2);
@@ -153,9 +153,9 @@ internal sealed class TiffEncoder2 : ImageEncoder5
         // Written in the same order the offsets were assigned above.
         foreach (var value in overflowValues)
         {
-            writer.Write4(value);
+            writer.WriteBytes(value);
             if (value.Length % 2 == 1)
-                writer.Write5((byte)0);
+                writer.WriteByte((byte)0);
         }
 
         // Returns the reserved next-directory slot so it can be filled in later.

@@ -38,26 +38,26 @@ internal sealed class ByteWriter : System.IDisposable
     public long ReserveUInt32()
     {
         long position = GetStream().Position;
-        Write3(0u);
+        WriteUInt32(0u);
         return position;
     }
 
-    public void Write4(byte[] a)
+    public void WriteBytes(byte[] a)
     {
         GetStream().Write(a, 0, a.Length);
     }
 
-    public void Write6(System.ReadOnlySpan<byte> a)
+    public void WriteBytes(System.ReadOnlySpan<byte> a)
     {
         GetStream().Write(a);
     }
 
-    public void Write5(byte a)
+    public void WriteByte(byte a)
     {
         GetStream().WriteByte(a);
     }
 
-    public void Write2(ushort a)
+    public void WriteUInt16(ushort a)
     {
         if (IsHostLittleEndian())
             System.Buffers.Binary.BinaryPrimitives.WriteUInt16LittleEndian(buffer, a);
@@ -67,7 +67,7 @@ internal sealed class ByteWriter : System.IDisposable
         GetStream().Write(buffer.AsSpan(0, 2));
     }
 
-    public void Write3(uint a)
+    public void WriteUInt32(uint a)
     {
         if (IsHostLittleEndian())
             System.Buffers.Binary.BinaryPrimitives.WriteUInt32LittleEndian(buffer, a);
@@ -98,14 +98,14 @@ internal sealed class ByteWriter : System.IDisposable
     {
         long position = GetStream().Position;
         GetStream().Seek(a, System.IO.SeekOrigin.Begin);
-        Write3(b);
+        WriteUInt32(b);
         GetStream().Seek(position, System.IO.SeekOrigin.Begin);
     }
 
     public void OverwriteUInt32(long a, uint b)
     {
         GetStream().Seek(a, System.IO.SeekOrigin.Begin);
-        Write3(b);
+        WriteUInt32(b);
     }
 
     /// <summary>
