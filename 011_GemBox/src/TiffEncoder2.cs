@@ -75,7 +75,7 @@ internal sealed class TiffEncoder2 : ImageEncoder5
     public long WriteHeader(ByteWriter writer)
     {
         writer.WriteUInt16(ByteOrderMark);
-        writer.WriteUInt16((ushort)0x2A);
+        writer.WriteUInt16(0x2A);
         return writer.ReserveUInt32();
     }
 
@@ -155,7 +155,7 @@ internal sealed class TiffEncoder2 : ImageEncoder5
         {
             writer.WriteBytes(value);
             if (value.Length % 2 == 1)
-                writer.WriteByte((byte)0);
+                writer.WriteByte(0);
         }
 
         // Returns the reserved next-directory slot so it can be filled in later.
