@@ -5,8 +5,8 @@ using System.Windows.Forms;
 using GemBox.Spreadsheet;
 using GemBox.Spreadsheet.WinFormsUtilities;
 
-// A form whose DataGridView is filled from a workbook made here (W1), and a grid read back into a worksheet
-// and saved as XLSX (W2). Usage: GridExample.exe [output folder]
+// A form whose DataGridView is filled from a workbook made here, and a grid read back into a worksheet
+// and saved as XLSX. Usage: GridExample.exe [output folder]
 static class Program
 {
     [STAThread]
@@ -24,7 +24,7 @@ static class Program
         {
             try
             {
-                // W1: worksheet to grid.
+                // Worksheet to grid.
                 var sheet = MakeWorkbook().Worksheets[0];
                 DataGridViewConverter.ExportToDataGridView(sheet, grid, new ExportToDataGridViewOptions());
                 Console.WriteLine("W1 grid: {0} columns, {1} rows", grid.Columns.Count, grid.Rows.Count);
@@ -47,7 +47,7 @@ static class Program
                 }
                 Console.WriteLine("  screenshot: " + Path.Combine(outDir, "grid.png"));
 
-                // W2: grid to worksheet, saved as XLSX and read back.
+                // Grid to worksheet, saved as XLSX and read back.
                 var input = MakeGrid();
                 form.Controls.Add(input);
                 var file = new ExcelFile();

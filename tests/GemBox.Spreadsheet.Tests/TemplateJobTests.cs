@@ -34,7 +34,7 @@ namespace GemBox.Spreadsheet.Tests
             new DocTableCellItem { Type = type, Content = content, FileName = fileName };
 
         [Fact]
-        public void C7a_plain_text_placeholders_old_and_new_replace()
+        public void Plain_text_placeholders_old_and_new_replace()
         {
             var ws = Sheet(out var wb);
             ws.Cells["A1"].Value = "Job [job] for [client]";
@@ -53,7 +53,7 @@ namespace GemBox.Spreadsheet.Tests
         }
 
         [Fact]
-        public void C7b_tables_written_under_the_tag_insert_rows()
+        public void Tables_written_under_the_tag_insert_rows()
         {
             var ws = Sheet(out var wb);
             ws.Cells["B2"].Value = "[items]";
@@ -71,7 +71,7 @@ namespace GemBox.Spreadsheet.Tests
         }
 
         [Fact]
-        public void C7b_table_that_would_overwrite_data_is_refused()
+        public void Table_that_would_overwrite_data_is_refused()
         {
             var ws = Sheet(out var wb);
             ws.Cells["A1"].Value = "[t]";
@@ -84,7 +84,7 @@ namespace GemBox.Spreadsheet.Tests
         }
 
         [Fact]
-        public void C7c_pictures_and_file_links_replace_their_tags()
+        public void Pictures_and_file_links_replace_their_tags()
         {
             var ws = Sheet(out var wb);
             ws.Cells["A1"].Value = "[photo]";
@@ -111,7 +111,7 @@ namespace GemBox.Spreadsheet.Tests
         }
 
         [Fact]
-        public void C7e_header_footer_and_multi_cell_conditionals()
+        public void Header_footer_and_multi_cell_conditionals()
         {
             var ws = Sheet(out var wb);
             ws.HeadersFooters.DefaultPage.Header.CenterSection.Content = "Report [job]";
@@ -135,7 +135,7 @@ namespace GemBox.Spreadsheet.Tests
         }
 
         [Fact]
-        public void C7d_another_workbooks_used_range_is_inserted_at_the_tag()
+        public void Another_workbooks_used_range_is_inserted_at_the_tag()
         {
             var dir = Path.Combine(Path.GetTempPath(), "gbt_c7d");
             Directory.CreateDirectory(dir);

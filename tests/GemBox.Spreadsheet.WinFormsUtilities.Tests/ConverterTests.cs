@@ -11,7 +11,7 @@ public class ConverterTests
 {
     static ConverterTests() { SpreadsheetInfo.SetLicense("FREE-LIMITED-KEY"); }
 
-    [Fact] // W1
+    [Fact]
     public void ExportShowsValuesStylesWidthsMergedRangeAndPicture()
     {
         var ws = new ExcelFile().Worksheets.Add("S");
@@ -44,7 +44,7 @@ public class ConverterTests
         Assert.IsAssignableFrom<Image>(grid[2, 1].Value);
     }
 
-    [Fact] // W2
+    [Fact]
     public void ImportWritesValuesAndStylesThatSurviveXlsx()
     {
         var grid = new DataGridView { AllowUserToAddRows = false };
