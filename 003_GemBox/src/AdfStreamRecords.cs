@@ -16,10 +16,10 @@ internal sealed class ChromaticitySet : ColorSpaceBase, System.IEquatable<Chroma
     /// </summary>
     private ChromaticitySet(ColorPrimaries primaries, double[][] points, ColorProfileKind kind) : base(ArrayKind.Chromaticity, kind) {
         {
-            Guard.rpz<double[][]>(points, StringTable.GetLabel(-535578559));
+            Guard.NotNull<double[][]>(points, StringTable.GetLabel(-535578559));
             // Between 1 and 15 points are accepted; an empty array fails here before points[0] is
             // read below.
-            Guard.rqf(points.Length, 1, 15, StringTable.GetLabel(-535578559));
+            Guard.CheckRange(points.Length, 1, 15, StringTable.GetLabel(-535578559));
             this.primaries = primaries;
             this.points = points;
             // Every point must have the same length as the first one; a null point or a point of
@@ -47,7 +47,7 @@ internal sealed class ChromaticitySet : ColorSpaceBase, System.IEquatable<Chroma
     /// equally.
     /// </summary>
     public override int GetHashCode() {
-        return HashBuilder.bjow<ArrayKind, ColorPrimaries, int>(zym(), Primaries(), PointsHash());
+        return HashBuilder.Combine<ArrayKind, ColorPrimaries, int>(zym(), Primaries(), PointsHash());
     }
     private int PointsHash() {
         int hash = 17;
@@ -161,7 +161,7 @@ internal readonly struct VersionTag : System.IEquatable<VersionTag> {
     /// Names compare ordinally and case-sensitively through string equality.
     /// </summary>
     public bool Equals(VersionTag other) { return Name() == other.Name() && Major() == other.Major() && Minor() == other.Minor() && Build() == other.Build(); }
-    public override int GetHashCode() { return HashBuilder.bjow<string, ushort, ushort, ushort>(Name(), Major(), Minor(), Build()); }
+    public override int GetHashCode() { return HashBuilder.Combine<string, ushort, ushort, ushort>(Name(), Major(), Minor(), Build()); }
     /// <summary>
     /// Produces the name followed by the three numbers joined by the separator labels.
     /// </summary>

@@ -76,7 +76,7 @@ internal readonly struct AngledPoint : IEquatable<AngledPoint>
 	public override int GetHashCode()
 	{
 		// Hashes the same four fields that Equals compares, so equal values always hash alike.
-		return HashBuilder.bjow<float, float, float, Point3D>(X, Y, Z, Anchor);
+		return HashBuilder.Combine<float, float, float, Point3D>(X, Y, Z, Anchor);
 	}
 
 	public override string ToString()

@@ -10,7 +10,7 @@ internal sealed class AsyncStreamLoader : ldl, lfk
 	public kpj __n5b33f785f9c6d1a8fedb1b65(Configuration configuration, Stream stream, CancellationToken cancellationToken)
 	{
 		// The stream must not be null. Configuration is passed on without a check.
-		Guard.rpz(stream, StringTable.GetLabel(-535606754));
+		Guard.NotNull(stream, StringTable.GetLabel(-535606754));
 		return StreamExtensions2.Read(new lag(configuration), configuration, stream, cancellationToken);
 	}
 }

@@ -117,6 +117,6 @@ internal readonly struct BitRun : System.IEquatable<BitRun>
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(GetBitValue(), GetSymbol(), GetStart(), GetLength(), GetEnd());
+		return HashBuilder.Combine(GetBitValue(), GetSymbol(), GetStart(), GetLength(), GetEnd());
 	}
 }

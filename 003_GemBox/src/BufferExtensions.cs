@@ -5,7 +5,7 @@ internal static class BufferExtensions
 	/// </summary>
 	public static amw<T> GetStorage<T>(this PixelBuffer2<T> matrix) where T : struct
 	{
-		Guard.rpz(matrix, StringTable.GetLabel(-535581164));
+		Guard.NotNull(matrix, StringTable.GetLabel(-535581164));
 		return matrix.delb.deen;
 	}
 

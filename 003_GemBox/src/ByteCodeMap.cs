@@ -200,7 +200,7 @@ internal sealed class ByteCodeMap : ChainedLookup2<ByteSegment>
 			return other != null && ReferenceEquals(map, other.map) && ReferenceEquals(encoding, other.encoding) && ReferenceEquals(codeTable, other.codeTable);
 		}
 		public override bool Equals(object obj) => Equals(obj as MappingEnumerable);
-		public override int GetHashCode() => HashBuilder.bjow(map, encoding, codeTable);
+		public override int GetHashCode() => HashBuilder.Combine(map, encoding, codeTable);
 		public IEnumerator<KeyValuePair<int, int>> GetEnumerator() => GetMappings().GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}

@@ -39,7 +39,7 @@ internal readonly struct CacheKey2 : IEquatable<CacheKey2>, IFormattable {
 
 	/// <inheritdoc />
 	public override int GetHashCode()
-		=> HashBuilder.bjow(GetName().GetHashCode(), GetScope().GetHashCode());
+		=> HashBuilder.Combine(GetName().GetHashCode(), GetScope().GetHashCode());
 
 	/// <summary>
 	/// Determines whether the specified object is equal to the current object.

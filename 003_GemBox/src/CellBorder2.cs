@@ -117,7 +117,7 @@ internal struct CellBorder2 : IEquatable<CellBorder2>, IComparable<CellBorder2>
     /// </summary>
     public override int GetHashCode()
     {
-        return HashBuilder.bjow((int)style, color.GetHashCode());
+        return HashBuilder.Combine((int)style, color.GetHashCode());
     }
 
     public override string ToString()

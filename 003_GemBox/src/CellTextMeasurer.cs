@@ -28,7 +28,7 @@ internal sealed class CellTextMeasurer : IDisposable
 		public FontMeasureKey(String fontName, Int32 weight, Boolean italic, Double scale) { FontName = fontName; Weight = weight; Italic = italic; Scale = scale; }
 		public override Boolean Equals(Object obj) { return obj is FontMeasureKey ? (Equals((FontMeasureKey) obj)) : false; }
 		public Boolean Equals(FontMeasureKey other) { return Italic == other.Italic && (Weight == other.Weight && (Scale == other.Scale && FontName == other.FontName)); }
-		public override Int32 GetHashCode() { return HashBuilder.bjow(FontName.GetHashCode(), Weight, Italic.GetHashCode(), Scale.GetHashCode()); }
+		public override Int32 GetHashCode() { return HashBuilder.Combine(FontName.GetHashCode(), Weight, Italic.GetHashCode(), Scale.GetHashCode()); }
 		public override String ToString() { return String.Format(null, StringTable.GetLabel(-535163831), FontName, Weight, Italic, Scale); }
 	}
 	private TextMeasurer textMeasurer;

@@ -42,7 +42,7 @@ internal sealed class ChannelSettings {
     /// Opacity must lie in 0 to 255. Level takes any value.
     /// </summary>
     public void SetOpacity(int value) {
-        Guard.rqf(value, 0, 255, StringTable.GetLabel(-535582520));
+        Guard.CheckRange(value, 0, 255, StringTable.GetLabel(-535582520));
         opacity = value;
     }
 

@@ -42,7 +42,7 @@ internal sealed class ChannelState
 	public void SetMode(int value)
 	{
 		// Mode must be in 0 to 63, checked before the field changes.
-		Guard.rqf(value, 0, 63, StringTable.GetLabel(-535582359));
+		Guard.CheckRange(value, 0, 63, StringTable.GetLabel(-535582359));
 		_mode = value;
 	}
 	public int GetChannel()
@@ -52,7 +52,7 @@ internal sealed class ChannelState
 	public void SetChannel(int value)
 	{
 		// Channel must be in 0 to 7.
-		Guard.rqf(value, 0, 7, StringTable.GetLabel(-535582565));
+		Guard.CheckRange(value, 0, 7, StringTable.GetLabel(-535582565));
 		_channel = value;
 	}
 	public bool IsVisible()

@@ -16,9 +16,9 @@ internal sealed class ColorantBytes
 	public ColorantBytes(byte[] a, ColorProfileKind b) 
 		: base(ArrayKind.ColorantOrder, b)
 	{
-		Guard.rpz<byte[]>(a, StringTable.GetLabel(-535577934));
+		Guard.NotNull<byte[]>(a, StringTable.GetLabel(-535577934));
 		// Length must lie within 1..15 inclusive.
-		Guard.rqf(a.Length, 1, 15, StringTable.GetLabel(-535577934));
+		Guard.CheckRange(a.Length, 1, 15, StringTable.GetLabel(-535577934));
 		this.bytes = a;
 	}
 	public bool Equals(ColorantBytes a) 
@@ -44,7 +44,7 @@ internal sealed class ColorantBytes
 	/// </summary>
 	public override int GetHashCode() 
 	{
-		return HashBuilder.bjow<ArrayKind, byte[]>(this.zym(), this.GetBytes());
+		return HashBuilder.Combine<ArrayKind, byte[]>(this.zym(), this.GetBytes());
 	}
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly byte[] bytes;

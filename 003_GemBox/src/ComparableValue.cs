@@ -39,7 +39,7 @@ internal abstract class ComparableValue : IRecordNode, XmlPayloadBase<IRecordNod
 	/// </summary>
 	internal ComparableValue(ComparableValue value)
 	{
-		Guard.rpz<ComparableValue>(value, StringTable.GetLabel(-535578578));
+		Guard.NotNull<ComparableValue>(value, StringTable.GetLabel(-535578578));
 
 		this._refAccess = value.GetKey();
 		this._boolReferences = value.IsLeaf();
@@ -118,7 +118,7 @@ internal abstract class ComparableValue : IRecordNode, XmlPayloadBase<IRecordNod
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(GetParent(), GetValue());
+		return HashBuilder.Combine(GetParent(), GetValue());
 	}
 }
 

@@ -752,7 +752,7 @@ internal sealed class ConditionalFormatSerializer
     /// <summary>
     /// The hash uses the range text, so appliesTo must not be null or hashing throws.
     /// </summary>
-    public override int GetHashCode() => HashBuilder.bjow<int, int>(this.appliesTo.GetHashCode(), this.isPivot.GetHashCode());
+    public override int GetHashCode() => HashBuilder.Combine<int, int>(this.appliesTo.GetHashCode(), this.isPivot.GetHashCode());
 
     public override string ToString() => string.Format((IFormatProvider) CultureInfo.InvariantCulture, StringTable.GetLabel(-535088203), (object) this.appliesTo, (object) this.isPivot);
   }

@@ -61,6 +61,6 @@ internal sealed class DateTimeValue2 : ColorSpaceBase, System.IEquatable<DateTim
 
     public override int GetHashCode()
     {
-        return HashBuilder.bjow(zym(), GetDate());
+        return HashBuilder.Combine(zym(), GetDate());
     }
 }

@@ -75,7 +75,7 @@ internal sealed class DefinedNameReference : FormulaReference
 	/// <returns>A 32-bit signed integer hash code.</returns>
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(HashCodeExtensions.SafeHashCode(this.File), HashCodeExtensions.SafeHashCode(this.definedName));
+		return HashBuilder.Combine(HashCodeExtensions.SafeHashCode(this.File), HashCodeExtensions.SafeHashCode(this.definedName));
 	}
 
 	#endregion

@@ -120,7 +120,7 @@ internal struct EdgeInsets : IEquatable<EdgeInsets> {
 
 	public override int GetHashCode() {
 
-		return HashBuilder.bjow(this.GetLeft().GetHashCode(), this.GetRight().GetHashCode(), this.GetTop().GetHashCode(), this.GetBottom().GetHashCode());
+		return HashBuilder.Combine(this.GetLeft().GetHashCode(), this.GetRight().GetHashCode(), this.GetTop().GetHashCode(), this.GetBottom().GetHashCode());
 	}
 
 	public override string ToString() {

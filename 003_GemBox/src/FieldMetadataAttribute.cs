@@ -41,7 +41,7 @@ internal sealed class FieldMetadataAttribute : Attribute, IEquatable<FieldMetada
 	public override int GetHashCode()
 	{
 		// A null name is handled by SafeHashCode, but the descriptor must not be null.
-		return HashBuilder.bjow<int, int>(HashCodeExtensions.SafeHashCode<string>(this.GetName()), this.GetDescriptor().GetHashCode());
+		return HashBuilder.Combine<int, int>(HashCodeExtensions.SafeHashCode<string>(this.GetName()), this.GetDescriptor().GetHashCode());
 	}
 
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -127,7 +127,7 @@ internal readonly struct FloatCurveSet : IEquatable<FloatCurveSet>
 	/// Hashes the same eight kernels in the same order that Equals compares, so equal sets give
 	/// equal hash codes.
 	/// </summary>
-	public override int GetHashCode() => HashBuilder.bjow(
+	public override int GetHashCode() => HashBuilder.Combine(
 			GetCurve0(),
 			GetCurve1(),
 			GetCurve2(),

@@ -32,7 +32,7 @@ internal readonly struct FloatPoint : IEquatable<FloatPoint> {
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public override int GetHashCode() {
-        return HashBuilder.bjow(X, Y);
+        return HashBuilder.Combine(X, Y);
     }
 
     public override string ToString() {

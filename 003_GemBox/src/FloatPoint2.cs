@@ -160,7 +160,7 @@ internal struct FloatPoint2 : IEquatable<FloatPoint2>
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(this.GetX(), this.GetY());
+		return HashBuilder.Combine(this.GetX(), this.GetY());
 	}
 
 	public override string ToString()

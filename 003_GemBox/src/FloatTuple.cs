@@ -57,7 +57,7 @@ internal sealed class FloatTuple : IEquatable<FloatTuple> {
         return tuple != null && this.Equals(tuple);
     }
     public override int GetHashCode() {
-        return HashBuilder.bjow<dsh, int, int, int, int, int, int, int>(this.GetKind(), this.GetFirst().GetHashCode(), this.GetSecond().GetHashCode(),
+        return HashBuilder.Combine<dsh, int, int, int, int, int, int, int>(this.GetKind(), this.GetFirst().GetHashCode(), this.GetSecond().GetHashCode(),
             this.GetThird().GetHashCode(), this.GetFourth().GetHashCode(), this.GetFifth().GetHashCode(),
             this.GetSixth().GetHashCode(), this.GetSeventh().GetHashCode());
     }

@@ -75,7 +75,7 @@ internal sealed partial class FontDescriptor3
 
 	public static FontDescriptor3 Load(Stream input)
 	{
-		Guard.rpz<Stream>(input, StringTable.GetLabel(-535606754));
+		Guard.NotNull<Stream>(input, StringTable.GetLabel(-535606754));
 		return Load(new OpenTypeReader(input));
 	}
 

@@ -21,7 +21,7 @@ internal static class FrameQuantizeHelper
 	/// </summary>
 	public static PixelFrame2<TPixel> Quantize<TFrameQuantizer, TPixel>(ref TFrameQuantizer quantizer, PixelImage<TPixel> source, RenderOptions bounds) where TFrameQuantizer : struct, IFrameQuantizer<TPixel> where TPixel : unmanaged, IPixel<TPixel>
 	{
-		Guard.rpz(source, StringTable.GetLabel(-535614444));
+		Guard.NotNull(source, StringTable.GetLabel(-535614444));
 		RenderOptions interest = RenderOptions.asxa(source.bruu(), bounds);
 		PixelFrame2<TPixel> destination = new PixelFrame2<TPixel>(quantizer.denq, interest.aswl(), interest.aswn(), quantizer.__n5487d3ee81baf463a9942f6b());
 		// With a ditherer, a clone is quantized instead, leaving the caller's image unchanged.

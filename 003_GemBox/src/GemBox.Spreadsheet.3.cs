@@ -364,7 +364,7 @@ internal readonly struct LookupKey : System.IEquatable<LookupKey>
     #endregion
     #region Object overrides
     public override bool Equals(object obj) => obj is LookupKey other && Equals(other);
-    public override int GetHashCode() => HashBuilder.bjow(GetPrimary(), GetSecondary(), GetTertiary(), GetQuaternary());
+    public override int GetHashCode() => HashBuilder.Combine(GetPrimary(), GetSecondary(), GetTertiary(), GetQuaternary());
     /// <summary>
     /// Only the primary and secondary values appear in the text; tertiary and quaternary are left
     /// out.

@@ -752,18 +752,18 @@ internal sealed class Lut16Transform : ColorSpaceBase, IEquatable<Lut16Transform
 
 	public Lut16Transform(float[,] matrix, SampleBuffer[] inputCurves, ColorLookupTable clut, SampleBuffer[] outputCurves, ColorProfileKind kind) : base(ArrayKind.Lut16, kind)
 	{
-		Guard.rpz<float[,]>(matrix, StringTable.GetLabel(-535577554));
+		Guard.NotNull<float[,]>(matrix, StringTable.GetLabel(-535577554));
 		// Only a 3x3 matrix is accepted. ToMatrix embeds it in the upper left of a 4x4 with 1 at
 		// [3,3].
-		Guard.rqg(matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3, StringTable.GetLabel(-535577554), StringTable.GetLabel(-535577509));
+		Guard.IsTrue(matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3, StringTable.GetLabel(-535577554), StringTable.GetLabel(-535577509));
 		this.matrix = Lut16Transform.ToMatrix(matrix);
 		this.inputCurves = (inputCurves ?? throw new ArgumentNullException(StringTable.GetLabel(-535577493)));
 		this.clut = (clut ?? throw new ArgumentNullException(StringTable.GetLabel(-535577498)));
 		this.outputCurves = (outputCurves ?? throw new ArgumentNullException(StringTable.GetLabel(-535576687)));
 		// Channel counts come from the curve arrays, so each must match the lookup table's input
 		// and output dimensions.
-		Guard.rqg(this.GetInputChannelCount() == clut.ahtm(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576643));
-		Guard.rqg(this.GetOutputChannelCount() == clut.ahtn(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576636));
+		Guard.IsTrue(this.GetInputChannelCount() == clut.ahtm(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576643));
+		Guard.IsTrue(this.GetOutputChannelCount() == clut.ahtn(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576636));
 	}
 
 	public int GetInputChannelCount()
@@ -825,7 +825,7 @@ internal sealed class Lut16Transform : ColorSpaceBase, IEquatable<Lut16Transform
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow<ArrayKind, Matrix4x4, int, ColorLookupTable, int>(this.zym(), this.GetMatrix(), this.GetInputCurves().Length, this.GetClut(), this.GetOutputCurves().Length);
+		return HashBuilder.Combine<ArrayKind, Matrix4x4, int, ColorLookupTable, int>(this.zym(), this.GetMatrix(), this.GetInputCurves().Length, this.GetClut(), this.GetOutputCurves().Length);
 	}
 
 	private static Matrix4x4 ToMatrix(float[,] values)

@@ -594,7 +594,7 @@ internal sealed class ByteArrayValue2 :
            && this.Equals(value);
 
     public override int GetHashCode()
-        => HashBuilder.bjow<ArrayKind, byte[]>(
+        => HashBuilder.Combine<ArrayKind, byte[]>(
             base.zym(),
             this.GetBytes());
 }
@@ -641,7 +641,7 @@ internal readonly struct TaggedPoint :
         => obj is TaggedPoint other && this.Equals(other);
 
     public override int GetHashCode()
-        => HashBuilder.bjow<float, float, Tag>(this.GetHorizontal(), this.GetVertical(), this.GetTag());
+        => HashBuilder.Combine<float, float, Tag>(this.GetHorizontal(), this.GetVertical(), this.GetTag());
 
     public override string ToString()
         => $"{this.GetHorizontal()}{StringTable.GetLabel(-535575206)}{this.GetVertical()}{StringTable.GetLabel(-535575211)}{this.GetTag()}";
@@ -848,7 +848,7 @@ internal sealed class ParametricCurveValue :
            && this.Equals(value);
 
     public override int GetHashCode()
-        => HashBuilder.bjow<ArrayKind, FloatTuple>(
+        => HashBuilder.Combine<ArrayKind, FloatTuple>(
             base.zym(),
             this.GetCurve());
 }

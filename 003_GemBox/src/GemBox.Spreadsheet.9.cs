@@ -120,5 +120,5 @@ internal sealed class PivotFieldSelection
     /// Only the source field count is hashed, not the fields themselves. This stays consistent with
     /// the SequenceEqual check in IsEqualTo.
     /// </summary>
-    public override int GetHashCode() => HashBuilder.bjow<int, int, int, int, int>(HashCodeExtensions.SafeHashCode(GetPrimaryKey()), HashCodeExtensions.SafeHashCode(GetSecondaryKey()), HashCodeExtensions.SafeHashCode(GetPivotField()), GetSourceFields().Count, IsRowIncluded().GetHashCode());
+    public override int GetHashCode() => HashBuilder.Combine<int, int, int, int, int>(HashCodeExtensions.SafeHashCode(GetPrimaryKey()), HashCodeExtensions.SafeHashCode(GetSecondaryKey()), HashCodeExtensions.SafeHashCode(GetPivotField()), GetSourceFields().Count, IsRowIncluded().GetHashCode());
 }

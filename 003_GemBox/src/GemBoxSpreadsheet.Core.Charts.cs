@@ -216,7 +216,7 @@ internal sealed class ImageSourceFactory : ContextType
     {
         // The settings argument is checked before it is stored, so GetSource never sees an
         // unchecked value.
-        Guard.rpz(settings, StringTable.GetLabel(-535608852));
+        Guard.NotNull(settings, StringTable.GetLabel(-535608852));
         this.settings = settings;
     }
 

@@ -13,15 +13,11 @@ internal static class Guard
 
 	public static void ThrowIfNull<T>(T value, string paramName) => NotNull(value, paramName);
 
-	public static void rpz<T>(T value, string paramName) => NotNull(value, paramName);
-
 	public static void IsTrue(bool condition, string paramName, string message)
 	{
 		if (!condition)
 			throw new ArgumentException(message, paramName);
 	}
-
-	public static void rqg(bool condition, string paramName, string message) => IsTrue(condition, paramName, message);
 
 	public static void AtLeast<T>(T value, T min, string paramName) where T : IComparable<T>
 	{
@@ -40,8 +36,6 @@ internal static class Guard
 		AtLeast(value, min, paramName);
 		ThrowIfGreaterThan(value, max, paramName);
 	}
-
-	public static void rqf<T>(T value, T min, T max, string paramName) where T : IComparable<T> => CheckRange(value, min, max, paramName);
 
 	public static void CheckDestinationLength<TSource, TDestination>(ReadOnlySpan<TSource> source, Span<TDestination> destination, string paramName)
 	{

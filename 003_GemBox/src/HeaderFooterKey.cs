@@ -8,7 +8,7 @@ internal class HeaderFooterKey
 	/// </summary>
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow<int, int>(HashCodeExtensions.SafeHashCode<string>(this.name), this.headerFooter?.GetHashCode() ?? 0);
+		return HashBuilder.Combine<int, int>(HashCodeExtensions.SafeHashCode<string>(this.name), this.headerFooter?.GetHashCode() ?? 0);
 	}
 
 	public override bool Equals(object obj)

@@ -52,7 +52,7 @@ internal readonly struct HsvColor : IEquatable<HsvColor>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public override int GetHashCode()
     {
-        return HashBuilder.bjow<float, float, float>(hue, saturation, value);
+        return HashBuilder.Combine<float, float, float>(hue, saturation, value);
     }
 
     public override string ToString()

@@ -70,7 +70,7 @@ internal readonly struct IntRange : IEquatable<IntRange> {
     /// Equal ranges share both bounds, so combining their hashes keeps equal values hashing alike.
     /// </summary>
     public override int GetHashCode(){
-        return HashBuilder.bjow(this.Minimum.GetHashCode(), this.Maximum.GetHashCode());
+        return HashBuilder.Combine(this.Minimum.GetHashCode(), this.Maximum.GetHashCode());
     }
 
     public override string ToString() {

@@ -169,7 +169,7 @@ internal sealed class LocalizedText : ColorSpaceBase, IEquatable<LocalizedText>
     public override Int32 GetHashCode()
     {
         // Hashes the same fields Equals compares, so equal descriptions give equal hashes.
-        return HashBuilder.bjow<ArrayKind, String, String, String, UInt32, UInt16>(zym(), GetIdentifier(), GetText(), GetDefaultText(), GetLocaleCode(), GetSequence());
+        return HashBuilder.Combine<ArrayKind, String, String, String, UInt32, UInt16>(zym(), GetIdentifier(), GetText(), GetDefaultText(), GetLocaleCode(), GetSequence());
     }
     #endregion
 

@@ -46,6 +46,6 @@ internal sealed class LookupKey2 : System.IEquatable<LookupKey2>
 	/// </summary>
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(GetFirstIndex(), GetSecondIndex(), GetTags());
+		return HashBuilder.Combine(GetFirstIndex(), GetSecondIndex(), GetTags());
 	}
 }

@@ -50,33 +50,33 @@ internal sealed class LutAToBTag : ColorSpaceBase, IEquatable<LutAToBTag>
         if (HasAllStages())
         {
             // Layouts with a matrix require three A and M curves.
-            Guard.rqg(GetACurves().Length == 3, StringTable.GetLabel(-535576844), StringTable.GetLabel(-535576863));
-            Guard.rqg(GetMCurves().Length == 3, StringTable.GetLabel(-535577030), StringTable.GetLabel(-535577033));
+            Guard.IsTrue(GetACurves().Length == 3, StringTable.GetLabel(-535576844), StringTable.GetLabel(-535576863));
+            Guard.IsTrue(GetMCurves().Length == 3, StringTable.GetLabel(-535577030), StringTable.GetLabel(-535577033));
             // The lookup-table layouts accept 1 to 15 input curves, and the table dimensions must
             // match the channel counts.
-            Guard.rqf(GetClutElements().Length, 1, 15, StringTable.GetLabel(-535577024));
+            Guard.CheckRange(GetClutElements().Length, 1, 15, StringTable.GetLabel(-535577024));
             inputChannels = mCurve2.Length;
             outputChannels = 3;
-            Guard.rqg(GetInputChannels() == clut.ahtm(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576643));
-            Guard.rqg(GetOutputChannels() == clut.ahtn(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576636));
+            Guard.IsTrue(GetInputChannels() == clut.ahtm(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576643));
+            Guard.IsTrue(GetOutputChannels() == clut.ahtn(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576636));
             return;
         }
         if (HasMatrixStages())
         {
-            Guard.rqg(GetACurves().Length == 3, StringTable.GetLabel(-535576844), StringTable.GetLabel(-535576863));
-            Guard.rqg(GetMCurves().Length == 3, StringTable.GetLabel(-535577030), StringTable.GetLabel(-535577033));
+            Guard.IsTrue(GetACurves().Length == 3, StringTable.GetLabel(-535576844), StringTable.GetLabel(-535576863));
+            Guard.IsTrue(GetMCurves().Length == 3, StringTable.GetLabel(-535577030), StringTable.GetLabel(-535577033));
             inputChannels = (outputChannels = 3);
             return;
         }
         if (HasClutStages())
         {
-            Guard.rqf(GetClutElements().Length, 1, 15, StringTable.GetLabel(-535577024));
-            Guard.rqf(GetACurves().Length, 1, 15, StringTable.GetLabel(-535576844));
+            Guard.CheckRange(GetClutElements().Length, 1, 15, StringTable.GetLabel(-535577024));
+            Guard.CheckRange(GetACurves().Length, 1, 15, StringTable.GetLabel(-535576844));
             inputChannels = mCurve2.Length;
             // Without a matrix, the number of A curves sets the output channel count.
             outputChannels = aFuncs.Length;
-            Guard.rqg(GetInputChannels() == clut.ahtm(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576643));
-            Guard.rqg(GetOutputChannels() == clut.ahtn(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576636));
+            Guard.IsTrue(GetInputChannels() == clut.ahtm(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576643));
+            Guard.IsTrue(GetOutputChannels() == clut.ahtn(), StringTable.GetLabel(-535576692), StringTable.GetLabel(-535576636));
             return;
         }
         if (HasACurvesOnly())
@@ -242,11 +242,11 @@ internal sealed class LutAToBTag : ColorSpaceBase, IEquatable<LutAToBTag>
     {
 	    if (bias != null)
 	    {
-				Guard.rqg(bias.Length == 3, StringTable.GetLabel(-535576071), StringTable.GetLabel(-535576087));
+				Guard.IsTrue(bias.Length == 3, StringTable.GetLabel(-535576071), StringTable.GetLabel(-535576087));
 	    }
 	    if (matrix != null)
 	    {
-				Guard.rqg(matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3, StringTable.GetLabel(-535576320), StringTable.GetLabel(-535577509));
+				Guard.IsTrue(matrix.GetLength(0) == 3 && matrix.GetLength(1) == 3, StringTable.GetLabel(-535576320), StringTable.GetLabel(-535577509));
 	    }
     }
 

@@ -89,6 +89,6 @@ internal sealed class MeasurementRecord : ColorSpaceBase, IEquatable<Measurement
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(zym(), GetSource(), GetPosition(), GetUnit(), GetScale(), GetKind());
+		return HashBuilder.Combine(zym(), GetSource(), GetPosition(), GetUnit(), GetScale(), GetKind());
 	}
 }

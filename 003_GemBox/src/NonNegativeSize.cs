@@ -102,7 +102,7 @@ internal readonly struct NonNegativeSize : IEquatable<NonNegativeSize>
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(Comparers.aofu.GetHashCode(GetWidth()), Comparers.aofu.GetHashCode(GetHeight()));
+		return HashBuilder.Combine(Comparers.aofu.GetHashCode(GetWidth()), Comparers.aofu.GetHashCode(GetHeight()));
 	}
 
 	public static bool operator ==(NonNegativeSize left, NonNegativeSize right)

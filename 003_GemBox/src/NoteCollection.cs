@@ -21,7 +21,7 @@ internal sealed class NoteCollection : XmlPayloadBase<NoteCollection>
 	/// </summary>
 	private NoteCollection(NoteCollection a)
 	{
-		Guard.rpz<NoteCollection>(a, StringTable.GetLabel(-535578578));
+		Guard.NotNull<NoteCollection>(a, StringTable.GetLabel(-535578578));
 		if (a.entries != null)
 		{
 			entries = new System.Collections.ObjectModel.Collection<NoteEntry>();
@@ -106,7 +106,7 @@ internal sealed class NoteCollection : XmlPayloadBase<NoteCollection>
 
 	public void SetEncoding(System.Text.Encoding a)
 	{
-		Guard.rpz<System.Text.Encoding>(a, StringTable.GetLabel(-535575545));
+		Guard.NotNull<System.Text.Encoding>(a, StringTable.GetLabel(-535575545));
 		foreach (NoteEntry item in GetEntries())
 		{
 			item.aity(a);
@@ -119,8 +119,8 @@ internal sealed class NoteCollection : XmlPayloadBase<NoteCollection>
 	/// </summary>
 	public void SetEntry(NoteKind a, System.Text.Encoding b, string c, bool d)
 	{
-		Guard.rpz<System.Text.Encoding>(b, StringTable.GetLabel(-535575545));
-		Guard.rpz<string>(c, StringTable.GetLabel(-535592758));
+		Guard.NotNull<System.Text.Encoding>(b, StringTable.GetLabel(-535575545));
+		Guard.NotNull<string>(c, StringTable.GetLabel(-535592758));
 		if (!IptcDatasetExtensions.IsCustom(a))
 		{
 			foreach (NoteEntry item in GetEntries())

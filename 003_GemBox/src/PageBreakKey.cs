@@ -21,7 +21,7 @@ internal sealed class PageBreakKey
     /// <summary>
     /// Hash and equality use the same two fields, so equal keys always hash the same.
     /// </summary>
-    public override int GetHashCode() => HashBuilder.bjow(HashCodeExtensions.SafeHashCode(Dimension), HasPageBreak.GetHashCode());
+    public override int GetHashCode() => HashBuilder.Combine(HashCodeExtensions.SafeHashCode(Dimension), HasPageBreak.GetHashCode());
 
     public override bool Equals(object a)
     {

@@ -40,7 +40,7 @@ internal struct PairKey : IEquatable<PairKey>
     {
         // The hash is built from the underlying integer values of both enums, keeping it
         // consistent with Equals.
-        return HashBuilder.bjow((int)GetFirst(), (int)GetSecond());
+        return HashBuilder.Combine((int)GetFirst(), (int)GetSecond());
     }
 
     public override string ToString()

@@ -91,7 +91,7 @@ internal readonly struct RectangleD : IEquatable<RectangleD>
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow(Left().GetHashCode(), Right().GetHashCode(), Top().GetHashCode(), Bottom().GetHashCode());
+		return HashBuilder.Combine(Left().GetHashCode(), Right().GetHashCode(), Top().GetHashCode(), Bottom().GetHashCode());
 	}
 
 	public override string ToString()

@@ -18,7 +18,7 @@ internal readonly struct SampleBuffer
 	/// </summary>
 	public SampleBuffer(ushort[] a) 
 	{
-		Guard.rpz<ushort[]>(a, StringTable.GetLabel(-535577662));
+		Guard.NotNull<ushort[]>(a, StringTable.GetLabel(-535577662));
 		this.samples = new float[a.Length];
 		for (int i = 0; i < a.Length; i++)
 		{
@@ -30,7 +30,7 @@ internal readonly struct SampleBuffer
 	/// </summary>
 	public SampleBuffer(byte[] a) 
 	{
-		Guard.rpz<byte[]>(a, StringTable.GetLabel(-535577662));
+		Guard.NotNull<byte[]>(a, StringTable.GetLabel(-535577662));
 		this.samples = new float[a.Length];
 		for (int i = 0; i < a.Length; i++)
 		{

@@ -17,8 +17,8 @@ internal sealed class SampledCurve2 : WrappedKeyBase, System.IEquatable<SampledC
     {
 	    // Null and empty arrays are rejected; the array is kept, not copied, so callers must not
 	    // change it.
-	    Guard.rpz<float[]>(samples, StringTable.GetLabel(-535575280));
-	    Guard.rqg(samples.Length != 0, StringTable.GetLabel(-535575280), StringTable.GetLabel(-535575293));
+	    Guard.NotNull<float[]>(samples, StringTable.GetLabel(-535575280));
+	    Guard.IsTrue(samples.Length != 0, StringTable.GetLabel(-535575280), StringTable.GetLabel(-535575293));
 	    this.samples = samples;
     }
 

@@ -47,7 +47,7 @@ internal struct ScaledValue : IEquatable<ScaledValue>
 	public override int GetHashCode()
 	{
 		// The hash combines both fields, consistent with Equals.
-		return HashBuilder.bjow(value.GetHashCode(), unit.GetHashCode());
+		return HashBuilder.Combine(value.GetHashCode(), unit.GetHashCode());
 	}
 
 	public override string ToString()

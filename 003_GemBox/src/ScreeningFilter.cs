@@ -51,7 +51,7 @@ internal sealed class ScreeningFilter : ColorSpaceBase, IEquatable<ScreeningFilt
 
 	public override int GetHashCode()
 	{
-		return HashBuilder.bjow<ArrayKind, ViewFlags, int>(this.zym(), this.GetSource(), this.GetItems().Length);
+		return HashBuilder.Combine<ArrayKind, ViewFlags, int>(this.zym(), this.GetSource(), this.GetItems().Length);
 	}
 
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -72,7 +72,7 @@ internal readonly struct ShapePaint : IEquatable<ShapePaint>
 
     public override int GetHashCode()
     {
-        return HashBuilder.bjow<int, int, int, int>(properties.GetHashCode(), dimensionLimit.GetHashCode(), shapeIndicator.GetHashCode(), isClipped.GetHashCode());
+        return HashBuilder.Combine<int, int, int, int>(properties.GetHashCode(), dimensionLimit.GetHashCode(), shapeIndicator.GetHashCode(), isClipped.GetHashCode());
     }
 
     public override string ToString()

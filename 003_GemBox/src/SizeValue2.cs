@@ -31,7 +31,7 @@ internal struct SizeValue2 : IEquatable<SizeValue2> {
 		return false;
 	}
 
-	public override int GetHashCode() => HashBuilder.bjow(Length().GetHashCode(), (int)Unit());
+	public override int GetHashCode() => HashBuilder.Combine(Length().GetHashCode(), (int)Unit());
 
 	public static bool operator ==(SizeValue2 left, SizeValue2 right) => left.Equals(right);
 

@@ -9,7 +9,7 @@ internal readonly struct StrokeWidth : System.IEquatable<StrokeWidth> {
     public StrokeWidth(float amount, Unit unit) {
         // Only mode 'Absolute' can have negative length.
         if (unit != Unit.Absolute)
-            Guard.rqf(amount, 0f, 1f, StringTable.GetLabel(-535592758));
+            Guard.CheckRange(amount, 0f, 1f, StringTable.GetLabel(-535592758));
 
         this.amount = amount;
         this.unit = unit;
@@ -87,7 +87,7 @@ internal readonly struct StrokeWidth : System.IEquatable<StrokeWidth> {
 
     public override int GetHashCode() {
         // Hashes the same two fields Equals compares.
-        return HashBuilder.bjow<float, Unit>(GetAmount(), GetUnit());
+        return HashBuilder.Combine<float, Unit>(GetAmount(), GetUnit());
     }
 
     #endregion

@@ -108,7 +108,7 @@ internal class TextStyle2
 
     public void SetFontFace(FontFace value)
     {
-        Guard.rpz<FontFace>(value, StringTable.GetLabel(-535593355));
+        Guard.NotNull<FontFace>(value, StringTable.GetLabel(-535593355));
         fontFace = value;
     }
 
@@ -139,7 +139,7 @@ internal class TextStyle2
     public void SetScale(float value)
     {
         // A scale of zero is rejected.
-        Guard.rqg(value != 0, StringTable.GetLabel(-535592550), StringTable.GetLabel(-535592564));
+        Guard.IsTrue(value != 0, StringTable.GetLabel(-535592550), StringTable.GetLabel(-535592564));
 
         scale = value;
     }

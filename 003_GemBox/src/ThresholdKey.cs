@@ -75,7 +75,7 @@ internal struct ThresholdKey : IEquatable<ThresholdKey>
     /// </summary>
     public override int GetHashCode()
     {
-        return HashBuilder.bjow((int)mode, index.GetHashCode(), Math.Round(threshold, 6).GetHashCode());
+        return HashBuilder.Combine((int)mode, index.GetHashCode(), Math.Round(threshold, 6).GetHashCode());
     }
 
     public override string ToString()

@@ -6,7 +6,7 @@ internal class TransformProcessor : ProtocolBase
 
 	public TransformProcessor(System.Numerics.Matrix3x2 skewTransformMatrix, Brush2 source, Header options)
 	{
-		Guard.rpz(source, StringTable.GetLabel(-535572498));
+		Guard.NotNull(source, StringTable.GetLabel(-535572498));
 		Guard.rpy(source, StringTable.GetLabel(-535572498));
 
 		// The constructor throws for any matrix that MatrixHelper.anou accepts, so only matrices

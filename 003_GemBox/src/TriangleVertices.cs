@@ -61,7 +61,7 @@ internal readonly struct TriangleVertices : IEquatable<TriangleVertices> {
     }
 
     public override int GetHashCode() {
-        return HashBuilder.bjow(First(), Second(), Third());
+        return HashBuilder.Combine(First(), Second(), Third());
     }
 
 }

@@ -51,7 +51,7 @@ internal readonly struct ValueFlag : IEquatable<ValueFlag>
 	public override int GetHashCode()
 	{
 		// Hash combines the same two fields Equals compares, keeping equal values on equal hashes.
-		return HashBuilder.bjow(HashCodeExtensions.SafeHashCode(GetValue()), IsEnabled().GetHashCode());
+		return HashBuilder.Combine(HashCodeExtensions.SafeHashCode(GetValue()), IsEnabled().GetHashCode());
 	}
 
 	public override string ToString()

@@ -20,7 +20,7 @@ internal sealed class XmlPayload : XmlPayloadBase<XmlPayload>
 
 	private XmlPayload(XmlPayload source)
 	{
-		Guard.rpz(source, StringTable.GetLabel(-535578578));
+		Guard.NotNull(source, StringTable.GetLabel(-535578578));
 		SetPayload(source.GetPayload());
 	}
 

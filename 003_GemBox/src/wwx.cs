@@ -232,7 +232,7 @@ internal class MemoryItemSource : ContextType
         // Items and options are checked before any field is set, so an invalid argument leaves no
         // partly built instance.
         Guard.rqd(a.Length, 0, StringTable.GetLabel(-535579999));
-        Guard.rpz(b, StringTable.GetLabel(-535608852));
+        Guard.NotNull(b, StringTable.GetLabel(-535608852));
         items = a;
         options = b;
     }
@@ -387,7 +387,7 @@ internal sealed class FormulaCellValue : FormulaReference
     }
     public override int GetHashCode()
     {
-        return HashBuilder.bjow(HashCodeExtensions.SafeHashCode(File), HashCodeExtensions.SafeHashCode(Formula));
+        return HashBuilder.Combine(HashCodeExtensions.SafeHashCode(File), HashCodeExtensions.SafeHashCode(Formula));
     }
     public override GemBox.Spreadsheet.CellRange Range() => null;
     public override string __n2424047c07da8e709cddbe82(IFormulaWriter a) => a.WriteOperator(this);
