@@ -8,19 +8,19 @@ internal sealed class TagKind
 {
 	private static TagKind[] values;
 	
-	public static readonly TagKind Unknown = new TagKind(0x00, "#NULL!");
+	public static readonly TagKind Null = new TagKind(0x00, "#NULL!");
 	
-	public static readonly TagKind Boolean = new TagKind(0x07, "#DIV/0!");
+	public static readonly TagKind Div0 = new TagKind(0x07, "#DIV/0!");
 	
-	public static readonly TagKind Integer = new TagKind(0x0F, "#VALUE!");
+	public static readonly TagKind Value = new TagKind(0x0F, "#VALUE!");
 	
-	public static readonly TagKind Real = new TagKind(0x17, "#REF!");
+	public static readonly TagKind Ref = new TagKind(0x17, "#REF!");
 	
-	public static readonly TagKind Text = new TagKind(0x1D, "#NAME?");
+	public static readonly TagKind Name = new TagKind(0x1D, "#NAME?");
 	
-	public static readonly TagKind Date = new TagKind(0x24, "#NUM!");
+	public static readonly TagKind Num = new TagKind(0x24, "#NUM!");
 	
-	public static readonly TagKind Binary = new TagKind(0x2A, "#N/A");
+	public static readonly TagKind NA = new TagKind(0x2A, "#N/A");
 	
 	/// <summary>
 	/// The unchecked sbyte cast makes the value negative, so GetNumber returns a negative int while
@@ -43,7 +43,7 @@ internal sealed class TagKind
 	{
         // The static fields are initialised before this constructor runs, so the array holds the
         // finished instances. Adding a kind means listing it here too, or no lookup will find it.
-        values = new TagKind[] { Unknown, Boolean, Integer, Real, Text, Date, Binary, ErrorValue, Blank };
+        values = new TagKind[] { Null, Div0, Value, Ref, Name, Num, NA, ErrorValue, Blank };
 
         foreach(var type in values)
         {
