@@ -55,11 +55,11 @@ internal sealed class TagKind
         }
     }
 	
-	private TagKind(int num, string str)
+	private TagKind(int number, string label)
 	{
-		this.code = (byte)num;
-        this.number = num;
-        this.label = str;
+		this.code = (byte)number;
+        this.number = number;
+        this.label = label;
 	}
 	
 	public byte GetCode()
@@ -81,24 +81,24 @@ internal sealed class TagKind
 	/// True when the value matches either the byte code or the signed number, so both 0xC4 and
 	/// -0x3C count as defined for the same kind.
 	/// </summary>
-	public static bool IsDefined(int num)
+	public static bool IsDefined(int value)
 	{
 		foreach(TagKind e in values) {
-			if (e.GetCode() == num) {
+			if (e.GetCode() == value) {
 				return true;
-			} else if (e.GetNumber() == num) {
+			} else if (e.GetNumber() == value) {
 				return true;
 			}
 		}
 		return false;
 	}
 	
-	public static TagKind FromCode(byte num)
+	public static TagKind FromCode(byte code)
 	{
-		if(byCode.ContainsKey(num)) {
-            return byCode[num];
+		if(byCode.ContainsKey(code)) {
+            return byCode[code];
         } else {
-            throw new ArgumentException("Value is not associated with error type: " + num.ToString());
+            throw new ArgumentException("Value is not associated with error type: " + code.ToString());
         }
 	}
 
@@ -106,26 +106,26 @@ internal sealed class TagKind
     /// Tries the signed number first, then the value truncated to a byte. This lets the byte form
     /// of a negative code, such as 0xC4, resolve too, and makes 0x107 resolve to the 0x07 kind.
     /// </summary>
-    public static TagKind FromNumber(int num)
+    public static TagKind FromNumber(int number)
     {
-        if (byNumber.ContainsKey(num)) {
-            return byNumber[num];
-        } else if (byCode.ContainsKey((byte)num)) {
-            return byCode[(byte)num];
+        if (byNumber.ContainsKey(number)) {
+            return byNumber[number];
+        } else if (byCode.ContainsKey((byte)number)) {
+            return byCode[(byte)number];
         } else {
-            throw new ArgumentException("Value is not associated with error type: " + num.ToString());
+            throw new ArgumentException("Value is not associated with error type: " + number.ToString());
         }
 	}
 	
 	/// <summary>
 	/// Labels are matched with case, so "#n/a" is rejected.
 	/// </summary>
-	public static TagKind FromLabel(string str)
+	public static TagKind FromLabel(string label)
 	{
-		if(byLabel.ContainsKey(str)) {
-            return byLabel[str];
+		if(byLabel.ContainsKey(label)) {
+            return byLabel[label];
         } else {
-        	throw new ArgumentException("String is not associated with error type: " + str);
+        	throw new ArgumentException("String is not associated with error type: " + label);
         }
 	}
 }
