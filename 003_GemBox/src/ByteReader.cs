@@ -231,14 +231,14 @@ internal sealed class ByteReader : IDisposable
 		int i = 0;
 		while (i < length)
 		{
-			int num = BaseStream().Read(array, i, length - i);
-			if (num == 0)
+			int bytesRead = BaseStream().Read(array, i, length - i);
+			if (bytesRead == 0)
 			{
-				byte[] array2 = new byte[i];
-				Buffer.BlockCopy(array, 0, array2, 0, i);
-				return array2;
+				byte[] trimmed = new byte[i];
+				Buffer.BlockCopy(array, 0, trimmed, 0, i);
+				return trimmed;
 			}
-			i += num;
+			i += bytesRead;
 		}
 		return array;
 	}
@@ -286,12 +286,12 @@ internal sealed class ByteReader : IDisposable
 		int i = 0;
 		while (i < length)
 		{
-			int num = BaseStream().Read(bytes, i, length - i);
-			if (num == 0)
+			int bytesRead = BaseStream().Read(bytes, i, length - i);
+			if (bytesRead == 0)
 			{
 				throw new EndOfStreamException($"{StringTable.GetLabel(-535606364)}{length - i}{StringTable.GetLabel(-535606330)}{((length - i == 1) ? StringTable.GetLabel(-535622568) : string.Empty)}{StringTable.GetLabel(-535606286)}");
 			}
-			i += num;
+			i += bytesRead;
 		}
 	}
 

@@ -11,12 +11,12 @@ internal sealed class Rule
 
     private readonly UShortPair[] subTables;
 
-    private Rule(ushort[] a, ushort[] b, ushort[] c, UShortPair[] d)
+    private Rule(ushort[] offsets, ushort[] ranges, ushort[] values, UShortPair[] subTables)
     {
-        offsets = a;
-        ranges = b;
-        values = c;
-        subTables = d;
+        this.offsets = offsets;
+        this.ranges = ranges;
+        this.values = values;
+        this.subTables = subTables;
     }
 
     public ushort[] GetOffsets()
@@ -39,20 +39,20 @@ internal sealed class Rule
         return subTables;
     }
 
-    public static Rule Read(ByteReader a, long b)
+    public static Rule Read(ByteReader reader, long offset)
     {
         // The seek is absolute, and the four counted arrays must be read in this exact order.
-        a.Seek2(b, System.IO.SeekOrigin.Begin);
+        reader.Seek2(offset, System.IO.SeekOrigin.Begin);
 
-        ushort num = a.ReadUInt16();
-        ushort[] first = a.ReadUInt16Array(num);
-        ushort num2 = a.ReadUInt16();
+        ushort firstCount = reader.ReadUInt16();
+        ushort[] first = reader.ReadUInt16Array(firstCount);
+        ushort secondCount = reader.ReadUInt16();
         // One value fewer than the stored count is read here, unlike the other three arrays.
-        ushort[] second = a.ReadUInt16Array(num2 - 1);
-        ushort num3 = a.ReadUInt16();
-        ushort[] third = a.ReadUInt16Array(num3);
-        ushort num4 = a.ReadUInt16();
-        UShortPair[] pairs = UShortPair.ReadArray(a, num4);
+        ushort[] second = reader.ReadUInt16Array(secondCount - 1);
+        ushort thirdCount = reader.ReadUInt16();
+        ushort[] third = reader.ReadUInt16Array(thirdCount);
+        ushort pairCount = reader.ReadUInt16();
+        UShortPair[] pairs = UShortPair.ReadArray(reader, pairCount);
         return new Rule(first, second, third, pairs);
     }
 }
