@@ -203,7 +203,7 @@ internal sealed class ByteReader : IDisposable
 	{
 		// Three big-endian bytes: high byte shifted by 16 then the 16-bit remainder, so 01 02 03
 		// gives 0x010203 = 66051.
-		return (int)ReadByte() << 16 | (int)ReadUInt16();
+		return ReadByte() << 16 | ReadUInt16();
 	}
 
 	public uint ReadUInt32()
@@ -265,13 +265,13 @@ internal sealed class ByteReader : IDisposable
 		switch (size)
 		{
 		case 1:
-			return (int)ReadByte();
+			return ReadByte();
 		case 2:
-			return (int)ReadByte() << 8 | (int)ReadByte();
+			return ReadByte() << 8 | ReadByte();
 		case 3:
-			return (int)ReadByte() << 16 | (int)ReadByte() << 8 | (int)ReadByte();
+			return ReadByte() << 16 | ReadByte() << 8 | ReadByte();
 		case 4:
-			return (int)ReadByte() << 24 | (int)ReadByte() << 16 | (int)ReadByte() << 8 | (int)ReadByte();
+			return ReadByte() << 24 | ReadByte() << 16 | ReadByte() << 8 | ReadByte();
 		default:
 			throw new InvalidOperationException();
 		}
