@@ -44,10 +44,10 @@ internal struct BitFlags32 : IEquatable<BitFlags32>, IEnumerable<bool>, IEnumera
     /// Sets the bit at the given index when the value is true.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public void SetBit(int a, bool b) {
+    public void SetBit(int index, bool value) {
         // Only sets; false leaves the bit as it was.
-        if (b) {
-            bits |= 1 << a;
+        if (value) {
+            bits |= 1 << index;
         }
     }
 
@@ -55,10 +55,10 @@ internal struct BitFlags32 : IEquatable<BitFlags32>, IEnumerable<bool>, IEnumera
     /// Marks the bit at the given index as having a value and sets it, when the value is given.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public void SetBit(int a, bool? b) {
-        if (b != null) {
-            bits |= 1 << ReverseIndex(a);
-            SetBit(a, b.GetValueOrDefault());
+    public void SetBit(int index, bool? value) {
+        if (value != null) {
+            bits |= 1 << ReverseIndex(index);
+            SetBit(index, value.GetValueOrDefault());
         }
     }
 
@@ -85,18 +85,18 @@ internal struct BitFlags32 : IEquatable<BitFlags32>, IEnumerable<bool>, IEnumera
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public bool? GetOptionalBit(int a) {
-        if (!this[ReverseIndex(a)]) {
+    public bool? GetOptionalBit(int index) {
+        if (!this[ReverseIndex(index)]) {
             return null;
         }
-        return this[a];
+        return this[index];
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public BitFlags32 WithOptionalBit(int a, bool? b) {
+    public BitFlags32 WithOptionalBit(int index, bool? value) {
         // Changes this value and returns a copy of it; null clears both the marker and the value.
-        this[ReverseIndex(a)] = b.HasValue;
-        this[a] = b.GetValueOrDefault();
+        this[ReverseIndex(index)] = value.HasValue;
+        this[index] = value.GetValueOrDefault();
         return this;
     }
 

@@ -17,11 +17,11 @@ internal sealed class ByteReader2
     private int position;
     private int length;
 
-    internal ByteReader2(byte[] a, int b)
+    internal ByteReader2(byte[] data, int position)
     {
-        data = a;
-        position = b;
-        length = data.Length;
+        this.data = data;
+        this.position = position;
+        length = this.data.Length;
     }
 
     public int Remaining()

@@ -19,9 +19,9 @@ internal sealed class UintPair
 		return first;
 	}
 
-	public void SetFirst(uint a)
+	public void SetFirst(uint value)
 	{
-		first = a;
+		first = value;
 	}
 
 	public uint GetSecond()
@@ -29,8 +29,8 @@ internal sealed class UintPair
 		return second;
 	}
 
-	public void SetSecond(uint a)
+	public void SetSecond(uint value)
 	{
-		second = a;
+		second = value;
 	}
 }

@@ -9,10 +9,10 @@ internal sealed class DateStepper : INumericRange
     private readonly double stepAmount;
     private readonly DateUnit stepUnit;
 
-    public DateStepper(double a, DateUnit b)
+    public DateStepper(double stepAmount, DateUnit stepUnit)
     {
-        stepAmount = a;
-        stepUnit = b;
+        this.stepAmount = stepAmount;
+        this.stepUnit = stepUnit;
     }
 
     public double GetStepAmount() => stepAmount;
@@ -25,51 +25,51 @@ internal sealed class DateStepper : INumericRange
     /// Yields each date from the start up to the end inclusive, then the given count of extra steps
     /// past it.
     /// </summary>
-    public IEnumerable<double> GetRange(double a, double b, int c = 0)
+    public IEnumerable<double> GetRange(double start, double stop, int count = 0)
     {
-        DateTime d = DateTime.FromOADate(a);
-        double e;
+        DateTime date = DateTime.FromOADate(start);
+        double value;
 
         // Each value is taken after a round trip through DateTime, so a start with fractional time
         // comes back as the nearest representable date.
-        for (e = d.ToOADate(); e <= b; e = d.ToOADate()) {
-            yield return e;
-            d = Advance(d);
+        for (value = date.ToOADate(); value <= stop; value = date.ToOADate()) {
+            yield return value;
+            date = Advance(date);
         }
 
-        for (int f = 0; f < c; f++) {
-            yield return e;
+        for (int i = 0; i < count; i++) {
+            yield return value;
             // Continues from the first date past the end, so the extra steps carry on the same
             // sequence.
-            e = Advance(e);
+            value = Advance(value);
         }
     }
 
-    public bool IsInRange(double a, double b)
+    public bool IsInRange(double current, double stop)
     {
-        DateTime c = DateTime.FromOADate(a);
+        DateTime date = DateTime.FromOADate(current);
 
         // True when the span from one value to the other is shorter than one day.
-        c = c.AddDays(1d);
+        date = date.AddDays(1d);
 
-        return c.ToOADate() > b;
+        return date.ToOADate() > stop;
     }
 
-    public double Normalize(double a) => a;
+    public double Normalize(double current) => current;
 
-    private double Advance(double a) => Advance(DateTime.FromOADate(a)).ToOADate();
+    private double Advance(double value) => Advance(DateTime.FromOADate(value)).ToOADate();
 
-    private DateTime Advance(DateTime a)
+    private DateTime Advance(DateTime date)
     {
         switch (GetStepUnit()) {
             case DateUnit.Days:
-                return a.AddDays(GetStepAmount());
+                return date.AddDays(GetStepAmount());
             case DateUnit.Months:
                 // Months and years drop any fraction of the step amount: a step of 1.5 advances
                 // one month.
-                return a.AddMonths((int)GetStepAmount());
+                return date.AddMonths((int)GetStepAmount());
             default:
-                return a.AddYears((int)GetStepAmount());
+                return date.AddYears((int)GetStepAmount());
         }
     }
 }

@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class EmptyRecord5 : RecordBase4
 {
-	public EmptyRecord5(BinaryRecordReader a)
+	public EmptyRecord5(BinaryRecordReader reader)
 	{
 	}
 
@@ -16,7 +16,7 @@ internal sealed class EmptyRecord5 : RecordBase4
 		return 636;
 	}
 
-	protected override void ProcessRecord(BinaryBitWriter a)
+	protected override void ProcessRecord(BinaryBitWriter writer)
 	{
 	}
 }

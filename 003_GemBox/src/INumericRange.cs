@@ -9,9 +9,9 @@ internal interface INumericRange
     #region Methods
 
     Double GetStep();
-    IEnumerable<Double> GetRange(Double p0, Double p1, Int32 p2);
-    Boolean IsInRange(Double p0, Double p1);
-    Double Normalize(Double p0);
+    IEnumerable<Double> GetRange(Double start, Double stop, Int32 count);
+    Boolean IsInRange(Double current, Double stop);
+    Double Normalize(Double current);
 
     #endregion
 }

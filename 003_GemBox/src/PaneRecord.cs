@@ -5,7 +5,7 @@
 /// </summary>
 internal sealed class PaneRecord : RawPayloadRecord
 {
-    public PaneRecord(BinaryRecordReader a) : base(a)
+    public PaneRecord(BinaryRecordReader reader) : base(reader)
     {
     }
 

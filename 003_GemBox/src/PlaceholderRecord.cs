@@ -5,7 +5,7 @@
 /// </summary>
 internal sealed class PlaceholderRecord : RecordBase4
 {
-    public PlaceholderRecord(BinaryRecordReader a)
+    public PlaceholderRecord(BinaryRecordReader reader)
     {
     }
 
@@ -18,7 +18,7 @@ internal sealed class PlaceholderRecord : RecordBase4
         return 666;
     }
 
-    protected override void ProcessRecord(BinaryBitWriter a)
+    protected override void ProcessRecord(BinaryBitWriter writer)
     {
     }
 }

@@ -1,6 +1,6 @@
 internal sealed class RecordOne : RecordBase4
 {
-    public RecordOne(BinaryRecordReader a)
+    public RecordOne(BinaryRecordReader reader)
     {
     }
 

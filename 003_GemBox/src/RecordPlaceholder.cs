@@ -10,7 +10,7 @@ using GemBox.Spreadsheet;
 
 internal sealed class RecordPlaceholder : RecordBase4
 {
-	public RecordPlaceholder(BinaryRecordReader a)
+	public RecordPlaceholder(BinaryRecordReader reader)
 	{
 	}
 
@@ -24,7 +24,7 @@ internal sealed class RecordPlaceholder : RecordBase4
 		return 166;
 	}
 
-	protected override void ProcessRecord(BinaryBitWriter a)
+	protected override void ProcessRecord(BinaryBitWriter writer)
 	{
 	}
 }

@@ -1,8 +1,8 @@
 
 internal sealed class RecordTwo : RawPayloadRecord
 {
-    public RecordTwo(BinaryRecordReader a)
-        : base(a)
+    public RecordTwo(BinaryRecordReader reader)
+        : base(reader)
     {
     }
 
