@@ -80,7 +80,7 @@ internal sealed class PropertyMap
 	{
 		string text;
 		int i;
-		int num;
+		int length;
 		int l;
 		int k;
 		string line;
@@ -103,10 +103,10 @@ internal sealed class PropertyMap
 				continue;
 			}
 
-			num = text.Length;
+			length = text.Length;
 			l = 0;
 
-			while (l < num)
+			while (l < length)
 			{
 				if (StringTable.GetLabel(-535807127).IndexOf(text[l]) == -1)
 				{
@@ -115,7 +115,7 @@ internal sealed class PropertyMap
 				l++;
 			}
 
-			if (l == num)
+			if (l == length)
 			{
 				continue;
 			}
@@ -140,7 +140,7 @@ internal sealed class PropertyMap
 
 				// Drops the continuation backslash and joins the next line after stripping its
 				// leading skipped characters.
-				string str2 = text.Substring(0, num - 1);
+				string str2 = text.Substring(0, length - 1);
 
 				j = 0;
 
@@ -156,11 +156,11 @@ internal sealed class PropertyMap
 				line = line.Substring(j, line.Length - j);
 
 				text = str2 + line;
-				num = text.Length;
+				length = text.Length;
 			}
 
 			k = l;
-			while (k < num)
+			while (k < length)
 			{
 				char c2 = text[k];
 				// A backslash also consumes the next character, so escaped separators stay inside
@@ -177,7 +177,7 @@ internal sealed class PropertyMap
 			}
 
 			i = k;
-			while (i < num)
+			while (i < length)
 			{
 				if (StringTable.GetLabel(-535807127).IndexOf(text[i]) == -1)
 				{
@@ -188,12 +188,12 @@ internal sealed class PropertyMap
 
 			// At most one separator character from the second label set is consumed, with skipped
 			// characters allowed on both sides.
-			if (i < num && StringTable.GetLabel(-535807341).IndexOf(text[i]) != -1)
+			if (i < length && StringTable.GetLabel(-535807341).IndexOf(text[i]) != -1)
 			{
 				i++;
 			}
 
-			while (i < num)
+			while (i < length)
 			{
 				if (StringTable.GetLabel(-535807127).IndexOf(text[i]) == -1)
 				{
@@ -204,7 +204,7 @@ internal sealed class PropertyMap
 
 			key = text.Substring(l, k - l);
 			// The value is empty when the key runs to the end of the line.
-			variant = (k < num) ? text.Substring(i, num - i) : string.Empty;
+			variant = (k < length) ? text.Substring(i, length - i) : string.Empty;
 
 			key = Unescape(key);
 			variant = Unescape(variant);
@@ -221,11 +221,11 @@ internal sealed class PropertyMap
 		char c;
 		int i;
 		StringBuilder buffer;
-		int num2;
-		int num = s.Length;
-		buffer = new StringBuilder(num);
+		int code;
+		int length = s.Length;
+		buffer = new StringBuilder(length);
 		i = 0;
-		while (i < num)
+		while (i < length)
 		{
 			c = s[i++];
 			if (c == '\\')
@@ -233,7 +233,7 @@ internal sealed class PropertyMap
 				c = s[i++];
 				if (c == 'u')
 				{
-					num2 = 0;
+					code = 0;
 					for (int j = 0; j < 4; j++)
 					{
 						c = s[i++];
@@ -249,7 +249,7 @@ internal sealed class PropertyMap
 							case '7':
 							case '8':
 							case '9':
-								num2 = (num2 << 4) + c - 48;
+								code = (code << 4) + c - 48;
 								break;
 							case 'a':
 							case 'b':
@@ -257,7 +257,7 @@ internal sealed class PropertyMap
 							case 'd':
 							case 'e':
 							case 'f':
-								num2 = (num2 << 4) + 10 + c - 97;
+								code = (code << 4) + 10 + c - 97;
 								break;
 							case 'A':
 							case 'B':
@@ -265,13 +265,13 @@ internal sealed class PropertyMap
 							case 'D':
 							case 'E':
 							case 'F':
-								num2 = (num2 << 4) + 10 + c - 65;
+								code = (code << 4) + 10 + c - 65;
 								break;
 							default:
 								throw new ArgumentException(StringTable.GetLabel(-535807348));
 						}
 					}
-					buffer.Append((char)num2);
+					buffer.Append((char)code);
 				}
 				else
 				{
