@@ -85,12 +85,12 @@ internal sealed class BinaryBitWriter : IDisposable
 	/// </summary>
 	public void WriteVarInt(int value)
 	{
-		uint num = (uint)value;
-		for (; num >= 128; num >>= 7)
+		uint remaining = (uint)value;
+		for (; remaining >= 128; remaining >>= 7)
 		{
-			Write((byte)(num | 0x80));
+			Write((byte)(remaining | 0x80));
 		}
-		Write((byte)num);
+		Write((byte)remaining);
 	}
 
 	public void WriteString(string value)
@@ -211,8 +211,8 @@ internal sealed class BinaryBitWriter : IDisposable
 		MemoryStream memoryStream = new MemoryStream();
 		try
 		{
-			BinaryBitWriter obj = new BinaryBitWriter(new BinaryWriter(memoryStream));
-			action(obj);
+			BinaryBitWriter writer = new BinaryBitWriter(new BinaryWriter(memoryStream));
+			action(writer);
 			memoryStream.Position = 0L;
 			return memoryStream.ToArray();
 		}

@@ -29,10 +29,10 @@ internal sealed class IndexTable
 	public static IndexTable Read(ByteReader source, long shortRecordsPageOffset)
 	{
 		source.Seek2(shortRecordsPageOffset, SeekOrigin.Begin);
-		ushort num = source.ReadUInt16();
-		ushort num2 = source.ReadUInt16();
-		ushort[] entries = source.ReadUInt16Array(num - 1);
-		UShortPair[] entries2 = UShortPair.ReadArray(source, num2);
-		return new IndexTable(entries, entries2);
+		ushort entryCount = source.ReadUInt16();
+		ushort pairCount = source.ReadUInt16();
+		ushort[] entries = source.ReadUInt16Array(entryCount - 1);
+		UShortPair[] pairs = UShortPair.ReadArray(source, pairCount);
+		return new IndexTable(entries, pairs);
 	}
 }

@@ -30,7 +30,7 @@ internal static class IntegerFormatter
 	}
 	private static string FormatRoman(int order, bool lowerCase)
 	{
-		int[] array = new int[13]
+		int[] values = new int[13]
 		{
 			1000, 900, 500, 400, 100, 90, 50, 40, 10, 9,
 			5, 4, 1
@@ -51,23 +51,23 @@ internal static class IntegerFormatter
 			text += "-";
 		}
 		order = Math.Abs(order);
-		string[] array2;
+		string[] numerals;
 		if (lowerCase)
 		{
-			array2 = new string[13] { "m", "cm", "d", "cd", "c", "xc", "l", "xl", "x", "ix", "v", "iv", "i" };
+			numerals = new string[13] { "m", "cm", "d", "cd", "c", "xc", "l", "xl", "x", "ix", "v", "iv", "i" };
 		}
 		else
 		{
-			array2 = new string[13] { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
+			numerals = new string[13] { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
 		}
 		// Greedy subtraction from largest to smallest. The paired entries such as 900 and 4
 		// produce subtractive forms, so 1994 becomes MCMXCIV.
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < values.Length; i++)
 		{
-			while (order >= array[i])
+			while (order >= values[i])
 			{
-				text += array2[i];
-				order -= array[i];
+				text += numerals[i];
+				order -= values[i];
 			}
 		}
 		return text;
