@@ -11,35 +11,35 @@ internal static class UnicodeHelper
     /// Returns true if the UTF32 character is contained within the ASCII set.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsAscii(uint a)
+    public static bool IsAscii(uint codePoint)
     {
         // Code points 0 to 0x7F inclusive count as ASCII.
-        return a <= 0x7F;
+        return codePoint <= 0x7F;
     }
 
     /// <summary>
     /// Returns true if the UTF32 character is contained within the plane zero (the classic Unicode range).
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsBmp(uint a)
+    public static bool IsBmp(uint codePoint)
     {
         // Code points 0 to 0xFFFF inclusive count as plane zero; surrogate values in that range
         // also return true.
-        return a <= 0xFFFF;
+        return codePoint <= 0xFFFF;
     }
 
     /// <summary>
     /// Returns the CJK vertical presentation form of the character passed in;
     /// returns 0 if no such form exists.
     /// </summary>
-    public static uint ToVerticalForm(uint a)
+    public static uint ToVerticalForm(uint codePoint)
     {
         // Switching on the 256-code-point block first means only four blocks reach an inner
         // lookup; every other input falls through to 0.
-        switch (a >> 8)
+        switch (codePoint >> 8)
         {
             case 0x20:
-                switch (a)
+                switch (codePoint)
                 {
                     // endash, emdash
                     case 0x2013:
@@ -54,7 +54,7 @@ internal static class UnicodeHelper
                 }
                 break;
             case 0x30:
-                switch (a)
+                switch (codePoint)
                 {
                     // ideographic comma, full stop
                     case 0x3001:
@@ -98,7 +98,7 @@ internal static class UnicodeHelper
                 }
                 break;
             case 0xFE:
-                switch (a)
+                switch (codePoint)
                 {
                     // wavy low line
                     case 0xFE4F:
@@ -106,7 +106,7 @@ internal static class UnicodeHelper
                 }
                 break;
             case 0xFF:
-                switch (a)
+                switch (codePoint)
                 {
                     // fullwidth exclamation mark
                     case 0xFF01:
@@ -151,71 +151,71 @@ internal static class UnicodeHelper
     /// Returns true if the character lies within a Hiragana, Katakana, Hangul or CJK ideograph range.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsCjk(uint a)
+    public static bool IsCjk(uint codePoint)
     {
         // Every range is inclusive and no two overlap, so the order of the checks only affects
         // speed, not the result.
-        if (IsInRange(a, 0x3040u, 0x309Fu))
+        if (IsInRange(codePoint, 0x3040u, 0x309Fu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x30A0u, 0x30FFu))
+        if (IsInRange(codePoint, 0x30A0u, 0x30FFu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0xAC00u, 0xD7A3u))
+        if (IsInRange(codePoint, 0xAC00u, 0xD7A3u))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x4E00u, 0x9FFFu))
+        if (IsInRange(codePoint, 0x4E00u, 0x9FFFu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x3400u, 0x4DBFu))
+        if (IsInRange(codePoint, 0x3400u, 0x4DBFu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x20000u, 0x2A6DFu))
+        if (IsInRange(codePoint, 0x20000u, 0x2A6DFu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x2A700u, 0x2B73Fu))
+        if (IsInRange(codePoint, 0x2A700u, 0x2B73Fu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x2B740u, 0x2B81Fu))
+        if (IsInRange(codePoint, 0x2B740u, 0x2B81Fu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x2B820u, 0x2CEAFu))
+        if (IsInRange(codePoint, 0x2B820u, 0x2CEAFu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x2CEB0u, 0x2EBEFu))
+        if (IsInRange(codePoint, 0x2CEB0u, 0x2EBEFu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x30000u, 0x3134Fu))
+        if (IsInRange(codePoint, 0x30000u, 0x3134Fu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0xF900u, 0xFAFFu))
+        if (IsInRange(codePoint, 0xF900u, 0xFAFFu))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x2F800u, 0x2FA1Fu))
+        if (IsInRange(codePoint, 0x2F800u, 0x2FA1Fu))
         {
             return true;
         }
@@ -227,141 +227,141 @@ internal static class UnicodeHelper
     /// Returns true if the character has the <i>Default_Ignorable_Code_Point</i>
     /// unicode property.
     /// </summary>
-    public static bool IsIgnorable(uint a)
+    public static bool IsIgnorable(uint codePoint)
     {
         // Single values and ranges are inclusive and do not overlap, so reordering the checks
         // cannot change the result.
-        if (a == 0x00AD)
+        if (codePoint == 0x00AD)
         {
             return true;
         }
 
-        if (a == 0x034F)
+        if (codePoint == 0x034F)
         {
             return true;
         }
 
-        if (a == 0x061C)
+        if (codePoint == 0x061C)
         {
             return true;
         }
 
-        if (IsInRange(a, 0x115F, 0x1160))
+        if (IsInRange(codePoint, 0x115F, 0x1160))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x17B4, 0x17B5))
+        if (IsInRange(codePoint, 0x17B4, 0x17B5))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x180B, 0x180D))
+        if (IsInRange(codePoint, 0x180B, 0x180D))
         {
             return true;
         }
 
-        if (a == 0x180E)
+        if (codePoint == 0x180E)
         {
             return true;
         }
 
-        if (a == 0x180F)
+        if (codePoint == 0x180F)
         {
             return true;
         }
 
-        if (IsInRange(a, 0x200B, 0x200F))
+        if (IsInRange(codePoint, 0x200B, 0x200F))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x202A, 0x202E))
+        if (IsInRange(codePoint, 0x202A, 0x202E))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x2060, 0x2064))
+        if (IsInRange(codePoint, 0x2060, 0x2064))
         {
             return true;
         }
 
-        if (a == 0x2065)
+        if (codePoint == 0x2065)
         {
             return true;
         }
 
-        if (IsInRange(a, 0x2066, 0x206F))
+        if (IsInRange(codePoint, 0x2066, 0x206F))
         {
             return true;
         }
 
-        if (a == 0x3164)
+        if (codePoint == 0x3164)
         {
             return true;
         }
 
-        if (IsInRange(a, 0xFE00, 0xFE0F))
+        if (IsInRange(codePoint, 0xFE00, 0xFE0F))
         {
             return true;
         }
 
-        if (a == 0xFEFF)
+        if (codePoint == 0xFEFF)
         {
             return true;
         }
 
-        if (a == 0xFFA0)
+        if (codePoint == 0xFFA0)
         {
             return true;
         }
 
-        if (IsInRange(a, 0xFFF0, 0xFFF8))
+        if (IsInRange(codePoint, 0xFFF0, 0xFFF8))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x1BCA0, 0x1BCA3))
+        if (IsInRange(codePoint, 0x1BCA0, 0x1BCA3))
         {
             return true;
         }
 
-        if (IsInRange(a, 0x1D173, 0x1D17A))
+        if (IsInRange(codePoint, 0x1D173, 0x1D17A))
         {
             return true;
         }
 
-        if (a == 0xE0000)
+        if (codePoint == 0xE0000)
         {
             return true;
         }
 
-        if (a == 0xE0001)
+        if (codePoint == 0xE0001)
         {
             return true;
         }
 
-        if (IsInRange(a, 0xE0002, 0xE001F))
+        if (IsInRange(codePoint, 0xE0002, 0xE001F))
         {
             return true;
         }
 
-        if (IsInRange(a, 0xE0020, 0xE007F))
+        if (IsInRange(codePoint, 0xE0020, 0xE007F))
         {
             return true;
         }
 
-        if (IsInRange(a, 0xE0080, 0xE00FF))
+        if (IsInRange(codePoint, 0xE0080, 0xE00FF))
         {
             return true;
         }
 
-        if (IsInRange(a, 0xE0100, 0xE01EF))
+        if (IsInRange(codePoint, 0xE0100, 0xE01EF))
         {
             return true;
         }
 
-        if (IsInRange(a, 0xE01F0, 0xE0FFF))
+        if (IsInRange(codePoint, 0xE01F0, 0xE0FFF))
         {
             return true;
         }
@@ -370,114 +370,114 @@ internal static class UnicodeHelper
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static int GetPlane(uint a)
+    public static int GetPlane(uint codePoint)
     {
         // The plane is the bits above the low 16, e.g. 0x1F600 gives 1. Values above 0x10FFFF give
         // planes past 16.
-        return (int)(a >> 16);
+        return (int)(codePoint >> 16);
     }
 
     /// <summary>
     /// Returns 1 for plane zero and 2 for code points from 0x10000 to 0x10FFFF.
     /// </summary>
-    public static int GetPlaneIndex(uint a)
+    public static int GetPlaneIndex(uint codePoint)
     {
         unchecked
         {
             // Below 0x10000 the subtraction wraps, and adding 0x02000000 brings the top byte to 1,
             // e.g. 0x41 gives 1. Otherwise the top byte is 2, e.g. 0x1F600 gives 2.
-            a -= 0x10000;
-            a += 0x02000000;
-            a >>= 24;
+            codePoint -= 0x10000;
+            codePoint += 0x02000000;
+            codePoint >>= 24;
         }
-        return (int)a;
+        return (int)codePoint;
     }
 
     /// <summary>
     /// Returns 1 below 0x80, 2 below 0x800, 3 below 0x10000 (surrogates included) and 4 up to
     /// 0x10FFFF, which matches the UTF-8 byte count.
     /// </summary>
-    public static int GetSurrogateOffset(uint a)
+    public static int GetSurrogateOffset(uint codePoint)
     {
         unchecked
         {
             // This is -1 below 0x800 and 0 from there up, so it takes 2 off the shifted value for
             // the one- and two-byte ranges.
-            int negative = ((int)a - 0x800) >> 31;
+            int negative = ((int)codePoint - 0x800) >> 31;
             // For inputs from 0x800 to 0xFFFF, the xor and subtraction always wrap, so the top
             // byte becomes 3. Larger inputs stay positive and give 4.
-            a ^= 0xF800;
-            a -= 0xF880;
-            a += 0x04000000;
-            a >>= 24;
-            return (int)a + negative * 2;
+            codePoint ^= 0xF800;
+            codePoint -= 0xF880;
+            codePoint += 0x04000000;
+            codePoint >>= 24;
+            return (int)codePoint + negative * 2;
         }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsValidCodePoint(uint a)
+    public static bool IsValidCodePoint(uint codePoint)
     {
-        return a <= 0x10FFFF;
+        return codePoint <= 0x10FFFF;
     }
 
     /// <summary>
     /// Returns whether the UTF32 character represents a high surrogate.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsHighSurrogate(uint a)
+    public static bool IsHighSurrogate(uint codePoint)
     {
-        return IsInRange(a, 0xD800u, 0xDBFFu);
+        return IsInRange(codePoint, 0xD800u, 0xDBFFu);
     }
 
     /// <summary>
     /// Returns whether the UTF32 character represents a low surrogate.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsLowSurrogate(uint a)
+    public static bool IsLowSurrogate(uint codePoint)
     {
-        return IsInRange(a, 0xDC00u, 0xDFFFu);
+        return IsInRange(codePoint, 0xDC00u, 0xDFFFu);
     }
 
     /// <summary>
     /// Returns whether the UTF32 character represents a surrogate.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsSurrogate(uint a)
+    public static bool IsSurrogate(uint codePoint)
     {
-        return IsInRange(a, 0xD800u, 0xDFFFu);
+        return IsInRange(codePoint, 0xD800u, 0xDFFFu);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool IsInRange(uint a, uint b, uint c)
+    public static bool IsInRange(uint value, uint min, uint max)
     {
-        // Unsigned wrap-around turns values below b into huge numbers, so one comparison checks
-        // both inclusive bounds. b must not exceed c.
-        return (uint)(a - b) <= (c - b);
+        // Unsigned wrap-around turns values below min into huge numbers, so one comparison checks
+        // both inclusive bounds. min must not exceed max.
+        return (uint)(value - min) <= (max - min);
     }
 
     /// <summary>
-    /// a must be a high surrogate and b a low one; neither is checked. Example: 0xD83D and 0xDE00
+    /// high must be a high surrogate and low a low one; neither is checked. Example: 0xD83D and 0xDE00
     /// give 0x1F600.
     /// </summary>
-    public static uint CombineSurrogates(uint a, uint b)
+    public static uint CombineSurrogates(uint high, uint low)
     {
         unchecked
         {
             // Unchecked to allow for overflows.
-            return (a << 10) + b - ((0xD800 << 10) + 0xDC00 - 0x10000);
+            return (high << 10) + low - ((0xD800 << 10) + 0xDC00 - 0x10000);
         }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static void SplitSurrogates(uint a, out char b, out char c)
+    public static void SplitSurrogates(uint codePoint, out char high, out char low)
     {
         unchecked
         {
             // Adding 0xD7C0 << 10 and shifting yields the high surrogate, e.g. 0x1F600 gives
             // 0xD83D. Inputs below 0x10000 produce meaningless pairs.
-            b = (char)((a + ((long)0xD7C0 << 10)) >> 10);
+            high = (char)((codePoint + ((long)0xD7C0 << 10)) >> 10);
             // The low 10 bits select the low surrogate, e.g. 0x1F600 gives 0xDE00.
-            c = (char)((a & 0x3FF) + 0xDC00);
+            low = (char)((codePoint & 0x3FF) + 0xDC00);
         }
     }
 
@@ -485,49 +485,49 @@ internal static class UnicodeHelper
     /// A <see cref="ConditionalAttribute">debug call</see> to verify the argument does not represent a high surrogate.
     /// </summary>
     [Conditional("DEBUG")]
-    internal static void AssertHighSurrogate(uint a)
+    internal static void AssertHighSurrogate(uint codePoint)
     {
         // Conditional("DEBUG") removes both the call and its argument evaluation in other builds,
         // so callers cannot rely on these asserts for validation.
-        Debug.Assert(!IsHighSurrogate(a), FormatCodePoint(a));
+        Debug.Assert(!IsHighSurrogate(codePoint), FormatCodePoint(codePoint));
     }
 
     /// <summary>
     /// A <see cref="ConditionalAttribute">debug call</see> to verify the argument does not represent a low surrogate.
     /// </summary>
     [Conditional("DEBUG")]
-    internal static void AssertLowSurrogate(uint a)
+    internal static void AssertLowSurrogate(uint codePoint)
     {
-        Debug.Assert(!IsLowSurrogate(a), FormatCodePoint(a));
+        Debug.Assert(!IsLowSurrogate(codePoint), FormatCodePoint(codePoint));
     }
 
     /// <summary>
     /// A <see cref="ConditionalAttribute">debug call</see> to verify the argument represents a valid code point.
     /// </summary>
     [Conditional("DEBUG")]
-    internal static void AssertValidCodePoint(uint a)
+    internal static void AssertValidCodePoint(uint codePoint)
     {
-        Debug.Assert(IsValidCodePoint(a), FormatCodePoint(a));
+        Debug.Assert(IsValidCodePoint(codePoint), FormatCodePoint(codePoint));
     }
 
     /// <summary>
     /// A <see cref="ConditionalAttribute">debug call</see> to verify the argument represents a plane zero character.
     /// </summary>
     [Conditional("DEBUG")]
-    internal static void AssertBmp(uint a)
+    internal static void AssertBmp(uint codePoint)
     {
         // Values above 0x10FFFF skip the assert, so only valid supplementary code points trigger
         // it.
-        if (IsValidCodePoint(a))
+        if (IsValidCodePoint(codePoint))
         {
-            Debug.Assert(IsBmp(a), FormatCodePoint(a));
+            Debug.Assert(IsBmp(codePoint), FormatCodePoint(codePoint));
         }
     }
 
-    internal static string FormatCodePoint(uint a)
+    internal static string FormatCodePoint(uint codePoint)
     {
         // Invariant formatting keeps the hex text independent of the current culture, e.g. 0x1F600
         // gives "0x1F600".
-        return FormattableString.Invariant($"0x{a:X}");
+        return FormattableString.Invariant($"0x{codePoint:X}");
     }
 }
