@@ -3,12 +3,12 @@ internal sealed class FnvHasher {
 	/// 32-bit FNV-1a over UTF-16 code units; null gives 0 and an empty string gives the offset
 	/// basis 2166136261.
 	/// </summary>
-	internal static uint ComputeFnvHash(string a) {
+	internal static uint ComputeFnvHash(string value) {
 		uint hash = default;
-		if (a != null) {
+		if (value != null) {
 			hash = 2166136261u;
-			for (int i = 0; i < a.Length; i++)
-				hash = (a[i] ^ hash) * 16777619u;
+			for (int i = 0; i < value.Length; i++)
+				hash = (value[i] ^ hash) * 16777619u;
 		}
 		return hash;
 	}

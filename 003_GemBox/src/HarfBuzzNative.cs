@@ -52,7 +52,7 @@ internal static class HarfBuzzNative
         public static extern void SetFontPtem(IntPtr font, float ptem);
     }
 
-    private delegate void SetPtemDelegate(IntPtr a, float b);
+    private delegate void SetPtemDelegate(IntPtr font, float ptem);
 
     public static void ThrowIfUnsupported()
     {
@@ -65,7 +65,7 @@ internal static class HarfBuzzNative
         }
     }
 
-    public static void SetFontPtemWithFallback(IntPtr a, float b)
+    public static void SetFontPtemWithFallback(IntPtr font, float ptem)
     {
         // On DllNotFoundException the next entry point is tried; any other exception passes
         // through and leaves the index unchanged.
@@ -74,7 +74,7 @@ internal static class HarfBuzzNative
         {
             try
             {
-                setPtemFunctions[index](a, b);
+                setPtemFunctions[index](font, ptem);
                 break;
             }
             catch (DllNotFoundException)

@@ -22,9 +22,9 @@ internal sealed class ModeKind
 		Triple = new ModeKind(3);
 	}
 
-	private ModeKind(int a)
+	private ModeKind(int code)
 	{
-		code = a;
+		this.code = code;
 		instances[GetCode()] = this;
 	}
 
@@ -36,8 +36,8 @@ internal sealed class ModeKind
 	/// <summary>
 	/// Code 0 returns null, and codes above 3 or below 0 throw IndexOutOfRangeException.
 	/// </summary>
-	public static ModeKind FromCode(int a)
+	public static ModeKind FromCode(int code)
 	{
-		return instances[a];
+		return instances[code];
 	}
 }

@@ -1,34 +1,34 @@
 internal sealed class PrefixSumTable
 {
 	/// <summary>
-	/// Every per-entry array gets length e, and each owner starts at -1 so an entry begins with no
+	/// Every per-entry array gets length count, and each owner starts at -1 so an entry begins with no
 	/// owner.
 	/// </summary>
-	public PrefixSumTable(int a, int b, int c, int d, int e) 
+	public PrefixSumTable(int firstValue, int secondValue, int thirdValue, int fourthValue, int count) 
 	{
-		this.FirstValue = a;
-		this.SecondValue = b;
-		this.ThirdValue = c;
-		this.FourthValue = d;
-		this.Keys = new int[e];
-		this.Values = new int[e];
-		this.Weights = new int[e];
-		this.Buckets = new int[e][];
-		this.Owners = new int[e];
-		for (int i = e - 1; i >= 0; i--)
+		this.FirstValue = firstValue;
+		this.SecondValue = secondValue;
+		this.ThirdValue = thirdValue;
+		this.FourthValue = fourthValue;
+		this.Keys = new int[count];
+		this.Values = new int[count];
+		this.Weights = new int[count];
+		this.Buckets = new int[count][];
+		this.Owners = new int[count];
+		for (int i = count - 1; i >= 0; i--)
 		{
 			this.Owners[i] = -1;
 		}
 	}
 	/// <summary>
-	/// CumulativeWeight is recomputed as the sum of weights 0..a, not of all entries; e.g. weights
-	/// {2,3,5} with a = 1 gives 5. Indices past a are ignored.
+	/// CumulativeWeight is recomputed as the sum of weights 0..index, not of all entries; e.g. weights
+	/// {2,3,5} with index = 1 gives 5. Indices past index are ignored.
 	/// </summary>
-	public void SetWeight(int a, int b) 
+	public void SetWeight(int index, int weight) 
 	{
-		this.Weights[a] = b;
+		this.Weights[index] = weight;
 		this.CumulativeWeight = 0;
-		for (int k = 0; k <= a; k++)
+		for (int k = 0; k <= index; k++)
 		{
 			this.CumulativeWeight += this.Weights[k];
 		}

@@ -35,8 +35,8 @@ internal static class RuntimeInfo
 		return RuntimeInformation.FrameworkDescription;
 	}
 
-	public static bool IsOsPlatform(OSPlatform a)
+	public static bool IsOsPlatform(OSPlatform platform)
 	{
-		return RuntimeInformation.IsOSPlatform(a);
+		return RuntimeInformation.IsOSPlatform(platform);
 	}
 }

@@ -3,9 +3,9 @@ using System;
 internal sealed class SectionKind
 {
     private int value;
-    private SectionKind(int a)
+    private SectionKind(int value)
     {
-        value = a;
+        this.value = value;
     }
     public static readonly SectionKind Primary = new SectionKind(1);
     public static readonly SectionKind Secondary = new SectionKind(2);
@@ -17,9 +17,9 @@ internal sealed class SectionKind
     /// <summary>
     /// Any value other than 2 or 3 maps to Primary, including 1 and all unknown values.
     /// </summary>
-    public static SectionKind FromValue(int a)
+    public static SectionKind FromValue(int value)
     {
-        switch (a)
+        switch (value)
         {
             case 1: { return Primary; }
             case 2: { return Secondary; }

@@ -7,9 +7,9 @@ internal readonly struct TokenEntry
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public readonly string Text;
 
-    public TokenEntry(ushort a, string b)
+    public TokenEntry(ushort code, string text)
     {
-        this.Code = a;
-        this.Text = b;
+        this.Code = code;
+        this.Text = text;
     }
 }
