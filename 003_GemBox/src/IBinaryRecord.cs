@@ -10,8 +10,8 @@ internal interface IBinaryRecord
     #region Methods
 
     Int32 GetByteLength();
-    void ReadFrom(BinaryReader p0);
-    void WriteTo(BinaryWriter p0);
+    void ReadFrom(BinaryReader reader);
+    void WriteTo(BinaryWriter writer);
     String GetTypeName();
 
     #endregion

@@ -4,7 +4,7 @@
 internal interface IStreamCursor2 {
   global::System.Int32 ReadInt();
 
-  void WriteInt(global::System.Int32 p1);
+  void WriteInt(global::System.Int32 value);
 
   void Flush();
 
