@@ -22,38 +22,38 @@ internal static class BuiltInPropertyTable
     /// <summary>
     /// Lookups scan in table order and return the first match or null.
     /// </summary>
-    public static DocumentPropertyInfo FindByNameTypeAndFlag(string a, string b, bool c)
+    public static DocumentPropertyInfo FindByNameTypeAndFlag(string title, string subject, bool isEnabled)
     {
-        foreach (DocumentPropertyInfo e in properties)
+        foreach (DocumentPropertyInfo info in properties)
         {
-            if (e.GetTitle() == a && e.GetSubject() == b && e.GetIsEnabled() == c)
+            if (info.GetTitle() == title && info.GetSubject() == subject && info.GetIsEnabled() == isEnabled)
             {
-                return e;
+                return info;
             }
         }
 
         return null;
     }
-    public static DocumentPropertyInfo FindByNameAndFlag(string a, bool b)
+    public static DocumentPropertyInfo FindByNameAndFlag(string title, bool isEnabled)
     {
-        foreach (DocumentPropertyInfo d in properties)
+        foreach (DocumentPropertyInfo info in properties)
         {
-            if (d.GetTitle() == a && d.GetIsEnabled() == b)
+            if (info.GetTitle() == title && info.GetIsEnabled() == isEnabled)
             {
-                return d;
+                return info;
             }
         }
 
         return null;
     }
-    public static DocumentPropertyInfo FindByProperty(GemBox.Spreadsheet.BuiltInDocumentProperties a)
+    public static DocumentPropertyInfo FindByProperty(GemBox.Spreadsheet.BuiltInDocumentProperties property)
     {
-        foreach (DocumentPropertyInfo c in properties)
+        foreach (DocumentPropertyInfo info in properties)
         {
             // Matches the first entry for the given property, or null if none.
-            if (c.GetBuiltInProperties().Equals(a))
+            if (info.GetBuiltInProperties().Equals(property))
             {
-                return c;
+                return info;
             }
         }
 
