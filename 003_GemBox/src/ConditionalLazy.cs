@@ -15,10 +15,10 @@ internal sealed class ConditionalLazy<T>
 
     private T value;
 
-    public ConditionalLazy(Func<T> a, Func<bool> b)
+    public ConditionalLazy(Func<T> factory, Func<bool> shouldCache)
     {
-        this.factory = a;
-        this.shouldCache = b;
+        this.factory = factory;
+        this.shouldCache = shouldCache;
     }
 
     public T GetValue()
@@ -27,15 +27,15 @@ internal sealed class ConditionalLazy<T>
         {
             return this.value;
         }
-        T t = this.factory();
+        T result = this.factory();
         // shouldCache is asked after every factory call, so a value that is not kept is still
         // returned to this caller.
         if (this.shouldCache())
         {
             this.hasValue = true;
-            this.value = t;
+            this.value = result;
         }
-        return t;
+        return result;
     }
 
     public void Reset()
