@@ -303,70 +303,70 @@ internal abstract class LoggerBase
 	/// </summary>
 	private ArrayList ExpandObject(object obj)
 	{
-		ArrayList a = [];
+		ArrayList items = [];
 		
 		if (obj == null)
-			a.Add(obj);
+			items.Add(obj);
 		else if (obj.GetType() == typeof(byte[]))
 		{
 			byte[] arr = (byte[])obj;
 
 			foreach (var v in arr)
-				a.Add(v);
+				items.Add(v);
 		}
 		else if (obj.GetType() == typeof(char[]))
 		{
 			char[] arr = (char[])obj;
 
 			foreach (var v in arr)
-				a.Add(v);
+				items.Add(v);
 		}
 		else if (obj.GetType() == typeof(short[]))
 		{
 			short[] arr = (short[])obj;
 			
 			foreach (var v in arr)
-				a.Add(v);
+				items.Add(v);
 		}
 		else if (obj.GetType() == typeof(int[]))
 		{
 			int[] arr = (int[])obj;
 			
 			foreach (var v in arr)
-				a.Add(v);
+				items.Add(v);
 		}
 		else if (obj.GetType() == typeof(long[]))
 		{
 			long[] arr = (long[])obj;
 
 			foreach (var v in arr)
-				a.Add(v);
+				items.Add(v);
 		}
 		else if (obj.GetType() == typeof(float[]))
 		{
 			float[] arr = (float[])obj;
 
 			foreach (var v in arr)
-				a.Add(v);
+				items.Add(v);
 		}
 		else if (obj.GetType() == typeof(double[]))
 		{
 			double[] arr = (double[])obj;
 
 			foreach (var v in arr)
-				a.Add(v);
+				items.Add(v);
 		}
 		else if (obj.GetType() == typeof(object[]))
 		{
 			object[] arr = (object[])obj;
 			
 			foreach (var v in arr)
-				a.Add(v);
+				items.Add(v);
 		}
 		else
-			a.Add(obj);
+			items.Add(obj);
 			
-		return a;
+		return items;
 	}
 
 	// Abstract methods

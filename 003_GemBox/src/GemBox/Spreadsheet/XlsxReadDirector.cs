@@ -1747,8 +1747,8 @@ namespace GemBox.Spreadsheet
 
             int state = 0;
 
-            string str1 = "";
-            string str2 = "";
+            string columnName = "";
+            string rowName = "";
             foreach (char ch in possibleCellReference)
             {
                 switch (state)
@@ -1769,15 +1769,15 @@ namespace GemBox.Spreadsheet
                     case 1:
                         if (Char.IsLetter(ch))
                         {
-                            str1 += ch;
+                            columnName += ch;
                         }
                         else
                         {
                             try
                             {
-                                if (str1 == string.Empty)
+                                if (columnName == string.Empty)
                                     return null;
-                                column = ExcelColumnCollection.ColumnNameToIndex(str1);
+                                column = ExcelColumnCollection.ColumnNameToIndex(columnName);
                             }
                             catch
                             {
@@ -1800,7 +1800,7 @@ namespace GemBox.Spreadsheet
                     case 3:
                         if (Char.IsDigit(ch))
                         {
-                            str2 += ch;
+                            rowName += ch;
                         }
                         else
                         {
@@ -1810,14 +1810,14 @@ namespace GemBox.Spreadsheet
                 }
             }
 
-            if ((state != 3) && (String.IsNullOrEmpty(str2)))
+            if ((state != 3) && (String.IsNullOrEmpty(rowName)))
             {
                 return null;
             }
 
             try
             {
-                row = ExcelRowCollection.RowNameToIndex(str2);
+                row = ExcelRowCollection.RowNameToIndex(rowName);
             }
             catch
             {
@@ -1835,7 +1835,7 @@ namespace GemBox.Spreadsheet
 
             if (dollarForRow)
             {
-                sufix = "$" + str2;
+                sufix = "$" + rowName;
             }
             else
             {
@@ -1844,7 +1844,7 @@ namespace GemBox.Spreadsheet
 
             if (dollarForColumn)
             {
-                prefix = "$" + str1;
+                prefix = "$" + columnName;
             }
             else
             {
