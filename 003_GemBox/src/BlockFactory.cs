@@ -4,7 +4,7 @@ internal static class BlockFactory {
     /// instead of an error.
     /// </summary>
     public static LookupSubtable ReadBlock(ByteReader reader, long offset, LookupFlags flags) {
-        reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+        reader.Seek(offset, System.IO.SeekOrigin.Begin);
         ushort format = reader.ReadUInt16();
         LookupSubtable result;
         switch (format) {

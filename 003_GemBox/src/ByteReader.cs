@@ -30,7 +30,7 @@ internal sealed class ByteReader : IDisposable
 		return stream;
 	}
 
-	public void Seek2(long offset, SeekOrigin seekOrigin)
+	public void Seek(long offset, SeekOrigin seekOrigin)
 	{
 		if (seekOrigin == SeekOrigin.Begin)
 		{

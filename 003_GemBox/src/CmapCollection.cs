@@ -134,7 +134,7 @@ internal sealed class CmapCollection : TableBase
         foreach (IGrouping<uint, SegmentRecord> group in records.GroupBy(record => record.GetOffset()))
         {
             long offset = group.Key;
-            reader.Seek2(offset, SeekOrigin.Begin);
+            reader.Seek(offset, SeekOrigin.Begin);
             ushort format = reader.ReadUInt16();
             // Subtable formats other than 0, 4, 12 and 14 are skipped without error.
             switch (format)

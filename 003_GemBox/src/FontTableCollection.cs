@@ -46,7 +46,7 @@ internal sealed class FontTableCollection : TableBase
 			}
 			else
 			{
-				reader.Seek2((long)((ulong)offsets[i]), SeekOrigin.Begin);
+				reader.Seek((long)((ulong)offsets[i]), SeekOrigin.Begin);
 				array[i] = ParsedGlyph.Parse(reader);
 			}
 		}

@@ -1043,7 +1043,7 @@ internal sealed class ItemTable
 
 	public static ItemTable ReadItems(ByteReader reader, long offset)
 	{
-		reader.Seek2(offset, SeekOrigin.Begin);
+		reader.Seek(offset, SeekOrigin.Begin);
 		ushort count = reader.ReadUInt16();
 		ItemTable result;
 		PooledBuffer<ushort> buffer = new PooledBuffer<ushort>((int)count);

@@ -509,7 +509,7 @@ internal static class ErrorRule
 {
 	public static ShadingFillBase Load(ByteReader reader, long offset, LookupFlags flags)
 	{
-		reader.Seek2(offset, SeekOrigin.Begin);
+		reader.Seek(offset, SeekOrigin.Begin);
 		// Only subtable format 1 is read; any other format yields an empty rule that never
 		// matches.
 		ShadingFillBase result = ((reader.ReadUInt16() != 1) ? ((ShadingFillBase)new EmptyRule()) : ((ShadingFillBase)IndexedLoader.ReadFields(reader, offset, flags)));

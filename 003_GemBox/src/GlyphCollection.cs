@@ -33,7 +33,7 @@ internal sealed class GlyphCollection : LookupSubtable
 			for (int i = 0; i < array.Length; i++)
 			{
 				long position = offset + item[i];
-				source.Seek2(position, SeekOrigin.Begin);
+				source.Seek(position, SeekOrigin.Begin);
 				ushort length2 = source.ReadUInt16();
 				PooledBuffer<ushort> glyphOffsets = new PooledBuffer<ushort>(length2);
 				try
@@ -43,7 +43,7 @@ internal sealed class GlyphCollection : LookupSubtable
 					GlyphCollection.Glyph[] array2 = new GlyphCollection.Glyph[length2];
 					for (int j = 0; j < array2.Length; j++)
 					{
-						source.Seek2(position + item2[j], SeekOrigin.Begin);
+						source.Seek(position + item2[j], SeekOrigin.Begin);
 						ushort code = source.ReadUInt16();
 						ushort num2 = source.ReadUInt16();
 						// The stored count includes the first glyph, so count minus one components

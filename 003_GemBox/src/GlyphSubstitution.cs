@@ -22,7 +22,7 @@ internal sealed class GlyphSubstitution : LookupSubtable
             {
                 // Each seek moves the reader, so the offsets must already be fully read into the
                 // buffer before this loop starts.
-                reader.Seek2(basePos + rgOffset[i], SeekOrigin.Begin);
+                reader.Seek(basePos + rgOffset[i], SeekOrigin.Begin);
                 ushort glyphSize = reader.ReadUInt16();
                 entries[i] = new(reader.ReadUInt16Array(glyphSize));
             }

@@ -168,7 +168,7 @@ internal sealed class LookupTable
 
 	public LookupTable(ByteReader stream, ushort colCount, long offset)
 	{
-		stream.Seek2(offset, System.IO.SeekOrigin.Begin);
+		stream.Seek(offset, System.IO.SeekOrigin.Begin);
 		var rowCount = stream.ReadUInt16();
 
 		_tables = new OffsetTable[rowCount];
@@ -213,7 +213,7 @@ internal static class LookupReader
 {
 	public static ShadingFillBase ReadSubtable(ByteReader stream, long offset, LookupFlags hasMatch)
 	{
-		stream.Seek2(offset, System.IO.SeekOrigin.Begin);
+		stream.Seek(offset, System.IO.SeekOrigin.Begin);
 		var condType = stream.ReadUInt16();
 		return condType switch
 		{

@@ -28,7 +28,7 @@ internal sealed class IndexTable
 	/// </summary>
 	public static IndexTable Read(ByteReader source, long shortRecordsPageOffset)
 	{
-		source.Seek2(shortRecordsPageOffset, SeekOrigin.Begin);
+		source.Seek(shortRecordsPageOffset, SeekOrigin.Begin);
 		ushort entryCount = source.ReadUInt16();
 		ushort pairCount = source.ReadUInt16();
 		ushort[] entries = source.ReadUInt16Array(entryCount - 1);

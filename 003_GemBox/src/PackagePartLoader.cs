@@ -4,7 +4,7 @@ internal static class PackagePartLoader
 {
 	public static LookupSubtable CreatePackagePart(ByteReader stream, long pos, LookupFlags lookupFlags)
 	{
-		stream.Seek2(pos, SeekOrigin.Begin);
+		stream.Seek(pos, SeekOrigin.Begin);
 
 		LookupSubtable result;
 

@@ -15,7 +15,7 @@ internal sealed class RecordArray
 	/// </summary>
 	public static RecordArray Read(ByteReader reader, long offset)
 	{
-		reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+		reader.Seek(offset, System.IO.SeekOrigin.Begin);
 
 		ushort count = reader.ReadUInt16();
 		var buffer = new PooledBuffer<ushort>(count);

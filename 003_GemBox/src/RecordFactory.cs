@@ -9,7 +9,7 @@ internal static class RecordFactory
 	/// </summary>
 	public static LookupSubtable ReadRecord(ByteReader file, long offset, LookupFlags flags)
 	{
-		file.Seek2(offset, SeekOrigin.Begin);
+		file.Seek(offset, SeekOrigin.Begin);
 		ushort format = file.ReadUInt16();
 		LookupSubtable result;
 		switch (format)

@@ -20,7 +20,7 @@ internal sealed class RecordTable3
     /// </summary>
     public static RecordTable3 Read(ByteReader reader, long offset)
     {
-        reader.Seek2(offset, SeekOrigin.Begin);
+        reader.Seek(offset, SeekOrigin.Begin);
         ushort count = reader.ReadUInt16();
         // Every entry is read before any record because reading a record moves the reader.
         var entries = new OffsetEntry[count];

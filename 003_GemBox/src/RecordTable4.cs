@@ -7,7 +7,7 @@ internal sealed class RecordTable4
 	/// </summary>
 	public RecordTable4(ByteReader reader, ushort format, long offset)
 	{
-		reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+		reader.Seek(offset, System.IO.SeekOrigin.Begin);
 		ushort num = reader.ReadUInt16();
 		records = new cnl[(int)num];
 		for (int i = 0; i < num; i++)

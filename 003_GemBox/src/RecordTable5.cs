@@ -5,7 +5,7 @@ internal sealed class RecordTable5 {
     /// Records follow the 16-bit count back to back. A count of zero leaves an empty array.
     /// </summary>
     public RecordTable5(ByteReader reader, long offset, ushort format) {
-        reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+        reader.Seek(offset, System.IO.SeekOrigin.Begin);
         ushort count = reader.ReadUInt16();
         records = new TableRecord[(int)count];
         for (int index = 0; index < count; index++) {

@@ -45,7 +45,7 @@ internal sealed class RecordTables
     /// </summary>
     public static RecordTables Read(ByteReader reader, long offset)
     {
-        reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+        reader.Seek(offset, System.IO.SeekOrigin.Begin);
 
         ushort firstCount = reader.ReadUInt16();
 

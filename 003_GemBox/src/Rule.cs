@@ -42,7 +42,7 @@ internal sealed class Rule
     public static Rule Read(ByteReader reader, long offset)
     {
         // The seek is absolute, and the four counted arrays must be read in this exact order.
-        reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+        reader.Seek(offset, System.IO.SeekOrigin.Begin);
 
         ushort firstCount = reader.ReadUInt16();
         ushort[] first = reader.ReadUInt16Array(firstCount);

@@ -25,7 +25,7 @@ internal sealed class SectionDescriptor {
     /// offsets. All offsets are relative to offset.
     /// </summary>
     public static SectionDescriptor ReadFrom(ByteReader reader, long offset) {
-        reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+        reader.Seek(offset, System.IO.SeekOrigin.Begin);
         int index;
         ushort count;
         SectionDescriptor descriptor;
@@ -46,7 +46,7 @@ internal sealed class SectionDescriptor {
             descriptor = created;
             for (index = 0; index < count; index++) {
                 // Each entry is a 16-bit length followed by that many 16-bit values.
-                reader.Seek2(offset + offsets[index], System.IO.SeekOrigin.Begin);
+                reader.Seek(offset + offsets[index], System.IO.SeekOrigin.Begin);
                 length = reader.ReadUInt16();
                 descriptor.GetEntries()[index] = new ShortBuffer2() {Values = reader.ReadUInt16Array((int)length)};
             }

@@ -52,7 +52,7 @@ internal sealed class SymbolTable : TableBase
       ushort pairCount = reader.ReadUInt16();
       // Both arrays are read from absolute offsets, so the order of the header fields controls how
       // the table is parsed.
-      reader.Seek2(entriesOffset, SeekOrigin.Begin);
+      reader.Seek(entriesOffset, SeekOrigin.Begin);
       entries = new TableEntry[entryCount];
       pairs = new IndexPair[pairCount];
       for (index = 0; index < (int) entryCount; ++index)
@@ -62,7 +62,7 @@ internal sealed class SymbolTable : TableBase
         ushort num3 = reader.ReadUInt16();
         entries[index] = new TableEntry(num1, num2, num3);
       }
-      reader.Seek2(pairsOffset, SeekOrigin.Begin);
+      reader.Seek(pairsOffset, SeekOrigin.Begin);
       for (index = 0; index < (int) pairCount; ++index)
       {
         ushort first = reader.ReadUInt16();

@@ -23,7 +23,7 @@ internal sealed class SymbolTable2 : Dictionary<FourCharTag, TableDirectory>
     /// </summary>
     public static SymbolTable2 Load(ByteReader reader, long streamMemoryStartOffset)
     {
-		reader.Seek2(streamMemoryStartOffset, System.IO.SeekOrigin.Begin);
+		reader.Seek(streamMemoryStartOffset, System.IO.SeekOrigin.Begin);
 		var conditionalFormattingNamesCount = reader.ReadUInt16();
 		var conditionalFormattingNameIds = new FourCharTag[conditionalFormattingNamesCount];
 		var conditionalFormattingDataOffSets = new ushort[conditionalFormattingNamesCount];

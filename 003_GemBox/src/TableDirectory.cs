@@ -26,7 +26,7 @@ internal sealed class TableDirectory
 
     public static TableDirectory Read(FourCharTag owner, ByteReader reader, long position)
     {
-        reader.Seek2(position, System.IO.SeekOrigin.Begin);
+        reader.Seek(position, System.IO.SeekOrigin.Begin);
         // Both sizes are read as ushort; an entry offset is 32 bits and an entry length 16 bits.
         var dataSize = reader.ReadUShort();
         var dataCount = reader.ReadUInt16();

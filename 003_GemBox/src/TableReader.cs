@@ -4,7 +4,7 @@ internal static class TableReader
 {
 	public static LookupSubtable ReadTableOrEmpty(ByteReader input, long offset, LookupFlags flags)
 	{
-		input.Seek2(offset, SeekOrigin.Begin);
+		input.Seek(offset, SeekOrigin.Begin);
 		LookupSubtable table;
 		// Only format 1 is parsed; any other format gets a NeverMatchRule instead of an error.
 		if (input.ReadUInt16() == 1)

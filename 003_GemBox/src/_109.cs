@@ -24,7 +24,7 @@ internal sealed class ChildRecordList
 	/// </summary>
 	public static ChildRecordList Read(ByteReader reader, long offset)
 	{
-		reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+		reader.Seek(offset, System.IO.SeekOrigin.Begin);
 		ushort count = reader.ReadUInt16();
 		PooledBuffer<ushort> buffer = new PooledBuffer<ushort>(count);
 		try

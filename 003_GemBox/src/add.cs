@@ -41,7 +41,7 @@ abstract class ItemLoader
 	/// </summary>
 	public static ItemLoader ReadItem(ByteReader reader, long offset)
 	{
-		reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+		reader.Seek(offset, System.IO.SeekOrigin.Begin);
 		ushort format = reader.ReadUInt16();
 		ItemLoader item;
 

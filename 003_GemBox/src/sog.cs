@@ -805,7 +805,7 @@ internal static partial class SubtableReader {
     /// sets and format 2 as class pairs. Any other format becomes an EmptyRule instead of an error.
     /// </summary>
     public static ShadingFillBase ReadSubtable(ByteReader reader, long offset, LookupFlags flags) {
-        reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+        reader.Seek(offset, System.IO.SeekOrigin.Begin);
         ushort format = reader.ReadUInt16();
         ShadingFillBase subtable;
         switch (format) {
@@ -915,7 +915,7 @@ internal static partial class SubtableReader {
                 this.pairs = pairs;
             }
             public static SubtableReader.RuleSetSubtable.RuleSet Read(ByteReader reader, long offset, ValueFormat firstFormat, ValueFormat secondFormat) {
-                reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+                reader.Seek(offset, System.IO.SeekOrigin.Begin);
                 // The pair count comes from a 16-bit field, so a set holds at most 65535 pairs.
                 IndexedPair[] pairs = new IndexedPair[(int)reader.ReadUInt16()];
                 for (int i = 0; i < pairs.Length; i++) {

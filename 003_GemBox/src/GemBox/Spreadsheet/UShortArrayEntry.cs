@@ -30,7 +30,7 @@ namespace GemBox.Spreadsheet
         /// moves the reader's position.
         /// </summary>
         public static UShortArrayEntry Read(ByteReader reader, long offset) {
-            reader.Seek2(offset, System.IO.SeekOrigin.Begin);
+            reader.Seek(offset, System.IO.SeekOrigin.Begin);
             UShortArrayEntry result = new UShortArrayEntry();
             result.SetHeader(reader.ReadUInt16());
             // The count is read as a 16-bit value, so an entry holds at most 65535 items.
