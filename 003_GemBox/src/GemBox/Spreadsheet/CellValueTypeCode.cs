@@ -1,4 +1,4 @@
-// Small enums whose members their callers show: the kind of a typed cell value.
+// Enum whose members its callers show: the kind of a typed cell value.
 namespace GemBox.Spreadsheet
 {
 	internal enum CellValueTypeCode
