@@ -55,6 +55,6 @@ internal sealed class BitOps
 
 	public static int ReadInt32(byte[] bytes)
 	{
-		return (int)bytes[0] << 24 | (int)bytes[1] << 16 | (int)bytes[2] << 8 | (int)bytes[3];
+		return bytes[0] << 24 | bytes[1] << 16 | bytes[2] << 8 | bytes[3];
 	}
 }

@@ -40,7 +40,7 @@ internal sealed class ErrorDiffusionState
     {
         // A fixed base plus a weighted sum of the two counts and four grid cells. All zeros after
         // Reset gives 47.9.
-        return GetBaseError() + ((double)GetErrorCounts()[0] * 1.5625 + 0.234375 * (double)GetErrorGrid()[0][1]) + ((double)GetErrorCounts()[1] * 2.578125 + 0.703125 * (double)GetErrorGrid()[1][1]) + 1.796875 * (double)GetErrorGrid()[0][0] + 3.28125 * (double)GetErrorGrid()[1][0];
+        return GetBaseError() + (GetErrorCounts()[0] * 1.5625 + 0.234375 * GetErrorGrid()[0][1]) + (GetErrorCounts()[1] * 2.578125 + 0.703125 * GetErrorGrid()[1][1]) + 1.796875 * GetErrorGrid()[0][0] + 3.28125 * GetErrorGrid()[1][0];
     }
 
     private static double GetBaseError()

@@ -82,7 +82,7 @@ internal static class HalfFloatConverter
 
 	internal static float FromHalf(ushort value)
 	{
-		uint mantissa = (uint)value & 0x3FFu;
+		uint mantissa = value & 0x3FFu;
 		// Starts at -14, the subnormal exponent, and normalizes by shifting until the hidden bit
 		// at 0x400 is set.
 		uint exponent = 0xFFFFFFF2u;
@@ -98,17 +98,17 @@ internal static class HalfFloatConverter
 				}
 
 				mantissa &= 0xFFFFFBFFu;
-				bits = (((uint)value & 0x8000u) << 16) | ((exponent + 127u) << 23) | (mantissa << 13);
+				bits = ((value & 0x8000u) << 16) | ((exponent + 127u) << 23) | (mantissa << 13);
 			}
 			else
 			{
-				bits = ((uint)value & 0x8000u) << 16;
+				bits = (value & 0x8000u) << 16;
 			}
 		}
 		else if ((value & 0x7C00) == 0x7C00)
 		{
 			// Exponent 31 is Inf or NaN, so the float exponent is all ones.
-			bits = (((uint)value & 0x8000u) << 16) | 0x7F800000u | (mantissa << 13);
+			bits = ((value & 0x8000u) << 16) | 0x7F800000u | (mantissa << 13);
 		}
 		else
 		{

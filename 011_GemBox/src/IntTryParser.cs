@@ -81,7 +81,7 @@ internal static class IntTryParser
 		// A null provider makes parsing use the current culture.
 		return TryParse(
 			System.Text.Encoding.UTF8.GetString(utf8Text.ToArray()),
-			(IFormatProvider)null,
+			null,
 			out result);
 	}
 

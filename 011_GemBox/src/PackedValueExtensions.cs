@@ -4,7 +4,7 @@
 /// </summary>
 internal static class PackedValueExtensions {
     public static bool HasValue(this AccessFlags value) {
-        return (int)value != 0;
+        return value != 0;
     }
     public static int LowByte(this AccessFlags value) {
         return (byte)(int)value;

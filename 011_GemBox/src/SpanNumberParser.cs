@@ -198,7 +198,7 @@ internal static class SpanNumberParser
 
     private static long ParseDigits64(int radix, System.ReadOnlySpan<char> text, ref int position, bool isUnsigned)
     {
-        ulong value = (ulong)0;
+        ulong value = 0;
         ulong maxBeforeMultiply;
 
         if (radix == 10 && !isUnsigned)
