@@ -13,6 +13,6 @@ internal static class AttributeExtensions
 	/// Same field lookup as above, but returns every attribute of the type, so repeated attributes
 	/// are not dropped.
 	/// </summary>
-	public static System.Collections.Generic.IEnumerable<TAttribute> GetFieldAttributes<TAttribute>(this System.Type type, string fieldName) where TAttribute : System.Attribute => System.Linq.Enumerable.Cast<TAttribute>((System.Collections.IEnumerable)((System.Reflection.MemberInfo)type.GetField(fieldName, System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)).GetCustomAttributes(typeof(TAttribute)));
+	public static System.Collections.Generic.IEnumerable<TAttribute> GetFieldAttributes<TAttribute>(this System.Type type, string fieldName) where TAttribute : System.Attribute => System.Linq.Enumerable.Cast<TAttribute>(((System.Reflection.MemberInfo)type.GetField(fieldName, System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)).GetCustomAttributes(typeof(TAttribute)));
 
 }

@@ -320,7 +320,7 @@ internal sealed class CappedCache<TKey, TValue> : IDictionary<TKey, TValue>, ICo
 
    IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator()
    {
-      return (IEnumerator<KeyValuePair<TKey, TValue>>)this.GetEntries().GetEnumerator();
+      return this.GetEntries().GetEnumerator();
    }
 
    IEnumerator IEnumerable.GetEnumerator()

@@ -15,7 +15,7 @@ internal static class Messages2 {
 		defaultInterpolatedStringHandler.AppendLiteral(StringTable.bvwc(-1060744618));
 		defaultInterpolatedStringHandler.AppendFormatted(StringTable.bvwc(-1060954333));
 		// A formatted null adds nothing, so this hole leaves no text.
-		defaultInterpolatedStringHandler.AppendFormatted((string) null);
+		defaultInterpolatedStringHandler.AppendFormatted(null);
 		defaultInterpolatedStringHandler.AppendLiteral(StringTable.bvwc(-1060702148));
 		return defaultInterpolatedStringHandler.ToStringAndClear();
 	}

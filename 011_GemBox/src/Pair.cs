@@ -21,7 +21,7 @@ internal sealed class Pair<T0, T1> {
     [System.Diagnostics.DebuggerHidden]
     public override bool Equals(object obj) {
         Pair<T0, T1> other = obj as Pair<T0, T1>;
-        return (object)this == (object)other || other != null && System.Collections.Generic.EqualityComparer<T0>.Default.Equals(first, other.first) && System.Collections.Generic.EqualityComparer<T1>.Default.Equals(second, other.second);
+        return this == other || other != null && System.Collections.Generic.EqualityComparer<T0>.Default.Equals(first, other.first) && System.Collections.Generic.EqualityComparer<T1>.Default.Equals(second, other.second);
     }
     /// <summary>
     /// The first hash is combined before the second, so swapping the two values usually changes the
@@ -36,6 +36,6 @@ internal sealed class Pair<T0, T1> {
     /// </summary>
     [System.Diagnostics.DebuggerHidden]
     public override string ToString() {
-        return string.Format((System.IFormatProvider)null, StringTable.GetString(-1060706165), first?.ToString(), second?.ToString());
+        return string.Format(null, StringTable.GetString(-1060706165), first?.ToString(), second?.ToString());
     }
 }

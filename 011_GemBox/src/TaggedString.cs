@@ -80,7 +80,7 @@ internal sealed class TaggedString : IContentProvider, System.IConvertible {
 	/// not call back into this class.
 	/// </summary>
 	object System.IConvertible.ToType(System.Type conversionType, System.IFormatProvider provider) {
-		return System.Convert.ChangeType((object)text, conversionType, provider);
+		return System.Convert.ChangeType(text, conversionType, provider);
 	}
 
 	ushort System.IConvertible.ToUInt16(System.IFormatProvider provider) {
