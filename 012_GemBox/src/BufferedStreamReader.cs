@@ -204,7 +204,7 @@ internal sealed class BufferedStreamReader : ByteReader, IPositionable, IFlushab
 	{
 		if (this.position + 1 < this.length)
 			return (0xFF & this.buffer[this.position++]) << 8 | 0xFF & this.buffer[this.position++];
-		return (int)(this.ReadBufferedByte() << 8 | this.ReadBufferedByte());
+		return this.ReadBufferedByte() << 8 | this.ReadBufferedByte();
 	}
 
 	public int ReadEncodedInt32()

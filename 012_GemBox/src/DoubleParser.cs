@@ -39,7 +39,7 @@ internal static class DoubleParser
 		return double.TryParse(Encoding.UTF8.GetString(text.ToArray()), styles, provider, out result);
 	}
 	public static bool TryParseDouble(ReadOnlySpan<byte> text, out double result) {
-		return double.TryParse(Encoding.UTF8.GetString(text.ToArray()), NumberStyles.Float, (IFormatProvider)null, out result);
+		return double.TryParse(Encoding.UTF8.GetString(text.ToArray()), NumberStyles.Float, null, out result);
 	}
 	public static bool TryParseDouble(ReadOnlySpan<char> text, NumberStyles styles, IFormatProvider provider, out double result) {
 		return double.TryParse(text, styles, provider, out result);

@@ -99,7 +99,7 @@ internal static class Int16Parser {
 	/// </param>
 	public static bool PerformOperationAndGetResult(System.ReadOnlySpan<byte> value, out short result){
 		// A null provider means the current culture is used.
-		return short.TryParse(string.Concat(System.Text.Encoding.UTF8.GetString(value.ToArray())), System.Globalization.NumberStyles.Integer, (IFormatProvider)null , out result);
+		return short.TryParse(string.Concat(System.Text.Encoding.UTF8.GetString(value.ToArray())), System.Globalization.NumberStyles.Integer, null , out result);
 	}
 
 	/// <summary>

@@ -38,7 +38,7 @@ internal sealed class MetadataEntry
         // Keys are second << 8 | first. A one-byte operator b is stored as (b, 0), so it shares a
         // key with any pair whose second byte is 0, and Dictionary.Add throws if both are added.
         // An unknown operator yields null.
-        MetadataEntry.entries.Value.TryGetValue((int)second << 8 | first, out entry);
+        MetadataEntry.entries.Value.TryGetValue(second << 8 | first, out entry);
         return entry;
     }
 
@@ -102,11 +102,11 @@ internal sealed class MetadataEntry
 
     private static void AddEntry(Dictionary<int, MetadataEntry> map, byte first, byte second, string entryName, CffDictOperandType type)
     {
-        map.Add((int)second << 8 | (int)first, new MetadataEntry(entryName, first, second, type));
+        map.Add(second << 8 | first, new MetadataEntry(entryName, first, second, type));
     }
 
     private static void AddEntry(Dictionary<int, MetadataEntry> map, byte first, string entryName, CffDictOperandType type)
     {
-        map.Add((int)first, new MetadataEntry(entryName, first, 0, type));
+        map.Add(first, new MetadataEntry(entryName, first, 0, type));
     }
 }
