@@ -6,14 +6,14 @@ using System;
 /// </summary>
 internal sealed class Chain
 {
-  private static readonly Chain Empty = new Chain((byte) 0, (byte) 0, 0, (Chain) null);
+  private static readonly Chain Empty = new Chain(0, 0, 0, null);
   private readonly Chain previous;
   private readonly byte value;
   private readonly int count;
   private readonly byte type;
 
   public Chain(byte value)
-    : this(value, value, 1, (Chain) null)
+    : this(value, value, 1, null)
   {
   }
 
@@ -33,7 +33,7 @@ internal sealed class Chain
   {
     // Pushing onto Empty starts a new chain whose type is the new value. Otherwise the type is
     // kept.
-    return ReferenceEquals((object) this, (object) Chain.Empty) ? new Chain(newValue) : new Chain(newValue, this.Last(), this.Depth() + 1, this);
+    return ReferenceEquals(this, Chain.Empty) ? new Chain(newValue) : new Chain(newValue, this.Last(), this.Depth() + 1, this);
   }
 
   public int CopyTo(Span<byte> output, int position)

@@ -144,7 +144,7 @@ internal sealed class DrawingComparer
         }
         // Both roots are accepted. For value 230: 4*230/255-3 = 0.608, whose square root is 0.780;
         // (1-0.780)/2*255 rounds to 28 and (1+0.780)/2*255 rounds to 227.
-        double num = Math.Sqrt(4.0 * ((double)(int)value / 255.0) - 3.0);
+        double num = Math.Sqrt(4.0 * (value / 255.0) - 3.0);
         return other == (byte)((1.0 - num) / 2.0 * 255.0 + 0.5) || other == (byte)((1.0 + num) / 2.0 * 255.0 + 0.5);
     }
 
@@ -161,14 +161,14 @@ internal sealed class DrawingComparer
         {
             if (value <= 128)
             {
-                double num = (double)(int)value / 255.0;
+                double num = value / 255.0;
                 double num2 = num * num;
                 return other == (byte)(num2 / (2.0 * num2 - 2.0 * num + 1.0) + 0.5);
             }
         }
         else if (value > 128)
         {
-            double num3 = (double)(int)value / 255.0;
+            double num3 = value / 255.0;
             double num4 = 0.0 - Math.Sqrt(num3);
             double num5 = 2.0 * num3;
             return other == (byte)((num4 + num5) / (2.0 * num4 + num5 + 1.0) + 0.5);
@@ -451,17 +451,17 @@ internal sealed class DrawingComparer
         /// </summary>
         public double GetHue()
         {
-            double num = (double)(int)Red / 255.0;
-            double num2 = (double)(int)Green / 255.0;
-            double num3 = (double)(int)Blue / 255.0;
-            double num4 = (double)(int)GetChroma() / 255.0;
+            double num = Red / 255.0;
+            double num2 = Green / 255.0;
+            double num3 = Blue / 255.0;
+            double num4 = GetChroma() / 255.0;
             double num5 = Math.Max(Math.Max(Red, Green), Blue);
             double num6;
-            if (num5 == (double)(int)Red)
+            if (num5 == Red)
             {
                 num6 = (num2 - num3) / num4;
             }
-            else if (num5 == (double)(int)Green)
+            else if (num5 == Green)
             {
                 num6 = (num3 - num) / num4 + 2.0;
             }
@@ -481,7 +481,7 @@ internal sealed class DrawingComparer
         {
             // The weights sum to 1.0, so the result stays within a byte, and the +0.5 rounds. Pure
             // red (255,0,0) gives 76.5+0.5, which truncates to 77.
-            return (byte)(0.3 * (double)(int)Red + 0.59 * (double)(int)Green + 0.11 * (double)(int)Blue + 0.5);
+            return (byte)(0.3 * Red + 0.59 * Green + 0.11 * Blue + 0.5);
         }
 
         public byte GetChroma()

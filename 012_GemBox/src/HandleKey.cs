@@ -19,7 +19,7 @@ internal abstract class HandleKey : System.IEquatable<HandleKey> {
             return false;
         }
 
-        if (((object)this) == other) {
+        if (this == other) {
             return true;
         }
 

@@ -4,12 +4,12 @@ internal sealed class InternalOperationException : System.Exception
 	/// A null message makes Message fall back to the runtime's default text.
 	/// </summary>
 	public InternalOperationException()
-		: this((string)null, (System.Exception)null)
+		: this(null, null)
 	{
 	}
 
 	public InternalOperationException(string message)
-		: this(message, (System.Exception)null)
+		: this(message, null)
 	{
 	}
 
