@@ -40,7 +40,7 @@ internal sealed class ArraySegmentEnumerator<T0> : IEnumerator<T0>, IEnumerator,
     {
         get
         {
-            return (object)this.Current;
+            return this.Current;
         }
     }
 

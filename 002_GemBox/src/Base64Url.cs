@@ -27,7 +27,7 @@ internal static class Base64Url
 
 	public static string EncodeBase64Url(byte[] data)
 	{
-		return EncodeBase64Url(data, 0L, (long)data.Length);
+		return EncodeBase64Url(data, 0L, data.Length);
 	}
 
 	public static string EncodeBase64Url(byte[] data, long offset, long length)

@@ -7,7 +7,7 @@ internal static class BitWriter
 		// start is byteIndex + bit, not bitIndex, but only end - start (which equals count)
 		// controls how many bits are visited.
 		int start = byteIndex + bit;
-		int end = (int)(start + (long)count);
+		int end = (int)(start + count);
 		// A value of 1 sets the bits, and any other value clears them.
 		if (value == 1)
 		{

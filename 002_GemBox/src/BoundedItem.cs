@@ -61,9 +61,9 @@ internal readonly struct BoundedItem
 
     public static implicit operator Vector2(BoundedItem size) => new Vector2(size.X(), size.Y());
 
-    public static implicit operator DoubleSize(BoundedItem size) => new DoubleSize((double)size.X(), (double)size.Y());
+    public static implicit operator DoubleSize(BoundedItem size) => new DoubleSize(size.X(), size.Y());
 
-    public static implicit operator BoundedItem(Vector2 vector) => new BoundedItem((int)Math.Round((double)vector.X), (int)Math.Round((double)vector.Y));
+    public static implicit operator BoundedItem(Vector2 vector) => new BoundedItem((int)Math.Round(vector.X), (int)Math.Round(vector.Y));
 
     public static implicit operator BoundedItem(DoubleSize size) => new BoundedItem((int)Math.Round(size.GetWidth()), (int)Math.Round(size.GetHeight()));
 }

@@ -145,7 +145,7 @@ internal readonly struct CellValue : System.IEquatable<CellValue>, System.IForma
     }
 
     public static implicit operator CellValue(int number) {
-        return new CellValue((long)number);
+        return new CellValue(number);
     }
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

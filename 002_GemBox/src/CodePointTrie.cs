@@ -96,7 +96,7 @@ internal sealed class CodePointTrie
 
 		// Supplementary code points below highStart go through two levels: 2080 + (cp >> 11), then
 		// + ((cp >> 5) & 63), then the usual scale and low bits.
-		if ((long)codePoint < highStart)
+		if (codePoint < highStart)
 		{
 			offset = 2080u + (codePoint >> 11);
 			offset = table[(int)offset];

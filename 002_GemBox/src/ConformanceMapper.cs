@@ -8,7 +8,7 @@ internal static class ConformanceMapper
 {
 	public static bool IsSet(this PdfALevel level)
 	{
-		return (int)level != 0;
+		return level != 0;
 	}
 
 	public static int GetCount(this PdfALevel level)

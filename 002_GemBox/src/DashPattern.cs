@@ -120,7 +120,7 @@ internal readonly struct DashPattern : System.IEquatable<DashPattern>, System.IF
   }
   public override string ToString()
   {
-    return this.ToString((string) null, (System.IFormatProvider) null);
+    return this.ToString(null, null);
   }
   public string ToString(string format, System.IFormatProvider provider)
   {

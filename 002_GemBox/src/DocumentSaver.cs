@@ -6,7 +6,7 @@ internal static class DocumentSaver
 	{
 		Guard.ThrowIfNull(target, ResourceStrings.ResolveString(1898113335));
 		Guard.ThrowIfNull(fileName, ResourceStrings.ResolveString(1898117564));
-		if ((object)options == null)
+		if (options == null)
 		{
 			throw new System.ArgumentNullException(ResourceStrings.ResolveString(1898113314));
 		}

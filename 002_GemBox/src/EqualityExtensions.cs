@@ -7,7 +7,7 @@ internal static class EqualityExtensions
 	{
 		// Reference equality covers the case where both are null; otherwise Equals is called only
 		// on a non-null value.
-		return (object)value == (object)other || ((object)value != null && value.Equals(other));
+		return value == other || (value != null && value.Equals(other));
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]

@@ -13,7 +13,7 @@ internal sealed class FieldLabelAttribute : Attribute, IEquatable<FieldLabelAttr
 	/// Packs the four strings into an Identifier with a null fifth part.
 	/// </summary>
 	public FieldLabelAttribute(string name, string first, string second, string third, string fourth)
-		: this(name, new Identifier(first, second, third, fourth, (string)null))
+		: this(name, new Identifier(first, second, third, fourth, null))
 	{
 	}
 
@@ -44,7 +44,7 @@ internal sealed class FieldLabelAttribute : Attribute, IEquatable<FieldLabelAttr
 	/// </summary>
 	public bool Equals(FieldLabelAttribute other)
 	{
-		return (object)this == (object)other
+		return this == other
 			|| other != null && GetName() == other.GetName() && GetDetails() == other.GetDetails();
 	}
 

@@ -44,7 +44,7 @@ internal readonly struct FontStyle2 : IFormattable, IEquatable<FontStyle2>
 
 	public override string ToString()
 	{
-		return ToString((string)null, (IFormatProvider)null);
+		return ToString(null, null);
 	}
 
 	private string ToString(string format, IFormatProvider formatProvider)

@@ -206,7 +206,7 @@ internal struct Identifier : IEquatable<Identifier>
 		if (this.GetSecondary() == null)
 		{
 			return string.Format(
-				(IFormatProvider)null,
+				null,
 				ResourceStrings.ResolveString(1898179499),
 				new object[]
 				{
@@ -218,7 +218,7 @@ internal struct Identifier : IEquatable<Identifier>
 		}
 
 		return string.Format(
-			(IFormatProvider)null,
+			null,
 			ResourceStrings.ResolveString(1898178584),
 			this.GetPrimary(),
 			this.GetSecondary());

@@ -35,7 +35,7 @@ internal readonly struct JpegSegment
         // The generation is shown only when positive, and is formatted with the invariant culture
         // so text does not vary by locale.
         if (Generation() > 0)
-            sb += ResourceStrings.ResolveString(1898293558) + Generation().ToString((IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+            sb += ResourceStrings.ResolveString(1898293558) + Generation().ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         return sb;
     }

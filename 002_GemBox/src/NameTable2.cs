@@ -75,7 +75,7 @@ internal static class NameTable2 {
     public static bool HasName(string name) {
         NameTable2.NameFilter filter = new NameTable2.NameFilter();
         filter.Name = name;
-        return System.Linq.Enumerable.Any<System.Collections.Generic.KeyValuePair<string, NameTable2.Entry2>>((System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, NameTable2.Entry2>>)entries, new System.Func<System.Collections.Generic.KeyValuePair<string, NameTable2.Entry2>, bool>(filter.Matches));
+        return System.Linq.Enumerable.Any<System.Collections.Generic.KeyValuePair<string, NameTable2.Entry2>>(entries, new System.Func<System.Collections.Generic.KeyValuePair<string, NameTable2.Entry2>, bool>(filter.Matches));
     }
     /// <summary>
     /// Looks up by key. On a miss, name is null and isOptional is true, so unknown keys come out as

@@ -45,9 +45,9 @@ internal struct PackedCode : IEquatable<PackedCode>
             counters[1]++;
         }
 
-        while ((int)width > (int)maxWidth)
+        while (width > maxWidth)
         {
-            maxWidth = (ushort)(((int)maxWidth << 8) | byte.MaxValue);
+            maxWidth = (ushort)((maxWidth << 8) | byte.MaxValue);
             counters[2]++;
         }
     }

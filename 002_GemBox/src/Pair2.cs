@@ -29,7 +29,7 @@ internal sealed class Pair2<T0, T1>
 	public override bool Equals(object obj)
 	{
 		var other = obj as Pair2<T0, T1>;
-		return (object)this == (object)other || (object)other != null
+		return this == other || other != null
 			&& EqualityComparer<T0>.Default.Equals(this.first, other.first)
 			&& EqualityComparer<T1>.Default.Equals(this.second, other.second);
 	}
@@ -42,14 +42,14 @@ internal sealed class Pair2<T0, T1>
 	[DebuggerHidden]
 	public override string ToString()
 		=> string.Format(
-			(IFormatProvider)null,
+			null,
 			ResourceStrings.ResolveString(1898437179),
 			new object[]
 			{
-				(object)this.first != null
+				this.first != null
 					? this.first.ToString()
 					: null,
-				(object)this.second != null
+				this.second != null
 					? this.second.ToString()
 					: null
 			});

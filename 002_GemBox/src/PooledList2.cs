@@ -303,14 +303,14 @@ internal ref struct PooledList2<T>
             this.EnsureCapacity(spanLocal.Length + data.Length);
             dataArrayLocal = this._dataArray;
             // After growth _dataArray is always non-null, so copying into the array is valid.
-            data.CopyTo((System.Array)dataArrayLocal, setLocal);
+            data.CopyTo(dataArrayLocal, setLocal);
             this.SetLength(this.Count() + data.Length);
             return;
         }
 
         if (dataArrayLocal != null)
         {
-            data.CopyTo((System.Array)dataArrayLocal, setLocal);
+            data.CopyTo(dataArrayLocal, setLocal);
         }
         else
         {

@@ -30,7 +30,7 @@ internal ref struct SpanByteReader
 	/// </summary>
 	public bool IsNotAtEnd()
 	{
-		return (long) (uint) GetPosition() < data.Length;
+		return (uint) GetPosition() < data.Length;
 	}
 
 	public byte ReadByte()

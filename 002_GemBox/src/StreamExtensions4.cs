@@ -6,7 +6,7 @@ internal static class StreamExtensions4
 {
 	public static void WriteExactly(this Stream stream, Span<byte> buffer, int offset, int count)
 	{
-		stream.Write((ReadOnlySpan<byte>)buffer.Slice(offset, count));
+		stream.Write(buffer.Slice(offset, count));
 	}
 
 	public static int ReadSlice(this Stream stream, Span<byte> buffer, int offset, int count)

@@ -53,7 +53,7 @@ internal readonly struct StreamSection
                 return;
             default:
                 start = baseOffset + this.GetOffset() + 8L;
-                count = (long)(this.GetVariant() - 8);
+                count = this.GetVariant() - 8;
                 return;
         }
     }

@@ -20,9 +20,9 @@ internal static class TextCharacters
 
 	private static string BuildCharClasses()
 	{
-		const int R = (int)'R';
-		const int W = (int)'W';
-		const int D = (int)'D';
+		const int R = 'R';
+		const int W = 'W';
+		const int D = 'D';
 
 		// The table has 255 entries, so code 255 and above fall outside it; the two sets must only
 		// use codes 0 to 254.

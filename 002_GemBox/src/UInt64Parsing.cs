@@ -41,7 +41,7 @@ internal static class UInt64Parsing
 
 	public static bool TryParse(ReadOnlySpan<byte> utf8Text, out ulong result)
 	{
-		return ulong.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, (IFormatProvider)null, out result);
+		return ulong.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, null, out result);
 	}
 
 	public static bool TryParse(ReadOnlySpan<char> text, NumberStyles style, IFormatProvider provider, out ulong result)

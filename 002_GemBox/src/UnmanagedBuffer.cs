@@ -16,7 +16,7 @@ internal struct UnmanagedBuffer : IEquatable<UnmanagedBuffer>
 		// held.
 		if (size > 0)
 		{
-			GC.AddMemoryPressure((long)size);
+			GC.AddMemoryPressure(size);
 		}
 		Interlocked.Increment(ref UnmanagedBuffer.allocationCount);
 	}
@@ -108,7 +108,7 @@ internal struct UnmanagedBuffer : IEquatable<UnmanagedBuffer>
 		Interlocked.Decrement(ref UnmanagedBuffer.allocationCount);
 		if (this.size > 0)
 		{
-			GC.RemoveMemoryPressure((long)this.size);
+			GC.RemoveMemoryPressure(this.size);
 		}
 		// Wakes threads waiting to retry an allocation, but only once a retry has created the lock
 		// object.

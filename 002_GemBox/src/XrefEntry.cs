@@ -43,7 +43,7 @@ internal struct XrefEntry : IEquatable<XrefEntry>
             prev = em.Current;
             found = true;
 
-            yield return new(checked((int)prevObjectNumber), new PackedCode(XrefEntryType.Free, (int)prev.ObjectNumber, prevGenNumber));
+            yield return new(checked((int)prevObjectNumber), new PackedCode(XrefEntryType.Free, prev.ObjectNumber, prevGenNumber));
 
             prevObjectNumber = prev.ObjectNumber;
             prevGenNumber = prev.GenerationNumber + 1;

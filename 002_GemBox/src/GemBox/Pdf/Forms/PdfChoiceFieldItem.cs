@@ -39,7 +39,7 @@ public struct PdfChoiceFieldItem : IEquatable<PdfChoiceFieldItem>
 	/// Creates an item with no export value.
 	/// </summary>
 	internal PdfChoiceFieldItem(string value)
-		: this(value, (string)null)
+		: this(value, null)
 	{
 	}
 
