@@ -4,10 +4,10 @@ internal enum HatchStyle2 : uint
     /// Values start at 6 and map one to one to their names; code that persists or compares them
     /// relies on the exact numbers.
     /// </summary>
-    HS_SOLIDCLR = ((uint)(6u)),
-    HS_DITHEREDCLR = ((uint)(7u)),
-    HS_SOLIDTEXTCLR = ((uint)(8u)),
-    HS_DITHEREDTEXTCLR = ((uint)(9u)),
-    HS_SOLIDBKCLR = ((uint)(10u)),
-    HS_DITHEREDBKCLR = ((uint)(11u)),
+    HS_SOLIDCLR = 6u,
+    HS_DITHEREDCLR = 7u,
+    HS_SOLIDTEXTCLR = 8u,
+    HS_DITHEREDTEXTCLR = 9u,
+    HS_SOLIDBKCLR = 10u,
+    HS_DITHEREDBKCLR = 11u,
 }

@@ -4,18 +4,18 @@
 /// </summary>
 internal enum LookupFlags : ushort
 {
-    RightToLeft = ((ushort)(1)),
-    IgnoreBaseGlyphs = ((ushort)(2)),
-    IgnoreLigatures = ((ushort)(4)),
-    IgnoreMarks = ((ushort)(8)),
-    UseMarkFilteringSet = ((ushort)(16)),
+    RightToLeft = 1,
+    IgnoreBaseGlyphs = 2,
+    IgnoreLigatures = 4,
+    IgnoreMarks = 8,
+    UseMarkFilteringSet = 16,
     /// <summary>
     /// 224 is 0xE0, bits 5 to 7; these bits carry no meaning here and should be masked off before
     /// use.
     /// </summary>
-    Reserved = ((ushort)(224)),
+    Reserved = 224,
     /// <summary>
     /// 65280 is 0xFF00, the high byte; shift right by 8 to get the mark attachment class.
     /// </summary>
-    MarkAttachmentTypeMask = ((ushort)(65280)),
+    MarkAttachmentTypeMask = 65280,
 }
