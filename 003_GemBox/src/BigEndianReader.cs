@@ -21,7 +21,7 @@ internal sealed class BigEndianReader : System.IO.BinaryReader {
     public override double ReadDouble() {
         if (bigEndian) {
             byte[] bytes = ReadBytes(8);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             return System.BitConverter.ToDouble(bytes, 0);
         }
         return base.ReadDouble();
@@ -29,7 +29,7 @@ internal sealed class BigEndianReader : System.IO.BinaryReader {
     public override short ReadInt16() {
         if (bigEndian) {
             byte[] bytes = ReadBytes(2);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             return System.BitConverter.ToInt16(bytes, 0);
         }
         return base.ReadInt16();
@@ -37,7 +37,7 @@ internal sealed class BigEndianReader : System.IO.BinaryReader {
     public override int ReadInt32() {
         if (bigEndian) {
             byte[] bytes = ReadBytes(4);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             return System.BitConverter.ToInt32(bytes, 0);
         }
         return base.ReadInt32();
@@ -45,7 +45,7 @@ internal sealed class BigEndianReader : System.IO.BinaryReader {
     public override long ReadInt64() {
         if (bigEndian) {
             byte[] bytes = ReadBytes(8);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             return System.BitConverter.ToInt64(bytes, 0);
         }
         return base.ReadInt64();
@@ -53,7 +53,7 @@ internal sealed class BigEndianReader : System.IO.BinaryReader {
     public override float ReadSingle() {
         if (bigEndian) {
             byte[] bytes = ReadBytes(4);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             return System.BitConverter.ToSingle(bytes, 0);
         }
         return base.ReadSingle();
@@ -61,7 +61,7 @@ internal sealed class BigEndianReader : System.IO.BinaryReader {
     public override ushort ReadUInt16() {
         if (bigEndian) {
             byte[] bytes = ReadBytes(2);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             return System.BitConverter.ToUInt16(bytes, 0);
         }
         return base.ReadUInt16();
@@ -69,7 +69,7 @@ internal sealed class BigEndianReader : System.IO.BinaryReader {
     public override uint ReadUInt32() {
         if (bigEndian) {
             byte[] bytes = ReadBytes(4);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             return System.BitConverter.ToUInt32(bytes, 0);
         }
         return base.ReadUInt32();
@@ -77,7 +77,7 @@ internal sealed class BigEndianReader : System.IO.BinaryReader {
     public override ulong ReadUInt64() {
         if (bigEndian) {
             byte[] bytes = ReadBytes(8);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             return System.BitConverter.ToUInt64(bytes, 0);
         }
         return base.ReadUInt64();

@@ -146,7 +146,7 @@ internal sealed class BinaryBitWriter : IDisposable
 
 	private void AppendBit(int value)
 	{
-		bitBuffer = (byte)BitOps.SetBit((int)bitBuffer, value, bitCount);
+		bitBuffer = (byte)BitOps.SetBit(bitBuffer, value, bitCount);
 		bitCount++;
 		FlushCompletedByte();
 	}

@@ -56,7 +56,7 @@ internal sealed class ByteReader : IDisposable
 	{
 		// F2Dot14 divides a signed 16-bit value by 2^14, so 0x4000 reads as 1.0 and 0xC000 as
 		// -1.0.
-		return (float)ReadEnum() / 16384f;
+		return ReadEnum() / 16384f;
 	}
 
 	public short ReadEnum()
@@ -92,7 +92,7 @@ internal sealed class ByteReader : IDisposable
 	{
 		ReadExact(buffer, 4);
 		// 16.16 fixed point: 0x00018000 reads as 98304 / 65536 = 1.5.
-		return (float)BinaryPrimitives.ReadInt32BigEndian(buffer) / 65536f;
+		return BinaryPrimitives.ReadInt32BigEndian(buffer) / 65536f;
 	}
 
 	public int ReadInt32()

@@ -10,12 +10,12 @@ internal sealed class IntegerBitPacking
 	/// </summary>
 	public static int CombineShortsToInt(short[] values)
 	{
-		return (int)(values[0] << 24 | values[1] << 16 | values[2] << 8 | values[3]);
+		return values[0] << 24 | values[1] << 16 | values[2] << 8 | values[3];
 	}
 
 	public static int CombineTwoShorts(short[] values)
 	{
-		return (int)(values[0] << 8 | values[1]);
+		return values[0] << 8 | values[1];
 	}
 
 	public static long ShiftLeft64(long value, int count)
@@ -50,6 +50,6 @@ internal sealed class IntegerBitPacking
 	/// </summary>
 	public static int CombineShortsToInt(byte[] values)
 	{
-		return (int)(values[0] << 24 | values[1] << 16 | values[2] << 8 | values[3]);
+		return values[0] << 24 | values[1] << 16 | values[2] << 8 | values[3];
 	}
 }

@@ -49,7 +49,7 @@ internal sealed class RecordTables
 
         ushort firstCount = reader.ReadUInt16();
 
-        ushort[] first = reader.ReadUInt16Array((int)firstCount);
+        ushort[] first = reader.ReadUInt16Array(firstCount);
 
         ushort secondCount = reader.ReadUInt16();
 
@@ -59,7 +59,7 @@ internal sealed class RecordTables
 
         ushort thirdCount = reader.ReadUInt16();
 
-        ushort[] third = reader.ReadUInt16Array((int)thirdCount);
+        ushort[] third = reader.ReadUInt16Array(thirdCount);
 
         ushort blockCount = reader.ReadUInt16();
 

@@ -22,7 +22,7 @@ internal readonly struct SampleBuffer
 		this.samples = new float[a.Length];
 		for (int i = 0; i < a.Length; i++)
 		{
-			this.GetSamples()[i] = (float)a[i] / 65535f;
+			this.GetSamples()[i] = a[i] / 65535f;
 		}
 	}
 	/// <summary>
@@ -34,7 +34,7 @@ internal readonly struct SampleBuffer
 		this.samples = new float[a.Length];
 		for (int i = 0; i < a.Length; i++)
 		{
-			this.GetSamples()[i] = (float)a[i] / 255f;
+			this.GetSamples()[i] = a[i] / 255f;
 		}
 	}
 	public float[] GetSamples() 

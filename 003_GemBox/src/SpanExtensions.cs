@@ -20,7 +20,7 @@ internal static class SpanExtensions
 		if (Vector.IsHardwareAccelerated)
 		{
 			var coefficient = Vector<float>.Count;
-			var vectorDiff = (int) (values.Length / coefficient);
+			var vectorDiff = values.Length / coefficient;
 			ref var rDest = ref Unsafe.As<float, Vector<float>>(ref selfRef);
 			ref var rDestEnd = ref Unsafe.Add(ref rDest, vectorDiff);
 			var yVec = new Vector<float>(amount);

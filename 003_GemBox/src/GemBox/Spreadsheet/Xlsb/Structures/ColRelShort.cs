@@ -19,7 +19,7 @@ namespace GemBox.Spreadsheet.Xlsb.Structures
 
 		public ColRelShort(BReader reader)
 		{
-			this.Col = (int)reader.ReadBits(14);
+			this.Col = reader.ReadBits(14);
 			this.ColRel = reader.ReadBit();
 			this.RwRel = reader.ReadBit();
 		}
