@@ -30,7 +30,7 @@ internal abstract class CacheKey
 		{
 			return false;
 		}
-		if ((object)this == obj)
+		if (this == obj)
 		{
 			return true;
 		}

@@ -77,7 +77,7 @@ internal readonly struct CryptoAlgorithmInfo {
     public bool IsEqualTo(CryptoAlgorithmInfo other) {
         // KeySizes is compared by array reference. Because every entry clones its own array, two
         // values are equal only when they are copies of the same catalogue entry.
-        return System.Nullable.Equals<LookupEntry>(Kind, other.Kind) && string.Equals(Name, other.Name, System.StringComparison.Ordinal) && (Id == other.Id && (KeySize == other.KeySize && object.Equals((object)KeySizes, (object)other.KeySizes))) && (ProviderType == other.ProviderType && Rounds == other.Rounds) && string.Equals(AlgorithmName, other.AlgorithmName, System.StringComparison.Ordinal) && IsLegacy == other.IsLegacy;
+        return System.Nullable.Equals<LookupEntry>(Kind, other.Kind) && string.Equals(Name, other.Name, System.StringComparison.Ordinal) && (Id == other.Id && (KeySize == other.KeySize && object.Equals(KeySizes, other.KeySizes))) && (ProviderType == other.ProviderType && Rounds == other.Rounds) && string.Equals(AlgorithmName, other.AlgorithmName, System.StringComparison.Ordinal) && IsLegacy == other.IsLegacy;
     }
     public override bool Equals(object obj) {
         if (obj is CryptoAlgorithmInfo) {

@@ -84,7 +84,7 @@ internal sealed class FormatCodeParser
                 // The escaped character is appended to the number pattern through a format string,
                 // so the number token keeps it inline instead of splitting the pattern.
                 case ParserState.ParsingCharAfterEscapeInsideNumber:
-                    buffer.AppendFormat(CultureInfo.InvariantCulture, StringTable.GetLabel(-535395233), (object)ch);
+                    buffer.AppendFormat(CultureInfo.InvariantCulture, StringTable.GetLabel(-535395233), ch);
                     state = ParserState.ParsingNumber;
                     break;
                 case ParserState.ParsingInsideBrackets:

@@ -41,7 +41,7 @@ internal static class IntParser
 	public static bool TryParseInt(ReadOnlySpan<byte> utf8Text, out int result)
 	{
 		// A null provider makes int.TryParse use the current culture.
-		return int.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, (IFormatProvider)null, out result);
+		return int.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, null, out result);
 	}
 
 	public static bool TryParseInt(ReadOnlySpan<char> text, NumberStyles style, IFormatProvider provider, out int result)

@@ -17,6 +17,6 @@ internal sealed class NameListAttribute : Attribute
 
     public System.Collections.Generic.IList<string> GetValues()
     {
-        return (System.Collections.Generic.IList<string>) this.values;
+        return this.values;
     }
 }

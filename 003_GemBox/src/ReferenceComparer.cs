@@ -14,7 +14,7 @@ internal sealed class ReferenceComparer<T> : IEqualityComparer<T> where T : clas
     public static readonly ReferenceComparer<T> Instance = new ReferenceComparer<T>();
     public bool Equals(T x, T y)
     {
-        return ((object)x == (object)y);
+        return (x == y);
     }
     public int GetHashCode(T obj)
     {

@@ -67,7 +67,7 @@ internal abstract class ResourceMetadata
         // is passed back in, so the name is kept as given.
         using (FileStream fs = File.Create(Path.ChangeExtension(filename, GetFontType(this.GetFontFormat()) ?? Path.GetExtension(filename))))
         {
-            this.WriteTo((Stream)fs);
+            this.WriteTo(fs);
         }
     }
 

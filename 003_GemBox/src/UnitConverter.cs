@@ -14,7 +14,7 @@ internal sealed class UnitConverter {
 	/// <summary>
 	/// Rounds to the nearest EMU. For example, 1.5 points give 19050.
 	/// </summary>
-	public static int PointsToEmu(double points) => (int)Math.Round((double)EmuPerPoint * points);
+	public static int PointsToEmu(double points) => (int)Math.Round(EmuPerPoint * points);
 
 	public static double EmuToPoints(long emu) => emu / (double)EmuPerPoint;
 

@@ -40,7 +40,7 @@ internal static class DimensionUnitConverter
 
         // A character width is seven pixels; at 96 dpi that is 5.25 pt. The next slot is a 1/256
         // fraction of it.
-        toPointFactors[10] = (double)DefaultMaximumDigitWidth * toPointFactor;
+        toPointFactors[10] = DefaultMaximumDigitWidth * toPointFactor;
         toPointFactors[9] = toPointFactors[10] / 256;
 
         toEmuFactors[10] = 12700.0 * toPointFactors[10];

@@ -67,7 +67,7 @@ namespace External.Pdf.Fixed
 			object value = this[key];
 			// Accepts either an int or a double entry and converts it with the invariant culture.
 			// Any other type, or a missing key, gives null.
-			return value is int || value is double ? (double?) Convert.ToDouble(value, CultureInfo.InvariantCulture) : null;
+			return value is int || value is double ? Convert.ToDouble(value, CultureInfo.InvariantCulture) : null;
 		}
 
 		public string GetString(string key)

@@ -31,7 +31,7 @@ namespace GemBox.Drawing.Text {
 
 		public int ToOpenTypeStretch() => Value;
 
-		public override string ToString() => ToString((string?)null, (IFormatProvider?)null);
+		public override string ToString() => ToString(null, null);
 
 		private string ToString(string? format, IFormatProvider? provider) {
 
