@@ -71,7 +71,7 @@ namespace Contracts.Data.DataFlows {
         /// </summary>
         public long? ParentFolderID_id {
             get {
-                return ParentFolderID is null ? (long?)null : ParentFolderID.ID;
+                return ParentFolderID is null ? null : ParentFolderID.ID;
             }
             set {
                 if(!value.HasValue) {
@@ -89,7 +89,7 @@ namespace Contracts.Data.DataFlows {
         /// </summary>
         public int? ParentFolderID_serverid {
             get {
-                return ParentFolderID is null ? (int?)null : ParentFolderID.ServerID;
+                return ParentFolderID is null ? null : ParentFolderID.ServerID;
             }
             set {
                 if(!value.HasValue) {

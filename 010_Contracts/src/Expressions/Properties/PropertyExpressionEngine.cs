@@ -104,7 +104,7 @@ namespace Contracts.Expressions.Properties
                 var constructor = z.GetConstructor(new Type[] { t, typeof(PropertyExpressionEngine) });
                 // Strings start as empty rather than null; every other simple type starts at its
                 // default, such as 0 or DateTime.MinValue.
-                var initial = t == typeof(string) ? (object)string.Empty : Activator.CreateInstance(t);
+                var initial = t == typeof(string) ? string.Empty : Activator.CreateInstance(t);
                 return (PropertyExpressionInfo)constructor.Invoke(new object[] { initial, this });
             }
             else if (t.GetInterfaces().Contains(typeof(ISynergyEntity)))
