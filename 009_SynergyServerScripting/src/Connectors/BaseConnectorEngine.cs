@@ -300,7 +300,7 @@ namespace SynergyServerScripting.Connectors
                 folders = new List<Folder>();
             }
             var folder = new Folder { Name = name, Files = files, Folders = folders };
-            ((AttributedImportEntity)folder).Attributes = attributes;
+            folder.Attributes = attributes;
             folder.Associations = associations;
             return folder;
         }

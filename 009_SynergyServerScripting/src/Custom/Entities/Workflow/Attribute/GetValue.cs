@@ -35,7 +35,7 @@ namespace SynergyServerScripting.Custom.Entities.Workflow.Attribute
             {
                 // Unboxing needs an exact type match; for example, a boxed long read as int
                 // throws, and that error is reported as an invalid conversion.
-                return (T)(object)info.value.Value;
+                return (T)info.value.Value;
             }
             catch
             {
