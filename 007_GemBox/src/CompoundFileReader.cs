@@ -285,7 +285,7 @@ internal sealed class CompoundFileReader : CompoundFileBase
         byte[] sizeHigh = reader.ReadBytes(4);
         // Entries whose type byte is 0 are left as null nodes, which AddChildren and ReadDirectory
         // skip.
-        if ((byte)type != 0)
+        if (type != 0)
         {
             node = new CompoundFileBase.TreeNode();
             node.startSector = left;

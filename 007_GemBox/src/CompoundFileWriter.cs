@@ -401,7 +401,7 @@ internal sealed class CompoundFileWriter : CompoundFileBase
         int padding = CompoundFileBase.PaddingToSector(length, blockSize);
         for (int index = 0; index < padding; index++)
         {
-            destination.WriteByte((byte)0);
+            destination.WriteByte(0);
         }
     }
 

@@ -604,7 +604,7 @@ internal sealed class CompoundFile : IDisposable {
 		var stream = new FileStream(path, FileMode.Create);
 
 		try {
-			this.SaveToStream((Stream)stream);
+			this.SaveToStream(stream);
 		}
 		finally {
 			((IDisposable)stream).Dispose();
@@ -1057,7 +1057,7 @@ internal sealed class StorageDirectory : ContentPartBase, IEnumerable {
 	public void SaveToFile(string path) {
 		var stream = new FileStream(path, FileMode.Create);
 		try {
-			this.SaveToStream((Stream)stream);
+			this.SaveToStream(stream);
 		}
 		finally {
 			((IDisposable)stream).Dispose();
@@ -1071,7 +1071,7 @@ internal sealed class StorageDirectory : ContentPartBase, IEnumerable {
 			file.SaveToStream(stream);
 		}
 		finally {
-			((IDisposable)file).Dispose();
+			file.Dispose();
 		}
 	}
 
