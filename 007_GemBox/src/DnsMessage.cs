@@ -13,21 +13,21 @@ internal sealed class DnsMessage
 	public DnsMessage(byte[] data)
 	{
 		// Header fields are big-endian 16-bit values; the data must be at least 12 bytes long.
-		this.SetTransactionId((ushort)((int)data[0] << 8 | (int)data[1]));
-		ushort flags = (ushort)((int)data[2] << 8 | (int)data[3]);
+		this.SetTransactionId((ushort)(data[0] << 8 | data[1]));
+		ushort flags = (ushort)(data[2] << 8 | data[3]);
 		// Flag bits, high to low: QR (0x8000), a 4-bit opcode at bits 11-14, AA (0x400), TC
 		// (0x200), RD (0x100), RA (0x80), and the response code in the low 4 bits.
-		this.SetMessageDirection((((int)flags & 32768) != 0) ? DnsMessageType.Response : DnsMessageType.Query);
-		this.SetOperationCode((DnsOpCodes)(((int)flags >> 11) & 15));
-		this.SetAuthoritative(((int)flags & 1024) != 0);
-		this.SetTruncated(((int)flags & 512) != 0);
-		this.SetRecursionDesired(((int)flags & 256) != 0);
-		this.SetRecursionAvailable(((int)flags & 128) != 0);
-		this.SetResponseCode((DnsResponseCode)((int)flags & 15));
-		int questionCount = ((int)data[4] << 8 | (int)data[5]);
-		int answerCount = ((int)data[6] << 8 | (int)data[7]);
-		int authorityCount = ((int)data[8] << 8 | (int)data[9]);
-		int additionalCount = ((int)data[10] << 8 | (int)data[11]);
+		this.SetMessageDirection(((flags & 32768) != 0) ? DnsMessageType.Response : DnsMessageType.Query);
+		this.SetOperationCode((DnsOpCodes)((flags >> 11) & 15));
+		this.SetAuthoritative((flags & 1024) != 0);
+		this.SetTruncated((flags & 512) != 0);
+		this.SetRecursionDesired((flags & 256) != 0);
+		this.SetRecursionAvailable((flags & 128) != 0);
+		this.SetResponseCode((DnsResponseCode)(flags & 15));
+		int questionCount = (data[4] << 8 | data[5]);
+		int answerCount = (data[6] << 8 | data[7]);
+		int authorityCount = (data[8] << 8 | data[9]);
+		int additionalCount = (data[10] << 8 | data[11]);
 		int offset = 12;
 		List<ResourceRecord> records = new List<ResourceRecord>();
 		// Sections are read in wire order and share one offset, so each record must be fully
@@ -212,7 +212,7 @@ internal sealed class DnsMessage
 		header[1] = (byte)this.GetTransactionId();
 		// The opcode goes into bits 3-6 of the third byte, leaving QR clear, so the packet is a
 		// query.
-		header[2] = (byte)((int)((byte)this.GetOperationCode()) << 3);
+		header[2] = (byte)((byte)this.GetOperationCode() << 3);
 		if (this.IsRecursionDesired())
 		{
 			header[2] |= 1;
