@@ -80,7 +80,7 @@ internal sealed class Crc32Stream : UnseekableStreamBase
 	public override void WriteByte(byte value)
 	{
 		this.GetBaseStream().WriteByte(value);
-		this.crc = Crc32Stream.UpdateCrc(this.crc, (int)value);
+		this.crc = Crc32Stream.UpdateCrc(this.crc, value);
 	}
 
 	public void WriteCrc(Stream output)
@@ -98,7 +98,7 @@ internal sealed class Crc32Stream : UnseekableStreamBase
 	{
 		for (int i = 0; i < count; i++)
 		{
-			crc = Crc32Stream.CrcTable[(int)((crc ^ (uint)buffer[offset + i]) & 255U)] ^ (crc >> 8);
+			crc = Crc32Stream.CrcTable[(int)((crc ^ buffer[offset + i]) & 255U)] ^ (crc >> 8);
 		}
 		return crc;
 	}

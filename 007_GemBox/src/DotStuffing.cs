@@ -43,7 +43,7 @@ internal static class DotStuffing
 			index++;
 		}
 		int matched = 0;
-		while (index < content.Length && matched < DotStuffing.prefix.Length && (int)content[index] == (int)DotStuffing.prefix[matched])
+		while (index < content.Length && matched < DotStuffing.prefix.Length && content[index] == DotStuffing.prefix[matched])
 		{
 			index++;
 			matched++;

@@ -98,6 +98,6 @@ internal static class NumberParser
 	public static bool TryParseUShort(ReadOnlySpan<byte> utf8Text, out ushort result)
 	{
 		// A null provider means the current culture's number format is used.
-		return ushort.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, (IFormatProvider)null, out result);
+		return ushort.TryParse(Encoding.UTF8.GetString(utf8Text.ToArray()), NumberStyles.Integer, null, out result);
 	}
 }

@@ -121,7 +121,7 @@ internal static class NumberParser2
 			// returns -1.
 			if (radix == 10)
 			{
-				result *= (long)sign;
+				result *= sign;
 			}
 			return result;
 		}
@@ -370,7 +370,7 @@ internal static class NumberParser2
 		if (ch <= '9' && ch >= '0')
 		{
 			int digit;
-			result = (digit = (int)(ch - '0'));
+			result = (digit = ch - '0');
 			return digit < radix;
 		}
 		if (ch <= 'Z' && ch >= 'A')
