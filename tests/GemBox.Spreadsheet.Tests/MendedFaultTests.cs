@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using Xunit;
 
-// Faults a review listed in 003's files in the build, each of which a plain run showed. The classes are
+// Faults in 003's files in the build, each of which a plain run showed. The classes are
 // internal and 003 names no friend test assembly (its internal ImageFormat would hide System.Drawing's in
 // the other tests), so they are reached by reflection.
 public class MendedFaultTests
