@@ -249,8 +249,7 @@ internal sealed class BigEndianReader : IDisposable
 	{
 		byte[] bytes = new byte[length];
 		FillBuffer(bytes, length);
-		string result = encoding.GetString(bytes, 0, bytes.Length);
-		return result;
+		return encoding.GetString(bytes, 0, bytes.Length);
 	}
 
 	public string ReadTag()

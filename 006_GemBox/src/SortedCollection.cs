@@ -97,8 +97,7 @@ internal sealed class SortedCollection<T0> : System.Collections.Generic.IList<T0
 
 	public bool Contains(T0 item)
 	{
-		var r = items.BinarySearch(item, comparer) >= 0;
-		return r;
+		return items.BinarySearch(item, comparer) >= 0;
 	}
 
 	public void CopyTo(T0[] array, int arrayIndex)
@@ -121,8 +120,7 @@ internal sealed class SortedCollection<T0> : System.Collections.Generic.IList<T0
 	{
 		get
 		{
-			var n = false;
-			return n;
+			return false;
 		}
 	}
 
@@ -130,8 +128,7 @@ internal sealed class SortedCollection<T0> : System.Collections.Generic.IList<T0
 	{
 		get
 		{
-			var n = false;
-			return n;
+			return false;
 		}
 	}
 
