@@ -148,8 +148,6 @@ sealed class MboxFromReader : DisposableBase
 			this.ReadNextCharOrRemoveEndChars();
 		}
 
-		var result = this.GetSecondaryCode() >= 0;
-
-		return result;
+		return this.GetSecondaryCode() >= 0;
 	}
 }
