@@ -119,8 +119,7 @@ internal sealed class XmlReaderWrapper : IDisposable
     public string GetValue(out bool noXmlSpace)
     {
         noXmlSpace = reader.XmlSpace == System.Xml.XmlSpace.None;
-        string value = reader.Value;
-        return value;
+        return reader.Value;
     }
 
     public void HoldCurrent()
