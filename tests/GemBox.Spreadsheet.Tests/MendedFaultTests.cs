@@ -6,6 +6,8 @@ using System.Linq;
 using System.Numerics;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Security.Cryptography;
+using System.Text;
 using Xunit;
 
 // Faults in 003's files in the build, each of which a plain run showed. The classes are
@@ -166,5 +168,64 @@ public class MendedFaultTests
         using (var stream = new ChunkedFileStream(path))
             Assert.Equal(data, Call(TypeOf("GemBox.StreamHelper"), "ToArray", stream));
         File.Delete(path);
+    }
+
+    private static byte[] Sha512(params byte[][] parts)
+    {
+        using (var sha = SHA512.Create()) return sha.ComputeHash(parts.SelectMany(part => part).ToArray());
+    }
+
+    private static byte[] Fit(byte[] bytes, int length, byte fill)
+    {
+        var result = Enumerable.Repeat(fill, length).ToArray();
+        Array.Copy(bytes, result, Math.Min(length, bytes.Length));
+        return result;
+    }
+
+    private static byte[] AesCbc(byte[] key, byte[] iv, byte[] data)
+    {
+        using (var aes = Aes.Create())
+        {
+            aes.Padding = PaddingMode.Zeros;
+            using (var encryptor = aes.CreateEncryptor(key, iv)) return encryptor.TransformFinalBlock(data, 0, data.Length);
+        }
+    }
+
+    // Builds an agile-encrypted package as the format lays it out: AES-128, SHA-512, one spin.
+    private static void AgileEncrypt(byte[] plain, string password, out byte[] info, out byte[] package)
+    {
+        var random = new Random(7);
+        Func<int, byte[]> bytes = n => { var b = new byte[n]; random.NextBytes(b); return b; };
+        byte[] salt = bytes(16), keyDataSalt = bytes(16), secretKey = bytes(16), verifier = bytes(16), hmacKey = bytes(64);
+        Func<byte[], byte[]> passwordKey = blockKey => Fit(Sha512(Sha512(BitConverter.GetBytes(0), Sha512(salt, Encoding.Unicode.GetBytes(password))), blockKey), 16, 0x36);
+        package = BitConverter.GetBytes((long)plain.Length).Concat(AesCbc(secretKey, Fit(Sha512(keyDataSalt, BitConverter.GetBytes(0)), 16, 0x36), plain)).ToArray();
+        byte[] hmacValue;
+        using (var hmac = new HMACSHA512(hmacKey)) hmacValue = hmac.ComputeHash(package);
+        Func<byte[], string> base64 = Convert.ToBase64String;
+        var xml = "<encryption xmlns='http://schemas.microsoft.com/office/2006/encryption' xmlns:p='http://schemas.microsoft.com/office/2006/keyEncryptor/password'>"
+            + $"<keyData saltSize='16' blockSize='16' keyBits='128' hashSize='64' cipherAlgorithm='AES' cipherChaining='ChainingModeCBC' hashAlgorithm='SHA512' saltValue='{base64(keyDataSalt)}'/>"
+            + $"<dataIntegrity encryptedHmacKey='{base64(AesCbc(secretKey, Fit(Sha512(keyDataSalt, new byte[] { 0x5f, 0xb2, 0xad, 0x01, 0x0c, 0xb9, 0xe1, 0xf6 }), 16, 0), hmacKey))}'"
+            + $" encryptedHmacValue='{base64(AesCbc(secretKey, Fit(Sha512(keyDataSalt, new byte[] { 0xa0, 0x67, 0x7f, 0x02, 0xb2, 0x2c, 0x84, 0x33 }), 16, 0), hmacValue))}'/>"
+            + "<keyEncryptors><keyEncryptor uri='http://schemas.microsoft.com/office/2006/keyEncryptor/password'>"
+            + $"<p:encryptedKey spinCount='1' saltSize='16' blockSize='16' keyBits='128' hashSize='64' cipherAlgorithm='AES' cipherChaining='ChainingModeCBC' hashAlgorithm='SHA512' saltValue='{base64(salt)}'"
+            + $" encryptedVerifierHashInput='{base64(AesCbc(passwordKey(new byte[] { 0xfe, 0xa7, 0xd2, 0x76, 0x3b, 0x4b, 0x9e, 0x79 }), salt, verifier))}'"
+            + $" encryptedVerifierHashValue='{base64(AesCbc(passwordKey(new byte[] { 0xd7, 0xaa, 0x0f, 0x6d, 0x30, 0x61, 0x34, 0x4e }), salt, Sha512(verifier)))}'"
+            + $" encryptedKeyValue='{base64(AesCbc(passwordKey(new byte[] { 0x14, 0x6e, 0x0b, 0xe7, 0xab, 0xac, 0xd0, 0xd6 }), salt, secretKey))}'/>"
+            + "</keyEncryptor></keyEncryptors></encryption>";
+        info = new byte[] { 4, 0, 4, 0, 0x40, 0, 0, 0 }.Concat(Encoding.UTF8.GetBytes(xml)).ToArray();
+    }
+
+    // The key encryptor was looked for one element too deep (real files failed on a null node), and
+    // the integrity code was computed with an unset key and never compared, so an altered package
+    // decrypted as if whole.
+    [Fact]
+    public void AgileDecryptionReadsThePackageAndChecksItsIntegrityCode()
+    {
+        var plain = Encoding.ASCII.GetBytes("PK a package of some thirty bytes");
+        AgileEncrypt(plain, "secret", out var info, out var package);
+        var type = TypeOf("External.Encryption.OpenXmlAgileEncryption");
+        Assert.Equal(plain, Call(New(type), "DecryptAgileOnly", "secret", info, package));
+        package[package.Length - 1] ^= 1;
+        Assert.Throws<InvalidDataException>(() => Call(New(type), "DecryptAgileOnly", "secret", info, package));
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
@@ -105,13 +106,15 @@ internal sealed class OpenXmlAgileEncryption
       byte[] hmacCalculated;
       using (KeyedHashAlgorithm macAlgorithm = KeyedHashAlgorithm.Create("HMAC" + kdHashAlgorithm))
       {
-        Array.Copy(hmacKeyDecrypt, macAlgorithm.Key, hashSize);
+        macAlgorithm.Key = CorrectHashSize(hmacKeyDecrypt, hashSize, 0);
         hmacCalculated = macAlgorithm.ComputeHash(ePackage);
       }
 
       temp = HashAppend(hashAlg, keyDataSaltBytes, encryptedDataIntegrityHmacValueBlocKkey);
       byte[] hmacBlockBuf = CorrectHashSize(temp, kdBlockSize, 0);
-      DecryptWithSymmetricKeyAlgorithm(decryptedKeyValue, hmacBlockBuf, decryptedHmacValue, out decryptedByteCount);
+      byte[] hmacExpected = DecryptWithSymmetricKeyAlgorithm(decryptedKeyValue, hmacBlockBuf, decryptedHmacValue, out decryptedByteCount);
+      if (!hmacCalculated.SequenceEqual(CorrectHashSize(hmacExpected, hashSize, 0)))
+        throw new InvalidDataException("Invalid data integrity code in encrypted data.");
 
       // Now that we've got the dataSpace key, go ahead and decrypt the package.
       byte[] decryptedPackage = new byte[ePackage.Length];
