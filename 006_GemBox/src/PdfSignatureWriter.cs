@@ -117,7 +117,7 @@ internal sealed class PdfSignatureWriter : DrawingWriter3 {
         if (!document.GetOptions().GetVersion().HasValue) {
             document.GetOptions().SetVersion(PdfVersion.PDF_1_4);
         }
-        encryption.SetEncryptionMethod(CipherSpec.Rc4Bits128);
+        encryption.SetEncryptionMethod(CipherSpec.AesBits256);
     }
     private static void AddOutputIntent(PdfDocument2 document) {
         PdfDictionary profile = DecodeContext2.GetCurrent().CreateStream();
