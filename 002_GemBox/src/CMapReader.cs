@@ -60,9 +60,12 @@ internal sealed class CMapReader : StreamHolderBase
             found = true;
             var groups = match.Groups;
 
-            // The index must fit in a byte, or byte.Parse throws. A repeated index overwrites the
+            // An index that does not fit in a byte is skipped. A repeated index overwrites the
             // earlier entry.
-            spans[byte.Parse(groups["A"].Value, CultureInfo.InvariantCulture)] =
+            if (!byte.TryParse(groups["A"].Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var index))
+                continue;
+
+            spans[index] =
                 PdfEncodingExtensions.AppendEncoded(PdfEncoding.ASCII, writer, groups[ResourceStrings.ResolveString(1898439842)].Value.AsSpan());
         }
 

@@ -58,9 +58,11 @@ internal sealed class MappingTableReader : StreamWrapper3
 		{
 			found = true;
 			var groups = match.Groups;
-			// byte.Parse throws on values above 255, which keeps the index inside the 256-slot
-			// array. A repeated code overwrites the earlier entry.
-			segments[byte.Parse(groups[StringTable.GetLabel(-535366273)].Value, CultureInfo.InvariantCulture)] =
+			// A code above 255 is skipped, which keeps the index inside the 256-slot array. A
+			// repeated code overwrites the earlier entry.
+			if (!byte.TryParse(groups[StringTable.GetLabel(-535366273)].Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var code))
+				continue;
+			segments[code] =
 				ele.avwr((ITextCodec)EncodingProvider.bmkf(), options, groups[StringTable.GetLabel(-535606557)].Value.AsSpan())
 			;
 		}

@@ -58,8 +58,8 @@ internal sealed class FontDefinitionReader : StreamSourceBase
         }
         // The + 1 keeps the first character of the end marker in the text.
         content = content.Substring(startIndex, endIndex - startIndex + 1);
-        // There is one slot per byte code, 0 to 255. byte.Parse throws on codes above 255 or on
-        // non-digits. A repeated code overwrites the earlier entry.
+        // There is one slot per byte code, 0 to 255. Codes above 255 or non-digits are skipped.
+        // A repeated code overwrites the earlier entry.
         ContentSegment[] matchArray = new ContentSegment[256];
         bool found = false;
         ByteWriter byteWriter = new ByteWriter();
@@ -67,7 +67,9 @@ internal sealed class FontDefinitionReader : StreamSourceBase
         {
             found = true;
             GroupCollection g = match.Groups;
-            matchArray[byte.Parse(g[ResourceStrings.GetString(-1865407820)].Value, CultureInfo.InvariantCulture)] = EncodingExtensions.bfll((ByteReader3) ByteReaderFactory.GetUtf8(), byteWriter, g[ResourceStrings.GetString(-1865257806)].Value.AsSpan());
+            if (!byte.TryParse(g[ResourceStrings.GetString(-1865407820)].Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out byte code))
+                continue;
+            matchArray[code] = EncodingExtensions.bfll((ByteReader3) ByteReaderFactory.GetUtf8(), byteWriter, g[ResourceStrings.GetString(-1865257806)].Value.AsSpan());
         }
 
         if (found)

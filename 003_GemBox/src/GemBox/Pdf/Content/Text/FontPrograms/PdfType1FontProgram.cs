@@ -62,9 +62,10 @@ namespace GemBox.Pdf.Content.Text.FontPrograms
 			{
 				pdfBytesCollected = true;
 				var groups = match.Groups;
-				// Codes are parsed as byte, so a code above 255 throws OverflowException. A later
-				// duplicate code overwrites an earlier one.
-				byte key = byte.Parse(groups["code"].Value, System.Globalization.CultureInfo.InvariantCulture);
+				// Codes are parsed as byte, so a code above 255 is skipped. A later duplicate code
+				// overwrites an earlier one.
+				if (!byte.TryParse(groups["code"].Value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out byte key))
+					continue;
 				charCodeArr[key] = PdfEncoding.ASCII.GetBytes(bufferArrayRef, groups["name"].Value);
 			}
 
