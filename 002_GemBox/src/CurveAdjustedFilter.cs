@@ -9,12 +9,12 @@ sealed class CurveAdjustedFilter : RenderMode
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public override float ToLinearValue(float a)
     {
-        return GammaCurve.ToSrgb(a);
+        return GammaCurve.ToLinear(a);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public override float ToEncodedValue(float a)
     {
-        return GammaCurve.ToLinear(a);
+        return GammaCurve.ToSrgb(a);
     }
 }
