@@ -121,7 +121,7 @@ public sealed class PdfRedactionAppearance : PdfAppearance
 	{
 		get
 		{
-			return PdfColor.FromArray(annotation.GetInteriorColor());
+			return PdfColor.FromArray(annotation.GetOutlineColor());
 		}
 		set
 		{
@@ -129,7 +129,7 @@ public sealed class PdfRedactionAppearance : PdfAppearance
 			PdfColor? currentColor = RedactionMarkOutlineColor;
 			if (newColor.HasValue != currentColor.HasValue || (newColor.HasValue && newColor.GetValueOrDefault() != currentColor.GetValueOrDefault()))
 			{
-				annotation.SetInteriorColor(value.HasValue ? value.GetValueOrDefault().ToArray() : null);
+				annotation.SetOutlineColor(value.HasValue ? value.GetValueOrDefault().ToArray() : null);
 				Invalidate();
 			}
 		}
@@ -139,7 +139,7 @@ public sealed class PdfRedactionAppearance : PdfAppearance
 	{
 		get
 		{
-			return PdfColor.FromArray(annotation.GetOutlineColor());
+			return PdfColor.FromArray(annotation.GetInteriorColor());
 		}
 		set
 		{
@@ -147,7 +147,7 @@ public sealed class PdfRedactionAppearance : PdfAppearance
 			PdfColor? currentColor = RedactionMarkFillColor;
 			if (newColor.HasValue != currentColor.HasValue || (newColor.HasValue && newColor.GetValueOrDefault() != currentColor.GetValueOrDefault()))
 			{
-				annotation.SetOutlineColor(value.HasValue ? value.GetValueOrDefault().ToArray() : null);
+				annotation.SetInteriorColor(value.HasValue ? value.GetValueOrDefault().ToArray() : null);
 				Invalidate();
 			}
 		}
