@@ -282,9 +282,9 @@ namespace GemBox.Pdf.Forms
 			get => this.GetFlags().HasFlag(FieldFlags.ReadOnly);
 			set
 			{
-				// Setting read-only also sets or clears the no-view flag with the same value.
+				// Setting read-only also sets or clears the annotation's read-only flag with the same value.
 				this.SetFlags(this.GetFlags().SetFlag(FieldFlags.ReadOnly, value));
-				this.SetNoView(value);
+				this.SetAnnotationReadOnly(value);
 			}
 		}
 
