@@ -280,10 +280,9 @@ namespace GemBox.Pdf
 
 			if (source is PdfPage page)
 			{
-				// For a page, the parent assigned just above is cleared again at once. Its form
-				// fields are then registered with the document, so the page must already belong to
-				// a document.
-				source.ClearParent();
+				// A page gets its defaults, and its form fields are registered with the document,
+				// which the page reaches through the parent assigned just above.
+				page.EnsureDefaults();
 
 				// Register fields.
 				var fieldCollection = page.PdfDocument.Form.Fields;
