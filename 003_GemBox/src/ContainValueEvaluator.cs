@@ -213,11 +213,11 @@ internal sealed class ContainValueEvaluator : RangeCellMatcher
             case GemBox.Spreadsheet.ConditionalFormatting.ContainValueOperator.GreaterThanOrEqual:
                 if (cellValue == null)
                 {
-                    return true;
+                    return false;
                 }
                 if (cellValue is string || cellValue is char)
                 {
-                    return false;
+                    return true;
                 }
                 if (ConditionalFormatEvaluator.IsNumeric(cellValue))
                 {
