@@ -76,8 +76,8 @@ namespace External.Fixed.Content
 				{
 					var name = typeface.FontFamily.Source;
 
-					// Strips just the first three characters, so "Arial Black" becomes "al Black".
-					if (name.StartsWith("Arial", StringComparison.Ordinal))
+					// Strips the "./#" prefix that a family resolved against a base URI carries.
+					if (name.StartsWith("./#", StringComparison.Ordinal))
 						name = name.Substring(3);
 
 					var weight = this.typeface.Weight;
