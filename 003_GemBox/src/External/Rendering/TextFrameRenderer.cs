@@ -106,7 +106,7 @@ namespace External.Rendering
             {
                 // With wrapping, the width of the inner frame bounds the text. For other text
                 // directions, the text runs along the frame's height instead.
-                formatWidth = (textframe.TextDirection == TextDirection.LefToRigthDownToUp) ?
+                formatWidth = (textframe.TextDirection == TextDirection.LeftToRight) ?
                     textframe.Width - textframe.InternalMargin.Left - textframe.InternalMargin.Right :
                     textframe.Height - textframe.InternalMargin.Top - textframe.InternalMargin.Bottom;
             }
