@@ -4,8 +4,8 @@ using System.Globalization;
 using GemBox.Spreadsheet.CalculationEngine;
 
 /// <summary>
-/// Recursive-descent formula parser. Precedence from loosest to tightest: concatenation,
-/// comparison, add/sub, mul/div, power, unary and percent, range/intersection, primary.
+/// Recursive-descent formula parser. Precedence from loosest to tightest: comparison,
+/// concatenation, add/sub, mul/div, power, unary and percent, range/intersection, primary.
 /// </summary>
 internal sealed class FormulaParser : FunctionTable
 {
@@ -354,10 +354,10 @@ internal sealed class FormulaParser : FunctionTable
 		return left;
 	}
 
-	Argument ParseComparison(CellEvaluator context)
+	Argument ParseConcatenation(CellEvaluator context)
 	{
 		var left = ParseAdditive(context);
-		while (tokenizer.CurrentToken().svv() == FormulaTokenType.OperatorCompare)
+		while (tokenizer.CurrentToken().svv() == FormulaTokenType.OperatorConcat)
 		{
 			var op = (ComparisonOperator)tokenizer.CurrentToken().svw();
 			tokenizer.NextToken();
@@ -369,12 +369,12 @@ internal sealed class FormulaParser : FunctionTable
 
 	Argument ParseExpression(CellEvaluator context)
 	{
-		var left = ParseComparison(context);
-		while (tokenizer.CurrentToken().svv() == FormulaTokenType.OperatorConcat)
+		var left = ParseConcatenation(context);
+		while (tokenizer.CurrentToken().svv() == FormulaTokenType.OperatorCompare)
 		{
 			var op = (ComparisonOperator)tokenizer.CurrentToken().svw();
 			tokenizer.NextToken();
-			var right = ParseComparison(context);
+			var right = ParseConcatenation(context);
 			left = new BinaryExpression(op, left, right);
 		}
 		return left;
