@@ -50,7 +50,10 @@ internal sealed class GdiPlusBitmapFrame : NativeBitmapFrame<PixelFormat>, IDisp
 				BitmapPixelFormatConverter.Gray8ToBgra32
 			},
 			{
-				D.Drawing.BitmapPixelFormat.Gray16, System.Drawing.Imaging.PixelFormat.Format32bppArgb
+				D.Drawing.BitmapPixelFormat.Gray16, System.Drawing.Imaging.PixelFormat.Format32bppArgb,
+				BitmapPixelFormatConverter.Compose(
+					BitmapPixelFormatConverter.Gray16ToGray8,
+					BitmapPixelFormatConverter.Gray8ToBgra32)
 			},
 			{
 				D.Drawing.BitmapPixelFormat.Indexed1, System.Drawing.Imaging.PixelFormat.Format32bppArgb,
