@@ -59,12 +59,12 @@ namespace GemBox.Drawing.Imaging.NativeBitmapFrames
 
 			// The source buffer is cloned into a pooled array of the converted size, because the
 			// converted pixels can need more bytes than the source holds.
-			using var resizeableArray = ResizeableArray<byte>.Create(buffer, this.ArrayPool).Clone(bytesAdjusted);
+			var resizeableArray = ResizeableArray<byte>.Create(buffer, this.ArrayPool).Clone(bytesAdjusted);
 
 			stackingConverter.Convert(resizeableArray.Value.Array, resizeableArray.Value.Offset, bitmapFrame.Width, bitmapFrame.Height);
 
-			// The converted array is disposed when this method returns, so the native loader must
-			// copy or keep its own reference to the bytes.
+			// The converted array is not returned to the pool, because a native loader such as
+			// Skia keeps pointing at the bytes after this method returns.
 			return this.TryLoadNativeBitmap(bitmapFrame, resizeableArray.Value, bytesAdjusted);
 		}
 
