@@ -334,7 +334,6 @@ namespace GemBox.Html.Internal
 						break;
 					case ')':
 						text.Append(')');
-						reader.ReadNext();
 						return;
 					default:
 						text.Append((char)reader.Current);
@@ -364,6 +363,7 @@ namespace GemBox.Html.Internal
 				{
 					case '(':
 						ReadPseudoSelectorInternalValue();
+						reader.ReadNext();
 						return text.ToString();
 					default:
 						text.Append((char)reader.Current);
