@@ -61,9 +61,8 @@ internal class PdfTextDisplacementCalculator
 
 		while (code.Offset < segment.NextOffset)
 		{
-			// Character spacing goes between glyphs only, never before the first one.
-			if (lastId != -1)
-				displacement += textFormat.CharacterSpacing * 1000;
+			// Character spacing is added once for every glyph, the last one included.
+			displacement += textFormat.CharacterSpacing * 1000;
 
 			int id = unicodeCalculator.GetId(ref code);
 
