@@ -37,8 +37,7 @@ internal class MetadataWriter : OpenXmlPartWriter {
 	#region Methods (Private)
 
 	/// <summary>
-	/// Parsed sections come first, then the raw preserved ones, so the order of the source file is
-	/// not kept.
+	/// Sections are written in the order the schema requires, parsed and raw preserved ones alike.
 	/// </summary>
 	private void WriteMetadata(XWriter writer) {
 		writer.WriteStartElement(SpreadsheetTransitionalPartTypes.Metadata.CommonPrefixedRootElement);
@@ -49,15 +48,16 @@ internal class MetadataWriter : OpenXmlPartWriter {
 
 		this.WriteMetadataTypes(writer, this.PackageContext.Metadata.MetadataTypes);
 
+		// Null sections are passed to WriteRaw as is; unread sections are simply absent.
+		writer.WriteRaw(this.PackageContext.Metadata.MetadataStrings);
+		writer.WriteRaw(this.PackageContext.Metadata.MdxMetadata);
+
 		foreach (var futureMetadata in this.PackageContext.Metadata.FutureMetadata) {
 			this.WriteFutureMetadata(writer, futureMetadata);
 		}
 
 		this.WriteCellMetadata(writer, this.PackageContext.Metadata.CellMetadata);
 
-		// Null sections are passed to WriteRaw as is; unread sections are simply absent.
-		writer.WriteRaw(this.PackageContext.Metadata.MetadataStrings);
-		writer.WriteRaw(this.PackageContext.Metadata.MdxMetadata);
 		writer.WriteRaw(this.PackageContext.Metadata.ValueMetadata);
 		writer.WriteRaw(this.PackageContext.Metadata.ExtLst);
 
