@@ -225,6 +225,7 @@ public class MendedFaultTests
         AgileEncrypt(plain, "secret", out var info, out var package);
         var type = TypeOf("External.Encryption.OpenXmlAgileEncryption");
         Assert.Equal(plain, Call(New(type), "DecryptAgileOnly", "secret", info, package));
+        Assert.Throws<InvalidDataException>(() => Call(New(type), "DecryptAgileOnly", "wrong", info, package));
         package[package.Length - 1] ^= 1;
         Assert.Throws<InvalidDataException>(() => Call(New(type), "DecryptAgileOnly", "secret", info, package));
     }
