@@ -3,15 +3,15 @@ using System;
 internal static class BinaryFormatting
 {
 	/// <summary>
-	/// Pads with '0' on the right up to arrayLength; longer strings are left as is. Example: 5 with
-	/// length 4 gives "1010".
+	/// Pads with '0' on the left up to arrayLength; longer strings are left as is. Example: 5 with
+	/// length 4 gives "0101".
 	/// </summary>
 	public static string ToBinaryString(int value, int arrayLength)
 	{
 		string text = Convert.ToString(value, 2);
 		if (text.Length < arrayLength)
 		{
-			text += new string('0', arrayLength - text.Length);
+			text = new string('0', arrayLength - text.Length) + text;
 		}
 		return text;
 	}
@@ -21,7 +21,7 @@ internal static class BinaryFormatting
 		string text = Convert.ToString(value, 2);
 		if (text.Length < arrayLength)
 		{
-			text += new string('0', arrayLength - text.Length);
+			text = new string('0', arrayLength - text.Length) + text;
 		}
 		return text;
 	}

@@ -61,4 +61,12 @@ public class MendedFaultTests
         Assert.Equal(2, SequenceHelpers.MinBy(values, v => v, 0, Comparer<int>.Default));
         Assert.Equal(9, SequenceHelpers.MaxBy(values, v => v, 0, Comparer<int>.Default));
     }
+
+    // Bits were padded with zeros on the right, so 0x3F showed as 11111100, a larger value.
+    [Fact]
+    public void BinaryStringsArePaddedOnTheLeft()
+    {
+        Assert.Equal("00111111", BinaryFormatting.ToBinaryString((byte)0x3F, 8));
+        Assert.Equal("0000000101", BinaryFormatting.ToBinaryString(5, 10));
+    }
 }
