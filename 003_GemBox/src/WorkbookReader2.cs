@@ -297,8 +297,8 @@ internal sealed partial class WorkbookReader2 : DocumentProcessor
 
 	/// <summary>
 	/// Returns true whenever the element passed the limit check, even if it created nothing. Only a
-	/// missing relationship id or an unknown part type returns false and leaves the counter
-	/// unchanged.
+	/// missing or unresolved relationship id or an unknown part type returns false and leaves the
+	/// counter unchanged.
 	/// </summary>
 	private bool ProcessSheet(XElementHandle sheet, ref int createdSheetIndex)
 	{
@@ -314,6 +314,8 @@ internal sealed partial class WorkbookReader2 : DocumentProcessor
 				return false;
 
 			ArchiveEntry sheetPart = this.GetEntries()[relationshipId];
+			if (sheetPart == null)
+				return false;
 
 			SheetType sheetType;
 			if (!TryGetSheetType(sheetPart.GetContentType(), out sheetType))
