@@ -245,6 +245,10 @@ internal sealed class DocumentCopier : ImportContextBase
 
     protected override void DoTranslate(Picture oldPic, Picture newPic)
     {
+        // Shape translation runs first so the brush prepared below is not replaced after the
+        // effects are set.
+        DoTranslate((Shape)oldPic, (Shape)newPic);
+
         var oldEffects = oldPic.pictureBrush?.PictureContent?.bitmapEffects;
 
         // Bitmap effects need a content holder, so an empty brush and unknown-type empty content
@@ -263,10 +267,6 @@ internal sealed class DocumentCopier : ImportContextBase
         }
 
         newPic.OnlineVideo = oldPic.OnlineVideo?.Clone();
-
-        // Shape translation runs last so the brush prepared above is not replaced before the
-        // effects are set.
-        DoTranslate((Shape)oldPic, (Shape)newPic);
     }
 
     protected override void DoTranslate(Chart oldChart, Chart newChart)
