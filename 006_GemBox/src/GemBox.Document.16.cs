@@ -671,8 +671,8 @@ internal sealed partial class ScatterPlotRenderer : DrawableBase2<BarcodeElement
     }
 
     /// <summary>
-    /// Maps a level value to a correction level. Level 2 maps to H and level 3 to Q, and every
-    /// value outside 0..3 also falls back to Q.
+    /// Maps a level value to a correction level. Level 2 maps to Q and level 3 to H, and every
+    /// value outside 0..3 falls back to Q.
     /// </summary>
     private static QualityLevel ToQualityLevel(int level)
     {
@@ -683,9 +683,9 @@ internal sealed partial class ScatterPlotRenderer : DrawableBase2<BarcodeElement
             case 1:
                 return QualityLevel.M;
             case 2:
-                return QualityLevel.H;
-            case 3:
                 return QualityLevel.Q;
+            case 3:
+                return QualityLevel.H;
             default:
                 return QualityLevel.Q;
         }
