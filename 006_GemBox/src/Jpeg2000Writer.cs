@@ -121,12 +121,12 @@ internal sealed class Jpeg2000Writer
 
     public void WriteImageHeader()
     {
-        // 22 bytes: the 8-byte header, width and height at 4 bytes each, a 2-byte component count
+        // 22 bytes: the 8-byte header, height and width at 4 bytes each, a 2-byte component count
         // and four single bytes.
         this.writer.__n26102db413c7c95f894c7de5(22);
         this.writer.__n26102db413c7c95f894c7de5(1768449138);
-        this.writer.__n26102db413c7c95f894c7de5(this.width);
         this.writer.__n26102db413c7c95f894c7de5(this.height);
+        this.writer.__n26102db413c7c95f894c7de5(this.width);
         this.writer.__n6ee776702034f189887b0caf(this.componentCount);
         // 255 means the depths are listed in a separate per-component box. Otherwise the depth is
         // stored minus one, so 8 bits is written as 7.
