@@ -102,13 +102,13 @@ internal sealed class GlyphEventArgs : EventArgs
 			throw new ArgumentOutOfRangeException(StringTable.GetLabel(-535445023), value, FormatHelper.FormatRange(0, 0x10FFFF));
 		}
 
-		if (this.HasCodePointSet() && !this.font.ContainsCodePoint(value))
+		if (this.HasFontSet() && !this.font.ContainsCodePoint(value))
 		{
 			throw new ArgumentException(StringTable.GetLabel(-535445220), StringTable.GetLabel(-535445184));
 		}
 
 		this.codePoint = value;
-		this.SetHasFontSet(true);
+		this.SetHasCodePointSet(true);
 	}
 
 	public PackageRelationship GetFont() => this.font;
@@ -132,7 +132,7 @@ internal sealed class GlyphEventArgs : EventArgs
 		}
 
 		this.font = value;
-		this.SetHasCodePointSet(true);
+		this.SetHasFontSet(true);
 	}
 
 	internal bool HasFontSet() => this.hasFontSet;
