@@ -22,9 +22,9 @@ internal static class MarkerRenderer
     {
         if (marker.symbol == MarkerSymbol.None) return;
 
-        // Outline uses the marker's fill and height values with flat caps, miter joins and a miter
+        // Outline uses the marker's border and height values with flat caps, miter joins and a miter
         // limit of 10.
-        Pen lineProperties = new Pen(marker.fill, marker.height, LineCap3.Flat, LineJoin.Miter, 10d, default(DashPattern));
+        Pen lineProperties = new Pen(marker.border, marker.height, LineCap3.Flat, LineJoin.Miter, 10d, default(DashPattern));
         Brush3 fillStyle = marker.ckwe;
         if (fillStyle.borj() && lineProperties.clek()) return;
 
