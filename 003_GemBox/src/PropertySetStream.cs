@@ -234,10 +234,6 @@ internal sealed class PropertySetStream : Section {
       int length = 0;
       using (MemoryStream propertyStream = new MemoryStream(), offset = new MemoryStream()) {
 
-         /* The section length and the property count, followed by
-          * an ID and an offset for each property. */
-         length += 8 + PropertyCount * 2 * 4;
-
          // Property 0 holds the dictionary. When it is present, a codepage (property 1) must exist
          // as an int, and 1200 is added if it is missing.
          int codepage = -1;
@@ -252,6 +248,9 @@ internal sealed class PropertySetStream : Section {
             }
             codepage = GetCodePage();
          }
+         /* The section length and the property count, followed by
+          * an ID and an offset for each property. */
+         length += 8 + PropertyCount * 2 * 4;
          // Properties are sorted by ID before the ID/offset table is written. A dictionary in
          // property 0 is therefore written before any property that uses the codepage.
          propertyList.Sort(new PropertyComparer());
