@@ -153,6 +153,8 @@ public class ScriptingTests : IDisposable
         Address a = AddressParser.ParseAddress("1 Main St, Springfield Victoria 3000", known);
         Assert.Equal(new[] { "1 Main St", "Springfield", "Victoria", "3000", "Australia" }, new[] { a.address1, a.suburb, a.state, a.postcode, a.country });
         Assert.Equal("PO Box 9", AddressParser.ParseAddress("PO Box 9", known).address1);
+        a = AddressParser.ParseAddress("1 Main St, Wales, New South Wales 2000", new List<Locality> { new Locality("Wales", "New South Wales", "NSW", "") });
+        Assert.Equal(new[] { "1 Main St", "Wales", "2000" }, new[] { a.address1, a.suburb, a.postcode });
     }
 
     class ChangedCondition : SynergyServerScripting.Workflows.ConditionInstance

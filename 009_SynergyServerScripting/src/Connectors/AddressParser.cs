@@ -113,10 +113,8 @@ namespace SynergyServerScripting.Connectors
                         if (state_abb_index >= 0)
                             address = original_address.Remove(state_abb_index, loc.StateNameAbbr.Length);
                     }
-                    // The cut position comes from original_address while the cut is applied to
-                    // address, which may already be shorter after a state was removed. Everything
-                    // before the last occurrence of the locality name is taken as street text.
-                    address = address.Substring(0, original_address.LastIndexOf(loc.LocalityName)).TrimEnd(' ', ',');
+                    // Everything before the last occurrence of the locality name is taken as street text.
+                    address = address.Substring(0, address.LastIndexOf(loc.LocalityName)).TrimEnd(' ', ',');
                     if (!string.IsNullOrWhiteSpace(address))
                     {
                         // The first comma or line part becomes address1, and every later part is
