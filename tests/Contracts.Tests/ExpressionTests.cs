@@ -20,6 +20,7 @@ namespace Contracts.Tests
             Assert.Equal("Hi Bob, mail b@x.org: yes",
                 engine.ProcessInputForVariables("Hi [name], mail [user.email]: [if name = \"Bob\" and user.email != \"\"]yes[else]no[endif]", Vars));
             Assert.True(engine.IsExpressionTrue("[if name = \"bob\" and !name = \"Al\"][endif]", Vars));
+            Assert.True(engine.IsExpressionTrue("[if !name = \"Al\" and name = \"Bob\"][endif]", Vars));
             Assert.False(engine.IsExpressionTrue("[if name = \"Al\" or name = \"Ann\"][endif]", Vars));
             Assert.Equal("[nobody]", engine.ProcessInputForVariables("[nobody]", Vars));
             const string ElseIf = "[if count = \"3\"]three[elseif count = \"4\"]four[elseif count = \"5\"]five[else]other[endif]";

@@ -273,7 +273,7 @@ namespace Contracts.Expressions
 
             BooleanClause left = comparisons[comparisons.Count - 1];
             comparisons.Remove(left);
-            left.is_not = next_clause_is_not;
+            left.is_not |= next_clause_is_not;
             next_clause_is_not = false;
 
             BooleanOperatorClause and = new BooleanOperatorClause(left, BooleanOperatorType.AND, ParseComparison(tokens, in_group, parameters), parameters);
@@ -288,7 +288,7 @@ namespace Contracts.Expressions
 
             BooleanClause left = comparisons[comparisons.Count - 1];
             comparisons.Remove(left);
-            left.is_not = next_clause_is_not;
+            left.is_not |= next_clause_is_not;
             next_clause_is_not = false;
 
             BooleanOperatorClause or = new BooleanOperatorClause(left, BooleanOperatorType.OR, ParseComparison(tokens, in_group, parameters), parameters);
