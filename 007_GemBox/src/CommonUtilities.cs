@@ -72,8 +72,9 @@ internal static partial class CommonUtilities
             }
             else if (i > 0)
             {
-                // After a partial match, the current byte is compared again against the first byte
-                // of search without advancing.
+                // After a partial match, the search starts again one byte after where that match
+                // began, so a match that overlaps the partial one is not skipped.
+                start -= i - 1;
                 i = 0;
                 continue;
             }

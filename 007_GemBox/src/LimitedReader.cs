@@ -53,7 +53,7 @@ internal sealed class LimitedReader : DisposableBase
     if (GetSecondaryCode() >= 0)
     {
       // Running out of source before the limit is an error, not a normal end.
-      if (!reader!.Advance())
+      if (!reader!.Advance() && GetPrimaryCode() + 1 < limit)
         MimeTokens.ThrowEndOfStream();
 
       var count = GetPrimaryCode();

@@ -41,6 +41,26 @@ public class MendedFaultTests
         Assert.Equal("Hi\nFrom me\n>Fro\n", text.ToString());
     }
 
+    // A reader limited to as many characters as its source holds ends there without an error.
+    [Fact]
+    public void LimitedReaderEndsAtASourceOfExactlyTheLimit()
+    {
+        using var reader = new LimitedReader(new StringCharReader("abc"), false, 3);
+        var text = new StringBuilder();
+        do
+            text.Append((char)reader.GetSecondaryCode());
+        while (reader.Advance());
+
+        Assert.Equal("abc", text.ToString());
+    }
+
+    // A byte search finds a match that overlaps a partial match just before it.
+    [Fact]
+    public void BytePatternSearchFindsMatchOverlappingAPartialOne()
+    {
+        Assert.Equal(1, CommonUtilities.FindBytePattern(Encoding.ASCII.GetBytes("---abc"), 0, 6, Encoding.ASCII.GetBytes("--abc")));
+    }
+
     // A backward search that goes past the first window finds a match at its place in the stream.
     [Fact]
     public void BackwardSearchFindsMatchInEarlierWindow()
