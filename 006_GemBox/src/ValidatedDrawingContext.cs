@@ -696,13 +696,17 @@ internal sealed class ValidatedDrawingContext(ColorPainter painter, CategoryDefi
     }
 
     /// <summary>
-    /// Clamps into [0,1] and always returns true, so the callers below always forward the clamped
-    /// value whatever the policy. For example, 1.4 becomes 1.
+    /// Under ClampValues clamps into [0,1] and returns true, so 1.4 becomes 1. Under any other
+    /// policy an out-of-range value returns false, so the caller reports it and drops the operator.
     /// </summary>
-    private static bool ClampToUnitRange(ref double value)
+    private bool ClampToUnitRange(ref double value)
     {
         if (value < 0 || value > 1)
         {
+            if (policy != InvalidActionPolicy.ClampValues)
+            {
+                return false;
+            }
             value = Math.Min(Math.Max(value, 0), 1);
         }
         return true;
