@@ -11,7 +11,7 @@ internal sealed partial class SubmitFormAction : PdfObjectWrapper
     static SubmitFormAction()
     {
         // Both keys are looked up with inheritance, so a value may come from a parent dictionary.
-        urlKey = new PdfKeyDescriptor("F", PdfObjectType2.Annotation, 460, PdfVersion.PDF_1_0, PdfRequirement.Required, null);
+        urlKey = new PdfKeyDescriptor("F", (PdfObjectType2)80, 460, PdfVersion.PDF_1_0, PdfRequirement.Required, null);
         flagsKey = new PdfKeyDescriptor("Flags", PdfObjectType2.Number, 460, PdfVersion.PDF_1_0, PdfRequirement.Optional, null);
         DataSource2.bnmd(TypeFactory.axri<SubmitFormAction>(pa => new SubmitFormAction(pa)));
     }
