@@ -42,7 +42,7 @@ internal sealed class TableBlock
         int primaryEmptyCount = System.Linq.Enumerable.Count<LayoutItem>(primaryItems, item => item.GetStyle().IsEmpty());
         // This is reached only when every item is empty. An empty primary list also counts as all
         // empty.
-        if (primaryItems.Count == primaryEmptyCount) {
+        if (primaryItems.Count != primaryEmptyCount) {
             return true;
         }
 
