@@ -194,22 +194,21 @@ internal sealed class TableCellXmlWriter : XmlAttributeWriterBase, IWriter<Table
                 
                     byte[] borderBytes = new byte[8];
                     Array.Copy(modifier.Arguments, 3, borderBytes, 0, 8);
-                    // This one instance is shared by every side selected here, so a later colour
-                    // change applied to one of those sides also shows on the others.
-                    BorderCode border = new(borderBytes);
+                    // Each side selected here gets its own instance, so a later colour change
+                    // applied to one of those sides leaves the others alone.
                     
                     if (DataReaderHelpers.HasAllFlags(borderSides, 1))
-                        topBorder = border;
+                        topBorder = new(borderBytes);
                     if (DataReaderHelpers.HasAllFlags(borderSides, 2))
-                        leftBorder = border;
+                        leftBorder = new(borderBytes);
                     if (DataReaderHelpers.HasAllFlags(borderSides, 4))
-                        bottomBorder = border;
+                        bottomBorder = new(borderBytes);
                     if (DataReaderHelpers.HasAllFlags(borderSides, 8))
-                        rightBorder = border;
+                        rightBorder = new(borderBytes);
                     if (DataReaderHelpers.HasAllFlags(borderSides, 16))
-                        diagonalDownBorder = border;
+                        diagonalDownBorder = new(borderBytes);
                     if (DataReaderHelpers.HasAllFlags(borderSides, 32))
-                        diagonalUpBorder = border;
+                        diagonalUpBorder = new(borderBytes);
                     continue;
                 case SinglePropertyModifier.OperationCode.sprmTBrcLeftCv:
                     
