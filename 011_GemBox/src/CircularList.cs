@@ -53,7 +53,7 @@ internal abstract class CircularList<T> : ItemCollection3<T>, Border2 where T : 
 
 	private protected sealed override void AddCore(T node) => AddLast(node);
 
-	public void InsertBefore(T node, T newNode)
+	public void InsertAfter(T node, T newNode)
 	{
 		// Linking before node.Next places newNode directly after node in ring order.
 		LinkBefore(node.Next, newNode);
@@ -72,7 +72,7 @@ internal abstract class CircularList<T> : ItemCollection3<T>, Border2 where T : 
 		head = node;
 	}
 
-	public void InsertAfter(T node, T newNode)
+	public void InsertBefore(T node, T newNode)
 	{
 		LinkBefore(node, newNode);
 		// When the anchor was head, the new node becomes head so it leads the list.

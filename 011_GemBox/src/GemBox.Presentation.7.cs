@@ -433,7 +433,7 @@ internal sealed partial class BidiTextProcessor
 							IShapeNode split = MarkFactory.siz(txtClr, i);
 							txtClr2 = split;
 						}
-						dlt.InsertBefore(idx, new TextRun2(txt, alwdTxtClr, txtClr2));
+						dlt.InsertAfter(idx, new TextRun2(txt, alwdTxtClr, txtClr2));
 						run.kmj(run.kmi().Substring(0, i));
 						run.bisc(run.kmh()?.__n107e45caa2feed22a9ef7063(0, i));
 						break;
