@@ -41,21 +41,18 @@ internal sealed class DibStretchBltRecord : DibRecordBase
 
     public override void WriteTo(BinaryWriter writer)
     {
-        // The size is 24 plus txg's own size, or 24 plus 2 when txg is null. The extra 2 matches
-        // the zero short written only in that case, giving 26 without txg.
-        bjez((uint)(24 + (txg() is null
+        // The size is 26 plus txg's own size, or 26 plus 2 when txg is null. The extra 2 matches
+        // the zero short written only in that case, giving 28 without txg.
+        bjez((uint)(26 + (txg() is null
             ? 2 : txg().__nceb93d98b5709ca85327de5b())));
 
         base.WriteTo(writer);
 
         writer.Write((uint)tww());
-        // Field order depends on txg. With it, left and top follow tww; without it, a zero short
-        // sits between txa and the width.
-        if (txg() is not null)
-        {
-            writer.Write(GetLeft());
-            writer.Write(GetTop());
-        }
+        // Left and top always follow tww; without txg, a zero short also sits between txa and the
+        // width.
+        writer.Write(GetLeft());
+        writer.Write(GetTop());
         writer.Write(twy());
         writer.Write(txa());
         if (txg() is null) writer.Write((short)0);
@@ -72,20 +69,15 @@ internal sealed class DibStretchBltRecord : DibRecordBase
     }
 
     /// <summary>
-    /// Lists the fields in write order. Left and top appear only when txg is present, matching
-    /// WriteTo.
+    /// Lists the fields in write order. Left and top always appear, matching WriteTo.
     /// </summary>
     protected override void AppendDescription(StringBuilder builder)
     {
         base.AppendDescription(builder);
 
         builder.AppendLine(StringLookup.ogo(-1326184434) + tww().ToString());
-
-        if (txg() is not null)
-        {
-            builder.AppendLine(StringLookup.ogo(-1326183079) + GetLeft().ToString());
-            builder.AppendLine(StringLookup.ogo(-1326183049) + GetTop().ToString());
-        }
+        builder.AppendLine(StringLookup.ogo(-1326183079) + GetLeft().ToString());
+        builder.AppendLine(StringLookup.ogo(-1326183049) + GetTop().ToString());
 
         builder.AppendLine(StringLookup.ogo(-1326184410) + twy().ToString());
         builder.AppendLine(StringLookup.ogo(-1326184405) + txa().ToString());
