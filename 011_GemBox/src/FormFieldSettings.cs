@@ -13,7 +13,7 @@ internal sealed class FormFieldSettings : ObjectBase
     private static readonly VersionedName alignmentKey = new VersionedName("DecodeParms", PdfObjectType.Name, 76, PdfVersion.PDF_1_0, ReferenceFlags.Optional, null);
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private static readonly VersionedName maxLengthKey = new VersionedName("JBIG2Globals", PdfObjectType.Number, 76, PdfVersion.PDF_1_0, ReferenceFlags.Optional, null);
+    private static readonly VersionedName maxLengthKey = new VersionedName(StringTable.bvwc(-1060757490), PdfObjectType.Number, 76, PdfVersion.PDF_1_0, ReferenceFlags.Optional, null);
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private static readonly VersionedName visibleKey = new VersionedName("EmbeddedFile", PdfObjectType.Boolean, 77, PdfVersion.PDF_1_0, ReferenceFlags.Optional, null);
