@@ -70,45 +70,45 @@ namespace GemBox.Office.OpenXml
 
         private void _writeXmlReaderElement(XmlElementWriter xmlWriter, XmlReaderElement readerElement, IDictionary<string, PreservedRelationship> relationshipParts)
         {
-            if (readerElement.HasChildren())
+            using (xmlWriter.WriteStartElement(readerElement.GetName()))
             {
-                using (xmlWriter.WriteStartElement(readerElement.GetName()))
+                // Attributes are enumerated by hand, so the finally block is needed to dispose
+                // the enumerator.
+                var attributes = readerElement.GetAttributes().GetEnumerator();
+                try
                 {
-                    // Attributes are enumerated by hand, so the finally block is needed to dispose
-                    // the enumerator.
-                    var attributes = readerElement.GetAttributes().GetEnumerator();
-                    try
+                    while (attributes.MoveNext())
                     {
-                        while (attributes.MoveNext())
-                        {
-                            XAttribute attribute = attributes.Current;
+                        XAttribute attribute = attributes.Current;
 
-                            if (attribute.Name.GetNamespaceName() == StringResources.Get(-803127841))
-                            {
-                                // Relationship-id attribute values are keys into
-                                // relationshipParts; a key that is missing throws. Each such
-                                // attribute adds a new relationship and writes the new id.
-                                xmlWriter.WriteAttributeString(attribute.Name, SerializeRelationship(relationshipParts[attribute.Value]).GetRelationshipId());
-                            }
-                            else if (attribute.Name.GetNamespaceName() == StringResources.Get(-803128811))
-                            {
-                                // A declaration is skipped when its prefix already resolves to the
-                                // same namespace in the writer's scope, so inherited declarations
-                                // are not repeated.
-                                if (attribute.Name.GetLocalName() != xmlWriter.LookupPrefix(attribute.Value))
-                                    xmlWriter.WriteAttributeString(attribute.Name, attribute.Value);
-                            }
-                            else
-                            {
+                        if (attribute.Name.GetNamespaceName() == StringResources.Get(-803127841))
+                        {
+                            // Relationship-id attribute values are keys into
+                            // relationshipParts; a key that is missing throws. Each such
+                            // attribute adds a new relationship and writes the new id.
+                            xmlWriter.WriteAttributeString(attribute.Name, SerializeRelationship(relationshipParts[attribute.Value]).GetRelationshipId());
+                        }
+                        else if (attribute.Name.GetNamespaceName() == StringResources.Get(-803128811))
+                        {
+                            // A declaration is skipped when its prefix already resolves to the
+                            // same namespace in the writer's scope, so inherited declarations
+                            // are not repeated.
+                            if (attribute.Name.GetLocalName() != xmlWriter.LookupPrefix(attribute.Value))
                                 xmlWriter.WriteAttributeString(attribute.Name, attribute.Value);
-                            }
+                        }
+                        else
+                        {
+                            xmlWriter.WriteAttributeString(attribute.Name, attribute.Value);
                         }
                     }
-                    finally
-                    {
-                        attributes.Dispose();
-                    }
+                }
+                finally
+                {
+                    attributes.Dispose();
+                }
 
+                if (readerElement.HasChildren())
+                {
                     using (IEnumerator<XmlReaderElement> childElements = readerElement.GetAllChildren())
                     {
                         while (childElements.MoveNext())
@@ -118,11 +118,11 @@ namespace GemBox.Office.OpenXml
                         }
                     }
                 }
-            }
-            else
-            {
-                // Elements without children are written as text only, not as elements.
-                xmlWriter.WriteString(readerElement.GetText<string>());
+                else
+                {
+                    // An element without child elements writes its text inside its own tag.
+                    xmlWriter.WriteString(readerElement.GetText<string>());
+                }
             }
         }
     }
